@@ -1,0 +1,9 @@
+using UnityEngine;
+using Boo.Lang;
+using KBN;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class SimpleBottomPaper : UIElement
+{
+}

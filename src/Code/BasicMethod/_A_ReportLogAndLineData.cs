@@ -1,0 +1,7 @@
+[System.Serializable]
+public class ReportLogAndLineData
+{
+    public HashObject log;
+    public HashObject line;
+    public bool tooWeakToInspect;
+}

@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+using KBN;
+
+[Serializable]
+public class ArtifactSetUtil : MonoBehaviour
+{
+	public ArtifactSetUtil()
+	{
+	}
+
+	public virtual void Main()
+	{
+	}
+}

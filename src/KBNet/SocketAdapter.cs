@@ -1,0 +1,233 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+using Boo.Lang;
+using KBN;
+using UnityEngine;
+
+[Serializable]
+public class  SocketCallBack {
+	public string Operation;
+	public ICallable Method;
+	public object Param;
+	
+	public virtual void Do() {
+		string ss = "socket notice:" + this.Operation;
+		_Global.Log(ss);
+		Method.Call(new object[]{ Param });		
+	}
+}
+
+
+// socket 链接器
+// 
+public static class SocketAdapter
+{
+	[NonSerialized]
+	static TcpClient client;
+	
+	[NonSerialized]
+	static string hostAddress;
+	
+	[NonSerialized]
+	static int hostPort;
+	
+	[NonSerialized]
+	static NetworkStream stream;
+	
+	[NonSerialized]
+	static byte[] buffer;
+	
+	[NonSerialized]
+	static int size = 8192; 
+	
+	[NonSerialized]
+	// for auto retry
+	static string curPlayer;
+	
+	[NonSerialized]
+	static float poll_inverval = 5.0f;
+
+	[NonSerialized]
+	static JSONParse jsonPaser;
+	
+	[NonSerialized]
+	private static  AsyncCallback asyncCallback;
+
+	[NonSerialized]
+	private static UnityScript.Lang.Array handlers;
+	
+	[NonSerialized]
+	private static UnityScript.Lang.Array handlersQueue;
+	
+	public static UnityScript.Lang.Array HandlersQueue {
+		get {return handlersQueue;}
+	}
+	
+	public static bool RegisterHandler(SocketCallBack handler)
+	{
+		if (handlers == null) handlers = new UnityScript.Lang.Array();
+		bool flag = false;
+		for( var i=0; i<handlers.length; i++) {
+			if ((handlers[i] as SocketCallBack).Operation == handler.Operation) {
+				flag = true;
+				break;
+			}
+		}
+		
+		if( flag == false)
+			handlers.Add(handler);
+		return false;
+	}
+
+	public static bool RemoveHandler(string handler)
+	{
+		int pos = -1;
+		for( var i=0; i<handlers.length; i++) {
+			if ((handlers[i] as SocketCallBack).Operation == handler) {
+				pos = i;
+				break;
+			}
+		}
+		
+		if( pos >= 0 )
+			handlers.splice( pos, 1 );
+		return false;
+	}
+
+	private static SocketCallBack FindCallback( string handler ) {
+		SocketCallBack result = null;
+		int pos = -1;
+		for( var i=0; i<handlers.length; i++) {
+			if ((handlers[i] as SocketCallBack).Operation == handler) {
+				result = (SocketCallBack)handlers[i];
+				break;
+			}
+		}
+		return result;
+	}
+
+	public static void Connect(string ip, int port, string player)
+	{
+		try
+		{
+			IPAddress ipAddress = null;
+			if (!IPAddress.TryParse(ip, out ipAddress)) return;
+
+			hostAddress = ip;
+			curPlayer = player;
+			hostPort = port;
+			client = new TcpClient();
+			client.Connect(ipAddress, hostPort);
+			stream = client.GetStream();
+			
+			authenticateUser(player);
+				
+			StartRead();
+		}
+		catch (Exception e)
+		{
+			SocketAdapter.client = null;
+			_Global.Log(e.Message);
+		}
+	}
+		
+	private static void authenticateUser (string player){
+		stream = client.GetStream();
+		if (stream.CanWrite)
+		{
+			string jsonstring = "{\"type\":\"subscribe\", \"data\":" + player +"}";
+			
+			byte[] msg = System.Text.Encoding.UTF8.GetBytes( jsonstring );
+			stream.Write(msg , 0, msg.Length);
+			stream.Flush();
+		}
+	}
+
+	
+	private static void StartRead() 
+	{
+		if(asyncCallback == null) {
+		    asyncCallback = new  AsyncCallback(ReadMessage);
+		}
+		if( stream != null  &&  stream.CanRead) {
+			buffer = new byte[size];
+			stream.BeginRead(buffer, 0, size, asyncCallback, null);
+		}
+	}
+
+	static   JSONParse JSONParser {
+		get {
+			if( jsonPaser == null )
+				jsonPaser = new JSONParse();
+			return jsonPaser;
+		}
+	}
+
+	
+	private static void ReadMessage(IAsyncResult result) 
+	{
+		_Global.Log("read start");
+		
+		int bytesRead = 0;
+		if( stream == null ) return;
+		try{			
+			if( stream.CanRead ){
+				bytesRead = stream.EndRead(result);
+				if(bytesRead == 0) {
+					client.Close();
+					stream.Close();
+					return;
+				}			
+				string recMsg = System.Text.Encoding.UTF8.GetString(buffer, 0, bytesRead);	
+				_Global.Log( "reading:" + recMsg  );
+				HashObject got = JSONParser.Parse( recMsg );
+				
+				SocketCallBack callBack = SocketAdapter.FindCallback((string)got["type"].Value); 
+				if( callBack != null ){
+					callBack.Param = got;
+					if( handlersQueue == null) handlersQueue = new UnityScript.Lang.Array();
+					handlersQueue.Unshift(callBack);
+				}
+			}
+		}catch (Exception e) {
+			_Global.Log(e.Message);
+		}
+		finally {
+			buffer = new byte[size]; 	
+			StartRead();
+		}
+	}
+	
+	public static void Update( float time ) {
+		if( client != null ){
+			poll_inverval -= time;
+			if( poll_inverval <= 0 ){
+				poll_inverval = 5.0f;
+				checkSocket();
+			}
+		}
+	}
+	
+	public static void checkSocket( ) 
+	{
+		Boolean flag = false;
+		if (client != null)
+		{
+			bool blockingState = client.Client.Poll(-1, System.Net.Sockets.SelectMode.SelectWrite);
+			flag = blockingState;
+		}
+		
+		// retry connect to login server ip and port
+		if( flag == false && hostAddress != null && hostPort > 0 && curPlayer != null) 
+		 	Connect(hostAddress, hostPort, curPlayer);
+
+	}	
+		
+	public static Boolean Ready()
+	{
+		return ( client==null) ? false : client.Client.Poll(-1, System.Net.Sockets.SelectMode.SelectWrite);
+	}
+}

@@ -1,0 +1,7 @@
+using KBN;
+using UnityEngine;
+
+public class AnimationLabel : KBN.AnimationLabel
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FortunasGamble : MonoBehaviour {
+
+	public virtual void Main () {
+	}
+}

@@ -1,0 +1,5 @@
+using KBN;
+
+public class ScrollList : KBN.ScrollList
+{
+}
