@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using JasonReflection;
-using DORSALIO;
+using KBN;
 
 /// <summary>
 /// All chatdata should convert to this structure
@@ -72,11 +72,11 @@ public class ChatItemData
 		{
 			chatId = tmpChatId,
 			chatType = (string)content["type"],
-			userId = DORSALIO._Global.INT32(content["userid"]),
+			userId = KBN._Global.INT32(content["userid"]),
 			userName = (string)content["username"],
 		};
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(content["allianceID"]))
-			cid.allianceId = DORSALIO._Global.INT32(content["allianceID"]);
+			cid.allianceId = KBN._Global.INT32(content["allianceID"]);
 		if (!string.IsNullOrEmpty((string)content["allianceName"]))
 			cid.allianceName = (string)content["allianceName"];
 		if (!string.IsNullOrEmpty((string)content["avatar"]))
@@ -84,7 +84,7 @@ public class ChatItemData
 		cid.badge = (string)content["badge"];
 		cid.msgContent = (string)content["message"];
 		cid.msgDateTime = (string)content["time"];
-		cid.msgDateTimeHash = DORSALIO._Global.DateTimeChatToTicks(cid.msgDateTime);
+		cid.msgDateTimeHash = KBN._Global.DateTimeChatToTicks(cid.msgDateTime);
 		cid.alliancePosition = Convert.ToInt32(content["title"]);
 		cid.attachItemId = Convert.ToInt32(content["itemId"]);
 		//Translate
@@ -102,12 +102,12 @@ public class ChatItemData
 		ChatItemData chatItem = new ChatItemData();
 		chatItem.chatId = tmpChatId;
 
-		chatItem.userId = DORSALIO._Global.INT32(contentObj["a" + 4].Value);
+		chatItem.userId = KBN._Global.INT32(contentObj["a" + 4].Value);
 		chatItem.userName = (string)contentObj["a" + 0].Value;
 
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(contentObj["a" + 8].Value))
 		{
-			chatItem.allianceId = DORSALIO._Global.INT32(contentObj["a" + 8].Value);
+			chatItem.allianceId = KBN._Global.INT32(contentObj["a" + 8].Value);
 			if (!string.IsNullOrEmpty((string)contentObj["a" + 9].Value))
 				chatItem.allianceName = (string)contentObj["a" + 9].Value;
 		}
@@ -131,8 +131,8 @@ public class ChatItemData
 		}
 		
 		chatItem.msgContent = (string)contentObj["a" + 3].Value;
-		chatItem.msgDateTime = DORSALIO._Global.DateTimeChatFormat(DORSALIO._Global.INT64(contentObj["a" + 7]));
-		chatItem.msgDateTimeHash = DORSALIO._Global.DateTimeChatToTicks(chatItem.msgDateTime);
+		chatItem.msgDateTime = KBN._Global.DateTimeChatFormat(KBN._Global.INT64(contentObj["a" + 7]));
+		chatItem.msgDateTimeHash = KBN._Global.DateTimeChatToTicks(chatItem.msgDateTime);
 		chatItem.alliancePosition = GetAlliancePosition(chatItem.userId);
 		return chatItem;
 	}
@@ -145,8 +145,8 @@ public class ChatItemData
 		chatItem.userId = userId;
 		chatItem.userName = userName;
 		chatItem.msgContent = message;
-		chatItem.msgDateTime = DORSALIO._Global.DateTimeChatFormat(DORSALIO._Global.INT64(dateTime));
-		chatItem.msgDateTimeHash = DORSALIO._Global.DateTimeChatToTicks(chatItem.msgDateTime);
+		chatItem.msgDateTime = KBN._Global.DateTimeChatFormat(KBN._Global.INT64(dateTime));
+		chatItem.msgDateTimeHash = KBN._Global.DateTimeChatToTicks(chatItem.msgDateTime);
 		chatItem.allianceName = allianceName;
 		chatItem.avatar = avatar;
 		chatItem.badge = badge;
@@ -164,8 +164,8 @@ public class ChatItemData
 		chatItem.userName = (string)sendMsgItem["username"];
 		chatItem.msgContent = (string)sendMsgItem["message"];
 		chatItem.msgDateTime = (string)sendMsgItem["time"];
-		chatItem.msgDateTimeHash = DORSALIO._Global.DateTimeChatToTicks(chatItem.msgDateTime);
-		chatItem.allianceId = DORSALIO._Global.INT32(sendMsgItem["allianceID"]);
+		chatItem.msgDateTimeHash = KBN._Global.DateTimeChatToTicks(chatItem.msgDateTime);
+		chatItem.allianceId = KBN._Global.INT32(sendMsgItem["allianceID"]);
 		chatItem.allianceName = (string)sendMsgItem["allianceName"];
 		chatItem.avatar = (string)sendMsgItem["avatar"];
 		chatItem.badge = (string)sendMsgItem["badge"];
@@ -176,7 +176,7 @@ public class ChatItemData
 	
 	public static ChatItemData GetChatItemData(string sendMessage, string targetName)
 	{
-		string curyyyyMMddHHmm = DORSALIO._Global.DateTimeChatFormat(DORSALIO.GameMain.unixtime());
+		string curyyyyMMddHHmm = KBN._Global.DateTimeChatFormat(KBN.GameMain.unixtime());
 		HashObject seed = GameMain.instance().getSeed();
 		string userName = (string)seed["players"]["u"+Datas.instance().tvuid()]["n"].Value;
 		int userId = Datas.instance().tvuid();
@@ -189,7 +189,7 @@ public class ChatItemData
 			msgContent = sendMessage,
 			msgDateTime = curyyyyMMddHHmm,
 		};
-		chatItem.msgDateTimeHash = DORSALIO._Global.DateTimeChatToTicks(chatItem.msgDateTime);
+		chatItem.msgDateTimeHash = KBN._Global.DateTimeChatToTicks(chatItem.msgDateTime);
 		AllianceVO allianceVO = Alliance.getInstance().myAlliance;
 		if (allianceVO != null)
 		{
@@ -227,7 +227,7 @@ public class ChatItemData
 	public virtual Hashtable ToMessageItem ()
 	{
 		Hashtable msgObj = new Hashtable();
-		long msgDateTime_int64 = DORSALIO._Global.DateTimeTicksToUnixTimestamp(msgDateTimeHash);
+		long msgDateTime_int64 = KBN._Global.DateTimeTicksToUnixTimestamp(msgDateTimeHash);
 		msgObj = new Hashtable()
 		{
 			{"chatId", chatId},

@@ -6,9 +6,7 @@ using UnityEngine;
 
 using KBN;
 
-using Privetor.Utils;
 
-using KBN.ResourceBundle;
 
 public partial class GameMain : KBN.GameMain
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartLocalization;
 using KBN;
-using Gaia;
 using Array = UnityScript.Lang.Array;
 
 public partial class GameMain : global::KBN.GameMain
@@ -798,7 +796,7 @@ public partial class GameMain : global::KBN.GameMain
 		cloudMgr.setEnable(false);
 		birdMgr.setEnable(false);
 
-		KBN.GameMain.NotDrawMenu = true;
+		NotDrawMenu = true;
 
 		Vector3 pos = campaignLoadingCam.transform.position;
 

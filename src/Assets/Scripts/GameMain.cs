@@ -877,7 +877,7 @@ public partial class GameMain : KBN.GameMain
 
 		ShowFps.Draw();
 
-		if(errorMgr.IsShowError())
+		if((bool)errorMgr.IsShowError())
 		{
 			errorMgr.Draw();
 		}

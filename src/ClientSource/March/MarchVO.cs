@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Constants;
 
 
 [Serializable]
@@ -184,7 +183,7 @@ public class MarchVO : QueueItem
 		fromLoadTech = getInt ("fromLoadTech");
 		
 		if (src ["rewards"] != null)
-			surveyRewardId = (int)DORSALIO._Global.INT64 (src ["rewards"] ["a" + 0] ["itemId"]);
+			surveyRewardId = (int)KBN._Global.INT64 (src ["rewards"] ["a" + 0] ["itemId"]);
 		else
 			surveyRewardId = 0;
 		
@@ -201,16 +200,16 @@ public class MarchVO : QueueItem
 			if (marchStatus == March.Retreat) //已经回城
 				src ["unit" + cnt + "Return"] = src ["unit" + cnt + "Count"];
 			
-			tmpCnt = DORSALIO._Global.INT32 (src ["unit" + cnt + "Return"]);
+			tmpCnt = KBN._Global.INT32 (src ["unit" + cnt + "Return"]);
 			if (tmpCnt > 0)
 				unitReturnHash ["a" + cnt] = tmpCnt;
 
-			tmpCnt = DORSALIO._Global.INT32 (src ["unit" + cnt + "Count"]);
+			tmpCnt = KBN._Global.INT32 (src ["unit" + cnt + "Count"]);
 			if (tmpCnt > 0)
 				UnitCountHash ["a" + cnt] = tmpCnt;
 
-			count += DORSALIO._Global.INT32 (src ["unit" + cnt + "Count"]);
-			returnCnt += DORSALIO._Global.INT32 (src ["unit" + cnt + "Return"]);
+			count += KBN._Global.INT32 (src ["unit" + cnt + "Count"]);
+			returnCnt += KBN._Global.INT32 (src ["unit" + cnt + "Return"]);
 		}
 		unitTotalReturn = returnCnt;
 		
@@ -221,9 +220,9 @@ public class MarchVO : QueueItem
 		switch (marchStatus) {
 		case March.Garrisoned: // March.Garrisoned
 			if (marchType != March.DeployType)
-				titleStr = Datas.getArString ("March.EncampStatus", new object[] { toXCoord, toYCoord, DORSALIO._Global.NumFormat (returnCnt) });
+				titleStr = Datas.getArString ("March.EncampStatus", new object[] { toXCoord, toYCoord, KBN._Global.NumFormat (returnCnt) });
 			else
-				titleStr = Datas.getArString ("March.deployStatus", new object[] { DORSALIO._Global.NumFormat (returnCnt) });
+				titleStr = Datas.getArString ("March.deployStatus", new object[] { KBN._Global.NumFormat (returnCnt) });
 			break;
 			
 		case March.AttackReturning:
@@ -283,7 +282,7 @@ public class MarchVO : QueueItem
 			for (cnt = 0; cnt < buffArray.Length; cnt++)
 			{
 
-				int buffId = DORSALIO._Global.INT32(buffArray[cnt]);
+				int buffId = KBN._Global.INT32(buffArray[cnt]);
 
 				switch (buffId)
 				{
@@ -332,7 +331,7 @@ public class MarchVO : QueueItem
 	public override void calcRemainingTime ()
 	{
 		needed = endTime - startTime;
-		timeRemaining = endTime - DORSALIO.GameMain.unixtime ();
+		timeRemaining = endTime - KBN.GameMain.unixtime ();
 		
 		switch (marchStatus) {//calculate title for bar
 		case March.Garrisoned:
@@ -348,23 +347,23 @@ public class MarchVO : QueueItem
 				if (marchType != March.MarchTypeSurvey || isOpenedReward)
 					if (March.instance ().isSurveyOpen ()) {
 						showExtraButton = true;
-						extraBtnStr = DORSALIO.Datas.getArString ("Common.SurveyBtn");
+						extraBtnStr = KBN.Datas.getArString ("Common.SurveyBtn");
 						extraBtnAction = "SURVEY";
 					}
 			if (marchType == March.MarchTypeSurvey && !isOpenedReward) {
-				btnStr = DORSALIO.Datas.getArString ("Common.CollectBtn");
+				btnStr = KBN.Datas.getArString ("Common.CollectBtn");
 				btnAction = "OPENREWARD";
 				showExtraButton = false;
 				titleStr = Datas.getArString ("March.SurveyComplete", new object[] { toXCoord, toYCoord });
 			} else if (marchType == March.DeployType) {
-				btnStr = DORSALIO.Datas.getArString ("Common.Recall");
+				btnStr = KBN.Datas.getArString ("Common.Recall");
 				btnAction = "RECALL";				
-				titleStr = Datas.getArString ("March.deployStatus", new object[] { DORSALIO._Global.NumFormat (unitTotalReturn) });
+				titleStr = Datas.getArString ("March.deployStatus", new object[] { KBN._Global.NumFormat (unitTotalReturn) });
 			} else if (marchType == March.ResourceLvUp || marchType == March.ResourceAidLvUp) {
 				returnUnixTime = 0;
-				if(DORSALIO.GameMain.unixtime() > destinationUnixTime)
+				if(KBN.GameMain.unixtime() > destinationUnixTime)
 					destinationUnixTime = 0;
-				btnStr = DORSALIO.Datas.getArString ("Newresource.tile_button_gohome");
+				btnStr = KBN.Datas.getArString ("Newresource.tile_button_gohome");
 				btnAction = "GOHOME";
 				if (toXCoord != 0 && toYCoord != 0) {
 					if (marchType == March.ResourceLvUp)
@@ -374,9 +373,9 @@ public class MarchVO : QueueItem
 				} else
 					titleStr = "";
 			}else {
-				btnStr = DORSALIO.Datas.getArString ("Common.Recall");
+				btnStr = KBN.Datas.getArString ("Common.Recall");
 				btnAction = "RECALL";				
-				titleStr = Datas.getArString ("March.EncampStatus", new object[] { toXCoord, toYCoord, DORSALIO._Global.NumFormat (unitTotalReturn) });
+				titleStr = Datas.getArString ("March.EncampStatus", new object[] { toXCoord, toYCoord, KBN._Global.NumFormat (unitTotalReturn) });
 			}
 			break;
 		
@@ -405,20 +404,20 @@ public class MarchVO : QueueItem
 			showTime = true;
 			
 			if (marchType == March.ResourceLvUp || marchType == March.ResourceAidLvUp) {
-				btnStr = DORSALIO.Datas.getArString ("Newresource.march_button_operate");
+				btnStr = KBN.Datas.getArString ("Newresource.march_button_operate");
 				btnAction = "OPERATE";
 				titleStr = Datas.getArString ("Newresource.march_gather", new object[] { toXCoord, toYCoord });
 				if(marchStatus == March.AttackReturning)
-					titleStr = DORSALIO.Datas.getArString ("Newresource.march_returning");
+					titleStr = KBN.Datas.getArString ("Newresource.march_returning");
 			}else if (marchType == March.MarchTypeRally && marchStatus == March.JoinedRally) {
 				showExtraButton = true;
 				showSpeedUp = false;
-				extraBtnStr = DORSALIO.Datas.getArString ("Common.Stop");
+				extraBtnStr = KBN.Datas.getArString ("Common.Stop");
 				extraBtnAction = "RALLY_CANCEL";
 				
 			}else if (marchType == March.MarchTypeSurvey && marchStatus != March.AttackReturning && marchStatus != March.Retreat) {
 				showExtraButton = true;
-				extraBtnStr = DORSALIO.Datas.getArString ("Common.Stop");
+				extraBtnStr = KBN.Datas.getArString ("Common.Stop");
 				extraBtnAction = "CANCEL";
 			} else {
 				showExtraButton = false;

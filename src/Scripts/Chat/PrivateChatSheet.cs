@@ -2,10 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DORSALIO;
+using KBN;
 
 [Serializable]
-public class PrivateChatSheet : MonoBehaviour {
+public class PrivateChatSheet : KBN.PrivateChatSheet {
 
 	[HideInInspector]
 	public int NewestChatId = -1;	//最新消息的Id

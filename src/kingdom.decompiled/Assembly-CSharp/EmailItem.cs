@@ -243,12 +243,12 @@ public class EmailItem : ListItem
 		((UIElement)clickBtn).OnClick = handleGoto;
 		g_isAllSelect = EmailMenu.getInstance().isListItemSelectAll();
 		HashObject messageHeader = Message.getInstance().getMessageHeader(messageType, index);
-		int num = DORSALIO._Global.INT32(messageHeader["messageType"]);
+		int num = KBN._Global.INT32(messageHeader["messageType"]);
 		if (messageType == EmailMenu.INBOX_TYPE || messageType == EmailMenu.INBOX_TYPE2)
 		{
 			if (!(messageHeader["isSys"] == null))
 			{
-				isSysBox = DORSALIO._Global.INT32(messageHeader["isSys"].Value) == 1;
+				isSysBox = KBN._Global.INT32(messageHeader["isSys"].Value) == 1;
 			}
 			else
 			{
@@ -262,7 +262,7 @@ public class EmailItem : ListItem
 		}
 		if (messageType != EmailMenu.REPORT_TYPE)
 		{
-			isRead = ((DORSALIO._Global.INT32(messageHeader["messageRead"].Value) != 1) ? false : true);
+			isRead = ((KBN._Global.INT32(messageHeader["messageRead"].Value) != 1) ? false : true);
 			envelopeIcon.rect.y = 0f;
 			envelopeIcon.rect.width = 55f;
 			envelopeIcon.rect.height = 53f;
@@ -283,7 +283,7 @@ public class EmailItem : ListItem
 			if (num == 2 && !(messageHeader["allianceName"] == null) && messageHeader["allianceName"].Value as string != null)
 			{
 				string text = messageHeader["allianceName"].Value as string;
-				string aRString = DORSALIO.Datas.getArString("Alliance.MessageSender");
+				string aRString = KBN.Datas.getArString("Alliance.MessageSender");
 				string txt = string.Format(aRString, text);
 				((SimpleUIObj)userName).txt = txt;
 			}
@@ -304,12 +304,12 @@ public class EmailItem : ListItem
 				obj2 = RuntimeServices.Coerce(obj2, typeof(string));
 			}
 			((SimpleUIObj)label2).txt = (string)obj2;
-			((SimpleUIObj)date).txt = DORSALIO._Global.DateTime(DORSALIO._Global.INT64(messageHeader["unixTime"]));
-			g_id = DORSALIO._Global.INT32(messageHeader["messageId"]);
+			((SimpleUIObj)date).txt = KBN._Global.DateTime(KBN._Global.INT64(messageHeader["unixTime"]));
+			g_id = KBN._Global.INT32(messageHeader["messageId"]);
 		}
 		else
 		{
-			isRead = ((DORSALIO._Global.INT32(messageHeader["messageRead"].Value) != 1) ? false : true);
+			isRead = ((KBN._Global.INT32(messageHeader["messageRead"].Value) != 1) ? false : true);
 			if (isRead)
 			{
 				((SimpleUIObj)reportSub).font = FontSize.Font_21;
@@ -334,7 +334,7 @@ public class EmailItem : ListItem
 				obj4 = RuntimeServices.Coerce(obj4, typeof(string));
 			}
 			((SimpleUIObj)label4).txt = (string)obj4;
-			g_id = DORSALIO._Global.INT32(messageHeader["rid"]);
+			g_id = KBN._Global.INT32(messageHeader["rid"]);
 		}
 	}
 

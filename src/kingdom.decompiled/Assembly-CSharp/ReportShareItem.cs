@@ -27,15 +27,15 @@ public class ReportShareItem : UIObject
 
     public override void SetData(string atkName, string defName, bool isWin)
     {
-        ((SimpleUIObj)combatInfoUp).txt = DORSALIO.Datas.getArString("BattleReprotShare.Title");
+        ((SimpleUIObj)combatInfoUp).txt = KBN.Datas.getArString("BattleReprotShare.Title");
         
-        if (string.IsNullOrEmpty(atkName)) atkName = DORSALIO.Datas.getArString("Common.Enemy");
-        if (string.IsNullOrEmpty(defName)) defName = DORSALIO.Datas.getArString("Common.Enemy");
+        if (string.IsNullOrEmpty(atkName)) atkName = KBN.Datas.getArString("Common.Enemy");
+        if (string.IsNullOrEmpty(defName)) defName = KBN.Datas.getArString("Common.Enemy");
         
         if (isWin)
-            ((SimpleUIObj)combatInfoDown).txt = string.Format(DORSALIO.Datas.getArString("BattleReprotShare.Text"), atkName, defName);
+            ((SimpleUIObj)combatInfoDown).txt = string.Format(KBN.Datas.getArString("BattleReprotShare.Text"), atkName, defName);
         else
-            ((SimpleUIObj)combatInfoDown).txt = string.Format(DORSALIO.Datas.getArString("BattleReprotShare.Text"), defName, atkName);
+            ((SimpleUIObj)combatInfoDown).txt = string.Format(KBN.Datas.getArString("BattleReprotShare.Text"), defName, atkName);
         
         ((SimpleUIObj)combatInfoUp).normalTxtColor = FontColor.Gold;
         ((SimpleUIObj)combatInfoUp).mystyle.fontStyle = FontStyle.Italic;

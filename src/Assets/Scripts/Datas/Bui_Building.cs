@@ -43,7 +43,7 @@ public class Building : KBN.Building{
 		public bool canBeCanceBuild;
 		public bool req_ok; // requirment is ok ?
 		public bool isTopLevel; // is top level or not
-		public object isDestorying; // is destory building or not 
+		public bool isDestorying; // is destory building or not 
 		public bool isOtherUpgrade; // display can be upgrade with other message
 
 		public int cityId; // in which city the building is.

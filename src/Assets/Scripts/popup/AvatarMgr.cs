@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
+using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DORSALIO;
+using KBN;
 using UnityEngine;
 using Object=UnityEngine.Object;
 
@@ -50,7 +50,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 		isInitnotice = true; 
 		
 		title.txt = Datas.getArString("paymentLabel.MenuTitle");
-		freeGiftTips.txt = DORSALIO.Datas.getArString("PaymentOffer.FreeGift_Tips");
+		freeGiftTips.txt = KBN.Datas.getArString("PaymentOffer.FreeGift_Tips");
 		
 		float minWidth,maxWidth;
 		title.mystyle.CalcMinMaxWidth(new GUIContent(title.txt),out minWidth,out maxWidth);
@@ -105,7 +105,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 		//guidance
 		if(GameMain.instance().getPlayerLevel() <= 4)
 		{
-			String text = DORSALIO.Datas.getArString("ToastMsg.GemsPurpose");
+			String text = KBN.Datas.getArString("ToastMsg.GemsPurpose");
 			MenuMgr.getInstance().PushMessage(text);
 		}
     }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using DORSALIO;
+using KBN;
 using UnityEngine;
 using Object=UnityEngine.Object;
 
@@ -23,7 +23,7 @@ public class PaymentNewItem : ListItem {
 	public Button btnDefault = null;
 	
 	protected bool _selected = false;
-    protected DORSALIO.Payment.PaymentElement _data = null;
+    protected KBN.Payment.PaymentElement _data = null;
     
 	public override void Init() {
 		btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture("square_black2",TextureType.DECORATION);
@@ -116,7 +116,7 @@ public class PaymentNewItem : ListItem {
     {
     }
     
-    public override DORSALIO.Payment.PaymentElement getData() {
+    public override KBN.Payment.PaymentElement getData() {
         return _data;
     }
     

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using DORSALIO;
+using KBN;
 using UnityEngine;
 
 [Serializable]
@@ -45,7 +45,7 @@ public class PaymentNewItemWithOffer : PaymentNewItem
 	    if (worthBonus > 0) 
 		{
 			string priceString = Payment.instance().getPriceByGems(notice.pricePoint);
-			string moneyvalue = DORSALIO.Payment.getOriginalPrice(priceString, notice.WorthBonus);
+			string moneyvalue = KBN.Payment.getOriginalPrice(priceString, notice.WorthBonus);
 			valueLabel.txt = String.Format(Datas.getArString("PaymentOffer.Worth") + "\n {0}", moneyvalue);
 		}
 		else
@@ -80,8 +80,8 @@ public class PaymentNewItemWithOffer : PaymentNewItem
 			        timerLabel.txt = string.Format(
 			            "{0} <color={1}>{2}</color>",
 			            Datas.getArString("paymentLabel.beginnerOfferTimerTip"),
-			            DORSALIO._Global.ColorToString(FontMgr.GetColorFromTextColorEnum(FontColor.Red_Common)),
-			            DORSALIO._Global.timeFormatStr(notice.timeRemaining));
+			            KBN._Global.ColorToString(FontMgr.GetColorFromTextColorEnum(FontColor.Red_Common)),
+			            KBN._Global.timeFormatStr(notice.timeRemaining));
 		        else
 		            timerLabel.txt = Datas.getArString("Common.LimitedTime");
 			}

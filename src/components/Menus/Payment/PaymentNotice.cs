@@ -1,5 +1,5 @@
 using System;
-using DORSALIO;
+using KBN;
 using UnityEngine;
 
 [Serializable]

@@ -1,5 +1,5 @@
 using System;
-using DORSALIO;
+using KBN;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
@@ -7,7 +7,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
-public partial class GameMain : DORSALIO.GameMain {
+public partial class GameMain : KBN.GameMain {
 
     public override void shareLoginFailed(string str) {
         MenuMgr.getInstance().sendNotification("ShareLogInFailed", str);
@@ -39,7 +39,7 @@ public partial class GameMain : DORSALIO.GameMain {
                 instance().LockScreen("false");
                 break;
             case "already purchased":
-                if (DORSALIO.MenuMgr.instance.GetCurMenuName() != "ErrorDialog") {
+                if (KBN.MenuMgr.instance.GetCurMenuName() != "ErrorDialog") {
                     ErrorMgr.instance().ForcePushError(string.Empty, Datas.getArString("MessagesModal.GoogleRestartPurchase"));
                 }
                 instance().LockScreen("false");
@@ -59,7 +59,7 @@ public partial class GameMain : DORSALIO.GameMain {
     }
 
     public override void AmazonVerifyPayment(string userId, AmazonReceipt receipt) {
-        if (DORSALIO.Datas.AppStore.AMAZON == Datas.GetPlatform()) {
+        if (KBN.Datas.AppStore.AMAZON == Datas.GetPlatform()) {
             AmazonPayment.getInstance().VerifyPayment(userId, receipt);
         }
     }
@@ -105,7 +105,7 @@ public partial class GameMain : DORSALIO.GameMain {
             UnityNet.SendBI(100, 100, 10001004);
             datas.setUserLoadBI(10001004);
         }
-        DORSALIO.GameMain.gameTime = _Global.parseTime(result["restime"]);
+        KBN.GameMain.gameTime = _Global.parseTime(result["restime"]);
         datas.setLoginTime(System.DateTime.Now.Ticks);
         deltaTime = Time.realtimeSinceStartup;
         seed = result["seed"];
@@ -185,11 +185,11 @@ public partial class GameMain : DORSALIO.GameMain {
         if (seed["monsterEvent"] != null) {
             MonsterController.instance().UpdateSeed(seed["monsterEvent"]);
         }
-        if (PlayerPrefs.GetString("mapMD5" + DORSALIO.Datas.singleton.worldid(), string.Empty) != DORSALIO.GameMain.singleton.GetMapMD5()) {
+        if (PlayerPrefs.GetString("mapMD5" + KBN.Datas.singleton.worldid(), string.Empty) != KBN.GameMain.singleton.GetMapMD5()) {
             UnityNet.getBaseMapInfo(self.GetBaseTileDataOk, null);
         }
         WorldBossController.instance().Init();
-        DORSALIO.RallyController.instance().Init();
+        KBN.RallyController.instance().Init();
         birdMgr.init();
         PlayerPrefs.SetInt("isRestart", 0);
     }
@@ -260,9 +260,9 @@ public partial class GameMain : DORSALIO.GameMain {
             MyItems.instance().IsShowItemChangeMsg = true;
             MyItems.instance().saveItemCoutDic();
         };
-        if (DORSALIO.GameMain.isUpdateSeed) {
+        if (KBN.GameMain.isUpdateSeed) {
             UnityNet.getSeed(getUserId(), action, null);
-            DORSALIO.GameMain.isUpdateSeed = false;
+            KBN.GameMain.isUpdateSeed = false;
         }
     }
 
@@ -274,7 +274,7 @@ public partial class GameMain : DORSALIO.GameMain {
     }
 
     private void retryDlg(string msg, string errorCode, System.Action retryFunc) {
-        string text = (!(errorCode == DORSALIO.UnityNet.NET_ERROR)) ? DORSALIO.UnityNet.localError(errorCode, msg, null) : Datas.getArString("Error.Network_error");
+        string text = (!(errorCode == KBN.UnityNet.NET_ERROR)) ? KBN.UnityNet.localError(errorCode, msg, null) : Datas.getArString("Error.Network_error");
         if (text != null) {
             ErrorMgr.instance().PushError(string.Empty, text, false, Datas.getArString("FTE.Retry"), retryFunc);
         }
@@ -331,7 +331,7 @@ public partial class GameMain : DORSALIO.GameMain {
         initSocketConnection();
         int sessionCnt = Datas.instance().getSessionCnt();
         Datas.instance().setSessionCnt(sessionCnt + 1);
-        if (null == DORSALIO.FTEMgr.getInstance() || DORSALIO.FTEMgr.getInstance().isFinished) {
+        if (null == KBN.FTEMgr.getInstance() || KBN.FTEMgr.getInstance().isFinished) {
             Message.getInstance().DownLoadReports(() => Message.getInstance().DownLoadInboxs(true, () => Message.getInstance().DownLoadInboxs(false, () => {
             })));
         }
@@ -359,7 +359,7 @@ public partial class GameMain : DORSALIO.GameMain {
             SocketAdapter.Connect(ip, port, data);
             var callback = new SocketCallBack();
             callback.Operation = "job_completed";
-            callback.Method = (result) => instance().seedUpdateSocket(true);
+            callback.Method = new Boo.Lang.Runtime.DelegateCallable(new System.Action<object>((result) => instance().seedUpdateSocket(true)));
             SocketAdapter.RegisterHandler(callback);
         }
     }
@@ -546,7 +546,7 @@ public partial class GameMain : DORSALIO.GameMain {
     }
 
     private void secondUpdate() {
-        DORSALIO.GameMain.gameTime++;
+        KBN.GameMain.gameTime++;
         update_queue();
         Barracks.instance().Update();
         Walls.instance().Update();
@@ -555,8 +555,8 @@ public partial class GameMain : DORSALIO.GameMain {
         MyItems.instance().Update();
         MystryChest.instance();
         HeroManager.Instance().Update();
-        DORSALIO.PveController.instance().Update();
-        DORSALIO.AllianceBossController.instance().Update();
+        KBN.PveController.instance().Update();
+        KBN.AllianceBossController.instance().Update();
         m_AvaManager.Update();
         Technology.instance().Update();
         Payment.instance().Update();
@@ -673,13 +673,13 @@ public partial class GameMain : DORSALIO.GameMain {
             Datas.instance().setSessionCnt(sessionCnt + 1);
             NativeCaller.Chartboost(LocaleUtil.ChartboostHash);
             if (initOver && m_isPushedMainChrome) {
-                DORSALIO.GameMain.gameTime = (long)(DORSALIO.GameMain.gameTime + (Time.realtimeSinceStartup - deltaTime));
+                KBN.GameMain.gameTime = (long)(KBN.GameMain.gameTime + (Time.realtimeSinceStartup - deltaTime));
                 deltaTime = Time.realtimeSinceStartup;
                 if (self.needRestart()) {
                     restartGame();
                 } else {
                     self.trackWarmStart();
-                    bool flag = DORSALIO.FTEMgr.isFTERuning();
+                    bool flag = KBN.FTEMgr.isFTERuning();
                     flag |= NewFteMgr.Instance().IsForbidMenuEvent;
                     if (!flag) {
                         _Global.Log("Warm restart**************");

@@ -2,9 +2,6 @@ using KBN.DataTable;
 using System;
 using KBN;
 using UnityEngine;
-using com.KBN.AvaEvent;
-using KBN.DataBase;
-using com.KBN.Vip;
 
 [System.Serializable]
 public class CityController : SlotBuildController
@@ -561,7 +558,7 @@ public class CityController : SlotBuildController
 	}
 	
 	
-	public override GameObject instantiateHeroHouse ()
+	protected override GameObject instantiateHeroHouse ()
     {
 		GameObject heroPrefab = (GameObject)Instantiate( heroHouse  );
 		GameObject heroSprite = TextureMgr.instance().loadAnimationSprite("HeroHouse", "Building");
@@ -579,7 +576,7 @@ public class CityController : SlotBuildController
 		return heroPrefab;
 	}
 
-    public override GameObject instantiateAvaOutPost()
+    protected override GameObject instantiateAvaOutPost()
     {
         GameObject outPostPrefab = (GameObject)Instantiate(avaOutPost);
         GameObject outPostSprite = TextureMgr.instance().loadAnimationSprite("AvaOutPost", "Building");
@@ -599,7 +596,7 @@ public class CityController : SlotBuildController
         return outPostPrefab;
     }
 
-    public override GameObject instantiateNoticePad(Transform posSlot)
+    protected override GameObject instantiateNoticePad(Transform posSlot)
     {
         GameObject bulletinBoardSprite = TextureMgr.instance().loadAnimationSprite("NoticePad1", "Building");
         GameObject decorationBgPrefab = null;

@@ -40,11 +40,11 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 
 		listView.Init(speedUpItem);
 
-		title.txt = DORSALIO.Datas.getArString("Common.Speedup");
+		title.txt = KBN.Datas.getArString("Common.Speedup");
 		separateLine1.setBackground("between line", TextureType.DECORATION);
 
 		//下方GEM框
-		l_gem_label.txt = DORSALIO.Datas.getArString("Common.Gems");
+		l_gem_label.txt = KBN.Datas.getArString("Common.Gems");
 		l_gem_label.Init();
 
 		l_gem_label.SetFont();
@@ -66,7 +66,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 
 		if (timeLeft < 0) timeLeft = 0;
 
-		timeTxtLabel.txt = DORSALIO._Global.timeFormatStr(timeLeft);
+		timeTxtLabel.txt = KBN._Global.timeFormatStr(timeLeft);
 		if (speedUpData.endTime > 0 && timeLeft > 0)
 		{
 			int duration = getDuration(speedUpData);
@@ -75,9 +75,9 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 			{
 				if (speedUpData.classType == QueueType.TECHNOLOGYTREE)
 				{
-					instantFinishBtn.txt = SpeedUp.instance().getTechGemCost((int)timeLeft) + " " + DORSALIO.Datas.getArString("SpeedUp.BuyInstantFinish");
+					instantFinishBtn.txt = SpeedUp.instance().getTechGemCost((int)timeLeft) + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish");
 				}
-				else { instantFinishBtn.txt = SpeedUp.instance().getTotalGemCost((int)timeLeft) + " " + DORSALIO.Datas.getArString("SpeedUp.BuyInstantFinish"); }
+				else { instantFinishBtn.txt = SpeedUp.instance().getTotalGemCost((int)timeLeft) + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish"); }
 				onMinAgo = timeLeft;
 			}
 
@@ -216,7 +216,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		int duration = (int)(q.endTime - q.startTime);
 
 
-		if (q.customKey == "") q.customKey = "" + DORSALIO.GameMain.unixtime();
+		if (q.customKey == "") q.customKey = "" + KBN.GameMain.unixtime();
 		//when the t time not exist in t
 		if (marchTotalTimeMap[q.customKey] == null)
 		{
@@ -226,7 +226,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		else
 		{
 			string t = marchTotalTimeMap[q.customKey].Value as string;
-			duration = DORSALIO._Global.INT32(t);
+			duration = KBN._Global.INT32(t);
 		}
 		return duration;
 	}
@@ -270,7 +270,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		}
 		else
 		{
-			bool enableService = !object.Equals(DORSALIO.Datas.getHashObjectValue(GameMain.instance().getSeed(), "config.allianceHelp"), false);
+			bool enableService = !object.Equals(KBN.Datas.getHashObjectValue(GameMain.instance().getSeed(), "config.allianceHelp"), false);
 			enableService =
 				enableService && GameMain.instance().getSeed()["allianceDiplomacies"] != null;
 
@@ -298,7 +298,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 				btn_allianeHelp.OnClick = new System.Action<object>(handler_AllianceHelp_NotFit);
 			}
 
-			btn_allianeHelp.txt = DORSALIO.Datas.getArString("SpeedUp.Request_Alliance_Help");
+			btn_allianeHelp.txt = KBN.Datas.getArString("SpeedUp.Request_Alliance_Help");
 			l_allianceHelpCount.txt = "(" + speedUpData.help_cur + "/" + speedUpData.help_max + ")";
 			speedUpData.helpNeedCheck = false;
 		}
@@ -309,12 +309,12 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 	 */
 	public override void OnPop()
 	{
-		DORSALIO.FTEMgr.getInstance().hideFTE(FTEConstant.Step.SPEED_UP_CLICK_INSTANT); //加速界面
+		KBN.FTEMgr.getInstance().hideFTE(FTEConstant.Step.SPEED_UP_CLICK_INSTANT); //加速界面
 	}
 
 	public override long getTimeLeft()
 	{
-		return speedUpData.endTime - DORSALIO.GameMain.unixtime();
+		return speedUpData.endTime - KBN.GameMain.unixtime();
 	}
 
 	public override int GetInstantFinishCost()
@@ -347,7 +347,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		UnityScript.Lang.Array speedUpItemKind = SpeedUp.instance().sortSpeedUpItems(timeLeft);
 
 		instantFinishBtn.SetVisible(true);
-		instantFinishBtn.txt = SpeedUp.instance().getTotalGemCost((int)timeLeft) + " " + DORSALIO.Datas.getArString("SpeedUp.BuyInstantFinish");
+		instantFinishBtn.txt = SpeedUp.instance().getTotalGemCost((int)timeLeft) + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish");
 		instantFinishBtn.clickParam = new Hashtable() { { "itemType", typeId } };
 		instantFinishBtn.OnClick = new System.Action<object>(param =>
 		{
@@ -361,7 +361,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 					{ "itemType", typeId }, { "price", gemCost }
 				};
 				MenuMgr.getInstance().PushMenu("SpeedUpDialog", param1, "trans_zoomComp");
-				SpeedUpDialog menu = DORSALIO.MenuMgr.instance.getMenu("SpeedUpDialog") as SpeedUpDialog;
+				SpeedUpDialog menu = KBN.MenuMgr.instance.getMenu("SpeedUpDialog") as SpeedUpDialog;
 				if (menu != null)
 					menu.setAction(new System.Action(useInstantSpeedUp));
 			}
@@ -382,7 +382,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		{ //顺序插入数据数组 data
 			kind = (int)(speedUpItemKind[i]);	//道具的种类
 			if (kind > SpeedUp.BASEITEM_NUM) kind += SpeedUp.STANDERDITEM_COMP_CODE;	//例如2011的换成4011
-			num = seed["items"]["i" + kind] == null ? 0 : DORSALIO._Global.INT32(seed["items"]["i" + kind]);
+			num = seed["items"]["i" + kind] == null ? 0 : KBN._Global.INT32(seed["items"]["i" + kind]);
 
 			m_itemsVO = Shop.instance().getItem(2, kind);
 
@@ -393,8 +393,8 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 			data.Add(new Hashtable() {
 				{ "itemType", typeId },
 				{ "itemId",   kind },
-				{ "itemName", DORSALIO.Datas.getArString("itemName.i"+kind) },
-				{ "itemDesc", DORSALIO.Datas.getArString("itemDesc.i"+kind)},
+				{ "itemName", KBN.Datas.getArString("itemName.i"+kind) },
+				{ "itemDesc", KBN.Datas.getArString("itemDesc.i"+kind)},
 				{ "targetId", speedUpData.id},
 				{ "targetData", speedUpData},
 				{ "count",    num },
@@ -427,7 +427,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		instantFinishBtn.SetVisible(false);
 		UnityScript.Lang.Array speedUpItemKind = SpeedUp.instance().sortTechSpeedUpItems(timeLeft);
 		instantFinishBtn.SetVisible(true);
-		instantFinishBtn.txt = SpeedUp.instance().getTechGemCost((int)timeLeft) + " " + DORSALIO.Datas.getArString("SpeedUp.BuyInstantFinish");
+		instantFinishBtn.txt = SpeedUp.instance().getTechGemCost((int)timeLeft) + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish");
 		instantFinishBtn.clickParam = new Hashtable() { { "itemType", typeId } };
 		instantFinishBtn.OnClick = new System.Action<object>(param =>
 		{
@@ -441,7 +441,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 					{ "itemType", typeId }, { "price", gemCost }
 				};
 				MenuMgr.getInstance().PushMenu("SpeedUpDialog", param1, "trans_zoomComp");
-				SpeedUpDialog menu = DORSALIO.MenuMgr.instance.getMenu("SpeedUpDialog") as SpeedUpDialog;
+				SpeedUpDialog menu = KBN.MenuMgr.instance.getMenu("SpeedUpDialog") as SpeedUpDialog;
 				if (menu != null)
 					menu.setAction(new System.Action(useTechInstantSpeedUp));
 			}
@@ -460,14 +460,14 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		for (int i = 0; i < speedUpItemKind.length; i++)
 		{ //顺序插入数据数组 data
 			kind = (int)(speedUpItemKind[i]);	//道具的种类
-			num = seed["items"]["i" + kind] == null ? 0 : DORSALIO._Global.INT32(seed["items"]["i" + kind]);
+			num = seed["items"]["i" + kind] == null ? 0 : KBN._Global.INT32(seed["items"]["i" + kind]);
 
 			m_itemsVO = Shop.instance().getItem(2, kind);
 			data.Add(new Hashtable() {
 				{ "itemType", typeId },
 				{ "itemId",   kind },
-				{ "itemName", DORSALIO.Datas.getArString("itemName.i"+kind) },
-				{ "itemDesc", DORSALIO.Datas.getArString("itemDesc.i"+kind)},
+				{ "itemName", KBN.Datas.getArString("itemName.i"+kind) },
+				{ "itemDesc", KBN.Datas.getArString("itemDesc.i"+kind)},
 				{ "targetId", speedUpData.id},
 				{ "targetData", speedUpData},
 				{ "count",    num },
@@ -492,7 +492,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 
 		instantFinishBtn.SetVisible(false);
 
-		title.txt = DORSALIO.Datas.getArString("Newresource.march_operate_title");
+		title.txt = KBN.Datas.getArString("Newresource.march_operate_title");
 
 		HashObject m_HashObjItem = Datas.instance().itemlist();
 		HashObject seed = GameMain.instance().getSeed();
@@ -510,14 +510,14 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		for (int i = 0; i < speedUpItemKind.length; i++)
 		{ //顺序插入数据数组 data
 			kind = (int)(speedUpItemKind[i]);	//道具的种类
-			num = seed["items"]["i" + kind] == null ? 0 : DORSALIO._Global.INT32(seed["items"]["i" + kind]);
+			num = seed["items"]["i" + kind] == null ? 0 : KBN._Global.INT32(seed["items"]["i" + kind]);
 
 			m_itemsVO = Shop.instance().getItem(2, kind);
 			data.Add(new Hashtable() {
 				{ "itemType", typeId },
 				{ "itemId",   kind },
-				{ "itemName", DORSALIO.Datas.getArString("itemName.i"+kind) },
-				{ "itemDesc", DORSALIO.Datas.getArString("itemDesc.i"+kind)},
+				{ "itemName", KBN.Datas.getArString("itemName.i"+kind) },
+				{ "itemDesc", KBN.Datas.getArString("itemDesc.i"+kind)},
 				{ "targetId", speedUpData.id},
 				{ "targetData", speedUpData},
 				{ "count",    num },
@@ -540,7 +540,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 
 		instantFinishBtn.SetVisible(false);
 
-		title.txt = DORSALIO.Datas.getArString("Newresource.march_operate_title");
+		title.txt = KBN.Datas.getArString("Newresource.march_operate_title");
 
 		HashObject m_HashObjItem = Datas.instance().itemlist();
 		HashObject seed = GameMain.instance().getSeed();
@@ -556,15 +556,15 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		for (int i = 0; i < speedUpItemKind1.length; i++)
 		{ //顺序插入数据数组 data
 			kind = (int)(speedUpItemKind1[i]);	//道具的种类
-			num = seed["items"]["i" + kind] == null ? 0 : DORSALIO._Global.INT32(seed["items"]["i" + kind]);
+			num = seed["items"]["i" + kind] == null ? 0 : KBN._Global.INT32(seed["items"]["i" + kind]);
 
 			m_itemsVO = Shop.instance().getItem(2, kind);
 
 			data.Add(new Hashtable() {
 				{ "itemType", typeId },
 				{ "itemId",   kind },
-				{ "itemName", DORSALIO.Datas.getArString("itemName.i"+kind) },
-				{ "itemDesc", DORSALIO.Datas.getArString("itemDesc.i"+kind)},
+				{ "itemName", KBN.Datas.getArString("itemName.i"+kind) },
+				{ "itemDesc", KBN.Datas.getArString("itemDesc.i"+kind)},
 				{ "targetId", speedUpData.id},
 				{ "targetData", speedUpData},
 				{ "count",    num },
@@ -612,10 +612,10 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		for (int i = 0; i < data.length; i++)
 		{
 			item = data[i] as Hashtable;
-			itemId = DORSALIO._Global.INT32(item["itemId"]);
+			itemId = KBN._Global.INT32(item["itemId"]);
 			if (itemId > 7)
 			{
-				if (DORSALIO._Global.INT32(seed["items"]["i" + itemId]) == 0)
+				if (KBN._Global.INT32(seed["items"]["i" + itemId]) == 0)
 				{
 					data.Splice(i, 1);
 					i--;
@@ -651,7 +651,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 	{
 		if (GameMain.instance().getSeed()["allianceDiplomacies"] == null)
 			ErrorMgr.instance().PushError("",
-				DORSALIO.Datas.getArString("SpeedUp.Need_Alliance_4_Request_Help"));
+				KBN.Datas.getArString("SpeedUp.Need_Alliance_4_Request_Help"));
 	}
 
 	protected override void handler_AllianceHelp(object param)
@@ -659,9 +659,9 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		ConfirmDialog dialog = MenuMgr.getInstance().getConfirmDialog();
 		dialog.setDefautLayout();
 		dialog.setContentRect(70, 140, 0, 400);
-		dialog.setButtonText(DORSALIO.Datas.getArString("Common.post"), DORSALIO.Datas.getArString("Common.Cancel"));
+		dialog.setButtonText(KBN.Datas.getArString("Common.post"), KBN.Datas.getArString("Common.Cancel"));
 		MenuMgr.getInstance().PushConfirmDialog(
-			DORSALIO.Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), string.Empty, requestHelp);
+			KBN.Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), string.Empty, requestHelp);
 	}
 
 	protected override void requestHelp()
@@ -674,7 +674,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 		if ((System.Boolean)result["ok"].Value)
 		{
 			speedUpData.helpSended();
-			MenuMgr.getInstance().PushMessage(DORSALIO.Datas.getArString("ToastMsg.Post_Alliance_Help_OK"));
+			MenuMgr.getInstance().PushMessage(KBN.Datas.getArString("ToastMsg.Post_Alliance_Help_OK"));
 			checkAllianceHelp();
 			Hashtable param3 = new Hashtable() { { "dlv", speedUpData.level }, { "dName", speedUpData.itemName} };
 			MenuMgr.getInstance().Chat.helpInviterItem(param3);

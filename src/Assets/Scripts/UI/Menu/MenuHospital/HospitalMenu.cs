@@ -108,7 +108,7 @@ public class HospitalMenu : Menu
 		m_noSpeedRect = new Rect(40, 144, 560, 661);
 	}
 
-	public override void SpeedUp(object param)
+	public void SpeedUp(object param)
 	{
 		List<HealQueue.HealQueueItem> heal = HealQueue.instance().Queue();
 		if( heal.Count <= 0)

@@ -28,22 +28,22 @@ public class PushSubMenu : SubMenu
     {
         base.Init(parent);
 
-        title.txt = DORSALIO.Datas.getArString("Settings.Notification");
-        subtitle1.txt = DORSALIO.Datas.getArString("Settings.ReminderTile");
-        subtitle2.txt = DORSALIO.Datas.getArString("Settings.PushTile");
+        title.txt = KBN.Datas.getArString("Settings.Notification");
+        subtitle1.txt = KBN.Datas.getArString("Settings.ReminderTile");
+        subtitle2.txt = KBN.Datas.getArString("Settings.PushTile");
             
 
-        item1.l_text.txt = DORSALIO.Datas.getArString("Settings.Notification_Title1");
+        item1.l_text.txt = KBN.Datas.getArString("Settings.Notification_Title1");
         item1.b_switch.OnClick = new Action<object>(item1_Click);
-        item2.l_text.txt = DORSALIO.Datas.getArString("Settings.Notification_Title2");
+        item2.l_text.txt = KBN.Datas.getArString("Settings.Notification_Title2");
         item2.b_switch.OnClick = new Action<object>(item2_Click);
-        item3.l_text.txt = DORSALIO.Datas.getArString("Settings.Notification_Title3");
+        item3.l_text.txt = KBN.Datas.getArString("Settings.Notification_Title3");
         item3.b_switch.OnClick = new Action<object>(item3_Click);
-        item4.l_text.txt = DORSALIO.Datas.getArString("Settings.gem_reminder");
+        item4.l_text.txt = KBN.Datas.getArString("Settings.gem_reminder");
         item4.b_switch.OnClick = new Action<object>(item4_Click);
 
-        item1.b_switch.textOn = item2.b_switch.textOn = item3.b_switch.textOn = item4.b_switch.textOn = DORSALIO.Datas.getArString("Settings.On");
-        item1.b_switch.textOff = item2.b_switch.textOff = item3.b_switch.textOff = item4.b_switch.textOff = DORSALIO.Datas.getArString("Settings.Off");
+        item1.b_switch.textOn = item2.b_switch.textOn = item3.b_switch.textOn = item4.b_switch.textOn = KBN.Datas.getArString("Settings.On");
+        item1.b_switch.textOff = item2.b_switch.textOff = item3.b_switch.textOff = item4.b_switch.textOff = KBN.Datas.getArString("Settings.Off");
 
         vList = (UnityScript.Lang.Array)new bool[] { false, false, false };
         itemList = (UnityScript.Lang.Array)new SoundItem[] { item1, item2, item3 };
@@ -77,25 +77,25 @@ public class PushSubMenu : SubMenu
     public override void item1_Click(System.Object param)
     {
         HashObject seed = GameMain.instance().getSeed();
-        seed["push"]["city_set"] = new HashObject(DORSALIO._Global.Bool2INT(item1.b_switch.on));
+        seed["push"]["city_set"] = new HashObject(KBN._Global.Bool2INT(item1.b_switch.on));
     }
 
     public override void item2_Click(System.Object param)
     {
         HashObject seed = GameMain.instance().getSeed();
-        seed["push"]["march_set"] = new HashObject(DORSALIO._Global.Bool2INT(item2.b_switch.on));
+        seed["push"]["march_set"] = new HashObject(KBN._Global.Bool2INT(item2.b_switch.on));
     }
 
     public override void item3_Click(System.Object param)
     {
 
         HashObject seed = GameMain.instance().getSeed();
-        seed["push"]["mail_set"] = new HashObject(DORSALIO._Global.Bool2INT(item3.b_switch.on));
+        seed["push"]["mail_set"] = new HashObject(KBN._Global.Bool2INT(item3.b_switch.on));
     }
 
     public override void item4_Click(System.Object param)
     {
-        if (!DORSALIO._Global.GetBoolean(param))
+        if (!KBN._Global.GetBoolean(param))
             PlayerPrefs.SetInt("GemsCost", 1);
         else
             PlayerPrefs.SetInt("GemsCost", 0);
@@ -108,9 +108,9 @@ public class PushSubMenu : SubMenu
 
         if (seed != null && seed["push"] != null)
         {
-            item1.b_switch.SetOn(DORSALIO._Global.INT32(seed["push"]["city_set"]) == 1);
-            item2.b_switch.SetOn(DORSALIO._Global.INT32(seed["push"]["march_set"]) == 1);
-            item3.b_switch.SetOn(DORSALIO._Global.INT32(seed["push"]["mail_set"]) == 1);
+            item1.b_switch.SetOn(KBN._Global.INT32(seed["push"]["city_set"]) == 1);
+            item2.b_switch.SetOn(KBN._Global.INT32(seed["push"]["march_set"]) == 1);
+            item3.b_switch.SetOn(KBN._Global.INT32(seed["push"]["mail_set"]) == 1);
         }
 
         self.saveLocalSetting();
@@ -121,9 +121,9 @@ public class PushSubMenu : SubMenu
             = (global_set == 0) ? true : false;
 
         if (global_set == 0)
-            l_tip.txt = DORSALIO.Datas.getArString("Settings.Notification_GlobalOff_Tip");
+            l_tip.txt = KBN.Datas.getArString("Settings.Notification_GlobalOff_Tip");
         else
-            l_tip.txt = DORSALIO.Datas.getArString("Settings.Notification_GlobalOn_Tip");
+            l_tip.txt = KBN.Datas.getArString("Settings.Notification_GlobalOn_Tip");
 
         item4.b_switch.SetOn(!SpeedUp.instance().GetSpeedUpIsOpenHint());
 
@@ -138,9 +138,9 @@ public class PushSubMenu : SubMenu
             HashObject seed = GameMain.instance().getSeed();
             if (seed != null && seed["push"] != null)
             {
-                seed["push"]["city_set"] = new HashObject(DORSALIO._Global.Bool2INT(item1.b_switch.on));
-                seed["push"]["march_set"] = new HashObject(DORSALIO._Global.Bool2INT(item2.b_switch.on));
-                seed["push"]["mail_set"] = new HashObject(DORSALIO._Global.Bool2INT(item3.b_switch.on));
+                seed["push"]["city_set"] = new HashObject(KBN._Global.Bool2INT(item1.b_switch.on));
+                seed["push"]["march_set"] = new HashObject(KBN._Global.Bool2INT(item2.b_switch.on));
+                seed["push"]["mail_set"] = new HashObject(KBN._Global.Bool2INT(item3.b_switch.on));
             }
 
             GameMain.instance().sendPushSettings();

@@ -1,5 +1,5 @@
 using System;
-using DORSALIO;
+using KBN;
 
 [Serializable]
 public class TapJoyItem : UIObject {
@@ -15,7 +15,7 @@ public class TapJoyItem : UIObject {
 	{
 		CenterContent.Init();
 		
-		CenterContent.txt = DORSALIO.Datas.getArString("Temple_BuyGoldModal.EarnGold_Button");
+		CenterContent.txt = KBN.Datas.getArString("Temple_BuyGoldModal.EarnGold_Button");
 
 		DefaultButton.Init();
 		DefaultButton.OnClick = selectClick;

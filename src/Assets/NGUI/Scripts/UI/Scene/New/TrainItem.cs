@@ -170,7 +170,7 @@ public class TrainItem : ListItem
 		Barracks.instance().removeTraining(troopInfo.id,troopInfo.cityId,troopInfo.itemType,troopInfo.quant,troopInfo.endTime,troopInfo.startTime,troopInfo.needed,uiCancelTrain);
 	}
 	
-	public override void SpeedUp(System.Object param)
+	public void SpeedUp(System.Object param)
 	{		
 		MenuMgr.getInstance().PushMenu("SpeedUpMenu", troopInfo, "trans_zoomComp");
 	}

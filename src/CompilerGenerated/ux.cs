@@ -1,0 +1,5 @@
+namespace CompilerGenerated
+{
+	// Callable type from the UnityScript compiler: a function without arguments that returns a value.
+	public delegate object ux();
+}

@@ -1,0 +1,265 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace KBN
+{
+	// The player's alliance: membership and officer rank from the seed, the alliance's details
+	// from getAllianceInfo.php, and the alliance actions (help, invitations, profiles) that go to
+	// the server. The global Alliance (src/KBAssembly-CSharp.cs) is the one instance.
+	[Serializable]
+	public class Alliance : AllianceBase
+	{
+		public static Alliance singleton;
+
+		public AllianceVO myAlliance;
+		public bool hasGetAllianceInfo;
+		public string RankType = "might";
+		public string clickMemberName = string.Empty;
+
+		protected HashObject seed;
+		protected int myAllianceId;
+		protected int myOfficerType;
+		protected bool myIsMVP;
+		protected int myAllianceLanguage;
+		protected Hashtable helpData = new Hashtable();
+
+		public bool MyIsMVP
+		{
+			get { return myIsMVP; }
+			set { myIsMVP = value; }
+		}
+
+		public void init(HashObject seed)
+		{
+			this.seed = seed;
+			myAlliance = null;
+			hasGetAllianceInfo = false;
+			readSeed(seed);
+			AllianceRights.UpdateBySeed(seed);
+		}
+
+		// A seed update (updateSeed.php) may carry the player's alliance and rank again.
+		public void updateSeed(HashObject result)
+		{
+			if (result == null)
+				return;
+			int oldId = myAllianceId;
+			readSeed(result);
+			AllianceRights.UpdateBySeed(result);
+			if (oldId != myAllianceId)
+			{
+				myAlliance = null;
+				hasGetAllianceInfo = false;
+			}
+		}
+
+		private void readSeed(HashObject s)
+		{
+			if (s == null)
+				return;
+			HashObject dip = s["allianceDiplomacies"];
+			if (dip != null && dip["allianceId"] != null)
+				myAllianceId = _Global.INT32(dip["allianceId"]);
+			else if (s["player"] != null && s["player"]["allianceId"] != null)
+				myAllianceId = _Global.INT32(s["player"]["allianceId"]);
+			if (s["player"] != null)
+			{
+				if (s["player"]["officerType"] != null)
+					myOfficerType = _Global.INT32(s["player"]["officerType"]);
+				if (s["player"]["isMVP"] != null)
+					myIsMVP = _Global.INT32(s["player"]["isMVP"]) != 0;
+			}
+			if (myAllianceId == 0)
+				myOfficerType = 0;
+		}
+
+		public bool hasAllianceInSeed()
+		{
+			return myAllianceId > 0;
+		}
+
+		public int MyAllianceId()
+		{
+			return myAllianceId;
+		}
+
+		public int MyOfficerType()
+		{
+			return myOfficerType;
+		}
+
+		public void SetMyOfficerType(int officerType)
+		{
+			myOfficerType = officerType;
+			if (myAlliance != null)
+				myAlliance.setUserOfficerType(officerType);
+		}
+
+		public bool IsChancellor()
+		{
+			return myAllianceId > 0 && myOfficerType == 1;
+		}
+
+		public bool IsHaveRights(AllianceRights.RightsType right)
+		{
+			return myAllianceId > 0 && AllianceRights.IsHaveRights(myOfficerType, right);
+		}
+
+		public int MyAllianceLanguage()
+		{
+			return myAllianceLanguage;
+		}
+
+		public void SetMyAllianceLanguage(int languageId)
+		{
+			myAllianceLanguage = languageId;
+			if (myAlliance != null)
+				myAlliance.languageId = languageId;
+		}
+
+		public void reqAllianceInfo()
+		{
+			reqAllianceInfo(null);
+		}
+
+		// Loads the player's alliance (getAllianceInfo.php); okFunc runs when it is known.
+		public void reqAllianceInfo(Action okFunc)
+		{
+			if (myAllianceId <= 0)
+			{
+				myAlliance = null;
+				hasGetAllianceInfo = true;
+				if (okFunc != null)
+					okFunc();
+				return;
+			}
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			UnityNet.shortRequest("getAllianceInfo.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				HashObject info = result["allianceInfo"] != null ? result["allianceInfo"] : result["data"];
+				AllianceVO vo = new AllianceVO();
+				vo.readFrom(info);
+				if (vo.allianceId == 0)
+					vo.allianceId = myAllianceId;
+				if (info == null || info["officerType"] == null)
+					vo.userOfficerType = myOfficerType;
+				else
+					myOfficerType = vo.userOfficerType;
+				myAllianceLanguage = vo.languageId;
+				myAlliance = vo;
+				hasGetAllianceInfo = true;
+				if (okFunc != null)
+					okFunc();
+			}), null);
+		}
+
+		public void reqGetUserGeneralInfo(int userId, Action<GeneralUserInfoVO> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("uid", userId);
+			UnityNet.shortRequest("getUserGeneralInfo.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				HashObject info = result["userInfo"] != null ? result["userInfo"] : result["data"];
+				if (info != null && info["userId"] == null)
+					info["userId"] = new HashObject(userId.ToString());
+				if (okFunc != null)
+					okFunc(GeneralUserInfoVO.FromHash(info));
+			}), null);
+		}
+
+		// Asks the alliance to help with a building (type 1) or research (type 2) in city cid.
+		public void reqAllianceHelp(int cid, int type, int itemType, int id, int level, MulticastDelegate okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("cid", cid);
+			form.AddField("type", type);
+			form.AddField("itemType", itemType);
+			form.AddField("id", id);
+			form.AddField("level", level);
+			UnityNet.shortRequest("allianceHelp.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				UnityNet.invoke(okFunc, new object[] { result });
+			}), null);
+		}
+
+		// helpObj: key "b<cityId>_<id>" (building) or "t<cityId>_<id>" (research) -> { cityId, endTime, helperName }.
+		public void updateAllianceHelpData(HashObject helpObj)
+		{
+			if (helpObj == null || helpObj.Table == null)
+				return;
+			foreach (DictionaryEntry e in helpObj.Table)
+			{
+				string key = e.Key.ToString();
+				HashObject tData = e.Value as HashObject;
+				if (tData == null || helpData.ContainsKey(key))
+					continue;
+				helpData[key] = tData;
+				int cid = tData["cityId"] != null ? _Global.INT32(tData["cityId"]) : GameMain.instance().getCurCityId();
+				if (key.StartsWith("b"))
+					global::BuildingQueueMgr.instance().updateBuildingQueueWithHelpData(cid, tData);
+				else if (key.StartsWith("t"))
+					global::Research.instance().updateSearchWithHelpData(cid, tData);
+				else if (tData["helperName"] != null)
+					MenuMgr.instance.PushMessage(_Global.GetString(tData["helperName"]) + " " + Datas.getArString("Alliance.HelpedYou"));
+			}
+		}
+
+		public bool CanInviteUser(int userId, int allianceId)
+		{
+			return myAllianceId > 0 && allianceId == 0 && userId != 0 && IsHaveRights(AllianceRights.RightsType.SENDEMAIL);
+		}
+
+		// Opens the mail composer with an invitation to the player.
+		public void DoInviteUser(string userName, int userId)
+		{
+			Hashtable param = new Hashtable();
+			param["subject"] = Datas.getArString("Alliance.InviteSubject");
+			param["to"] = userName;
+			param["type"] = global::ComposeObj.InviteMail;
+			param["param"] = userId;
+			global::EmailMenu.getInstance().clickCompose(param);
+		}
+
+		public void SendInvite(string to, string subject, string body, Action<HashObject> okFunc, object param)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("toName", to);
+			form.AddField("toUserId", param == null ? string.Empty : param.ToString());
+			form.AddField("subject", subject);
+			form.AddField("message", body);
+			UnityNet.shortRequest("allianceInvite.php", form, okFunc, null);
+		}
+
+		// The player accepts an invitation (mail) from allianceId.
+		public void DoAccept(int userId, int allianceId, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("fromUserId", userId);
+			form.AddField("allianceId", allianceId);
+			form.AddField("answer", "accept");
+			UnityNet.shortRequest("allianceInviteAnswer.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				myAllianceId = allianceId;
+				myOfficerType = result["officerType"] != null ? _Global.INT32(result["officerType"]) : 4;
+				myAlliance = null;
+				hasGetAllianceInfo = false;
+				if (okFunc != null)
+					okFunc();
+				reqAllianceInfo();
+			}), null);
+		}
+
+		public void DoRefuse(int userId, int allianceId)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("fromUserId", userId);
+			form.AddField("allianceId", allianceId);
+			form.AddField("answer", "refuse");
+			UnityNet.shortRequest("allianceInviteAnswer.php", form, null, null);
+		}
+	}
+}

@@ -1,0 +1,314 @@
+using System;
+using UnityEngine;
+
+namespace KBN
+{
+	// A widget made of other widgets: the fixed children of its prefab (component) and the
+	// ones added at run time (newComponent), drawn inside its rect in that order.
+	[Serializable]
+	public partial class ComposedUIObj : UIObject
+	{
+		public UIObject[] component = new UIObject[0];
+
+		[NonSerialized]
+		public UnityScript.Lang.Array newComponent = new UnityScript.Lang.Array();
+
+		// Shown or not (the same as visible): a hidden one is neither laid out nor drawn.
+		public bool show
+		{
+			get
+			{
+				return visible;
+			}
+			set
+			{
+				visible = value;
+			}
+		}
+
+		public int numUIObject
+		{
+			get
+			{
+				return newComponent.Count;
+			}
+		}
+
+		public virtual object dataProvider
+		{
+			get
+			{
+				return newComponent;
+			}
+			set
+			{
+				clearUIObject();
+				UnityScript.Lang.Array items = value as UnityScript.Lang.Array;
+				if (items == null)
+				{
+					return;
+				}
+				for (int i = 0; i < items.Count; i++)
+				{
+					UIObject obj = items[i] as UIObject;
+					if (obj != null)
+					{
+						addUIObject(obj);
+					}
+				}
+				reLayout();
+			}
+		}
+
+		public virtual void Init(ListItem item)
+		{
+			Init();
+		}
+
+		public override void addUIObject(UIObject obj)
+		{
+			if (obj == null)
+			{
+				return;
+			}
+			newComponent.Add(obj);
+		}
+
+		public virtual void UnshiftUIObject(UIObject obj)
+		{
+			if (obj == null)
+			{
+				return;
+			}
+			newComponent.Insert(0, obj);
+		}
+
+		public virtual UIObject shiftUIObject()
+		{
+			if (newComponent.Count == 0)
+			{
+				return null;
+			}
+			UIObject first = newComponent[0] as UIObject;
+			newComponent.RemoveAt(0);
+			return first;
+		}
+
+		public virtual void removeUIObject(UIObject obj)
+		{
+			newComponent.Remove(obj);
+		}
+
+		public override void clearUIObject()
+		{
+			newComponent.Clear();
+		}
+
+		public UnityScript.Lang.Array getUIObject()
+		{
+			return newComponent;
+		}
+
+		public UIObject getUIObjectAt(int index)
+		{
+			if (index < 0 || index >= newComponent.Count)
+			{
+				return null;
+			}
+			return newComponent[index] as UIObject;
+		}
+
+		// The child whose game object has this name.
+		public UIObject getChildByID(string id)
+		{
+			for (int i = 0; i < component.Length; i++)
+			{
+				if (component[i] != null && component[i].name == id)
+				{
+					return component[i];
+				}
+			}
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj != null && obj.name == id)
+				{
+					return obj;
+				}
+			}
+			return null;
+		}
+
+		// Stacks the added children one under the other.
+		public virtual void AutoLayout()
+		{
+			reLayout();
+		}
+
+		public virtual void reLayout()
+		{
+			float y = 0;
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj == null)
+				{
+					continue;
+				}
+				obj.rect.y = y;
+				y += obj.rect.height;
+			}
+		}
+
+		public virtual void updateItemData()
+		{
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj != null)
+				{
+					obj.updateData();
+				}
+			}
+		}
+
+		public override void Update()
+		{
+			for (int i = 0; i < component.Length; i++)
+			{
+				if (component[i] != null)
+				{
+					component[i].Update();
+				}
+			}
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj != null)
+				{
+					obj.Update();
+				}
+			}
+		}
+
+		public override int Draw()
+		{
+			if (!visible)
+			{
+				return -1;
+			}
+			Color oldColor = prot_beginAlpha();
+			GUI.BeginGroup(rect);
+			DrawItem();
+			GUI.EndGroup();
+			prot_endAlpha(oldColor);
+			prot_calcScreenRect();
+			return 0;
+		}
+
+		public virtual void DrawItem()
+		{
+			for (int i = 0; i < component.Length; i++)
+			{
+				if (component[i] != null)
+				{
+					component[i].Draw();
+				}
+			}
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj != null)
+				{
+					obj.Draw();
+				}
+			}
+		}
+
+		public override void OnPopOver()
+		{
+			for (int i = 0; i < newComponent.Count; i++)
+			{
+				UIObject obj = newComponent[i] as UIObject;
+				if (obj != null)
+				{
+					obj.OnPopOver();
+				}
+			}
+			base.OnPopOver();
+		}
+
+		// Hooks that first-commit subclasses override (the base has nothing to add).
+
+		protected object _menuHead;
+		public virtual object MenuHead
+		{
+			set
+			{
+				_menuHead = value;
+			}
+		}
+
+
+		public virtual void toolBarTypes_SelectedIndex_Changed(int index)
+		{
+		}
+
+		public virtual void ResetAndShowRanking(HashObject groupRewardsHo)
+		{
+		}
+
+		public virtual void ResetAndShowAll(HashObject groupRewardsHo, HashObject scoreRewardsHo, string prizeType)
+		{
+		}
+
+		public virtual void ShowRank(UnityScript.Lang.Array listData)
+		{
+		}
+
+		public virtual void setPage(int cur, int total)
+		{
+		}
+
+		public virtual void SetRankList(int cur, int total, UnityScript.Lang.Array listData)
+		{
+		}
+
+		public virtual bool checkWorldBossOverMarch()
+		{
+			return false;
+		}
+
+		public virtual void UpdateItems()
+		{
+		}
+
+		public virtual void close()
+		{
+		}
+
+		public virtual void OnShow(object param)
+		{
+		}
+
+		public virtual void DrawBackGround()
+		{
+		}
+
+		public virtual void showReportDetail(object head)
+		{
+		}
+
+		public virtual void ShowContent(bool b)
+		{
+		}
+
+		public virtual void setRectHeight(int hgt)
+		{
+		}
+
+		public virtual void Init(HashObject data, HashObject[] rankData)
+		{
+		}
+	}
+}

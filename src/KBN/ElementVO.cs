@@ -1,0 +1,74 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace KBN
+{
+	// Data of one element of a tutorial step: its kind, text, rect, group and action, read
+	// from the step's "uiElements" entries.
+	[Serializable]
+	public class ElementVO : FTEBaseVO
+	{
+		public string type;
+		public string text;
+		public Rect rect;
+		public Func<Rect> genRect;
+		public string group;
+		public string action;
+		public bool belowMask;
+		public TextAnchor textAlignment = TextAnchor.UpperLeft;
+
+		public override void mergeDataFrom(object src)
+		{
+			base.mergeDataFrom(src);
+			if (rawData == null)
+			{
+				rawData = new Hashtable();
+			}
+			type = getString("type");
+			text = getString("text");
+			group = getString("group");
+			action = getString("action");
+			belowMask = object.Equals(getValue("belowMask"), true);
+			if (getValue("rect") != null)
+			{
+				rect = new Rect(getFloat("rect.x"), getFloat("rect.y"), getFloat("rect.width"), getFloat("rect.height"));
+			}
+			else
+			{
+				rect = new Rect(getFloat("x"), getFloat("y"), getFloat("w"), getFloat("h"));
+			}
+			if (object.Equals(getValue("rect.track"), true))
+			{
+				Rect fixedRect = rect;
+				genRect = delegate() { return fixedRect; };
+			}
+			resetTextAlign();
+		}
+
+		// Takes the alignment the data names ("align": UpperLeft, MiddleCenter, ...), if any.
+		public void resetTextAlign()
+		{
+			string align = getString("align");
+			if (string.IsNullOrEmpty(align))
+			{
+				return;
+			}
+			try
+			{
+				textAlignment = (TextAnchor)Enum.Parse(typeof(TextAnchor), align, true);
+			}
+			catch (ArgumentException)
+			{
+			}
+		}
+
+		public void initDefaultGroup(string defaultGroup)
+		{
+			if (string.IsNullOrEmpty(group))
+			{
+				group = defaultGroup;
+			}
+		}
+	}
+}

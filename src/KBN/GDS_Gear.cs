@@ -1,0 +1,77 @@
+namespace KBN
+{
+	// Gear types (section "gear"): "<gearTypeId>" -> { type, rare, pic { t<tier>: name },
+	// attack/life { s<star>: { t<tier>: value } }, troop { s<star>: value }, exp { s<star> },
+	// toExp { t<tier> } }.
+	public class GDS_Gear
+	{
+		private HashObject data = new HashObject();
+
+		public virtual void Load(HashObject section)
+		{
+			data = object.ReferenceEquals(section, null) ? new HashObject() : section;
+		}
+
+		private HashObject gear(int gearTypeId)
+		{
+			return data[gearTypeId.ToString()];
+		}
+
+		private HashObject field(int gearTypeId, string name)
+		{
+			HashObject g = gear(gearTypeId);
+			return g == null ? null : g[name];
+		}
+
+		private int starTier(int gearTypeId, string name, int star, int tier)
+		{
+			HashObject f = field(gearTypeId, name);
+			HashObject s = f == null ? null : f["s" + star];
+			return s == null ? 0 : _Global.INT32(s["t" + tier]);
+		}
+
+		public new int GetType(int gearTypeId)
+		{
+			return _Global.INT32(field(gearTypeId, "type"));
+		}
+
+		public int GetRare(int gearTypeId)
+		{
+			return _Global.INT32(field(gearTypeId, "rare"));
+		}
+
+		public string GetPic(int gearTypeId, int tier)
+		{
+			HashObject pic = field(gearTypeId, "pic");
+			return pic == null ? string.Empty : _Global.GetString(pic["t" + tier]);
+		}
+
+		public int GetAttack(int gearTypeId, int star, int tier)
+		{
+			return starTier(gearTypeId, "attack", star, tier);
+		}
+
+		public int GetLife(int gearTypeId, int star, int tier)
+		{
+			return starTier(gearTypeId, "life", star, tier);
+		}
+
+		public int GetTroop(int gearTypeId, int star)
+		{
+			HashObject troop = field(gearTypeId, "troop");
+			return troop == null ? 0 : _Global.INT32(troop["s" + star]);
+		}
+
+		public int GetExperence(int gearTypeId, int star)
+		{
+			HashObject exp = field(gearTypeId, "exp");
+			return exp == null ? 0 : _Global.INT32(exp["s" + star]);
+		}
+
+		public int GetToExperence(int gearTypeId, int tier)
+		{
+			HashObject exp = field(gearTypeId, "toExp");
+			return exp == null ? 0 : _Global.INT32(exp["t" + tier]);
+		}
+	}
+}

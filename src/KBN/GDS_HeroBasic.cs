@@ -1,0 +1,7 @@
+namespace KBN
+{
+	// Heroes (section "HeroBasic", key: hero id).
+	public class GDS_HeroBasic : GdsTable<DataTable.HeroBasic>
+	{
+	}
+}

@@ -1,0 +1,242 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace KBN
+{
+	// The gear system: the pieces the player owns (GearWeaponry), the knights that wear them
+	// (GearKnights), and putting on / taking off.
+	public class GearManager
+	{
+		private static GearManager instance;
+
+		private Weaponry weaponry = new Weaponry();
+		private Knights knights = new Knights();
+
+		public static GearManager Instance()
+		{
+			if (instance == null)
+			{
+				instance = new GearManager();
+			}
+			return instance;
+		}
+
+		public Weaponry GearWeaponry
+		{
+			get
+			{
+				return weaponry;
+			}
+		}
+
+		public Knights GearKnights
+		{
+			get
+			{
+				return knights;
+			}
+		}
+
+		// A new seed: the knights are read again, each keeps the gear it wears.
+		public void UpdateBySeed(HashObject seed)
+		{
+			knights.Parse(seed);
+		}
+
+		public bool CanPutArm(Arm arm, Knight knight)
+		{
+			return arm != null && knight != null && arm.Category >= 1 && arm.Category <= Knight.ARM_SLOTS;
+		}
+
+		// Puts the piece on the knight; what the knight wore in that slot goes back to the depot,
+		// and the piece leaves the knight that wore it before.
+		public void PutArm(Arm arm, Knight knight)
+		{
+			if (!CanPutArm(arm, knight))
+			{
+				return;
+			}
+			if (arm.KnightID != 0 && arm.KnightID != knight.KnightID)
+			{
+				RemoveArm(arm, arm.KnightID);
+			}
+			Arm old = knight.GetArm(arm.Category);
+			if (old != null && old != arm)
+			{
+				old.KnightID = 0;
+			}
+			knight.SetArm(arm.Category, arm);
+			arm.KnightID = knight.KnightID;
+		}
+
+		public void PutArm(Arm arm, int knightId)
+		{
+			PutArm(arm, knights.GetKnight(knightId));
+		}
+
+		public void RemoveArm(Arm arm, int knightId)
+		{
+			if (arm == null)
+			{
+				return;
+			}
+			Knight knight = knights.GetKnight(knightId);
+			if (knight != null && knight.GetArm(arm.Category) == arm)
+			{
+				knight.SetArm(arm.Category, null);
+			}
+			arm.KnightID = 0;
+		}
+
+		// How many more troops the knight leads with the gear it wears.
+		public int GetKnightTroop(Knight knight)
+		{
+			int total = 0;
+			if (knight == null)
+			{
+				return 0;
+			}
+			for (int i = 0; i < knight.Arms.Length; i++)
+			{
+				if (knight.Arms[i] != null)
+				{
+					total += knight.Arms[i].TroopLimit;
+				}
+			}
+			return total;
+		}
+
+		// The attack the knight's gear adds, as the knight panels show it.
+		public double GetShowKnightAttack(Knight knight)
+		{
+			double total = 0;
+			if (knight == null)
+			{
+				return 0;
+			}
+			for (int i = 0; i < knight.Arms.Length; i++)
+			{
+				if (knight.Arms[i] != null)
+				{
+					total += knight.Arms[i].Attack;
+				}
+			}
+			return total;
+		}
+
+		// The health the knight's gear adds, as the knight panels show it.
+		public double GetShowKnightLife(Knight knight)
+		{
+			double total = 0;
+			if (knight == null)
+			{
+				return 0;
+			}
+			for (int i = 0; i < knight.Arms.Length; i++)
+			{
+				if (knight.Arms[i] != null)
+				{
+					total += knight.Arms[i].HP;
+				}
+			}
+			return total;
+		}
+
+		// Gem stones are items in ranges of 100 ids, one range per kind (42000, 42100, 42200, 42300).
+		private static int StoneKind(int itemId)
+		{
+			return itemId / 100 * 100;
+		}
+
+		public bool IsStoneIDLegal(int stoneId)
+		{
+			int kind = StoneKind(stoneId);
+			return kind == 42000 || kind == 42100 || kind == 42200 || kind == 42300;
+		}
+
+		// The stones the player has of a kind (0: all kinds).
+		public List<InventoryInfo> GetStonesByType(int kind)
+		{
+			List<InventoryInfo> result = new List<InventoryInfo>();
+			List<InventoryInfo> stones = MyItems.instance().GetList(MyItems.Category.Stone);
+			for (int i = 0; i < stones.Count; i++)
+			{
+				if (IsStoneIDLegal(stones[i].id) && (kind == 0 || StoneKind(stones[i].id) == kind))
+				{
+					result.Add(stones[i]);
+				}
+			}
+			return result;
+		}
+
+		// Whether the depot has room for one more piece (seed serverSetting.gearStorageMax; no limit when unset).
+		public bool HasEnoughGearStorage()
+		{
+			HashObject seed = GameMain.instance().getSeed();
+			HashObject limit = seed == null || seed["serverSetting"] == null ? null : seed["serverSetting"]["gearStorageMax"];
+			if (limit == null)
+			{
+				return true;
+			}
+			int inDepot = 0;
+			List<Arm> arms = weaponry.GetArms();
+			for (int i = 0; i < arms.Count; i++)
+			{
+				if (!arms[i].IsArmed)
+				{
+					inDepot++;
+				}
+			}
+			return inDepot < _Global.INT32(limit);
+		}
+
+		// The tile of a piece in the gear sprite: its picture at its tier (game data "gear").
+		public string GetImageName(Arm arm)
+		{
+			return arm == null ? "" : arm.Picture;
+		}
+
+		// A skill's text on a piece: its name and its value at the piece's skill level.
+		public string GetSkillData(Arm arm, ArmSkill skill)
+		{
+			if (arm == null || skill == null)
+			{
+				return "";
+			}
+			int value = GameMain.GdsManager.GetGds<GDS_GearSkill>().GetLevelData(skill.ID, Math.Max(1, arm.SkillLevel));
+			return Datas.getArString("GearSkill.Name_" + skill.ID) + " +" + value;
+		}
+
+		// The troop types a gear skill works on.
+		public int[] GetTargets(ArmSkill skill)
+		{
+			if (skill == null)
+			{
+				return null;
+			}
+			return GameMain.GdsManager.GetGds<GDS_GearSkill>().GetTargets(skill.ID);
+		}
+
+		// The skills of a piece, in slot order.
+		public List<ArmSkill> GetArmSkill(Arm arm)
+		{
+			List<ArmSkill> list = new List<ArmSkill>();
+			if (arm == null)
+			{
+				return list;
+			}
+			List<int> positions = new List<int>(arm.ArmSkills.Keys);
+			positions.Sort();
+			for (int i = 0; i < positions.Count; i++)
+			{
+				list.Add(arm.ArmSkills[positions[i]]);
+			}
+			if (list.Count == 0)
+			{
+				list.AddRange(arm.Skills);
+			}
+			return list;
+		}
+	}
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace KBN
+{
+	// The player's heroes (heroHouse.php): whether the hero system is open (seed heroOpened),
+	// the heroes of each city, their sleep after a fight, and the bonuses their skills give to
+	// the city they serve. The global HeroManager (src/Scripts/GlobalVar.cs) puts the hero
+	// house on the city map.
+	[Serializable]
+	public abstract class HeroManager
+	{
+		protected static HeroManager m_Instance;
+
+		protected bool heroEnable;
+		protected bool loaded;
+		protected bool requesting;
+		protected List<HeroInfo> heroes = new List<HeroInfo>();
+		protected List<QueueItem> sleepQueue = new List<QueueItem>();
+
+		// The one instance (the global HeroManager's Instance() creates it).
+		public static HeroManager Instance
+		{
+			get { return m_Instance; }
+		}
+
+		// Drops the instance (the game restarts); the next Instance() makes a new one.
+		public static void Free()
+		{
+			m_Instance = null;
+		}
+
+		public List<HeroInfo> Heroes
+		{
+			get { return heroes; }
+		}
+
+		// Puts the hero house on the city map (the global HeroManager knows the city controller).
+		protected abstract void TryAddBuilding();
+
+		public void SetHeroEnable(bool enable)
+		{
+			heroEnable = enable;
+		}
+
+		public bool GetHeroEnable()
+		{
+			return heroEnable;
+		}
+
+		public bool Ready()
+		{
+			return heroEnable && loaded;
+		}
+
+		// True when the heroes are known; with request, asks the server for them when they are not.
+		public bool Check(bool request)
+		{
+			if (!heroEnable)
+				return false;
+			if (loaded)
+			{
+				TryAddBuilding();
+				return true;
+			}
+			if (request)
+				RequestHeroHouseList(GameMain.instance().getCurCityId());
+			return false;
+		}
+
+		public void RequestHeroHouseList(int cityId)
+		{
+			if (requesting)
+				return;
+			requesting = true;
+			WWWForm form = new WWWForm();
+			form.AddField("cid", cityId);
+			UnityNet.shortRequest("heroHouse.php", form, new Action<HashObject>(OnHeroList), new Action<string, string>(OnHeroListError));
+		}
+
+		private void OnHeroListError(string msg, string errorCode)
+		{
+			requesting = false;
+			_Global.Log("heroHouse failed: " + msg + " " + errorCode);
+		}
+
+		private void OnHeroList(HashObject result)
+		{
+			requesting = false;
+			heroes.Clear();
+			sleepQueue.Clear();
+			object[] list = _Global.GetObjectValues(result["heroes"]);
+			for (int i = 0; i < list.Length; i++)
+			{
+				HashObject h = list[i] as HashObject;
+				if (h == null)
+					continue;
+				HeroInfo info = HeroInfo.FromHash(h);
+				heroes.Add(info);
+				if (info.Status == HeroInfo.STATUS_SLEEP)
+					addSleepItem(info);
+			}
+			loaded = true;
+			TryAddBuilding();
+			MenuMgr.instance.sendNotification("hero_info_list_updated", null);
+		}
+
+		private void addSleepItem(HeroInfo info)
+		{
+			QueueItem item = new QueueItem();
+			item.id = (int)info.Id;
+			item.cityId = info.CityId;
+			item.itemName = info.Name;
+			item.endTime = info.SleepEndTime;
+			item.startTime = GameMain.unixtime();
+			sleepQueue.Add(item);
+		}
+
+		// Uses the item that brings a new hero, then loads the heroes again.
+		public void RequestAddHero(int itemId)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("itemId", itemId);
+			form.AddField("cid", GameMain.instance().getCurCityId());
+			UnityNet.shortRequest("heroAdd.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				loaded = false;
+				RequestHeroHouseList(GameMain.instance().getCurCityId());
+			}), null);
+		}
+
+		public HeroInfo GetHero(long heroId)
+		{
+			for (int i = 0; i < heroes.Count; i++)
+			{
+				if (heroes[i].Id == heroId)
+					return heroes[i];
+			}
+			return null;
+		}
+
+		// The server says the hero may be deployed to the AVA event again (seed update updateIdealHero).
+		public void SetHeroAvaDeployableStatus(int heroId)
+		{
+			HeroInfo hero = GetHero(heroId);
+			if (hero != null)
+				hero.AvaDeployable = true;
+		}
+
+		// The sleep of the hero most recently put to sleep.
+		public QueueItem GetLastHeroSpeedUpData()
+		{
+			return sleepQueue.Count > 0 ? sleepQueue[sleepQueue.Count - 1] : null;
+		}
+
+		// The hero sleeps until sleepEndTime (0: awake); totalSleepTime is the whole sleep's length.
+		public void SetHeroSleepStatus(long heroId, long sleepEndTime, long totalSleepTime)
+		{
+			HeroInfo hero = GetHero(heroId);
+			if (hero == null)
+				return;
+			hero.SleepEndTime = sleepEndTime;
+			hero.TotalSleepTime = totalSleepTime;
+			hero.Status = sleepEndTime > GameMain.unixtime() ? HeroInfo.STATUS_SLEEP : HeroInfo.STATUS_FREE;
+			if (hero.Status == HeroInfo.STATUS_FREE)
+			{
+				for (int i = sleepQueue.Count - 1; i >= 0; i--)
+				{
+					if (sleepQueue[i].id == heroId)
+						sleepQueue.RemoveAt(i);
+				}
+			}
+		}
+
+		public void SubtractHeroSleepTime(long heroId, long seconds)
+		{
+			HeroInfo hero = GetHero(heroId);
+			if (hero == null)
+				return;
+			hero.SleepEndTime -= seconds;
+			for (int i = 0; i < sleepQueue.Count; i++)
+			{
+				if (sleepQueue[i].id == heroId)
+					sleepQueue[i].endTime = hero.SleepEndTime;
+			}
+		}
+
+		// The sum of the skill bonuses of the awake heroes serving city (its id or its order).
+		public float GetHeroSkillAffectedRatio(int city, HeroSkillAffectedProperty property)
+		{
+			float sum = 0f;
+			for (int i = 0; i < heroes.Count; i++)
+			{
+				HeroInfo hero = heroes[i];
+				if (hero.Status != HeroInfo.STATUS_FREE)
+					continue;
+				if (hero.CityId != city && GameMain.instance().getCityOrderWithCityId(hero.CityId) != city)
+					continue;
+				for (int j = 0; j < hero.Skills.Count; j++)
+				{
+					if (hero.Skills[j].property == property)
+						sum += hero.Skills[j].ratio;
+				}
+			}
+			return sum;
+		}
+
+		// Wakes the heroes whose sleep is over.
+		public void Update()
+		{
+			if (sleepQueue.Count == 0)
+				return;
+			long now = GameMain.unixtime();
+			for (int i = sleepQueue.Count - 1; i >= 0; i--)
+			{
+				if (sleepQueue[i].endTime > now)
+					continue;
+				HeroInfo hero = GetHero(sleepQueue[i].id);
+				if (hero != null)
+					hero.Status = HeroInfo.STATUS_FREE;
+				sleepQueue.RemoveAt(i);
+				MenuMgr.instance.sendNotification("hero_info_list_updated", null);
+			}
+		}
+	}
+}

@@ -1,0 +1,707 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace KBN
+{
+	// The main screen chrome that GameMain pushes once the city is loaded: it lies over the
+	// city, the fields and the world map. At the top the player's name, level, might and gems
+	// and the resources of the current city; under them the queues in progress (building,
+	// research, training, marches); at the bottom the chrome buttons (quests, mail, alliance,
+	// shop, gamble, more) and the switch between city, fields and world. On the world map the
+	// coordinate bar shows instead of the resources.
+	[Serializable]
+	public class MainChrom : Menu
+	{
+		// Players below this level see the quest button pulse.
+		public const int LEVEL_LIMIT_QUEST_ANIMATION = 6;
+
+		private const float TOP_BAR_HEIGHT = 60;
+		private const float RES_BAR_HEIGHT = 40;
+		private const float BOTTOM_BAR_HEIGHT = 110;
+		private const float PROGRESS_ROW_HEIGHT = 30;
+		private const int MAX_PROGRESS_ROWS = 5;
+
+		// Hides the side icons of the chrome while the player drags the map to its edge.
+		public class IconHider
+		{
+			private const float SHOW_DELAY = 0.5f;
+			private float hideTime;
+			private bool hidden;
+
+			public void MapMoved(bool onEdge)
+			{
+				if (onEdge)
+				{
+					hidden = true;
+					hideTime = Time.realtimeSinceStartup;
+				}
+			}
+
+			public bool IsHidden
+			{
+				get
+				{
+					if (hidden && Time.realtimeSinceStartup - hideTime > SHOW_DELAY)
+					{
+						hidden = false;
+					}
+					return hidden;
+				}
+			}
+		}
+
+		public CoordinateBar coordinateBar;
+		public Button btnRes;
+		public Label moveMapLoadingLabel;
+		public IconHider iconHider = new IconHider();
+
+		public Label playerNameLabel;
+		public Label playerLevelLabel;
+		public Label playerMightLabel;
+		public Button btnGems;
+
+		public ChromeButtonObj chromBtnQuest;
+		public ChromeButtonObj chromBtnMail;
+		public ChromeButtonObj chromBtnAlliance;
+		public ChromeButtonObj chromBtnShop;
+		public ChromeButtonObj chromBtnGamble;
+		public ChromeButtonObj chromBtnMore;
+
+		public Button btnCity;
+		public Button btnField;
+		public Button btnWorld;
+		public Button btnWorldBoss;
+		public Button btnSales;
+
+		// The queue items on show in the progress list (QueueItem).
+		public UnityScript.Lang.Array myCurProgressList;
+
+		// Which offer the chrome advertises (Payment notice type; 8: no offer).
+		public int topOfferType;
+
+		protected int curView = SceneLev.City;
+		protected bool needResort;
+		protected bool seniorGambleActive;
+		protected int freePlayCount;
+		protected bool questAnimation;
+		protected bool worldBossInfoVisible;
+		protected object worldBossInfo;
+		protected long wheelGameEndTime;
+		protected bool hasSales;
+		protected string resText = string.Empty;
+
+		public float CoordingBarHeight
+		{
+			get
+			{
+				return coordinateBar != null ? coordinateBar.rect.yMax : TOP_BAR_HEIGHT;
+			}
+		}
+
+		public int WheelGameLeftTotalSecond
+		{
+			get
+			{
+				long left = wheelGameEndTime - GameMain.unixtime();
+				return left > 0 ? (int)left : 0;
+			}
+		}
+
+		public override void Init()
+		{
+			base.Init();
+			if (myCurProgressList == null)
+			{
+				myCurProgressList = new UnityScript.Lang.Array();
+			}
+			playerNameLabel = MakeLabel(playerNameLabel);
+			playerLevelLabel = MakeLabel(playerLevelLabel);
+			playerMightLabel = MakeLabel(playerMightLabel);
+			moveMapLoadingLabel = MakeLabel(moveMapLoadingLabel);
+			btnGems = MakeButton(btnGems);
+			btnRes = MakeButton(btnRes);
+			btnCity = MakeButton(btnCity);
+			btnField = MakeButton(btnField);
+			btnWorld = MakeButton(btnWorld);
+			btnWorldBoss = MakeButton(btnWorldBoss);
+			btnSales = MakeButton(btnSales);
+			chromBtnQuest = MakeChromeButton(chromBtnQuest);
+			chromBtnMail = MakeChromeButton(chromBtnMail);
+			chromBtnAlliance = MakeChromeButton(chromBtnAlliance);
+			chromBtnShop = MakeChromeButton(chromBtnShop);
+			chromBtnGamble = MakeChromeButton(chromBtnGamble);
+			chromBtnMore = MakeChromeButton(chromBtnMore);
+			if (coordinateBar != null)
+			{
+				coordinateBar.Init();
+			}
+
+			chromBtnQuest.setData(ButtonData("button_icon_quests", "MainChrome.QuestsTab_Title"));
+			chromBtnMail.setData(ButtonData("button_icon_Mail", "MainChrome.MessagesTab_Title"));
+			chromBtnAlliance.setData(ButtonData("button_icon_Allise", "MainChrome.AllianceTab_Title"));
+			chromBtnShop.setData(ButtonData("button_icon_shop", "Common.Inventory"));
+			chromBtnGamble.setData(ButtonData("button_icon_item", "Common.Gamble"));
+			chromBtnMore.setData(ButtonData("button_icon_more", "Common.GetMore"));
+
+			chromBtnQuest.OnClick = OpenMission;
+			chromBtnMail.OnClick = OpenEmail;
+			chromBtnAlliance.OnClick = delegate { openAlliance(null); };
+			chromBtnShop.OnClick = OpenShop;
+			chromBtnGamble.OnClick = delegate { OpenGamble(null); };
+			chromBtnMore.OnClick = OpenMore;
+
+			btnRes.OnClick = new Action(OpenResource);
+			btnGems.OnClick = new Action(OpenPayment);
+			btnCity.txt = KBN.Datas.getArString("Common.City");
+			btnCity.OnClick = new Action(delegate { ChangeView(SceneLev.City); });
+			btnField.txt = KBN.Datas.getArString("Common.Field");
+			btnField.OnClick = new Action(delegate { ChangeView(SceneLev.Fields); });
+			btnWorld.txt = KBN.Datas.getArString("Common.World");
+			btnWorld.OnClick = new Action(delegate { ChangeView(SceneLev.World); });
+			btnWorldBoss.txt = KBN.Datas.getArString("WorldBoss.Title");
+			btnWorldBoss.OnClick = new Action(OpenWorldBoss);
+			btnSales.txt = KBN.Datas.getArString("Common.Sales");
+			btnSales.OnClick = new Action(OpenSales);
+			moveMapLoadingLabel.txt = KBN.Datas.getArString("MainChrome.Loadingddd");
+			moveMapLoadingLabel.SetVisible(false);
+			btnWorldBoss.SetVisible(false);
+
+			priv_initLayout();
+			questAnimation = GameMain.instance().getPlayerLevel() < LEVEL_LIMIT_QUEST_ANIMATION;
+			UpdateData();
+		}
+
+		private static Label MakeLabel(Label label)
+		{
+			return label != null ? label : new Label();
+		}
+
+		private static Button MakeButton(Button button)
+		{
+			return button != null ? button : new Button();
+		}
+
+		private static ChromeButtonObj MakeChromeButton(ChromeButtonObj button)
+		{
+			if (button == null)
+			{
+				button = new ChromeButtonObj();
+			}
+			button.Init();
+			return button;
+		}
+
+		private static Hashtable ButtonData(string icon, string textKey)
+		{
+			Hashtable data = new Hashtable();
+			data["icon"] = icon;
+			data["txt"] = KBN.Datas.getArString(textKey);
+			data["num"] = 0;
+			return data;
+		}
+
+		// Places every widget of the chrome on the 640x960 screen.
+		public void priv_initLayout()
+		{
+			rect = new Rect(0, 0, 640, 960);
+			playerNameLabel.rect = new Rect(10, 5, 300, 28);
+			playerLevelLabel.rect = new Rect(10, 32, 150, 24);
+			playerMightLabel.rect = new Rect(160, 32, 200, 24);
+			btnGems.rect = new Rect(480, 10, 150, 40);
+			btnRes.rect = new Rect(0, TOP_BAR_HEIGHT, 640, RES_BAR_HEIGHT);
+			if (coordinateBar != null)
+			{
+				coordinateBar.rect = new Rect(0, TOP_BAR_HEIGHT, 640, RES_BAR_HEIGHT);
+			}
+			moveMapLoadingLabel.rect = new Rect(220, 460, 200, 40);
+			btnWorldBoss.rect = new Rect(500, TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 10, 130, 40);
+			btnSales.rect = new Rect(500, TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 60, 130, 40);
+
+			float bottomY = 960 - BOTTOM_BAR_HEIGHT;
+			btnCity.rect = new Rect(10, bottomY - 50, 120, 40);
+			btnField.rect = new Rect(140, bottomY - 50, 120, 40);
+			btnWorld.rect = new Rect(270, bottomY - 50, 120, 40);
+
+			ChromeButtonObj[] buttons = ChromeButtons();
+			float width = 640f / buttons.Length;
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				buttons[i].Resize(94, FontSize.Font_18, FontSize.Font_17);
+				buttons[i].rect.x = i * width + (width - 94) / 2;
+				buttons[i].rect.y = bottomY + 8;
+			}
+		}
+
+		private ChromeButtonObj[] ChromeButtons()
+		{
+			return new ChromeButtonObj[] { chromBtnQuest, chromBtnMail, chromBtnAlliance, chromBtnShop, chromBtnGamble, chromBtnMore };
+		}
+
+		public override void OnPush(object param)
+		{
+			base.OnPush(param);
+			SetVisible(true);
+			UpdateData();
+		}
+
+		// After a change of city: the progress list shows the queues of the new city.
+		public void InitAfterChangeCity()
+		{
+			myCurProgressList = new UnityScript.Lang.Array();
+			int cityId = GameMain.instance().getCurCityId();
+			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
+			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
+			AddProgress(Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem);
+			UpdateData();
+		}
+
+		// The scene on show (SceneLev): the world map shows the coordinate bar instead of the resources.
+		public void SetView(int level)
+		{
+			curView = level;
+			bool world = level == SceneLev.World || level == SceneLev.AvaWorld;
+			btnRes.SetVisible(!world);
+			if (coordinateBar != null)
+			{
+				coordinateBar.SetVisible(world);
+			}
+			btnCity.SetDisabled(level == SceneLev.City);
+			btnField.SetDisabled(level == SceneLev.Fields);
+			btnWorld.SetDisabled(level == SceneLev.World);
+		}
+
+		private void ChangeView(int level)
+		{
+			if (curView == level)
+			{
+				return;
+			}
+			GameMain.instance().loadLevel(level);
+		}
+
+		private void AddProgress(QueueItem qItem)
+		{
+			if (qItem == null)
+			{
+				return;
+			}
+			for (int i = 0; i < myCurProgressList.length; i++)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				if (item == qItem || item.id == qItem.id && item.classType == qItem.classType && item.cityId == qItem.cityId)
+				{
+					myCurProgressList[i] = qItem;
+					needResort = true;
+					return;
+				}
+			}
+			myCurProgressList.Push(qItem);
+			needResort = true;
+		}
+
+		public void AddBuildProgress(QueueItem qItem)
+		{
+			AddProgress(qItem);
+		}
+
+		public void addBuildProgress(QueueItem qItem)
+		{
+			AddProgress(qItem);
+		}
+
+		public void addMarchProgress(QueueItem qItem)
+		{
+			AddProgress(qItem);
+		}
+
+		public void AddConqueredWild(QueueItem qItem)
+		{
+			AddProgress(qItem);
+		}
+
+		public void updateMarchProgress(QueueItem qItem, int id)
+		{
+			for (int i = 0; i < myCurProgressList.length; i++)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				if (item.id == id && item.classType == qItem.classType)
+				{
+					myCurProgressList[i] = qItem;
+					needResort = true;
+					return;
+				}
+			}
+			AddProgress(qItem);
+		}
+
+		// The training queue of the current city changed: show its first slot.
+		public void AddTrainProgress()
+		{
+			int cityId = GameMain.instance().getCurCityId();
+			QueueItem train = Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem;
+			for (int i = myCurProgressList.length - 1; i >= 0; i--)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				if (train != null && item.classType == train.classType && item.cityId == cityId)
+				{
+					myCurProgressList.RemoveAt(i);
+				}
+			}
+			AddProgress(train);
+		}
+
+		public void setNeedResort(bool need)
+		{
+			needResort = need;
+		}
+
+		public void HideAllList()
+		{
+			myCurProgressList = new UnityScript.Lang.Array();
+		}
+
+		// Called once a second by GameMain: counts down the queues and drops the finished ones.
+		public void SecondUpdate()
+		{
+			if (myCurProgressList == null)
+			{
+				return;
+			}
+			for (int i = myCurProgressList.length - 1; i >= 0; i--)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				item.calcRemainingTime();
+				if (item.timeRemaining <= 0 && item.willBeRemoveFromBar)
+				{
+					myCurProgressList.RemoveAt(i);
+				}
+			}
+			if (needResort)
+			{
+				SortProgress();
+				needResort = false;
+			}
+			UpdateResText();
+		}
+
+		private void SortProgress()
+		{
+			for (int i = 1; i < myCurProgressList.length; i++)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				int j = i - 1;
+				while (j >= 0 && (myCurProgressList[j] as QueueItem).endTime > item.endTime)
+				{
+					myCurProgressList[j + 1] = myCurProgressList[j];
+					j--;
+				}
+				myCurProgressList[j + 1] = item;
+			}
+		}
+
+		// Reads the player and the city from the seed again.
+		public override void UpdateData()
+		{
+			GameMain gameMain = GameMain.instance();
+			playerNameLabel.txt = gameMain.getUserName();
+			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
+			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
+			btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			HashObject seed = gameMain.getSeed();
+			if (seed != null)
+			{
+				freePlayCount = _Global.INT32(seed["hasFreePlay"]);
+			}
+			UpdateResText();
+			RefreshCurrentMission();
+			UpdateChromeButtonScrolls();
+			SetView(gameMain.getScenceLevel());
+		}
+
+		private void UpdateResText()
+		{
+			int cityId = GameMain.instance().getCurCityId();
+			string text = string.Empty;
+			for (int i = 0; i < 5; i++)
+			{
+				if (i > 0)
+				{
+					text += "  ";
+				}
+				text += KBN.Datas.getArString("ResourceName.a" + i) + " " + _Global.NumSimlify(Resource.instance().getCountForType(i, cityId), 3, true);
+			}
+			resText = text;
+			btnRes.txt = resText;
+		}
+
+		// The counts on the chrome buttons: finished quests, unread mails, free plays.
+		public void UpdateChromeButtonScrolls()
+		{
+			chromBtnQuest.SetCnt(Quests.instance().GetQuestComp());
+			MessageStatistics mails = Message.getInstance().MessageStatistics;
+			chromBtnMail.SetCnt(mails.UnReadInobxCount + mails.UnreadSysMailCount);
+			chromBtnGamble.SetCnt(freePlayCount);
+			chromBtnGamble.setPicture(freePlayCount > 0 || seniorGambleActive ? "button_icon_item2" : "button_icon_item");
+			if (freePlayCount > 0)
+			{
+				chromBtnGamble.PlayNoticeAnimation();
+			}
+			else
+			{
+				chromBtnGamble.StopNoticeAnimation();
+			}
+		}
+
+		public void RefreshCurrentMission()
+		{
+			int done = Quests.instance().GetQuestComp();
+			chromBtnQuest.SetCnt(done);
+			if (questAnimation && done > 0)
+			{
+				chromBtnQuest.PlayNoticeAnimation();
+			}
+			else
+			{
+				chromBtnQuest.StopNoticeAnimation();
+			}
+		}
+
+		public void StopQuestAnimation()
+		{
+			questAnimation = false;
+			chromBtnQuest.StopNoticeAnimation();
+		}
+
+		public void setSeniorGambleState(bool hasActivity)
+		{
+			seniorGambleActive = hasActivity;
+			UpdateChromeButtonScrolls();
+		}
+
+		public void UpdateGambleInfo(int hasFreePlay)
+		{
+			freePlayCount = hasFreePlay;
+			UpdateChromeButtonScrolls();
+		}
+
+		// The sales button shows while the shop has a discount.
+		public void updateSalesIcon()
+		{
+			Shop shop = Shop.instance();
+			hasSales = shop.HasDiscountItem((int)Shop.ItemType.PackWare) || shop.HasDiscountItem((int)Shop.ItemType.PackRare) || shop.HasDiscountItem((int)Shop.ItemType.General) || shop.HasDiscountItem((int)Shop.ItemType.GearChestPackage);
+			chromBtnShop.setPicture(hasSales ? "button_icon_shop2" : "button_icon_shop");
+		}
+
+		// wheelgame: the "wheelgame" part of the seed (null when no wheel game runs).
+		public void SetWheelGameInfo(object wheelgame)
+		{
+			HashObject info = wheelgame as HashObject;
+			if (info == null || info["endTime"] == null)
+			{
+				wheelGameEndTime = 0;
+				return;
+			}
+			wheelGameEndTime = _Global.INT64(info["endTime"]);
+		}
+
+		public void SetWorldBossInfoVis(bool show, object bossInfo)
+		{
+			worldBossInfoVisible = show;
+			worldBossInfo = bossInfo;
+			btnWorldBoss.SetVisible(show);
+		}
+
+		public bool isHitUI(Vector2 pos)
+		{
+			// pos is in screen pixels from the bottom left; the chrome is laid out in 640x960.
+			float x = pos.x * 640f / Screen.width;
+			float y = (Screen.height - pos.y) * 960f / Screen.height;
+			Vector2 p = new Vector2(x, y);
+			if (y <= TOP_BAR_HEIGHT + RES_BAR_HEIGHT || y >= 960 - BOTTOM_BAR_HEIGHT - 50)
+			{
+				return true;
+			}
+			if (btnWorldBoss.isVisible() && btnWorldBoss.rect.Contains(p))
+			{
+				return true;
+			}
+			if (hasSales && btnSales.rect.Contains(p))
+			{
+				return true;
+			}
+			return false;
+		}
+
+		public void openAlliance(object param)
+		{
+			MenuMgr.getInstance().PushMenu("AllianceMenu", param);
+		}
+
+		public void OpenGamble(object param)
+		{
+			MenuMgr.getInstance().PushMenu("GambleMenu", param);
+		}
+
+		public void OpenEmail()
+		{
+			MenuMgr.getInstance().PushMenu("EmailMenu", null);
+		}
+
+		public void GotoCampaignScene(object param)
+		{
+			GameMain.instance().GotoCampaignScene();
+		}
+
+		public void OpenMission()
+		{
+			MenuMgr.getInstance().PushMenu("Mission", null);
+		}
+
+		public void OpenShop()
+		{
+			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
+		}
+
+		public void OpenAcademy(object param)
+		{
+			MenuMgr.getInstance().PushMenu("AcademyBuilding", param);
+		}
+
+		public void OpenBarrack(object param)
+		{
+			MenuMgr.getInstance().PushMenu("BarrackMenu", param);
+		}
+
+		public void OpenSetting()
+		{
+			MenuMgr.getInstance().PushMenu("PlayerSetting", null);
+		}
+
+		public void OpenLeaderBoard(object param)
+		{
+			MenuMgr.getInstance().PushMenu("LeaderBoardFrontMenu", param);
+		}
+
+		public void OpenShare()
+		{
+			MenuMgr.getInstance().PushMenu("ShareMenu", null);
+		}
+
+		public void OpenGear()
+		{
+			PlayerPrefs.SetInt("mainChromeHadShowGear", 1);
+			MenuMgr.getInstance().PushMenu("GearMenu", null);
+		}
+
+		public void OpenServerMerge()
+		{
+			MenuMgr.getInstance().PushMenu("ServerMergeMenu", null);
+		}
+
+		private void OpenMore()
+		{
+			MenuMgr.getInstance().PushMenu("MainChromPopUpMenu", null);
+		}
+
+		private void OpenResource()
+		{
+			MenuMgr.getInstance().PushMenu("ResourceMenu", null);
+		}
+
+		private void OpenPayment()
+		{
+			MenuMgr.getInstance().PushPaymentMenu();
+		}
+
+		private void OpenWorldBoss()
+		{
+			MenuMgr.getInstance().PushMenu("WorldBossInfoMenu", worldBossInfo);
+		}
+
+		private void OpenSales()
+		{
+			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
+		}
+
+		public override void handleNotification(string type, object body)
+		{
+			switch (type)
+			{
+				case "UpdateSeed":
+				case "level_up":
+				case "Train":
+				case "onMarchOK":
+				case "MarchListCityChange":
+					UpdateData();
+					break;
+			}
+		}
+
+		public override void Update()
+		{
+			if (coordinateBar != null && coordinateBar.isVisible())
+			{
+				coordinateBar.Update();
+			}
+		}
+
+		// The chrome lies over the scene: no background of its own.
+		public override void DrawBackground()
+		{
+		}
+
+		public override void DrawItem()
+		{
+			playerNameLabel.Draw();
+			playerLevelLabel.Draw();
+			playerMightLabel.Draw();
+			btnGems.Draw();
+			if (coordinateBar != null && coordinateBar.isVisible())
+			{
+				coordinateBar.Draw();
+			}
+			else
+			{
+				btnRes.Draw();
+			}
+			DrawProgressList();
+			if (!iconHider.IsHidden)
+			{
+				btnWorldBoss.Draw();
+				if (hasSales)
+				{
+					btnSales.Draw();
+				}
+			}
+			btnCity.Draw();
+			btnField.Draw();
+			btnWorld.Draw();
+			ChromeButtonObj[] buttons = ChromeButtons();
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				buttons[i].Draw();
+			}
+			moveMapLoadingLabel.Draw();
+		}
+
+		private void DrawProgressList()
+		{
+			if (myCurProgressList == null || iconHider.IsHidden)
+			{
+				return;
+			}
+			float y = TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 10;
+			int rows = Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
+			for (int i = 0; i < rows; i++)
+			{
+				QueueItem item = myCurProgressList[i] as QueueItem;
+				string title = item.titleStr != null && item.titleStr.Length > 0 ? item.titleStr : item.itemName;
+				string time = item.showTime ? _Global.timeFormatShortStr(item.timeRemaining > 0 ? item.timeRemaining : 0, true) : string.Empty;
+				GUI.Label(new Rect(10, y, 330, PROGRESS_ROW_HEIGHT), title);
+				GUI.Label(new Rect(340, y, 140, PROGRESS_ROW_HEIGHT), time);
+				y += PROGRESS_ROW_HEIGHT;
+			}
+		}
+	}
+}

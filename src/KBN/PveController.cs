@@ -1,0 +1,444 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace KBN
+{
+	// The campaign (PVE): the player's stamina, chapters, level stars, hidden bosses and the one
+	// campaign march. The state comes from the server (pveInfo.php) once the campaign tables are
+	// ready, and again whenever the campaign scenes ask for it.
+	public class PveController
+	{
+		public const int PVE_TYPE_NORMAL = 1;
+		public const int PVE_TYPE_ELITE = 2;
+
+		private static PveController singleton;
+
+		public int PveType = PVE_TYPE_NORMAL;
+		public int nextChapterID;
+		public int nextLevelID;
+		public int curSelecteLevelID;
+		public HidenBossInfo nextBossInfo;
+		public bool LevelFlagAnimation;
+
+		private PveTotalData totalData = new PveTotalData();
+		private PveMarchData marchData;
+		private Dictionary<int, PveChapterData> chapters = new Dictionary<int, PveChapterData>();
+		private Dictionary<int, PveLevelData> levels = new Dictionary<int, PveLevelData>();
+		private Dictionary<int, HidenBossInfo> hidenBosses = new Dictionary<int, HidenBossInfo>();
+		private int newHidenBossCount;
+		private int seenHidenBossCount;
+		private int fteStep;
+		private int flagAnimationLevelID;
+		private bool gdsReady;
+		private bool requesting;
+		private long lastStaminaTick;
+
+		public static PveController instance()
+		{
+			if (singleton == null)
+			{
+				singleton = new PveController();
+				GameMain.instance().resgisterRestartFunc(new Func<object>(delegate()
+				{
+					singleton = null;
+					return null;
+				}));
+			}
+			return singleton;
+		}
+
+		public PveTotalData GetPveTotalInfo()
+		{
+			return totalData;
+		}
+
+		public PveMarchData GetPveMarchInfo()
+		{
+			return marchData;
+		}
+
+		public void SetPveMarchInfo(PveMarchData data)
+		{
+			marchData = data;
+		}
+
+		public PveChapterData GetChapterData(int chapterId)
+		{
+			PveChapterData data;
+			chapters.TryGetValue(chapterId, out data);
+			return data;
+		}
+
+		public Dictionary<int, PveChapterData> GetPveChapterDataList()
+		{
+			return chapters;
+		}
+
+		public int GetSimina()
+		{
+			return totalData.samina;
+		}
+
+		public Dictionary<int, HidenBossInfo> GetHidenBossList()
+		{
+			return hidenBosses;
+		}
+
+		public HidenBossInfo GetHidenBossItemData(int bossChapterId)
+		{
+			HidenBossInfo info;
+			hidenBosses.TryGetValue(bossChapterId, out info);
+			return info;
+		}
+
+		public bool IsChapterUnlock(int chapterId)
+		{
+			PveChapterData data = GetChapterData(chapterId);
+			return data != null && data.unlocked;
+		}
+
+		public bool IsChapterCompleted(int chapterId)
+		{
+			PveChapterData data = GetChapterData(chapterId);
+			return data != null && data.completed;
+		}
+
+		public bool IsLevelUnlock(int levelId)
+		{
+			PveLevelData data;
+			return levels.TryGetValue(levelId, out data) && data.unlocked;
+		}
+
+		public int GetLevelStarNumber(int levelId)
+		{
+			PveLevelData data;
+			return levels.TryGetValue(levelId, out data) ? data.highestStar : 0;
+		}
+
+		public PveLevelData FindLeveData(int levelId)
+		{
+			PveLevelData data;
+			levels.TryGetValue(levelId, out data);
+			return data;
+		}
+
+		public PveLevelData GetFlagAnimationLevelData()
+		{
+			LevelFlagAnimation = false;
+			return FindLeveData(flagAnimationLevelID);
+		}
+
+		public void OnClickLevel(int levelId)
+		{
+			curSelecteLevelID = levelId;
+			MenuMgr.getInstance().PushMenu("PveLevelMenu", levelId, "trans_zoomComp");
+		}
+
+		public void SetPveFteStep(int step)
+		{
+			fteStep = step;
+		}
+
+		public int GetPveFteStep()
+		{
+			return fteStep;
+		}
+
+		public int GetNewHidenBossCount()
+		{
+			return newHidenBossCount;
+		}
+
+		// The player has looked at the hidden bosses: none of them is new any more.
+		public void SetNewHidenBossCount()
+		{
+			seenHidenBossCount = hidenBosses.Count;
+			newHidenBossCount = 0;
+		}
+
+		public bool GetPveTotalIsNew()
+		{
+			return totalData.isNew;
+		}
+
+		public void SetPveTotalIsNew(bool isNew)
+		{
+			totalData.isNew = isNew;
+		}
+
+		public bool IsAllianceBossMarch()
+		{
+			return marchData != null && marchData.isAllianceBoss;
+		}
+
+		public void OnAllianceBossMarchOver(bool reqInfo)
+		{
+			if (marchData != null && marchData.isAllianceBoss)
+				marchData = null;
+			if (reqInfo)
+				AllianceBossController.instance().ReqAllianceBossInfo();
+		}
+
+		public void SetMarchEndTime(long endTime)
+		{
+			if (marchData != null)
+				marchData.marchEndTime = endTime;
+		}
+
+		// Stars decide the player's campaign rank: when the totals are new, the stars menu shows it.
+		public void CheckLevelUp()
+		{
+			int stars = 0;
+			foreach (KeyValuePair<int, PveChapterData> p in chapters)
+				stars += p.Value.curStar;
+			if (stars > totalData.totalStar)
+			{
+				totalData.totalStar = stars;
+				totalData.isNew = true;
+			}
+		}
+
+		public int GetMaxStamina()
+		{
+			return totalData.maxEnergy;
+		}
+
+		// Seconds for one stamina point to come back.
+		public long GetRecoverStaminaTime()
+		{
+			return totalData.recoverInterval;
+		}
+
+		// When the last stamina point came back (the next comes GetRecoverStaminaTime() later).
+		public long GetRefreshTime()
+		{
+			return totalData.recoverTime > 0 ? totalData.recoverTime - totalData.recoverInterval : lastStaminaTick;
+		}
+
+		// The player level the campaign opens at (seed pveMinLevel).
+		public int GetPveMinLevel()
+		{
+			HashObject seed = GameMain.instance().getSeed();
+			return seed == null ? 0 : _Global.INT32(seed["pveMinLevel"]);
+		}
+
+		public int GetActiveBossCount()
+		{
+			int n = 0;
+			long now = GameMain.unixtime();
+			foreach (KeyValuePair<int, HidenBossInfo> p in hidenBosses)
+			{
+				if (p.Value.endTime > now || (p.Value.type == (int)HidenBossInfo.BOSS_TYHP.Special_Boss && p.Value.curHP > 0))
+					n++;
+			}
+			return n;
+		}
+
+		// The highest level id of chapter (levels are chapterId * 1000000 + n).
+		public int GetLastLevelID(int chapterId)
+		{
+			int last = 0;
+			foreach (KeyValuePair<int, PveLevelData> p in levels)
+			{
+				if (p.Key / 1000000 == chapterId && p.Key > last)
+					last = p.Key;
+			}
+			return last;
+		}
+
+		// Refills stamina: type 2/8 use the (advanced) stamina item, 3/9 buy it with gems (pveRecoverStamina.php).
+		public void ReqRecoverStamina(int type)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("type", type);
+			UnityNet.shortRequest("pveRecoverStamina.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				if (result["stamina"] != null)
+					totalData.samina = _Global.INT32(result["stamina"]);
+				if (result["leftBuyNum"] != null)
+					totalData.leftBuyNum = _Global.INT32(result["leftBuyNum"]);
+				if (result["gems"] != null)
+					Payment.instance().AddGems(-_Global.INT32(result["gems"]));
+				if (result["itemId"] != null)
+					MyItems.instance().AddItem(_Global.INT32(result["itemId"]), -1);
+				MenuMgr.getInstance().sendNotification("pve_stamina_updated", null);
+			}), null);
+		}
+
+		// A chapter's last level is won: the elite chapter opens.
+		public void PushUnlockEliteChapterMsg(int chapterId)
+		{
+			MenuMgr.getInstance().PushMessage(string.Format(Datas.getArString("Campaign.UnlockEliteChapter"), chapterId));
+		}
+
+		// After a won level: the server says what opened next (the campaign maps show it).
+		public void CheckUnlockNext()
+		{
+			ReqPveInfo();
+		}
+
+		public void PveGDSOnReady()
+		{
+			gdsReady = true;
+		}
+
+		public void ReqPveInfo()
+		{
+			if (requesting)
+				return;
+			requesting = true;
+			WWWForm form = new WWWForm();
+			form.AddField("cid", GameMain.instance().getCurCityId());
+			UnityNet.shortRequest("pveInfo.php", form, new Action<HashObject>(OnPveInfo), new Action<string, string>(OnPveInfoError));
+		}
+
+		private void OnPveInfoError(string msg, string errorCode)
+		{
+			requesting = false;
+			_Global.Log("pveInfo failed: " + msg + " " + errorCode);
+		}
+
+		private void OnPveInfo(HashObject result)
+		{
+			requesting = false;
+			if (result == null || !_Global.GetBoolean(result["ok"]))
+				return;
+			HashObject total = result["total"];
+			if (total != null)
+			{
+				totalData.samina = _Global.INT32(total["stamina"]);
+				totalData.maxEnergy = _Global.INT32(total["maxStamina"]);
+				totalData.totalStar = _Global.INT32(total["totalStar"]);
+				totalData.itemID = _Global.INT32(total["itemId"]);
+				totalData.leftBuyNum = _Global.INT32(total["leftBuyNum"]);
+				totalData.gem = _Global.INT32(total["gem"]);
+				totalData.advancedEnergy = _Global.INT32(total["advancedEnergy"]);
+				totalData.advancedItemId = _Global.INT32(total["advancedItemId"]);
+				totalData.advancedItemLeftBuyNum = _Global.INT32(total["advancedItemLeftBuyNum"]);
+				totalData.advancedItemPrice = _Global.INT32(total["advancedItemPrice"]);
+				totalData.recoverTime = _Global.INT64(total["recoverTime"]);
+				totalData.recoverInterval = _Global.INT64(total["recoverInterval"]);
+			}
+
+			HashObject chapterList = result["chapters"];
+			if (chapterList != null && chapterList.Table != null)
+			{
+				foreach (DictionaryEntry e in chapterList.Table)
+				{
+					HashObject c = e.Value as HashObject;
+					if (c == null)
+						continue;
+					int id = _Global.INT32(c["chapterId"]);
+					PveChapterData old = GetChapterData(id);
+					PveChapterData data = new PveChapterData();
+					data.chapterID = id;
+					data.curStar = _Global.INT32(c["curStar"]);
+					data.totalStar = _Global.INT32(c["totalStar"]);
+					data.unlocked = _Global.INT32(c["unlocked"]) != 0;
+					data.completed = _Global.INT32(c["completed"]) != 0;
+					if (old != null && !old.unlocked && data.unlocked)
+						nextChapterID = id;
+					chapters[id] = data;
+				}
+			}
+
+			HashObject levelList = result["levels"];
+			if (levelList != null && levelList.Table != null)
+			{
+				foreach (DictionaryEntry e in levelList.Table)
+				{
+					HashObject l = e.Value as HashObject;
+					if (l == null)
+						continue;
+					int id = _Global.INT32(l["levelId"]);
+					PveLevelData old = FindLeveData(id);
+					PveLevelData data = new PveLevelData();
+					data.levelID = id;
+					data.unlocked = _Global.INT32(l["unlocked"]) != 0;
+					data.highestStar = _Global.INT32(l["highestStar"]);
+					data.highestScore = _Global.INT32(l["highestScore"]);
+					data.highestSpeed = _Global.INT32(l["highestSpeed"]);
+					data.highestTactics = _Global.INT32(l["highestTactics"]);
+					data.highestVitality = _Global.INT32(l["highestVitality"]);
+					data.lastScore = _Global.INT32(l["lastScore"]);
+					data.lastSpeed = _Global.INT32(l["lastSpeed"]);
+					data.lastTactics = _Global.INT32(l["lastTactics"]);
+					data.lastVitality = _Global.INT32(l["lastVitality"]);
+					if (old != null && !old.unlocked && data.unlocked)
+						nextLevelID = id;
+					if (old != null && old.highestStar < data.highestStar)
+					{
+						flagAnimationLevelID = id;
+						LevelFlagAnimation = true;
+					}
+					levels[id] = data;
+				}
+			}
+
+			HashObject bossList = result["hiddenBosses"];
+			if (bossList != null && bossList.Table != null)
+			{
+				hidenBosses.Clear();
+				foreach (DictionaryEntry e in bossList.Table)
+				{
+					HashObject b = e.Value as HashObject;
+					if (b == null)
+						continue;
+					HidenBossInfo info = new HidenBossInfo();
+					info.chapterID = _Global.INT32(b["chapterId"]);
+					info.slotID = _Global.INT32(b["slotId"]);
+					info.type = _Global.INT32(b["type"]);
+					info.curLevelID = _Global.INT32(b["curLevelId"]);
+					info.lastLevelID = _Global.INT32(b["lastLevelId"]);
+					info.needStars = _Global.INT32(b["needStars"]);
+					info.endTime = _Global.INT64(b["endTime"]);
+					info.curHP = _Global.INT64(b["curHP"]);
+					info.totalHP = _Global.INT64(b["totalHP"]);
+					info.bossName = _Global.GetString(b["bossName"]);
+					info.bossIcon = _Global.GetString(b["bossIcon"]);
+					info.bigBossIcon = _Global.GetString(b["bigBossIcon"]);
+					info.chapterIcon = _Global.GetString(b["chapterIcon"]);
+					hidenBosses[info.chapterID] = info;
+				}
+				newHidenBossCount = hidenBosses.Count > seenHidenBossCount ? hidenBosses.Count - seenHidenBossCount : 0;
+			}
+
+			HashObject march = result["march"];
+			if (march != null && _Global.INT32(march["marchId"]) != 0)
+			{
+				PveMarchData m = new PveMarchData();
+				m.marchID = _Global.INT32(march["marchId"]);
+				m.cityID = _Global.INT32(march["cityId"]);
+				m.knightId = _Global.INT32(march["knightId"]);
+				m.levelID = _Global.INT32(march["levelId"]);
+				m.marchTime = _Global.INT64(march["marchTime"]);
+				m.marchEndTime = _Global.INT64(march["marchEndTime"]);
+				m.isAllianceBoss = _Global.INT32(march["isAllianceBoss"]) != 0;
+				HashObject units = march["units"];
+				if (units != null && units.Table != null)
+				{
+					for (int i = 0; i < units.Table.Count; i++)
+						m.units.Add(_Global.INT32(units[_Global.ap + i]));
+				}
+				marchData = m;
+			}
+			lastStaminaTick = GameMain.unixtime();
+		}
+
+		// Runs every frame: stamina comes back one point each recover interval.
+		public void Update()
+		{
+			if (totalData.recoverInterval <= 0 || totalData.samina >= totalData.maxEnergy)
+				return;
+			long now = GameMain.unixtime();
+			if (totalData.recoverTime > 0 && now >= totalData.recoverTime)
+			{
+				totalData.samina++;
+				totalData.recoverTime += totalData.recoverInterval;
+			}
+			lastStaminaTick = now;
+		}
+	}
+}

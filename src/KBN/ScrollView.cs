@@ -1,0 +1,362 @@
+using System;
+using UnityEngine;
+
+namespace KBN
+{
+	// A vertical list of widgets clipped to its rect. AutoLayout stacks the added items (with
+	// IntervalSize between them); the player drags the list up and down; it slides on after a
+	// drag and stops at the ends. m_nOffSet is the scroll offset (0 at the top, down to
+	// -m_nMaxOffset at the bottom).
+	[Serializable]
+	public class ScrollView : ComposedUIObj
+	{
+		public enum Panel_State
+		{
+			IDLE,
+			DRAG,
+			SLIDE,
+			MOVE,
+			DELETE_ITEM_ANIMATION
+		}
+
+		protected const float DRAG_THRESHOLD = 8.0f;
+		protected const float SLIDE_DAMPING = 0.9f;
+
+		public int IntervalSize;
+		public bool scrollAble = true;
+		public bool touchEnable = true;
+		public bool IsDebug;
+		// When true a drag anywhere on the screen moves the list, not only on its rect.
+		public bool HoleScreenAct;
+		public Rect windowRect;
+		// The list's rect on screen as last drawn: where it takes drags.
+		public Rect actRect;
+		public Label scrollBar;
+		// Called when the player pulls the list up past its bottom.
+		[NonSerialized]
+		public Action OnDropDown;
+
+		[NonSerialized]
+		public int m_nOffSet;
+		[NonSerialized]
+		public int m_nMaxOffset;
+		[NonSerialized]
+		public Panel_State m_state = Panel_State.IDLE;
+		[NonSerialized]
+		public bool m_bTouch;
+
+		protected float contentHeight;
+		protected float slideSpeed;
+		protected float moveTarget;
+		protected Vector2 touchStart;
+		protected Vector2 lastTouch;
+		protected float dragDistance;
+		protected bool moved;
+
+		public override void Init()
+		{
+			base.Init();
+			NeedScreenRect = true;
+			m_nOffSet = 0;
+			m_state = Panel_State.IDLE;
+			moved = false;
+		}
+
+		public override void clearUIObject()
+		{
+			base.clearUIObject();
+			contentHeight = 0;
+			m_nMaxOffset = 0;
+			m_nOffSet = 0;
+		}
+
+		public override void AutoLayout()
+		{
+			float y = 0;
+			int count = priv_count();
+			for (int i = 0; i < count; i++)
+			{
+				UIObject obj = priv_item(i);
+				if (obj == null || !obj.visible)
+				{
+					continue;
+				}
+				obj.rect.y = y;
+				y += obj.rect.height + IntervalSize;
+			}
+			if (y > 0 && IntervalSize > 0)
+			{
+				y -= IntervalSize;
+			}
+			contentHeight = y;
+			m_nMaxOffset = (int)Mathf.Max(0, contentHeight - rect.height);
+			priv_clamp();
+		}
+
+		// The list's items: the prefab's fixed ones (component) first, then the added ones.
+		private int priv_count()
+		{
+			return (component != null ? component.Length : 0) + newComponent.Count;
+		}
+
+		private UIObject priv_item(int index)
+		{
+			int fixedCount = component != null ? component.Length : 0;
+			if (index < fixedCount)
+			{
+				return component[index];
+			}
+			return newComponent[index - fixedCount] as UIObject;
+		}
+
+		public override void reLayout()
+		{
+			AutoLayout();
+		}
+
+		public void MoveToTop()
+		{
+			m_nOffSet = 0;
+			slideSpeed = 0;
+			m_state = Panel_State.IDLE;
+		}
+
+		public void MoveToBottom()
+		{
+			m_nOffSet = -m_nMaxOffset;
+			slideSpeed = 0;
+			m_state = Panel_State.IDLE;
+		}
+
+		// Fits an item to the width of the list, keeping its shape.
+		public void SetItemAutoScale(UIObject item)
+		{
+			if (item == null || item.rect.width <= 0 || rect.width <= 0)
+			{
+				return;
+			}
+			float scale = GetScrollViewScale();
+			if (scale == 1.0f && item.rect.width > rect.width)
+			{
+				scale = rect.width / item.rect.width;
+			}
+			item.rect.width = item.rect.width * scale;
+			item.rect.height = item.rect.height * scale;
+		}
+
+		// How much the list is wider or narrower than the window its items were made for
+		// (windowRect), 1 when none is set.
+		public float GetScrollViewScale()
+		{
+			if (windowRect.width <= 0 || rect.width <= 0)
+			{
+				return 1.0f;
+			}
+			return rect.width / windowRect.width;
+		}
+
+		public void SetAllVisible(bool isVisible)
+		{
+			SetVisible(isVisible);
+			int count = priv_count();
+			for (int i = 0; i < count; i++)
+			{
+				UIObject obj = priv_item(i);
+				if (obj != null)
+				{
+					obj.SetVisible(isVisible);
+				}
+			}
+		}
+
+		// True while the player's finger moved the list (a click then is not a click).
+		public bool IsMoved()
+		{
+			return m_bTouch && moved;
+		}
+
+		// True when the list is not at its bottom (the player scrolled up).
+		public bool IsOutScorllView()
+		{
+			return m_nMaxOffset > 0 && m_nOffSet > -m_nMaxOffset + 2;
+		}
+
+		// Acts as if the player had pulled the list once: puts it back in bounds and asks
+		// for more items when it is at its bottom.
+		public void DragOnce()
+		{
+			priv_clamp();
+			if (m_nOffSet <= -m_nMaxOffset && OnDropDown != null)
+			{
+				OnDropDown();
+			}
+		}
+
+		public Vector2 GetTouchPos()
+		{
+			Vector3 pos = Input.mousePosition;
+			return new Vector2(pos.x, Screen.height - pos.y);
+		}
+
+		private void priv_clamp()
+		{
+			if (m_nOffSet > 0)
+			{
+				m_nOffSet = 0;
+			}
+			if (m_nOffSet < -m_nMaxOffset)
+			{
+				m_nOffSet = -m_nMaxOffset;
+			}
+		}
+
+		public override void Update()
+		{
+			base.Update();
+			if (!visible || !scrollAble || !touchEnable)
+			{
+				m_bTouch = false;
+				return;
+			}
+			switch (m_state)
+			{
+			case Panel_State.IDLE:
+				UpdateIdl();
+				break;
+			case Panel_State.DRAG:
+				UpdateDrag();
+				break;
+			case Panel_State.SLIDE:
+				UpdateSlide();
+				break;
+			case Panel_State.MOVE:
+				UpdateMove();
+				break;
+			}
+		}
+
+		protected void UpdateIdl()
+		{
+			if (!Input.GetMouseButtonDown(0))
+			{
+				return;
+			}
+			Vector2 pos = GetTouchPos();
+			Rect area = actRect.width > 0 ? actRect : (ScreenRect.width > 0 ? ScreenRect : rect);
+			if (!HoleScreenAct && !area.Contains(pos))
+			{
+				return;
+			}
+			touchStart = pos;
+			lastTouch = pos;
+			dragDistance = 0;
+			moved = false;
+			m_bTouch = true;
+			slideSpeed = 0;
+			m_state = Panel_State.DRAG;
+		}
+
+		protected void UpdateDrag()
+		{
+			Vector2 pos = GetTouchPos();
+			if (!Input.GetMouseButton(0))
+			{
+				m_bTouch = false;
+				m_state = Panel_State.SLIDE;
+				if (m_nOffSet < -m_nMaxOffset - 40 && OnDropDown != null)
+				{
+					OnDropDown();
+				}
+				return;
+			}
+			float dy = pos.y - lastTouch.y;
+			lastTouch = pos;
+			dragDistance = Mathf.Abs(pos.y - touchStart.y);
+			if (dragDistance > DRAG_THRESHOLD)
+			{
+				moved = true;
+			}
+			m_nOffSet += (int)dy;
+			slideSpeed = dy;
+		}
+
+		protected void UpdateSlide()
+		{
+			if (Mathf.Abs(slideSpeed) < 1.0f)
+			{
+				slideSpeed = 0;
+				priv_clamp();
+				moved = false;
+				m_state = Panel_State.IDLE;
+				return;
+			}
+			m_nOffSet += (int)slideSpeed;
+			slideSpeed *= SLIDE_DAMPING;
+			if (m_nOffSet > 0 || m_nOffSet < -m_nMaxOffset)
+			{
+				slideSpeed = 0;
+			}
+		}
+
+		// Eases toward the target offset set by a move.
+		protected void UpdateMove()
+		{
+			float next = Mathf.Lerp(m_nOffSet, moveTarget, 0.3f);
+			if (Mathf.Abs(next - moveTarget) < 1.0f)
+			{
+				m_nOffSet = (int)moveTarget;
+				m_state = Panel_State.IDLE;
+				return;
+			}
+			m_nOffSet = (int)next;
+		}
+
+		public override int Draw()
+		{
+			if (!visible)
+			{
+				return -1;
+			}
+			Color oldColor = prot_beginAlpha();
+			GUI.BeginGroup(rect);
+			GUI.BeginGroup(new Rect(0, m_nOffSet, rect.width, Mathf.Max(contentHeight, rect.height) - m_nOffSet));
+			int count = priv_count();
+			for (int i = 0; i < count; i++)
+			{
+				UIObject obj = priv_item(i);
+				if (obj == null)
+				{
+					continue;
+				}
+				// only what shows in the window
+				if (obj.rect.yMax + m_nOffSet < 0 || obj.rect.y + m_nOffSet > rect.height)
+				{
+					continue;
+				}
+				obj.Draw();
+			}
+			GUI.EndGroup();
+			if (scrollBar != null && m_nMaxOffset > 0)
+			{
+				float barHeight = Mathf.Max(20, rect.height * rect.height / (contentHeight + 1));
+				scrollBar.rect = new Rect(rect.width - 6, (rect.height - barHeight) * (-m_nOffSet) / m_nMaxOffset, 6, barHeight);
+				scrollBar.Draw();
+			}
+			GUI.EndGroup();
+			prot_endAlpha(oldColor);
+			prot_calcScreenRect();
+			// where on screen the list takes drags
+			if (ScreenRect.width > 0)
+			{
+				actRect = ScreenRect;
+			}
+			return 0;
+		}
+
+		// Hooks that first-commit subclasses override (the base has nothing to add).
+
+		public virtual void deleteItemWithAnimation(UnityScript.Lang.Array _indexArr, UnityScript.Lang.Array _itemsArr, int _curPage, int _totalPage)
+		{
+		}
+	}
+}

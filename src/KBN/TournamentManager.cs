@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+
+namespace KBN
+{
+	// The alliance tournament: which of an alliance member's city marches the player has
+	// answered with help, and the time format of its counters.
+	public class TournamentManager
+	{
+		private static TournamentManager singleton;
+
+		private Dictionary<int, List<int>> helpedMarches = new Dictionary<int, List<int>>();
+
+		// When the running tournament ends (seed tournament.endTime; 0 when none runs).
+		public long theNewEndTime
+		{
+			get
+			{
+				HashObject seed = GameMain.instance().getSeed();
+				HashObject t = seed == null ? null : seed["tournament"];
+				return t == null ? 0 : _Global.INT64(t["endTime"]);
+			}
+		}
+
+		private long startTime
+		{
+			get
+			{
+				HashObject seed = GameMain.instance().getSeed();
+				HashObject t = seed == null ? null : seed["tournament"];
+				return t == null ? 0 : _Global.INT64(t["startTime"]);
+			}
+		}
+
+		public bool isTournamentTurnedOn()
+		{
+			long now = GameMain.unixtime();
+			return theNewEndTime > now && startTime <= now;
+		}
+
+		// "starts in ..." before the tournament, "ends in ..." while it runs.
+		public string getTournamentTimeNotice()
+		{
+			long now = GameMain.unixtime();
+			if (startTime > now)
+				return string.Format(Datas.getArString("Tournament.StartIn"), _Global.timeFormatStr(startTime - now));
+			if (theNewEndTime > now)
+				return string.Format(Datas.getArString("Tournament.EndIn"), _Global.timeFormatStr(theNewEndTime - now));
+			return Datas.getArString("Tournament.Ended");
+		}
+
+		public static TournamentManager getInstance()
+		{
+			if (singleton == null)
+				singleton = new TournamentManager();
+			return singleton;
+		}
+
+		public void setAllianceHelpCityMarch(int cityId, int marchId)
+		{
+			List<int> list;
+			if (!helpedMarches.TryGetValue(cityId, out list))
+			{
+				list = new List<int>();
+				helpedMarches[cityId] = list;
+			}
+			if (!list.Contains(marchId))
+				list.Add(marchId);
+		}
+
+		public bool isAllianceHelpCityMarch(int cityId, int marchId)
+		{
+			List<int> list;
+			return helpedMarches.TryGetValue(cityId, out list) && list.Contains(marchId);
+		}
+
+		// "hh:mm:ss" of a number of seconds (0 when negative).
+		public string getTimeFormat2Digits(long seconds)
+		{
+			if (seconds < 0)
+				seconds = 0;
+			long h = seconds / 3600;
+			long m = (seconds % 3600) / 60;
+			long s = seconds % 60;
+			return string.Format("{0:00}:{1:00}:{2:00}", h, m, s);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace PBMsgWorldMapEvent
+{
+	// Protocol message (socket): a world-map event and its rewards.
+	[ProtoContract]
+	public class PBMsgWorldMapEvent
+	{
+		// A reward: an item and its count.
+		[ProtoContract]
+		public class Reward
+		{
+			[ProtoMember(1)]
+			public int itemId;
+			[ProtoMember(2)]
+			public int count;
+		}
+
+		[ProtoMember(1)]
+		public string name;
+		[ProtoMember(2)]
+		public List<Reward> rewards = new List<Reward>();
+		[ProtoMember(3)]
+		public List<Reward> playerRewards = new List<Reward>();
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for the game server: starts Server on the loopback port given on the command line.
+//   dotnet run --project stubs/GameServer -- PORT
+using System;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int port = args.Length > 0 ? int.Parse(args[args.Length - 1]) : 8080;
+			Server server = new Server(port, Server.DefaultDataDir());
+			server.Start();
+			Console.WriteLine("game server stand-in on " + server.Url + " (Ctrl+C stops it)");
+			Console.CancelKeyPress += delegate { server.Stop(); };
+			server.Wait();
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for NGUI's TweenScale (NGUI plug-in): tweens its object's local scale from 'from' to 'to'.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = from * (1f - factor) + to * factor;
+	}
+}

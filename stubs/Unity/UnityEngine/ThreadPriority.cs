@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.ThreadPriority (Unity engine).
+namespace UnityEngine
+{
+	public enum ThreadPriority
+	{
+		Low = 0,
+		BelowNormal = 1,
+		Normal = 2,
+		High = 4
+	}
+}

@@ -1,0 +1,161 @@
+// Stand-in for the Unity player: the host's part and no more. It points the client's server
+// setting at the given address, registers each level's root objects (scenes are not written: a
+// level is the list of named objects and the game components on them), loads level 0 and runs
+// frames. Commands: frames N, screen, click TEXT, click X Y, type TEXT, quit.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+namespace UnityPlayer
+{
+	public class Player
+	{
+		// level index -> scene name and its root objects: object name -> component type names
+		private static readonly object[][] Levels =
+		{
+			new object[] { 0, "Loading", new string[][] { new string[] { "Loading", "Loading" } } },
+			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" } } },
+			new object[] { 2, "City", new string[][] { new string[] { "cityCamera" }, new string[] { "City", "CityController" } } },
+			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera" }, new string[] { "Fields", "FieldsController" } } },
+			new object[] { 4, "Map", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "MapController" } } },
+			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera" }, new string[] { "CampaignMap", "CampaignMapController" } } },
+			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera" }, new string[] { "ChapterMap", "ChapterMapController" } } },
+			new object[] { 7, "HeroExplore", new string[][] { new string[] { "HeroExplore", "HeroExploreController" } } },
+			new object[] { 8, "AllianceBoss", new string[][] { new string[] { "AllianceBoss", "AllianceBoss" } } },
+			new object[] { 9, "Map2", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map2", "MapController" } } },
+		};
+
+		private readonly string server;
+
+		public Player(string server)
+		{
+			this.server = server;
+		}
+
+		public void Start()
+		{
+			KBN.UnityNet.setServerAddress(KBN.UnityNet.URL_US_OFFICIAL, server);
+			foreach (object[] level in Levels)
+			{
+				string[][] roots = (string[][])level[2];
+				EngineHost.RegisterLevel((int)level[0], (string)level[1], delegate { CreateRoots(roots); });
+			}
+			Application.LoadLevel(0);
+			Frames(1);
+		}
+
+		private static void CreateRoots(string[][] roots)
+		{
+			foreach (string[] root in roots)
+			{
+				List<Type> components = new List<Type>();
+				for (int i = 1; i < root.Length; i++)
+				{
+					Type type = typeof(KBN.UnityNet).Assembly.GetType(root[i]);
+					if (type == null)
+					{
+						throw new InvalidOperationException("no component type " + root[i]);
+					}
+					components.Add(type);
+				}
+				EngineHost.CreateSceneObject(root[0], components.ToArray());
+			}
+		}
+
+		// Runs n frames; while a request or a level load is pending, a frame also waits a little
+		// real time, so that the server's answers arrive within the frames they are awaited in.
+		public void Frames(int n)
+		{
+			for (int i = 0; i < n; i++)
+			{
+				EngineHost.Frame();
+				if (EngineHost.Busy)
+				{
+					Thread.Sleep(5);
+				}
+			}
+		}
+
+		public string Screen()
+		{
+			StringWriter text = new StringWriter();
+			foreach (DrawnControl control in EngineHost.DrawList)
+			{
+				if (control.visible && (control.text.Length > 0 || control.interactive))
+				{
+					text.WriteLine(control.ToString());
+				}
+			}
+			return text.ToString();
+		}
+
+		public bool Click(string text)
+		{
+			return EngineHost.ClickText(text);
+		}
+
+		public void Click(float x, float y)
+		{
+			EngineHost.Click(x, y);
+		}
+
+		public void Type(string text)
+		{
+			EngineHost.Type(text);
+		}
+
+		public void Quit()
+		{
+			EngineHost.Shutdown();
+		}
+
+		public void Run(TextReader input, TextWriter output)
+		{
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				line = line.Trim();
+				int space = line.IndexOf(' ');
+				string command = space < 0 ? line : line.Substring(0, space);
+				string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+				switch (command)
+				{
+					case "":
+						break;
+					case "frames":
+						Frames(rest.Length == 0 ? 1 : int.Parse(rest));
+						break;
+					case "screen":
+						output.Write(Screen());
+						break;
+					case "click":
+						string[] xy = rest.Split(' ');
+						float x, y;
+						if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+						{
+							Click(x, y);
+						}
+						else if (!Click(rest))
+						{
+							output.WriteLine("nothing drawn reads \"" + rest + "\"");
+							break;
+						}
+						Frames(2);
+						break;
+					case "type":
+						Type(rest);
+						Frames(1);
+						break;
+					case "quit":
+						return;
+					default:
+						output.WriteLine("commands: frames N, screen, click TEXT, click X Y, type TEXT, quit");
+						break;
+				}
+				output.Flush();
+			}
+		}
+	}
+}
