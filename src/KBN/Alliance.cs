@@ -261,5 +261,204 @@ namespace KBN
 			form.AddField("answer", "refuse");
 			UnityNet.shortRequest("allianceInviteAnswer.php", form, null, null);
 		}
+
+		// ---- members and officers (allianceMembers.php, allianceManage.php) ----
+
+		public void reqAllianceMemberList(int page, Action<int, int, List<AllianceMemberVO>> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("page", page);
+			UnityNet.shortRequest("allianceMembers.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				List<AllianceMemberVO> list = new List<AllianceMemberVO>();
+				object[] members = _Global.GetObjectValues(result["members"]);
+				for (int i = 0; i < members.Length; i++)
+				{
+					HashObject h = members[i] as HashObject;
+					if (h != null)
+						list.Add(AllianceMemberVO.FromHash(h));
+				}
+				if (okFunc != null)
+					okFunc(result["page"] != null ? _Global.INT32(result["page"]) : page, Math.Max(1, _Global.INT32(result["totalPages"])), list);
+			}), null);
+		}
+
+		// The names of all members (for picking a new chancellor): okFunc gets the member list.
+		public void reqAllianceMemberNames(Action<object[]> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("all", 1);
+			UnityNet.shortRequest("allianceMembers.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				object[] members = _Global.GetObjectValues(result["members"]);
+				object[] list = new object[members.Length];
+				for (int i = 0; i < members.Length; i++)
+				{
+					HashObject h = members[i] as HashObject;
+					list[i] = h == null ? null : AllianceMemberVO.FromHash(h);
+				}
+				if (okFunc != null)
+					okFunc(list);
+			}), null);
+		}
+
+		private void manage(string action, WWWForm form, Action<HashObject> done)
+		{
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("action", action);
+			UnityNet.shortRequest("allianceManage.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				if (done != null)
+					done(result);
+			}), null);
+		}
+
+		// The chancellor hands over the alliance (type: how the old chancellor stays on, e.g. 6 member).
+		public void reqAllianceNewChancellor(int userId, string userName, int type, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("userId", userId);
+			form.AddField("name", userName);
+			form.AddField("type", type);
+			manage("newChancellor", form, delegate(HashObject result)
+			{
+				SetMyOfficerType(type);
+				if (okFunc != null)
+					okFunc();
+			});
+		}
+
+		public void reqAllianceSetMembersPosition(int userId, int newOfficer, Action<int> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("userId", userId);
+			form.AddField("officerType", newOfficer);
+			manage("setPosition", form, delegate(HashObject result)
+			{
+				if (okFunc != null)
+					okFunc(result["officerType"] != null ? _Global.INT32(result["officerType"]) : newOfficer);
+			});
+		}
+
+		public void reqAllianceSetMVP(int userId, Action<int> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("userId", userId);
+			manage("setMVP", form, delegate(HashObject result)
+			{
+				if (okFunc != null)
+					okFunc(_Global.INT32(result["officerType"]));
+			});
+		}
+
+		public void reqAllianceRemoveMember(int userId, int oldOfficerType, int officerType, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("userId", userId);
+			form.AddField("oldOfficerType", oldOfficerType);
+			form.AddField("officerType", officerType);
+			manage("removeMember", form, delegate(HashObject result)
+			{
+				if (myAlliance != null && myAlliance.membersCount > 0)
+					myAlliance.membersCount--;
+				if (okFunc != null)
+					okFunc();
+			});
+		}
+
+		// Accepts ("approve") or refuses ("reject") the players asking to join.
+		public void reqPendingAction(int[] userIds, string op, Action okFunc)
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			for (int i = 0; userIds != null && i < userIds.Length; i++)
+			{
+				if (i > 0)
+					sb.Append(",");
+				sb.Append(userIds[i]);
+			}
+			WWWForm form = new WWWForm();
+			form.AddField("userIds", sb.ToString());
+			form.AddField("op", op);
+			manage("pending", form, delegate(HashObject result)
+			{
+				if (op == "approve" && myAlliance != null && userIds != null)
+					myAlliance.membersCount += userIds.Length;
+				if (okFunc != null)
+					okFunc();
+			});
+		}
+
+		public void reqCreateAlliance(string name, string description, int cityId, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("name", name);
+			form.AddField("description", description);
+			form.AddField("cid", cityId);
+			UnityNet.shortRequest("allianceCreate.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				myAllianceId = _Global.INT32(result["allianceId"]);
+				myOfficerType = AllianceMemberVO.MemberPosition.Chancellor;
+				myAlliance = null;
+				hasGetAllianceInfo = false;
+				if (result["gold"] != null)
+					Resource.instance().addToSeed(0, -_Global.INT32(result["gold"]), cityId);
+				if (okFunc != null)
+					okFunc();
+				reqAllianceInfo();
+			}), null);
+		}
+
+		public void reqLeaveAlliance(Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			manage("leave", form, delegate(HashObject result)
+			{
+				myAllianceId = 0;
+				myOfficerType = 0;
+				myAlliance = null;
+				hasGetAllianceInfo = true;
+				if (okFunc != null)
+					okFunc();
+			});
+		}
+
+		// Other alliances by ranking (rankType "might", "level" or "league"), page and name search.
+		public void reqAllianceGetOtherInfO(string rankType, int page, string search, Action<HashObject, AllianceVO[]> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("rankType", rankType);
+			form.AddField("page", page);
+			form.AddField("search", search == null ? string.Empty : search);
+			UnityNet.shortRequest("allianceList.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				object[] list = _Global.GetObjectValues(result["alliances"]);
+				AllianceVO[] vos = new AllianceVO[list.Length];
+				for (int i = 0; i < list.Length; i++)
+				{
+					vos[i] = new AllianceVO();
+					vos[i].readFrom(list[i] as HashObject);
+				}
+				if (okFunc != null)
+					okFunc(result, vos);
+			}), null);
+		}
+
+		// Mail to alliance members: toIds one member (0: all), type "allianceall" or "alliancesys".
+		public void reqAllianceSendMessage(int toIds, string tileId, string subject, string message, string type, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("toIds", toIds);
+			form.AddField("tileId", tileId == null ? string.Empty : tileId);
+			form.AddField("subject", subject);
+			form.AddField("message", message);
+			form.AddField("type", type);
+			UnityNet.shortRequest("allianceMessage.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				if (okFunc != null)
+					okFunc();
+			}), null);
+		}
 	}
 }

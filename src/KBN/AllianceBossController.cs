@@ -185,6 +185,21 @@ namespace KBN
 			_Global.Log("allianceBoss info failed: " + msg + " " + errorCode);
 		}
 
+		// The chancellor starts the boss again from the first layer (allianceBoss.php act reset).
+		public void ReqAllianceBossReset()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "reset");
+			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				HashObject data = result["data"] != null ? result["data"] : result;
+				if (data["layer"] != null)
+					readBoss(data);
+				updateState();
+				MenuMgr.getInstance().sendNotification("alliance_boss_reset", null);
+			}), new Action<string, string>(OnBossError));
+		}
+
 		public void Update()
 		{
 			updateState();

@@ -7,11 +7,32 @@ namespace KBN
 		private AvaPlayerSkill playerSkill = new AvaPlayerSkill();
 		private AvaAlliance alliance = new AvaAlliance();
 		private AvaSeed avaSeed;
+		private AvaUnits units;
+		private AvaTileShare tileShare;
+		private AvaInventory inventory;
 		private HashObject seed;
 
 		public AvaManager()
 		{
 			avaSeed = new AvaSeed(this);
+			units = new AvaUnits(this);
+			tileShare = new AvaTileShare(this);
+			inventory = new AvaInventory(this);
+		}
+
+		public AvaUnits Units
+		{
+			get { return units; }
+		}
+
+		public AvaTileShare TileShare
+		{
+			get { return tileShare; }
+		}
+
+		public AvaInventory Inventory
+		{
+			get { return inventory; }
 		}
 
 		public AvaAlliance Alliance

@@ -14,7 +14,7 @@ namespace KBN
 		public UnityScript.Lang.Array newComponent = new UnityScript.Lang.Array();
 
 		// Shown or not (the same as visible): a hidden one is neither laid out nor drawn.
-		public bool show
+		public new bool show
 		{
 			get
 			{
@@ -102,6 +102,24 @@ namespace KBN
 		public override void clearUIObject()
 		{
 			newComponent.Clear();
+		}
+
+		// Empties the list of added children; with destroyItems they are destroyed too (copies
+		// made for it), with clearFixed the prefab's fixed children go as well.
+		public virtual void clearUIObject(bool destroyItems, bool clearFixed)
+		{
+			if (destroyItems)
+			{
+				for (int i = 0; i < newComponent.Count; i++)
+				{
+					UIObject.TryDestroy(newComponent[i] as UIObject);
+				}
+			}
+			clearUIObject();
+			if (clearFixed)
+			{
+				component = new UIObject[0];
+			}
 		}
 
 		public UnityScript.Lang.Array getUIObject()

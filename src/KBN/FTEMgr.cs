@@ -186,6 +186,19 @@ namespace KBN
 			}
 		}
 
+		// Any of the steps: the one the player is at goes on.
+		public void checkNextFTE(int[] steps)
+		{
+			for (int i = 0; steps != null && i < steps.Length; i++)
+			{
+				if (steps[i] == curStep)
+				{
+					checkNextFTE(steps[i]);
+					return;
+				}
+			}
+		}
+
 		public void showFTENext(int step)
 		{
 			checkNextFTE(step);

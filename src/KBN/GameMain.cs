@@ -43,8 +43,11 @@ namespace KBN
 		public ArrayList updateGDSInfo = new ArrayList();
 		public bool updateGDSInfoFromR3;
 
-		// the loading screen of level 0 while the start runs
+		// the loading screen of level 0 while the start runs (fields set at run time are not serialized:
+		// the scene gives only errorMgr and CurrentCamera)
+		[NonSerialized]
 		public Loading loading;
+		[NonSerialized]
 		public GameObject loadingCameraObj;
 		public bool comeFromLoading;
 		public bool signupOver;
@@ -88,24 +91,36 @@ namespace KBN
 		public bool m_bPveGDSOnReady;
 		public bool m_bCanEnterCampaignScene;
 		public Camera CurrentCamera;
+		[NonSerialized]
 		public Camera avaLoadingCam;
+		[NonSerialized]
 		public Camera campaignLoadingCam;
 		public bool NotDrawMenu;
 		public bool TouchForbidden;
 		public bool ForceTouchForbidden;
 		public bool IsOnClick;
 
+		[NonSerialized]
 		public CityController cityController;
+		[NonSerialized]
 		public FieldsController fieldController;
+		[NonSerialized]
 		public MapController mapController;
+		[NonSerialized]
 		public MapController mapController2;
+		[NonSerialized]
 		public CampaignMapController campaignMapController;
+		[NonSerialized]
 		public ChapterMapController chapterMapController;
+		[NonSerialized]
 		public HeroExploreController heroExploreController;
+		[NonSerialized]
 		public AllianceBoss allianceBossController;
 
 		// helpers the game runs
+		[NonSerialized]
 		public GdsManager gdsManager;
+		[NonSerialized]
 		public FTEMgr fteMgr;
 		// the error dialogs of the scene (a component set in level 1)
 		public global::ErrorMgr errorMgr;
@@ -115,6 +130,7 @@ namespace KBN
 		public PlayerBuff m_PlayerBuff = new PlayerBuff();
 		public AllianceEmblemMgr allianceEmblemMgr = new AllianceEmblemMgr();
 		public ArrayList restartFuncs = new ArrayList();
+		[NonSerialized]
 		public Action onReportsDownloaded;
 
 		// music
@@ -415,11 +431,12 @@ namespace KBN
 
 		public List<string> validProductIds = new List<string>();
 
-		// The store's product ids ({"Products": {"a0": id, ...}}).
+		// The store's product ids ({"Products": {"a0": id, ...}}), kept for the payment code too.
 		public void valideProducts(string json)
 		{
 			validProductIds.Clear();
 			HashObject products = new JSONParse().Parse(json)["Products"];
+			Payment.instance().googlePlayProducts = products;
 			object[] ids = _Global.GetObjectValues(products);
 			for (int i = 0; i < ids.Length; i++)
 			{

@@ -218,6 +218,81 @@ namespace KBN
 			return GameMain.GdsManager.GetGds<GDS_GearSkill>().GetTargets(skill.ID);
 		}
 
+		public Knight GetKnight(int knightId)
+		{
+			return knights.GetKnight(knightId);
+		}
+
+		// Shows a picture of the gear sprite on a label.
+		public Label SetImage(Label label, string tileName)
+		{
+			if (label == null)
+			{
+				return null;
+			}
+			label.useTile = true;
+			label.tile = TextureMgr.instance().GetGearSpt().GetTile(tileName);
+			return label;
+		}
+
+		public void SetImageNull(Label label)
+		{
+			if (label != null)
+			{
+				label.tile = null;
+			}
+		}
+
+		private static GDS_Gear GearTable
+		{
+			get
+			{
+				return GameMain.GdsManager.GetGds<GDS_Gear>();
+			}
+		}
+
+		public int GetArmAttack(int gearTypeId, int starLevel, int tierLevel)
+		{
+			return GearTable.GetAttack(gearTypeId, starLevel, tierLevel);
+		}
+
+		public int GetArmLife(int gearTypeId, int starLevel, int tierLevel)
+		{
+			return GearTable.GetLife(gearTypeId, starLevel, tierLevel);
+		}
+
+		public int GetArmTroop(int gearTypeId, int starLevel)
+		{
+			return GearTable.GetTroop(gearTypeId, starLevel);
+		}
+
+		public int GetArmExperence(int gearTypeId, int starLevel)
+		{
+			return GearTable.GetExperence(gearTypeId, starLevel);
+		}
+
+		public int GetArmType(Arm arm)
+		{
+			return arm == null ? 0 : GearTable.GetType(arm.GDSID);
+		}
+
+		public int GetPureArmRare(int gearTypeId)
+		{
+			return GearTable.GetRare(gearTypeId);
+		}
+
+		// Rarity of a piece with its skills.
+		public int GetTotalArmRare(Arm arm)
+		{
+			return arm == null ? 0 : arm.Rare + arm.SkillsRare;
+		}
+
+		// A stat as the gear screens print it.
+		public double GetShowData(int value)
+		{
+			return value;
+		}
+
 		// The skills of a piece, in slot order.
 		public List<ArmSkill> GetArmSkill(Arm arm)
 		{

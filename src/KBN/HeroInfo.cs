@@ -6,9 +6,6 @@ namespace KBN
 	// and what its skills improve.
 	public class HeroInfo
 	{
-		public const int STATUS_FREE = 0;
-		public const int STATUS_SLEEP = 1;
-
 		public class SkillEffect
 		{
 			public HeroSkillAffectedProperty property;
@@ -19,7 +16,7 @@ namespace KBN
 		public string Name = string.Empty;
 		public int Type;
 		public int Level;
-		public int Status;
+		public HeroStatus Status;
 		public int CityId;
 		public long Might;
 		public long Attack;
@@ -30,6 +27,39 @@ namespace KBN
 		public long TotalSleepTime;
 		public List<SkillEffect> Skills = new List<SkillEffect>();
 
+		private DataTable.HeroBasic Basic
+		{
+			get { return GameMain.GdsManager.GetGds<GDS_HeroBasic>().GetItemById(Type); }
+		}
+
+		// The hero's portrait tile (game data HeroBasic.HEAD_ICON), its small form and its background.
+		public string Head
+		{
+			get
+			{
+				DataTable.HeroBasic b = Basic;
+				return b == null ? string.Empty : b.HEAD_ICON;
+			}
+		}
+
+		public string HeadSmall
+		{
+			get
+			{
+				string head = Head;
+				return head == string.Empty ? string.Empty : head + "_small";
+			}
+		}
+
+		public string HeadBack
+		{
+			get
+			{
+				DataTable.HeroBasic b = Basic;
+				return b == null ? string.Empty : b.HEADBACKGROUND_ICON;
+			}
+		}
+
 		public static HeroInfo FromHash(HashObject h)
 		{
 			HeroInfo info = new HeroInfo();
@@ -37,7 +67,7 @@ namespace KBN
 			info.Name = _Global.GetString(h["name"]);
 			info.Type = _Global.INT32(h["type"]);
 			info.Level = _Global.INT32(h["level"]);
-			info.Status = _Global.INT32(h["status"]);
+			info.Status = (HeroStatus)_Global.INT32(h["status"]);
 			info.CityId = _Global.INT32(h["cityId"]);
 			info.Might = _Global.INT64(h["might"]);
 			info.Attack = _Global.INT64(h["attack"]);

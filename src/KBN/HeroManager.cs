@@ -98,7 +98,7 @@ namespace KBN
 					continue;
 				HeroInfo info = HeroInfo.FromHash(h);
 				heroes.Add(info);
-				if (info.Status == HeroInfo.STATUS_SLEEP)
+				if (info.Status == HeroStatus.Hero_Status_Sleep)
 					addSleepItem(info);
 			}
 			loaded = true;
@@ -140,6 +140,11 @@ namespace KBN
 			return null;
 		}
 
+		public HeroInfo GetHeroInfo(long heroId)
+		{
+			return GetHero(heroId);
+		}
+
 		// The server says the hero may be deployed to the AVA event again (seed update updateIdealHero).
 		public void SetHeroAvaDeployableStatus(int heroId)
 		{
@@ -162,8 +167,8 @@ namespace KBN
 				return;
 			hero.SleepEndTime = sleepEndTime;
 			hero.TotalSleepTime = totalSleepTime;
-			hero.Status = sleepEndTime > GameMain.unixtime() ? HeroInfo.STATUS_SLEEP : HeroInfo.STATUS_FREE;
-			if (hero.Status == HeroInfo.STATUS_FREE)
+			hero.Status = sleepEndTime > GameMain.unixtime() ? HeroStatus.Hero_Status_Sleep : HeroStatus.FREE;
+			if (hero.Status == HeroStatus.FREE)
 			{
 				for (int i = sleepQueue.Count - 1; i >= 0; i--)
 				{
@@ -186,14 +191,14 @@ namespace KBN
 			}
 		}
 
-		// The sum of the skill bonuses of the awake heroes serving city (its id or its order).
+		// The sum of the skill bonuses of the heroes serving city (its id or its order) that are not asleep.
 		public float GetHeroSkillAffectedRatio(int city, HeroSkillAffectedProperty property)
 		{
 			float sum = 0f;
 			for (int i = 0; i < heroes.Count; i++)
 			{
 				HeroInfo hero = heroes[i];
-				if (hero.Status != HeroInfo.STATUS_FREE)
+				if (hero.Status == HeroStatus.Hero_Status_Sleep || hero.Status == HeroStatus.Hero_Status_Locked || hero.Status == HeroStatus.Hero_Status_DisApproved)
 					continue;
 				if (hero.CityId != city && GameMain.instance().getCityOrderWithCityId(hero.CityId) != city)
 					continue;
@@ -218,7 +223,7 @@ namespace KBN
 					continue;
 				HeroInfo hero = GetHero(sleepQueue[i].id);
 				if (hero != null)
-					hero.Status = HeroInfo.STATUS_FREE;
+					hero.Status = HeroStatus.FREE;
 				sleepQueue.RemoveAt(i);
 				MenuMgr.instance.sendNotification("hero_info_list_updated", null);
 			}

@@ -368,10 +368,6 @@ namespace KBN
 			}
 		}
 
-		public virtual bool IsVisible()
-		{
-			return visible;
-		}
 
 
 		public virtual void OnlyShowHammer()

@@ -576,10 +576,6 @@ namespace KBN
 		{
 		}
 
-		public virtual bool IsVisible()
-		{
-			return visible;
-		}
 
 		public virtual void SetTitle(string title)
 		{

@@ -38,6 +38,12 @@ namespace KBN
 			return instance;
 		}
 
+		// Unity calls Start after Awake: the menus of level 1 are set up before GameMain pushes any.
+		public virtual void Start()
+		{
+			InitMainMenu();
+		}
+
 		public bool AndroidBackEnable
 		{
 			get
@@ -75,6 +81,8 @@ namespace KBN
 			if (catch_confirmDialog == null)
 			{
 				confirmDialog.setDefautLayout();
+				confirmDialog.setDefaultButtonText();
+				confirmDialog.SetCancelAble(true);
 				catch_confirmDialog = confirmDialog;
 			}
 			return catch_confirmDialog;
@@ -105,6 +113,23 @@ namespace KBN
 					okFunc();
 				}
 			}, null, true);
+		}
+
+		// okFunc without argument; cancelFunc: an Action or null (object, so that an argument
+		// that fits both forms keeps to the Action<object> one).
+		public void PushConfirmDialog(string strContent, string titleContent, Action okFunc, object cancelFunc)
+		{
+			Action cancel = cancelFunc as Action;
+			PushConfirmDialog(strContent, titleContent, delegate(object param)
+			{
+				if (okFunc != null)
+				{
+					okFunc();
+				}
+			}, cancel == null ? null : new Action<object>(delegate(object param)
+			{
+				cancel();
+			}), true);
 		}
 
 		public void SwitchMenu(string menuName)

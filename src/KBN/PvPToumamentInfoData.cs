@@ -29,6 +29,34 @@ namespace KBN
 
 		public MarchData marchData = new MarchData();
 
+		// The notice pad's tab to open, the tournament tab shown, and the tournament's rewards and text
+		// (tournamentInfo.php).
+		public int noticeIndexOfSelectTab;
+		public int indexOfSelectTabForToumament;
+		public List<object> itemDataList = new List<object>();
+		public string labelIntroduction = string.Empty;
+
+		public void PopUpNoticePad(int tab)
+		{
+			noticeIndexOfSelectTab = tab;
+			MenuMgr.getInstance().PushMenu("NoticePadMenu", null, "trans_zoomComp");
+		}
+
+		public void RequestToumamentInfo()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("tab", indexOfSelectTabForToumament);
+			UnityNet.shortRequest("tournamentInfo.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				itemDataList.Clear();
+				object[] list = _Global.GetObjectValues(result["items"]);
+				for (int i = 0; i < list.Length; i++)
+					itemDataList.Add(list[i]);
+				labelIntroduction = _Global.GetString(result["introduction"]);
+				MenuMgr.getInstance().sendNotification("ToumamentInfoOK", null);
+			}), null);
+		}
+
 		public static PvPToumamentInfoData instance()
 		{
 			if (singleton == null)

@@ -93,6 +93,14 @@ namespace KBN
 			return info;
 		}
 
+		// The hidden bosses for the bosses menu, soonest to leave first.
+		public System.Collections.ArrayList GetHidenBossInfo()
+		{
+			List<HidenBossInfo> list = new List<HidenBossInfo>(hidenBosses.Values);
+			list.Sort(delegate(HidenBossInfo a, HidenBossInfo b) { return a.endTime.CompareTo(b.endTime); });
+			return new System.Collections.ArrayList(list);
+		}
+
 		public bool IsChapterUnlock(int chapterId)
 		{
 			PveChapterData data = GetChapterData(chapterId);

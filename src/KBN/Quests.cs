@@ -46,7 +46,8 @@ namespace KBN
 		private HashObject questlist;
 		private List<QuestItem> openQuests = new List<QuestItem>();
 		private int mainRecommendLevel = DEFAULT_RECOMMEND_LEVEL;
-		private volatile int marchCount;
+		private int marchCount;
+		private volatile bool marchPending;
 
 		public QuestItem recommandQuest;
 		public Dictionary<string, UnityScript.Lang.Array> nonRecommandQuests = new Dictionary<string, UnityScript.Lang.Array>();
@@ -151,7 +152,7 @@ namespace KBN
 				case OBJ_TROOP:
 					return Barracks.instance().getUnitCountForType(q.target, cityId) >= Math.Max(1, q.amount);
 				case OBJ_MARCH:
-					return marchCount >= Math.Max(1, q.amount);
+					return System.Threading.Volatile.Read(ref marchCount) >= Math.Max(1, q.amount);
 				case OBJ_LEVEL:
 					return GameMain.instance().getPlayerLevel() >= q.amount;
 			}
@@ -219,14 +220,23 @@ namespace KBN
 			afterCheck(check(0, true));
 		}
 
-		// Runs on a worker thread after a march starts: counts it and marks march quests,
-		// the chrome picks the change up with its next refresh.
+		// Runs on a worker thread after a march starts: it only counts the march; the march
+		// quests are checked on the game's thread the next time the quests are read.
 		public void checkForMarch()
 		{
-			marchCount++;
-			lock (openQuests)
+			System.Threading.Interlocked.Increment(ref marchCount);
+			marchPending = true;
+		}
+
+		private void checkPendingMarch()
+		{
+			if (marchPending)
 			{
-				check(OBJ_MARCH, false);
+				marchPending = false;
+				if (check(OBJ_MARCH, false))
+				{
+					createDisplayInfor();
+				}
 			}
 		}
 
@@ -267,6 +277,7 @@ namespace KBN
 		// How many quests are finished and wait for their reward.
 		public int GetQuestComp()
 		{
+			checkPendingMarch();
 			int n = 0;
 			for (int i = 0; i < openQuests.Count; i++)
 			{

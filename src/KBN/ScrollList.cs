@@ -192,6 +192,22 @@ namespace KBN
 			}
 		}
 
+		// Visits the rows until func returns false.
+		public void ForEachItem(Func<ListItem, bool> func)
+		{
+			if (func == null)
+			{
+				return;
+			}
+			for (int i = 0; i < items.Count; i++)
+			{
+				if (!func(items[i]))
+				{
+					break;
+				}
+			}
+		}
+
 		public ListItem GetItem(int index)
 		{
 			if (index < 0 || index >= items.Count)

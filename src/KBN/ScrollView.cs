@@ -28,10 +28,11 @@ namespace KBN
 		public bool IsDebug;
 		// When true a drag anywhere on the screen moves the list, not only on its rect.
 		public bool HoleScreenAct;
+		// The window of the whole list (its height is the content's, set by AutoLayout).
 		public Rect windowRect;
 		// The list's rect on screen as last drawn: where it takes drags.
 		public Rect actRect;
-		public Label scrollBar;
+		public ScrollBar scrollBar;
 		// Called when the player pulls the list up past its bottom.
 		[NonSerialized]
 		public Action OnDropDown;
@@ -89,6 +90,7 @@ namespace KBN
 				y -= IntervalSize;
 			}
 			contentHeight = y;
+			windowRect = new Rect(0, 0, rect.width, contentHeight);
 			m_nMaxOffset = (int)Mathf.Max(0, contentHeight - rect.height);
 			priv_clamp();
 		}
@@ -128,31 +130,33 @@ namespace KBN
 			m_state = Panel_State.IDLE;
 		}
 
-		// Fits an item to the width of the list, keeping its shape.
+		// Scales an item as the list is scaled for the screen's shape (GetScrollViewScale).
 		public void SetItemAutoScale(UIObject item)
 		{
-			if (item == null || item.rect.width <= 0 || rect.width <= 0)
+			if (item == null)
 			{
 				return;
 			}
-			float scale = GetScrollViewScale();
-			if (scale == 1.0f && item.rect.width > rect.width)
-			{
-				scale = rect.width / item.rect.width;
-			}
-			item.rect.width = item.rect.width * scale;
-			item.rect.height = item.rect.height * scale;
+			Vector2 scale = GetScrollViewScale();
+			item.rect.width = item.rect.width * scale.x;
+			item.rect.height = item.rect.height * scale.y;
 		}
 
-		// How much the list is wider or narrower than the window its items were made for
-		// (windowRect), 1 when none is set.
-		public float GetScrollViewScale()
+		// How the 640x960 layout is squeezed on this screen: the GUI matrix stretches it to the
+		// screen, so on a screen taller (or wider) than 2:3 the list's items are made shorter
+		// (or narrower) to keep their shape. (1, 1) on a 2:3 screen.
+		public Vector2 GetScrollViewScale()
 		{
-			if (windowRect.width <= 0 || rect.width <= 0)
+			if (Screen.width <= 0 || Screen.height <= 0)
 			{
-				return 1.0f;
+				return Vector2.one;
 			}
-			return rect.width / windowRect.width;
+			float aspect = ((float)Screen.height / Screen.width) / (960.0f / 640.0f);
+			if (aspect >= 1.0f)
+			{
+				return new Vector2(1.0f, 1.0f / aspect);
+			}
+			return new Vector2(aspect, 1.0f);
 		}
 
 		public void SetAllVisible(bool isVisible)
@@ -213,6 +217,10 @@ namespace KBN
 		public override void Update()
 		{
 			base.Update();
+			if (scrollBar != null)
+			{
+				scrollBar.UpdateData();
+			}
 			if (!visible || !scrollAble || !touchEnable)
 			{
 				m_bTouch = false;
@@ -338,8 +346,8 @@ namespace KBN
 			GUI.EndGroup();
 			if (scrollBar != null && m_nMaxOffset > 0)
 			{
-				float barHeight = Mathf.Max(20, rect.height * rect.height / (contentHeight + 1));
-				scrollBar.rect = new Rect(rect.width - 6, (rect.height - barHeight) * (-m_nOffSet) / m_nMaxOffset, 6, barHeight);
+				scrollBar.SetLength(Mathf.Max(20, rect.height * rect.height / (contentHeight + 1)));
+				scrollBar.MoveTo(rect.width - scrollBar.width, (rect.height - scrollBar.GetLength()) * (-m_nOffSet) / m_nMaxOffset);
 				scrollBar.Draw();
 			}
 			GUI.EndGroup();

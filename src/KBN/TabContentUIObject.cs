@@ -40,10 +40,6 @@ namespace KBN
 		{
 		}
 
-		public virtual bool IsVisible()
-		{
-			return visible;
-		}
 
 		public virtual void OnInActive()
 		{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace KBN
 {
@@ -71,6 +72,31 @@ namespace KBN
 		{
 			List<int> list;
 			return helpedMarches.TryGetValue(cityId, out list) && list.Contains(marchId);
+		}
+
+		// The troops lost in the tournament that can be restored: the answer's "troops"
+		// ("troop_<id>_<count>_...") goes to the restore menu ("WorldMapTroopRestoreOK").
+		public void requestTroopRestoreCheck()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "check");
+			UnityNet.shortRequest("tournamentTroopRestore.php", form, new System.Action<HashObject>(delegate(HashObject result)
+			{
+				MenuMgr.getInstance().sendNotification("WorldMapTroopRestoreOK", _Global.GetString(result["troops"]));
+			}), null);
+		}
+
+		// Takes the restored troops back (the seed update carries them).
+		public void requestTroopRestoreAcquirement()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "acquire");
+			UnityNet.shortRequest("tournamentTroopRestore.php", form, new System.Action<HashObject>(delegate(HashObject result)
+			{
+				if (result["updateSeed"] != null)
+					UpdateSeed.instance().update_seed(result["updateSeed"]);
+				MenuMgr.getInstance().sendNotification("WorldMapTroopRestoreOK", string.Empty);
+			}), null);
 		}
 
 		// "hh:mm:ss" of a number of seconds (0 when negative).

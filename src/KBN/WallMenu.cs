@@ -62,7 +62,7 @@ namespace KBN
 			float y = 160;
 			for (int i = 0; troops != null && i < troops.length; i++)
 			{
-				BarracksBase.TroopInfo info = troops[i] as BarracksBase.TroopInfo;
+				global::Walls.TroopInfo info = troops[i] as global::Walls.TroopInfo;
 				if (info == null || toolBar.selectedIndex == 0 && info.owned <= 0)
 				{
 					continue;

@@ -235,6 +235,8 @@ namespace UnityEngine
 					mb.started = true;
 					ranAny = true;
 					Send(mb, "Start");
+					if (!mb.destroyed)
+						Send(mb, "Main");
 				}
 				if (!ranAny)
 					break;

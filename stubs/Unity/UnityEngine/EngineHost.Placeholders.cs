@@ -7,6 +7,9 @@
 // and GameObject / component fields blank placeholder objects on new child GameObjects named after
 // the field, filled the same way up to MaxPlaceholderDepth levels. In scene objects made by
 // CreateSceneObject a component field first takes an object of that type already in the scene.
+// A blank placeholder GameObject (Resources.Load, a GameObject field, or a copy of one) gets the
+// component it is asked for (GetComponent by type or name, or the cast after Instantiate), made
+// blank on first ask: the prefab would have held it.
 // Instantiate copies a hierarchy as Unity does: a new GameObject per node, each component a new
 // instance whose serializable fields are copied (plain classes, arrays and lists deep; references
 // into the original hierarchy re-pointed to the copy; other references kept), then Awake.
@@ -180,12 +183,15 @@ namespace UnityEngine
 
 		internal static Component AddPlaceholderComponent(GameObject go, Type type)
 		{
-			if (type.IsAbstract || type == typeof(Transform))
+			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Transform))
 				return null;
 			Component c = CreateComponent(go, type);
 			FillSerializedFields(c, type, 0, go, false);
-			MoveIntoScene(go);
-			ActivateHierarchy(go);
+			if (!go.isAsset)
+			{
+				MoveIntoScene(go);
+				ActivateHierarchy(go);
+			}
 			return c;
 		}
 

@@ -128,6 +128,8 @@ namespace UnityEngine
 			return AddComponent(t);
 		}
 
+		// A blank placeholder (a prefab that was never written) has whatever component it is asked
+		// for by type or name: the prefab would have held it. It is made (blank) on first ask.
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
@@ -135,6 +137,8 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c))
 					return c;
 			}
+			if (isPlaceholder && !destroyed)
+				return EngineHost.AddPlaceholderComponent(this, type);
 			return null;
 		}
 
@@ -150,6 +154,8 @@ namespace UnityEngine
 				if (!c.destroyed && EngineHost.TypeHasName(c.GetType(), type))
 					return c;
 			}
+			if (isPlaceholder && !destroyed)
+				return EngineHost.AddPlaceholderComponent(this, EngineHost.FindComponentType(type));
 			return null;
 		}
 

@@ -16,6 +16,12 @@ namespace UnityEngine
 
 		public bool useGUILayout = true;
 
+		// UnityScript puts a script's top-level statements in Main(); the engine calls it right
+		// after Start (see EngineHost.RunStarts). A script without such statements does nothing.
+		public virtual void Main()
+		{
+		}
+
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)

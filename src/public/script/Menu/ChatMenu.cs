@@ -1517,7 +1517,7 @@ public class ChatMenu : Menu
 				senderList.Add("" + ctype);
 				senderList.Add("" + chatID);
 
-				ICallable resultHandler = delegate(HashObject result)
+				System.Action<HashObject> resultHandler = delegate(HashObject result)
 				{
 					if(_Global.ToBool(result["ok"].Value))
 					{
@@ -1595,7 +1595,7 @@ public class ChatMenu : Menu
 		///
 		public override void getChat(bool isOut)
 		{
-			ICallable okCB =  delegate( HashObject result)
+			System.Action<HashObject> okCB = delegate(HashObject result)
       		{
         		//adjust local time with server's
         		lastGetChatTime = KBN.GameMain.unixtime();
@@ -1843,7 +1843,7 @@ public class ChatMenu : Menu
 				}
 			}
 		};
-			ICallable errCB = delegate(string erroMsg, string errorCode) {
+			System.Action<string, string> errCB = delegate(string erroMsg, string errorCode) {
 					lastGetChatTime = KBN.GameMain.unixtime();
 					getChatStatus = GETTED_CHAT;
 					if (errorCode == "CLIENT_EXCEPTION") {
@@ -2317,7 +2317,7 @@ public class ChatMenu : Menu
 		string uname = seed ["players"] ["u" + Datas.instance ().tvuid ()]["n"].Value as string;
 		bool isMVP = Alliance.getInstance().MyIsMVP;
 
-		ICallable okCB = delegate(HashObject result) {
+		System.Action<HashObject> okCB = delegate(HashObject result) {
 			if (_Global.ToBool(result ["ok"].Value)) {
 				if (sendChatType == ChatDataTypePrivate) {
 					if(result["data"] != null)
@@ -2422,7 +2422,7 @@ public class ChatMenu : Menu
 					g_isNeedUpdateMes = true;
 				}
 			};
-		 ICallable errCB = delegate(string erroMsg, string errorCode) {
+		 System.Action<string, string> errCB = delegate(string erroMsg, string errorCode) {
 					Hashtable temp = NewExceptionMsgItem(KBN.Datas.getArString ("Chat.NotSent"), "exception");
 					if(sendChatType == ChatDataTypeGlobal)
 					{
@@ -2542,7 +2542,7 @@ public class ChatMenu : Menu
 	    args.Add (diffTime.ToString());
 	    args.Add (countStr);
 
-		ICallable okCB = delegate(HashObject result)
+		System.Action<HashObject> okCB = delegate(HashObject result)
       	{
 			if (_Global.GetBoolean(result ["ok"]))
 			{

@@ -9,6 +9,11 @@ public class CallableAction : Boo.Lang.ICallable
 		this.action = action;
 	}
 
+	public CallableAction(Action action)
+	{
+		this.action = delegate(object arg) { action(); };
+	}
+
 	public object Call(object[] args)
 	{
 		action(args != null && args.Length > 0 ? args[0] : null);

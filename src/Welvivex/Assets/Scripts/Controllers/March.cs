@@ -9,7 +9,7 @@ using Hash = Boo.Lang.Hash;
 using ICallable = Boo.Lang.ICallable;
 
 [Serializable]
-	public class March : BaseQueueMgr
+	public partial class March : BaseQueueMgr
 	{
 		[NonSerialized]
 		private static March singleton = null;

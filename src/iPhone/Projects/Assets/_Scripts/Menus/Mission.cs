@@ -2,18 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using KBN;
 
-public class CallableAction : Boo.Lang.ICallable
-{
-    private readonly System.Action action;
-    public CallableAction(System.Action action) { this.action = action; }
-    public object Call(object[] args)
-    {
-        if (action != null)
-            action();
-        return null;
-    }
-}
-
 [System.Serializable]
 public class Mission : Menu {
     #region UX related members

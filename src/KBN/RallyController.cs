@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace KBN
+{
+	// The alliance rallies the war hall shows (getRallyList.php, getRallyDetail.php). MenuMgr is told
+	// "RallyDataUpdate" (per rally) when the list is in and "RallyDetailedInfo" with a rally's details.
+	public class RallyController
+	{
+		private static RallyController singleton;
+
+		private List<PBMsgRallySocket.PBMsgRallySocket> rallies = new List<PBMsgRallySocket.PBMsgRallySocket>();
+
+		public static RallyController instance()
+		{
+			if (singleton == null)
+				singleton = new RallyController();
+			return singleton;
+		}
+
+		// The game (re)starts: no rally is known.
+		public void Init()
+		{
+			rallies.Clear();
+		}
+
+		public List<PBMsgRallySocket.PBMsgRallySocket> GetRallyList()
+		{
+			return rallies;
+		}
+
+		private static PBMsgRallySocket.PBMsgRallySocket readRally(HashObject h)
+		{
+			PBMsgRallySocket.PBMsgRallySocket r = new PBMsgRallySocket.PBMsgRallySocket();
+			r.rallyId = _Global.INT32(h["rallyId"]);
+			r.rallyStatus = _Global.INT32(h["rallyStatus"]);
+			r.fromUserId = _Global.INT32(h["fromUserId"]);
+			r.fromName = _Global.GetString(h["fromName"]);
+			r.fromUserPhoto = _Global.GetString(h["fromUserPhoto"]);
+			r.fromX = _Global.INT32(h["fromX"]);
+			r.fromY = _Global.INT32(h["fromY"]);
+			r.toName = _Global.GetString(h["toName"]);
+			r.toX = _Global.INT32(h["toX"]);
+			r.toY = _Global.INT32(h["toY"]);
+			r.curCount = _Global.INT32(h["curCount"]);
+			r.maxCount = _Global.INT32(h["maxCount"]);
+			r.curSize = _Global.INT64(h["curSize"]);
+			r.maxSize = _Global.INT64(h["maxSize"]);
+			r.startTimeStamp = _Global.INT64(h["startTimeStamp"]);
+			r.endTimeStamp = _Global.INT64(h["endTimeStamp"]);
+			return r;
+		}
+
+		public void getRallList()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("cid", GameMain.instance().getCurCityId());
+			UnityNet.shortRequest("getRallyList.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				rallies.Clear();
+				object[] list = _Global.GetObjectValues(result["rallies"]);
+				for (int i = 0; i < list.Length; i++)
+				{
+					HashObject h = list[i] as HashObject;
+					if (h != null)
+						rallies.Add(readRally(h));
+				}
+				for (int i = 0; i < rallies.Count; i++)
+					MenuMgr.getInstance().sendNotification("RallyDataUpdate", rallies[i]);
+			}), null);
+		}
+
+		public void getRallyDetailedInfo(int rallyId)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("rallyId", rallyId);
+			UnityNet.shortRequest("getRallyDetail.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				RallyDetailedData data = new RallyDetailedData();
+				data.pBMsgRallySocket = result["rally"] != null ? readRally(result["rally"]) : null;
+				if (data.pBMsgRallySocket == null)
+				{
+					for (int i = 0; i < rallies.Count; i++)
+					{
+						if (rallies[i].rallyId == rallyId)
+							data.pBMsgRallySocket = rallies[i];
+					}
+				}
+				object[] partners = _Global.GetObjectValues(result["partners"]);
+				for (int i = 0; i < partners.Length; i++)
+				{
+					HashObject p = partners[i] as HashObject;
+					if (p == null)
+						continue;
+					RallyPartnerInfo info = new RallyPartnerInfo();
+					info.fromUserId = _Global.INT32(p["fromUserId"]);
+					info.fromName = _Global.GetString(p["fromName"]);
+					info.fromUserPhoto = _Global.GetString(p["fromUserPhoto"]);
+					info.rallyMarchStatus = _Global.INT32(p["marchStatus"]);
+					info.endTime = _Global.INT64(p["endTime"]);
+					HashObject units = p["units"];
+					if (units != null && units.Table != null)
+					{
+						foreach (System.Collections.DictionaryEntry e in units.Table)
+						{
+							string key = e.Key.ToString();
+							int unitId = _Global.INT32(key.StartsWith("u") ? key.Substring(1) : key);
+							int count = _Global.INT32(e.Value);
+							info.units[unitId] = count;
+							info.troopTotal += count;
+						}
+					}
+					data.partnerInfos[info.fromUserId] = info;
+				}
+				MenuMgr.getInstance().sendNotification("RallyDetailedInfo", data);
+			}), null);
+		}
+	}
+}
