@@ -19,6 +19,8 @@ public class ChatItemData
 	public const int ChatStateReaded = 1;
 	[NonSerialized]
 	public const int ChatStateUnread = 2;
+	// the chat states as ChatMenu names them; LOCAL: a message of this client, shown before the server has it
+	public enum ChatItemState { HISTORY = ChatStateHistory, READED = ChatStateReaded, UNREAD = ChatStateUnread, LOCAL }
 	
 	public int chatId;
 	public string chatType;

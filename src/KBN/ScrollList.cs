@@ -180,6 +180,12 @@ namespace KBN
 			m_nOffSet = Mathf.Clamp(m_nOffSet, -m_nMaxOffset, 0);
 		}
 
+		// Lays the rows out again (after the list's rect changed).
+		public void AutoLayout()
+		{
+			priv_layout();
+		}
+
 		public void ForEachItem(Action<ListItem> func)
 		{
 			if (func == null)

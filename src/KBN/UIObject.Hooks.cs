@@ -308,6 +308,21 @@ namespace KBN
 		{
 		}
 
+		public virtual CityInfo City
+		{
+			get { return null; }
+		}
+
+		public virtual NewSubItem Left
+		{
+			get { return null; }
+		}
+
+		public virtual NewSubItem Right
+		{
+			get { return null; }
+		}
+
 		public virtual void SetData(string atkName, string defName, bool isWin)
 		{
 		}

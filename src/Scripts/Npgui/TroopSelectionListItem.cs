@@ -65,7 +65,7 @@ public class TroopSelectionListItem : ListItem
             this.protOnValueChanged((int)m_selectCount.MaxValue);
         });
 		btnSelect.mystyle.normal.background = tm.LoadTexture("icon_max", TextureType.BUTTON); 
-        m_selectCount.valueChangedFunc = this.protOnValueChanged;
+        m_selectCount.valueChangedFunc = delegate(long value) { this.protOnValueChanged((int)value); };
 
         m_curValue.Init();
         m_curValue.type = TouchScreenKeyboardType.NumberPad;

@@ -46,6 +46,8 @@
 //     EngineHost.Errors         messages of Debug.LogError and of exceptions thrown by scripts
 //                               (scripts' exceptions are logged and the frame goes on, as Unity).
 //     EngineHost.LogToConsole   Debug.Log* print to the console (default true).
+//     EngineHost.ResourcesRoot  folder read as Unity's Resources folder for TextAssets and textures
+//                               (path + .txt/.bytes/.json/.xml/.csv or .png/.jpg); null: none.
 //     EngineHost.OpenedUrls     URLs given to Application.OpenURL.
 //     EngineHost.QuitRequested  set by Application.Quit.
 //     EngineHost.Shutdown()     sends OnApplicationQuit to every script.
@@ -88,6 +90,7 @@ namespace UnityEngine
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 		public static bool LogToConsole = true;
+		public static string ResourcesRoot;
 
 		public static string DataRoot
 		{

@@ -1,10 +1,13 @@
-// Stand-in for UnityEngine.Resources (Unity engine). No assets are shipped: Load gives a blank
-// placeholder asset of the type asked for (the type argument, or else the type the caller casts
-// the result to, read from the caller's IL; else a Texture2D for paths under "Textures", else a
-// GameObject), named after the path's last part; see EngineHost.CreateAsset. The same path and
-// type give the same asset until UnloadUnusedAssets.
+// Stand-in for UnityEngine.Resources (Unity engine). The type of the asset is the type argument,
+// or else the type the caller casts the result to (read from the caller's IL), else a Texture2D
+// for paths under "Textures", else a GameObject. A TextAsset or texture whose file exists under
+// EngineHost.ResourcesRoot (path + .txt/.bytes/.json/.xml/.csv, or .png/.jpg) is read from it, as
+// from a Resources folder; anything else is a blank placeholder named after the path's last part
+// (see EngineHost.CreateAsset). The same path and type give the same asset until
+// UnloadUnusedAssets.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -37,10 +40,45 @@ namespace UnityEngine
 			int slash = name.LastIndexOf('/');
 			if (slash >= 0)
 				name = name.Substring(slash + 1);
-			asset = EngineHost.CreateAsset(systemTypeInstance, name);
+			asset = FromFile(path, systemTypeInstance, name);
+			if (asset == null)
+				asset = EngineHost.CreateAsset(systemTypeInstance, name);
 			if (asset != null)
 				loaded[key] = asset;
 			return asset;
+		}
+
+		static Object FromFile(string path, Type type, string name)
+		{
+			string root = EngineHost.ResourcesRoot;
+			if (string.IsNullOrEmpty(root))
+				return null;
+			string[] extensions;
+			if (type == typeof(TextAsset))
+				extensions = new string[] { ".txt", ".bytes", ".json", ".xml", ".csv" };
+			else if (type == typeof(Texture2D) || type == typeof(Texture))
+				extensions = new string[] { ".png", ".jpg" };
+			else
+				return null;
+			foreach (string ext in extensions)
+			{
+				string file = Path.Combine(root, path + ext);
+				if (!File.Exists(file))
+					continue;
+				byte[] data = File.ReadAllBytes(file);
+				if (type == typeof(TextAsset))
+				{
+					TextAsset text = new TextAsset();
+					text.data = data;
+					text.name = name;
+					return text;
+				}
+				Texture2D tex = new Texture2D(64, 64);
+				tex.LoadImage(data);
+				tex.name = name;
+				return tex;
+			}
+			return null;
 		}
 
 		public static T Load<T>(string path) where T : Object

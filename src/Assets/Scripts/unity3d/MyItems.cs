@@ -1464,7 +1464,7 @@ public class MyItems : KBN.MyItems
 				}
 			};
 			
-			if(GearSysController.CheckIsGearSysUnlocked(null, callback))
+			if(GearSysController.CheckIsGearSysUnlocked(null, new CallableDelegate(args => callback(args[0] as UnityScript.Lang.Array))))
 			{
 				tempVar.setButtonText(Datas.getArString("Gear.StorageFullButton"), Datas.getArString("Common.Cancel"));
 				MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Gear.StorageFull")

@@ -198,9 +198,9 @@ public class ChatMenu : Menu
 				g_itemsGloble = new Array ();
 				g_itemsAlliance = new Array ();
 				g_itemsAll = new Array ();
-				g_messageTxt.ActiveClick = this.handleClickText;
+				g_messageTxt.ActiveClick = new CallableAction(this.handleClickText);
 				g_messageTxt.Guid = 1;
-				InputBox.OnOutInputBox = this.InputBoxKeyboard_OnOut;
+				InputBox.OnOutInputBox = new CallableAction(this.InputBoxKeyboard_OnOut);
 				g_messageTxt.SetInputBoxMaxChars (140);
 				g_messageTxt.Init ();
 				g_messageTxt.SetText (string.Empty);
@@ -269,14 +269,14 @@ public class ChatMenu : Menu
 				g_buttonRequest.mystyle.active.background = TextureMgr.instance().LoadTexture("button_+_down",TextureType.DECORATION);
 
 		        androidChat = new AndroidChat();
-		        androidChat.allianceRequestPop = this.allianceRequestPop;
-		        androidChat.sendChat = this.SendChat;
-		        androidChat.SetChatHistoryHeight = this.SetChatHistoryHeight;
-		        androidChat.CanShowPlus = this.CanShowPlus;
-		        androidChat.GetViewY = this.GetViewY;
-		        androidChat.GetViewHeight = this.GetViewHeight;
+		        androidChat.allianceRequestPop = new CallableAction(this.allianceRequestPop);
+		        androidChat.sendChat = new CallableDelegate(args => this.SendChat((string)args[0]));
+		        androidChat.SetChatHistoryHeight = new CallableDelegate(args => this.SetChatHistoryHeight(_Global.INT32(args[0])));
+		        androidChat.CanShowPlus = new CallableFunc(args => this.CanShowPlus());
+		        androidChat.GetViewY = new CallableFunc(args => this.GetViewY());
+		        androidChat.GetViewHeight = new CallableFunc(args => this.GetViewHeight());
 		        androidChat.TargetMenu = this;
-		        androidChat.CanShowBar = CanShowBar;
+		        androidChat.CanShowBar = new CallableFunc(args => CanShowBar((string)args[0]));
 		        androidChat.OnInit();
 		        androidChat.SetText(string.Empty);
 
@@ -351,7 +351,7 @@ public class ChatMenu : Menu
 						g_buttonSend.mystyle.normal.background = TextureMgr.instance().LoadTexture("button_60_blue_normalnew",TextureType.BUTTON);
 						g_buttonSend.mystyle.active.background = TextureMgr.instance().LoadTexture("button_60_blue_downnew",TextureType.BUTTON);
 						g_buttonSend.OnClick = new System.Action(this.handleBtnSend);
-					    androidChat.sendChat = this.SendChat;
+					    androidChat.sendChat = new CallableDelegate(args => this.SendChat((string)args[0]));
 					}
 			        else
 			        {

@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace Boo.Lang.Runtime
 {
-	internal class DelegateCallable : ICallable
+	public class DelegateCallable : ICallable
 	{
 		Delegate target;
 

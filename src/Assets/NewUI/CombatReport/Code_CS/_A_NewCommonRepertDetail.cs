@@ -18,10 +18,10 @@ public class NewCommonRepertDetail:MonoBehaviour
     public Label title_boosts;
     public void Refresh(HashObject g_data,HashObject g_header,ICallable detailFunc,ICallable knightFunc,ICallable composeFunc,ICallable logFunc)
     {
-        detailBtn.OnClick = detailFunc;
-        knightBtn.OnClick = knightFunc;
-        composeBtn.OnClick = composeFunc;
-        logBtn.OnClick = logFunc;
+        detailBtn.OnClick = new System.Action(() => detailFunc.Call(new object[0]));
+        knightBtn.OnClick = new System.Action(() => knightFunc.Call(new object[0]));
+        composeBtn.OnClick = new System.Action(() => composeFunc.Call(new object[0]));
+        logBtn.OnClick = new System.Action(() => logFunc.Call(new object[0]));
         var s0 = _Global.GetObjectKeys(g_data["fght"]["s0"]);
         var s1 = _Global.GetObjectKeys(g_data["fght"]["s1"]);
         string key = null;

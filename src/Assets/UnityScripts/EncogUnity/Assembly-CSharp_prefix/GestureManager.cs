@@ -47,9 +47,9 @@ public class GestureManager : KBN.GestureManager
     private void InitLongPress()
     {
         longPress.Init();
-        longPress.OnLongPress = OnLongPress;
-        longPress.OnLongPressRelease = OnLongRelease;
-        longPress.OnMove = OnLongMove;
+        longPress.OnLongPress = new CallableDelegate(args => OnLongPress((LongPressGesture)args[0], args[1]));
+        longPress.OnLongPressRelease = new CallableDelegate(args => OnLongRelease((LongPressGesture)args[0], args[1]));
+        longPress.OnMove = new CallableDelegate(args => OnLongMove((LongPressGesture)args[0], args[1]));
         longPress.Enable = true;
         longPress.area = new Rect(0, 0, 0, 0);
         longPress.timeSpan = 0.4f;
@@ -60,9 +60,9 @@ public class GestureManager : KBN.GestureManager
     private void InitSlide()
     {
         slide.Init();
-        slide.OnSlidePress = OnSlidePress;
-        slide.OnSlideOver = OnSlideRelease;
-        slide.OnSlide = OnSlideMove;
+        slide.OnSlidePress = new CallableDelegate(args => OnSlidePress((SlideGesture)args[0], args[1]));
+        slide.OnSlideOver = new CallableDelegate(args => OnSlideRelease((SlideGesture)args[0], args[1]));
+        slide.OnSlide = new CallableDelegate(args => OnSlideMove((SlideGesture)args[0], args[1]));
         slide.Enable = true;
     }
     

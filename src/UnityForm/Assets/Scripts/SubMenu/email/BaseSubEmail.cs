@@ -239,7 +239,7 @@ public class BaseSubEmail : SubMenu {
     }
 
     void sureToBlockUser() {
-        UserSetting.getInstance().BlockUser(g_messageId, g_userId, g_header["displayName"].Value as string, successBlock);
+        UserSetting.getInstance().BlockUser(g_messageId, g_userId, g_header["displayName"].Value as string, new CallableAction(successBlock), null);
     }
 
     protected override void successBlock(object data) {

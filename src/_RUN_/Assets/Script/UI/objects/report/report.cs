@@ -556,10 +556,10 @@ public class ReportObj : UIObject
 			if (g_data["newHeroInfo"] != null)
 			{
 				new_CommonReportDetail.gameObject.GetComponent<NewCommonRepertDetail>().Refresh(g_data, g_header,
-					handleDetail,
-					handleGear,
-					handleHero,
-					handleLog);
+					new CallableAction(handleDetail),
+					new CallableAction(handleGear),
+					new CallableAction(handleHero),
+					new CallableAction(handleLog));
 				scrollDisplay.addUIObject(new_CommonReportDetail);
 			}
 			else
