@@ -56,6 +56,11 @@ namespace KBN
 		{
 			m_scale = 1.0f;
 			m_color = new Color(1, 1, 1, 1);
+			if (bgMiddleBodyPic == null)
+			{
+				// the paper body that menus draw unless they choose another
+				bgMiddleBodyPic = TileSprite.CreateTile(TextureMgr.instance().LoadTexture("ui_paper_bottom", TextureType.BACKGROUND), "ui_paper_bottom");
+			}
 			if (btnClose != null && btnClose.OnClick == null)
 			{
 				btnClose.OnClick = new OnClickHandle(priv_onCloseClick);

@@ -123,7 +123,12 @@ namespace UnityEngine
 					continue;
 				object current = f.GetValue(target);
 				if (current != null && !(current is Object && (Object)current == null))
+				{
+					// a plain class made by the constructor is deserialized into as well
+					if (plainDepth < MaxPlainDepth && IsPlainSerializable(current.GetType()))
+						FillFields(current, current.GetType(), depth, plainDepth + 1, owner, scene);
 					continue;
+				}
 				object value = Blank(ft, f.Name, depth, plainDepth, owner, scene, target as Component);
 				if (value != null)
 					f.SetValue(target, value);

@@ -170,7 +170,15 @@ namespace UnityEngine
 					}
 				}
 				if (next == null)
-					return null;
+				{
+					// a blank placeholder holds whatever child it is asked for: the prefab would have held it
+					if (t.gameObject == null || !t.gameObject.isPlaceholder)
+						return null;
+					GameObject child = new GameObject(part, t.gameObject.isAsset);
+					child.isPlaceholder = true;
+					child.transform.SetParent(t, false);
+					next = child.transform;
+				}
 				t = next;
 			}
 			return t;

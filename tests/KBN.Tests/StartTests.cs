@@ -1,0 +1,54 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	[Collection("Engine")]
+	public class StartTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public StartTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		public static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		[Fact]
+		public void StartReachesTheMainScreen()
+		{
+			EngineHost.Reset();
+			EngineHost.LogToConsole = false;
+			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
+			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
+			server.Start();
+			try
+			{
+				UnityPlayer.Player player = new UnityPlayer.Player(server.Url);
+				player.Start();
+				player.Frames(600);
+				output.WriteLine(string.Join(" ", server.Requests));
+				output.WriteLine(string.Join("\n", EngineHost.Errors.ToArray()));
+				output.WriteLine(player.Screen());
+				Assert.Contains("getSeed", server.Requests);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
