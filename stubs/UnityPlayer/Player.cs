@@ -17,11 +17,11 @@ namespace UnityPlayer
 		{
 			new object[] { 0, "Loading", new string[][] { new string[] { "Loading", "Loading" } } },
 			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" } } },
-			new object[] { 2, "City", new string[][] { new string[] { "cityCamera" }, new string[] { "City", "CityController" } } },
-			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera" }, new string[] { "Fields", "FieldsController" } } },
+			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
+			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Fields", "FieldsController" } } },
 			new object[] { 4, "Map", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "MapController" } } },
-			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera" }, new string[] { "CampaignMap", "CampaignMapController" } } },
-			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera" }, new string[] { "ChapterMap", "ChapterMapController" } } },
+			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera", "UnityEngine.Camera" }, new string[] { "CampaignMap", "CampaignMapController" } } },
+			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera", "UnityEngine.Camera" }, new string[] { "ChapterMap", "ChapterMapController" } } },
 			new object[] { 7, "HeroExplore", new string[][] { new string[] { "HeroExplore", "HeroExploreController" } } },
 			new object[] { 8, "AllianceBoss", new string[][] { new string[] { "AllianceBoss", "AllianceBoss" } } },
 			new object[] { 9, "Map2", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map2", "MapController" } } },
@@ -54,6 +54,10 @@ namespace UnityPlayer
 				for (int i = 1; i < root.Length; i++)
 				{
 					Type type = typeof(KBN.UnityNet).Assembly.GetType(root[i]);
+					if (type == null)
+					{
+						type = typeof(GameObject).Assembly.GetType(root[i]);
+					}
 					if (type == null)
 					{
 						throw new InvalidOperationException("no component type " + root[i]);

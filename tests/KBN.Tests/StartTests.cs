@@ -40,10 +40,16 @@ namespace KBN.Tests
 				UnityPlayer.Player player = new UnityPlayer.Player(server.Url);
 				player.Start();
 				player.Frames(600);
-				output.WriteLine(string.Join(" ", server.Requests));
-				output.WriteLine(string.Join("\n", EngineHost.Errors.ToArray()));
-				output.WriteLine(player.Screen());
+				string screen = player.Screen();
+				output.WriteLine(screen);
 				Assert.Contains("getSeed", server.Requests);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				// the player's name, might, gems and resources come from the seed
+				Assert.Contains("\"Aldric\"", screen);
+				Assert.Contains("Might 1,520", screen);
+				Assert.Contains("Gems 250", screen);
+				Assert.Contains("Food 50K", screen);
+				Assert.NotNull(EngineHost.FindControl("Quests"));
 			}
 			finally
 			{

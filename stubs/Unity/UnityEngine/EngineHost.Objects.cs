@@ -59,6 +59,8 @@ namespace UnityEngine
 		public static GameObject CreateSceneObject(string name, params Type[] components)
 		{
 			GameObject go = new GameObject(name, true);
+			// scenes are not written either: a root holds the children and components asked of it
+			go.isPlaceholder = true;
 			foreach (Type t in components)
 				CreateComponent(go, t);
 			unfinishedSceneObjects.Add(go);

@@ -22,7 +22,7 @@ namespace UnityEngine
 {
 	public static partial class EngineHost
 	{
-		public static int MaxPlaceholderDepth = 3;
+		public static int MaxPlaceholderDepth = 6;
 		const int MaxPlainDepth = 7;
 
 		internal static Object CreateAsset(Type type, string name)
