@@ -650,5 +650,23 @@ namespace KBN
 		public virtual void getInboxList(HashObject _result, UnityScript.Lang.Array headers, MessageCacheType _type)
 		{
 		}
+
+		protected virtual System.Collections.Generic.List<KBN.Payment.PaymentElement> GetPaymentListForShow()
+		{
+			return default(System.Collections.Generic.List<KBN.Payment.PaymentElement>);
+		}
+
+		protected virtual void PrepareItemList(bool needSpecialItem, KBN.Payment.Notice notice)
+		{
+		}
+
+		public virtual void OpenHeroDetail(HeroInfo heroInfo)
+		{
+		}
+
+		public virtual int getPageIndex(PaymentOfferData data)
+		{
+			return 0;
+		}
 	}
 }

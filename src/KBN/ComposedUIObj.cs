@@ -328,5 +328,9 @@ namespace KBN
 		public virtual void Init(HashObject data, HashObject[] rankData)
 		{
 		}
+
+		public virtual void setAllianceInfo(AllianceVO avo)
+		{
+		}
 	}
 }

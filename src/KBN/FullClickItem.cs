@@ -123,5 +123,10 @@ namespace KBN
 		{
 			return s;
 		}
+
+		public new virtual KBN.DataTable.PveStory getData()
+		{
+			return default(KBN.DataTable.PveStory);
+		}
 	}
 }

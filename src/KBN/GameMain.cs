@@ -229,6 +229,8 @@ namespace KBN
 			backgroundTime = 0;
 			RecorderWaitingTime.beginWaiting();
 			KBN.UnityNet.setInLoadingScene(true);
+			// the clouds over the city and fields (the birds come with the seed: getSeedOk)
+			cloudMgr.init();
 			Login();
 		}
 

@@ -725,5 +725,24 @@ namespace KBN
 				_skill = value;
 			}
 		}
+
+		public virtual KBN.Payment.PaymentElement getData()
+		{
+			return default(KBN.Payment.PaymentElement);
+		}
+
+		public virtual void Init(QueueItem updateData)
+		{
+		}
+
+		public virtual QueueItem getElement()
+		{
+			return default(QueueItem);
+		}
+
+		public virtual QueueItem clearElement()
+		{
+			return default(QueueItem);
+		}
 	}
 }

@@ -984,5 +984,14 @@ namespace KBN
 		public virtual void SetChromObjCount()
 		{
 		}
+
+		public virtual HashObject GetBonusByRank(int rank, PBMsgWorldMapEvent.PBMsgWorldMapEvent info, bool isAlliance)
+		{
+			return null;
+		}
+
+		protected virtual void gotoStandardBuilding(global::Building.BuildingInfo buildingInfo)
+		{
+		}
 	}
 }

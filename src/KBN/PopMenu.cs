@@ -622,5 +622,34 @@ namespace KBN
 		{
 			return false;
 		}
+
+		protected virtual System.Collections.Generic.List<KBN.Payment.PaymentElement> GetPaymentListForShow()
+		{
+			return default(System.Collections.Generic.List<KBN.Payment.PaymentElement>);
+		}
+
+		public virtual void SetPaymentItem(string Description, string ProductName, KBN.Payment.PaymentElement PayItem)
+		{
+		}
+
+		protected virtual void PrepareItemList(bool needSpecialItem, KBN.Payment.Notice notice)
+		{
+		}
+
+		protected virtual void AddPayItemsToScrollView(bool needSpecialItem, System.Collections.Generic.List<KBN.Payment.PaymentElement> showList, KBN.Payment.Notice notice)
+		{
+		}
+
+		protected virtual void RepermutateShowList(System.Collections.Generic.List<KBN.Payment.PaymentElement> showList, KBN.Payment.Notice notice)
+		{
+		}
+
+		protected virtual void info_loaded(GeneralUserInfoVO gvo)
+		{
+		}
+
+		public virtual void SetData(global::TechnologyInfo temp)
+		{
+		}
 	}
 }

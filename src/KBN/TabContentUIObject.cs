@@ -40,7 +40,6 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void OnInActive()
 		{
 		}
@@ -85,8 +84,31 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void UpdateItemData()
+		{
+		}
+
+		public virtual void OnAction(KBN.GestureManager.GestureEventType type, object time)
+		{
+		}
+
+		public virtual void OnStrengthenItemGesture(KBN.GestureManager.GestureEventType type, System.Collections.Generic.List<global::ITouchable> touchables, object time)
+		{
+		}
+
+		public virtual void OnCurrentKnightChanged(Knight o, Knight n)
+		{
+		}
+
+		public virtual void OnButtonClicked(ArmSkillButton button)
+		{
+		}
+
+		public virtual void OnButtonMove(ArmSkillButton button)
+		{
+		}
+
+		public virtual void OnButtonRelease(ArmSkillButton button)
 		{
 		}
 	}

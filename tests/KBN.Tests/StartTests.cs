@@ -56,5 +56,25 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		[Fact]
+		public void StoppedServerShowsTheRetryDialog()
+		{
+			EngineHost.Reset();
+			EngineHost.LogToConsole = false;
+			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
+			UnityPlayer.Player player = new UnityPlayer.Player("http://127.0.0.1:" + FreePort() + "/");
+			player.Start();
+			player.Frames(300);
+			// no answer to the server-time request: the client's error dialog, not a crash
+			Assert.True(KBN.ErrorMgr.instance().IsShow());
+			bool message = false;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				message |= c.text == KBN.Datas.getArString("Error.Network_error");
+			}
+			Assert.True(message);
+			Assert.Empty(EngineHost.Errors);
+		}
 	}
 }

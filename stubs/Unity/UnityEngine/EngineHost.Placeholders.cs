@@ -6,7 +6,8 @@
 // filled, up to 7 levels), textures blank 64x64 Texture2D placeholders, other engine assets blank,
 // and GameObject / component fields blank placeholder objects on new child GameObjects named after
 // the field, filled the same way up to MaxPlaceholderDepth levels. In scene objects made by
-// CreateSceneObject a component field first takes an object of that type already in the scene.
+// CreateSceneObject a component field first takes an object of that type already in the scene,
+// else a blank prefab asset (not in the scene, so it gets no messages).
 // A blank placeholder GameObject (Resources.Load, a GameObject field, or a copy of one) gets the
 // component it is asked for (GetComponent by type or name, or the cast after Instantiate), made
 // blank on first ask: the prefab would have held it.
@@ -153,19 +154,19 @@ namespace UnityEngine
 				}
 				if (depth >= MaxPlaceholderDepth || (ft != typeof(GameObject) && ft.IsAbstract))
 					return null;
+				// A scene object's field that finds nothing in the scene refers to a prefab: a blank
+				// asset that gets no messages (its owner drives it, or instantiates it). Within a
+				// prefab, a field refers to a part of it: a child that comes along when it is copied.
 				GameObject child = new GameObject(fieldName, true);
-				child.transform.SetParent(owner.transform, false);
+				if (!scene)
+					child.transform.SetParent(owner.transform, false);
 				if (ft == typeof(GameObject))
 				{
 					child.isPlaceholder = true;
-					if (scene)
-						MoveIntoScene(child);
 					return child;
 				}
 				Component c = CreateComponent(child, ft);
 				FillSerializedFields(c, ft, depth + 1, child, false);
-				if (scene)
-					MoveIntoScene(child);
 				return c;
 			}
 			if (typeof(Object).IsAssignableFrom(ft))
