@@ -303,7 +303,7 @@ public class BossMenu:Menu
 		frameSimpleLabel.rect.height = frameRect.height - 3;
 	}
 	
-	protected override void DrawBackground() {
+	public override void DrawBackground() {
 		if(Event.current.type != EventType.Repaint)
 			return;
 		//background

@@ -23,5 +23,11 @@ namespace CompilerGenerated
 		{
 			action();
 		}
+
+		// Where a delegate is expected (Button.OnClick ...), the function itself.
+		public static implicit operator MulticastDelegate(ug u)
+		{
+			return u == null ? null : new Action(u.Invoke);
+		}
 	}
 }

@@ -3,8 +3,7 @@ using Boo.Lang;
 
 namespace CompilerGenerated
 {
-	// Adapter from the UnityScript compiler: a server error handler (message, error code) as an
-	// ICallable. It offers itself to the next request that UnityNet sends in this frame.
+	// Adapter from the UnityScript compiler: a server error handler (message, error code) as an ICallable.
 	public class ur : ICallable
 	{
 		private Action<string, string> handler;
@@ -12,7 +11,6 @@ namespace CompilerGenerated
 		public ur(Action<string, string> handler)
 		{
 			this.handler = handler;
-			KBN.UnityNet.offerCallback(this, true);
 		}
 
 		public object Call(object[] args)

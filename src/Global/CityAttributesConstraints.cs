@@ -48,8 +48,8 @@ public class AlliancesTab : BaseAllianceTab,IEventHandler
 		}
 		swithBtn.rect.height=64;
 		asbar.Init ();
-		asbar.callback_x = callback_x;
-		asbar.callback_search = callback_search;
+		asbar.callback_x = new CallableAction(callback_x);
+		asbar.callback_search = new CallableAction(callback_search);
 		alc_sv_scroll.Init (alc_sv_sitem);
 		alc_sv_scroll.itemDelegate = this;
 		alc_sv_b4g.Init ();

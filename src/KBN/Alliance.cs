@@ -12,6 +12,8 @@ namespace KBN
 	public class Alliance : AllianceBase
 	{
 		public static Alliance singleton;
+		// The language picked in the alliance language menu for the alliance being set up.
+		public static int languageSet;
 
 		public AllianceVO myAlliance;
 		public bool hasGetAllianceInfo;
@@ -279,9 +281,94 @@ namespace KBN
 					if (h != null)
 						list.Add(AllianceMemberVO.FromHash(h));
 				}
+				priv_setMembers(list);
+				if (result["viceChancellorMax"] != null)
+					viceChancellorMax = _Global.INT32(result["viceChancellorMax"]);
 				if (okFunc != null)
 					okFunc(result["page"] != null ? _Global.INT32(result["page"]) : page, Math.Max(1, _Global.INT32(result["totalPages"])), list);
 			}), null);
+		}
+
+		// The members of the page last loaded, and the officers among them (userId -> officer type),
+		// which the profile menu keeps up to date as it promotes and demotes.
+		protected List<AllianceMemberVO> members = new List<AllianceMemberVO>();
+		protected Dictionary<int, int> leaders = new Dictionary<int, int>();
+		// How many vice chancellors the alliance may have (allianceMembers.php viceChancellorMax).
+		protected int viceChancellorMax = 2;
+
+		public List<AllianceMemberVO> Members
+		{
+			get { return members; }
+		}
+
+		private void priv_setMembers(List<AllianceMemberVO> list)
+		{
+			members = list;
+			for (int i = 0; i < list.Count; i++)
+			{
+				int type = list[i].positionType;
+				if (type == AllianceMemberVO.MemberPosition.None || type == AllianceMemberVO.MemberPosition.Member || type == 6)
+					leaders.Remove(list[i].userId);
+				else
+					leaders[list[i].userId] = type;
+			}
+		}
+
+		public int FindMemberCountByOfficer(int officerType)
+		{
+			int count = 0;
+			foreach (KeyValuePair<int, int> leader in leaders)
+			{
+				if (leader.Value == officerType)
+					count++;
+			}
+			return count;
+		}
+
+		public bool isAvailablePosForViceChancellor()
+		{
+			return FindMemberCountByOfficer(AllianceMemberVO.MemberPosition.ViceChancellor) < viceChancellorMax;
+		}
+
+		public void removeLeaderByType(int officerType)
+		{
+			List<int> ids = new List<int>();
+			foreach (KeyValuePair<int, int> leader in leaders)
+			{
+				if (leader.Value == officerType)
+					ids.Add(leader.Key);
+			}
+			for (int i = 0; i < ids.Count; i++)
+				removeLeaderById(ids[i]);
+		}
+
+		public void removeLeaderById(int userId)
+		{
+			leaders.Remove(userId);
+			for (int i = 0; i < members.Count; i++)
+			{
+				if (members[i].userId == userId)
+					members[i].positionType = AllianceMemberVO.MemberPosition.Member;
+			}
+		}
+
+		public void addLeaderbyId(int userId, int officerType)
+		{
+			leaders[userId] = officerType;
+			for (int i = 0; i < members.Count; i++)
+			{
+				if (members[i].userId == userId)
+				{
+					members[i].positionType = officerType;
+					members[i].positionStr = getPositionStr(officerType);
+				}
+			}
+		}
+
+		// The name of an officer rank.
+		public static string getPositionStr(int officerType)
+		{
+			return Datas.getArString("Alliance.Officer_" + officerType);
 		}
 
 		// The names of all members (for picking a new chancellor): okFunc gets the member list.
@@ -328,6 +415,12 @@ namespace KBN
 				if (okFunc != null)
 					okFunc();
 			});
+		}
+
+		// The same for a user id as the member list gives it (text).
+		public void reqAllianceNewChancellor(string userId, string userName, int type, Action okFunc)
+		{
+			reqAllianceNewChancellor(_Global.INT32(userId), userName, type, okFunc);
 		}
 
 		public void reqAllianceSetMembersPosition(int userId, int newOfficer, Action<int> okFunc)

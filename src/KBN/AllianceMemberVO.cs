@@ -21,7 +21,7 @@ namespace KBN
 		public string positionStr = string.Empty;
 		public bool isMVP;
 		public string lastLogin = string.Empty;
-		public long lastLoginTS;
+		public int lastLoginTS;
 
 		public static AllianceMemberVO FromHash(HashObject h)
 		{
@@ -32,7 +32,7 @@ namespace KBN
 			vo.positionType = _Global.INT32(h["officerType"]);
 			vo.positionStr = Datas.getArString("Alliance.Officer_" + vo.positionType);
 			vo.isMVP = _Global.INT32(h["isMVP"]) != 0;
-			vo.lastLoginTS = _Global.INT64(h["lastLogin"]);
+			vo.lastLoginTS = _Global.INT32(h["lastLogin"]);
 			vo.lastLogin = vo.lastLoginTS.ToString();
 			return vo;
 		}

@@ -19,30 +19,55 @@ namespace KBN
 			Alliance_Boss_Edit = 8
 		}
 
-		// officer type -> the rights it holds.
-		public static Dictionary<int, List<RightsType>> Rights = DefaultRights();
-
-		private static Dictionary<int, List<RightsType>> DefaultRights()
+		// The rights of one officer type: haveRights[(int)RightsType] (the rights menu lists 17 slots).
+		public class AllianceRight
 		{
-			Dictionary<int, List<RightsType>> d = new Dictionary<int, List<RightsType>>();
-			List<RightsType> all = new List<RightsType>();
+			public const int SLOTS = 17;
+			public bool[] haveRights = new bool[SLOTS];
+
+			public void Set(RightsType right, bool have)
+			{
+				int i = (int)right;
+				if (i >= 0 && i < haveRights.Length)
+					haveRights[i] = have;
+			}
+
+			public bool Has(RightsType right)
+			{
+				int i = (int)right;
+				return i >= 0 && i < haveRights.Length && haveRights[i];
+			}
+		}
+
+		// officer type -> the rights it holds.
+		public static Dictionary<int, AllianceRight> Rights = DefaultRights();
+
+		private static Dictionary<int, AllianceRight> DefaultRights()
+		{
+			Dictionary<int, AllianceRight> d = new Dictionary<int, AllianceRight>();
+			AllianceRight all = new AllianceRight();
+			AllianceRight vice = new AllianceRight();
 			foreach (RightsType r in System.Enum.GetValues(typeof(RightsType)))
-				all.Add(r);
+			{
+				all.Set(r, true);
+				vice.Set(r, true);
+			}
 			d[1] = all;
-			d[2] = new List<RightsType>(all);
-			List<RightsType> officer = new List<RightsType>();
-			officer.Add(RightsType.SENDEMAIL);
-			officer.Add(RightsType.MailSendSingle);
-			officer.Add(RightsType.LISTALLREQUEST);
-			officer.Add(RightsType.ALLIANCE_VIEW_COORD);
+			d[2] = vice;
+			AllianceRight officer = new AllianceRight();
+			officer.Set(RightsType.SENDEMAIL, true);
+			officer.Set(RightsType.MailSendSingle, true);
+			officer.Set(RightsType.LISTALLREQUEST, true);
+			officer.Set(RightsType.ALLIANCE_VIEW_COORD, true);
 			d[3] = officer;
+			d[4] = new AllianceRight();
 			return d;
 		}
 
 		public static bool IsHaveRights(int officerType, RightsType right)
 		{
-			List<RightsType> list;
-			return Rights.TryGetValue(officerType, out list) && list.Contains(right);
+			AllianceRight rights;
+			return Rights.TryGetValue(officerType, out rights) && rights.Has(right);
 		}
 
 		// seed["allianceRights"]["oN"] = list of right ids of officer type N.
@@ -50,16 +75,16 @@ namespace KBN
 		{
 			if (seed == null || seed["allianceRights"] == null || seed["allianceRights"].Table == null)
 				return;
-			Dictionary<int, List<RightsType>> d = new Dictionary<int, List<RightsType>>();
+			Dictionary<int, AllianceRight> d = new Dictionary<int, AllianceRight>();
 			foreach (System.Collections.DictionaryEntry e in seed["allianceRights"].Table)
 			{
 				string key = e.Key.ToString();
 				int officer = _Global.INT32(key.StartsWith("o") ? key.Substring(1) : key);
-				List<RightsType> list = new List<RightsType>();
+				AllianceRight rights = new AllianceRight();
 				object[] ids = _Global.GetObjectValues(e.Value);
 				for (int i = 0; i < ids.Length; i++)
-					list.Add((RightsType)_Global.INT32(ids[i]));
-				d[officer] = list;
+					rights.Set((RightsType)_Global.INT32(ids[i]), true);
+				d[officer] = rights;
 			}
 			Rights = d;
 		}

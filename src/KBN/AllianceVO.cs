@@ -16,7 +16,7 @@ namespace KBN
 		public int league;
 		public int membersCount;
 		public int languageId;
-		public int joinCheckMode;
+		public bool joinCheckMode;
 		public int minLevelCanJoin;
 		public long minMightCanJoin;
 		public int userOfficerType;
@@ -53,7 +53,7 @@ namespace KBN
 			league = _Global.INT32(h["league"]);
 			membersCount = _Global.INT32(h["membersCount"]);
 			languageId = _Global.INT32(h["languageId"]);
-			joinCheckMode = _Global.INT32(h["joinCheckMode"]);
+			joinCheckMode = _Global.GetBoolean(h["joinCheckMode"]);
 			minLevelCanJoin = _Global.INT32(h["minLevelCanJoin"]);
 			minMightCanJoin = _Global.INT64(h["minMightCanJoin"]);
 			if (h["officerType"] != null)
@@ -62,6 +62,15 @@ namespace KBN
 
 		// "Friendly", "Hostile" or "Neutral" as the player's alliance stands with allianceId
 		// (seed allianceDiplomacies).
+		// The relation of allianceId to the alliance myAllianceId (0: the player's own alliance,
+		// as the seed holds it).
+		public static string getAllianceDiplomacy(int myAllianceId, int allianceId)
+		{
+			if (myAllianceId != 0 && allianceId != 0 && myAllianceId == allianceId)
+				return Datas.getArString("Alliance.relationAlly");
+			return getAllianceDiplomacy(allianceId);
+		}
+
 		public static string getAllianceDiplomacy(int allianceId)
 		{
 			HashObject seed = GameMain.instance().getSeed();

@@ -668,5 +668,19 @@ namespace KBN
 		{
 			return 0;
 		}
+
+		protected virtual void AddPayItemsToScrollView(bool needSpecialItem, System.Collections.Generic.List<KBN.Payment.PaymentElement> showList, KBN.Payment.Notice notice)
+		{
+		}
+
+		protected virtual void RepermutateShowList(System.Collections.Generic.List<KBN.Payment.PaymentElement> showList, KBN.Payment.Notice notice)
+		{
+		}
+
+		// Overridden with the screen's own return type (covariant return).
+		public virtual ListItem GetSelectPageItem(int page)
+		{
+			return null;
+		}
 	}
 }

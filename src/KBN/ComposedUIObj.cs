@@ -136,9 +136,14 @@ namespace KBN
 			return newComponent[index] as UIObject;
 		}
 
-		// The child whose game object has this name.
+		// The child whose game object has this name. A prefab that came without it (a blank
+		// placeholder) gets a blank one that it keeps: a Button for ids starting "btn", else a Label.
 		public UIObject getChildByID(string id)
 		{
+			if (component == null)
+			{
+				component = new UIObject[0];
+			}
 			for (int i = 0; i < component.Length; i++)
 			{
 				if (component[i] != null && component[i].name == id)
@@ -154,7 +159,20 @@ namespace KBN
 					return obj;
 				}
 			}
-			return null;
+			if (string.IsNullOrEmpty(id))
+			{
+				return null;
+			}
+			GameObject child = new GameObject(id);
+			UIObject made = id.StartsWith("btn") ? (UIObject)child.AddComponent<Button>() : (UIObject)child.AddComponent<Label>();
+			UIObject[] grown = new UIObject[component.Length + 1];
+			for (int i = 0; i < component.Length; i++)
+			{
+				grown[i] = component[i];
+			}
+			grown[component.Length] = made;
+			component = grown;
+			return made;
 		}
 
 		// Stacks the added children one under the other.
@@ -192,6 +210,10 @@ namespace KBN
 
 		public override void Update()
 		{
+			if (component == null)
+			{
+				component = new UIObject[0];
+			}
 			for (int i = 0; i < component.Length; i++)
 			{
 				if (component[i] != null)
@@ -226,6 +248,10 @@ namespace KBN
 
 		public virtual void DrawItem()
 		{
+			if (component == null)
+			{
+				component = new UIObject[0];
+			}
 			for (int i = 0; i < component.Length; i++)
 			{
 				if (component[i] != null)

@@ -27,6 +27,10 @@ namespace KBN
 		// Pixels a second.
 		public float foldSpeed = 1500;
 
+		// Offset of the panel's contents (set by the panels as they lay out folded or unfolded).
+		[NonSerialized]
+		public Vector2 innerTrans;
+
 		[NonSerialized]
 		public Status status = Status.Unfolded;
 		protected FoldingDirection direction = FoldingDirection.Left;
@@ -77,6 +81,16 @@ namespace KBN
 			rightEdge = rect.xMax;
 			status = Status.Unfolding;
 			OnUnfold();
+		}
+
+		// Unfolds over duration seconds.
+		public void Unfold(float duration)
+		{
+			if (duration > 0 && unfoldedWidth > foldedWidth)
+			{
+				foldSpeed = (unfoldedWidth - foldedWidth) / duration;
+			}
+			Unfold(direction);
 		}
 
 		protected virtual void OnFold()

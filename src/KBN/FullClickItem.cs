@@ -47,6 +47,20 @@ namespace KBN
 			}
 		}
 
+		// Both the row and its select button call clickFunc (any delegate shape).
+		public void SetClickFunc(Delegate clickFunc)
+		{
+			MulticastDelegate handler = clickFunc as MulticastDelegate;
+			if (btnDefault != null)
+			{
+				btnDefault.OnClick = handler;
+			}
+			if (btnSelect != null)
+			{
+				btnSelect.OnClick = handler;
+			}
+		}
+
 		public override void DrawDefaultBtn()
 		{
 			if (btnDefault != null)
@@ -124,9 +138,5 @@ namespace KBN
 			return s;
 		}
 
-		public new virtual KBN.DataTable.PveStory getData()
-		{
-			return default(KBN.DataTable.PveStory);
-		}
 	}
 }

@@ -124,8 +124,9 @@ namespace KBN
 		public FTEMgr fteMgr;
 		// the error dialogs of the scene (a component set in level 1)
 		public global::ErrorMgr errorMgr;
-		public BirdMgr birdMgr = new BirdMgr();
-		public CloudMgr cloudMgr = new CloudMgr();
+		// birds and clouds over the city and the fields (scene fields: their prefabs come with the scene)
+		public BirdMgr birdMgr;
+		public CloudMgr cloudMgr;
 		public AvaManager m_AvaManager = new AvaManager();
 		public PlayerBuff m_PlayerBuff = new PlayerBuff();
 		public AllianceEmblemMgr allianceEmblemMgr = new AllianceEmblemMgr();
@@ -210,6 +211,14 @@ namespace KBN
 			applicationInitTime = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 			horizRatio = Screen.width / _Global.LogicScreenWidth;
 			vertRatio = Screen.height / _Global.LogicScreenHeight;
+			if (birdMgr == null)
+			{
+				birdMgr = new BirdMgr();
+			}
+			if (cloudMgr == null)
+			{
+				cloudMgr = new CloudMgr();
+			}
 			if (errorMgr == null)
 			{
 				errorMgr = ErrorMgr.instance() as global::ErrorMgr;
@@ -667,9 +676,13 @@ namespace KBN
 		// listener(restart) hears the outcome.
 		public void CheckGameCenterIdForBind(_OnGameUpdatedListener listener)
 		{
+			CheckGameCenterIdForBind(listener, Datas.instance().GetGameCenterPlayerId(), Datas.instance().GetGameCenterAlias());
+		}
+
+		// The same for a given game center id and alias.
+		public void CheckGameCenterIdForBind(_OnGameUpdatedListener listener, string playerId, string alias)
+		{
 			Datas datas = Datas.instance();
-			string playerId = datas.GetGameCenterPlayerId();
-			string alias = datas.GetGameCenterAlias();
 			if (string.IsNullOrEmpty(playerId) || playerId == datas.GetGameCenterPlayerId_Binded())
 			{
 				listener(false);

@@ -235,12 +235,13 @@ namespace KBN
 			return label;
 		}
 
-		public void SetImageNull(Label label)
+		public Label SetImageNull(Label label)
 		{
 			if (label != null)
 			{
 				label.tile = null;
 			}
+			return label;
 		}
 
 		private static GDS_Gear GearTable
@@ -288,9 +289,64 @@ namespace KBN
 		}
 
 		// A stat as the gear screens print it.
-		public double GetShowData(int value)
+		public double GetShowData(double value)
 		{
 			return value;
+		}
+
+		// The piece's name as shown: the player's remark when set, else the gear type's name.
+		public string GetArmName(Arm arm)
+		{
+			if (arm == null)
+			{
+				return "";
+			}
+			if (!string.IsNullOrEmpty(arm.RemarkName))
+			{
+				return arm.RemarkName;
+			}
+			return Datas.getArString("gearName.g" + arm.GDSID);
+		}
+
+		// The gear type's description (a format whose {0} is the experience to the next level).
+		public string GetArmDescription(Arm arm)
+		{
+			return arm == null ? "" : Datas.getArString("gearDesc.g" + arm.GDSID);
+		}
+
+		// [attack, life, troop] of other minus worn, as the gear tips show them; null when nothing is worn.
+		public double[] CompareArm(Arm worn, Arm other)
+		{
+			if (worn == null || other == null)
+			{
+				return null;
+			}
+			return new double[] { GetShowData(other.Attack - worn.Attack), GetShowData(other.HP - worn.HP), other.TroopLimit - worn.TroopLimit };
+		}
+
+		private static int SkillValue(Arm arm, ArmSkill skill)
+		{
+			if (arm == null || skill == null)
+			{
+				return 0;
+			}
+			return GameMain.GdsManager.GetGds<GDS_GearSkill>().GetLevelData(skill.ID, Math.Max(1, arm.SkillLevel));
+		}
+
+		// Per skill slot, other's skill value minus worn's.
+		public double[] CompareSkill(Arm worn, Arm other)
+		{
+			List<ArmSkill> a = GetArmSkill(worn);
+			List<ArmSkill> b = GetArmSkill(other);
+			int n = Math.Max(a.Count, b.Count);
+			double[] diff = new double[n];
+			for (int i = 0; i < n; i++)
+			{
+				int wornValue = i < a.Count ? SkillValue(worn, a[i]) : 0;
+				int otherValue = i < b.Count ? SkillValue(other, b[i]) : 0;
+				diff[i] = otherValue - wornValue;
+			}
+			return diff;
 		}
 
 		// The skills of a piece, in slot order.

@@ -6,7 +6,7 @@ namespace KBN
 {
 	// What the battle reports show about gear: the two knights of a report and the items a report's
 	// chest dropped (report dropItems: { i<itemId>: count }).
-	public class GearReport
+	public partial class GearReport
 	{
 		private static GearReport instance;
 

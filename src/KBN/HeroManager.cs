@@ -9,7 +9,7 @@ namespace KBN
 	// the city they serve. The global HeroManager (src/Scripts/GlobalVar.cs) puts the hero
 	// house on the city map.
 	[Serializable]
-	public abstract class HeroManager
+	public abstract partial class HeroManager
 	{
 		protected static HeroManager m_Instance;
 

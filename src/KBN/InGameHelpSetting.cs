@@ -10,5 +10,7 @@ namespace KBN
 		public string type = "";
 		public string key = "";
 		public string name = "";
+		// The look of the help menu head's back button (MenuHead.BACK_BUTTON_MOTIF_*); < 0 leaves it.
+		public int menuHeadBtnType = -1;
 	}
 }

@@ -107,6 +107,15 @@ namespace KBN
 			_txt = s;
 		}
 
+		// Empties the on-screen keyboard's text when this is the active input.
+		public void clearKeyboardTxt()
+		{
+			if (keyboard != null && activeTarget == this)
+			{
+				keyboard.text = string.Empty;
+			}
+		}
+
 		public void setDone()
 		{
 			if (activeTarget == this)

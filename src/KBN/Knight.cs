@@ -91,6 +91,15 @@ namespace KBN
 			}
 		}
 
+		// Reads the knight again from its seed record (after the seed changed it).
+		public void Parse()
+		{
+			if (source != null)
+			{
+				Parse(source, CityID);
+			}
+		}
+
 		public void Parse(HashObject src, int cityId)
 		{
 			source = src;

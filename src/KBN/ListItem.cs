@@ -25,6 +25,9 @@ namespace KBN
 
 		[NonSerialized]
 		public IEventHandler handlerDelegate;
+		// The row's data id, set by the rows from their data.
+		[NonSerialized]
+		public int ID;
 		[NonSerialized]
 		public int indexInList;
 		[NonSerialized]
@@ -165,7 +168,6 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void openBuffmenu()
 		{
 		}
@@ -189,7 +191,6 @@ namespace KBN
 		public virtual void CancelTrain(object param)
 		{
 		}
-
 
 		public virtual void ShowAnimation()
 		{
@@ -241,8 +242,6 @@ namespace KBN
 		public virtual void okFunc(HashObject result)
 		{
 		}
-
-
 
 		protected virtual void valueChangedFunc(bool b)
 		{
@@ -307,12 +306,9 @@ namespace KBN
 		{
 		}
 
-
-
 		public virtual void Init(int type, string loginName)
 		{
 		}
-
 
 		public virtual void setStatus(bool login, int type)
 		{
@@ -367,8 +363,6 @@ namespace KBN
 				return _type;
 			}
 		}
-
-
 
 		public virtual void OnlyShowHammer()
 		{
@@ -726,11 +720,6 @@ namespace KBN
 			}
 		}
 
-		public virtual KBN.Payment.PaymentElement getData()
-		{
-			return default(KBN.Payment.PaymentElement);
-		}
-
 		public virtual void Init(QueueItem updateData)
 		{
 		}
@@ -743,6 +732,26 @@ namespace KBN
 		public virtual QueueItem clearElement()
 		{
 			return default(QueueItem);
+		}
+
+		public virtual void SetClickItemIcon(Boo.Lang.ICallable del)
+		{
+		}
+
+		public virtual void SetOnClickBGBtn(Boo.Lang.ICallable del)
+		{
+		}
+
+		// Overridden with the screen's own return type (covariant return).
+		public virtual object GetData()
+		{
+			return null;
+		}
+
+		// Overridden with the screen's own return type (covariant return).
+		public virtual object getData()
+		{
+			return null;
 		}
 	}
 }

@@ -543,9 +543,10 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("GambleMenu", param);
 		}
 
+		// The mail menu reads its options from a table: none, the inbox with the home back button.
 		public void OpenEmail()
 		{
-			MenuMgr.getInstance().PushMenu("EmailMenu", null);
+			MenuMgr.getInstance().PushMenu("EmailMenu", new Hashtable());
 		}
 
 		public void GotoCampaignScene(object param)

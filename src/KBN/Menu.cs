@@ -17,6 +17,7 @@ namespace KBN
 		[NonSerialized]
 		public Transition transition;
 
+		public Label title;
 		public Button btnClose;
 		public Label frameTop;
 		public int bgStartY;
@@ -61,11 +62,26 @@ namespace KBN
 				// the paper body that menus draw unless they choose another
 				bgMiddleBodyPic = TileSprite.CreateTile(TextureMgr.instance().LoadTexture("ui_paper_bottom", TextureType.BACKGROUND), "ui_paper_bottom");
 			}
+			if (rect.width <= 0 || rect.height <= 0)
+			{
+				prot_defaultLayout();
+			}
 			if (btnClose != null && btnClose.OnClick == null)
 			{
 				btnClose.OnClick = new OnClickHandle(priv_onCloseClick);
 			}
 			checkIphoneXAdapter();
+		}
+
+		// The layout of a menu whose prefab gave it none: the whole screen, the close button at
+		// the top right.
+		protected virtual void prot_defaultLayout()
+		{
+			rect = new Rect(0, 0, 640, 960);
+			if (btnClose != null && btnClose.rect.width <= 0)
+			{
+				btnClose.rect = new Rect(rect.width - 80, 10, 70, 70);
+			}
 		}
 
 		private void priv_onCloseClick(object param)
@@ -142,6 +158,15 @@ namespace KBN
 		{
 		}
 
+		// Sends a notification to every menu on the stack (MenuMgr.sendNotification).
+		protected void sendNotification(string type, object body)
+		{
+			if (KBN.MenuMgr.instance != null)
+			{
+				KBN.MenuMgr.instance.sendNotification(type, body);
+			}
+		}
+
 		public override void UpdateData(object param)
 		{
 			UpdateData();
@@ -165,8 +190,6 @@ namespace KBN
 		{
 			m_scale = scale;
 		}
-
-
 
 		public virtual void checkIphoneXAdapter()
 		{
@@ -321,7 +344,6 @@ namespace KBN
 		{
 		}
 
-
 		protected virtual void changeTab(int index)
 		{
 		}
@@ -374,9 +396,10 @@ namespace KBN
 		{
 		}
 
-		public virtual System.Collections.Hashtable getTestDate()
+		// Overridden with the screen's own return type (covariant return).
+		public virtual object getTestDate()
 		{
-			return default(System.Collections.Hashtable);
+			return null;
 		}
 
 		protected virtual void prot_drawFrameLine()
@@ -528,11 +551,9 @@ namespace KBN
 		{
 		}
 
-
 		protected virtual void btnHandler(object param)
 		{
 		}
-
 
 		protected virtual void updateTitle()
 		{
@@ -571,16 +592,13 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void toolBarTypes_SelectedIndex_Changed(int index)
 		{
 		}
 
-
 		public virtual void AutoLayout()
 		{
 		}
-
 
 		public virtual void SetTitle(string title)
 		{
@@ -589,7 +607,6 @@ namespace KBN
 		protected virtual void LineAnimate(Rect from, Rect to, UIObject uiobject, double s, double v, double a)
 		{
 		}
-
 
 		public virtual void InitTrainItem()
 		{
@@ -672,7 +689,6 @@ namespace KBN
 			return visible && rect.Contains(pos);
 		}
 
-
 		public virtual void OnEnterCampaignMap(object param)
 		{
 		}
@@ -689,7 +705,6 @@ namespace KBN
 		{
 			return default(Texture2D);
 		}
-
 
 		protected MenuHead _localMenuHead;
 		public virtual MenuHead LocalMenuHead
@@ -736,7 +751,6 @@ namespace KBN
 		public virtual void InitGearGeneralBackground()
 		{
 		}
-
 
 		public virtual string GetNameByMapppingIndex(int index)
 		{
@@ -872,7 +886,6 @@ namespace KBN
 		public virtual void InputBoxKeyboard_OnOut()
 		{
 		}
-
 
 		public virtual void setMoveSpeed(float keyboardHeight)
 		{

@@ -294,6 +294,19 @@ namespace KBN
 			reportDetails.Clear();
 		}
 
+		// The mail cache was cleared (Settings' clear cache): forget every header, body, prize
+		// and report detail, so the boxes load again from the server.
+		public void ResetMessage()
+		{
+			foreach (List<HashObject> list in headers.Values)
+				list.Clear();
+			bodies.Clear();
+			prizes.Clear();
+			reportDetails.Clear();
+			statistics = new MessageStatistics();
+			ready = false;
+		}
+
 		public int CountPage(MessageCacheType t)
 		{
 			int n = headers[t].Count;

@@ -91,6 +91,28 @@ namespace KBN
 			}
 		}
 
+		// Leaves the page ui (and those above it) for the page under it; nothing when ui is not on
+		// the stack or is the first page.
+		public void pop(UIObject ui)
+		{
+			int index = uiStack.IndexOf(ui);
+			if (index < 1)
+			{
+				return;
+			}
+			priv_finishTrans();
+			while (uiStack.Count - 1 > index)
+			{
+				UIObject above = uiStack[uiStack.Count - 1];
+				uiStack.RemoveAt(uiStack.Count - 1);
+				if (popedFunc != null)
+				{
+					popedFunc(this, above);
+				}
+			}
+			pop();
+		}
+
 		// Back to the first page at once.
 		public void pop2Root()
 		{

@@ -28,7 +28,7 @@ namespace KBN
 			public string cents = "0";
 			public int saleType;
 			public string icon = string.Empty;
-			public string bi = string.Empty;
+			public int bi;
 			public string bonusDescription = string.Empty;
 			public bool isTapJoy;
 			public int gems;
@@ -45,7 +45,7 @@ namespace KBN
 				e.cents = h["cents"] != null ? _Global.GetString(h["cents"]) : "0";
 				e.saleType = _Global.INT32(h["saleType"]);
 				e.icon = _Global.GetString(h["icon"]);
-				e.bi = _Global.GetString(h["bi"]);
+				e.bi = _Global.INT32(h["bi"]);
 				e.bonusDescription = _Global.GetString(h["bonusDescription"]);
 				e.isTapJoy = _Global.INT32(h["isTapJoy"]) != 0;
 				return e;

@@ -11,7 +11,6 @@ namespace KBN
 		protected const int DEFAULT_WIDTH = 600;
 		protected const int DEFAULT_HEIGHT = 640;
 
-		public Label title;
 		public SimpleLabel frameSimpleLabel;
 		public bool setDefautlFrame = true;
 		public float offsetY;
@@ -31,13 +30,11 @@ namespace KBN
 			}
 		}
 
-		public override void Init()
+		// A pop-up whose prefab gave it no layout gets the default one (centred, its frame, title
+		// and close button placed).
+		protected override void prot_defaultLayout()
 		{
-			base.Init();
-			if (rect.width <= 0 || rect.height <= 0)
-			{
-				setDefautLayout();
-			}
+			setDefautLayout();
 		}
 
 		// Centres the pop-up on the screen with the given size and lays out its frame.
@@ -208,7 +205,6 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void handleBuyAndUse()
 		{
 		}
@@ -240,7 +236,6 @@ namespace KBN
 		public virtual void SetDefault()
 		{
 		}
-
 
 		public virtual void OnCancelClick()
 		{
@@ -330,7 +325,6 @@ namespace KBN
 			menuMgr.PushConfirmDialog(content, title, okFun, cancelFun);
 			return dialog;
 		}
-
 
 		public virtual void SetCombatStatsVisible(bool _value)
 		{
@@ -467,7 +461,6 @@ namespace KBN
 		public virtual void setAnimation()
 		{
 		}
-
 
 		public virtual void RefreshReturnGems()
 		{
@@ -608,11 +601,9 @@ namespace KBN
 		{
 		}
 
-
 		public virtual void InitProvinceData()
 		{
 		}
-
 
 		protected virtual void memberLoaded(object[] list)
 		{
@@ -650,6 +641,12 @@ namespace KBN
 
 		public virtual void SetData(global::TechnologyInfo temp)
 		{
+		}
+
+		// Overridden with the screen's own return type (covariant return).
+		public virtual object GetCellDisplayDataAtIndex(int index)
+		{
+			return null;
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace KBN
 				itemDataList.Clear();
 				object[] list = _Global.GetObjectValues(result["items"]);
 				for (int i = 0; i < list.Length; i++)
-					itemDataList.Add(list[i]);
+					itemDataList.Add(ToumamentInfoItemData.FromHash(list[i] as HashObject, i + 1));
 				labelIntroduction = _Global.GetString(result["introduction"]);
 				MenuMgr.getInstance().sendNotification("ToumamentInfoOK", null);
 			}), null);

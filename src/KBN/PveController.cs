@@ -214,9 +214,9 @@ namespace KBN
 		}
 
 		// Seconds for one stamina point to come back.
-		public long GetRecoverStaminaTime()
+		public int GetRecoverStaminaTime()
 		{
-			return totalData.recoverInterval;
+			return (int)totalData.recoverInterval;
 		}
 
 		// When the last stamina point came back (the next comes GetRecoverStaminaTime() later).

@@ -87,6 +87,17 @@ namespace KBN
 							data.pBMsgRallySocket = rallies[i];
 					}
 				}
+				HashObject target = result["target"];
+				if (target != null)
+				{
+					data.toUserName = _Global.GetString(target["userName"]);
+					data.toUserPhoto = _Global.GetString(target["userPhoto"]);
+					data.toAllianceName = _Global.GetString(target["allianceName"]);
+				}
+				else if (data.pBMsgRallySocket != null)
+				{
+					data.toUserName = data.pBMsgRallySocket.toName;
+				}
 				object[] partners = _Global.GetObjectValues(result["partners"]);
 				for (int i = 0; i < partners.Length; i++)
 				{
@@ -94,6 +105,7 @@ namespace KBN
 					if (p == null)
 						continue;
 					RallyPartnerInfo info = new RallyPartnerInfo();
+					info.rallyId = rallyId;
 					info.fromUserId = _Global.INT32(p["fromUserId"]);
 					info.fromName = _Global.GetString(p["fromName"]);
 					info.fromUserPhoto = _Global.GetString(p["fromUserPhoto"]);

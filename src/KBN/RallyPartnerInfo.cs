@@ -5,6 +5,7 @@ namespace KBN
 	// A player who has joined a rally: the troops sent (unit type -> count) and the march's state.
 	public class RallyPartnerInfo
 	{
+		public int rallyId;
 		public int fromUserId;
 		public string fromName = string.Empty;
 		public string fromUserPhoto = string.Empty;

@@ -49,42 +49,18 @@ namespace KBN
 			return March.instance().getMarchListByFilter(new CityFilter(cityId));
 		}
 
-		public void viewMarch(int marchId, ICallable okFunc)
-		{
-			viewMarch(marchId, new Action<HashObject>(delegate(HashObject result)
-			{
-				if (okFunc != null)
-				{
-					okFunc.Call(new object[] { result });
-				}
-			}));
-		}
-
-		public void viewMarch(int marchId, Action<HashObject> okFunc)
+		// okFunc: an ICallable or a delegate taking the answer (HashObject); null for none.
+		public void viewMarch(int marchId, object okFunc)
 		{
 			WWWForm form = new WWWForm();
 			form.AddField("rid", marchId);
 			UnityNet.shortRequest("fetchMarch.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
-				if (okFunc != null)
-				{
-					okFunc(result);
-				}
+				UnityNet.invoke(okFunc, new object[] { result });
 			}), new Action<string, string>(showError));
 		}
 
-		public void recall(int marchId, int marchType, int cityId, ICallable okFunc)
-		{
-			recall(marchId, marchType, cityId, new Action<HashObject>(delegate(HashObject result)
-			{
-				if (okFunc != null)
-				{
-					okFunc.Call(new object[] { result });
-				}
-			}));
-		}
-
-		public void recall(int marchId, int marchType, int cityId, Action<HashObject> okFunc)
+		public void recall(int marchId, int marchType, int cityId, object okFunc)
 		{
 			WWWForm form = new WWWForm();
 			form.AddField("cid", cityId);
@@ -100,10 +76,7 @@ namespace KBN
 				{
 					GameMain.instance().seedUpdate(true);
 				}
-				if (okFunc != null)
-				{
-					okFunc(result);
-				}
+				UnityNet.invoke(okFunc, new object[] { result });
 			}), new Action<string, string>(showError));
 		}
 

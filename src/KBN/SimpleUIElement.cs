@@ -63,6 +63,24 @@ namespace KBN
 			alpha = fadeToAlpha;
 		}
 
+		// A timed play of the element (FTEEndView): startPlay starts it, playPercent shows it at
+		// a share 0..1 of its time (here: fading in to its alpha), endPlay shows its end at once.
+		public virtual void startPlay()
+		{
+			SetVisible(true);
+			playPercent(0.0f);
+		}
+
+		protected virtual void playPercent(float percent)
+		{
+			alpha = Mathf.Clamp01(percent) * fadeToAlpha;
+		}
+
+		public virtual void endPlay()
+		{
+			playPercent(1.0f);
+		}
+
 		// A rect left out of the drawing (the hole a mask leaves over the control to press).
 		public virtual void drillRect(Rect rect)
 		{

@@ -9,7 +9,6 @@ namespace KBN
 	[Serializable]
 	public partial class SubMenu : Menu
 	{
-		public Label title;
 		public Button btnBack;
 		public Tile bgBottomBodyPic;
 		public List<UIObject> componetList = new List<UIObject>();
@@ -275,6 +274,12 @@ namespace KBN
 
 		protected virtual void handleShare()
 		{
+		}
+
+		// Overridden with the screen's own return type (covariant return).
+		public virtual object getLang(int type)
+		{
+			return null;
 		}
 	}
 }

@@ -111,5 +111,22 @@ namespace KBN
 		public virtual void OnButtonRelease(ArmSkillButton button)
 		{
 		}
+
+		// Overridden with the screen's own type (covariant return).
+		public virtual object StoneSelect
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		public virtual object ArmSelect
+		{
+			get
+			{
+				return null;
+			}
+		}
 	}
 }

@@ -148,6 +148,12 @@ namespace KBN
 			return new Tile(this, name);
 		}
 
+		// A tile of this sprite whose name the caller sets later (Label.TileName).
+		public Tile GetTile()
+		{
+			return new Tile(this, null);
+		}
+
 		public Tile FindTile(string name)
 		{
 			if (GetProp(name) == null)

@@ -16,6 +16,34 @@ namespace KBN
 			visible = false;
 		}
 
+		// Called when the tip has come in (Show) and when it has gone (Hide).
+		public Action OnLineInFinish;
+		public Action OnLineOutFinish;
+
+		// The tip comes in at its place.
+		public virtual void Show()
+		{
+			rect = CreateRect();
+			visible = true;
+			if (OnLineInFinish != null)
+			{
+				OnLineInFinish();
+			}
+		}
+
+		// The tip goes; its owner hides and clears it in OnLineOutFinish.
+		public override void Hide()
+		{
+			if (OnLineOutFinish != null)
+			{
+				OnLineOutFinish();
+			}
+			else
+			{
+				visible = false;
+			}
+		}
+
 		public abstract Arm TheArm { get; set; }
 
 		public abstract object CompareRequire { set; }

@@ -11,7 +11,8 @@ namespace KBN
 		public delegate void _IndexChanged_V();
 		public delegate void _IndexChanged(int index);
 
-		public string[] toolbarStrings = new string[0];
+		[SerializeField]
+		protected string[] m_toolbarStrings = new string[0];
 		public int selectedIndex;
 		// One style a tab; tabs past its end use mystyle.
 		public GUIStyle[] styles = new GUIStyle[0];
@@ -38,6 +39,40 @@ namespace KBN
 		{
 			base.Init();
 			flashIndex = -1;
+			// a style a tab, and at least two (screens set styles[0] and styles[1] after Init)
+			priv_ensureStyles(Mathf.Max(2, m_toolbarStrings != null ? m_toolbarStrings.Length : 0));
+		}
+
+		// The tabs' texts; each tab gets a style of its own (a copy of mystyle) when it has none.
+		public string[] toolbarStrings
+		{
+			get
+			{
+				return m_toolbarStrings;
+			}
+			set
+			{
+				m_toolbarStrings = value != null ? value : new string[0];
+				priv_ensureStyles(m_toolbarStrings.Length);
+			}
+		}
+
+		private void priv_ensureStyles(int count)
+		{
+			if (styles == null)
+			{
+				styles = new GUIStyle[0];
+			}
+			if (styles.Length >= count)
+			{
+				return;
+			}
+			GUIStyle[] grown = new GUIStyle[count];
+			for (int i = 0; i < count; i++)
+			{
+				grown[i] = i < styles.Length && styles[i] != null ? styles[i] : new GUIStyle(mystyle);
+			}
+			styles = grown;
 		}
 
 		public GUIStyle GetStyle(int index)

@@ -217,6 +217,12 @@ namespace KBN
 		{
 		}
 
+		// A technology tree row with its skills (TechnologyTreeRowItem).
+		public virtual void Init(OneRowSkill row, int rowCount)
+		{
+			Init();
+		}
+
 		public virtual void InitAward(string titleText)
 		{
 		}

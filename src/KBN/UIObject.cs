@@ -15,6 +15,8 @@ namespace KBN
 
 		public Rect rect;
 		public GUIStyle mystyle = new GUIStyle();
+		// A name a menu gives a page or widget to tell it apart (CreatBuilding's pages).
+		public string uiName = string.Empty;
 		public bool visible = true;
 		public bool disabled;
 		public float alpha = 1.0f;
@@ -283,6 +285,14 @@ namespace KBN
 		}
 
 		protected void drawTexture(Texture2D tex, int x, int y)
+		{
+			if (tex != null)
+			{
+				GUI.DrawTexture(new Rect(x, y, tex.width, tex.height), tex);
+			}
+		}
+
+		protected void drawTexture(Texture2D tex, float x, float y)
 		{
 			if (tex != null)
 			{

@@ -124,10 +124,8 @@ namespace KBN
 
 		// ---- requests ----
 
-		// Callbacks for the next request sent in this frame. The request methods of the global
-		// UnityNet take ICallables but pass delegates on (an ICallable is not a delegate): the
-		// delegate overloads below and the callable adapters (CompilerGenerated.uh/ur) leave their
-		// callbacks here, and the request takes them when it got none.
+		// Callbacks for the request that a delegate overload below has the global UnityNet send (it
+		// builds the form and takes ICallables): the request takes them when it got none.
 		protected static void setNextCallbacks(object okFunc, object errorFunc)
 		{
 			nextOk = okFunc;
@@ -135,22 +133,11 @@ namespace KBN
 			nextFrame = Time.frameCount;
 		}
 
-		public static void offerCallback(object callable, bool isError)
+		protected static void clearNextCallbacks()
 		{
-			if (nextFrame != Time.frameCount)
-			{
-				nextOk = null;
-				nextError = null;
-			}
-			if (isError)
-			{
-				nextError = callable;
-			}
-			else
-			{
-				nextOk = callable;
-			}
-			nextFrame = Time.frameCount;
+			nextFrame = -1;
+			nextOk = null;
+			nextError = null;
 		}
 
 		private static void takeNextCallbacks(ref object okFunc, ref object errorFunc)
@@ -189,6 +176,37 @@ namespace KBN
 		private static string withAuth(string url)
 		{
 			return url + (url.IndexOf('?') >= 0 ? "&" : "?") + authQuery();
+		}
+
+		// The request methods take the callbacks as delegates or as Boo ICallables (the global UnityNet
+		// passes the ICallables its callers gave).
+		public static void baseRequest(string url, WWWForm form, object okFunc, object errorFunc)
+		{
+			object ok = okFunc;
+			object error = errorFunc;
+			takeNextCallbacks(ref ok, ref error);
+			start(request(withAuth(url), form, ok, error, false));
+		}
+
+		public static void shortRequest(string name, WWWForm form, object okFunc, object errorFunc)
+		{
+			shortRequest(name, form, okFunc, errorFunc, false);
+		}
+
+		public static void shortRequest(string name, WWWForm form, object okFunc, object errorFunc, bool noConnectMenu)
+		{
+			object ok = okFunc;
+			object error = errorFunc;
+			takeNextCallbacks(ref ok, ref error);
+			start(request(withAuth(baseUrl + name), form, ok, error, false, noConnectMenu));
+		}
+
+		public static void shortDownload(string name, WWWForm form, object okFunc, object errorFunc)
+		{
+			object ok = okFunc;
+			object error = errorFunc;
+			takeNextCallbacks(ref ok, ref error);
+			start(request(withAuth(baseUrl + name), form, ok, error, true));
 		}
 
 		// A request to a full URL; the answer is JSON.
@@ -695,1134 +713,1323 @@ namespace KBN
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqLoadingTips((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqServerTime(MulticastDelegate okFunc, MulticastDelegate errorFunc, string gameConfigVersion)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqServerTime((ICallable)null, (ICallable)null, gameConfigVersion);
+			clearNextCallbacks();
 		}
 
 		public static void signup(int worldId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.signup(worldId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void signup(int worldId, MulticastDelegate okFunc, MulticastDelegate errorFunc, string gcplayerId, string gcplayerAlias)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.signup(worldId, (ICallable)null, (ICallable)null, gcplayerId, gcplayerAlias);
+			clearNextCallbacks();
 		}
 
 		public static void getSeed(int tvuid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getSeed(tvuid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkData(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkData(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkString(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkString(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkGDSVersion(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkGDSVersion(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkGDS_Building(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkGDS_Building(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkGDS_Troop(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkGDS_Troop(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void checkGDS_Gear(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.checkGDS_Gear(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqWarmStart(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqWarmStart((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void loginSuccess(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.loginSuccess(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void sessionTime(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.sessionTime(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqInstantBuild(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqInstantBuild(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqBuild(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqBuild(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDelete(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDelete(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqCancelBuild(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqCancelBuild(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDestruct(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDestruct(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqInstantResearch(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqInstantResearch(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUpgradeResearch(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUpgradeResearch(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqCheckTechPopUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqCheckTechPopUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUpgradeTechnology(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUpgradeTechnology(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqInstantTechnology(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqInstantTechnology(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGemsInstantSpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGemsInstantSpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqConstructionApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqConstructionApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqResearchApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqResearchApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqTechnologyApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqTechnologyApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqTrainingApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqTrainingApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqFortifyingApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqFortifyingApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqScoutApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqScoutApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqMarchApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqMarchApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqMarchApplyCollectSpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqMarchApplyCollectSpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqMarchApplyCollectResourceSpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqMarchApplyCollectResourceSpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqTileApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqTileApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqHeroApplySpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqHeroApplySpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDismissUnits(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDismissUnits(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqTrainUnit(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqTrainUnit(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSeniorGambleSetting(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSeniorGambleSetting((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqEventDetail(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqEventDetail((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqArtifactDetail(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqArtifactDetail((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqOpenTreasureChest(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqOpenTreasureChest(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGetStakeDescription(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGetStakeDescription(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGiveHelp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGiveHelp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqBlockUserList(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqBlockUserList((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqIgnoreUserList(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqIgnoreUserList((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUnblockUser(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUnblockUser(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqIgnoreUser(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqIgnoreUser(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqPopupMessage(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqPopupMessage(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqReportUser(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqReportUser(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqChangeAvatar(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqChangeAvatar(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGetChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGetChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqAvaGetChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqAvaGetChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSendChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSendChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSendChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc, string addition)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSendChat(@params, (ICallable)null, (ICallable)null, addition);
+			clearNextCallbacks();
 		}
 
 		public static void reqAvaSendChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc, string addition)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqAvaSendChat(@params, (ICallable)null, (ICallable)null, addition);
+			clearNextCallbacks();
 		}
 
 		public static void reqGetMaintenanceChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGetMaintenanceChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSendMaintenanceChat(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSendMaintenanceChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGetConversationDatas(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGetConversationDatas(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDeleteConversationDatas(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDeleteConversationDatas(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGetOne2OneChat(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGetOne2OneChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSendOne2OneChat(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSendOne2OneChat(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqQuestRewards(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqQuestRewards(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqChangeTaxModal(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqChangeTaxModal(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqraiseGoldModal(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqraiseGoldModal(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqCityActionAbandon(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqCityActionAbandon(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqIncreaseHappinessModal(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqIncreaseHappinessModal(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqCityWilds(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqCityWilds(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqChariotRaceModal(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqChariotRaceModal(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSanctuaryChange(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSanctuaryChange(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDeleteCheckedReports(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDeleteCheckedReports(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSend(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSend(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqNewShowList(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqNewShowList(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDeleteMessage(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDeleteMessage(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqAction(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqAction(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ChangeUserSetting(string SettingId, string Value, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ChangeUserSetting(SettingId, Value, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqRemoveTraining(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqRemoveTraining(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqClaimLevelUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqClaimLevelUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqTrainDefense(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqTrainDefense(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqRemoveFortifications(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqRemoveFortifications(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqWildernessView(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqWildernessView(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqWildernessAbandon(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqWildernessAbandon(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGameCenterLeaderBoardData(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGameCenterLeaderBoardData((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqLeaderboardInfo(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqLeaderboardInfo(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSetBookmarkLocation(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSetBookmarkLocation(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqBookmarkInfo(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqBookmarkInfo(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqDelBookmark(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqDelBookmark(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGeneralExpBoost(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGeneralExpBoost(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGeneralExpLevelUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGeneralExpLevelUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqGeneralAssignJob(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqGeneralAssignJob(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUnassignKnight(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUnassignKnight(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqChooseMmbCard(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqChooseMmbCard(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqExecuteMarch(object reqVAR, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqExecuteMarch(reqVAR, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUseHide(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUseHide(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqScout(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqScout(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqUndefend(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqUndefend(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqSurvey(object reqVAR, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqSurvey(reqVAR, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqOpenSurveyReward(object reqVAR, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqOpenSurveyReward(reqVAR, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqCancelSurvey(object reqVAR, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqCancelSurvey(reqVAR, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqFetchMarch(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqFetchMarch(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void fetchMapTilesForPlayer(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.fetchMapTilesForPlayer(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqPaymentList(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqPaymentList(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void reqAmazonOrderList(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.reqAmazonOrderList(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetInventoryList(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetInventoryList((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetInventoryList(MulticastDelegate okFunc, MulticastDelegate errorFunc, bool forceNoConnectMenu)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetInventoryList((ICallable)null, (ICallable)null, forceNoConnectMenu);
+			clearNextCallbacks();
 		}
 
 		public static void BuyInventory(int id, int buyCnt, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.BuyInventory(id, buyCnt, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UpdateSeed(bool forceUpdate, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UpdateSeed(forceUpdate, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseResourceItem(int itemId, int itemCnt, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseResourceItem(itemId, itemCnt, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseTroopItem(int itemId, int cityId, int itemCnt, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseTroopItem(itemId, cityId, itemCnt, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseVipItem(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseVipItem(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void BoostProduction(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.BoostProduction(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void BoostCombat(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.BoostCombat(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void BoostCollectCarmot(int itemId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.BoostCollectCarmot(itemId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Volunteer(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Volunteer(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void FertilizePeople(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.FertilizePeople(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseItem2AddGems(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseItem2AddGems(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Hypnotize(int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Hypnotize(cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseSRMap(int itemId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseSRMap(itemId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseRandomChest(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseRandomChest(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseItemChest(int itemId, int itemCnt, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseItemChest(itemId, itemCnt, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseItemChest(int itemId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseItemChest(itemId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UsePeaceDove(int itemId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UsePeaceDove(itemId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ChangeName(int itemId, int cityId, string newName, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ChangeName(itemId, cityId, newName, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetWorldsInfo(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetWorldsInfo((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetNewWorld(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetNewWorld((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Relocate(int itemId, int cid, int xcoord, int ycoord, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Relocate(itemId, cid, xcoord, ycoord, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void RadomRelocate(int itemId, int cid, int pid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.RadomRelocate(itemId, cid, pid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void RnameCity(int itemId, int cid, string cityname, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.RnameCity(itemId, cid, cityname, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetAllianceInfo(int allianceId, MulticastDelegate okFunc, MulticastDelegate errorFunc, bool noConnectMenu)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetAllianceInfo(allianceId, (ICallable)null, (ICallable)null, noConnectMenu);
+			clearNextCallbacks();
 		}
 
 		public static void UpdateAllianceDes(int allianceId, int descType, string des, MulticastDelegate okFunc)
 		{
 			setNextCallbacks(okFunc, null);
 			global::UnityNet.UpdateAllianceDes(allianceId, descType, des, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Register(string email, string password, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Register(email, password, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Login(string email, string password, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Login(email, password, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ResetPassword(string email, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ResetPassword(email, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetHelp(int type, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetHelp(type, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetUserInfo(int userId, MulticastDelegate okFunc, MulticastDelegate errorFunc, bool noConnectMenu)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetUserInfo(userId, (ICallable)null, (ICallable)null, noConnectMenu);
+			clearNextCallbacks();
 		}
 
 		public static void GetUserInformation(int userId, MulticastDelegate okFunc, MulticastDelegate errorFunc, bool noConnectMenu)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetUserInformation(userId, (ICallable)null, (ICallable)null, noConnectMenu);
+			clearNextCallbacks();
 		}
 
 		public static void SendPushToKen(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.SendPushToKen((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UpdateContentPushSetting(int city_set, int march_set, int mail_set, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UpdateContentPushSetting(city_set, march_set, mail_set, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void BuildCity(int cityId, int tid, string cityName, int cityType, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.BuildCity(cityId, tid, cityName, cityType, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ReqMystryChestConfig(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ReqMystryChestConfig((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ClaimArtifact(int artifactId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ClaimArtifact(artifactId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GooglePlayBuyProduct(string signedData, string signature, string trkid, string payoutid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GooglePlayBuyProduct(signedData, signature, trkid, payoutid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void AmazonVerifyProduct(WWWForm form, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.AmazonVerifyProduct(form, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void SlotRequest(string eventid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.SlotRequest(eventid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void AllianceResourceRequest(int cityid, long[] res, MulticastDelegate okFunc)
 		{
 			setNextCallbacks(okFunc, null);
 			global::UnityNet.AllianceResourceRequest(cityid, res, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void AllianceReinforceRequest(int cityid, MulticastDelegate okFunc)
 		{
 			setNextCallbacks(okFunc, null);
 			global::UnityNet.AllianceReinforceRequest(cityid, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void AllianceWorldMapSpeedUpRequest(int cityID, int marchID, MulticastDelegate okFunc)
 		{
 			setNextCallbacks(okFunc, null);
 			global::UnityNet.AllianceWorldMapSpeedUpRequest(cityID, marchID, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void KnightGearSave(Knight knight, MulticastDelegate okFunc, MulticastDelegate errFunc)
 		{
 			setNextCallbacks(okFunc, errFunc);
 			global::UnityNet.KnightGearSave(knight, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void knightGearList(MulticastDelegate okFunc)
 		{
 			setNextCallbacks(okFunc, null);
 			global::UnityNet.knightGearList((ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ReqGearLockEquip(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ReqGearLockEquip(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ReqGearStrengthen(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ReqGearStrengthen(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void knightGearUnlockSkill(int uniqId, int[] ids, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.knightGearUnlockSkill(uniqId, ids, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void knightGearMount(int uniqId, int[] stones, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.knightGearMount(uniqId, stones, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void ReqNewFteData(System.Collections.Hashtable @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.ReqNewFteData(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void WheelGamesGetDetailInfo(int wheelid, MulticastDelegate okFunc, MulticastDelegate errFunc)
 		{
 			setNextCallbacks(okFunc, errFunc);
 			global::UnityNet.WheelGamesGetDetailInfo(wheelid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void WheelGameBeginRoll(int wheelid, bool isGems, int cost, MulticastDelegate okFunc, MulticastDelegate errFunc)
 		{
 			setNextCallbacks(okFunc, errFunc);
 			global::UnityNet.WheelGameBeginRoll(wheelid, isGems, cost, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void WheelGameBeginNineRoll(int wheelid, int gemsCost, int tokenCost, MulticastDelegate okFunc, MulticastDelegate errFunc)
 		{
 			setNextCallbacks(okFunc, errFunc);
 			global::UnityNet.WheelGameBeginNineRoll(wheelid, gemsCost, tokenCost, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void WheelGameReward(int wheelid, int wheelCount, MulticastDelegate okFunc, MulticastDelegate errFunc)
 		{
 			setNextCallbacks(okFunc, errFunc);
 			global::UnityNet.WheelGameReward(wheelid, wheelCount, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void UseBonusTroopItem(int itemId, int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.UseBonusTroopItem(itemId, cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetCarmotIntroEmail(int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetCarmotIntroEmail(cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetCarmotDropLoot(int marchId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetCarmotDropLoot(marchId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetGeneralStatues(int cityId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetGeneralStatues(cityId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetMigrateWords(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetMigrateWords((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetMigrateConditions(int selectServer, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetMigrateConditions(selectServer, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetComparedMigrateRoleInfo(int selectServer, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetComparedMigrateRoleInfo(selectServer, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetMigrateRoleInfo(int selectServer, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetMigrateRoleInfo(selectServer, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetMigrateTroopLimit(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetMigrateTroopLimit((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void Migrate(string migrateTime, int selectServer, int itemCount, string account, string password, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.Migrate(migrateTime, selectServer, itemCount, account, password, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void MigrateMailBox(string account, string password, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.MigrateMailBox(account, password, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void MigrateCancel(string type, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.MigrateCancel(type, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getPictCampResource(int tileId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getPictCampResource(tileId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetShowSkills(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetShowSkills((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void GetMapSearchPoint(int type, int level, int x, int y, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.GetMapSearchPoint(type, level, x, y, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void SetAllianceLanguage(int id, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.SetAllianceLanguage(id, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void AddImpeachChancellor(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.AddImpeachChancellor((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void rallyCancel(int rallyId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.rallyCancel(rallyId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void rallySpeedUp(int itemId, int marchId, int rallyId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.rallySpeedUp(itemId, marchId, rallyId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void worldBossSpeedUp(UnityScript.Lang.Array @params, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.worldBossSpeedUp(@params, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getWorldBossList(int type, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getWorldBossList(type, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getMonthlyCardReward(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getMonthlyCardReward((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void dismissCityHideTroop(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.dismissCityHideTroop((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void renameKnightName(string knightRemark, int kid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.renameKnightName(knightRemark, kid, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getBaseMapInfo(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getBaseMapInfo((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getReportLog(int ava, int reportId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getReportLog(ava, reportId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getReportData(int userId, int reportId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getReportData(userId, reportId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getAvaReportData(int userId, int reportId, int serverId, int eventId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getAvaReportData(userId, reportId, serverId, eventId, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void renameEquip(int gearId, string remark, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.renameEquip(gearId, remark, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void sendFPSDate(string fpsdate, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.sendFPSDate(fpsdate, (ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 		public static void getMarchesInfo(MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);
 			global::UnityNet.getMarchesInfo((ICallable)null, (ICallable)null);
+			clearNextCallbacks();
 		}
 
 	}

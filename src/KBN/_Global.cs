@@ -789,7 +789,7 @@ namespace KBN
 		}
 
 		// Cuts text so that it fits in width, ending with `more` (and `suffix` kept whole).
-		public static string GUIClipToWidth(GUIStyle style, string text, float width, string more, string suffix)
+		public static string GUIClipToWidth(GUIStyle style, string text, float width, string more, string suffix = null)
 		{
 			if (text == null)
 			{

@@ -342,7 +342,7 @@ using KBN;
 			}
 		}
 
-		protected override string handlerFilterInputFunc(string oldStr, string newStr)
+		public override string handlerFilterInputFunc(string oldStr, string newStr)
 		{
 			string str = KBN._Global.FilterStringToNumberStr(newStr);
 			long num = 0L;

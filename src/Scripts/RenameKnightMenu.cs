@@ -112,7 +112,7 @@ public class RenameKnightMenu : PopMenu {
                     offset = generalMenu.generalTab.generalList.m_nOffSet;
                     generalMenu.generalTab.setListData(General.instance().getGenerals());
                     generalMenu.generalTab.generalList.Update();
-                    generalMenu.generalTab.generalList.m_nOffSet = offset;
+                    generalMenu.generalTab.generalList.m_nOffSet = (int)offset;
                 }
                 mgr.PopMenu("");
 			}

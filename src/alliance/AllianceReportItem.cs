@@ -92,7 +92,7 @@ public class AllianceReportItem : FullClickItem{
 			l_result.tile = TextureMgr.instance().ElseIconSpt().GetTile("icon_reports_lose");
 	}
 	
-	public override void onClick(object clickParam)
+	protected override void onClick(object clickParam)
 	{
 		if(handlerDelegate!=null) handlerDelegate.handleItemAction("alliance_report_next",mdata);
 	}

@@ -32,7 +32,7 @@ public class CarmotIntroDialog : PopMenu {
             nextButton.Init();
         }
         nextButton.SetVisible(false);
-        typingText.typeEndFunc = new TypingText.funcType(onEndTyping);
+        typingText.typeEndFunc = new CallableAction(onEndTyping);
         typingText.numPerSec = 90;
         typingText.txt = string.Empty;
         bgStartY = 50;

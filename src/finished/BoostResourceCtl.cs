@@ -82,7 +82,7 @@ public class BoostResource : PopMenu
 		icon.useTile = true;
 		icon.tile = TextureMgr.instance().ElseIconSpt().GetTile("icon_rec"+resourceId);
 		initComponent(resourceId ,true);
-		Shop.instance().getShopData(SetItems);
+		Shop.instance().getShopData(new CallableAction(SetItems));
 	}
 		
 	public override void OnPopOver()

@@ -39,15 +39,15 @@ public class RedeemInviteCodeSubMenu : SubMenu
         inviteCodeInput.Init();
         redeemButton.OnClick = new Action<object>(OnClickRedeem);
         redeemButton.changeToBlueNew();
-        redeemButton.txt = DORSALIO.Datas.getArString("Common.OK_Button");
-        howToGetInviteCodeLabel.txt = DORSALIO.Datas.getArString(howToGetInviteCodeKey);
-        inviteCodeDescLabel.txt = DORSALIO.Datas.getArString(inputCodeDescKey);
+        redeemButton.txt = KBN.Datas.getArString("Common.OK_Button");
+        howToGetInviteCodeLabel.txt = KBN.Datas.getArString(howToGetInviteCodeKey);
+        inviteCodeDescLabel.txt = KBN.Datas.getArString(inputCodeDescKey);
         inviteCodeBg.mystyle.normal.background = TextureMgr.instance().LoadTexture("square_black2", TextureType.DECORATION);
         alreadyUsedDescLabel.mystyle.normal.background = TextureMgr.instance().LoadTexture("square_black2", TextureType.DECORATION);
-        inviteOthersDescButton.txt = DORSALIO.Datas.getArString(inviteOthersDescKey);
+        inviteOthersDescButton.txt = KBN.Datas.getArString(inviteOthersDescKey);
         inviteOthersDescButton.OnClick = new Action<object>(OnClickInviteOthers);
         currentStateUIGroup = canInputUIGroup;
-        title.txt = DORSALIO.Datas.getArString("Settings.RedeemInviteCode");
+        title.txt = KBN.Datas.getArString("Settings.RedeemInviteCode");
 
         GameMain.instance().resgisterRestartFunc(new Action(() => dataStatus = DataStatus.Unknown));
     }
@@ -87,20 +87,20 @@ public class RedeemInviteCodeSubMenu : SubMenu
         string op = "inviteCode.php";
         var param = new Hashtable();
         param.Add("op", "check_has_awarded");
-        DORSALIO.UnityNet.reqWWW(op, param, new Action<HashObject>(OnCheckCanInputSuccess), new Action<string, string>(OnCheckCanInputFailure));
+        KBN.UnityNet.reqWWW(op, param, new Action<HashObject>(OnCheckCanInputSuccess), new Action<string, string>(OnCheckCanInputFailure));
     }
 
     private void OnCheckCanInputSuccess(HashObject ho)
     {
-        bool canInput = DORSALIO._Global.GetBoolean(ho["canInput"]);
+        bool canInput = KBN._Global.GetBoolean(ho["canInput"]);
         RedeemInviteCodeSubMenu self = this;
         self.SetDataStatus(canInput ? DataStatus.CanInput : DataStatus.AlreadyUsed);
 
         if (dataStatus == DataStatus.AlreadyUsed)
         {
             alreadyUsedDescLabel.txt = String.Format(
-                DORSALIO.Datas.getArString(alreadyUsedDescKey),
-                DORSALIO._Global.GetString(ho["whoInvitedMe"])
+                KBN.Datas.getArString(alreadyUsedDescKey),
+                KBN._Global.GetString(ho["whoInvitedMe"])
             );
         }
     }
@@ -124,9 +124,9 @@ public class RedeemInviteCodeSubMenu : SubMenu
         if (code == null) code = string.Empty;
         code = code.Trim().ToUpper();
 
-        if (string.IsNullOrEmpty(code) || !Regex.IsMatch(code, "^DORSALIO\\d+$"))
+        if (string.IsNullOrEmpty(code) || !Regex.IsMatch(code, "^KBN\\d+$"))
         {
-            ErrorMgr.instance().PushError(string.Empty, DORSALIO.Datas.getArString(invalidInviteCodeInputKey));
+            ErrorMgr.instance().PushError(string.Empty, KBN.Datas.getArString(invalidInviteCodeInputKey));
             return;
         }
 
@@ -134,17 +134,17 @@ public class RedeemInviteCodeSubMenu : SubMenu
         var param = new Hashtable();
         param.Add("op", "active_invite_code");
         param.Add("invite_code", code);
-        DORSALIO.UnityNet.reqWWW(op, param, new Action<HashObject>(OnRedeemSuccess), null);
+        KBN.UnityNet.reqWWW(op, param, new Action<HashObject>(OnRedeemSuccess), null);
     }
 
     private void OnRedeemSuccess(HashObject ho)
     {
         RedeemInviteCodeSubMenu self = this;
         self.SetDataStatus(DataStatus.AlreadyUsed);
-        var whoInvitedMe = DORSALIO._Global.GetString(ho["toast"]["msgParams"][("a")+"0"]);
+        var whoInvitedMe = KBN._Global.GetString(ho["toast"]["msgParams"][("a")+"0"]);
         alreadyUsedDescLabel.txt = String.Format(
-            DORSALIO.Datas.getArString(alreadyUsedDescKey),
-            DORSALIO._Global.GetString(whoInvitedMe)
+            KBN.Datas.getArString(alreadyUsedDescKey),
+            KBN._Global.GetString(whoInvitedMe)
         );
     }
 

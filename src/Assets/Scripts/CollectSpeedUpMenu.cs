@@ -150,11 +150,11 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 		shot = speedUpData.timeRemaining;
 		onMinAgo = shot;
 		if(typeId == SpeedUp.PLAYER_ACTION_COLLECTMARCH)
-			Shop.instance().getShopData(SetCollectItems);
+			Shop.instance().getShopData(new CallableAction(SetCollectItems));
 		else if(typeId == SpeedUp.RLAYER_ACTION_COLLECT_RESOURCE_MARCH)
-			Shop.instance().getShopData(SetCollectResourceItems);
+			Shop.instance().getShopData(new CallableAction(SetCollectResourceItems));
 		else
-			Shop.instance().getShopData(SetItems);
+			Shop.instance().getShopData(new CallableAction(SetItems));
 		var total = getDuration(speedUpData);
 		percentBar.Init(total - shot, total, true);       
 		checkAllianceHelp();
@@ -437,7 +437,7 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 	
 	protected override void requestHelp()
 	{
-		Alliance.getInstance().reqAllianceHelp(speedUpData, requestOk);
+		Alliance.getInstance().reqAllianceHelp(speedUpData, new CallableAction(o => requestOk(o as HashObject)));
 	}
 	
 	protected override void requestOk(HashObject result)

@@ -310,7 +310,7 @@ public class HospitalDismissPopMenu : PopMenu
 				continue;
 			}
 
-			r[aryIdx] = Resource.instance().getCountForType(resTypeId[aryIdx],m_cityId);
+			r[aryIdx] = (long)Resource.instance().getCountForType(resTypeId[aryIdx],m_cityId);
 			++aryIdx;
 		}
 		

@@ -115,7 +115,7 @@ public class CreatNewCity : ComposedMenu{
 	/**
 	 * 绘制子菜单
 	 **/
-	override public void DrawSubMenu ()
+	override protected void DrawSubMenu ()
 	{
 		base.DrawSubMenu();
 		frameLabel.Draw();

@@ -171,12 +171,12 @@ using Array = UnityScript.Lang.Array;
             }
         }
 
-        public override void popedFunc(NavigatorController nc, UIObject prevObj)
+        protected override void popedFunc(NavigatorController nc, UIObject prevObj)
         {
             this.tab.SetVisible(true);
         }
 
-        public override void pushedFunc(NavigatorController nc, UIObject prevObj)
+        protected override void pushedFunc(NavigatorController nc, UIObject prevObj)
         {
             UIObject topUI = nc.topUI;
             if (topUI == this.detailCon)

@@ -128,8 +128,8 @@ public class LeaderboardMenu : ComposedMenu
             Datas.getArString("Leaderboard.CurrentWeek"),
             Datas.getArString("Leaderboard.LastWeek")};
 
-        toolBarTypes.indexChangedFunc = delegate { toolBarTypes_SelectedIndex_Changed(); };
-        toolBarDates.indexChangedFunc = delegate { toolBarDateTypes_SelectedIndex_Changed(); };
+        toolBarTypes.indexChangedFunc = new System.Action(delegate { toolBarTypes_SelectedIndex_Changed(); });
+        toolBarDates.indexChangedFunc = new System.Action(delegate { toolBarDateTypes_SelectedIndex_Changed(); });
 
         input_key.hidInput = true;
         input_key.maxChar = 15;
@@ -417,10 +417,10 @@ public class LeaderboardMenu : ComposedMenu
     {
         string t = this.CurType();
         string dateType = this.CurDateType();
-        Leaderboard.ReqLeaderBoard(delegate(Array source, int total, int pagesize, int pageindex)
+        Leaderboard.ReqLeaderBoard(new CallableDelegate(delegate(object[] a)
             {
-                this.priv_setData(source, total, pagesize, pageindex);
-            }, pageIndex, keyword, t, dateType);
+                this.priv_setData((Array)a[0], _Global.INT32(a[1]), _Global.INT32(a[2]), _Global.INT32(a[3]));
+            }), pageIndex, keyword, t, dateType);
     }
 
     public override void Update()

@@ -79,9 +79,9 @@ public class MigrateComparedRoleInfo : SubMenu
 
     private void nextClick(object param){
         ComparedData comparedData = new ComparedData ();
-        comparedData.callBack = delegate {
+        comparedData.callBack = new CallBack(delegate {
             OpenConditionMenu();
-        };
+        });
         comparedData.msgTxt = KBN.Datas.getArString( ("Migrate.ChooseServer_HaveAccount") );
         MenuMgr.getInstance().PushMenu( "MigrateComparedDialog" , comparedData , "trans_zoomComp" );
     }

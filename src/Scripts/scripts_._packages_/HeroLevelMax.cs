@@ -1,6 +1,5 @@
 using System;
 using KBN;
-using Boo.Lang.Compiler;
 using Boo.Lang.Runtime;
 using UnityEngine;
 

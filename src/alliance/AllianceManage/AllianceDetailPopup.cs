@@ -1,5 +1,4 @@
 using UnityEngine;
-using flash.events;
 using System;
 
 [Serializable]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using flash.events;
 using System;
 using Boo.Lang;
 using KBN;

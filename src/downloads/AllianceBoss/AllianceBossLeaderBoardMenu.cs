@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using KBN;
+using Boo.Lang;
 
 [Serializable]
 public class AllianceBossLeaderBoardMenu : PopMenu

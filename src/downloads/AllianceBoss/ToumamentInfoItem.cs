@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using KBN;
+using Boo.Lang;
 
 [Serializable]
 public class ToumamentInfoItem : ListItem

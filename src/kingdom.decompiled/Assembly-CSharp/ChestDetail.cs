@@ -41,10 +41,10 @@ public class ChestDetail : PopMenu
         base.Init();
         itemList.Init(subItem);
         chestSummary.component = new Label[4] { chestBack, chestName, chestIcon, chestDesc };
-        ((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("Common.Chest");
+        ((SimpleUIObj)title).txt = KBN.Datas.getArString("Common.Chest");
         chestIcon.useTile = true;
         chestIcon.tile = TextureMgr.instance().ItemSpt().GetTile(null);
-        ((SimpleUIObj)btn_reward).txt = DORSALIO.Datas.getArString("PVP.Event_Leaderboard_Claim");
+        ((SimpleUIObj)btn_reward).txt = KBN.Datas.getArString("PVP.Event_Leaderboard_Claim");
         btn_reward.changeToBlueNew();
     }
 
@@ -57,22 +57,22 @@ public class ChestDetail : PopMenu
         itemList.ClearData2();
         if (val["WheelGamePrizeType"] != null)
         {
-            var num = DORSALIO._Global.INT32(val["WheelGamePrizeType"]);
+            var num = KBN._Global.INT32(val["WheelGamePrizeType"]);
             if (num < 4)
-                ((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("WheelGame.CommonPrize" + (num + 1).ToString());
+                ((SimpleUIObj)title).txt = KBN.Datas.getArString("WheelGame.CommonPrize" + (num + 1).ToString());
             else if (num == 5)
-                ((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("WheelGame.GrandPrize");
+                ((SimpleUIObj)title).txt = KBN.Datas.getArString("WheelGame.GrandPrize");
             if (val["WheelGamePrizeIcon"] != null)
                 chestIcon.tile = val["WheelGamePrizeIcon"].Value as Tile;
         }
         if (chestId == 2401)
-            ((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("WheelGame.Key");
+            ((SimpleUIObj)title).txt = KBN.Datas.getArString("WheelGame.Key");
         ((SimpleUIObj)chestName).txt = chestDetailDisplayData.Name;
-        var num2 = DORSALIO._Global.INT32(val["itemCnt"]);
+        var num2 = KBN._Global.INT32(val["itemCnt"]);
         if (num2 < 1)
             ((SimpleUIObj)chestDesc).txt = chestDetailDisplayData.Desc;
         else
-            ((SimpleUIObj)chestDesc).txt = string.Format(DORSALIO.Datas.getArString("itemDesc.MysteryChest_2"), num2);
+            ((SimpleUIObj)chestDesc).txt = string.Format(KBN.Datas.getArString("itemDesc.MysteryChest_2"), num2);
         ((UIObject)descMyst).SetVisible(chestDetailDisplayData.ShouldShowDescMyst);
         ((SimpleUIObj)descMyst).txt = chestDetailDisplayData.DescMyst;
         ((UIObject)descMyst2).SetVisible(chestDetailDisplayData.ShouldShowDescMyst2);
@@ -86,7 +86,7 @@ public class ChestDetail : PopMenu
             itemList.SetData(items);
             itemList.ResetPos();
         }
-        isDrawRewardButton = DORSALIO._Global.GetBoolean(val["hasReward"]);
+        isDrawRewardButton = KBN._Global.GetBoolean(val["hasReward"]);
     }
 
     public override void DrawItem()

@@ -26,23 +26,23 @@ public class ChestSellAndUseDialog : PopMenu
 	{
 		base.Init();
 		TextureMgr textureMgr = TextureMgr.instance();
-		((SimpleUIObj)m_btnUse).txt = DORSALIO.Datas.getArString("Common.Use_button");
-		((SimpleUIObj)m_btnSell).txt = DORSALIO.Datas.getArString("Common.Sell");
+		((SimpleUIObj)m_btnUse).txt = KBN.Datas.getArString("Common.Use_button");
+		((SimpleUIObj)m_btnSell).txt = KBN.Datas.getArString("Common.Sell");
 		((SimpleUIElement)m_splice).mystyle.normal.background = textureMgr.LoadTexture("between line", TextureType.DECORATION);
-		((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("Sellitem.GearChestSell_Tilte");
-		((SimpleUIObj)m_title2).txt = DORSALIO.Datas.getArString("Sellitem.GearChestSell_Text");
+		((SimpleUIObj)title).txt = KBN.Datas.getArString("Sellitem.GearChestSell_Tilte");
+		((SimpleUIObj)m_title2).txt = KBN.Datas.getArString("Sellitem.GearChestSell_Text");
 	}
 
 	public override void OnPush(object param)
 	{
-		itemId = DORSALIO._Global.INT32(param);
+		itemId = KBN._Global.INT32(param);
 		((UIObject)m_btnUse).OnClick = new Action(priv_UseItem);
 		((UIObject)m_btnSell).OnClick = new Action(priv_SellItem);
 		string tileName = TextureMgr.instance().LoadTileNameOfItem(itemId);
 		m_itemIcon.useTile = true;
 		m_itemIcon.tile = TextureMgr.instance().ItemSpt().GetTile(tileName);
-		((SimpleUIElement)m_itemName).txt = DORSALIO.Datas.getArString("itemName.i" + itemId);
-		((SimpleUIElement)m_itemDesc).txt = DORSALIO.Datas.getArString("itemDesc.i" + itemId);
+		((SimpleUIElement)m_itemName).txt = KBN.Datas.getArString("itemName.i" + itemId);
+		((SimpleUIElement)m_itemDesc).txt = KBN.Datas.getArString("itemDesc.i" + itemId);
 	}
 
 	public override void OnPushOver()

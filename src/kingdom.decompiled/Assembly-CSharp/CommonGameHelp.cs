@@ -52,7 +52,7 @@ public class CommonGameHelp : PopMenu
             ((ComposedUIObj)scroll).addUIObject(texts[i]);
         }
         ((ComposedUIObj)scroll).addUIObject(helpLink);
-        helpLink.setInnerLinker(DORSALIO.Datas.getArString("IngameHelp.HelpLink"), "help");
+        helpLink.setInnerLinker(KBN.Datas.getArString("IngameHelp.HelpLink"), "help");
         nameTable.Clear();
         nameTable.Add("b" + 8, "Embassy");
         nameTable.Add("b" + 11, "AlchemyLab");
@@ -130,16 +130,16 @@ public class CommonGameHelp : PopMenu
             while (j < 10)
             {
                 var text = empty + "_Subtitle" + (j + 1);
-                if (DORSALIO.Datas.IsExistString("IngameHelp." + text))
+                if (KBN.Datas.IsExistString("IngameHelp." + text))
                 {
                     ((UIObject)subTitles[j]).visible = true;
                     ((UIObject)texts[j]).visible = true;
-                    ((SimpleUIObj)subTitles[j]).txt = DORSALIO.Datas.getArString("IngameHelp." + text);
+                    ((SimpleUIObj)subTitles[j]).txt = KBN.Datas.getArString("IngameHelp." + text);
                     var txtHeight2 = subTitles[j].GetTxtHeight();
                     subTitles[j].rect.y = num;
                     subTitles[j].rect.height = txtHeight2 + 20;
                     text = empty + "_Text" + (j + 1);
-                    ((SimpleUIObj)texts[j]).txt = DORSALIO.Datas.getArString("IngameHelp." + text);
+                    ((SimpleUIObj)texts[j]).txt = KBN.Datas.getArString("IngameHelp." + text);
                     txtHeight2 = texts[j].GetTxtHeight();
                     texts[j].rect.y = subTitles[j].rect.y + subTitles[j].rect.height;
                     texts[j].rect.height = txtHeight2 + 20;

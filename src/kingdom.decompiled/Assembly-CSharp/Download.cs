@@ -10,9 +10,9 @@ public class Download : PopMenu
 	public override void Init()
 	{
 		base.Init();
-		((SimpleUIObj)btnConfirm).txt = DORSALIO.Datas.getArString("Common.OK_Button");
-		((SimpleUIObj)message).txt = DORSALIO.Datas.getArString("Loading.Download_Message");
-		((SimpleUIObj)title).txt = DORSALIO.Datas.getArString("Loading.Download_Title");
+		((SimpleUIObj)btnConfirm).txt = KBN.Datas.getArString("Common.OK_Button");
+		((SimpleUIObj)message).txt = KBN.Datas.getArString("Loading.Download_Message");
+		((SimpleUIObj)title).txt = KBN.Datas.getArString("Loading.Download_Title");
 		((UIObject)btnConfirm).OnClick = new Action(OnConfirmClick);
 	}
 

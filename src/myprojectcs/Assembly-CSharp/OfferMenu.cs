@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using DORSALIO;
+using KBN;
 using UnityEngine;
 
 [Serializable]
@@ -112,17 +112,17 @@ public class OfferMenu : ComposedMenu, IEventHandler
 	
 	protected override void PrepareItemList (bool needSpecialItem, Payment.Notice notice)
 	{
-		List<DORSALIO.Payment.PaymentElement> showList = GetPaymentListForShow();
+		List<KBN.Payment.PaymentElement> showList = GetPaymentListForShow();
 		if(needSpecialItem)
             RepermutateShowList(showList,notice);
         AddPayItemsToScrollView(needSpecialItem, showList,notice);
 	}
 
-    protected override void AddPayItemsToScrollView(bool needSpecialItem, List<DORSALIO.Payment.PaymentElement> showList, Payment.Notice notice)
+    protected override void AddPayItemsToScrollView(bool needSpecialItem, List<KBN.Payment.PaymentElement> showList, Payment.Notice notice)
     {
         for (int i = 0; i < showList.Count; ++i)
         {
-            DORSALIO.Payment.PaymentElement element = showList[i];
+            KBN.Payment.PaymentElement element = showList[i];
             PaymentNewItem item = null;
             if(needSpecialItem && notice.pricePoint == element.currency)
                 item = UnityEngine.Object.Instantiate(offerPayItem) as PaymentNewItem;
@@ -145,16 +145,16 @@ public class OfferMenu : ComposedMenu, IEventHandler
 		paymentList.MoveToTop();
     }
 	
-	protected override List<DORSALIO.Payment.PaymentElement> GetPaymentListForShow ()
+	protected override List<KBN.Payment.PaymentElement> GetPaymentListForShow ()
 	{
 		UnityScript.Lang.Array origList = Payment.instance().getPaymentListForShow(plist);
-        List<DORSALIO.Payment.PaymentElement> showList = new List<DORSALIO.Payment.PaymentElement>();
+        List<KBN.Payment.PaymentElement> showList = new List<KBN.Payment.PaymentElement>();
         for(int i =0; i < origList.length; i ++)
-            showList.Add(origList[i] as DORSALIO.Payment.PaymentElement);
+            showList.Add(origList[i] as KBN.Payment.PaymentElement);
 		return showList;
 	}
 
-    protected override void RepermutateShowList(List<DORSALIO.Payment.PaymentElement> showList, Payment.Notice notice)
+    protected override void RepermutateShowList(List<KBN.Payment.PaymentElement> showList, Payment.Notice notice)
     {
         bool swap = false;
         for (int i = showList.Count - 1; i >= 0; i--)
@@ -166,7 +166,7 @@ public class OfferMenu : ComposedMenu, IEventHandler
             }
             else //find it already, now swap elements
             {
-                DORSALIO.Payment.PaymentElement tmp = showList[i];
+                KBN.Payment.PaymentElement tmp = showList[i];
                 showList[i] = showList[i + 1];
                 showList[i + 1] = tmp;
             }
@@ -183,7 +183,7 @@ public class OfferMenu : ComposedMenu, IEventHandler
 			return;
 		if(select_item != null)
 		{
-			DORSALIO.Payment.PaymentElement element = select_item.getData();
+			KBN.Payment.PaymentElement element = select_item.getData();
 			Payment.instance().AddOrderInfo(element);
 			MenuMgr.getInstance().PopMenu("");
 			Payment.instance().BuyItem(element);
@@ -218,13 +218,13 @@ public class OfferMenu : ComposedMenu, IEventHandler
 				ICallable callB = delegate(object result)
 				{
 					plist = result as UnityScript.Lang.Array;
-					resetAll(DORSALIO.Payment.currentNoticeType, true);
+					resetAll(KBN.Payment.currentNoticeType, true);
 				};
 				Payment.instance().reqPaymentList(callB, null, true, true);
 			}
 			else
 			{
-				resetAll(DORSALIO.Payment.currentNoticeType, true);
+				resetAll(KBN.Payment.currentNoticeType, true);
 			}
 		}
 		else 

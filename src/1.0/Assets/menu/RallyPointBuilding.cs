@@ -147,7 +147,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		
 	}
 
-	protected override void updateData(object buildingInfo){
+	public override void updateData(object buildingInfo){
 		buildInfo = buildingInfo as Building.BuildingInfo;
 		HashObject v =KBN.GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
 		menuHead.setTitle(buildInfo.buildName,System.Convert.ToInt32(v["level"].Value),System.Convert.ToInt32(v["prestige"].Value) );

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using KBN;
-using GameStruct;
 using Array = UnityScript.Lang.Array;
 
 [System.Serializable]

@@ -21,7 +21,7 @@ public class GearTroopTable : UIObject
 
 	public GearTroopItem.Mode mode;
 	
-	public override object Datas
+	public virtual object Datas
 	{
 		set
 		{

@@ -2,12 +2,7 @@ using System;
 using UnityEngine;
 using Boo.Lang;
 using UnityScript.Lang;
-using com.evnotix.utils;
 using Object=UnityEngine.Object;
-using QCProtocol;
-using QCCommon.Protocol;
-using com.quarator.net;
-using com.evnotix;
 
 [System.Serializable]
 public class KnightPanel : UIObject {

@@ -46,22 +46,22 @@ public class MigrateWordItem : ListItem
 			level.SetVisible (true);
 		} else {
 			might.SetVisible (false);
-			level.txt = DORSALIO.Datas.getArString ("Migrate.ChooseServer_NoAccount");
+			level.txt = KBN.Datas.getArString ("Migrate.ChooseServer_NoAccount");
 		}
 		this.lblCapacityPre.rect.y = 48f ;
 		this.population.rect.y = 48f ;
 		might.rect.y = 80f;
 		level.rect.y = 80f;
-		this.lblCapacityPre.txt = DORSALIO.Datas.getArString("ChangWorld.Capacity") + ":";
+		this.lblCapacityPre.txt = KBN.Datas.getArString("ChangWorld.Capacity") + ":";
 		int capacity = m_data.population;
 		if (capacity == 0){
-			this.population.txt = DORSALIO.Datas.getArString("ChangWorld.CapacityLow");
+			this.population.txt = KBN.Datas.getArString("ChangWorld.CapacityLow");
 			this.population.SetNormalTxtColor(FontColor.Red);
 		}else if(capacity == 1){
-			this.population.txt = DORSALIO.Datas.getArString("ChangWorld.CapacityMedian");
+			this.population.txt = KBN.Datas.getArString("ChangWorld.CapacityMedian");
 			this.population.SetNormalTxtColor(FontColor.Orange);
 		}else if(capacity == 2){
-			this.population.txt = DORSALIO.Datas.getArString("ChangWorld.CapacityHigh");
+			this.population.txt = KBN.Datas.getArString("ChangWorld.CapacityHigh");
 			this.population.SetNormalTxtColor(FontColor.Yellow);
 		}
 		float new_x = lblCapacityPre.rect.x + lblCapacityPre.GetWidth() + 5;

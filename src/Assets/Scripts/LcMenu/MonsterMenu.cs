@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DORSALIO;
+using KBN;
 using UnityScript.Lang;
 using UnityEngine;
 [System.Serializable]
@@ -102,7 +102,7 @@ public class MonsterMenu : ComposedMenu
 		tweenParent = GameObject.Find ("MonsterEventtweenParent") ? GameObject.Find ("MonsterEventtweenParent"): new GameObject("MonsterEventtweenParent");
 		itemList.Clear ();
 		uguiMonster = (UILabel.Instantiate( uguiMonsterClone ) as GameObject ).GetComponent(typeof(UGUIMonsterMenu)) as UGUIMonsterMenu ;
-		menuHead.setTitle (DORSALIO.Datas.getArString("Labyrinth.Name"));
+		menuHead.setTitle (KBN.Datas.getArString("Labyrinth.Name"));
 		menuHead.setPaymentContentsVisible (false);
 		btndummy.Init ();
 		getMore.Init ();
@@ -128,10 +128,10 @@ public class MonsterMenu : ComposedMenu
 		gemsCount.Init ();
 		CloseTip ();
 		bg.OnClick = new CompilerGenerated.ug(CloseTip);
-		tip_title.txt = DORSALIO.Datas.getArString ("Labyrinth.GetRewardTip");
-		des.txt = DORSALIO.Datas.getArString ("Labyrinth.Tips_Text2");
+		tip_title.txt = KBN.Datas.getArString ("Labyrinth.GetRewardTip");
+		des.txt = KBN.Datas.getArString ("Labyrinth.Tips_Text2");
 
-		if(DORSALIO._Global.IsLargeResolution()){
+		if(KBN._Global.IsLargeResolution()){
 			btndummy.rect.x = 480;
 			btndummy.rect.width = 153;
 			getMore.rect.x = 600;
@@ -141,11 +141,11 @@ public class MonsterMenu : ComposedMenu
 			btndummy.rect.width = 153;
 			getMore.rect.x = 600;
 		}
-		btndummy.txt = DORSALIO.Datas.getArString ("38829");
+		btndummy.txt = KBN.Datas.getArString ("38829");
 		getMore.mystyle.normal.background = TextureMgr.instance().LoadTexture("add",TextureType.DECORATION);
 		btndummy.OnClick = new CompilerGenerated.ug(GetDummy);
-		titleTab.toolbarStrings = new string[]{DORSALIO.Datas.getArString("Labyrinth.Mode_Text1"),DORSALIO.Datas.getArString("Labyrinth.Mode_Text2")};
-		titleTab.indexChangedFunc = delegate {
+		titleTab.toolbarStrings = new string[]{KBN.Datas.getArString("Labyrinth.Mode_Text1"),KBN.Datas.getArString("Labyrinth.Mode_Text2")};
+		titleTab.indexChangedFunc = (Action<int>)delegate {
 			this.changeToolBar();
 		};
 		btnChat.OnClick = new CompilerGenerated.ug(this.OpenChat);
@@ -162,7 +162,7 @@ public class MonsterMenu : ComposedMenu
 	private void InvokeEvent(){
 		MonsterController.instance().GetMonsterPool();
 	}
-	protected override void DrawBackground ()
+	public override void DrawBackground ()
 	{
 		if (menuHead != null)
 			menuHead.Draw ();
@@ -218,7 +218,7 @@ public class MonsterMenu : ComposedMenu
 	private void refresh (MonsterEventData data,int refreshType)
 	{
 		baseData = data as MonsterEventData;
-		rewardTime.txt = DORSALIO.Datas.getArString ("Labyrinth.TimeEnd") + MonsterController.instance ().GetLeftTime ();
+		rewardTime.txt = KBN.Datas.getArString ("Labyrinth.TimeEnd") + MonsterController.instance ().GetLeftTime ();
 		uguiMonster.Refresh (titleTab.selectedIndex+1,data as MonsterEventData ,refreshType);
 		Invoke("reFreshAttack",0.4f);
 	}
@@ -228,14 +228,14 @@ public class MonsterMenu : ComposedMenu
 			for(int i = (md.attackReward).Length-1; i>=0; i--){
 				
 				HashObject _item = md.attackReward[i] as HashObject ; 
-				DORSALIO.MyItems.singleton.AddItem(DORSALIO._Global.INT32(_item["itemId"]), DORSALIO._Global.INT32(_item["itemCount"]));
+				KBN.MyItems.singleton.AddItem(KBN._Global.INT32(_item["itemId"]), KBN._Global.INT32(_item["itemCount"]));
 				newRewardList.Add(md.attackReward[i]);
 			}
 		}
 		if(md.deadReward!=null){
 			for(int j = (md.deadReward).Length-1; j>=0; j--){
 				HashObject _item = md.deadReward[j] as HashObject  ; 
-				DORSALIO.MyItems.singleton.AddItem(DORSALIO._Global.INT32(_item["itemId"]), DORSALIO._Global.INT32(_item["itemCount"]));
+				KBN.MyItems.singleton.AddItem(KBN._Global.INT32(_item["itemId"]), KBN._Global.INT32(_item["itemCount"]));
 				newRewardList.Add(md.deadReward[j]);
 			}
 		}
@@ -269,12 +269,12 @@ public class MonsterMenu : ComposedMenu
 			rewardItem.InitTweenPosition(GetX(newRewardList.Count,i),GetXTo(i));
 			tweeenItemList.Add(rewardItem);
 			HashObject _item = newRewardList [i] as HashObject;
-			if(DORSALIO._Global.INT32(_item["itemId"]) == 2111)//影晶
+			if(KBN._Global.INT32(_item["itemId"]) == 2111)//影晶
 			{
-				Payment.instance().AddShadowGems(DORSALIO._Global.INT32(_item["itemNum"]));
+				Payment.instance().AddShadowGems(KBN._Global.INT32(_item["itemNum"]));
 			}
 			else{
-				MyItems.instance().AddItem(DORSALIO._Global.INT32(_item["itemId"]) , DORSALIO._Global.INT32(_item["itemNum"]));
+				MyItems.instance().AddItem(KBN._Global.INT32(_item["itemId"]) , KBN._Global.INT32(_item["itemNum"]));
 			}
 		}
 		TweenPositionBegin (newRewardList.Count * 100);
@@ -317,8 +317,8 @@ public class MonsterMenu : ComposedMenu
 	public override void Update ()
 	{
 		base.Update ();
-		rewardTime.txt = DORSALIO.Datas.getArString("Labyrinth.TimeEnd") + MonsterController.instance().GetLeftTime();
-		g_curTime = DORSALIO.GameMain.unixtime ();
+		rewardTime.txt = KBN.Datas.getArString("Labyrinth.TimeEnd") + MonsterController.instance().GetLeftTime();
+		g_curTime = KBN.GameMain.unixtime ();
 		if (g_curTime - g_countForChattext >= g_updateChatInterval) {
 			g_countForChattext = g_curTime;
 			ChatMenu cm = MenuMgr.getInstance ().Chat as ChatMenu;
@@ -334,7 +334,7 @@ public class MonsterMenu : ComposedMenu
 		if (uguiMonster != null && menuHead != null) {
 			Vector3 _position = new Vector3 (0, 0, 0);
 			for (int i = uguiMonster.objs.Length-1; i>=0;i--) {
-				if (DORSALIO._Global.isIphoneX ()){
+				if (KBN._Global.isIphoneX ()){
 					if(i == 5)
 						_position = new Vector3 (0, 0 - rect.y * 1600 / 960, 0);
 					else if(i == 0 || i == 1)
@@ -432,7 +432,7 @@ public class MonsterMenu : ComposedMenu
 			InGameHelpSetting _setting = new InGameHelpSetting ();
 			_setting.type = "one_context";
 			_setting.key =Datas.getArString ("Labyrinth.Description" , new UnityScript.Lang.Array (new string[]{MonsterController.instance().lvLimit.ToString()}));
-			_setting.name = DORSALIO.Datas.getArString("Labyrinth.Name");
+			_setting.name = KBN.Datas.getArString("Labyrinth.Name");
 			MenuMgr.getInstance().PushMenu ("InGameHelp", _setting, "");
 		}
 	}
@@ -443,7 +443,7 @@ public class MonsterMenu : ComposedMenu
 	public override void backFunc(){
 		//已经完全进入战斗状态禁止按返回
 		if (CanClickHome) {
-			DORSALIO.MenuMgr.instance.PopMenu ("");
+			KBN.MenuMgr.instance.PopMenu ("");
 		}
 	}
 	private void SetClickHomeTrue(){
@@ -456,7 +456,7 @@ public class MonsterMenu : ComposedMenu
 	public override void Attack ()
 	{ if (MenuMgr.getInstance ().GetCurMenuName () == "MonsterMenu") {
 			if(!IsInNet && uguiMonster.isDeadFinsh && !isOpenTip){
-				if (baseData.GetCurCost (titleTab.selectedIndex + 1) <= DORSALIO.MyItems.singleton.GetItemCount (4201)) {//挑战
+				if (baseData.GetCurCost (titleTab.selectedIndex + 1) <= KBN.MyItems.singleton.GetItemCount (4201)) {//挑战
 
 					MonsterController.instance ().AttackMonster (1, titleTab.selectedIndex + 1);
 					if (IsInvoking ("SetClickHomeTrue"))

@@ -16,7 +16,7 @@ public class MonsterPayItem : ListItem
 
 	private HashObject itemData;
 
-	protected DORSALIO.Payment.PaymentElement _data;
+	protected KBN.Payment.PaymentElement _data;
 
 	public override void Init ()
 	{
@@ -27,12 +27,12 @@ public class MonsterPayItem : ListItem
 		l_bg.Init ();
 		btnDefault.Init ();
 		btnDefault.OnClick = new CompilerGenerated.ug(buy);
-		btnDefault.txt = DORSALIO.Datas.getArString ("Labyrinth.Buy");
+		btnDefault.txt = KBN.Datas.getArString ("Labyrinth.Buy");
 	}
 
 	private void buy ()
 	{
-		Shop.instance ().BuyInventory (DORSALIO._Global.INT32 (itemData ["id"]), DORSALIO._Global.INT32 (itemData ["price"]) ,1, false,() => MenuMgr.getInstance().sendNotification ("Monster_buyItem", null));
+		Shop.instance ().BuyInventory (KBN._Global.INT32 (itemData ["id"]), KBN._Global.INT32 (itemData ["price"]) ,1, false,() => MenuMgr.getInstance().sendNotification ("Monster_buyItem", null));
 	}
 
 	public override void DrawItem ()
@@ -52,11 +52,11 @@ public class MonsterPayItem : ListItem
 	public override void SetRowData (object data)
 	{
 		itemData = data as HashObject;
-		l_icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("i" + DORSALIO._Global.INT32 (itemData["id"]) ,  TextureType.MONSTER_BOSS);
+		l_icon.mystyle.normal.background = TextureMgr.instance().LoadTexture("i" + KBN._Global.INT32 (itemData["id"]) ,  TextureType.MONSTER_BOSS);
 		l_price.txt = itemData["price"].Value.ToString ();
 	}
 
-	public override DORSALIO.Payment.PaymentElement getData ()
+	public override KBN.Payment.PaymentElement getData ()
 	{
 		return _data;
 	}

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using DORSALIO;
+using KBN;
 
 [System.Serializable]
 public class MonsterShopMenu : PopMenu, IEventHandler 
@@ -33,12 +33,12 @@ public class MonsterShopMenu : PopMenu, IEventHandler
 		
 		paymentList.Init (payItem);
 		
-		titleIcon.txt = DORSALIO.Datas.getArString ("Labyrinth.Shop");
+		titleIcon.txt = KBN.Datas.getArString ("Labyrinth.Shop");
 		btnClose.OnClick = new CompilerGenerated.ug(delegate() {
 			MenuMgr.getInstance ().PopMenu ("");
 		});
 		btnClose.rect.y = 30;
-		myItems.txt = DORSALIO.Datas.getArString ("Labyrinth.Exchang_Text2") + DORSALIO.Payment.singleton.DisplayGems.ToString ();
+		myItems.txt = KBN.Datas.getArString ("Labyrinth.Exchang_Text2") + KBN.Payment.singleton.DisplayGems.ToString ();
 	
 		bgStartY = 31;
 		TextureMgr textureManager = TextureMgr.instance ();
@@ -115,7 +115,7 @@ public class MonsterShopMenu : PopMenu, IEventHandler
 
 	private void SetBackImage ()
 	{
-		if(DORSALIO._Global.IsLargeResolution())
+		if(KBN._Global.IsLargeResolution())
 			paymentList.rect = new Rect (10, 105, 550, 710);
 		else
 			paymentList.rect = new Rect (10, 85, 550, 720);
@@ -125,7 +125,7 @@ public class MonsterShopMenu : PopMenu, IEventHandler
 	{
 		string atype = type;
 		if (atype == "Monster_buyItem") {
-			this.myItems.txt =DORSALIO.Datas.getArString ("Labyrinth.Exchang_Text2") + DORSALIO.Payment.singleton.DisplayGems.ToString ();
+			this.myItems.txt =KBN.Datas.getArString ("Labyrinth.Exchang_Text2") + KBN.Payment.singleton.DisplayGems.ToString ();
 		}
 	}
 }

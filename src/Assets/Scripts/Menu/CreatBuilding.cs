@@ -214,7 +214,7 @@ public class CreatBuilding : Menu
 		for(int i=0; i<bd_list.Length; i++)
 		{
 			bi = bd_list[i] as Building.BuildingInfo;
-			bi.callBack = gotoStandardBuilding;
+			bi.callBack = new CallableAction(o => gotoStandardBuilding(o as Building.BuildingInfo));
 			bi.slotId = slotId;
 		}
 		

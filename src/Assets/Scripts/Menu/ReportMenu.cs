@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using KBN;
 using UnityEngine;
-using Debug = KBN.Debug;
 using Object = UnityEngine.Object;
 
 [Serializable]

@@ -66,7 +66,7 @@ public class AssignGeneralItem : GeneralReincarnationInfo
 		{
 			btnSelect.OnClick = new System.Action<object>(delegate(object param) {
 				General.instance().assignJob((int)h["pos"],
-						_Global.INT32(h["kid"]), delegate {
+						_Global.INT32(h["kid"]), new CallableDelegate(delegate {
 					MenuMgr xxx = MenuMgr.getInstance();
 					xxx.PopMenu(string.Empty, "trans_pop");
 					xxx.PushMessage(KBN.Datas.getArString("ToastMsg.General_ASSIGNOK"));
@@ -77,7 +77,7 @@ public class AssignGeneralItem : GeneralReincarnationInfo
 						generalMenu.positionList.SetData(General.instance().getLeaders());
 						generalMenu.generalTab.setListData(General.instance().getGenerals());
 					}
-				});
+				}));
 			});
 		}
 

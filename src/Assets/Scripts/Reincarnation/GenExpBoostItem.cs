@@ -91,7 +91,7 @@ public class GenExpBoostItem : ListItem
 	
 	private void useItem(int itemId, int knightId)
 	{
-		General.instance().useExpBoost(itemId, knightId, delegate() {
+		General.instance().useExpBoost(itemId, knightId, new CallableAction(delegate() {
 			MenuMgr.getInstance().PopMenu("");
 			string msg = Datas.getArString("ToastMsg.General_AddExpOk").Replace("%1$s", title.txt);
 			MenuMgr.getInstance().PushMessage(msg);
@@ -106,7 +106,7 @@ public class GenExpBoostItem : ListItem
 			
 			MarchMenu marchMenu = MenuMgr.getInstance().getMenu("MarchMenu") as MarchMenu;
 			if (marchMenu) marchMenu.updateGeneralExp();
-		}, delegate(string errMsg, string errCode) {
+		}), new CallableDelegate(args => ((Action<string, string>)delegate(string errMsg, string errCode) {
 			ErrorMgr.instance().PushError("", Datas.getArString("Error.err_"+errCode), false, Datas.getArString("Common.OK_Button"), new System.Action(delegate {
 				MenuMgr.getInstance().PopMenu("");
 				GearManager.Instance().GearKnights.GetKnight(knightId).Parse();
@@ -121,6 +121,6 @@ public class GenExpBoostItem : ListItem
 				MarchMenu marchMenu = MenuMgr.getInstance().getMenu("MarchMenu") as MarchMenu;
 				if (marchMenu) marchMenu.updateGeneralExp();
 			}));
-		});
+		})((string)args[0], (string)args[1])));
 	}
 }

@@ -188,7 +188,7 @@ public class GenExpBoostMenu : PopMenu
 		hash = p as Hashtable;
 		if (Shop.instance().updateShop)
 		{
-			Shop.instance().getShopData(resetDisplay);
+			Shop.instance().getShopData(new CallableAction(new System.Action(resetDisplay)));
 			return;
 		}
 		resetDisplay();

@@ -121,7 +121,7 @@ public class ShareItem : ListItem {
     }
 
 
-    public   override void     buttonHandler(object clickParam)
+    protected   override void     buttonHandler(object clickParam)
     {
         switch(clickParam as string)
         {

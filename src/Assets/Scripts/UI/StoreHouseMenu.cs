@@ -145,7 +145,7 @@ public class StoreHouseMenu : Menu, IEventHandler
 
     }
     
-    protected override void UpdateData(object buildingInfo)
+    public override void UpdateData(object buildingInfo)
     {
         buildInfor = buildingInfo as Building.BuildingInfo;
         toolBar.toolbarStrings = new string[]{buildInfor.buildName,

@@ -119,7 +119,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("tvuid", tvuid);
         reqData.AddField("lang", lang);
 
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqServerTime(ICallable okFunc, ICallable errorFunc, string gameConfigVersion)
@@ -131,7 +131,7 @@ public class UnityNet : KBN.UnityNet
         reqUrl = subDomain + mainDomain + "ajax/getServerTime.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("gameConfigVersion", gameConfigVersion);
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void signup(int worldId, ICallable okFunc, ICallable errorFunc)
@@ -203,7 +203,7 @@ public class UnityNet : KBN.UnityNet
         reqUrl = subDomain + mainDomain + "ajax/signup.php";
         var reqLang = Datas.instance().getGameLanguageAb().ToString();
         reqData.AddField("lang", reqLang);
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void getSeed(int tvuid, ICallable okFunc, ICallable errorFunc)
@@ -244,7 +244,7 @@ public class UnityNet : KBN.UnityNet
         int processorCount = SystemInfo.processorCount;
         reqData.AddField("processorCount", processorCount);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkData(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -255,7 +255,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("version", string.Empty + @params[1]);
         reqData.AddField("worldId", Datas.instance().worldid());
 
-        shortDownload(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortDownload(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkString(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -268,7 +268,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("worldId", Datas.instance().worldid());
         reqData.AddField("format", "text");
 
-        shortDownload(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortDownload(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkGDSVersion(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -301,7 +301,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("HeroLevelUpItems", string.Empty + @params[23]);
         reqData.AddField("worldId", Datas.instance().worldid());
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkGDS_Building(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -312,7 +312,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("version", string.Empty + @params[1]);
         reqData.AddField("worldId", Datas.instance().worldid());
 
-        shortDownload(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortDownload(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkGDS_Troop(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -323,7 +323,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("version", string.Empty + @params[1]);
         reqData.AddField("worldId", Datas.instance().worldid());
 
-        shortDownload(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortDownload(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void checkGDS_Gear(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -334,13 +334,13 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("version", string.Empty + @params[1]);
         reqData.AddField("worldId", Datas.instance().worldid());
 
-        shortDownload(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortDownload(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqWarmStart(ICallable okFunc, ICallable errorFunc)
     {        
         var reqUrl = "warmStartTracking.php";
-        shortRequest(reqUrl, null, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, null, okFunc, errorFunc);
     }
 
     public static new void loginSuccess(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -361,7 +361,7 @@ public class UnityNet : KBN.UnityNet
 		                             		? (int)0
 		                                    : (int)1);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void sessionTime(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -374,7 +374,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("coldStart", string.Empty + @params[2]);
         reqData.AddField("waitingTime", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqInstantBuild(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -392,7 +392,7 @@ public class UnityNet : KBN.UnityNet
         if (@params.length > 6)
             reqData.AddField("bid", string.Empty + @params[6]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqBuild(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -407,7 +407,7 @@ public class UnityNet : KBN.UnityNet
         if (@params.length > 4)
             reqData.AddField("bid", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDelete(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -422,7 +422,7 @@ public class UnityNet : KBN.UnityNet
         if (@params.length > 4)
             reqData.AddField("bid", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqCancelBuild(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -434,7 +434,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("buildingPosition", string.Empty + @params[2]);
         reqData.AddField("buildingId", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDestruct(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -446,7 +446,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("buildingId", string.Empty + @params[2]);
         reqData.AddField("pos", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -460,7 +460,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("gems", string.Empty + @params[3]);
         reqData.AddField("ilist", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqUpgradeResearch(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -471,7 +471,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("lv", string.Empty + @params[1]);
         reqData.AddField("tid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqCheckTechPopUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -481,7 +481,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("type", string.Empty + @params[0]);
         reqData.AddField("cityId", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -493,7 +493,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("lv", string.Empty + @params[1]);
         reqData.AddField("tid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -507,7 +507,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("gems", string.Empty + @params[3]);
         reqData.AddField("ilist", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqGemsInstantSpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -532,7 +532,7 @@ public class UnityNet : KBN.UnityNet
         }
 
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -545,7 +545,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("bid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqResearchApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -556,7 +556,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("tid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -568,7 +568,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("tid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqTrainingApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -579,7 +579,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("tid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqFortifyingApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc,
@@ -591,7 +591,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("fid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqScoutApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc,
@@ -602,7 +602,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("iid", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqMarchApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -613,7 +613,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("mid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqMarchApplyCollectSpeedUp(UnityScript.Lang.Array @params, ICallable okFunc,
@@ -625,7 +625,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("mid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 
@@ -638,7 +638,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("mid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqTileApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -649,7 +649,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("mid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqHeroApplySpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -660,7 +660,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("iid", string.Empty + @params[1]);
         reqData.AddField("mid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDismissUnits(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -671,7 +671,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("type", string.Empty + @params[1]);
         reqData.AddField("quant", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqTrainUnit(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -684,7 +684,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("items", string.Empty + @params[3]);
         reqData.AddField("tid", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqSeniorGambleSetting(ICallable okFunc, ICallable errorFunc)
@@ -693,14 +693,14 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
 
         reqData.AddField("lang", Datas.instance().getGameLanguageAb());
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);    
     }
     
 	public static new void reqEventDetail (ICallable okFunc, ICallable errorFunc)
 	{
 		string reqUrl = "getRoundTowerEvents.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqArtifactDetail (ICallable okFunc, ICallable errorFunc)
@@ -708,7 +708,7 @@ public class UnityNet : KBN.UnityNet
 		string reqUrl = "getRoundTowerEvents.php";
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("type", "artifact");
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqOpenTreasureChest (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -719,7 +719,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("itemId", @params[1] + string.Empty);
 		reqData.AddField("marchId", @params[2] + string.Empty);
 		reqData.AddField("cityId", @params[3] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 	
 	public static new void reqGetStakeDescription(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -728,7 +728,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("chestId", @params[0] + string.Empty);
         reqData.AddField("itemId", @params[1] + string.Empty);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqGiveHelp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -742,7 +742,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("dstype", @params[5] + string.Empty);
         reqData.AddField("did", @params[3] + string.Empty);
         reqData.AddField("dlv", @params[4] + string.Empty);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);    
 	}
 
 	public static new void reqBlockUserList (ICallable okFunc, ICallable errorFunc)
@@ -750,7 +750,7 @@ public class UnityNet : KBN.UnityNet
 		string reqUrl = "emailBlock.php";
 		WWWForm reqData = new WWWForm ();
 		reqData.AddField("act", "list");
-		shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest (reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqIgnoreUserList (ICallable okFunc, ICallable errorFunc)
@@ -758,7 +758,7 @@ public class UnityNet : KBN.UnityNet
 		string reqUrl = "ignore.php";
 		WWWForm reqData = new WWWForm ();
 		reqData.AddField("act", "list");
-		shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest (reqUrl, reqData, okFunc, errorFunc);
 	}
 
 
@@ -768,7 +768,7 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("act", "delete");
 		reqData.AddField("targetId", @params[0] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	public static new void reqIgnoreUser (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
 	{
@@ -776,13 +776,13 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("ignoreId", @params[0] + string.Empty);
 		reqData.AddField("set", @params[1] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqPopupMessage (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
 	{
 		string reqUrl = "broadcast.php";
-		shortRequest(reqUrl, null, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, null, okFunc, errorFunc);
 	}
 
 	public static new void reqReportUser (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -792,7 +792,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("userId", @params[0] + string.Empty);
 		reqData.AddField("ctype", @params[1] + string.Empty);
 		reqData.AddField("chatId", @params[2] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
     
     public static new void reqChangeAvatar(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -802,7 +802,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("type", @params[0].ToString());
 		reqData.AddField("kid", @params[1].ToString());
 		reqData.AddField("corder", @params[2].ToString());
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);    
 	}
     
 	public static new void reqGetChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -816,7 +816,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("curNewest3", @params[4] + string.Empty);
 		reqData.AddField("curNewest5", @params[5] + string.Empty);
 		reqData.AddField("sid", @params[6] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqAvaGetChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -826,7 +826,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("opt", "get");
 		reqData.AddField("curNewest1", @params[0] + string.Empty);
 		reqData.AddField("curNewest2", @params[1] + string.Empty);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqSendChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -875,7 +875,7 @@ public class UnityNet : KBN.UnityNet
 				}
 			}
 		}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
     
 	public static new void reqAvaSendChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc, string addition)
@@ -893,7 +893,7 @@ public class UnityNet : KBN.UnityNet
 		{
 			reqData.AddField ("msg", (@params [3]).ToString ());
 		}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqGetMaintenanceChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -907,7 +907,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField ("portraitname", (@params [4]).ToString ());
 		reqData.AddField ("badge", (@params [5]).ToString ());
 		reqData.AddField ("platformId", platformId);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqSendMaintenanceChat (UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -920,7 +920,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("content", (@params[3]).ToString());
 		reqData.AddField("portraitname", (@params[4]).ToString ());
 		reqData.AddField("badge", (@params[5]).ToString ());
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	public static new void reqGetConversationDatas(System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
 	{
@@ -930,7 +930,7 @@ public class UnityNet : KBN.UnityNet
 			{
 				reqData.AddField(de.Key.ToString(),de.Value.ToString());
 			}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqDeleteConversationDatas(System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
@@ -941,7 +941,7 @@ public class UnityNet : KBN.UnityNet
 		{
 			reqData.AddField(de.Key.ToString(),de.Value.ToString());
 		}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqGetOne2OneChat (System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
@@ -952,7 +952,7 @@ public class UnityNet : KBN.UnityNet
 		{
 			reqData.AddField(de.Key.ToString(),de.Value.ToString());
 		}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void reqSendOne2OneChat (System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
@@ -963,7 +963,7 @@ public class UnityNet : KBN.UnityNet
 		{
 			reqData.AddField(de.Key.ToString(),de.Value.ToString());
 		}
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
     
     public static new void reqQuestRewards(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -975,7 +975,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("qid", string.Empty + @params[2]);
 		reqData.AddField("chrome", @params[3] + string.Empty);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqChangeTaxModal(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -985,7 +985,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("rate", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqraiseGoldModal(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -994,7 +994,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("cid", string.Empty + @params[0]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqCityActionAbandon(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1006,7 +1006,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("yCoord", string.Empty + @params[2]);
         reqData.AddField("tid", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqIncreaseHappinessModal(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1016,7 +1016,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("eventid", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqCityWilds(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1025,7 +1025,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("cid", string.Empty + @params[0]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqChariotRaceModal(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1035,7 +1035,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("eventid", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqSanctuaryChange(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1045,7 +1045,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("state", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDeleteCheckedReports(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1055,7 +1055,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("s0rids", string.Empty + @params[0]);
         reqData.AddField("s1rids", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqSend(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1067,7 +1067,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("message", string.Empty + @params[2]);
         reqData.AddField("requestType", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqNewShowList(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1079,7 +1079,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("maxmailid", string.Empty + @params[2]);
         reqData.AddField("minmailid", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDeleteMessage(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1091,7 +1091,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("selectedMessageIds", string.Empty + @params[0]);
         reqData.AddField("boxType", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqAction(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1103,7 +1103,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("selectedMessageIds", string.Empty + @params[1]);
         reqData.AddField("boxType", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public new static void ChangeUserSetting(string SettingId, string Value, ICallable okFunc, ICallable errorFunc)
@@ -1112,7 +1112,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("settingid", SettingId);
         reqData.AddField("settingvalue", Value);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqRemoveTraining(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1127,7 +1127,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("trnTmp", string.Empty + @params[5]);
         reqData.AddField("trnNeeded", string.Empty + @params[6]);
         reqData.AddField("trainingId", string.Empty + @params[7]);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqClaimLevelUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1138,7 +1138,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("rcid", string.Empty + @params[1]);
         reqData.AddField("qid", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqTrainDefense(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1151,7 +1151,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("items", string.Empty + @params[3]);
         reqData.AddField("fid", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqRemoveFortifications(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1167,7 +1167,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("frtNeeded", string.Empty + @params[6]);
         reqData.AddField("frtid", string.Empty + @params[7]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqWildernessView(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1176,7 +1176,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("tid", string.Empty + @params[0]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqWildernessAbandon(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1188,7 +1188,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("y", string.Empty + @params[2]);
         reqData.AddField("cid", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqGameCenterLeaderBoardData(ICallable okFunc, ICallable errorFunc)
@@ -1196,7 +1196,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "getGCLeaderboard.php";
         WWWForm reqData = new WWWForm();
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqLeaderboardInfo(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1210,7 +1210,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("type", string.Empty + @params[3]);
         reqData.AddField("date", string.Empty + @params[4]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqSetBookmarkLocation(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1222,7 +1222,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("bookmarkName", string.Empty + @params[2]);
         reqData.AddField("type", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqBookmarkInfo(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1231,7 +1231,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("requestType", string.Empty + @params[0]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqDelBookmark(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1241,7 +1241,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("requestType", string.Empty + @params[0]);
         reqData.AddField("bookmarkId", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqGeneralExpBoost(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1253,7 +1253,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("kid", string.Empty + @params[2]);
         reqData.AddField("g", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqGeneralExpLevelUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1265,7 +1265,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("kid", string.Empty + @params[2]);
         reqData.AddField("g", string.Empty + @params[3]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqGeneralAssignJob(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1276,7 +1276,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("kid", string.Empty + @params[1]);
         reqData.AddField("pos", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqUnassignKnight(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1286,7 +1286,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("kid", string.Empty + @params[0]);
         reqData.AddField("cid", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqChooseMmbCard(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1297,7 +1297,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("isNinePlay", string.Empty + @params[1]);
         reqData.AddField("advancedGambleAmount", string.Empty + @params[2]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqExecuteMarch(object reqVAR, ICallable okFunc, ICallable errorFunc) 
@@ -1319,7 +1319,7 @@ public class UnityNet : KBN.UnityNet
 
         reqData.AddField("userHeroIds", userHeroIds);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqUseHide(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1329,7 +1329,7 @@ public class UnityNet : KBN.UnityNet
         int id = (int) @params[0];
         reqData.AddField("cid", id);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqScout(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1344,7 +1344,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("gems", string.Empty + @params[5]);
         reqData.AddField("ilist", string.Empty + @params[6]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqUndefend(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1354,7 +1354,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("cid", string.Empty + @params[0]);
         reqData.AddField("mid", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqSurvey(object reqVAR, ICallable okFunc, ICallable errorFunc) 
@@ -1366,7 +1366,7 @@ public class UnityNet : KBN.UnityNet
             reqData.AddField(keyValue.Key as string, keyValue.Value as string);
         }
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqOpenSurveyReward(object reqVAR, ICallable okFunc, ICallable errorFunc) 
@@ -1378,7 +1378,7 @@ public class UnityNet : KBN.UnityNet
             reqData.AddField(keyValue.Key as string, keyValue.Value as string);
         }
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void reqCancelSurvey(object reqVAR, ICallable okFunc, ICallable errorFunc) 
@@ -1390,7 +1390,7 @@ public class UnityNet : KBN.UnityNet
             reqData.AddField(keyValue.Key as string, keyValue.Value as string);
         }
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqFetchMarch(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1399,7 +1399,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("rid", string.Empty + @params[0]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void fetchMapTilesForPlayer(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -1409,7 +1409,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("blocks", string.Empty + @params[0]);
         reqData.AddField("changed", string.Empty + @params[1]);
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqPaymentList(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1426,7 +1426,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("openUDID", deviceInfo.OpenUDID);
         reqData.AddField("type", "payouts");
 
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void reqAmazonOrderList(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc) 
@@ -1434,21 +1434,21 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "payments.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("type", "orders");
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetInventoryList(ICallable okFunc, ICallable errorFunc)
     {        
 		string reqUrl = "showShop.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);    
 	}
     
     public static new void GetInventoryList(ICallable okFunc, ICallable errorFunc,bool forceNoConnectMenu)
     {        
 		string reqUrl = "showShop.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate, forceNoConnectMenu);    
+		shortRequest(reqUrl, reqData, okFunc, errorFunc, forceNoConnectMenu);    
 	}
     
     public static new void BuyInventory(int id, int buyCnt, ICallable okFunc, ICallable errorFunc)
@@ -1457,7 +1457,7 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("iid", id);
 		reqData.AddField("buyitemamount",buyCnt);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);    
 	}
 
     public static new void UpdateSeed(bool forceUpdate, ICallable okFunc, ICallable errorFunc)
@@ -1489,7 +1489,7 @@ public class UnityNet : KBN.UnityNet
             reqData.AddField("maxSendId", 0);
         }
         reqData.AddField("lang",reqLang);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void UseResourceItem(int itemId, int itemCnt, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1501,7 +1501,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("cnt", itemCnt);
         form.AddField("userid", GameMain.instance().getUserId());
         
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseTroopItem(int itemId, int cityId, int itemCnt, ICallable okFunc, ICallable errorFunc)
@@ -1518,7 +1518,7 @@ public class UnityNet : KBN.UnityNet
             form.AddField("itemcount", itemCnt);
         }
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseVipItem(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1528,7 +1528,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void BoostProduction(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1537,7 +1537,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm form = new WWWForm();
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void BoostCombat(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1547,7 +1547,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void BoostCollectCarmot(int itemId, ICallable okFunc, ICallable errorFunc)
@@ -1556,7 +1556,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm form = new WWWForm();
         form.AddField("iid", itemId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void Volunteer(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1566,7 +1566,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void FertilizePeople(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1576,7 +1576,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("itemid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseItem2AddGems(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1586,7 +1586,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void Hypnotize(int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1595,7 +1595,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm form = new WWWForm();
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseSRMap(int itemId, ICallable okFunc, ICallable errorFunc)
@@ -1604,7 +1604,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm form = new WWWForm();
         form.AddField("itemId", itemId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseRandomChest(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -1614,7 +1614,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
         form.AddField("requestType", "DRAW_ITEM");
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseItemChest(int itemId, int itemCnt, ICallable okFunc, ICallable errorFunc)
@@ -1624,7 +1624,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("boxnum", itemCnt);
         form.AddField("userid", GameMain.instance().getUserId());
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void UseItemChest(int itemId,ICallable okFunc,ICallable errorFunc)
@@ -1633,7 +1633,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm form = new WWWForm();
         form.AddField("iid", itemId);
         form.AddField("userid", GameMain.instance().getUserId());
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
     
     public static new void UsePeaceDove(int itemId, ICallable okFunc, ICallable errorFunc)
@@ -1641,7 +1641,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "doveOut.php";
         WWWForm form = new WWWForm();
         form.AddField("iid", itemId);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void ChangeName(int itemId, int cityId, string newName, ICallable okFunc, ICallable errorFunc)
@@ -1651,14 +1651,14 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
         form.AddField("displayname", newName);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void GetWorldsInfo(ICallable okFunc, ICallable errorFunc)
     {        
 		string reqUrl = "myServers.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);    
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);    
 	}
     
 
@@ -1666,7 +1666,7 @@ public class UnityNet : KBN.UnityNet
 	{
 		string reqUrl = "worlds.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
     
 	public static new void Relocate(int itemId, int cid, int xcoord, int ycoord, ICallable okFunc, ICallable errorFunc)
@@ -1677,7 +1677,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("cid", cid);
         form.AddField("xcoord", xcoord);
         form.AddField("ycoord", ycoord);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void RadomRelocate(int itemId, int cid, int pid, ICallable okFunc, ICallable errorFunc)
@@ -1687,7 +1687,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cid);
         form.AddField("pid", pid);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void RnameCity(int itemId, int cid, string cityname, ICallable okFunc, ICallable errorFunc)
@@ -1697,7 +1697,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cid);
         form.AddField("cityname", cityname);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
     
     public static new void GetAllianceInfo(int allianceId, ICallable okFunc, ICallable errorFunc, bool noConnectMenu)
@@ -1705,7 +1705,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "getAllianceInfo.php";
         WWWForm form = new WWWForm();
         form.AddField("allianceId", allianceId);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate,
+        shortRequest(reqUrl, form, okFunc, errorFunc,
             noConnectMenu);
     }
 
@@ -1716,7 +1716,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("allianceId", allianceId);
         form.AddField("description", des);
         form.AddField("strtype", descType);
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, null);
+        shortRequest(reqUrl, form, okFunc, null);
     }
 
     public static new void Register(string email, string password, ICallable okFunc, ICallable errorFunc)
@@ -1743,7 +1743,7 @@ public class UnityNet : KBN.UnityNet
         if (Application.platform == RuntimePlatform.Android)
             reqData.AddField("adid", deviceInfo.ADID);
 
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void Login(string email, string password, ICallable okFunc, ICallable errorFunc)
@@ -1788,7 +1788,7 @@ public class UnityNet : KBN.UnityNet
         if (Application.platform == RuntimePlatform.Android)
             reqData.AddField("adid", deviceInfo.ADID);
 
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void ResetPassword(string email, ICallable okFunc, ICallable errorFunc)
@@ -1814,7 +1814,7 @@ public class UnityNet : KBN.UnityNet
         if (Application.platform == RuntimePlatform.Android)
             reqData.AddField("adid", deviceInfo.ADID);
 
-        baseRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        baseRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetHelp(int type, ICallable okFunc, ICallable errorFunc)
@@ -1829,7 +1829,7 @@ public class UnityNet : KBN.UnityNet
             iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaWiFiNetwork
                 ? (int) 1
                 : (int) 0);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void SendDirectPaymentBI(int pos, int subtype, UnityScript.Lang.Array @params)
@@ -1973,7 +1973,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "getUserGeneralInfo.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("uid", userId);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate,
+        shortRequest(reqUrl, reqData, okFunc, errorFunc,
             noConnectMenu);
     }
     
@@ -1982,14 +1982,14 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "getUserInformation.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("uid", userId);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate, noConnectMenu);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc, noConnectMenu);
     }
 
     public static new void GetIgnoredUsers(object okFunc, object errorFunc)
     {        
         string reqUrl = "getUserIgnore.php";
         WWWForm reqData = new WWWForm();
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void SendPushToKen(ICallable okFunc, ICallable errorFunc)
@@ -2023,7 +2023,7 @@ public class UnityNet : KBN.UnityNet
         Datas.instance().updateLimitedTracking();
         var limit = PlayerPrefs.GetString("LIMITADTRACKING", "false");
         reqData.AddField("limit_ad", limit=="false" ? (int) 0 : (int) 1);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
         KBN._Global.Log
             ("UnityNet.SendPushToKen   token : " + keyToken + " global_set : " + global_set);
     }
@@ -2036,7 +2036,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("city_set", city_set);
         reqData.AddField("march_set", march_set);
         reqData.AddField("mail_set", mail_set);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     /// <summary>
@@ -2052,7 +2052,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("tid", tid);
         reqData.AddField("cname", cityName);
         reqData.AddField("cityType", cityType);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
 	public static new void ReqMystryChestConfig(ICallable okFunc, ICallable errorFunc)
@@ -2064,7 +2064,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("lang", lang);
         reqData.AddField("version", PlayerPrefs.GetString("MystryChestData_version_" + KBN.Datas.singleton.worldid(), "0"));
 
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	
 	public static new void ClaimArtifact(int artifactId, ICallable okFunc, ICallable errorFunc)
@@ -2073,7 +2073,7 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("type", "artifact");
 		reqData.AddField("eventId", artifactId);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	
@@ -2122,13 +2122,13 @@ public class UnityNet : KBN.UnityNet
 		}
 		KBN._Global.Log("payment trkid : "+trkid + "");
 		KBN._Global.Log("payment payoutid : "+payoutid + "");
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate); 
+		shortRequest(reqUrl, reqData, okFunc, errorFunc); 
 	}
 
     public static new void AmazonVerifyProduct(WWWForm form, ICallable okFunc, ICallable errorFunc)
     {        
         string reqUrl = "payments.php";
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void SlotRequest(string eventid, ICallable okFunc, ICallable errorFunc)
@@ -2137,7 +2137,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("type", "slot");
         reqData.AddField("eventId", eventid);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 	
 	public static new void AllianceResourceRequest(int cityid, long[] res, ICallable okFunc)
@@ -2152,7 +2152,7 @@ public class UnityNet : KBN.UnityNet
 		{
 			data.AddField("r"+i, (int)res[i]);
 		}
-		shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, null);
+		shortRequest(reqUrl, data, okFunc, null);
 	}
 
 	public static new void AllianceReinforceRequest(int cityid, ICallable okFunc)
@@ -2162,7 +2162,7 @@ public class UnityNet : KBN.UnityNet
 		data.AddField("action", "sent");
 		data.AddField("fromCityId", cityid);
 		data.AddField("requestType", "0");
-		shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, null);
+		shortRequest(reqUrl, data, okFunc, null);
 	}
 	
 	public static new void AllianceWorldMapSpeedUpRequest(int cityID, int marchID, ICallable okFunc)
@@ -2173,7 +2173,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("requestType", "2");
 		reqData.AddField("fromCityId", cityID);
 		reqData.AddField("marchId", marchID);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, null);    
+		shortRequest(reqUrl, reqData, okFunc, null);    
 	}
 
     public static new void KnightGearSave(Knight knight,ICallable okFunc,ICallable errFunc)
@@ -2190,14 +2190,14 @@ public class UnityNet : KBN.UnityNet
             else
                 reqData.AddField("p"+(i+1),knight.Arms[i].PlayerID);
         }
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errFunc);
     }
     
     public static new void knightGearList(ICallable okFunc)
 	{        
         string reqUrl = "knightGears.php";
         WWWForm reqData = new WWWForm();
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, null);    
+        shortRequest(reqUrl, reqData, okFunc, null);    
     }
     
     private static new void shortRequestByHashtable(string url, System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
@@ -2207,7 +2207,7 @@ public class UnityNet : KBN.UnityNet
         {
             reqData.AddField(de.Key.ToString(),de.Value.ToString());
         }
-        shortRequest(url, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(url, reqData, okFunc, errorFunc);
     }
 
     public static new void ReqGearLockEquip(System.Collections.Hashtable @params, ICallable okFunc,ICallable errorFunc)
@@ -2238,7 +2238,7 @@ public class UnityNet : KBN.UnityNet
         }
         reqData.AddField("uniqId",uniqId.ToString());
         reqData.AddField("uniqIdList",uniqIds);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public new static void knightGearMount(int uniqId, int[] stones, ICallable okFunc, ICallable errorFunc)
@@ -2254,7 +2254,7 @@ public class UnityNet : KBN.UnityNet
                 continue;
             reqData.AddField("slot_" + i, stones[i].ToString());
         }
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void ReqNewFteData(System.Collections.Hashtable @params, ICallable okFunc, ICallable errorFunc)
@@ -2268,7 +2268,7 @@ public class UnityNet : KBN.UnityNet
         var reqUrl = "wheelGameInfo.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("wheelid", wheelid);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errFunc);
     }
 
     public new static void WheelGameBeginRoll(int wheelid, bool isGems, int cost, ICallable okFunc, ICallable errFunc)
@@ -2278,7 +2278,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("wheelid", wheelid);
         reqData.AddField("wheeltype", isGems ? (int)WheelGameMgr.START_TYPE.GEMS : (int)WheelGameMgr.START_TYPE.TOKEN);
         reqData.AddField("wheelprice", cost);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errFunc);
     }
 
     public new static void WheelGameBeginNineRoll(int wheelid, int gemsCost, int tokenCost, ICallable okFunc, ICallable errFunc)
@@ -2289,7 +2289,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("wheeltype", (int)WheelGameMgr.START_TYPE.NINE_GEMS);
         reqData.AddField("gems", gemsCost);
         reqData.AddField("wheelprice", tokenCost);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errFunc);
     }
 
     public new static void WheelGameReward(int wheelid, int wheelCount, ICallable okFunc, ICallable errFunc)
@@ -2298,7 +2298,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("wheelid", wheelid);
         reqData.AddField("wheelCount", wheelCount);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errFunc as System.MulticastDelegate, true);
+        shortRequest(reqUrl, reqData, okFunc, errFunc, true);
     }
 
     public new static void UseBonusTroopItem(int itemId, int cityId, ICallable okFunc, ICallable errorFunc)
@@ -2308,7 +2308,7 @@ public class UnityNet : KBN.UnityNet
         form.AddField("iid", itemId);
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public new static void GetCarmotIntroEmail(int cityId, ICallable okFunc, ICallable errorFunc)
@@ -2317,7 +2317,7 @@ public class UnityNet : KBN.UnityNet
         var form = new WWWForm();
         form.AddField("cid", cityId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public new static void GetCarmotDropLoot(int marchId, ICallable okFunc, ICallable errorFunc)
@@ -2326,7 +2326,7 @@ public class UnityNet : KBN.UnityNet
         var form = new WWWForm();
         form.AddField("marchId", marchId);
 
-        shortRequest(reqUrl, form, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, form, okFunc, errorFunc);
     }
 
     public static new void GetGeneralStatues(int cityId, ICallable okFunc, ICallable errorFunc)
@@ -2334,14 +2334,14 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "getKnightsStaus.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("cid", cityId);
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetMigrateWords(ICallable okFunc, ICallable errorFunc)
     {
         string reqUrl = "migrateServers.php";
         WWWForm reqData = new WWWForm();
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetMigrateConditions(int selectServer, ICallable okFunc, ICallable errorFunc)
@@ -2349,7 +2349,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "migrateConditions.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("selectServerId",selectServer);
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
 
     public static new void GetComparedMigrateRoleInfo(int selectServer,ICallable okFunc, ICallable errorFunc)
@@ -2358,7 +2358,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("type",2);
         reqData.AddField("selectServerId",selectServer);
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetMigrateRoleInfo(int selectServer,ICallable okFunc, ICallable errorFunc)
@@ -2366,14 +2366,14 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "migrateRoleInfo.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("selectServerId",selectServer);
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void GetMigrateTroopLimit(ICallable okFunc, ICallable errorFunc)
      {
         string reqUrl = "migrateAercenaryLimit.php";
         WWWForm reqData = new WWWForm();
-        shortRequest (reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest (reqUrl, reqData, okFunc, errorFunc);
     }
 
     public new static void Migrate(string migrateTime, int selectServer, int itemCount, string account,  string password, ICallable okFunc, ICallable errorFunc)
@@ -2385,7 +2385,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("itemCount",itemCount);
         reqData.AddField("account",account);
         reqData.AddField("password",password);        
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public new static void MigrateMailBox(string account, string password, ICallable okFunc, ICallable errorFunc)
@@ -2394,7 +2394,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("account",account);
         reqData.AddField("password",password);      
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }  
     
     public new static void MigrateCancel(string type, ICallable okFunc, ICallable errorFunc)
@@ -2402,7 +2402,7 @@ public class UnityNet : KBN.UnityNet
         string reqUrl = "migrateCancel.php";
         WWWForm reqData = new WWWForm();
         reqData.AddField("type",type);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 	public static new void getPictCampResource(int tileId, ICallable okFunc, ICallable errorFunc)
@@ -2410,7 +2410,7 @@ public class UnityNet : KBN.UnityNet
 		string reqUrl = "getPictCampResource.php";
 		WWWForm reqData = new WWWForm();
         reqData.AddField("tid", tileId);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 	public static new void GetShowSkills (ICallable okFunc, ICallable errorFunc)
@@ -2418,7 +2418,7 @@ public class UnityNet : KBN.UnityNet
 		var reqUrl = "showSkill.php";
 		var data = new WWWForm();
 		data.AddField("cityId", GameMain.instance().getCurCityId());
-		shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, data, okFunc, errorFunc);
 	}
 
 	public static new void GetMapSearchPoint(int type, int level,int x,int y, ICallable okFunc, ICallable errorFunc)
@@ -2429,7 +2429,7 @@ public class UnityNet : KBN.UnityNet
 		data.AddField("level", level);
 		data.AddField("xCoord", x);
 		data.AddField("yCoord", y);
-		shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, data, okFunc, errorFunc);
 	}
 
     public static new void SetAllianceLanguage(int id, ICallable okFunc, ICallable errorFunc)
@@ -2437,14 +2437,14 @@ public class UnityNet : KBN.UnityNet
         var reqUrl = "allianceSetLanguage.php";
         var data = new WWWForm();
         data.AddField("language", id);
-        shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, data, okFunc, errorFunc);
     }
 
     public static new void AddImpeachChancellor(ICallable okFunc, ICallable errorFunc)
     {
         var reqUrl = "addInpeachChancellor.php";
         var data = new WWWForm();
-        shortRequest(reqUrl, data, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, data, okFunc, errorFunc);
     }	
     
     public static new void rallyCancel(int rallyId, ICallable okFunc, ICallable errorFunc) 
@@ -2455,7 +2455,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("type", 3);
         reqData.AddField("rallyId", rallyId);
         reqData.AddField("cityId", cityId);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
     
     public static new void rallySpeedUp(int itemId, int marchId, int rallyId, ICallable okFunc, ICallable errorFunc) 
@@ -2468,7 +2468,7 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("marchId", marchId);
         reqData.AddField("rallyId", rallyId);
         reqData.AddField("cityId", cityId);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 	public static new void worldBossSpeedUp(UnityScript.Lang.Array @params, ICallable okFunc, ICallable errorFunc)
@@ -2479,7 +2479,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("iid", string.Empty + @params[1]);
 		reqData.AddField("mid", string.Empty + @params[2]);
 		
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	
 	public static new void getWorldBossList (int type, ICallable okFunc, ICallable errorFunc)
@@ -2487,14 +2487,14 @@ public class UnityNet : KBN.UnityNet
 		var reqUrl = "getWorldBossList.php";
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("type", type);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void getMonthlyCardReward (ICallable okFunc, ICallable errorFunc)
 	{
 		var reqUrl = "getMonthlyCardReward.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void dismissCityHideTroop(ICallable okFunc, ICallable errorFunc)
@@ -2503,7 +2503,7 @@ public class UnityNet : KBN.UnityNet
         string cid = GameMain.instance().getCurCityId().ToString();
         WWWForm reqData = new WWWForm();
         reqData.AddField("cid", cid);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 	
 	public static new void renameKnightName (string knightRemark, int kid, ICallable okFunc, ICallable errorFunc)
@@ -2512,14 +2512,14 @@ public class UnityNet : KBN.UnityNet
 		var reqData = new WWWForm();
 		reqData.AddField("knightRemark", knightRemark);
 		reqData.AddField("kid", kid);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void getBaseMapInfo (ICallable okFunc, ICallable errorFunc)
 	{
 		var reqUrl = "getBaseMapInfo.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void getReportLog (int ava, int reportId, ICallable okFunc, ICallable errorFunc)
@@ -2528,7 +2528,7 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("ava", ava);
 		reqData.AddField("reportId", reportId);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	
     public static new void getReportData (int userId, int reportId, ICallable okFunc, ICallable errorFunc)
@@ -2537,7 +2537,7 @@ public class UnityNet : KBN.UnityNet
         WWWForm reqData = new WWWForm();
         reqData.AddField("sharePlayerId", userId);
         reqData.AddField("reportId", reportId);
-        shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+        shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
 	public static new void getAvaReportData (int userId, int reportId, int serverId, int eventId, ICallable okFunc, ICallable errorFunc)
@@ -2549,7 +2549,7 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("ava", 1);
 		reqData.AddField("shareServerId", serverId);
 		reqData.AddField("eventId", eventId);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	
 	public static new void renameEquip (int gearId, string remark, ICallable okFunc, ICallable errorFunc)
@@ -2558,7 +2558,7 @@ public class UnityNet : KBN.UnityNet
 		WWWForm reqData = new WWWForm();
 		reqData.AddField("gearId", gearId);
 		reqData.AddField("remark", remark);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 
 	public static new void sendFPSDate (string fpsdate, ICallable okFunc, ICallable errorFunc)
@@ -2571,13 +2571,13 @@ public class UnityNet : KBN.UnityNet
 		reqData.AddField("m_iso", deviceInfo.osName);
 		reqData.AddField("m_osVer", deviceInfo.osVersion);
 		reqData.AddField("fpsData", fpsdate);
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 	
 	public static new void getMarchesInfo (ICallable okFunc, ICallable errorFunc)
 	{
 		var reqUrl = "getMarchesInfo.php";
 		WWWForm reqData = new WWWForm();
-		shortRequest(reqUrl, reqData, okFunc as System.MulticastDelegate, errorFunc as System.MulticastDelegate);
+		shortRequest(reqUrl, reqData, okFunc, errorFunc);
 	}
 }

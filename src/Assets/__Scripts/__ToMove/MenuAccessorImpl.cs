@@ -95,7 +95,7 @@ public class MenuAccessorImpl : MenuAccessorBase
         }
         else
         {
-            ErrorMgr.instance().PushError(String.Empty, DORSALIO.Datas.getArString("MessagesModal.BuildMuseum"));
+            ErrorMgr.instance().PushError(String.Empty, KBN.Datas.getArString("MessagesModal.BuildMuseum"));
         }
     }
 
@@ -161,7 +161,7 @@ public class MenuAccessorImpl : MenuAccessorBase
         var setting = new InGameHelpSetting();
         setting.type = "TierLevelUp";
         setting.key = "GearTier";
-        setting.name = DORSALIO.Datas.getArString("Common.EquipmentReset_Sub1");
+        setting.name = KBN.Datas.getArString("Common.EquipmentReset_Sub1");
         MenuMgr.getInstance().PushMenu("InGameHelp", setting, "trans_horiz");
     }
 
@@ -171,7 +171,7 @@ public class MenuAccessorImpl : MenuAccessorBase
 
         if (allianceMenu != null)
         {
-            var keyboardHeight = DORSALIO._Global.FLOAT(height);
+            var keyboardHeight = KBN._Global.FLOAT(height);
             var wallCon = allianceMenu.tab_report.wallCon;
             wallCon.setMoveSpeed(keyboardHeight);
         }

@@ -276,7 +276,7 @@ public class PaymentOfferMenu : PopMenu
         ResetLayoutWithRectOffset(this.frameOffset);
     }
 
-    protected override void DrawLastItem()
+    public override void DrawLastItem()
     {
         if (Event.current.type != EventType.Repaint)
             return;

@@ -36,7 +36,7 @@ public class BossRewardItem : ListItem {
     private Label change;
     [UnityEngine.SerializeField]
     private Label gemsNum;
-    private DORSALIO.PveLevelInfo bossData;
+    private KBN.PveLevelInfo bossData;
     private bool theFirstTime;
     public BossRewardItem() => theFirstTime = true;
     public override void Init() {
@@ -82,22 +82,22 @@ public class BossRewardItem : ListItem {
     }
     public override void SetRowData(object data) {
         System.Collections.Hashtable rowData = data as System.Collections.Hashtable;
-        m_type = DORSALIO._Global.INT32(rowData["type"]);
+        m_type = KBN._Global.INT32(rowData["type"]);
         if (m_type == 1) {
-            itemID = DORSALIO._Global.INT32(rowData["itemID"]);
-            itemNum = DORSALIO._Global.INT32(rowData["itemNum"]);
+            itemID = KBN._Global.INT32(rowData["itemID"]);
+            itemNum = KBN._Global.INT32(rowData["itemNum"]);
             itemIcon.tile.name = TextureMgr.instance().LoadTileNameOfItem(itemID);
-            if (DORSALIO.AllianceBossController.isAllianceBossDie == true) {
+            if (KBN.AllianceBossController.isAllianceBossDie == true) {
                 MyItems.instance().AddItem(itemID, itemNum);
-                DORSALIO.AllianceBossController.isAllianceBossDie = false;
+                KBN.AllianceBossController.isAllianceBossDie = false;
             }
-            if (itemNum > 1) desc1.txt = DORSALIO.Datas.getArString("itemName.i" + itemID) + " X" + itemNum; else desc1.txt = DORSALIO.Datas.getArString("itemName.i" + itemID);
-            desc2.txt = DORSALIO.Datas.getArString("itemDesc.i" + itemID);
+            if (itemNum > 1) desc1.txt = KBN.Datas.getArString("itemName.i" + itemID) + " X" + itemNum; else desc1.txt = KBN.Datas.getArString("itemName.i" + itemID);
+            desc2.txt = KBN.Datas.getArString("itemDesc.i" + itemID);
             gemsNum.tile.name = string.Empty;
             if (itemID >= 42000 && itemID <= 42399) {
                 string idText = itemID.ToString();
                 idText = idText.Substring(3, 1) == "0" ? idText.Substring(4, 1) : idText.Substring(3, 2);
-                int gemIndex = DORSALIO._Global.INT32(idText);
+                int gemIndex = KBN._Global.INT32(idText);
                 int gemLevel = gemIndex % 10;
                 string gemTileName = "gearstone_" + (gemLevel + 1);
                 gemsNum.tile = TextureMgr.instance().ElseIconSpt().GetTile(gemTileName);
@@ -108,26 +108,26 @@ public class BossRewardItem : ListItem {
             wood.setBackground("resource_Wood_icon", TextureType.ICON);
             stone.setBackground("resource_Stone_icon", TextureType.ICON);
             ore.setBackground("resource_Ore_icon", TextureType.ICON);
-            reward.txt = DORSALIO.Datas.getArString("Campaign.LevelSubTitle1");
-            change.txt = DORSALIO.Datas.getArString("Campaign.LevelSubTitle2");
-            int levelId = DORSALIO.PveController.instance().curSelecteLevelID;
-            bossData = DORSALIO.PveController.instance().GetPveLevelInfo(levelId) as DORSALIO.PveLevelInfo;
-            moneyTxt.txt = DORSALIO._Global.NumSimlify((long)bossData.gold) + string.Empty;
-            foodTxt.txt = DORSALIO._Global.NumSimlify((long)bossData.food) + string.Empty;
-            woodTxt.txt = DORSALIO._Global.NumSimlify((long)bossData.wood) + string.Empty;
-            stoneTxt.txt = DORSALIO._Global.NumSimlify((long)bossData.stone) + string.Empty;
-            oreTxt.txt = DORSALIO._Global.NumSimlify((long)bossData.ore) + string.Empty;
+            reward.txt = KBN.Datas.getArString("Campaign.LevelSubTitle1");
+            change.txt = KBN.Datas.getArString("Campaign.LevelSubTitle2");
+            int levelId = KBN.PveController.instance().curSelecteLevelID;
+            bossData = KBN.PveController.instance().GetPveLevelInfo(levelId) as KBN.PveLevelInfo;
+            moneyTxt.txt = KBN._Global.NumSimlify((long)bossData.gold) + string.Empty;
+            foodTxt.txt = KBN._Global.NumSimlify((long)bossData.food) + string.Empty;
+            woodTxt.txt = KBN._Global.NumSimlify((long)bossData.wood) + string.Empty;
+            stoneTxt.txt = KBN._Global.NumSimlify((long)bossData.stone) + string.Empty;
+            oreTxt.txt = KBN._Global.NumSimlify((long)bossData.ore) + string.Empty;
         }
     }
     public override void RefreshData(float factor) {
         if (m_type != 0) return;
-        int levelId = DORSALIO.PveController.instance().curSelecteLevelID;
-        bossData = DORSALIO.PveController.instance().GetPveLevelInfo(levelId) as DORSALIO.PveLevelInfo;
-        moneyTxt.txt = DORSALIO._Global.NumSimlify((long)(bossData.gold * factor)) + string.Empty;
-        foodTxt.txt = DORSALIO._Global.NumSimlify((long)(bossData.food * factor)) + string.Empty;
-        woodTxt.txt = DORSALIO._Global.NumSimlify((long)(bossData.wood * factor)) + string.Empty;
-        stoneTxt.txt = DORSALIO._Global.NumSimlify((long)(bossData.stone * factor)) + string.Empty;
-        oreTxt.txt = DORSALIO._Global.NumSimlify((long)(bossData.ore * factor)) + string.Empty;
+        int levelId = KBN.PveController.instance().curSelecteLevelID;
+        bossData = KBN.PveController.instance().GetPveLevelInfo(levelId) as KBN.PveLevelInfo;
+        moneyTxt.txt = KBN._Global.NumSimlify((long)(bossData.gold * factor)) + string.Empty;
+        foodTxt.txt = KBN._Global.NumSimlify((long)(bossData.food * factor)) + string.Empty;
+        woodTxt.txt = KBN._Global.NumSimlify((long)(bossData.wood * factor)) + string.Empty;
+        stoneTxt.txt = KBN._Global.NumSimlify((long)(bossData.stone * factor)) + string.Empty;
+        oreTxt.txt = KBN._Global.NumSimlify((long)(bossData.ore * factor)) + string.Empty;
     }
     [System.Serializable]
     public enum Type : int {
@@ -161,8 +161,8 @@ public class BossTroopItem : ListItem {
     public override void Update() {
     }
     public override void SetRowData(object data) {
-        DORSALIO.BossTroopInfo troopInfo = data as DORSALIO.BossTroopInfo;
-        troopName.txt = DORSALIO.Datas.getArString("unitName." + "u" + troopInfo.troopID);
+        KBN.BossTroopInfo troopInfo = data as KBN.BossTroopInfo;
+        troopName.txt = KBN.Datas.getArString("unitName." + "u" + troopInfo.troopID);
         troopNum.txt = troopInfo.troopAmount + string.Empty;
     }
 }

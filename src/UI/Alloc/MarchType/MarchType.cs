@@ -262,7 +262,7 @@ public class MarchTypeItem : ListItem
 
 	}
 	
-	public override void valueChangedFunc(bool selected){
+	protected override void valueChangedFunc(bool selected){
 		if(selected){
 			if(handlerDelegate != null)
 				handlerDelegate.handleItemAction("march_type_select",m_data);

@@ -111,7 +111,7 @@ public class PaymentNotice : UIObject
 		GUI.color = c;
 	}
 	
-    public override void  onClick( System.Object clickParam ) {
+    protected override void  onClick( System.Object clickParam ) {
 		UnityNet.SendPaymentBI(10);
         MenuMgr.getInstance().PopMenu("");
     }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
-using DORSALIO.DataTable;
-using DORSALIO;
+using KBN.DataTable;
+using KBN;
 
 [Serializable]
 public class AllianceLanguageItem : ListItem {
@@ -103,11 +103,11 @@ public class AllianceLanguageMenu : PopMenu,IEventHandler{
 		backbtn2.Init();
 		backbtn2.OnClick = ReturnBack;
 		
-		btn.txt = DORSALIO.Datas.getArString("paymentLabel.ok");
+		btn.txt = KBN.Datas.getArString("paymentLabel.ok");
 		btn.Init();
 		btn.OnClick = ClickSelect;
 		
-		title.txt = DORSALIO.Datas.getArString("Alliance.Language_Title");
+		title.txt = KBN.Datas.getArString("Alliance.Language_Title");
 	}
 	
 	private void ClickSelect()
@@ -117,7 +117,7 @@ public class AllianceLanguageMenu : PopMenu,IEventHandler{
 			if(menu != null)
 			{
 				if (selectId != 0){
-					DORSALIO.Alliance.languageSet = selectId;
+					KBN.Alliance.languageSet = selectId;
 					menu.info1.RefreshLanguage(selectId);
 				}
 			}
@@ -127,7 +127,7 @@ public class AllianceLanguageMenu : PopMenu,IEventHandler{
 			if(selectId != 0) {
 				AnotherCallBack a =  delegate(HashObject result){
 					if(result["ok"] != null){
-						int languageId = DORSALIO._Global.INT32(result["languageId"]);
+						int languageId = KBN._Global.INT32(result["languageId"]);
 						Alliance.getInstance().SetMyAllianceLanguage(languageId);	
 						ReturnBack();
 					}
@@ -140,8 +140,8 @@ public class AllianceLanguageMenu : PopMenu,IEventHandler{
 	public override void OnPush (object param)
 	{
 		base.OnPush (param);
-		type = DORSALIO._Global.INT32(param);
-		scroll.SetData(DORSALIO.GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItems());
+		type = KBN._Global.INT32(param);
+		scroll.SetData(KBN.GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItems());
 		btn.SetVisible( !(type == 2));
 	}
 
@@ -181,6 +181,6 @@ public class AllianceLanguageMenu : PopMenu,IEventHandler{
 
 	public override void ReturnBack()
 	{
-		DORSALIO.MenuMgr.instance.PopMenu(string.Empty);
+		KBN.MenuMgr.instance.PopMenu(string.Empty);
 	}
 }

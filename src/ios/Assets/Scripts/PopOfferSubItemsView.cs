@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using DORSALIO;
+using KBN;
 
 [Serializable]
 public class PopOfferSubItemsView : PopMenu
@@ -41,9 +41,9 @@ public class PopOfferSubItemsView : PopMenu
 		base.Init();
 		title.Init();
 		closeButton.Init();
-		closeButton.OnClick = delegate {
+		closeButton.OnClick = new System.Action(delegate {
 			handleBack();
-		};
+		});
 		buyButton.changeToBlueNew();
 		buyButton.OnClick = OnClickBuyButton;
 		
@@ -81,7 +81,7 @@ public class PopOfferSubItemsView : PopMenu
 				ClearData();
 				var data = new HashObject(new Hashtable {
 					{"ID", rewardItemId}, 
-					{"Category", DORSALIO.MyItems.GetItemCategoryByItemId(rewardItemId)}
+					{"Category", KBN.MyItems.GetItemCategoryByItemId(rewardItemId)}
 				});
 				ChestDetailDisplayData vdcdd = null;
 				vdcdd = ChestDetailDisplayData.CreateWithHashObject(data);
@@ -98,7 +98,7 @@ public class PopOfferSubItemsView : PopMenu
 			{
 					HashObject chestData = new HashObject(new Hashtable {
 						{"ID", rewardItemId}, 
-						{"Category", DORSALIO.MyItems.GetItemCategoryByItemId(rewardItemId)}
+						{"Category", KBN.MyItems.GetItemCategoryByItemId(rewardItemId)}
 					});
 					ChestDetailDisplayData dd = ChestDetailDisplayData.CreateWithHashObject(chestData);
 					chestIcon.tile = TextureMgr.instance().LoadTileOfItem(rewardItemId);
@@ -192,7 +192,7 @@ public class PopOfferSubItemsView : PopMenu
 	
 	private void OnClickBuyButton(object param)
 	{
-		var pePoint = DORSALIO.Payment.singleton.GetOrderByGems(offerData.PricePoint); 
+		var pePoint = KBN.Payment.singleton.GetOrderByGems(offerData.PricePoint); 
 		if (pePoint != null)
 		{
 			string target = pePoint.itunesProductId;
@@ -214,7 +214,7 @@ public class PopOfferSubItemsView : PopMenu
 		}
 		else
 		{
-			string strId = DORSALIO.Payment.getOriginalPrice(priceString, offerData.WorthBonus);
+			string strId = KBN.Payment.getOriginalPrice(priceString, offerData.WorthBonus);
 			
 			buyButton.txt = priceString;
 			buyButton.SetDisabled(false);

@@ -26,7 +26,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler {
     	chestIcon.Init();
     	chestDes.Init();
     	boxC.Init();
-    	stakeC.Init(this);
+    	stakeC.Init((IEventHandler)this);
     	devideLine.Init();
     	devideLine.setBackground("between line", TextureType.DECORATION);
     	l_Line2.Init();

@@ -99,7 +99,7 @@ public class HidenBossMenu : PopMenu
         MenuMgr.getInstance().PopMenu("HidenBossMenu");
     }
 
-    public override System.Collections.ArrayList getTestDate()
+    public new System.Collections.ArrayList getTestDate()
     {
         System.Collections.Hashtable boss1 = new Boo.Lang.Hash();
         boss1["ID"] = 1;

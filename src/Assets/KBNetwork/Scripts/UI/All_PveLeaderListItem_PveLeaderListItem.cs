@@ -91,7 +91,7 @@ public class PveLeaderListItem : ListItem
         }
         this.clickArrawFuncton = _clickFuncton;
     }
-    public override void SetClickFunction(System.Action<LeaderBoardItemInfo> _clickFuncton)
+    public virtual void SetClickFunction(System.Action<LeaderBoardItemInfo> _clickFuncton)
     {
         if (RuntimeServices.EqualityOperator(btnDefault, null))
         {
@@ -99,7 +99,7 @@ public class PveLeaderListItem : ListItem
         }
         this.clickFuncton = _clickFuncton;
     }
-    public override void SetClickReceiveFunction(System.Action<LeaderBoardItemInfo> _clickFuncton)
+    public virtual void SetClickReceiveFunction(System.Action<LeaderBoardItemInfo> _clickFuncton)
     {
         if (receiveBtn == null)
         {
@@ -249,16 +249,16 @@ public class PveLeaderListItem : ListItem
         }
     }
 
-    public override LeaderBoardItemInfo GetData()
+    public virtual LeaderBoardItemInfo GetData()
     {
         return this.m_data;
     }
-    public override void SetDisplayNameType(PveLeaderListItem.DISPLAYE_NAME_TYPE _type)
+    public virtual void SetDisplayNameType(PveLeaderListItem.DISPLAYE_NAME_TYPE _type)
     {
         this.displayNameType = _type;
         this.ShowName();
     }
-    public override void SetJudgeType(PveLeaderListItem.JUDGE_TYPE _type)
+    public virtual void SetJudgeType(PveLeaderListItem.JUDGE_TYPE _type)
     {
         this.judgeType = _type;
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using KBN;
+using DataTable = KBN.DataTable;
 
 [System.Serializable]
 public class VIPMenu : Menu {

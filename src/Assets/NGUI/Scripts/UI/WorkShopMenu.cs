@@ -82,7 +82,7 @@ public class WorkShopMenu : Menu, IEventHandler {
         studyContect.Init();
         studyContect.f_click_callBack = this.showCraftList;
         craftContent.Init();
-        craftContent.f_click_callBack = this.showCraftList;
+        craftContent.f_click_callBack = new CallableAction(p => this.showCraftList(_Global.INT32(p)));
 
         this.m_RubyListData = (object[])WorkShop.instance().getRubyListData();
         this.m_SapphireListData = (object[])WorkShop.instance().getSapphireListData();

@@ -34,7 +34,7 @@ public class HeroOpened : PopMenu
         ResetLayoutWithRectOffset(this.frameOffset);
     }
 
-    protected override void DrawLastItem()
+    public override void DrawLastItem()
     {
         caption.Draw();
     }

@@ -39,7 +39,7 @@ public class ItemPropAddComposed : UIObject
 		return 0;
 	}
 
-	public override Arm Data
+	public new Arm Data
 	{
 		get
 		{

@@ -137,7 +137,7 @@ public class NPCView : UIElement
 		b.rect.x = bg2.rect.x + bg2.rect.width - b.rect.width - 30;
 		b.rect.y = bg2.rect.y + bg2.rect.height - b.rect.height - 30;	
 		if (object.Equals(b.clickParam, FTEConstant.Action.ShowNext))
-			b.OnClick = startFadeOut;
+			b.OnClick = new System.Action<object>(startFadeOut);
 	}
 	
 	protected override void startFadeOut (object param)

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using DORSALIO;
+using KBN;
 
 [Serializable]
 public class AllianceMail : PopMenu
@@ -38,12 +38,12 @@ public class AllianceMail : PopMenu
     {
         base.Init();
 
-        l_to1.txt = DORSALIO.Datas.getArString("Common.To") + ":";
-        l_subject.txt = DORSALIO.Datas.getArString("Common.Subject") + ":";
-        l_message.txt = DORSALIO.Datas.getArString("Common.Message") + ":";
+        l_to1.txt = KBN.Datas.getArString("Common.To") + ":";
+        l_subject.txt = KBN.Datas.getArString("Common.Subject") + ":";
+        l_message.txt = KBN.Datas.getArString("Common.Message") + ":";
 
-        btn_Cancel.txt = DORSALIO.Datas.getArString("Common.Cancel");
-        btn_Send.txt = DORSALIO.Datas.getArString("Common.Send_button");
+        btn_Cancel.txt = KBN.Datas.getArString("Common.Cancel");
+        btn_Send.txt = KBN.Datas.getArString("Common.Send_button");
         btn_Cancel.OnClick = delegate(object param) { buttonHandler(param); };
         btn_Send.OnClick = delegate(object param) { buttonHandler(param); };
         btn_Send.clickParam = "SEND";
@@ -53,8 +53,8 @@ public class AllianceMail : PopMenu
         radio_everyone.Init();
         radio_officer.Init();
 
-        radio_everyone.txt = DORSALIO.Datas.getArString("Common.Everyone");
-        radio_officer.txt = DORSALIO.Datas.getArString("Common.Officers");
+        radio_everyone.txt = KBN.Datas.getArString("Common.Everyone");
+        radio_officer.txt = KBN.Datas.getArString("Common.Officers");
 
         radioGroup.addButton(radio_everyone);
         radioGroup.addButton(radio_officer);
@@ -68,7 +68,7 @@ public class AllianceMail : PopMenu
         {
             chk_isOfficer.picOnSelected = texMgr.LoadTexture("check_box_1", TextureType.DECORATION);
             chk_isOfficer.picOnUnselected = texMgr.LoadTexture("check_box_2", TextureType.DECORATION);
-            chk_isOfficer.txt = DORSALIO.Datas.getArString("Alliance.OnBehalfOfAlliance");
+            chk_isOfficer.txt = KBN.Datas.getArString("Alliance.OnBehalfOfAlliance");
             chk_isOfficer.SetVisible(true);
         }
         else
@@ -144,7 +144,7 @@ public class AllianceMail : PopMenu
     void OnChangedRecipient(ToggleButton btnSelected)
     {
         this.chk_isOfficer.SetVisible(btnSelected == this.radio_everyone);
-        this.l_to2.txt = btnSelected == this.radio_everyone ? DORSALIO.Datas.getArString("Common.Everyone") : DORSALIO.Datas.getArString("Common.Officers");
+        this.l_to2.txt = btnSelected == this.radio_everyone ? KBN.Datas.getArString("Common.Everyone") : KBN.Datas.getArString("Common.Officers");
     }
 
     protected override void senderFunc(string toStr, string subject, string message)
@@ -168,7 +168,7 @@ public class AllianceMail : PopMenu
     protected override void sendOk()
     {
         this.close();
-        MenuMgr.getInstance().PushMessage(DORSALIO.Datas.getArString("ToastMsg.Alliance_MailSucess"));
+        MenuMgr.getInstance().PushMessage(KBN.Datas.getArString("ToastMsg.Alliance_MailSucess"));
     }
 
     protected override void buttonHandler(object clickParam)

@@ -11,7 +11,7 @@ public class TechnologySkillPanel : UIObject
 	public TechnologySkillPanel ():base()
 	{}
 	
-	public override TechnologyTreeSkillPanel GetSkillPanel()
+	public virtual TechnologyTreeSkillPanel GetSkillPanel()
 	{
 		return skillPanelItemClone;
 	}

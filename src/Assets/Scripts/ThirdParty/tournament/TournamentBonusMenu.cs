@@ -102,7 +102,7 @@ public class TournamentBonusMenu : Menu
 		m_bonusScrollList.Draw();
 	}
 
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		GUI.BeginGroup(m_frameRect);
 

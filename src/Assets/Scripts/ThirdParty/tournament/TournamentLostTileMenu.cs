@@ -83,7 +83,7 @@ public class TournamentLostTileMenu : Menu
 		btnClose.Draw();
 	}
 	
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		GUI.BeginGroup(m_frameRect);
 		

@@ -10,7 +10,7 @@ public class KnightViewPort : UIObject
 	public	Label			backlight;
 	public	string			backlightName;
 	
-	public override object TheKnight
+	public new object TheKnight
 	{
 		set{panel.TheKnight = (Knight) value;}
 	}

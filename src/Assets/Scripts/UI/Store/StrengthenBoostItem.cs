@@ -73,7 +73,7 @@ public class StrengthenBoostItem : ListItem
 		sale.SetVisible( saleComponent.isShowSale );
 		
 		setButtonState( ownedNum );
-		title.SetFont( SimpleUIObj.FontSize.Medium, SimpleUIObj.FontType.Bold );
+		title.SetFont( FontSize.Medium, FontType.Bold );
 		title.txt = KBN.Datas.getArString("itemName.i" + itemId );
 		description.txt = KBN.Datas.getArString("itemDesc.i" + itemId );
 	}

@@ -143,7 +143,7 @@ public class StrengthenItem : ListItem, ITouchable
         Data = (UnityScript.Lang.Array)obj;
     }
 
-    public override UnityScript.Lang.Array Data
+    public new UnityScript.Lang.Array Data
     {
         get { return dataArray; }
 

@@ -41,14 +41,14 @@ public class ConquerContent : UIObject
 		listItem.Init();
 		scrolList.Init(listItem);
 		
-		btnHelp.OnClick = (param) =>
+		btnHelp.OnClick = new System.Action<object>((param) =>
 		{
 			InGameHelpSetting setting = new InGameHelpSetting();
 			setting.type = "building";
 			setting.key = CONQUESTHELP;
 			setting.name = Datas.getArString("Common.Conquests");
 			MenuMgr.getInstance().PushMenu("InGameHelp",setting,"trans_horiz");
-		};
+		});
 	}
 	
 	
@@ -129,7 +129,7 @@ public class ConquerContent : UIObject
 		
 		labelTip.txt = Datas.getArString("ShowMyWilderness.ConquestDes");
 		g_hasConquer = false;		 
-		Castle.instance ().getCityWilds (resetDisplay);
+		Castle.instance ().getCityWilds (new CallableAction(d => resetDisplay(d)));
 
 		if(buildInfor != null){		
 			int maxAmount = GameMain.GdsManager.GetGds<GDS_Building>().getBuildingEffect(buildInfor.typeId, buildInfor.curLevel, "3");

@@ -79,7 +79,7 @@ public class ConquertItem : ListItem
 
     void confirmAbandon()
     {
-		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, successFunc);
+		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, new CallableAction(r => successFunc(r)));
         MenuMgr.getInstance().PopMenu("");
     }
 

@@ -273,7 +273,7 @@ public class ArmMenu : Menu
         return 0;
     }
 
-    protected override void DrawBackground()
+    public override void DrawBackground()
     {
         if (tabControl.ToolBarNames.Length > 1)
             base.DrawBackground();

@@ -437,7 +437,7 @@ public class ArmPanel : UIObject
 		{
 			return experence;
 		}
-		private set
+		set
 		{
 			experence = value;
 			if (maxSkillNumber < LevelExperence.Length && experence > LevelExperence[maxSkillNumber])

@@ -19,8 +19,8 @@ public class HeroExploreEnd : PopMenu
 		cancel.changeToBlueNew();
 		head.tile = TextureMgr.instance().GetHeroSpt().GetTile("ui_hero_ex_merlinend");
 		
-		ok.OnClick = OnOKClick;
-		cancel.OnClick = OnCancelClick;
+		ok.OnClick = new Action<object>(OnOKClick);
+		cancel.OnClick = new Action<object>(OnCancelClick);
 	}
 	
 	public override void Update()

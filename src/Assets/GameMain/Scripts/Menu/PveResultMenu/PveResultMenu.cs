@@ -278,7 +278,7 @@ public class PveResultMenu : Menu
         frameSimpleLabel.rect.height = frameRect.height - 3;
     }
 
-    protected override void DrawBackground()
+    public override void DrawBackground()
     {
         if (menuType != Menu_Type.MENU_TYPE_LOST)
             m_rotate.drawItems();
@@ -704,7 +704,7 @@ public class PveResultMenu : Menu
             menuType = Menu_Type.MENU_TYPE_WIN;
     }
 
-    public override void SetMenuState(MENU_STATE _state)
+    public virtual void SetMenuState(MENU_STATE _state)
     {
         curMenuState = _state;
         if (stateDictionary.ContainsKey(curMenuState))

@@ -181,8 +181,8 @@ public class EventAllRewardPage : ComposedUIObj
 		}
 		scrollView.AutoLayout();
 		scrollView.MoveToTop();
-		nc.pushedFunc = OnPushed;
-		nc.popedFunc = OnPopped;
+		nc.pushedFunc = (c, u) => OnPushed();
+		nc.popedFunc = (c, u) => OnPopped();
 	}
 
 	private void OnPushed()

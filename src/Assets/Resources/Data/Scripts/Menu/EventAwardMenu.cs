@@ -98,7 +98,7 @@ public class EventAwardMenu : Menu
 		UnityEngine.GUI.color = color;
 	}
 
-	protected override void DrawBackground()
+	public override void DrawBackground()
 	{
 		if (UnityEngine.Event.current.type != UnityEngine.EventType.Repaint) return;
 			DrawMiddleBg(570, 36);

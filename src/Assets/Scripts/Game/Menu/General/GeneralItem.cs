@@ -63,13 +63,13 @@ public class GeneralItem : GeneralReincarnationInfo
 
         return 0;
     }
-    public override void Lock(){
+    public virtual void Lock(){
         mask.SetVisible(true);
         btnSelect.SetVisible(false);
         dressBtn.SetVisible(false);
         lockButton.SetVisible(true);
     }
-    public override void UnLock(){
+    public virtual void UnLock(){
         mask.SetVisible(false);
         btnSelect.SetVisible(true);
         dressBtn.SetVisible(true);

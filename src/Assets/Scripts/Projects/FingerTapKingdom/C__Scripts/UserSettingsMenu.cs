@@ -109,12 +109,12 @@ public class UserSettingMenu : Menu
         scrollList.Clear();
         if (barIndex == 0)
         {
-            UserSetting.getInstance().getBlockUserList(successGetDataList);
+            UserSetting.getInstance().getBlockUserList(new CallableAction(o => successGetDataList(o as UnityScript.Lang.Array)));
             scrollList.rect.height = invitation.rect.y - scrollList.rect.y;
         }
         else if (barIndex == 1)
         {
-            UserSetting.getInstance().getIgnoreUserList(successGetDataList);
+            UserSetting.getInstance().getIgnoreUserList(new CallableAction(o => successGetDataList(o as UnityScript.Lang.Array)));
             scrollList.rect.height = 960 - scrollList.rect.y;
         }
     }

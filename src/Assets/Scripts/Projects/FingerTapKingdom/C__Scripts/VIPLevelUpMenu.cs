@@ -101,7 +101,7 @@ public class VIPLevelUpMenu : Menu
         GUI.color = c;
     }
 
-    protected override void DrawBackground()
+    public override void DrawBackground()
     {
         if (Event.current.type == EventType.Repaint)
             DrawMiddleBg(570, 36);

@@ -96,7 +96,7 @@ public class PlayerSetting : ComposedMenu
         if (animClipRect.width <= 0 || (animClipRect.height <= 0))
            animClipRect.Set(10, 0, rect.width, rect.height);
 
-        title.txt = DORSALIO.Datas.getArString("Common.Settings_Title");
+        title.txt = KBN.Datas.getArString("Common.Settings_Title");
 
         privetorId.title.SetFont(FontSize._22, FontType.BOLD);
         gameCenterId.title.SetFont(FontSize._22, FontType.BOLD);
@@ -106,26 +106,26 @@ public class PlayerSetting : ComposedMenu
         sound.title.SetFont(FontSize._22, FontType.BOLD);
         redeemInviteCode.title.SetFont(FontSize._22, FontType.BOLD);
 
-        privetorId.title.txt = DORSALIO.Datas.getArString("Settings.PrivetorID");
+        privetorId.title.txt = KBN.Datas.getArString("Settings.PrivetorID");
 
-        if (DORSALIO.Datas.GetPlatform() == DORSALIO.Datas.AppStore.IOS)
+        if (KBN.Datas.GetPlatform() == KBN.Datas.AppStore.IOS)
         {
-            gameCenterId.title.txt = DORSALIO.Datas.getArString("Common.GameCenterID");
+            gameCenterId.title.txt = KBN.Datas.getArString("Common.GameCenterID");
         }
-        else if (DORSALIO.Datas.GetPlatform() == DORSALIO.Datas.AppStore.Amazon)
+        else if (KBN.Datas.GetPlatform() == KBN.Datas.AppStore.Amazon)
         {
             gameCenterId.SetVisible(false);
         }
         else
         {
-            gameCenterId.title.txt = DORSALIO.Datas.getArString("Common.GameCenterID_android");
+            gameCenterId.title.txt = KBN.Datas.getArString("Common.GameCenterID_android");
         }
 
-        language.title.txt = DORSALIO.Datas.getArString("Settings.Language");
-        notification.title.txt = DORSALIO.Datas.getArString("Settings.Notification");
-        about.title.txt = DORSALIO.Datas.getArString("Settings.About");
-        sound.title.txt = DORSALIO.Datas.getArString("Settings.GeneralSetting");
-        redeemInviteCode.title.txt = DORSALIO.Datas.getArString("Settings.RedeemInviteCode");
+        language.title.txt = KBN.Datas.getArString("Settings.Language");
+        notification.title.txt = KBN.Datas.getArString("Settings.Notification");
+        about.title.txt = KBN.Datas.getArString("Settings.About");
+        sound.title.txt = KBN.Datas.getArString("Settings.GeneralSetting");
+        redeemInviteCode.title.txt = KBN.Datas.getArString("Settings.RedeemInviteCode");
 
         m_color = new Color(1, 1, 1, 1);
         redeemInviteCode.SetVisible(false);
@@ -194,14 +194,14 @@ public class PlayerSetting : ComposedMenu
         var param = new Hashtable();
 
         param.Add("op", "check_redeem_entrance");
-        DORSALIO.UnityNet.reqWWW(op, param, new Action<HashObject>(OnCheckRedeemEntranceSuccess), null);
+        KBN.UnityNet.reqWWW(op, param, new Action<HashObject>(OnCheckRedeemEntranceSuccess), null);
     }
 
     private void OnCheckRedeemEntranceSuccess(HashObject ho)
     {
         PlayerSetting self = this;
 
-        if (DORSALIO._Global.GetBoolean(ho["canOpenRedeemUI"]))
+        if (KBN._Global.GetBoolean(ho["canOpenRedeemUI"]))
         {
             redeemInviteCodeStatus = RedeemInviteCodeStatus.EntranceVisible;
         }
@@ -303,7 +303,7 @@ public class PlayerSetting : ComposedMenu
     {
         HashObject seed = GameMain.instance().getSeed();
 
-        if (DORSALIO._Global.INT32(seed["hasFreePlay"]) > 0)
+        if (KBN._Global.INT32(seed["hasFreePlay"]) > 0)
         {
             MenuMgr.getInstance().SwitchMenu("GambleMenu", null);
         }

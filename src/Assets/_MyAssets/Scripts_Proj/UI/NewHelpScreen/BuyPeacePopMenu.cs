@@ -3,7 +3,7 @@ using UnityScript.Lang;
 
 
 using KBN;
-using KBN.Payment;
+using static KBN.Payment;
 
 [System.Serializable]
 public class BuyPeacePopMenu : PopMenu {

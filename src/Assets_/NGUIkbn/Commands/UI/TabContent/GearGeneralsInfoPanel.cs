@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using KBN.GestureManager;
+using static KBN.GestureManager;
 
 [Serializable]
 public class GearGeneralsInfoPanel : TabContentUIObject, ITouchable, GestureReceiver

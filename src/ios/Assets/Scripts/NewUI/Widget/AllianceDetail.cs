@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
-using DORSALIO.DataTable;
+using KBN.DataTable;
 
-using DORSALIO;
+using KBN;
 
 [Serializable]
 public class AllianceDetail : ComposedUIObj
@@ -121,7 +121,7 @@ public class AllianceDetail : ComposedUIObj
     public override void setAllianceInfo(AllianceVO avo)
     {
 
-        AllianceLanguage alVo = DORSALIO.GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItemById(avo.languageId);
+        AllianceLanguage alVo = KBN.GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItemById(avo.languageId);
         l_language.txt = Datas.getArString("Alliance.Language");
         language_icon.mystyle.normal.background = TextureMgr.instance().LoadTexture(alVo.flagicon, TextureType.ALLIANCELANGUAGE);
         id_language.txt = Datas.getArString(alVo.LanguageName);
@@ -129,8 +129,8 @@ public class AllianceDetail : ComposedUIObj
         ld_name.txt = avo.name;
         ld_leader.txt = avo.leaderName;
         ld_members.txt = "" + avo.membersCount;
-        ld_ranking.txt = "" + avo.ranking + Datas.getArString("Alliance.Rank_" + DORSALIO.Alliance.singleton.RankType);
-        ld_might.txt = DORSALIO._Global.NumFormat(avo.might);
+        ld_ranking.txt = "" + avo.ranking + Datas.getArString("Alliance.Rank_" + KBN.Alliance.singleton.RankType);
+        ld_might.txt = KBN._Global.NumFormat(avo.might);
         ld_desc.maxChar = avo.description.Length;
         ld_desc.txt = avo.description;
 		ld_desc.SetFont();
@@ -145,20 +145,20 @@ public class AllianceDetail : ComposedUIObj
         l_leagueImg.setBackground(SeasonLeagueMgr.instance().GetLeagueIconName(avo.league), TextureType.DECORATION);
         ld_level.txt = avo.level.ToString();
 
-        if (DORSALIOPlayer.Instance().getMight() < avo.minMightCanJoin)
-            ald_l_joinLimitMight.mystyle.normal.textColor = DORSALIO._Global.RGB(255, 48, 48);
+        if (KBNPlayer.Instance().getMight() < avo.minMightCanJoin)
+            ald_l_joinLimitMight.mystyle.normal.textColor = KBN._Global.RGB(255, 48, 48);
         else
-            ald_l_joinLimitMight.mystyle.normal.textColor = DORSALIO._Global.RGB(96, 59, 13);
+            ald_l_joinLimitMight.mystyle.normal.textColor = KBN._Global.RGB(96, 59, 13);
 
-        if (DORSALIOPlayer.Instance().getTitle() < avo.minLevelCanJoin)
-            ald_l_joinLimitLevel.mystyle.normal.textColor = DORSALIO._Global.RGB(255, 48, 48);
+        if (KBNPlayer.Instance().getTitle() < avo.minLevelCanJoin)
+            ald_l_joinLimitLevel.mystyle.normal.textColor = KBN._Global.RGB(255, 48, 48);
         else
-            ald_l_joinLimitLevel.mystyle.normal.textColor = DORSALIO._Global.RGB(96, 59, 13);
+            ald_l_joinLimitLevel.mystyle.normal.textColor = KBN._Global.RGB(96, 59, 13);
 
         int myLevel = GameMain.instance().getPlayerLevel();
         long myMight = GameMain.instance().getPlayerMight();
 
-        string mStr = DORSALIO.Datas.getArString("Alliance.InfoRequired");
+        string mStr = KBN.Datas.getArString("Alliance.InfoRequired");
         ald_l_joinLimitLevel.txt = string.Format("{0} {1} {2}"
                                              , Datas.getArString("Common.Level")
                                              , mStr
@@ -166,16 +166,16 @@ public class AllianceDetail : ComposedUIObj
         ald_l_joinLimitMight.txt = string.Format("{0} {1} {2}"
                                              , Datas.getArString("Common.Might")
                                              , mStr
-                                             , DORSALIO._Global.NumFormat(avo.minMightCanJoin));
+                                             , KBN._Global.NumFormat(avo.minMightCanJoin));
 
         if (myLevel < avo.minLevelCanJoin)
-            ald_l_joinLimitLevel.mystyle.normal.textColor = DORSALIO._Global.RGB(243, 20, 62);
+            ald_l_joinLimitLevel.mystyle.normal.textColor = KBN._Global.RGB(243, 20, 62);
         else
-            ald_l_joinLimitLevel.mystyle.normal.textColor = DORSALIO._Global.RGB(207, 169, 114);
+            ald_l_joinLimitLevel.mystyle.normal.textColor = KBN._Global.RGB(207, 169, 114);
 
         if (myMight < avo.minMightCanJoin)
-            ald_l_joinLimitMight.mystyle.normal.textColor = DORSALIO._Global.RGB(243, 20, 62);
+            ald_l_joinLimitMight.mystyle.normal.textColor = KBN._Global.RGB(243, 20, 62);
         else
-            ald_l_joinLimitMight.mystyle.normal.textColor = DORSALIO._Global.RGB(207, 169, 114);
+            ald_l_joinLimitMight.mystyle.normal.textColor = KBN._Global.RGB(207, 169, 114);
     }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using KBN;
 using UnityScript.Lang;
-using Renvoro.GUIAnimator;
 [System.Serializable]
 
 public class GambleChestPopMenu : ComposedMenu

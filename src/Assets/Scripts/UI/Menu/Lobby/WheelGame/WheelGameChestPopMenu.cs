@@ -1,6 +1,5 @@
 using UnityEngine;
 using KBN;
-using Renvoro.GUIAnimator;
 
 [System.Serializable]
 public class WheelGameChestPopMenu : PopMenu

@@ -53,7 +53,7 @@ public class WorldBossEventDetail : ComposedUIObj
 				
 				ec_Btn4Page.pageChangedHandler = ec_gotoPage;
 				rankList.Init(rankItem);
-				titleTab.indexChangedFunc = delegate
+				titleTab.indexChangedFunc = new System.Action(delegate
 				{
 						if(titleTab.selectedIndex == 0)
 						{
@@ -66,7 +66,7 @@ public class WorldBossEventDetail : ComposedUIObj
 								rankTip.SetVisible(true);
 							
 						}
-				};
+				});
 				titleTab.toolbarStrings = new string[]{
 						Datas.getArString("WorldBoss.Title_Text1"),
 						Datas.getArString("WorldBoss.Title_Text2")

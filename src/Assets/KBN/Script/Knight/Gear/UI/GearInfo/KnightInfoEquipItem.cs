@@ -109,7 +109,7 @@ public class KnightInfoEquipItem
 		guideReinforceBtn.OnClick = OnClickReinforceBtn;
 		renameBtn.OnClick = OnClickrenameBtn;
 		 
-		SetClickItemIcon(OnDefaultClickItemIcon);
+		SetClickItemIcon(new CallableAction(OnDefaultClickItemIcon));
 	}
 	
 	private void RegisterGesture()
@@ -242,7 +242,7 @@ public class KnightInfoEquipItem
 		VisitSource = uiData.source;
 	}
 	
-	public override VisitSourceType VisitSource 
+	public virtual VisitSourceType VisitSource 
 	{
 		get  { return visitSource; }
 		set
@@ -287,7 +287,7 @@ public class KnightInfoEquipItem
 		}
 	}
 	
-	public override void SetClickItemIcon(ICallable del)
+	public override void SetClickItemIcon(Boo.Lang.ICallable del)
 	{
 		itemIcon.SetOnClickDelegate(del);
 		itemIcon.itemBackgroundBtn.clickParam = this;
@@ -420,9 +420,9 @@ public class KnightInfoEquipItem
 		lockBtn.mystyle.normal.background = TextureMgr.instance().LoadTexture(texName, TextureType.BUTTON);
 	}
 	
-	public override void SetOnClickBGBtn(ICallable del)
+	public override void SetOnClickBGBtn(Boo.Lang.ICallable del)
 	{
-		backgroundBtn.OnClick = del;
+		backgroundBtn.OnClick = new Action<object>(delegate(object param) { del.Call(new object[] { param }); });
 		backgroundBtn.clickParam = this;
 	}
 	

@@ -92,22 +92,22 @@ public class GearKnightInfoMenu : GeneralReincarnationInfo, ITouchable, GestureR
         prefabEquipItem4.SetIndexInList(3);
         prefabEquipItem5.SetIndexInList(4);
 
-        prefabEquipItem.SetClickItemIcon(OnClickEquipItem);
-        prefabEquipItem1.SetClickItemIcon(OnClickEquipItem);
-        prefabEquipItem2.SetClickItemIcon(OnClickEquipItem);
-        prefabEquipItem3.SetClickItemIcon(OnClickEquipItem);
-        prefabEquipItem4.SetClickItemIcon(OnClickEquipItem);
-        prefabEquipItem5.SetClickItemIcon(OnClickEquipItem);
+        prefabEquipItem.SetClickItemIcon(new CallableAction(OnClickEquipItem));
+        prefabEquipItem1.SetClickItemIcon(new CallableAction(OnClickEquipItem));
+        prefabEquipItem2.SetClickItemIcon(new CallableAction(OnClickEquipItem));
+        prefabEquipItem3.SetClickItemIcon(new CallableAction(OnClickEquipItem));
+        prefabEquipItem4.SetClickItemIcon(new CallableAction(OnClickEquipItem));
+        prefabEquipItem5.SetClickItemIcon(new CallableAction(OnClickEquipItem));
 
-        prefabEquipItem.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-        prefabEquipItem1.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-        prefabEquipItem2.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-        prefabEquipItem3.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-        prefabEquipItem4.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-        prefabEquipItem5.SetOnClickBGBtn(OnClickEquipItemBGBtn);
+        prefabEquipItem.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
+        prefabEquipItem1.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
+        prefabEquipItem2.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
+        prefabEquipItem3.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
+        prefabEquipItem4.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
+        prefabEquipItem5.SetOnClickBGBtn(new CallableAction(OnClickEquipItemBGBtn));
     }
 
-    public override void OnSelect()
+    public virtual void OnSelect()
     {
         tip.CompareRequire = true;
     }
@@ -129,7 +129,7 @@ public class GearKnightInfoMenu : GeneralReincarnationInfo, ITouchable, GestureR
         gotoExpBtn.OnClick = new Action(OnClickGotoExpBtn);
     }
 
-    public override void RegisterGesture()
+    public virtual void RegisterGesture()
     {
 
     }
@@ -277,7 +277,7 @@ public class GearKnightInfoMenu : GeneralReincarnationInfo, ITouchable, GestureR
     {
     }
 
-    public override void SetKnightInfo(Knight info)
+    public virtual void SetKnightInfo(Knight info)
     {
         int city = GameMain.instance().getCurCityOrder();
 

@@ -8,12 +8,12 @@ public class SaleIconItem : FullClickItem
 	{
 		base.Init ();
 		line.SetVisible(false);
-		saleNotice bdl = data as saleNotice;
+		Notice bdl = data as Notice;
 		icon.useTile = true;
 		icon.tile = TextureMgr.instance().ActivitySpt().GetTile(bdl.Image);
 		btnDefault.mystyle.active.background = TextureMgr.instance().LoadTexture("a_0_square",TextureType.BACKGROUND);
         description.txt = bdl.Title;
-		btnDefault.OnClick = () => {
+		btnDefault.OnClick = new Action(() => {
 			UnityNet.SendNoticeBI(bdl.SaleId);
 			string prefix = "url:";
 			if(bdl.Destination.StartsWith(prefix))
@@ -24,7 +24,7 @@ public class SaleIconItem : FullClickItem
 			}
 			else
 				Linker.DefaultActionHandler(bdl.Destination, bdl.Param);
-        };
+        });
     }
 	
 	public override int Draw ()

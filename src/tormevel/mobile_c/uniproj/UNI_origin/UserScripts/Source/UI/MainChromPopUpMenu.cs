@@ -166,14 +166,14 @@ public class MainChromPopUpMenu : Menu
         listItem.Add(chromBtnLeaderBoard);
         listItem.Add(chromBtnSetting);
         listItem.Add(chromBtnShare);
-		GearSysController.CheckIsGearSysUnlocked (() => {
+		GearSysController.CheckIsGearSysUnlocked (new CallableAction(() => {
 			if (GearSysController.IsOpenGearSys()) {
 				this.priv_updateChromeBtnIcon();
 				listItem.Add(chromBtnOpenGear);
 			}
-		}, 
-		(resultDatas) => {
-		});
+		}), 
+		new CallableAction((resultDatas) => {
+		}));
 
         var _bsize = 94;
         var _bfonsize = FontSize.Normal;

@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+
+namespace KBN
+{
+	// Small helpers the gear screens share: putting a tile, an item icon or a gear property
+	// (value and its icon) on a label, the empty-slot pictures, and the plain message dialog.
+	public class GearSysHelpUtils
+	{
+		// The empty equipment slots of a knight, in slot order (sword, greaves, helmet, shield,
+		// breastplate, treasure): their picture and prompt.
+		public static readonly string[] NullEquipImageNames = new string[]
+		{
+			"gear_null_sword",
+			"gear_null_greaves",
+			"gear_null_helmet",
+			"gear_null_shield",
+			"gear_null_breastplate",
+			"gear_null_treasure"
+		};
+
+		public static readonly string[] NullEquipPrompts = new string[]
+		{
+			"Gear.NullSwordPrompt",
+			"Gear.NullGreavesPrompt",
+			"Gear.NullHelmetPrompt",
+			"Gear.NullShieldPrompt",
+			"Gear.NullBreastplatePrompt",
+			"Gear.NullTreasurePrompt"
+		};
+
+		// Draws the label as the named tile of the gear sprite (no tile for an empty name).
+		public static void ChangeLabelToTile(Label label, string tileName)
+		{
+			if (label == null)
+				return;
+			if (string.IsNullOrEmpty(tileName))
+			{
+				label.tile = null;
+				label.useTile = false;
+				return;
+			}
+			label.tile = TextureMgr.instance().GetGearIcon(tileName);
+			label.useTile = true;
+		}
+
+		public static void SetLabelTexture(Label label, string textureName, string textureType)
+		{
+			if (label == null)
+				return;
+			SetLabelTexture(label, string.IsNullOrEmpty(textureName) ? null : TextureMgr.instance().LoadTexture(textureName, textureType));
+		}
+
+		public static void SetLabelTexture(Label label, Texture2D texture)
+		{
+			if (label == null)
+				return;
+			label.useTile = false;
+			label.tile = null;
+			label.mystyle.normal.background = texture;
+		}
+
+		// The label shows the icon of the item with this id.
+		public static void SetMyItemIcon(Label label, int itemId)
+		{
+			if (label == null)
+				return;
+			label.mystyle.normal.background = null;
+			label.tile = TextureMgr.instance().LoadTileOfItem(itemId);
+			label.useTile = label.tile != null;
+		}
+
+		// The label shows the picture of this piece of gear (nothing for null).
+		public static void SetEquipItemIcon(Label label, Arm arm)
+		{
+			if (label == null)
+				return;
+			if (arm == null || string.IsNullOrEmpty(arm.Picture))
+			{
+				SetLabelTexture(label, null);
+				return;
+			}
+			ChangeLabelToTile(label, arm.Picture);
+		}
+
+		// A property of a piece of gear: "+value" beside the icon of its kind (GP_Type).
+		public static void SetItemProp(Label label, int kind, object value)
+		{
+			if (label == null)
+				return;
+			label.mystyle.normal.background = ItemPropertyKind.GetTextureByKind(kind);
+			label.txt = "+" + (value == null ? "0" : value.ToString());
+		}
+
+		// A property of a knight: 0 level, 1 attack, 2 life, 3 troop limit; a negative kind clears the label.
+		public static void SetKnightProp(Label label, int kind, object value)
+		{
+			if (label == null)
+				return;
+			if (kind < 0)
+			{
+				label.mystyle.normal.background = null;
+				label.txt = string.Empty;
+				return;
+			}
+			label.mystyle.normal.background = ItemPropertyKind.GetTextureByKind(kind);
+			label.txt = value == null ? "0" : value.ToString();
+		}
+
+		// A message with an OK button (and a cancel button when cancelAble).
+		public static void PopupDefaultDialog(string title, string content, bool cancelAble)
+		{
+			ConfirmDialog dialog = MenuMgr.getInstance().getConfirmDialog();
+			dialog.SetCancelAble(cancelAble);
+			MenuMgr.getInstance().PushConfirmDialog(content, title, null, null, true);
+		}
+	}
+}
