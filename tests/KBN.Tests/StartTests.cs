@@ -76,5 +76,35 @@ namespace KBN.Tests
 			Assert.True(message);
 			Assert.Empty(EngineHost.Errors);
 		}
+
+		[Fact]
+		public void RefusedRequestReachesTheErrorCallbackWithTheServersMessage()
+		{
+			EngineHost.Reset();
+			EngineHost.LogToConsole = false;
+			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
+			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
+			server.Start();
+			try
+			{
+				UnityPlayer.Player player = new UnityPlayer.Player(server.Url);
+				player.Start();
+				player.Frames(600);
+				bool ok = false;
+				string msg = null, code = null;
+				KBN.UnityNet.reqWWW("noSuchRequest.php", new System.Collections.Hashtable(),
+					new Action<HashObject>(delegate(HashObject result) { ok = true; }),
+					new Action<string, string>(delegate(string m, string c) { msg = m; code = c; }));
+				player.Frames(30);
+				Assert.False(ok);
+				Assert.Equal("9000", code);
+				Assert.Equal(msg, KBN.UnityNet.localError(code, msg));
+				Assert.Equal(KBN.Datas.getArString("Error.Network_error"), KBN.UnityNet.localError(KBN.UnityNet.NET_ERROR, msg));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
