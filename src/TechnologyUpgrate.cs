@@ -457,7 +457,7 @@ public class TechnologyUpgrate : PopMenu
 	
 	private void handleInstant(){
 		var needGems = !Utility.instance().checkInstantRequire(tech.requirements) ? 0 : Technology.instance().techCostResToGems(tech.requirements,tech.curLevel+1,tech.skillID);//当前等级升级到下一等级需要资源换算的消耗的宝石
-		Technology.instance().instantTechnology(tech.skillID,tech.curLevel+1,playEndSound,tech.requirements.ToArray(),needGems);
+		Technology.instance().instantTechnology(tech.skillID,tech.curLevel+1,new CallableAction(playEndSound),tech.requirements.ToArray(),needGems);
 
 	}
 	

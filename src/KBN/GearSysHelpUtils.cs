@@ -29,6 +29,27 @@ namespace KBN
 			"Gear.NullTreasurePrompt"
 		};
 
+		// What buying a missing hammer (tools) or material while strengthening costs, as a share of its
+		// shop price: the seed's gearUseToolsRate / gearUseItemRate, like its buyUpgradeRateTech and
+		// buyUpgradRateBuilding for research and building (the shop price when the seed has none).
+		public static float UseToolsRate
+		{
+			get { return SeedRate("gearUseToolsRate"); }
+		}
+
+		public static float UseItemRate
+		{
+			get { return SeedRate("gearUseItemRate"); }
+		}
+
+		private static float SeedRate(string key)
+		{
+			HashObject seed = GameMain.singleton == null ? null : GameMain.singleton.getSeed();
+			if (seed == null || seed[key] == null)
+				return 1f;
+			return _Global.FLOAT(seed[key].Value);
+		}
+
 		// Draws the label as the named tile of the gear sprite (no tile for an empty name).
 		public static void ChangeLabelToTile(Label label, string tileName)
 		{

@@ -207,6 +207,30 @@ namespace KBN
 			_txt = inputDone(txt);
 		}
 
+		// With read-end on, a text too wide for the field shows its end (an e-mail address shows
+		// its domain), cut at the front.
+		protected bool readEndEnable;
+
+		public void setReadEndEnable(bool enable)
+		{
+			readEndEnable = enable;
+		}
+
+		protected string shownText()
+		{
+			string text = txt;
+			if (!readEndEnable || string.IsNullOrEmpty(text) || rect.width <= 0)
+			{
+				return text;
+			}
+			float room = rect.width - mystyle.padding.left - mystyle.padding.right;
+			while (text.Length > 1 && mystyle.CalcSize(new GUIContent(text)).x > room)
+			{
+				text = text.Substring(1);
+			}
+			return text;
+		}
+
 		public override void SetVisible(bool visible)
 		{
 			if (!visible && activeTarget == this)
@@ -233,7 +257,7 @@ namespace KBN
 				{
 					_txt = typed;
 				}
-				GUI.Label(rect, txt, mystyle);
+				GUI.Label(rect, shownText(), mystyle);
 				if (keyboard.done)
 				{
 					finishInput(DT_DONE);
@@ -249,7 +273,7 @@ namespace KBN
 			{
 				GUI.enabled = false;
 			}
-			bool clicked = GUI.Button(rect, txt, mystyle);
+			bool clicked = GUI.Button(rect, shownText(), mystyle);
 			GUI.enabled = wasEnabled;
 			if (clicked && !disabled)
 			{

@@ -1,17 +1,17 @@
 namespace KBN
 {
-	// Where a march stands (seed and server "marchStatus").
-	public enum MarchStatus
+	// Where a march stands (seed and server "marchStatus"), as the int numbers it is.
+	public static class MarchStatus
 	{
-		Inactive = 0,
-		Marching = 1,
-		AtDestination = 2,
-		STATION = 2,
-		Resource = 2,
-		WaitForReport = 5,
-		Rallying = 6,
-		Retreated = 8,
-		Aborting = 9,
-		Waiting = 10
+		public const int Inactive = 0;
+		public const int Marching = 1;
+		public const int AtDestination = 2;
+		public const int STATION = 2;
+		public const int Resource = 2;
+		public const int WaitForReport = 5;
+		public const int Rallying = 6;
+		public const int Retreated = 8;
+		public const int Aborting = 9;
+		public const int Waiting = 10;
 	}
 }

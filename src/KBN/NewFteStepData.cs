@@ -12,6 +12,8 @@ namespace KBN
 		public int id;
 		public string guideAction;
 		public NewFteDisplayData displayData;
+		// The step's json as read, for steps that take more of it (the gear data init steps).
+		public HashObject OrgData;
 
 		private Hashtable serverMsgReplays = new Hashtable();
 
@@ -19,6 +21,7 @@ namespace KBN
 		{
 			id = -1;
 			guideAction = string.Empty;
+			OrgData = jsonData;
 			if (null == jsonData)
 			{
 				displayData = new NewFteDisplayData();

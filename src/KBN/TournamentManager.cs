@@ -56,8 +56,15 @@ namespace KBN
 			return singleton;
 		}
 
+		// The member's march the player is helping now (the last one set), for
+		// requestAllianceHelpItemUsing.
+		private int helpCityId;
+		private int helpMarchId;
+
 		public void setAllianceHelpCityMarch(int cityId, int marchId)
 		{
+			helpCityId = cityId;
+			helpMarchId = marchId;
 			List<int> list;
 			if (!helpedMarches.TryGetValue(cityId, out list))
 			{
@@ -66,6 +73,34 @@ namespace KBN
 			}
 			if (!list.Contains(marchId))
 				list.Add(marchId);
+		}
+
+		// Uses a march speed-up item on the alliance member's march being helped (speedupMarch.php
+		// for that city and march); okFunc hears an accepted answer, errorFunc a refusal.
+		public void requestAllianceHelpItemUsing(int itemId, System.Action<HashObject> okFunc, System.Action<HashObject> errorFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("cid", helpCityId);
+			form.AddField("iid", itemId);
+			form.AddField("mid", helpMarchId);
+			form.AddField("allianceHelp", 1);
+			UnityNet.shortRequest("speedupMarch.php", form, new System.Action<HashObject>(delegate(HashObject result)
+			{
+				if (_Global.GetBoolean(result["ok"]))
+				{
+					MyItems.instance().subtractItem(itemId);
+					if (okFunc != null)
+						okFunc(result);
+				}
+				else if (errorFunc != null)
+				{
+					errorFunc(result);
+				}
+			}), new System.Action<string, string>(delegate(string msg, string errorCode)
+			{
+				if (errorFunc != null)
+					errorFunc(null);
+			}));
 		}
 
 		public bool isAllianceHelpCityMarch(int cityId, int marchId)

@@ -217,6 +217,15 @@ namespace KBN
 		{
 		}
 
+		// The castle-defence item a castle panel shows (NewCastleDefenseContent has one).
+		public virtual Item2Defend ItemToDefend
+		{
+			get
+			{
+				return null;
+			}
+		}
+
 		// A technology tree row with its skills (TechnologyTreeRowItem).
 		public virtual void Init(OneRowSkill row, int rowCount)
 		{

@@ -10,8 +10,10 @@
 //     EngineHost.CreateSceneObject(string name, params Type[] components) -> GameObject
 //         A scene root object as Unity would load it: its components' serializable fields are
 //         filled as deserialized (see EngineHost.Placeholders.cs); a field of component type
-//         takes an object of that type already in the scene, else a blank placeholder child.
-//         Awake/OnEnable run after the level's action has made all its objects.
+//         takes an object of that type already in the scene, else a blank prefab asset (no
+//         messages). The root is a blank placeholder too: it gets the components and children
+//         (Transform.Find) it is asked for. Awake/OnEnable run after the level's action has made
+//         all its objects.
 //   Frames
 //     EngineHost.Frame()        one frame: pending level loads, input, Start, FixedUpdate (as
 //                               often as fixedDeltaTime fits), Update, Invoke timers,

@@ -8,10 +8,10 @@ namespace UnityEngine
 		float m_Width;
 		float m_Height;
 
-		public Rect(float left, float top, float width, float height)
+		public Rect(float x, float y, float width, float height)
 		{
-			m_XMin = left;
-			m_YMin = top;
+			m_XMin = x;
+			m_YMin = y;
 			m_Width = width;
 			m_Height = height;
 		}
@@ -39,10 +39,10 @@ namespace UnityEngine
 			return new Rect(left, top, right - left, bottom - top);
 		}
 
-		public void Set(float left, float top, float width, float height)
+		public void Set(float x, float y, float width, float height)
 		{
-			m_XMin = left;
-			m_YMin = top;
+			m_XMin = x;
+			m_YMin = y;
 			m_Width = width;
 			m_Height = height;
 		}

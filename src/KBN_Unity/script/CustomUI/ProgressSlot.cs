@@ -469,7 +469,7 @@ public class ProgressSlot : ListItem
 				MarchVO marchVO = element as MarchVO;
 				March.instance().openSurveyReward(marchVO, marchVO.marchId
 					, marchVO.marchType, marchVO.cityId
-					, March.instance().surveyError);
+					, new CallableAction(o => March.instance().surveyError(o as HashObject)));
 			}else if(buttonAction == "JUMPTOCASAL") {
 				int cityId = GameMain.instance().getCurCityId();
 				Building.BuildingInfo bInfo = Building.instance().buildingInfo
@@ -493,7 +493,7 @@ public class ProgressSlot : ListItem
 			string buttonAction = element.extraBtnAction;
 			if(buttonAction == "SURVEY") {
 				March.instance().startSurvey(marchVO ,marchVO.marchId
-					, marchVO.marchType, marchVO.cityId, March.instance().surveyError);
+					, marchVO.marchType, marchVO.cityId, new CallableAction(o => March.instance().surveyError(o as HashObject)));
 			}else if(buttonAction == "CANCEL") {
 				ConfirmDialog confirmDialog = MenuMgr.getInstance().getConfirmDialog();
 				confirmDialog.setLayout(600, 320);

@@ -84,7 +84,7 @@ public class FTEStoryCardStepView : FTEStepView
 		endAction = FTEConstant.Action.Next;
 	}
 	
-	protected override void typeEndFunc()
+	protected virtual void typeEndFunc()
 	{
 		if(endAction!=null) startFadeOut();
 	}
@@ -157,13 +157,13 @@ public class FTEStoryCardStepView : FTEStepView
 		}
 	}
 	
-	protected override void fix_fadeOutStep(float cur ,float total)
+	protected virtual void fix_fadeOutStep(float cur ,float total)
 	{
 		if(fadeOutEffect!=null)fadeOutEffect.doEffect(cur, total);
 		if(cur>=total) fix_fadeOutEnd();
 	}
 	
-	protected override void fix_fadeOutEnd()
+	protected virtual void fix_fadeOutEnd()
 	{
 		if(status!=ST_FADEOUT) return;
 		status = ST_FADEOUT_END;

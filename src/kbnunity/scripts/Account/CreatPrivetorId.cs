@@ -28,7 +28,7 @@ public class CreatPrivetorId : SubMenu
     public override void Init(ComposedMenu parent)
     {
         base.Init(parent);
-        this.title.SetFont(SimpleLabel.FontSize.BIG, SimpleLabel.FontType.HYSMALLTI);
+        this.title.SetFont(FontSize.BIG, FontType.HYSMALLTI);
         this.title.txt = KBN.Datas.getArString("Settings.CreatAccount_Title");
         this.email.txt = KBN.Datas.getArString("Settings.Email");
         this.password.txt = KBN.Datas.getArString("Settings.Password");
