@@ -655,7 +655,7 @@ namespace KBN
 		}
 
 		// Buys the store product of a special offer; a bought offer has one purchase less.
-		public void buyAppOfferProduct(string productId, string payoutId, int offerId)
+		public void buyAppOfferProduct(string productId, int payoutId, int offerId)
 		{
 			Payment.PaymentElement element = Payment.instance().GetPaymentItem(productId);
 			if (element == null)

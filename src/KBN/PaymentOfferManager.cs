@@ -157,7 +157,7 @@ namespace KBN
 			return list;
 		}
 
-		// One offer for each page (priority) that has live offers.
+		// One page (OfferCategoryData) for each priority that has live offers.
 		public UnityScript.Lang.Array GetOfferCategoryList()
 		{
 			UnityScript.Lang.Array list = new UnityScript.Lang.Array();
@@ -168,7 +168,7 @@ namespace KBN
 				if (isLive(d) && !seen.Contains(d.offerPriority))
 				{
 					seen.Add(d.offerPriority);
-					list.Add(d);
+					list.Add(new OfferCategoryData(d.offerPriority));
 				}
 			}
 			return list;

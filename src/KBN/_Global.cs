@@ -448,6 +448,11 @@ namespace KBN
 			return NumSimlify(n, 3, false);
 		}
 
+		public static string NumSimlify(double n, int digits)
+		{
+			return NumSimlify(n, digits, false);
+		}
+
 		// Short form with K/M/B: keeps `digits` significant digits when `simple`.
 		public static string NumSimlify(double n, int digits, bool simple)
 		{

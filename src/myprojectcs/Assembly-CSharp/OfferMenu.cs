@@ -215,11 +215,11 @@ public class OfferMenu : ComposedMenu, IEventHandler
 			
 			if(plist == null || plist.length == 0)
 			{
-				ICallable callB = delegate(object result)
+				Boo.Lang.ICallable callB = new CallableAction(delegate(object result)
 				{
 					plist = result as UnityScript.Lang.Array;
 					resetAll(KBN.Payment.currentNoticeType, true);
-				};
+				});
 				Payment.instance().reqPaymentList(callB, null, true, true);
 			}
 			else
@@ -386,11 +386,11 @@ public class OfferMenu : ComposedMenu, IEventHandler
 			float timeSinceStarted =  Time.time - _timeStartedLerping;
 			float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 			float currentValue = Mathf.Lerp(pagePosFrom, pagePosTo, percentageComplete);
-			pageScrList.SetOffSet(currentValue);
+			pageScrList.SetOffSet((int)currentValue);
 			if (percentageComplete >=1)
 			{
 				_isLerping = false;
-				pageScrList.SetOffSet(pagePosTo);
+				pageScrList.SetOffSet((int)pagePosTo);
 			}
 		}
 	}
@@ -418,7 +418,7 @@ public class OfferMenu : ComposedMenu, IEventHandler
 		case "payment_close":
 			_Global.Log("MonthCard   buy monthCard finished");
 			MenuMgr.getInstance().PopMenu("OfferMenu", "trans_zoomComp");
-			UpdateSeed.instance().update_seed_ajax(true,this.afterUpdateSeed);
+			UpdateSeed.instance().update_seed_ajax(true,new CallableAction(this.afterUpdateSeed));
 			break;
 		case "payment_offer_click_page":
 			int pageType = System.Convert.ToInt32(body);
@@ -483,7 +483,7 @@ public class OfferMenu : ComposedMenu, IEventHandler
 	{
 		base.OnPopOver();
 		_Global.Log("MonthCard   offerMenu OnPopOver");
-		UpdateSeed.instance().update_seed_ajax(true, this.afterUpdateSeed);
+		UpdateSeed.instance().update_seed_ajax(true, new CallableAction(this.afterUpdateSeed));
 		_isLerping = false;
 		paymentList.clearUIObject();
 		pageScrList.Clear();

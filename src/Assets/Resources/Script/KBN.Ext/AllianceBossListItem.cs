@@ -4,8 +4,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using KBN;
 
-using UIScrollableListExample;
-
 using UnityEngine;
 
 using Boo.Lang;
