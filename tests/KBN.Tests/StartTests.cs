@@ -27,19 +27,32 @@ namespace KBN.Tests
 			return port;
 		}
 
-		[Fact]
-		public void StartReachesTheMainScreen()
+		// A fresh engine, then the Player started against the server at url and run n frames.
+		public static UnityPlayer.Player Play(string url, int frames)
 		{
 			EngineHost.Reset();
 			EngineHost.LogToConsole = false;
 			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
+			UnityPlayer.Player player = new UnityPlayer.Player(url);
+			player.Start();
+			player.Frames(frames);
+			return player;
+		}
+
+		public static GameServer.Server StartServer()
+		{
 			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
 			server.Start();
+			return server;
+		}
+
+		[Fact]
+		public void StartReachesTheMainScreen()
+		{
+			GameServer.Server server = StartServer();
 			try
 			{
-				UnityPlayer.Player player = new UnityPlayer.Player(server.Url);
-				player.Start();
-				player.Frames(600);
+				UnityPlayer.Player player = Play(server.Url, 600);
 				string screen = player.Screen();
 				output.WriteLine(screen);
 				Assert.Contains("getSeed", server.Requests);
@@ -60,12 +73,7 @@ namespace KBN.Tests
 		[Fact]
 		public void StoppedServerShowsTheRetryDialog()
 		{
-			EngineHost.Reset();
-			EngineHost.LogToConsole = false;
-			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
-			UnityPlayer.Player player = new UnityPlayer.Player("http://127.0.0.1:" + FreePort() + "/");
-			player.Start();
-			player.Frames(300);
+			Play("http://127.0.0.1:" + FreePort() + "/", 300);
 			// no answer to the server-time request: the client's error dialog, not a crash
 			Assert.True(KBN.ErrorMgr.instance().IsShow());
 			bool message = false;
@@ -80,16 +88,10 @@ namespace KBN.Tests
 		[Fact]
 		public void RefusedRequestReachesTheErrorCallbackWithTheServersMessage()
 		{
-			EngineHost.Reset();
-			EngineHost.LogToConsole = false;
-			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
-			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
-			server.Start();
+			GameServer.Server server = StartServer();
 			try
 			{
-				UnityPlayer.Player player = new UnityPlayer.Player(server.Url);
-				player.Start();
-				player.Frames(600);
+				UnityPlayer.Player player = Play(server.Url, 600);
 				bool ok = false;
 				string msg = null, code = null;
 				KBN.UnityNet.reqWWW("noSuchRequest.php", new System.Collections.Hashtable(),
