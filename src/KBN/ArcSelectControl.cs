@@ -5,7 +5,7 @@ namespace KBN
 {
 	// A row of choices laid out on an arc (the gear screens' stone-kind and gear-kind selectors):
 	// touching one turns the arc until it sits in the middle and reports its index.
-	public class ArcSelectControl : UIObject
+	public class ArcSelectControl : UIObject, ITouchable
 	{
 		public int itemCount = 5;
 		public string[] tileNames = new string[0];

@@ -46,6 +46,12 @@ namespace KBN
 
 		private HashObject source;
 
+		// Whether the piece's kind is one of the knight's gear slots (1..Knight.ARM_SLOTS).
+		public bool IsValidCategory()
+		{
+			return Category >= 1 && Category <= Knight.ARM_SLOTS;
+		}
+
 		public bool IsArmed
 		{
 			get

@@ -46,6 +46,11 @@ namespace KBN
 		public override void Init()
 		{
 			base.Init();
+			priv_initState();
+		}
+
+		private void priv_initState()
+		{
 			if (subMenuStack == null)
 			{
 				subMenuStack = new List<SubMenu>();
@@ -57,6 +62,33 @@ namespace KBN
 			curState = State.IDLE;
 			selectedTab = 0;
 			lastTab = 0;
+		}
+
+		// The composed menu's own part of a subclass's Init: the menu, its head and title tabs;
+		// with initTabs, also the tab contents already in tabArray (subclasses that fill tabArray
+		// after this call init their tabs themselves).
+		public override void Init(bool initTabs)
+		{
+			base.Init();
+			priv_initState();
+			if (menuHead != null)
+			{
+				menuHead.Init();
+			}
+			if (titleTab != null)
+			{
+				titleTab.Init();
+			}
+			if (initTabs && tabArray != null)
+			{
+				for (int i = 0; i < tabArray.Length; i++)
+				{
+					if (tabArray[i] != null)
+					{
+						tabArray[i].Init();
+					}
+				}
+			}
 		}
 
 		public override void OnPush(object param)

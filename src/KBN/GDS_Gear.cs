@@ -2,7 +2,7 @@ namespace KBN
 {
 	// Gear types (section "gear"): "<gearTypeId>" -> { type, rare, pic { t<tier>: name },
 	// attack/life { s<star>: { t<tier>: value } }, troop { s<star>: value }, exp { s<star> },
-	// toExp { t<tier> } }.
+	// toExp { t<tier> }, reqLevel { t<tier> } }.
 	public class GDS_Gear
 	{
 		private HashObject data = new HashObject();
@@ -66,6 +66,13 @@ namespace KBN
 		{
 			HashObject exp = field(gearTypeId, "exp");
 			return exp == null ? 0 : _Global.INT32(exp["s" + star]);
+		}
+
+		// The knight level a piece of the tier needs (row field reqLevel { t<tier>: level }).
+		public int GetReqLevel(int gearTypeId, int tier)
+		{
+			HashObject req = field(gearTypeId, "reqLevel");
+			return req == null ? 0 : _Global.INT32(req["t" + tier]);
 		}
 
 		public int GetToExperence(int gearTypeId, int tier)

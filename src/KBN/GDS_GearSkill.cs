@@ -1,7 +1,7 @@
 namespace KBN
 {
 	// Gear skills (section "gearSkill"): "<skillId>" -> { iconTarget, iconSkill, iconLevel, targets [unit ids],
-	// levels { l<level>: value } };
+	// levels { l<level>: value }, type (report column 1..6) };
 	// a lit icon is the name with "_light".
 	public class GDS_GearSkill
 	{
@@ -52,6 +52,30 @@ namespace KBN
 		{
 			HashObject s = data[skillId.ToString()];
 			return s == null || s["levels"] == null ? 0 : _Global.INT32(s["levels"]["l" + level]);
+		}
+
+		// The ids of all gear skills (the row keys), ascending.
+		public System.Collections.Generic.List<int> GetSkillIds()
+		{
+			System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
+			foreach (string key in _Global.GetObjectKeys(data))
+			{
+				int id;
+				if (int.TryParse(key, out id))
+				{
+					ids.Add(id);
+				}
+			}
+			ids.Sort();
+			return ids;
+		}
+
+		// The report column the skill adds to (row field "type" 1..6 = life, attack, speed, load, delife,
+		// deattack); 0 when the row has none.
+		public int GetColumn(int skillId)
+		{
+			HashObject s = data[skillId.ToString()];
+			return s == null ? 0 : _Global.INT32(s["type"]);
 		}
 	}
 }

@@ -52,6 +52,7 @@ namespace KBN
 			Register("gearLevelUp", typeof(GDS_GearLevelUp), GdsCategory.Json);
 			Register("gearSkill", typeof(GDS_GearSkill), GdsCategory.Json);
 			Register("gearItemChest", typeof(GDS_GearItemChestList), GdsCategory.Json);
+			Register("GearTierSkill", typeof(GDS_GearTierSkill), GdsCategory.Json);
 			Register("HeroLevel", typeof(GDS_HeroLevel), GdsCategory.Json);
 			Register("technology", typeof(GDS_Technology), GdsCategory.Json);
 			Register("technologyShow", typeof(GDS_TechnologyShow), GdsCategory.Json);

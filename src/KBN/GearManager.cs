@@ -349,6 +349,60 @@ namespace KBN
 			return diff;
 		}
 
+		// The knight level that the piece needs (the gear type's reqLevel at the piece's tier).
+		public int GetArmReqLevel(Arm arm)
+		{
+			if (arm == null)
+			{
+				return 0;
+			}
+			return GearTable.GetReqLevel(arm.GDSID, arm.TierLevel);
+		}
+
+		// The skill ids that a gear kind can have at a tier (the tier popup lists them).
+		public int[] GetShowSkill(int category, int tierLevel)
+		{
+			return GameMain.GdsManager.GetGds<GDS_GearTierSkill>().GetSkills(category, tierLevel);
+		}
+
+		// The ids of all gear skills, ascending.
+		public List<int> GetBaseSkills()
+		{
+			return GameMain.GdsManager.GetGds<GDS_GearSkill>().GetSkillIds();
+		}
+
+		// Whether a skill slot of the piece is open (takes a stone): the slots up to the piece's star
+		// level are, as the gear tip shows them active.
+		public bool IsReadyForMount(Arm arm, ArmSkill skill)
+		{
+			if (arm == null || skill == null)
+			{
+				return false;
+			}
+			int index = arm.Skills.IndexOf(skill);
+			return index >= 0 && arm.StarLevel > index;
+		}
+
+		// A stone taken out of a skill slot (or a drag given up) goes back to the player's items.
+		public void AddItem(int itemId, int count)
+		{
+			if (itemId <= 0 || count <= 0)
+			{
+				return;
+			}
+			MyItems.instance().AddItem(itemId, count);
+		}
+
+		// A stone set into a skill slot leaves the player's items.
+		public void SubstractItem(int itemId, int count)
+		{
+			if (itemId <= 0 || count <= 0)
+			{
+				return;
+			}
+			MyItems.instance().subtractItem(itemId, count);
+		}
+
 		// The skills of a piece, in slot order.
 		public List<ArmSkill> GetArmSkill(Arm arm)
 		{

@@ -65,6 +65,56 @@ namespace KBN
 			}
 		}
 
+		// For each troop type that a skill of the arms targets: the summed skill values as shares
+		// (value / 100) in the columns 0..5 = life, attack, speed, load, delife, deattack (the skill row's
+		// "type" 1..6), and in column 6 the arms' summed troop limit.
+		public Dictionary<int, double[]> Calculate(Arm[] arms)
+		{
+			Dictionary<int, double[]> sums = new Dictionary<int, double[]>();
+			if (arms == null)
+			{
+				return sums;
+			}
+			GDS_GearSkill table = GameMain.GdsManager.GetGds<GDS_GearSkill>();
+			int troop = 0;
+			for (int i = 0; i < arms.Length; i++)
+			{
+				Arm arm = arms[i];
+				if (arm == null)
+				{
+					continue;
+				}
+				troop += GearManager.Instance().GetArmTroop(arm.GDSID, arm.StarLevel);
+				List<ArmSkill> skills = GearManager.Instance().GetArmSkill(arm);
+				for (int j = 0; j < skills.Count; j++)
+				{
+					ArmSkill skill = skills[j];
+					int column = table.GetColumn(skill.ID) - 1;
+					if (column < 0 || column > 5)
+					{
+						continue;
+					}
+					double value = table.GetLevelData(skill.ID, Math.Max(1, arm.SkillLevel)) / 100.0;
+					int[] targets = table.GetTargets(skill.ID);
+					for (int k = 0; k < targets.Length; k++)
+					{
+						double[] row;
+						if (!sums.TryGetValue(targets[k], out row))
+						{
+							row = new double[7];
+							sums[targets[k]] = row;
+						}
+						row[column] += value;
+					}
+				}
+			}
+			foreach (double[] row in sums.Values)
+			{
+				row[6] = troop;
+			}
+			return sums;
+		}
+
 		// A report's gear part: boxContent.gear.side<0|1> = { knightId, knightName, knightLevel, cityId,
 		// arms { a<i>: arm record (see Arm) } }.
 		public void ParseSelf(HashObject boxContent, int side)

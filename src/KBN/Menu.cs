@@ -206,6 +206,11 @@ namespace KBN
 			{
 				return 0;
 			}
+			if (rect.width <= 0 || rect.height <= 0)
+			{
+				// a menu whose own Init does not reach Menu.Init, with no layout from its prefab
+				prot_defaultLayout();
+			}
 			Matrix4x4 oldMatrix = GUI.matrix;
 			Color oldColor = GUI.color;
 			if (m_scale != 1.0f)

@@ -34,6 +34,15 @@ namespace KBN
 			{
 				rect = new Rect(0, 0, 640, 150);
 			}
+			// a head whose prefab gave no layout: the back button at the top left, the title beside it
+			if (btn_back != null && btn_back.rect.width <= 0)
+			{
+				btn_back.rect = new Rect(10, 10, 80, 80);
+			}
+			if (l_title != null && l_title.rect.width <= 0)
+			{
+				l_title.rect = new Rect(100, 20, 440, 60);
+			}
 			if (btn_back != null)
 			{
 				btn_back.OnClick = new OnClickHandle(priv_onBack);

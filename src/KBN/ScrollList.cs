@@ -11,7 +11,7 @@ namespace KBN
 	// list runs across instead of down. The player drags it; it reads as pages of its own
 	// size (PageNum, CurrentPage, SetToPage), with optional page buttons.
 	[Serializable]
-	public class ScrollList : UIObject
+	public class ScrollList : UIObject, ITouchable
 	{
 		public int rowDist;
 		public int colDist;

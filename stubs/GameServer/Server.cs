@@ -385,6 +385,11 @@ namespace GameServer
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
+				case "fetchMapTilesForPlayer":
+					// blocks "bl_X_bt_Y,...", changed: the stand-in's world has no tiles with
+					// anything on them yet, so each block answers none (data: tile key -> tile).
+					answer["data"] = new JsonObject();
+					return Ok(answer);
 				case "tracking":
 				case "warmStartTracking":
 				case "successLoginTracking":

@@ -1043,7 +1043,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
         return;
     }
 
-    public override void OnDoubleClick(GearScrollViewItem item)
+    public virtual void OnDoubleClick(GearScrollViewItem item)
     {       
         if (!IsCanOpItemByFte(item))
             return;

@@ -305,7 +305,7 @@ public class KnightPanel : UIObject {
 		}
 	}
 
-	public override bool CheckIsNullTransitItem(GearScrollViewItem item)
+	public virtual bool CheckIsNullTransitItem(GearScrollViewItem item)
 	{
 		if(transitItems != null) 
 		{
@@ -316,7 +316,7 @@ public class KnightPanel : UIObject {
 		return false;
 	}
 
-	public override GearScrollViewItem GetMatchItem(GearScrollViewItem fteNullItem)
+	public virtual GearScrollViewItem GetMatchItem(GearScrollViewItem fteNullItem)
 	{
 		if(transitItems != null && items != null) 
 		{

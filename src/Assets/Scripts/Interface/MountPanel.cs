@@ -17,7 +17,7 @@ public class MountPanel : UIObject{
 		InitPanel();
 	}
 	
-	public override void Init(StonePanel[] p)
+	public virtual void Init(StonePanel[] p)
 	{
 		item.Init();
 		panels=p;

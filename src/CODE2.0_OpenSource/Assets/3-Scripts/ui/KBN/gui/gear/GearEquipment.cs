@@ -1200,7 +1200,7 @@ public class GearEquipment : TabContentUIObject, ITouchable, GestureReceiver
 		
 	}
 
-	public override void OnDoubleClick(GearScrollViewItem item)
+	public virtual void OnDoubleClick(GearScrollViewItem item)
 	{
 		
 		if(!IsCanOpItemByFte(item))
