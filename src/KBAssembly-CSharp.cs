@@ -162,7 +162,10 @@ public class Loading : UnityEngine.MonoBehaviour {
         }
         FontMgr.Init();
         this.loadMessage.txt = "";
-        this.Invoke("startLoad", 0.1f);
+        this.servers = KBN.UnityNet.getServers();
+        if (!this.showDebugServers) {
+            this.Invoke("startLoad", 0.1f);
+        }
         this.Invoke("PlaySplashMusic", 0.1f);
         tk2dSystem.CurrentPlatform = (KBN._Global.IsLowEndProduct() ? "1x" : "2x");
         this.loadingMenu.Init();
@@ -255,6 +258,9 @@ public class Loading : UnityEngine.MonoBehaviour {
             }
         }
         self.ShowLoadMessage();
+        if (this.showDebugServers && !this.loadStarted) {
+            self.displayServer();
+        }
         UnityEngine.GUI.matrix = temp;
     }
     

@@ -64,9 +64,10 @@ namespace KBN
 			debugServers[name] = server;
 		}
 
-		public static ICollection getServerNames()
+		// the servers that the loading screen offers (name -> its address parts)
+		public static Hashtable getServers()
 		{
-			return debugServers.Keys;
+			return debugServers;
 		}
 
 		public static void selectServer(string name)

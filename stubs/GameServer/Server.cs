@@ -11,13 +11,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 
 namespace GameServer
 {
-	public class Server
+	public partial class Server
 	{
 		private readonly HttpListener listener = new HttpListener();
 		private readonly string dataDir;
@@ -399,6 +400,13 @@ namespace GameServer
 				case "pushNotification":
 					return Ok(answer);
 				default:
+					// the actions of each part of the game are in Server.<Part>.cs, one method a
+					// request: string Php_<name>(Dictionary<string, string> form)
+					MethodInfo handler = typeof(Server).GetMethod("Php_" + name, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(Dictionary<string, string>) }, null);
+					if (handler != null)
+					{
+						return (string)handler.Invoke(this, new object[] { form });
+					}
 					return Error("The game server stand-in does not answer " + name + ".php", 9000);
 			}
 		}

@@ -40,14 +40,24 @@ namespace UnityPlayer
 			foreach (object[] level in Levels)
 			{
 				string[][] roots = (string[][])level[2];
-				EngineHost.RegisterLevel((int)level[0], (string)level[1], delegate { CreateRoots(roots); });
+				int index = (int)level[0];
+				EngineHost.RegisterLevel(index, (string)level[1], delegate
+				{
+					List<GameObject> made = CreateRoots(roots);
+					if (index == 0)
+					{
+						// the loading scene's inspector setting: its Loading offers the server list
+						made[0].GetComponent<Loading>().showDebugServers = true;
+					}
+				});
 			}
 			Application.LoadLevel(0);
 			Frames(1);
 		}
 
-		private static void CreateRoots(string[][] roots)
+		private static List<GameObject> CreateRoots(string[][] roots)
 		{
+			List<GameObject> made = new List<GameObject>();
 			foreach (string[] root in roots)
 			{
 				List<Type> components = new List<Type>();
@@ -64,8 +74,9 @@ namespace UnityPlayer
 					}
 					components.Add(type);
 				}
-				EngineHost.CreateSceneObject(root[0], components.ToArray());
+				made.Add(EngineHost.CreateSceneObject(root[0], components.ToArray()));
 			}
+			return made;
 		}
 
 		// Runs n frames; while a request or a level load is pending, a frame also waits a little

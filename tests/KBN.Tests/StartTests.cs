@@ -27,7 +27,8 @@ namespace KBN.Tests
 			return port;
 		}
 
-		// A fresh engine, then the Player started against the server at url and run n frames.
+		// A fresh engine, then the Player started against the server at url: its server button
+		// clicked, then n frames.
 		public static UnityPlayer.Player Play(string url, int frames)
 		{
 			EngineHost.Reset();
@@ -35,6 +36,9 @@ namespace KBN.Tests
 			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
 			UnityPlayer.Player player = new UnityPlayer.Player(url);
 			player.Start();
+			player.Frames(2);
+			// the loading screen's server button starts the game
+			Assert.True(player.Click(KBN.UnityNet.URL_US_OFFICIAL));
 			player.Frames(frames);
 			return player;
 		}
