@@ -6,35 +6,20 @@ namespace KBN
 	// The academy's menu: tab 0 the academy itself (level, upgrade: StandardBuildingContent), tab 1
 	// the research list with each technology's level and time and the research button.
 	[Serializable]
-	public class AcademyBuilding : Menu
+	public class AcademyBuilding : global::StandardBuilding
 	{
 		// Tab to open on the next push (set before pushing, e.g. by the quests); -1: the first.
 		public static int gm_startPageIndex = -1;
 
-		public MenuHead clone_menuHead;
-		public StandardBuildingContent clone_content;
 		public ToolBar toolBar;
 		public GUIStyle rowStyle = new GUIStyle();
 		public GUIStyle buttonStyle = new GUIStyle();
 
-		public global::Building.BuildingInfo buildInfo;
-
-		private MenuHead menuHead;
-		private StandardBuildingContent buildingContent;
 		private string message = "";
 
 		public override void Init()
 		{
 			base.Init();
-			menuHead = (MenuHead)UnityEngine.Object.Instantiate(clone_menuHead);
-			menuHead.Init();
-			if (background == null)
-			{
-				background = TextureMgr.instance().LoadTexture("ui_bg_wood", TextureType.DECORATION);
-			}
-			buildingContent = (StandardBuildingContent)UnityEngine.Object.Instantiate(clone_content);
-			buildingContent.rotation = rotation;
-			buildingContent.Init();
 			toolBar.Init();
 			toolBar.ToMainTabTexture();
 			toolBar.toolbarStrings = new string[] { Datas.getArString("Common.Details"), Datas.getArString("Common.Research") };
@@ -43,76 +28,40 @@ namespace KBN
 		public override void OnPush(object param)
 		{
 			base.OnPush(param);
-			rect.y = 0;
 			menuHead.rect.height = 150;
 			toolBar.rect.y = 90;
-			buildingContent.rect.y = 150;
 			toolBar.selectedIndex = gm_startPageIndex < 0 ? 0 : gm_startPageIndex;
 			gm_startPageIndex = -1;
 			message = "";
-			UpdateData(param);
-			SoundMgr.instance().PlayOpenBuildMenu(buildInfo.typeId);
-		}
-
-		public override void UpdateData(object param)
-		{
-			global::Building.BuildingInfo info = param as global::Building.BuildingInfo;
-			if (info == null)
-			{
-				return;
-			}
-			buildInfo = info;
-			buildingContent.UpdateData(param);
-			HashObject levelData = GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
-			menuHead.setTitle(buildInfo.buildName, _Global.INT32(levelData["level"]), _Global.INT32(levelData["prestige"]));
-		}
-
-		public override void handleNotification(string type, object body)
-		{
-			switch (type)
-			{
-			case "building_progress_complete":
-				BuildingQueueMgr.QueueElement qItem = body as BuildingQueueMgr.QueueElement;
-				if (buildInfo != null && qItem != null)
-				{
-					UpdateData(global::Building.instance().buildingInfo(buildInfo.slotId, buildInfo.typeId));
-				}
-				break;
-			case "previous_progress_complete":
-				buildingContent.setWaitingFlagTrue();
-				break;
-			}
 		}
 
 		public override void ClickBuildUpgrade()
 		{
 			toolBar.SelectTab(0);
-			buildingContent.sc_btn1.Click();
+			base.ClickBuildUpgrade();
 		}
 
 		public override void Update()
 		{
-			menuHead.Update();
 			if (toolBar.selectedIndex == 0)
 			{
-				buildingContent.Update();
+				base.Update();
+			}
+			else
+			{
+				menuHead.Update();
 			}
 		}
 
-		public override void DrawBackground()
-		{
-			menuHead.Draw();
-			bgStartY = 70;
-			DrawMiddleBg();
-			frameTop.Draw();
-		}
-
+		// the building's own content sits below the tool bar
 		public override void DrawItem()
 		{
 			int index = toolBar.Draw();
 			if (index == 0)
 			{
-				buildingContent.Draw();
+				GUI.BeginGroup(new Rect(0, 60, rect.width, rect.height - 60));
+				base.DrawItem();
+				GUI.EndGroup();
 			}
 			else
 			{
@@ -163,15 +112,6 @@ namespace KBN
 			{
 				GUI.Label(new Rect(30, y + 10, 580, 40), message, rowStyle);
 			}
-		}
-
-		public override void OnPopOver()
-		{
-			buildingContent.Clear();
-			UIObject.TryDestroy(buildingContent);
-			buildingContent = null;
-			UIObject.TryDestroy(menuHead);
-			menuHead = null;
 		}
 	}
 }
