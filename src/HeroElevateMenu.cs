@@ -50,7 +50,7 @@ public class HeroElevateMenu : PopMenu
         scrollReq.Init(item);
         
          
-        btnClose.OnClick       = OnClose;
+        btnClose.OnClick       = new System.Action(OnClose);
         btnElevate.OnClick     = OnElevate;
 	}
 

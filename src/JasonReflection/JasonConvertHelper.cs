@@ -10,14 +10,16 @@ namespace JasonReflection
 	{
 		// Sets each member of target that the tree has a key for; members whose key is missing keep their value.
 		// A [JasonData] class maps its public fields (SearchInfo Field) or properties (Property) by name.
-		public static void ParseToObjectOnce(object target, HashObject data)
+		// False when there is no target or the tree is not a table (nothing was read).
+		public static bool ParseToObjectOnce(object target, HashObject data)
 		{
-			if (target == null)
+			if (target == null || object.ReferenceEquals(data, null) || !data.IsTable)
 			{
-				return;
+				return false;
 			}
 			object[] attrs = target.GetType().GetCustomAttributes(typeof(JasonDataAttribute), true);
 			parse(target, data, attrs.Length > 0 ? (JasonDataAttribute)attrs[0] : null, false);
+			return true;
 		}
 
 		// The same for a row whose public fields all take the keys of their names (game-data rows).

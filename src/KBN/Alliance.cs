@@ -126,17 +126,11 @@ namespace KBN
 			reqAllianceInfo(null);
 		}
 
-		// Loads the player's alliance (getAllianceInfo.php); okFunc runs when it is known.
+		// Loads the player's alliance (getAllianceInfo.php; allianceId 0: whichever the player is in
+		// now, as a request to join may have been accepted since the seed); okFunc runs when it is
+		// known, and the open menus hear "alliance_info_loaded". Without an alliance myAlliance is null.
 		public void reqAllianceInfo(Action okFunc)
 		{
-			if (myAllianceId <= 0)
-			{
-				myAlliance = null;
-				hasGetAllianceInfo = true;
-				if (okFunc != null)
-					okFunc();
-				return;
-			}
 			WWWForm form = new WWWForm();
 			form.AddField("allianceId", myAllianceId);
 			UnityNet.shortRequest("getAllianceInfo.php", form, new Action<HashObject>(delegate(HashObject result)
@@ -144,17 +138,26 @@ namespace KBN
 				HashObject info = result["allianceInfo"] != null ? result["allianceInfo"] : result["data"];
 				AllianceVO vo = new AllianceVO();
 				vo.readFrom(info);
-				if (vo.allianceId == 0)
-					vo.allianceId = myAllianceId;
-				if (info == null || info["officerType"] == null)
-					vo.userOfficerType = myOfficerType;
+				if (info == null || vo.allianceId == 0)
+				{
+					myAllianceId = 0;
+					myOfficerType = 0;
+					myAlliance = null;
+				}
 				else
-					myOfficerType = vo.userOfficerType;
-				myAllianceLanguage = vo.languageId;
-				myAlliance = vo;
+				{
+					myAllianceId = vo.allianceId;
+					if (info["officerType"] == null)
+						vo.userOfficerType = myOfficerType;
+					else
+						myOfficerType = vo.userOfficerType;
+					myAllianceLanguage = vo.languageId;
+					myAlliance = vo;
+				}
 				hasGetAllianceInfo = true;
 				if (okFunc != null)
 					okFunc();
+				MenuMgr.instance.sendNotification("alliance_info_loaded", null);
 			}), null);
 		}
 
@@ -535,6 +538,96 @@ namespace KBN
 				}
 				if (okFunc != null)
 					okFunc(result, vos);
+			}), null);
+		}
+
+		// The players asking to join the alliance (allianceApplicants.php "applicants").
+		public void reqPendingList(Action<AllianceMemberVO[]> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			UnityNet.shortRequest("allianceApplicants.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				object[] list = _Global.GetObjectValues(result["applicants"]);
+				AllianceMemberVO[] vos = new AllianceMemberVO[list.Length];
+				for (int i = 0; i < list.Length; i++)
+				{
+					HashObject h = list[i] as HashObject;
+					vos[i] = AllianceMemberVO.FromHash(h);
+					vos[i].lastLoginTS = _Global.INT32(h["requestTime"]);
+				}
+				if (okFunc != null)
+					okFunc(vos);
+			}), null);
+		}
+
+		// Declares the alliance otherAllianceId "friendly", "hostile" or "neutral"
+		// (allianceDiplomacy.php); the seed's allianceDiplomacies follows.
+		public void reqSetDiplomacy(int otherAllianceId, string otherName, string relation, Action okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("otherAllianceId", otherAllianceId);
+			form.AddField("relation", relation);
+			UnityNet.shortRequest("allianceDiplomacy.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				HashObject dip = seed == null ? null : seed["allianceDiplomacies"];
+				if (dip != null)
+				{
+					string key = "a" + otherAllianceId;
+					string[] groups = new string[] { "friendly", "hostile" };
+					for (int i = 0; i < groups.Length; i++)
+					{
+						if (dip[groups[i]] == null)
+							dip[groups[i]] = new HashObject(new Hashtable());
+						dip[groups[i]].Table.Remove(key);
+					}
+					if (relation == "friendly" || relation == "hostile")
+					{
+						Hashtable other = new Hashtable();
+						other["allianceId"] = new HashObject(otherAllianceId.ToString());
+						other["allianceName"] = new HashObject(otherName);
+						dip[relation][key] = new HashObject(other);
+					}
+				}
+				if (okFunc != null)
+					okFunc();
+			}), null);
+		}
+
+		// ---- the alliance wall (allianceWall.php: action list, post, delete; answers the posts) ----
+
+		public void reqWallPosts(Action<HashObject[]> okFunc)
+		{
+			priv_wall("list", new WWWForm(), okFunc);
+		}
+
+		public void reqWallPost(string message, Action<HashObject[]> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("message", message);
+			priv_wall("post", form, okFunc);
+		}
+
+		public void reqWallDelete(int postId, Action<HashObject[]> okFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("postId", postId);
+			priv_wall("delete", form, okFunc);
+		}
+
+		private void priv_wall(string action, WWWForm form, Action<HashObject[]> okFunc)
+		{
+			form.AddField("allianceId", myAllianceId);
+			form.AddField("action", action);
+			UnityNet.shortRequest("allianceWall.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				object[] list = _Global.GetObjectValues(result["posts"]);
+				HashObject[] posts = new HashObject[list.Length];
+				for (int i = 0; i < list.Length; i++)
+					posts[i] = list[i] as HashObject;
+				if (okFunc != null)
+					okFunc(posts);
 			}), null);
 		}
 

@@ -1,11 +1,15 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace KBN
 {
 	// The alliance boss event (seed "pveAllianceBoss", allianceBoss.php): its times, the boss
-	// layer and level the alliance has reached, the boss's health and the player's attacks left.
+	// layer and level the alliance has reached, the boss's health and the player's attacks left,
+	// the layers opened so far (their boss levels and what the officers left to say at each).
+	// While the alliance boss scene is open the state is asked again now and then (the stand-in
+	// for the server's pushes to the players who watch it).
 	public class AllianceBossController
 	{
 		public enum EVENT_TIME_STATE
@@ -40,8 +44,22 @@ namespace KBN
 		public int buff;
 		public int increbuff;
 
+		// A boss was killed: the next reward shown adds its item to the player's items once.
+		public static bool isAllianceBossDie;
+
+		// The layers the alliance has opened, first layer first.
+		public List<AllianceBossLayerInfo> layerList = new List<AllianceBossLayerInfo>();
+		// The items the last won battle gave (item id -> count).
+		public Hashtable rewardItem;
+
+		private Hashtable preLevelInfo;
 		private EVENT_TIME_STATE eventState = EVENT_TIME_STATE.NotOpen;
 		private bool requesting;
+		private bool watching;
+		private long lastRefresh;
+
+		// Seconds between two refreshes while the scene is open.
+		private const int REFRESH_INTERVAL = 30;
 
 		public static AllianceBossController instance()
 		{
@@ -60,11 +78,6 @@ namespace KBN
 		public EVENT_TIME_STATE EventState
 		{
 			get { return eventState; }
-		}
-
-		public bool isAllianceBossDie
-		{
-			get { return isBossDie; }
 		}
 
 		public bool IsInProgress()
@@ -88,15 +101,47 @@ namespace KBN
 			return curLayer >= layerCount && curLevelIndex >= levelCount - 1;
 		}
 
-		// When the event starts and ends, for the menus that show it.
+		// The countdown the menus show: type 1 "starts in" time, 2 "ends in" time, 3 ended, 0 no event.
 		public Hashtable GetShowTime()
 		{
 			Hashtable h = new Hashtable();
-			h["startTime"] = eventStartTime;
-			h["endTime"] = eventEndTime;
-			h["rewardEndTime"] = rewardEndTime;
-			h["state"] = (int)eventState;
+			long now = GameMain.unixtime();
+			int type = 0;
+			long time = 0;
+			if (eventState == EVENT_TIME_STATE.BeforeStart)
+			{
+				type = 1;
+				time = eventStartTime - now;
+			}
+			else if (eventState == EVENT_TIME_STATE.StartToEnd)
+			{
+				type = 2;
+				time = eventEndTime - now;
+			}
+			else if (eventState == EVENT_TIME_STATE.EndToReward || eventState == EVENT_TIME_STATE.OVER)
+			{
+				type = 3;
+			}
+			h["type"] = type;
+			h["time"] = time > 0 ? time : 0;
 			return h;
+		}
+
+		// The layer (0-based) of the opened layers, or null.
+		public AllianceBossLayerInfo GetLayerData(int layer)
+		{
+			for (int i = 0; i < layerList.Count; i++)
+			{
+				if (layerList[i].layer == layer)
+					return layerList[i];
+			}
+			return null;
+		}
+
+		// The boss the player fought last: {layerID, levelID, leveIndex, factor}, or null.
+		public Hashtable GetPreLevelInfo()
+		{
+			return preLevelInfo;
 		}
 
 		public void UpdateSeed(HashObject data)
@@ -134,6 +179,55 @@ namespace KBN
 			attackerName = _Global.GetString(data["attackerName"]);
 			buff = _Global.INT32(data["buff"]);
 			increbuff = _Global.INT32(data["increbuff"]);
+			if (data["layers"] != null)
+				readLayers(data["layers"]);
+			HashObject pre = data["preLevel"];
+			if (pre != null)
+			{
+				preLevelInfo = new Hashtable();
+				preLevelInfo["layerID"] = _Global.INT32(pre["layer"]);
+				preLevelInfo["levelID"] = _Global.INT32(pre["levelId"]);
+				preLevelInfo["leveIndex"] = _Global.INT32(pre["levelIndex"]);
+				preLevelInfo["factor"] = _Global.INT32(pre["factor"]);
+			}
+			HashObject reward = data["rewardItem"];
+			if (reward != null)
+			{
+				rewardItem = new Hashtable();
+				object[] keys = _Global.GetObjectKeys(reward);
+				for (int i = 0; i < keys.Length; i++)
+				{
+					string key = keys[i].ToString();
+					rewardItem[key] = _Global.INT32(reward[key]);
+				}
+			}
+		}
+
+		// layers: [{layer, factor, levels: [levelId, ...], leaveMsg: [..], avatar: [..]}, ...]
+		private void readLayers(HashObject layers)
+		{
+			layerList.Clear();
+			object[] values = _Global.GetObjectValues(layers);
+			for (int i = 0; i < values.Length; i++)
+			{
+				HashObject l = values[i] as HashObject;
+				if (l == null)
+					continue;
+				AllianceBossLayerInfo info = new AllianceBossLayerInfo();
+				info.layer = _Global.INT32(l["layer"]);
+				info.factor = l["factor"] != null ? _Global.INT32(l["factor"]) : 100;
+				object[] levels = _Global.GetObjectValues(l["levels"]);
+				for (int j = 0; j < levels.Length; j++)
+					info.levelList.Add(_Global.INT32(levels[j]));
+				object[] msgs = _Global.GetObjectValues(l["leaveMsg"]);
+				for (int j = 0; j < msgs.Length; j++)
+					info.leaveMsg.Add(_Global.GetString(msgs[j]));
+				object[] avatars = _Global.GetObjectValues(l["avatar"]);
+				for (int j = 0; j < avatars.Length; j++)
+					info.avatar.Add(_Global.GetString(avatars[j]));
+				layerList.Add(info);
+			}
+			layerList.Sort(delegate(AllianceBossLayerInfo a, AllianceBossLayerInfo b) { return a.layer.CompareTo(b.layer); });
 		}
 
 		private void updateState()
@@ -176,7 +270,17 @@ namespace KBN
 			}
 			readBoss(data);
 			updateState();
-			MenuMgr.getInstance().PushMenu("AllianceBossMenu", null, "trans_zoomComp");
+			lastRefresh = GameMain.unixtime();
+			if (GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS)
+			{
+				MenuMgr.getInstance().sendNotification("alliance_boss_info_updated", null);
+				ComposedMenu list = MenuMgr.getInstance().getMenu("AllianceBossListMenu") as ComposedMenu;
+				if (list != null)
+					list.UpdateMenu(false);
+				return;
+			}
+			watching = true;
+			GameMain.instance().loadLevel(UIMgr.ALLIANCE_BOSS);
 		}
 
 		private void OnBossError(string msg, string errorCode)
@@ -200,9 +304,101 @@ namespace KBN
 			}), new Action<string, string>(OnBossError));
 		}
 
+		// The player has left the alliance boss scene: no more refreshes.
+		public void SendSocketUnRegister()
+		{
+			watching = false;
+		}
+
+		// The boss the alliance faces now, with its troops (the boss menu's troop tab).
+		public void ReqAllianceBossTroopInfo()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "info");
+			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				HashObject data = result["data"] != null ? result["data"] : result;
+				readBoss(data);
+				updateState();
+				AllianceBossLayerInfo layer = GetLayerData(curLayer);
+				Hashtable param = new Hashtable();
+				param["levelID"] = curLevel;
+				param["isHIdeBossInfo"] = 0;
+				param["isAllianceBoss"] = 1;
+				param["factor"] = layer == null ? 100 : layer.factor;
+				param["canAttack"] = IsInProgress() && !IsFail() && leftAttackNum > 0 ? 1 : 0;
+				param["curHp"] = curBossHp;
+				MenuMgr.getInstance().PushMenu("BossMenu", new HashObject(param), "trans_zoomComp");
+			}), new Action<string, string>(OnBossError));
+		}
+
+		// The rewards of the event by place: alliance places and player places.
+		public void ReqAllianceBossReward()
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "reward");
+			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				Hashtable param = new Hashtable();
+				param["alliance"] = readRewardBands(result["alliance"]);
+				param["player"] = readRewardBands(result["player"]);
+				MenuMgr.getInstance().PushMenu("AllianceBossRewardMenu", param, "trans_zoomComp");
+			}), new Action<string, string>(OnBossError));
+		}
+
+		// [{fromRank, toRank, items: {itemId: count}}, ...] -> index -> {fromRank, toRank, items (Hashtable)}
+		private static Dictionary<int, Hashtable> readRewardBands(HashObject bands)
+		{
+			Dictionary<int, Hashtable> dict = new Dictionary<int, Hashtable>();
+			object[] values = _Global.GetObjectValues(bands);
+			for (int i = 0; i < values.Length; i++)
+			{
+				HashObject b = values[i] as HashObject;
+				if (b == null)
+					continue;
+				Hashtable band = new Hashtable();
+				band["fromRank"] = _Global.INT32(b["fromRank"]);
+				band["toRank"] = _Global.INT32(b["toRank"]);
+				Hashtable items = new Hashtable();
+				object[] keys = _Global.GetObjectKeys(b["items"]);
+				for (int j = 0; j < keys.Length; j++)
+				{
+					string key = keys[j].ToString();
+					items[key] = _Global.INT32(b["items"][key]);
+				}
+				band["items"] = items;
+				dict[i] = band;
+			}
+			return dict;
+		}
+
+		// An officer leaves a message at a boss (level of layer, layer 1-based) for the alliance.
+		public void ReqAllianceBossMsg(string msg, int level, int layer)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("act", "msg");
+			form.AddField("msg", msg);
+			form.AddField("level", level);
+			form.AddField("layer", layer);
+			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				AllianceBossLayerInfo info = GetLayerData(layer - 1);
+				if (info != null)
+				{
+					int index = info.levelList.IndexOf(level);
+					while (index >= 0 && info.leaveMsg.Count <= index)
+						info.leaveMsg.Add(string.Empty);
+					if (index >= 0)
+						info.leaveMsg[index] = msg;
+				}
+			}), new Action<string, string>(OnBossError));
+		}
+
 		public void Update()
 		{
 			updateState();
+			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL)
+				ReqAllianceBossInfo();
 		}
 	}
 }

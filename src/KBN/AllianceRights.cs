@@ -73,7 +73,8 @@ namespace KBN
 		// seed["allianceRights"]["oN"] = list of right ids of officer type N.
 		public static void UpdateBySeed(HashObject seed)
 		{
-			if (seed == null || seed["allianceRights"] == null || seed["allianceRights"].Table == null)
+			// an empty table (a seed without an alliance) leaves the ranks' usual rights
+			if (seed == null || seed["allianceRights"] == null || seed["allianceRights"].Table == null || seed["allianceRights"].Table.Count == 0)
 				return;
 			Dictionary<int, AllianceRight> d = new Dictionary<int, AllianceRight>();
 			foreach (System.Collections.DictionaryEntry e in seed["allianceRights"].Table)

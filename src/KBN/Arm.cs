@@ -52,6 +52,21 @@ namespace KBN
 			return Category >= 1 && Category <= Knight.ARM_SLOTS;
 		}
 
+		// Whether the piece is strengthened as far as it goes: its skill level has reached the gear
+		// type's top level (gearLevelUp maxLevel) or the server's limit for all gear.
+		public bool IsMaxLevel
+		{
+			get
+			{
+				int max = GameMain.GdsManager.GetGds<GDS_GearLevelUp>().GetArmMaxLevel(GDSID);
+				if (GearLevelUpData.GearLevelUpItem.GlobalMaxLevel >= 0 && (max <= 0 || GearLevelUpData.GearLevelUpItem.GlobalMaxLevel < max))
+				{
+					max = GearLevelUpData.GearLevelUpItem.GlobalMaxLevel;
+				}
+				return SkillLevel >= max;
+			}
+		}
+
 		public bool IsArmed
 		{
 			get

@@ -14,6 +14,16 @@ namespace KBN
 		protected NavigatorController nc;
 		protected MenuHead menuHead;
 
+		// The tab's pages start on an empty navigator (a tab that pushes its own first page).
+		public override void Init()
+		{
+			base.Init();
+			nc = new NavigatorController();
+			nc.Init();
+			nc.pushedFunc = new Action<NavigatorController, UIObject>(pushedFunc);
+			nc.popedFunc = new Action<NavigatorController, UIObject>(popedFunc);
+		}
+
 		public void setMenuHead(MenuHead head)
 		{
 			menuHead = head;
@@ -22,6 +32,13 @@ namespace KBN
 		public NavigatorController getmyNacigator()
 		{
 			return nc;
+		}
+
+		// The menu is opened again: the tab starts on its first page.
+		public virtual void showRoot()
+		{
+			if (nc != null)
+				nc.pop2Root();
 		}
 
 		// Back goes to the tab's previous page; on its first page the menu handles it.
@@ -136,12 +153,18 @@ namespace KBN
 		{
 		}
 
+		// A page was pushed or popped: the menu's title follows the tab's top page (once the
+		// tab has the menu's head; its first page is pushed in Init, before).
 		protected virtual void pushedFunc(NavigatorController nc, UIObject prevObj)
 		{
+			if (menuHead != null)
+				updateTitle();
 		}
 
 		protected virtual void popedFunc(NavigatorController nc, UIObject prevObj)
 		{
+			if (menuHead != null)
+				updateTitle();
 		}
 
 		protected virtual void onRequestJoin(bool isDirectLogin)

@@ -47,6 +47,11 @@ namespace KBN
 		{
 			base.Init();
 			priv_initState();
+			// the head is a part of the menu's prefab that its subclasses use straight after this
+			if (menuHead != null)
+			{
+				menuHead.Init();
+			}
 		}
 
 		private void priv_initState()

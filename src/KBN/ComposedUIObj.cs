@@ -11,7 +11,7 @@ namespace KBN
 		public UIObject[] component = new UIObject[0];
 
 		[NonSerialized]
-		public UnityScript.Lang.Array newComponent = new UnityScript.Lang.Array();
+		public System.Collections.Generic.List<UIObject> newComponent = new System.Collections.Generic.List<UIObject>();
 
 		// Shown or not (the same as visible): a hidden one is neither laid out nor drawn.
 		public new bool show
@@ -122,9 +122,13 @@ namespace KBN
 			}
 		}
 
+		// The objects added at run time, as the script array callers read them.
 		public UnityScript.Lang.Array getUIObject()
 		{
-			return newComponent;
+			UnityScript.Lang.Array a = new UnityScript.Lang.Array();
+			for (int i = 0; i < newComponent.Count; i++)
+				a.Add(newComponent[i]);
+			return a;
 		}
 
 		public UIObject getUIObjectAt(int index)

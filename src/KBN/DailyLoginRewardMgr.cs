@@ -1,17 +1,18 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace KBN
 {
-	// The month's daily login rewards. The seed gives the cells and what is claimed:
-	//   seed["dailyLoginReward"] = { days: [ { itemId, itemCnt, special } ], claimed: [ day, ... ] }
+	// The month's daily login rewards. The seed gives the cells, their layout and what is claimed:
+	//   seed["dailyLoginReward"] = { month, cols, days: [ { itemId, itemCnt, special } ], claimed: [ day, ... ] }
 	// and sign-up gives today's place (loginTime: { dayInMonth, firstTimeToday, autoPopup }).
 	public class DailyLoginRewardMgr
 	{
 		private static DailyLoginRewardMgr instance;
 
-		private DailyLoginRewardData.CellData[] data = new DailyLoginRewardData.CellData[0];
+		private DailyLoginRewardData data = new DailyLoginRewardData(new DailyLoginRewardData.CellData[0], 1, 1);
 		private List<int> claimedDays = new List<int>();
 		private int loginDayCnt;
 		private bool firstLoginToday;
@@ -35,7 +36,7 @@ namespace KBN
 			instance = null;
 		}
 
-		public DailyLoginRewardData.CellData[] Data
+		public DailyLoginRewardData Data
 		{
 			get
 			{
@@ -90,7 +91,7 @@ namespace KBN
 				return;
 			}
 			object[] days = _Global.GetObjectValues(reward["days"]);
-			data = new DailyLoginRewardData.CellData[days.Length];
+			DailyLoginRewardData.CellData[] cells = new DailyLoginRewardData.CellData[days.Length];
 			for (int i = 0; i < days.Length; i++)
 			{
 				HashObject d = days[i] as HashObject;
@@ -98,8 +99,9 @@ namespace KBN
 				cell.ItemId = _Global.INT32(d["itemId"]);
 				cell.ItemCnt = _Global.INT32(d["itemCnt"]);
 				cell.Special = _Global.GetBoolean(d["special"]);
-				data[i] = cell;
+				cells[i] = cell;
 			}
+			data = new DailyLoginRewardData(cells, _Global.INT32(reward["cols"]), _Global.INT32(reward["month"]));
 		}
 
 		// The claimed days (seed or seed update).
@@ -123,7 +125,8 @@ namespace KBN
 			return claimedDays.Contains(day);
 		}
 
-		// Claims a day's cell (dailyLoginReward.php, field day); the item comes with the answer's seed update.
+		// Claims a day's cell (dailyLoginReward.php, field day): the server gives the cell's items; the open
+		// menu hears DailyLoginRewardClaimSuccess (itemId, itemCnt, day) or DailyLoginRewardClaimFailure (errMsg).
 		public void ClaimReward(int day)
 		{
 			WWWForm form = new WWWForm();
@@ -134,14 +137,22 @@ namespace KBN
 				{
 					claimedDays.Add(day);
 				}
-				if (result["updateSeed"] != null)
+				int itemId = _Global.INT32(result["itemId"]);
+				int itemCnt = _Global.INT32(result["itemCnt"]);
+				if (itemId > 0 && itemCnt > 0)
 				{
-					UpdateSeed.instance().update_seed(result["updateSeed"]);
+					MyItems.instance().AddItem(itemId, itemCnt);
 				}
-				MenuMgr.getInstance().sendNotification("DailyLoginRewardClaimed", day);
+				Hashtable notification = new Hashtable();
+				notification["itemId"] = itemId;
+				notification["itemCnt"] = itemCnt;
+				notification["day"] = day;
+				MenuMgr.getInstance().sendNotification("DailyLoginRewardClaimSuccess", notification);
 			}), new Action<string, string>(delegate(string msg, string errorCode)
 			{
-				ErrorMgr.instance().PushError(string.Empty, UnityNet.localError(errorCode, msg, null));
+				Hashtable notification = new Hashtable();
+				notification["errMsg"] = UnityNet.localError(errorCode, msg, null);
+				MenuMgr.getInstance().sendNotification("DailyLoginRewardClaimFailure", notification);
 			}));
 		}
 	}

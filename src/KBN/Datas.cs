@@ -24,7 +24,8 @@ namespace KBN
 			AppStore_GooglePlay = 2,
 			AMAZON = 3,
 			Amazon = 3,
-			AmazonStore = 3
+			AmazonStore = 3,
+			amazonStore = 3
 		}
 
 		[Serializable]

@@ -2,7 +2,7 @@ namespace KBN
 {
 	// Gear types (section "gear"): "<gearTypeId>" -> { type, rare, pic { t<tier>: name },
 	// attack/life { s<star>: { t<tier>: value } }, troop { s<star>: value }, exp { s<star> },
-	// toExp { t<tier> }, reqLevel { t<tier> } }.
+	// toExp { t<tier> }, reqLevel { t<tier> }, might { s<star>: might the star level adds } }.
 	public class GDS_Gear
 	{
 		private HashObject data = new HashObject();
@@ -73,6 +73,13 @@ namespace KBN
 		{
 			HashObject req = field(gearTypeId, "reqLevel");
 			return req == null ? 0 : _Global.INT32(req["t" + tier]);
+		}
+
+		// The might a piece of the type gains on reaching the star level.
+		public int GetMight(int gearTypeId, int star)
+		{
+			HashObject might = field(gearTypeId, "might");
+			return might == null ? 0 : _Global.INT32(might["s" + star]);
 		}
 
 		public int GetToExperence(int gearTypeId, int tier)

@@ -1,7 +1,7 @@
 namespace KBN
 {
 	// Gear skills (section "gearSkill"): "<skillId>" -> { iconTarget, iconSkill, iconLevel, targets [unit ids],
-	// levels { l<level>: value }, type (report column 1..6) };
+	// levels { l<level>: value }, type (report column 1..6), percent (1: the value is a percent) };
 	// a lit icon is the name with "_light".
 	public class GDS_GearSkill
 	{
@@ -68,6 +68,13 @@ namespace KBN
 			}
 			ids.Sort();
 			return ids;
+		}
+
+		// Whether the skill's value is shown as a percent (row field "percent" 1).
+		public bool IsPercent(int skillId)
+		{
+			HashObject s = data[skillId.ToString()];
+			return s != null && _Global.INT32(s["percent"]) == 1;
 		}
 
 		// The report column the skill adds to (row field "type" 1..6 = life, attack, speed, load, delife,

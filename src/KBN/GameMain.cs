@@ -828,6 +828,25 @@ namespace KBN
 				fteMgr = FTEMgr.getInstance();
 			}
 			fteMgr.startFTE();
+			if (fteMgr.isFinished)
+			{
+				OpenDailyLoginRewardIfNeeded();
+			}
+		}
+
+		// The month's login rewards open by themselves at the day's first sign-in when the server
+		// asks for it (sign-up's loginTime.autoPopup) and the calendar has days.
+		public void OpenDailyLoginRewardIfNeeded()
+		{
+			DailyLoginRewardMgr rewards = DailyLoginRewardMgr.Instance;
+			if (!rewards.HasNotOpenedUI || rewards.Data.Length == 0)
+			{
+				return;
+			}
+			if (!MenuMgr.getInstance().hasMenuByName("DailyLoginRewardMenu"))
+			{
+				MenuMgr.getInstance().PushMenu("DailyLoginRewardMenu", null, "trans_zoomComp");
+			}
 		}
 
 		// ---- seed upkeep ----

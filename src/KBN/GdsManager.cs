@@ -61,6 +61,7 @@ namespace KBN
 			Register("PveChapter", typeof(GDS_PveChapter), GdsCategory.PVE);
 			Register("PveLevel", typeof(GDS_PveLevel), GdsCategory.PVE);
 			Register("PveMap", typeof(GDS_PveMap), GdsCategory.PVE);
+			Register("PveStory", typeof(GDS_PveStory), GdsCategory.PVE);
 		}
 
 		private void Register(string name, Type type, GdsCategory category)

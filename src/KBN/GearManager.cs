@@ -349,6 +349,102 @@ namespace KBN
 			return diff;
 		}
 
+		private static HashObject ServerSetting
+		{
+			get
+			{
+				HashObject seed = GameMain.instance().getSeed();
+				return seed == null ? null : seed["serverSetting"];
+			}
+		}
+
+		// Feeding a piece of this star level or more to another one asks the player first
+		// (seed serverSetting.gearLevelTip).
+		public int LevelTip
+		{
+			get
+			{
+				HashObject setting = ServerSetting;
+				return setting == null ? 0 : _Global.INT32(setting["gearLevelTip"]);
+			}
+		}
+
+		// Feeding a piece of this rarity (with its skills) or more asks the player first
+		// (seed serverSetting.gearRareTip).
+		public int RareTotal
+		{
+			get
+			{
+				HashObject setting = ServerSetting;
+				return setting == null ? 0 : _Global.INT32(setting["gearRareTip"]);
+			}
+		}
+
+		// The might a piece of the gear type adds on reaching the star level.
+		public long GetArmLvMight(int gearTypeId, int starLevel)
+		{
+			return GearTable.GetMight(gearTypeId, starLevel);
+		}
+
+		// Whether the skill's value is a percent.
+		public bool IsPercent(int skillId)
+		{
+			return GameMain.GdsManager.GetGds<GDS_GearSkill>().IsPercent(skillId);
+		}
+
+		// A gem stone's level: the place of its id in its kind's range of 100 (42003: level 3).
+		public int GetStoneLevel(int stoneId)
+		{
+			return IsStoneIDLegal(stoneId) ? stoneId % 100 : 0;
+		}
+
+		// A stone goes into an open skill slot of the piece.
+		public bool CanMount(Arm arm, ArmSkill skill, int stoneId)
+		{
+			return IsStoneIDLegal(stoneId) && IsReadyForMount(arm, skill);
+		}
+
+		// The skill's value with a stone set in: the value of the piece's skill level raised by the stone's level.
+		private int SkillValueWithStone(Arm arm, ArmSkill skill, int stoneId)
+		{
+			int level = Math.Max(1, arm.SkillLevel) + GetStoneLevel(stoneId);
+			return GameMain.GdsManager.GetGds<GDS_GearSkill>().GetLevelData(skill.ID, level);
+		}
+
+		private string FormatSkillValue(int skillId, int value)
+		{
+			return (value >= 0 ? "+" : "") + value + (IsPercent(skillId) ? "%" : "");
+		}
+
+		// What setting the stone into the slot changes of the skill's value, against the stone in it now.
+		public string GetCompareSkillData(Arm arm, ArmSkill skill, int stoneId)
+		{
+			if (arm == null || skill == null)
+			{
+				return string.Empty;
+			}
+			int now = SkillValueWithStone(arm, skill, skill.Stone);
+			return FormatSkillValue(skill.ID, SkillValueWithStone(arm, skill, stoneId) - now);
+		}
+
+		// A slot's text: what the stone set in it adds to the skill (none without a stone).
+		public void SetAdditionText(StonePanel panel)
+		{
+			if (panel == null || panel.addition == null)
+			{
+				return;
+			}
+			Arm arm = GearData.singleton == null ? null : GearData.singleton.CurrentArm;
+			ArmSkill skill = panel.Skill;
+			if (arm == null || skill == null || !IsStoneIDLegal(skill.Stone))
+			{
+				panel.addition.txt = string.Empty;
+				return;
+			}
+			panel.addition.txt = FormatSkillValue(skill.ID, SkillValueWithStone(arm, skill, skill.Stone) - SkillValueWithStone(arm, skill, 0));
+			panel.addition.SetVisible(true);
+		}
+
 		// The knight level that the piece needs (the gear type's reqLevel at the piece's tier).
 		public int GetArmReqLevel(Arm arm)
 		{

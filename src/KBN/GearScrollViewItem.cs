@@ -26,6 +26,7 @@ namespace KBN
 			_Normal
 		}
 
+		[Serializable]
 		public class Tag
 		{
 			public ItemType type = ItemType.DEPOT_ITEM;
@@ -68,6 +69,12 @@ namespace KBN
 			}
 			lit = false;
 			priv_updateView();
+			// the gear screens find the piece under the finger among the touchables
+			NeedScreenRect = true;
+			// above the screen and the list it lies in, so that it is the first touchable under the finger
+			m_zOrder = 10;
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RegistTouchable(this);
 		}
 
 		public Arm TheArm
@@ -227,6 +234,8 @@ namespace KBN
 				star.OnPopOver();
 			}
 			arm = null;
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RemoveTouchable(this);
 			base.OnPopOver();
 		}
 	}

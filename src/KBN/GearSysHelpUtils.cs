@@ -50,6 +50,40 @@ namespace KBN
 			return _Global.FLOAT(seed[key].Value);
 		}
 
+		private static int[] SettingIds(HashObject list)
+		{
+			object[] values = _Global.GetObjectValues(list);
+			int[] ids = new int[values.Length];
+			for (int i = 0; i < values.Length; i++)
+				ids[i] = _Global.INT32(values[i]);
+			return ids;
+		}
+
+		private static HashObject ServerSetting(string key)
+		{
+			HashObject seed = GameMain.singleton == null ? null : GameMain.singleton.getSeed();
+			return seed == null || seed["serverSetting"] == null ? null : seed["serverSetting"][key];
+		}
+
+		// The hammers the strengthen tab lists (seed serverSetting.gearStrengthenItems), and a last
+		// place (-1) where it shows the chase hammer the player has.
+		public static int[] getStrengthenItemIds()
+		{
+			int[] hammers = SettingIds(ServerSetting("gearStrengthenItems"));
+			int[] ids = new int[hammers.Length + 1];
+			System.Array.Copy(hammers, ids, hammers.Length);
+			ids[hammers.Length] = -1;
+			return ids;
+		}
+
+		// The chase hammers made for strengthening from the level (seed serverSetting.gearChaseHammers
+		// { l<level>: [item ids] }); none for a level without.
+		public static int[] getChaseHammerIdsForLevel(int level)
+		{
+			HashObject byLevel = ServerSetting("gearChaseHammers");
+			return SettingIds(byLevel == null ? null : byLevel["l" + level]);
+		}
+
 		// Draws the label as the named tile of the gear sprite (no tile for an empty name).
 		public static void ChangeLabelToTile(Label label, string tileName)
 		{

@@ -12,6 +12,8 @@ namespace KBN
 		public int starLevel;
 		public bool isStar;
 		public HashObject rawData;
+		// What the knight's gear adds, a row per troop type (the knight info popup's table).
+		public System.Collections.Generic.Dictionary<int, GearTroopItem.GearTroopItemData> gearTroopItemDatas = new System.Collections.Generic.Dictionary<int, GearTroopItem.GearTroopItemData>();
 
 		public void mergeDataFrom(object data)
 		{
@@ -30,6 +32,35 @@ namespace KBN
 				cityOrder = GameMain.instance().getCityOrderWithCityId(cityId);
 			starLevel = _Global.INT32(h["knightStarLevel"]);
 			isStar = starLevel > 0;
+			gearTroopItemDatas = GearReport.Instance().Format(GearReport.Instance().Calculate(readArms(h)));
+		}
+
+		// The gear the knight wears: the entry's own gear records ("arms": { a<i>: gear record }) when
+		// it has them (another player's knight), else what the player's knight of that id wears.
+		private Arm[] readArms(HashObject h)
+		{
+			System.Collections.Generic.List<Arm> arms = new System.Collections.Generic.List<Arm>();
+			HashObject list = h["arms"];
+			if (list != null)
+			{
+				for (int i = 0; list["a" + i] != null; i++)
+				{
+					Arm arm = new Arm();
+					arm.Parse(list["a" + i]);
+					if (arm.IsParseValid())
+						arms.Add(arm);
+				}
+				return arms.ToArray();
+			}
+			Knight knight = GearManager.Instance().GetKnight(knightId);
+			if (knight == null)
+				return arms.ToArray();
+			for (int i = 0; i < knight.Arms.Length; i++)
+			{
+				if (knight.Arms[i] != null)
+					arms.Add(knight.Arms[i]);
+			}
+			return arms.ToArray();
 		}
 	}
 }

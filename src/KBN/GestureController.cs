@@ -204,10 +204,20 @@ namespace KBN
 			hit(pos);
 		}
 
-		// A tap: the slot (collider) under the point is hit.
+		// A tap: the slot (collider) under the point is hit -- only while the scene is in front of the
+		// player: no menu over it, not forbidden (an effect is running), not on the main screen's controls.
 		public virtual void hit(Vector2 pos)
 		{
 			if (curCamera == null)
+			{
+				return;
+			}
+			MenuMgr menuMgr = MenuMgr.getInstance();
+			if (menuMgr != null && (!menuMgr.CanTouchMap() || menuMgr.isHitUI(pos)))
+			{
+				return;
+			}
+			if (GameMain.singleton != null && (GameMain.singleton.TouchForbidden || GameMain.singleton.ForceTouchForbidden))
 			{
 				return;
 			}

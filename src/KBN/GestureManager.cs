@@ -9,30 +9,12 @@ namespace KBN
 	// that it hands to each GestureReceiver.
 	public abstract class GestureManager
 	{
+		// The gestures the manager hands out (Press .. LargeAreaDoubleClick); the screens written at other
+		// times name the same gestures otherwise, so those names are the same values:
+		// a long press, its move and its release; a slide (drag without the long press), its move and its
+		// end; a click; a double click.
 		public enum GestureEventType
 		{
-			PRESS,
-			RELEASE,
-			CLICK,
-			DOUBLE_CLICK,
-			LONG_PRESS,
-			LONG_PRESSED,
-			LONG_RELEASE,
-			SHORT_P,
-			SHORT_PRESSED,
-			SUSTAINED_MOVE,
-			STARTDRAG,
-			DRAGGING,
-			ENDDRAG,
-			Scroll_ING,
-			MOUSEEVENT_PRESS,
-			MOUSEEVENT_RELEASE,
-			MOUSEEVENT_MOVE,
-			MOUSEEVENT_CLICK,
-			MOUSEEVENT_DOUBLE_CLICK,
-			MOUSEEVENT_INPUT_CURRENT_END,
-			GESTRUEEVENT_CONFLICT,
-			GESTRUEEVENT_BEGIN_UPDATE_ONE_NODE,
 			Press,
 			PressRelease,
 			PressMove,
@@ -43,13 +25,41 @@ namespace KBN
 			DoubleClick,
 			LargeAreaClick,
 			LargeAreaDoubleClick,
-			TGestureLongPressed,
-			TGestureLongPressReleased,
-			TGestureLongMoved,
-			TGestureDraging,
-			TGestureDragUpdate,
-			TGestureDragEnded,
-			TGestureDoubleClicked
+			MOUSEEVENT_INPUT_CURRENT_END,
+			GESTRUEEVENT_CONFLICT,
+			GESTRUEEVENT_BEGIN_UPDATE_ONE_NODE,
+			PRESS = Press,
+			RELEASE = PressRelease,
+			CLICK = Click,
+			DOUBLE_CLICK = DoubleClick,
+			LONG_PRESS = Slide,
+			LONG_PRESSED = PressMove,
+			LONG_RELEASE = PressRelease,
+			SHORT_P = Press,
+			SHORT_PRESSED = Click,
+			SUSTAINED_MOVE = PressMove,
+			STARTDRAG = SlidePress,
+			DRAGGING = Slide,
+			ENDDRAG = SlideRelease,
+			Scroll_ING = Slide,
+			MOUSEEVENT_PRESS = Press,
+			MOUSEEVENT_RELEASE = PressRelease,
+			MOUSEEVENT_MOVE = PressMove,
+			MOUSEEVENT_CLICK = Click,
+			MOUSEEVENT_DOUBLE_CLICK = DoubleClick,
+			TGestureLongPressed = Press,
+			TGestureLongPressReleased = PressRelease,
+			TGestureLongMoved = PressMove,
+			TGestureDraging = SlidePress,
+			TGestureDragUpdate = Slide,
+			TGestureDragEnded = SlideRelease,
+			TGestureDoubleClicked = DoubleClick,
+			DOWN = Press,
+			UP = PressRelease,
+			TAP = Click,
+			MOVE_BEGIN = SlidePress,
+			MOVE = Slide,
+			MOVE_END = SlideRelease
 		}
 
 		public static GestureManager singleton;

@@ -88,6 +88,7 @@ namespace KBN
 		private void OnHeroList(HashObject result)
 		{
 			requesting = false;
+			List<HeroInfo> old = new List<HeroInfo>(heroes);
 			heroes.Clear();
 			sleepQueue.Clear();
 			object[] list = _Global.GetObjectValues(result["heroes"]);
@@ -96,15 +97,29 @@ namespace KBN
 				HashObject h = list[i] as HashObject;
 				if (h == null)
 					continue;
-				HeroInfo info = HeroInfo.FromHash(h);
+				// a hero the screens already show keeps its object
+				HeroInfo info = null;
+				long id = _Global.INT64(h["heroId"]);
+				for (int j = 0; j < old.Count; j++)
+				{
+					if (old[j].Id == id)
+						info = old[j];
+				}
+				if (info == null)
+					info = new HeroInfo();
+				info.Fill(h);
 				heroes.Add(info);
 				if (info.Status == HeroStatus.Hero_Status_Sleep)
 					addSleepItem(info);
 			}
+			ParseSlots(result["slots"]);
 			loaded = true;
 			TryAddBuilding();
 			MenuMgr.instance.sendNotification("hero_info_list_updated", null);
 		}
+
+		// The places of the hero house of each city (HeroManager.House.cs).
+		partial void ParseSlots(HashObject node);
 
 		private void addSleepItem(HeroInfo info)
 		{
@@ -200,13 +215,9 @@ namespace KBN
 				HeroInfo hero = heroes[i];
 				if (hero.Status == HeroStatus.Hero_Status_Sleep || hero.Status == HeroStatus.Hero_Status_Locked || hero.Status == HeroStatus.Hero_Status_DisApproved)
 					continue;
-				if (hero.CityId != city && GameMain.instance().getCityOrderWithCityId(hero.CityId) != city)
+				if (hero.CityId == 0 || (hero.CityId != city && GameMain.instance().getCityOrderWithCityId(hero.CityId) != city))
 					continue;
-				for (int j = 0; j < hero.Skills.Count; j++)
-				{
-					if (hero.Skills[j].property == property)
-						sum += hero.Skills[j].ratio;
-				}
+				sum += hero.GetSkillRatio(property);
 			}
 			return sum;
 		}

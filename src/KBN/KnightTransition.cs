@@ -67,6 +67,21 @@ namespace KBN
 			Start(panel);
 		}
 
+		// The pieces' info panels (KnightInfoEquipItem data) of the previous, current and next piece.
+		public void Begin(UIObject panel, KnightInfoEquipItem.UIData[] datas)
+		{
+			if (transiting || panel == null || datas == null || datas.Length < 3)
+				return;
+			Clear();
+			for (int i = 0; i < 3; i++)
+			{
+				views[i] = (datas[i] == null && i != 1) ? null : Copy(panel);
+				if (views[i] != null && datas[i] != null)
+					views[i].SetUIData(datas[i]);
+			}
+			Start(panel);
+		}
+
 		private UIObject Copy(UIObject panel)
 		{
 			UIObject copy = UnityEngine.Object.Instantiate(panel) as UIObject;

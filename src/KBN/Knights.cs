@@ -39,12 +39,30 @@ namespace KBN
 					}
 					int id = _Global.INT32(src["knightId"]);
 					Knight knight = null;
-					if (!knights.TryGetValue(id, out knight))
+					bool isNew = !knights.TryGetValue(id, out knight);
+					if (isNew)
 					{
 						knight = new Knight();
 						knights[id] = knight;
 					}
 					knight.Parse(src, cityId);
+					if (isNew)
+					{
+						PutOnWornArms(knight);
+					}
+				}
+			}
+		}
+
+		// A knight read for the first time after the gear list: it wears the pieces of the list that name it.
+		private void PutOnWornArms(Knight knight)
+		{
+			List<Arm> arms = GearManager.Instance().GearWeaponry.GetArms();
+			for (int i = 0; i < arms.Count; i++)
+			{
+				if (arms[i].KnightID == knight.KnightID)
+				{
+					knight.SetArm(arms[i].Category, arms[i]);
 				}
 			}
 		}

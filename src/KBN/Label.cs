@@ -98,6 +98,13 @@ namespace KBN
 			}
 		}
 
+		// A label shown with the text given (a result screen's title).
+		public virtual void Init(string text)
+		{
+			Init();
+			txt = text;
+		}
+
 		// A frame-animated label: frames aniName0 .. aniName(aniNum-1); the base shows the first.
 		public virtual void Init(string _aniName, int _aniNum)
 		{

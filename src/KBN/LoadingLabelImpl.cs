@@ -24,6 +24,11 @@ namespace KBN
 			}
 		}
 
+		// Without a mask, in the middle of the 640x960 screen.
+		public LoadingLabelImpl() : this(false, new Vector2(320, 480))
+		{
+		}
+
 		public void Update()
 		{
 			label.Update();

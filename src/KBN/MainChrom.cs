@@ -73,6 +73,7 @@ namespace KBN
 		public Button btnWorld;
 		public Button btnWorldBoss;
 		public Button btnSales;
+		public Button btnDailyLogin;
 
 		// The queue items on show in the progress list (QueueItem).
 		public UnityScript.Lang.Array myCurProgressList;
@@ -126,6 +127,7 @@ namespace KBN
 			btnWorld = MakeButton(btnWorld);
 			btnWorldBoss = MakeButton(btnWorldBoss);
 			btnSales = MakeButton(btnSales);
+			btnDailyLogin = MakeButton(btnDailyLogin);
 			chromBtnQuest = MakeChromeButton(chromBtnQuest);
 			chromBtnMail = MakeChromeButton(chromBtnMail);
 			chromBtnAlliance = MakeChromeButton(chromBtnAlliance);
@@ -163,6 +165,8 @@ namespace KBN
 			btnWorldBoss.OnClick = new Action(OpenWorldBoss);
 			btnSales.txt = KBN.Datas.getArString("Common.Sales");
 			btnSales.OnClick = new Action(OpenSales);
+			btnDailyLogin.txt = KBN.Datas.getArString("Dailylogin.Button");
+			btnDailyLogin.OnClick = new Action(OpenDailyLogin);
 			moveMapLoadingLabel.txt = KBN.Datas.getArString("MainChrome.Loadingddd");
 			moveMapLoadingLabel.SetVisible(false);
 			btnWorldBoss.SetVisible(false);
@@ -217,6 +221,7 @@ namespace KBN
 			moveMapLoadingLabel.rect = new Rect(220, 460, 200, 40);
 			btnWorldBoss.rect = new Rect(500, TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 10, 130, 40);
 			btnSales.rect = new Rect(500, TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 60, 130, 40);
+			btnDailyLogin.rect = new Rect(500, TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 110, 130, 40);
 
 			float bottomY = 960 - BOTTOM_BAR_HEIGHT;
 			btnCity.rect = new Rect(10, bottomY - 50, 120, 40);
@@ -530,7 +535,22 @@ namespace KBN
 			{
 				return true;
 			}
+			if (HasDailyLogin() && btnDailyLogin.rect.Contains(p))
+			{
+				return true;
+			}
 			return false;
+		}
+
+		// The month's login rewards, when the server gave a calendar.
+		private bool HasDailyLogin()
+		{
+			return DailyLoginRewardMgr.Instance.Data.Length > 0;
+		}
+
+		public void OpenDailyLogin()
+		{
+			MenuMgr.getInstance().PushMenu("DailyLoginRewardMenu", null, "trans_zoomComp");
 		}
 
 		public void openAlliance(object param)
@@ -564,14 +584,32 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
 		}
 
+		// The academy (type 11) / barracks (type 13) of the current city, opened as a click on the
+		// building opens it (its menu reads the building's info); a city without one says so.
 		public void OpenAcademy(object param)
 		{
-			MenuMgr.getInstance().PushMenu("AcademyBuilding", param);
+			priv_openBuildingOfType(11, param);
 		}
 
 		public void OpenBarrack(object param)
 		{
-			MenuMgr.getInstance().PushMenu("BarrackMenu", param);
+			priv_openBuildingOfType(13, param);
+		}
+
+		private void priv_openBuildingOfType(int typeId, object param)
+		{
+			if (param != null)
+			{
+				MenuMgr.getInstance().PushMenu(typeId == 11 ? "AcademyBuilding" : "BarrackMenu", param);
+				return;
+			}
+			int slotId = Building.instance().getPositionForType(typeId);
+			if (slotId < 0)
+			{
+				MenuMgr.getInstance().PushMessage(Datas.getArString("Common.RequirementsNotMet"));
+				return;
+			}
+			Building.instance().openStandardBuilding(typeId, slotId);
 		}
 
 		public void OpenSetting()
@@ -592,7 +630,8 @@ namespace KBN
 		public void OpenGear()
 		{
 			PlayerPrefs.SetInt("mainChromeHadShowGear", 1);
-			MenuMgr.getInstance().PushMenu("GearMenu", null);
+			// [0] the knight shown first (0: the first), [1] the head shows the home button
+			MenuMgr.getInstance().PushMenu("GearMenu", new object[] { 0, "home" });
 		}
 
 		public void OpenServerMerge()
@@ -673,6 +712,10 @@ namespace KBN
 				if (hasSales)
 				{
 					btnSales.Draw();
+				}
+				if (HasDailyLogin())
+				{
+					btnDailyLogin.Draw();
 				}
 			}
 			btnCity.Draw();

@@ -38,11 +38,27 @@ namespace KBN
 		[NonSerialized] protected Hashtable tiles = new Hashtable();
 		[NonSerialized] protected Dictionary<string, long> protectedTiles = new Dictionary<string, long>();
 		[NonSerialized] protected Dictionary<string, int> tileResourceStates = new Dictionary<string, int>();
+		[NonSerialized] protected bool centred;
+
+		// Where the map shows its tiles on screen (between the main chrome's top and bottom bars),
+		// TILE_SCREEN_SIZE a tile, the view centre in the middle; the map draws behind the menus.
+		public Rect tileArea = new Rect(0, 70, 640, 704);
+		public int guiDepth = 100;
 
 		public override void Awake()
 		{
 			base.Awake();
 			avaImp = new MapControllerAVAImp(this);
+			if (tileInfoPopUp == null)
+			{
+				// the scene's tile pop-up, or one of the map's own
+				tileInfoPopUp = GameObject.Find("TileInfoPopUp");
+				if (tileInfoPopUp == null)
+				{
+					tileInfoPopUp = new GameObject("TileInfoPopUp");
+					tileInfoPopUp.AddComponent(typeof(TileInfoPopUp));
+				}
+			}
 			if (GameMain.instance().getSeed() != null && GameMain.instance().getSeed()["mapSize"] != null)
 				mapSize = _Global.INT32(GameMain.instance().getSeed()["mapSize"]);
 			StartCoroutine(GameMain.instance().onLevelLoaded(sceneLevel, this));
@@ -297,8 +313,15 @@ namespace KBN
 			float cy = viewRect.y + viewRect.height / 2f;
 			int dx = Mathf.RoundToInt((pos.x - cx) / TILE_SCREEN_SIZE);
 			int dy = Mathf.RoundToInt((pos.y - cy) / TILE_SCREEN_SIZE);
-			selectedX = wrap(centerX + dx);
-			selectedY = wrap(centerY + dy);
+			hitTile(centerX + dx, centerY + dy, pos);
+		}
+
+		// The player touched the tile (x, y): its coordinates and level in the tip bar, its
+		// pop-up with what stands there and what the player may do.
+		public void hitTile(int x, int y, Vector2 pos)
+		{
+			selectedX = wrap(x);
+			selectedY = wrap(y);
 			HashObject tile = getTile(selectedX, selectedY);
 			string info = "(" + selectedX + "," + selectedY + ")";
 			if (tile != null && tile["tileLevel"] != null)
@@ -316,7 +339,104 @@ namespace KBN
 		{
 			isFront = true;
 			base.toFront();
+			if (!centred)
+			{
+				// the first look at the map is at the player's city
+				centred = true;
+				Vector2 city = GameMain.instance().getCurCityCoor(GameMain.instance().getCurCityId());
+				if (city.x > 0 && city.y > 0)
+				{
+					centerX = wrap((int)city.x);
+					centerY = wrap((int)city.y);
+					setSearchedTileToHighlight(centerX, centerY);
+					fetchTiles(false);
+					return;
+				}
+			}
 			repaint(true);
+		}
+
+		// The tiles around the view centre that fit the tile area: columns and rows each side.
+		public int ViewColumns
+		{
+			get { return (int)(tileArea.width / TILE_SCREEN_SIZE); }
+		}
+
+		public int ViewRows
+		{
+			get { return (int)(tileArea.height / TILE_SCREEN_SIZE); }
+		}
+
+		// The screen rect of the tile (dx, dy) away from the view centre.
+		public Rect TileRect(int dx, int dy)
+		{
+			float cx = tileArea.x + tileArea.width / 2f;
+			float cy = tileArea.y + tileArea.height / 2f;
+			return new Rect(cx + dx * TILE_SCREEN_SIZE - TILE_SCREEN_SIZE / 2f, cy + dy * TILE_SCREEN_SIZE - TILE_SCREEN_SIZE / 2f, TILE_SCREEN_SIZE, TILE_SCREEN_SIZE);
+		}
+
+		// What a tile shows: a city its name (the player's own marked), a wild its kind and level.
+		public string TileText(int x, int y)
+		{
+			HashObject tile = getTile(x, y);
+			if (tile == null)
+				return string.Empty;
+			int type = _Global.INT32(tile["tileType"]);
+			if (type == 51 || _Global.INT32(tile["tileUserId"]) != 0)
+				return _Global.GetString(tile["cityName"] != null ? tile["cityName"] : tile["userName"]);
+			return MapView.instance().TileTypeNames[type.ToString()] + " " + _Global.INT32(tile["tileLevel"]);
+		}
+
+		// Moves the view by (dx, dy) tiles and loads what comes into sight.
+		public void moveView(int dx, int dy)
+		{
+			search(centerX + dx, centerY + dy);
+		}
+
+		// The world map as the player sees it: one button a tile in the tile area (a click is a
+		// hit on that tile: the tile's pop-up), the view's centre coordinates and buttons that
+		// move the view. Only while the map is in front and no menu lies over it.
+		public virtual void OnGUI()
+		{
+			if (!isFront || GameMain.instance() == null || GameMain.instance().getScenceLevel() != sceneLevel)
+				return;
+			if (MenuMgr.getInstance() == null || !MenuMgr.getInstance().CanTouchMap())
+				return;
+			GUI.depth = guiDepth;
+			int cols = ViewColumns / 2;
+			int rows = ViewRows / 2;
+			for (int dy = -rows; dy <= rows; dy++)
+			{
+				for (int dx = -cols; dx <= cols; dx++)
+				{
+					int x = wrap(centerX + dx);
+					int y = wrap(centerY + dy);
+					Rect r = TileRect(dx, dy);
+					if (!tileArea.Contains(new Vector2(r.x + 1, r.y + 1)) || !tileArea.Contains(new Vector2(r.xMax - 1, r.yMax - 1)))
+						continue;
+					string text = TileText(x, y);
+					if (isHighlighted(x, y))
+						text = "[" + text + "]";
+					if (GUI.Button(r, text))
+						hitTile(x, y, new Vector2(r.center.x, r.center.y));
+				}
+			}
+			GUI.Label(new Rect(tileArea.x + 10, tileArea.y, 200, 30), "(" + centerX + "," + centerY + ")");
+			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.y, 60, 30), "^"))
+				moveView(0, -BLOCK_SIZE);
+			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.yMax - 30, 60, 30), "v"))
+				moveView(0, BLOCK_SIZE);
+			if (GUI.Button(new Rect(tileArea.x, tileArea.y + tileArea.height / 2 - 30, 30, 60), "<"))
+				moveView(-BLOCK_SIZE, 0);
+			if (GUI.Button(new Rect(tileArea.xMax - 30, tileArea.y + tileArea.height / 2 - 30, 30, 60), ">"))
+				moveView(BLOCK_SIZE, 0);
+			// the tile's pop-up over the tiles
+			if (tileInfoPopUp != null)
+			{
+				TileInfoPopUp tp = tileInfoPopUp.GetComponent("TileInfoPopUp") as TileInfoPopUp;
+				if (tp != null)
+					tp.DrawPopup();
+			}
 		}
 
 		public override void toBack()

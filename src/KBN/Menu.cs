@@ -19,6 +19,8 @@ namespace KBN
 
 		public Label title;
 		public Button btnClose;
+		// Draw the pop-up frame as the background (PopMenu), else the menu's own background.
+		public bool setDefautlFrame = true;
 		public Label frameTop;
 		public int bgStartY;
 		public Tile bgMiddleBodyPic;
@@ -189,6 +191,14 @@ namespace KBN
 		public virtual void SetScale(float scale)
 		{
 			m_scale = scale;
+		}
+
+		// Where the menu is drawn in GUI space: its content is drawn in a group at this rect, under
+		// the GUI matrix that carries the menu's scale (Draw), so drawings made with their own
+		// matrices translate by this rect's corner.
+		public virtual Rect GetRenderRect()
+		{
+			return rect;
 		}
 
 		public virtual void checkIphoneXAdapter()

@@ -34,6 +34,12 @@ namespace KBN
 			{
 				rect = new Rect(0, 0, 640, 150);
 			}
+			// the head's background picture, across the head (menus stretch it to their width)
+			if (backTile == null)
+			{
+				backTile = TileSprite.CreateTile(TextureMgr.instance().LoadTexture("title_colour", TextureType.DECORATION), "title_colour");
+				backTile.rect = new Rect(0, 0, rect.width, rect.height);
+			}
 			// a head whose prefab gave no layout: the back button at the top left, the title beside it
 			if (btn_back != null && btn_back.rect.width <= 0)
 			{

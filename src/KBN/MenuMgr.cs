@@ -132,6 +132,21 @@ namespace KBN
 			}), true);
 		}
 
+		public void PushConfirmDialog(string strContent, string titleContent, Action okFunc, object cancelFunc, bool autoClose)
+		{
+			Action cancel = cancelFunc as Action;
+			PushConfirmDialog(strContent, titleContent, delegate(object param)
+			{
+				if (okFunc != null)
+				{
+					okFunc();
+				}
+			}, cancel == null ? null : new Action<object>(delegate(object param)
+			{
+				cancel();
+			}), autoClose);
+		}
+
 		public void SwitchMenu(string menuName)
 		{
 			SwitchMenu(menuName, null);

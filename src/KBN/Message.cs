@@ -258,6 +258,27 @@ namespace KBN
 			}));
 		}
 
+		// A page of the alliance's march reports (listReports.php, group "a"; typeFilter 0 all, 1
+		// the members' attacks, 2 attacks on members); okFunc gets the answer (totalPages) and the
+		// page's report headers.
+		public void ShowAllianceMarchReportsList(int page, string group, int typeFilter, Action<HashObject, UnityScript.Lang.Array> okFunc, bool ava)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("group", group);
+			form.AddField("page", page);
+			form.AddField("typeFilter", typeFilter);
+			form.AddField("ava", ava ? 1 : 0);
+			UnityNet.shortRequest("listReports.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				UnityScript.Lang.Array list = new UnityScript.Lang.Array();
+				object[] reports = _Global.GetObjectValues(result["reports"]);
+				for (int i = 0; i < reports.Length; i++)
+					list.Add(reports[i]);
+				if (okFunc != null)
+					okFunc(result, list);
+			}), null);
+		}
+
 		public void DownLoadReports(Action okFunc)
 		{
 			downloadReports(false, okFunc);

@@ -386,6 +386,14 @@ namespace KBN
 		public abstract void AddCarmotLootItem(int marchId);
 		public abstract int getItemCount(int itemId);
 		public abstract void getInventoryData(Boo.Lang.ICallable callback);
+
+		// The same with a plain method as the callback (the museum waits for the inventory before it
+		// counts the pieces the player owns).
+		public void getInventoryData(Action callback)
+		{
+			getInventoryData(new CallableAction(callback));
+		}
+
 		public abstract bool NeedUpdate { get; set; }
 		public abstract void reqInventoryList();
 		public abstract void UseItemBonusTroop(int itemId);

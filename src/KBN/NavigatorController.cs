@@ -6,7 +6,8 @@ namespace KBN
 {
 	// A stack of pages inside a menu: push shows a page over the current one (moving in from
 	// the right), pop goes back (moving out to the right). Only the top page is updated and
-	// drawn, both while they move.
+	// drawn, both while they move. pushedFunc is told when a pushed page has arrived (at once
+	// for the first page, else when its move ends), popedFunc when a page is taken off.
 	[Serializable]
 	public class NavigatorController
 	{
@@ -18,6 +19,9 @@ namespace KBN
 		protected TransHorMove trans = new TransHorMove();
 		protected bool pushing;
 		protected UIObject leaving;
+		// the page under the one moving in, until pushedFunc has been told
+		protected UIObject pushedOver;
+		protected bool pushPending;
 
 		public UIObject topUI
 		{
@@ -61,6 +65,23 @@ namespace KBN
 					SoundMgr.instance().PlayEffect("on_tap", "Audio/");
 				}
 			}
+			pushedOver = prev;
+			pushPending = true;
+			if (prev == null || trans.IsFin())
+			{
+				priv_pushed();
+			}
+		}
+
+		private void priv_pushed()
+		{
+			if (!pushPending)
+			{
+				return;
+			}
+			pushPending = false;
+			UIObject prev = pushedOver;
+			pushedOver = null;
 			if (pushedFunc != null)
 			{
 				pushedFunc(this, prev);
@@ -157,6 +178,7 @@ namespace KBN
 				trans.instantFinishTrans(pushing);
 			}
 			leaving = null;
+			priv_pushed();
 		}
 
 		public void u_Update()
@@ -174,6 +196,7 @@ namespace KBN
 				if (trans.IsFin())
 				{
 					leaving = null;
+					priv_pushed();
 				}
 				return;
 			}

@@ -4,13 +4,15 @@ using UnityEngine;
 namespace KBN
 {
 	// The castle's menu: tab 0 the city overview (tax, production), tab 1 the castle
-	// itself (level, upgrade: StandardBuildingContent).
+	// itself (level, upgrade: StandardBuildingContent), tab 2 the conquered wilds.
 	[Serializable]
 	public class NewCastleMenu : global::StandardBuilding
 	{
 		public ToolBar toolBar;
 		// The city overview (the game's OverviewContent): tax, production and their details.
 		public UIObject overviewContent;
+		// The wilds the city holds (the game's ConquerContent).
+		public UIObject conquerContent;
 
 		private int selectedIndex;
 
@@ -19,8 +21,9 @@ namespace KBN
 			base.Init();
 			toolBar.Init();
 			toolBar.ToMainTabTexture();
-			toolBar.toolbarStrings = new string[] { Datas.getArString("Common.Overview"), Datas.getArString("Common.Details") };
+			toolBar.toolbarStrings = new string[] { Datas.getArString("Common.Overview"), Datas.getArString("Common.Details"), Datas.getArString("Common.Conquests") };
 			overviewContent.Init();
+			conquerContent.Init();
 		}
 
 		public override void OnPush(object param)
@@ -29,9 +32,11 @@ namespace KBN
 			menuHead.rect.height = 150;
 			toolBar.rect.y = 90;
 			overviewContent.rect.y = 150;
+			conquerContent.rect.y = 150;
 			toolBar.selectedIndex = 0;
 			selectedIndex = 0;
 			overviewContent.SendMessage("setData");
+			conquerContent.setData(buildInfo);
 		}
 
 		public override void handleNotification(string type, object body)
@@ -56,6 +61,11 @@ namespace KBN
 				menuHead.Update();
 				overviewContent.Update();
 			}
+			else if (selectedIndex == 2)
+			{
+				menuHead.Update();
+				conquerContent.Update();
+			}
 			else
 			{
 				base.Update();
@@ -69,6 +79,10 @@ namespace KBN
 			if (selectedIndex == 0)
 			{
 				overviewContent.Draw();
+			}
+			else if (selectedIndex == 2)
+			{
+				conquerContent.Draw();
 			}
 			else
 			{

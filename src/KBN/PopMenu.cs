@@ -12,7 +12,6 @@ namespace KBN
 		protected const int DEFAULT_HEIGHT = 640;
 
 		public SimpleLabel frameSimpleLabel;
-		public bool setDefautlFrame = true;
 		public float offsetY;
 		protected bool m_lockRadio = true;
 		protected Rect contentRect;

@@ -27,6 +27,9 @@ namespace KBN
 		private Dictionary<int, PveChapterData> chapters = new Dictionary<int, PveChapterData>();
 		private Dictionary<int, PveLevelData> levels = new Dictionary<int, PveLevelData>();
 		private Dictionary<int, HidenBossInfo> hidenBosses = new Dictionary<int, HidenBossInfo>();
+		private Dictionary<int, PveLevelInfo> levelInfos = new Dictionary<int, PveLevelInfo>();
+		private PveResultData resultData;
+		private long verifyStatusLeftTime;
 		private int newHidenBossCount;
 		private int seenHidenBossCount;
 		private int fteStep;
@@ -256,6 +259,99 @@ namespace KBN
 			return last;
 		}
 
+		// What the boss menu shows of a level (pveInfo.php "levels"), with the player's best stars and score.
+		public PveLevelInfo GetPveLevelInfo(int levelId)
+		{
+			PveLevelInfo info;
+			if (!levelInfos.TryGetValue(levelId, out info))
+				return null;
+			PveLevelData data = FindLeveData(levelId);
+			if (data != null)
+			{
+				info.star = data.highestStar;
+				info.score = data.highestScore;
+			}
+			return info;
+		}
+
+		// The troops the boss of a level fields (PveBoss UINT "unitId*count,..."), factor in percent
+		// (the alliance boss layers make their bosses stronger).
+		public List<BossTroopInfo> GetBossTroopInfo(int levelId, int factor)
+		{
+			List<BossTroopInfo> list = new List<BossTroopInfo>();
+			DataTable.PveBoss boss = GameMain.GdsManager.GetGds<GDS_PveBoss>().GetItemById(levelId);
+			if (boss == null || string.IsNullOrEmpty(boss.UINT))
+				return list;
+			string[] parts = boss.UINT.Split(',');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				string[] pair = parts[i].Split('*');
+				if (pair.Length < 2)
+					continue;
+				BossTroopInfo troop = new BossTroopInfo();
+				troop.troopID = _Global.INT32(pair[0]);
+				troop.troopAmount = _Global.INT64(pair[1]) * factor / 100;
+				list.Add(troop);
+			}
+			return list;
+		}
+
+		// Until when (unix time) the server keeps the player's campaign attacks under verification.
+		public long VerifyStatusLeftTime
+		{
+			get { return verifyStatusLeftTime; }
+		}
+
+		// The player has the stamina an attack on the level costs.
+		public bool CheckStamina(int levelId)
+		{
+			PveLevelInfo info = GetPveLevelInfo(levelId);
+			int cost = info == null ? 0 : info.enery;
+			return totalData.samina >= cost;
+		}
+
+		// Where the hidden boss of a chapter stands among the hidden bosses (by chapter).
+		public HidenBossUiInfo GetHidenBossUiInfo(int chapterId)
+		{
+			List<int> ids = new List<int>(hidenBosses.Keys);
+			ids.Sort();
+			HidenBossUiInfo ui = new HidenBossUiInfo();
+			ui.unlockHidenBossNum = ids.Count;
+			int index = ids.IndexOf(chapterId);
+			ui.curHidenBossIndex = index + 1;
+			ui.lastChapterID = index > 0 ? ids[index - 1] : chapterId;
+			ui.nextChapterID = index >= 0 && index < ids.Count - 1 ? ids[index + 1] : chapterId;
+			return ui;
+		}
+
+		// A line of a campaign story (game data "PveStory"), or null.
+		public object GetStoryInfo(int storyId)
+		{
+			if (storyId <= 0)
+				return null;
+			return GameMain.GdsManager.GetGds<GDS_PveStory>().GetItemById(storyId);
+		}
+
+		// The first line of the story a level names: the id itself when it is a line, else the
+		// story's first line (story * 100 + n).
+		public int GetFirstStoryID(int storyId)
+		{
+			if (storyId <= 0 || GetStoryInfo(storyId) != null)
+				return storyId;
+			for (int line = storyId * 100; line < storyId * 100 + 100; line++)
+			{
+				if (GetStoryInfo(line) != null)
+					return line;
+			}
+			return storyId;
+		}
+
+		// The outcome of the last campaign battle (pveInfo.php "result", after the march returns).
+		public PveResultData GetResultInfo()
+		{
+			return resultData;
+		}
+
 		// Refills stamina: type 2/8 use the (advanced) stamina item, 3/9 buy it with gems (pveRecoverStamina.php).
 		public void ReqRecoverStamina(int type)
 		{
@@ -382,6 +478,7 @@ namespace KBN
 						LevelFlagAnimation = true;
 					}
 					levels[id] = data;
+					levelInfos[id] = readLevelInfo(id, l);
 				}
 			}
 
@@ -432,7 +529,62 @@ namespace KBN
 				}
 				marchData = m;
 			}
+			if (result["verifyEndTime"] != null)
+				verifyStatusLeftTime = _Global.INT64(result["verifyEndTime"]);
+			HashObject res = result["result"];
+			if (res != null && _Global.INT32(res["levelId"]) != 0)
+			{
+				PveResultData r = new PveResultData();
+				r.levelID = _Global.INT32(res["levelId"]);
+				r.type = _Global.INT32(res["type"]);
+				r.score = _Global.INT32(res["score"]);
+				r.star = _Global.INT32(res["star"]);
+				r.isFirstWin = _Global.INT32(res["firstWin"]) != 0;
+				r.isNewrecord = _Global.INT32(res["newRecord"]) != 0;
+				r.unlockHeroID = _Global.INT32(res["unlockHeroId"]);
+				r.gold = _Global.INT64(res["gold"]);
+				r.food = _Global.INT64(res["food"]);
+				r.wood = _Global.INT64(res["wood"]);
+				r.stone = _Global.INT64(res["stone"]);
+				r.ore = _Global.INT64(res["ore"]);
+				object[] items = _Global.GetObjectValues(res["items"]);
+				for (int i = 0; i < items.Length; i++)
+					r.itemList.Add(_Global.INT32(items[i]));
+				resultData = r;
+			}
 			lastStaminaTick = GameMain.unixtime();
+		}
+
+		// A level entry of pveInfo.php: {levelId, type, bossName, desc, bossIcon, bossBackImg, bossLevel,
+		// energy, curAttackTimes, maxAttackTimes, startStoryId, successStoryId, failStoryId,
+		// gold, food, wood, stone, ore, items: [itemId, ...]}
+		private static PveLevelInfo readLevelInfo(int id, HashObject l)
+		{
+			PveLevelInfo info = new PveLevelInfo();
+			info.levelID = id;
+			info.type = _Global.INT32(l["type"]);
+			info.bossName = _Global.GetString(l["bossName"]);
+			info.desc = _Global.GetString(l["desc"]);
+			info.bossIcon = _Global.GetString(l["bossIcon"]);
+			info.bossBackImg = _Global.GetString(l["bossBackImg"]);
+			info.bossLevel = _Global.INT32(l["bossLevel"]);
+			info.enery = _Global.INT32(l["energy"]);
+			info.star = _Global.INT32(l["highestStar"]);
+			info.score = _Global.INT32(l["highestScore"]);
+			info.curAttackTimes = _Global.INT32(l["curAttackTimes"]);
+			info.maxAttackTimes = _Global.INT32(l["maxAttackTimes"]);
+			info.startStoryID = _Global.INT32(l["startStoryId"]);
+			info.successStoryID = _Global.INT32(l["successStoryId"]);
+			info.failStoryID = _Global.INT32(l["failStoryId"]);
+			info.gold = _Global.INT64(l["gold"]);
+			info.food = _Global.INT64(l["food"]);
+			info.wood = _Global.INT64(l["wood"]);
+			info.stone = _Global.INT64(l["stone"]);
+			info.ore = _Global.INT64(l["ore"]);
+			object[] items = _Global.GetObjectValues(l["items"]);
+			for (int i = 0; i < items.Length; i++)
+				info.itemIDList.Add(_Global.INT32(items[i]));
+			return info;
 		}
 
 		// Runs every frame: stamina comes back one point each recover interval.

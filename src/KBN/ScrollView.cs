@@ -38,7 +38,7 @@ namespace KBN
 		public Action OnDropDown;
 
 		[NonSerialized]
-		public int m_nOffSet;
+		public float m_nOffSet;
 		[NonSerialized]
 		public int m_nMaxOffset;
 		[NonSerialized]
@@ -114,6 +114,13 @@ namespace KBN
 		public override void reLayout()
 		{
 			AutoLayout();
+		}
+
+		// Calls action on each object added at run time, in order.
+		public void forEachNewComponentObj(Action<UIObject> action)
+		{
+			for (int i = 0; i < newComponent.Count; i++)
+				action(newComponent[i]);
 		}
 
 		public void MoveToTop()

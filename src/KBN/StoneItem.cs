@@ -16,6 +16,7 @@ namespace KBN
 			_Panel3DItem
 		}
 
+		[Serializable]
 		public class Tag
 		{
 			public ItemType type = ItemType._Normal;
@@ -56,6 +57,12 @@ namespace KBN
 				backgroundButton.Init();
 			}
 			priv_updateView();
+			// the gear screens find the stone under the finger among the touchables
+			NeedScreenRect = true;
+			// above the screen and the list it lies in, so that it is the first touchable under the finger
+			m_zOrder = 10;
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RegistTouchable(this);
 		}
 
 		public int Id
@@ -147,6 +154,8 @@ namespace KBN
 				lblIcon.tile = null;
 			}
 			tagItem.mountPanel = null;
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RemoveTouchable(this);
 			base.OnPopOver();
 		}
 	}

@@ -17,6 +17,7 @@ namespace KBN
 		public Action<int> OnTabChanged;
 
 		protected int mappingIndex;
+		private bool pageSet;
 
 		public string[] ToolBarNames
 		{
@@ -41,6 +42,7 @@ namespace KBN
 			}
 			set
 			{
+				pageSet = true;
 				mappingIndex = value;
 				for (int i = 0; i < Items.Length; i++)
 				{
@@ -79,13 +81,15 @@ namespace KBN
 			}
 		}
 
+		// A tab shows its own page unless OnTabChanged picks the page (MappingIndex) itself.
 		private void priv_onTabChanged(int index)
 		{
+			pageSet = false;
 			if (OnTabChanged != null)
 			{
 				OnTabChanged(index);
 			}
-			else
+			if (!pageSet)
 			{
 				MappingIndex = index;
 			}

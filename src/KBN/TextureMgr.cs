@@ -210,6 +210,12 @@ namespace KBN
 			sprites.Remove("Textures/UI/gear");
 		}
 
+		// The wheel game's images (wheel, pedestal, locks, keys, lights).
+		public TileSprite GetWheelGamesSpt()
+		{
+			return GetSprite("Textures/UI/wheelgame");
+		}
+
 		public Tile GetGearIcon(string name)
 		{
 			return GetGearSpt().GetTile(name);

@@ -25,6 +25,17 @@ namespace KBN
 			public string desc;
 		}
 
+		// What TileTroopMenu shows of a tile: its title, its coordinates, and the troops that stand
+		// there (Attack.TileTroopInfo items), or for a Carmot tile the collecting troops it asks for.
+		public class TileTroopMenuParam
+		{
+			public string title;
+			public int coordX;
+			public int coordY;
+			public bool isCarmot;
+			public UnityScript.Lang.Array troopList = new UnityScript.Lang.Array();
+		}
+
 		public Rect popupRect = new Rect(20, 560, 600, 300);
 
 		public Label title;
@@ -134,8 +145,63 @@ namespace KBN
 			avaProgressBarShown = true;
 		}
 
+		// Rects for the lines and buttons the prefab gave none (inside popupRect).
+		private void layoutDefaults()
+		{
+			if (title == null) title = new Label();
+			if (label1 == null) label1 = new Label();
+			if (label2 == null) label2 = new Label();
+			if (label3 == null) label3 = new Label();
+			if (label4 == null) label4 = new Label();
+			if (bottomBtn1 == null) bottomBtn1 = new Button();
+			if (bottomBtn2 == null) bottomBtn2 = new Button();
+			Label[] lines = new Label[] { title, label1, label2, label3, label4, label5 };
+			for (int i = 0; i < lines.Length; i++)
+			{
+				if (lines[i] != null && lines[i].rect.width <= 0f)
+					lines[i].rect = new Rect(20, 20 + i * 36, popupRect.width - 140, 34);
+			}
+			if (bottomBtn1 != null && bottomBtn1.rect.width <= 0f)
+				bottomBtn1.rect = new Rect(20, popupRect.height - 70, 180, 56);
+			if (bottomBtn2 != null && bottomBtn2.rect.width <= 0f)
+				bottomBtn2.rect = new Rect(210, popupRect.height - 70, 180, 56);
+		}
+
+		// What the player may do at a tile that is not the player's own: attack it, scout it
+		// (each opens the march menu for the tile with that march type).
+		private void showMarchButtons()
+		{
+			if (bottomBtn1 != null)
+			{
+				bottomBtn1.txt = Datas.getArString("Common.Attack");
+				bottomBtn1.clickParam = MarchType.MARCH_TYPE_ATTACK;
+				bottomBtn1.OnClick = new Action<object>(onMarch);
+				bottomBtn1.SetVisible(true);
+			}
+			if (bottomBtn2 != null)
+			{
+				bottomBtn2.txt = Datas.getArString("Common.Scout");
+				bottomBtn2.clickParam = MarchType.MARCH_TYPE_SCOUT;
+				bottomBtn2.OnClick = new Action<object>(onMarch);
+				bottomBtn2.SetVisible(true);
+			}
+		}
+
+		private void onMarch(object marchType)
+		{
+			int x = tileX;
+			int y = tileY;
+			dismiss();
+			System.Collections.Hashtable param = new System.Collections.Hashtable();
+			param["x"] = x;
+			param["y"] = y;
+			param["type"] = marchType;
+			MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_zoomComp");
+		}
+
 		public void show(int x, int y, HashObject tile)
 		{
+			layoutDefaults();
 			tileX = x;
 			tileY = y;
 			tileData = tile;
@@ -184,6 +250,13 @@ namespace KBN
 					label1.txt = Datas.getArString("Common.Unoccupied");
 					label1.SetVisible(true);
 				}
+				if (tile != null && label4 != null)
+				{
+					label4.txt = MapView.instance().TileTypeNames[_Global.INT32(tile["tileType"]).ToString()];
+					label4.SetVisible(true);
+				}
+				if (tile != null && _Global.INT32(tile["tileUserId"]) != GameMain.instance().getUserId())
+					showMarchButtons();
 			}
 			displaying = true;
 		}
@@ -195,10 +268,12 @@ namespace KBN
 			avaProgressBarShown = false;
 		}
 
-		public void OnGUI()
+		// The world map draws the pop-up over its tiles (MapController.OnGUI), in front of them.
+		public void DrawPopup()
 		{
 			if (!displaying)
 				return;
+			GUI.depth = 5;
 			GUI.BeginGroup(popupRect);
 			bool drewTitle = false;
 			UIObject[] items = allItems();

@@ -328,14 +328,19 @@ namespace KBN
 			get { return null; }
 		}
 
-		public virtual NewSubItem Left
+		// The two halves of a row of pairs (NewSubItemPair, TroopListItemPair); each pair narrows the type.
+		public virtual ListItem Left
 		{
 			get { return null; }
 		}
 
-		public virtual NewSubItem Right
+		public virtual ListItem Right
 		{
 			get { return null; }
+		}
+
+		public virtual void SetData(TroopListItem.DisplayData leftData, TroopListItem.DisplayData rightData)
+		{
 		}
 
 		public virtual void SetData(string atkName, string defName, bool isWin)

@@ -397,7 +397,6 @@ namespace KBN
 			{
 				return;
 			}
-			obj.OnPopOver();
 			if (obj.gameObject != null)
 			{
 				UnityEngine.Object.Destroy(obj.gameObject);

@@ -650,6 +650,17 @@ namespace KBN
 			send("allianceJoinRequest.php", form, okFunc, null);
 		}
 
+		// The same, for a caller that wants to know whether it joined at once (an alliance that
+		// does not check requests) or its request waits for the alliance's answer.
+		public static void reqJoinAlliance(string subject, int allianceId, string message, Action<bool> okFunc)
+		{
+			reqJoinAlliance(subject, allianceId, message, new Action<HashObject>(delegate(HashObject result)
+			{
+				if (okFunc != null)
+					okFunc(_Global.GetBoolean(result["joined"]));
+			}));
+		}
+
 		public static void UnlockKnights(int knightId, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			WWWForm form = new WWWForm();

@@ -556,6 +556,11 @@ namespace KBN
 			return timeFormatShortStrNotNull(seconds, showSeconds);
 		}
 
+		public static string timeFormatShortStrNotNull(long seconds)
+		{
+			return timeFormatShortStrNotNull(seconds, true);
+		}
+
 		public static string timeFormatShortStrNotNull(long seconds, bool showSeconds)
 		{
 			if (seconds < 0)
@@ -791,6 +796,11 @@ namespace KBN
 		public static float CalcTextHeight(GUIStyle style, string text, float width)
 		{
 			return style.CalcHeight(new GUIContent(text), width);
+		}
+
+		public static string GUIClipToWidth(GUIStyle style, string text, float width)
+		{
+			return GUIClipToWidth(style, text, width, "...");
 		}
 
 		// Cuts text so that it fits in width, ending with `more` (and `suffix` kept whole).

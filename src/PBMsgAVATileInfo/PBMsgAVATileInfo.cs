@@ -2,7 +2,7 @@ using ProtoBuf;
 
 namespace PBMsgAVATileInfo
 {
-	// Protocol message: a tile of the alliance-versus-alliance map; the power figures come as text.
+	// Protocol message: a tile of the alliance-versus-alliance map; its score a second is a number, the power figures come as text.
 	[ProtoContract]
 	public class PBMsgAVATileInfo
 	{
@@ -31,7 +31,7 @@ namespace PBMsgAVATileInfo
 		[ProtoMember(12)]
 		public long protectTime;
 		[ProtoMember(13)]
-		public string scorePerSecond;
+		public long scorePerSecond;
 		[ProtoMember(14)]
 		public string avaPower;
 		[ProtoMember(15)]

@@ -7,14 +7,18 @@ namespace PBMsgWorldMapEvent
 	[ProtoContract]
 	public class PBMsgWorldMapEvent
 	{
-		// A reward: an item and its count.
+		// A reward: num of an item, for the places min..max of the ranking.
 		[ProtoContract]
 		public class Reward
 		{
 			[ProtoMember(1)]
 			public int itemId;
 			[ProtoMember(2)]
-			public int count;
+			public int num;
+			[ProtoMember(3)]
+			public int min;
+			[ProtoMember(4)]
+			public int max;
 		}
 
 		[ProtoMember(1)]

@@ -23,4 +23,25 @@ public partial class March
 	public const int MarchTypeRally = 21;
 	public const int ResourceAidLvUp = 23;
 	public const int MarchTypeBossAttack = 101;
+
+	// The marches a filter picks, the filter a plain function (callers written in C#).
+	public virtual UnityScript.Lang.Array getMarchListByFilter(System.Func<object, bool> func)
+	{
+		return getMarchListByFilter(new FuncFilter(func));
+	}
+
+	private class FuncFilter : Boo.Lang.ICallable
+	{
+		private System.Func<object, bool> func;
+
+		public FuncFilter(System.Func<object, bool> func)
+		{
+			this.func = func;
+		}
+
+		public object Call(object[] args)
+		{
+			return func(args != null && args.Length > 0 ? args[0] : null);
+		}
+	}
 }

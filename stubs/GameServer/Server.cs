@@ -286,6 +286,7 @@ namespace GameServer
 					answer["mystryChestDataType"] = 0;
 					answer["androidHeight"] = 0;
 					answer["logSwitcher"] = false;
+					answer["loginTime"] = LoginTime();
 					return Ok(answer);
 				case "upgrade":
 					// the strings file and the game-data file are answered whole, as files
@@ -314,6 +315,7 @@ namespace GameServer
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
+					ResolveMarches();
 					answer["restime"] = Now();
 					answer["seed"] = seed.DeepClone();
 					return Ok(answer);
@@ -367,15 +369,6 @@ namespace GameServer
 						answer["data"] = new JsonArray();
 					}
 					return Ok(answer);
-				case "knightGears":
-					answer["arms"] = new JsonObject();
-					return Ok(answer);
-				case "getEmail":
-					answer["messages"] = new JsonArray();
-					return Ok(answer);
-				case "listReports":
-					answer["reports"] = new JsonArray();
-					return Ok(answer);
 				case "dailyQuest":
 					answer["dailyQuests"] = new JsonArray();
 					return Ok(answer);
@@ -385,11 +378,6 @@ namespace GameServer
 					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
-					return Ok(answer);
-				case "fetchMapTilesForPlayer":
-					// blocks "bl_X_bt_Y,...", changed: the stand-in's world has no tiles with
-					// anything on them yet, so each block answers none (data: tile key -> tile).
-					answer["data"] = new JsonObject();
 					return Ok(answer);
 				case "tracking":
 				case "warmStartTracking":
@@ -629,7 +617,16 @@ namespace GameServer
 			{
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
+			// the seed's parts that the client takes again on each update, where the player has them
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			{
+				if (seed[part] != null)
+				{
+					answer[part] = seed[part].DeepClone();
+				}
+			}
 			answer["updateSeed"] = Production();
+			((JsonObject)answer["updateSeed"])["updateMarch"] = MarchUpdates();
 			return answer;
 		}
 

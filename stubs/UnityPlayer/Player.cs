@@ -19,12 +19,12 @@ namespace UnityPlayer
 			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" } } },
 			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
 			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Fields", "FieldsController" } } },
-			new object[] { 4, "Map", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
+			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
 			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera", "UnityEngine.Camera" }, new string[] { "CampaignMap", "CampaignMapController" } } },
 			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera", "UnityEngine.Camera" }, new string[] { "ChapterMap", "ChapterMapController" } } },
 			new object[] { 7, "HeroExplore", new string[][] { new string[] { "HeroExplore", "HeroExploreController" } } },
 			new object[] { 8, "AllianceBoss", new string[][] { new string[] { "AllianceBoss", "AllianceBoss" } } },
-			new object[] { 9, "Map2", new string[][] { new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map2", "KBN.MapController" } } },
+			new object[] { 9, "Map2", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map2", "KBN.MapController" } } },
 		};
 
 		private readonly string server;
@@ -44,6 +44,10 @@ namespace UnityPlayer
 				EngineHost.RegisterLevel(index, (string)level[1], delegate
 				{
 					List<GameObject> made = CreateRoots(roots);
+					if (index == 2)
+					{
+						made[0].AddComponent<CitySlots>();
+					}
 					if (index == 0)
 					{
 						// the loading scene's inspector setting: its Loading offers the server list

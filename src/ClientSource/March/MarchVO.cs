@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 
 [Serializable]
-public class MarchVO : QueueItem
+public partial class MarchVO : QueueItem
 {
 	public int NIDX;
 	

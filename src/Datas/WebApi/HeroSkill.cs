@@ -102,7 +102,7 @@ using KBN;
             heroSkill = data as HeroSkill;
             if (heroSkill == null)
                 return;
-            heroInfo = HeroManager.Instance.GetHeroInfoByType(heroSkill.Type / 100);//skill.type是英雄type + skillIndex
+            heroInfo = KBN.HeroManager.Instance.GetHeroInfoByType(heroSkill.Type / 100);//skill.type是英雄type + skillIndex
             m_OldLevel = heroSkill.Level;
             UpdateData();
             UpdateLevel();
@@ -280,7 +280,7 @@ using KBN;
             InitTextString();
 
             btnLevelUp.OnClick = OnSkillLevelUp;
-            btnClose.OnClick = OnClose;
+            btnClose.OnClick = new System.Action(OnClose);
         }
 
         public override void DrawItem()
@@ -315,7 +315,7 @@ using KBN;
         void OnSkillLevelUp()
         {
             MenuMgr.getInstance().PopMenu("");
-            HeroManager.Instance.RequestHeroSkillLevelUp(skill.Type);
+            KBN.HeroManager.Instance.RequestHeroSkillLevelUp(skill.Type);
         }
 
         void OnClose()

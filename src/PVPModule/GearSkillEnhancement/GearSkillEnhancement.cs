@@ -111,7 +111,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
         stoneSelect.arcSelectControl = arcSelectControl;
         stoneSelect.stonesView = stonesView;
         stoneSelect.sortFunction = stoneSort.SortFunction;
-        stoneSelect.OnSelect = OnArmSelect;
+        stoneSelect.OnSelect = new Boo.Lang.Runtime.DelegateCallable(new System.Action<int>(OnArmSelect));
         stoneSelect.Init();
         GestureManager.Instance().RegistTouchable(arcSelectControl);
     }
@@ -180,7 +180,7 @@ public class GearSkillEnhancement : TabContentUIObject, ITouchable, GestureRecei
     {
         stoneSort = new StoneSort();
         stoneSort.sequenceButton = sequenceButton;
-        stoneSort.OnSortChanged = OnSortChanged;
+        stoneSort.OnSortChanged = new CallableAction(OnSortChanged);
         stoneSort.Init();
     }
 

@@ -1,6 +1,7 @@
 using KBN;
 using UnityEngine;
 
+[System.Serializable]
 public class AnimationLabel : KBN.AnimationLabel
 {
 

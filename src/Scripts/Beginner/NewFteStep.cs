@@ -273,7 +273,7 @@ public class StepAction
 	/// </summary>
 	protected virtual void StartSkipFrameTimer()
 	{
-		NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(0.5f, OnTimerDone));
+		NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(0.5f, new FteCallable(new Action(OnTimerDone))));
 	}
 
 	protected virtual void OnTimerDone()
@@ -310,10 +310,10 @@ public class ActionShowDialog : StepAction
 	{
 		if (null != dialog)
 		{
-			dialog.OnDoneDelegate = delegate
+			dialog.OnDoneDelegate = new FteCallable((Action)delegate
 			{
 				Done();
-			};
+			});
 		}
 	}
 	protected override void Done()
@@ -777,7 +777,7 @@ public class ActionTimeWait : StepAction
 	protected override void StartSkipFrameTimer()
 	{
 		_Global.Log("[NewFte]:ActionTimeWait.StartSkipFrameTimer " + displayData.waitTime);
-		NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(displayData.waitTime, OnTimerDone));
+		NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(displayData.waitTime, new FteCallable(new Action(OnTimerDone))));
 	}
 	
 	protected override void OnTimerDone()

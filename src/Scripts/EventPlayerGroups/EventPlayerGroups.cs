@@ -34,7 +34,7 @@ public class EventPlayerGroups : UIObject
   [SerializeField] private GroupViewListLayoutConfig[] groupViewListLayoutConfigs;
 
   // ** MenuHead delegations
-  public override object MenuHead
+  public virtual object MenuHead
   {
     set { menuHead = (MenuHead)value; }
   }
@@ -48,8 +48,8 @@ public class EventPlayerGroups : UIObject
 
   public override void Show(HashObject eventData)
   {
-    nc.pushedFunc = OnPushed;
-    nc.popedFunc = OnPopped;
+    nc.pushedFunc = (c, u) => OnPushed();
+    nc.popedFunc = (c, u) => OnPopped();
 
     var groupIndex = EventCenterUtils.GetUserGroupIndexFromEvent(eventData);
     var allGroupData = EventCenterAllGroupBasicInfo.Create(EventCenterUtils.GetAllGroupInfoFromEvent(eventData), groupIndex);

@@ -7,7 +7,8 @@
 // and GameObject / component fields blank placeholder objects on new child GameObjects named after
 // the field, filled the same way up to MaxPlaceholderDepth levels. In scene objects made by
 // CreateSceneObject a component field first takes an object of that type already in the scene,
-// else a blank prefab asset (not in the scene, so it gets no messages).
+// else a blank prefab asset (not in the scene, so it gets no messages). After the blank fill, a
+// component's prefab values are applied from its view file (EngineHost.Views.cs).
 // A blank placeholder GameObject (Resources.Load, a GameObject field, or a copy of one) gets the
 // component it is asked for (GetComponent by type or name, or the cast after Instantiate), made
 // blank on first ask: the prefab would have held it.
@@ -113,6 +114,8 @@ namespace UnityEngine
 		static void FillSerializedFields(object target, Type type, int depth, GameObject owner, bool scene)
 		{
 			FillFields(target, type, depth, 0, owner, scene);
+			if (target is Component)
+				ApplyView((Component)target, type, depth);
 		}
 
 		static void FillFields(object target, Type type, int depth, int plainDepth, GameObject owner, bool scene)

@@ -49,7 +49,9 @@
 //                               (scripts' exceptions are logged and the frame goes on, as Unity).
 //     EngineHost.LogToConsole   Debug.Log* print to the console (default true).
 //     EngineHost.ResourcesRoot  folder read as Unity's Resources folder for TextAssets and textures
-//                               (path + .txt/.bytes/.json/.xml/.csv or .png/.jpg); null: none.
+//                               (path + .txt/.bytes/.json/.xml/.csv or .png/.jpg) and prefab
+//                               values (Views/, see EngineHost.Views.cs); default: Resources
+//                               beside the program if it exists; null: none.
 //     EngineHost.OpenedUrls     URLs given to Application.OpenURL.
 //     EngineHost.QuitRequested  set by Application.Quit.
 //     EngineHost.Shutdown()     sends OnApplicationQuit to every script.
@@ -92,7 +94,7 @@ namespace UnityEngine
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 		public static bool LogToConsole = true;
-		public static string ResourcesRoot;
+		public static string ResourcesRoot = DefaultResourcesRoot();
 
 		public static string DataRoot
 		{

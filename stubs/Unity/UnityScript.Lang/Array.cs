@@ -56,8 +56,14 @@ namespace UnityScript.Lang
 
 		public object this[int index]
 		{
+			// as in JavaScript, reading past the end gives nothing (null) and writing past it grows
+			// the array (AllianceMenu reads its tab list before it is filled)
 			get
 			{
+				if (index >= InnerList.Count)
+				{
+					return null;
+				}
 				return InnerList[index];
 			}
 			set

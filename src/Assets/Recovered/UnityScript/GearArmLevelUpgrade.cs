@@ -86,12 +86,12 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
         this.InitHelp();
         cannotEquipTips.Init();
         cannotEquipTips.setInfoContent(Datas.getArString("Gear.KnightsOutside"));
-        GearNet.Instance().OnUnLockOK = delegate(Int32 id, Int32 old, Int32 experence) {
+        GearNet.Instance().OnUnLockOK = new Boo.Lang.Runtime.DelegateCallable((Action<Int32, Int32, Int32>)delegate(Int32 id, Int32 old, Int32 experence) {
             this.OnUnLockOK(id, old, experence);
-        };
-        GearNet.Instance().OnUnLockNotOK = delegate(String msg, String errorCode) {
+        });
+        GearNet.Instance().OnUnLockNotOK = new Boo.Lang.Runtime.DelegateCallable((Action<String, String>)delegate(String msg, String errorCode) {
             this.OnUnLockNotOK(msg, errorCode);
-        };
+        });
         this.SetCanEat(true);
         isAnimated = false;
         canTime = 0;
@@ -767,9 +767,9 @@ public class GearArmLevelUpgrade : TabContentUIObject, ITouchable, GestureReceiv
     {
         armSort = new GearArmSort();
         armSort.sequenceButton = sequenceButton;
-        armSort.OnSortChanged = delegate() {
+        armSort.OnSortChanged = new CallableAction(delegate() {
             this.OnSortChanged();
-        };
+        });
         armSort.Init();
         return;
     }

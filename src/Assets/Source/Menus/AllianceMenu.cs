@@ -101,7 +101,7 @@ public class AllianceMenu : Menu
 		tab_report.SetAndroidChat(androidChat);
 		androidChat.TargetMenu = this;
 		androidChat.OnInit();
-		androidChat.CanShowBar = CanShowChatBar;
+		androidChat.CanShowBar = new CallableFunc(args => CanShowChatBar((string)args[0]));
 		tab_report.wallCon.SetAndroidChat(androidChat);
 	}
 

@@ -152,19 +152,19 @@ public class FTEConstant
 	public class ElementType
 	{
 		static public string ET_Text = "label";
-		static public string ET_TypingText = "typingtext";
-		static public string ET_FloatText = "floattext";
-		static public string ET_Button = "button";
+		public const string ET_TypingText = "typingtext";
+		public const string ET_FloatText = "floattext";
+		public const string ET_Button = "button";
 		static public string ET_Label = "label";
 		static public string ET_Texture = "texture";
-		static public string ET_NpcView = "npcview";
-		static public string ET_Hand = "hand";
-		static public string ET_Light = "light";
-		static public string ET_BlueNext = "bluenext";
-		static public string ET_END = "end";
+		public const string ET_NpcView = "npcview";
+		public const string ET_Hand = "hand";
+		public const string ET_Light = "light";
+		public const string ET_BlueNext = "bluenext";
+		public const string ET_END = "end";
 		static public string ET_SKIP = "skip";
-		static public string ET_StoreText = "storetext";
-		static public string ET_EffectTexture = "effecttexture";
+		public const string ET_StoreText = "storetext";
+		public const string ET_EffectTexture = "effecttexture";
 	}
 
 	public class StepType

@@ -79,7 +79,7 @@ public class FTEStepView : UIElement
 					if(evo.action==FTEConstant.Action.Next) actionButton = (FTEActionButton)ui;
 					if(evo.group=="npc") npcNextButton = (FTEActionButton)ui;
 				break;case FTEConstant.ElementType.ET_TypingText:case FTEConstant.ElementType.ET_FloatText:
-					((TypingText)(ui as TypingText)).typeEndFunc = @typeEndFunc;
+					((TypingText)(ui as TypingText)).typeEndFunc = new CallableDelegate(delegate(object[] args) { typeEndFunc(args[0] as TypingText); });
 					hasTypeEffect = true;
 					typingText = ui as TypingText;
 				break;
@@ -90,7 +90,7 @@ public class FTEStepView : UIElement
 					light = ui as FTELight;
 				break;case FTEConstant.ElementType.ET_END:
 					fend = ui as FTEEndView;
-					fend.endedFunc = endFTE;
+					fend.endedFunc = new CallableAction(endFTE);
 				break;case FTEConstant.ElementType.ET_NpcView:
 					npcView = ui as NPCView;
 				break;default:
@@ -115,7 +115,7 @@ public class FTEStepView : UIElement
 			
 		if(npcView!=null && typingText!=null){
 			npcView.setTypingText(typingText);
-			npcView.typeEndFunc = @typeEndFunc;
+			npcView.typeEndFunc = new CallableDelegate(delegate(object[] args) { typeEndFunc(args[0] as TypingText); });
 		}
 		
 		setGroupUIVisible(!hasTypeEffect?stepVO.showNext:false);

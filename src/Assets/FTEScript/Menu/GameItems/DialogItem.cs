@@ -163,7 +163,7 @@ public class DialogItem : FullClickItem
 		nextButton.clickParam = FTEConstant.Action.ShowNext;
 		setNextButton(nextButton);
 		Conversation.wholeText = Datas.getArString(storyData.CONTENT);
-		Conversation.typeEndFunc = onEndTyping;
+		Conversation.typeEndFunc = new CallableAction(onEndTyping);
 		Conversation.numPerSec = 90;
 		curState = UpdateState.normal;
 		

@@ -1,6 +1,5 @@
 using KBN;
 
-using UIScrollableListExample;
 using UnityEngine;
 
 

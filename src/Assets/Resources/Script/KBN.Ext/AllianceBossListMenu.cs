@@ -5,11 +5,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using KBN;
 using KBN.DataTable;
-using KBN.Game;
-using KBN.View;
 
 using UnityEngine;
-using TransitionNS;
 
 using Boo.Lang;
 using Boo.Lang.Runtime;
@@ -30,31 +27,31 @@ public class AllianceBossListMenu : ComposedMenu
     static float UI_BG_WOOD_WEN_HEIGHT = 20;
     //顶部墙壁
     [SerializeField]
-    private global::Label topBackImage;
+    private KBN.Label topBackImage;
     //装饰条
     [SerializeField]
-    private global::SimpleLabel backImg1;
+    private KBN.SimpleLabel backImg1;
     [SerializeField]
-    private global::SimpleLabel backImg2;
+    private KBN.SimpleLabel backImg2;
     //顶部描述文字
     [SerializeField]
-    private global::SimpleLabel topTips1;
+    private KBN.SimpleLabel topTips1;
     [SerializeField]
-    private global::SimpleLabel topTips2;
+    private KBN.SimpleLabel topTips2;
     [SerializeField]
-    private global::Button topInfoBtn;
+    private KBN.Button topInfoBtn;
     //分割线
     [SerializeField]
-    global::SimpleLabel topLine;
+    KBN.SimpleLabel topLine;
     //关卡列表
     [SerializeField]
     global::ScrollList allianceBossLevelList;
     //关卡列表展开条目
     [SerializeField]
-    global::ListItem allianceBossLevelItem;
+    KBN.ListItem allianceBossLevelItem;
     //中间参与人数
     [SerializeField]
-    private global::SimpleLabel middleTips;
+    private KBN.SimpleLabel middleTips;
     //buff
     [SerializeField]
     private global::CircleButtonItem buffBtn;
@@ -69,9 +66,9 @@ public class AllianceBossListMenu : ComposedMenu
     private global::CircleButtonItem rewardBtn;
 
     [SerializeField]
-    private global::SimpleLabel blackImage;
+    private KBN.SimpleLabel blackImage;
     [SerializeField]
-    private global::SimpleLabel blackImage2;
+    private KBN.SimpleLabel blackImage2;
 
     [SerializeField]
     SimpleLabel bgTop1;
@@ -302,7 +299,7 @@ public class AllianceBossListMenu : ComposedMenu
 
     void handleClickReport()
     {
-        global::Message.getInstance().viewAllianceBossReport(onAllianceBossReportDataRedy, 10);
+        KBN.Message.getInstance().viewAllianceBossReport(onAllianceBossReportDataRedy, 10);
     }
 
     void handleClickTroopInfo()

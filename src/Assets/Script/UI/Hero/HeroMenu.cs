@@ -185,7 +185,7 @@ public class HeroMenu : ComposedMenu
     private void RefreshHeroList()
     {
         int order = GameMain.instance().getCurCityOrder() - 1;
-        heroList.SetData((HeroManager.Instance.GetHeroSlotList(order) as List<HeroSlot>).ToArray());
+        heroList.SetData((KBN.HeroManager.Instance.GetHeroSlotList(order) as List<HeroSlot>).ToArray());
         heroList.ResetPos();
     }
 

@@ -441,7 +441,7 @@ public class DailyLoginRewardMenu : PopMenu
                 var row = index / data.ColCnt;
                 var col = index % data.ColCnt;
                 ClaimBubble.ArrowAlign arrowAlign = (col < data.ColCnt - 1 - col) ? ClaimBubble.ArrowAlign.Left : 
-                    (col > data.ColCnt - 1 - col) ? ClaimBubble.ArrowAlign.Right : ClaimBubble.ArrowAlign.Center;
+                    (col > data.ColCnt - 1 - col) ? ClaimBubble.ArrowAlign.Right : ClaimBubble.ArrowAlign.Middle;
                 ClaimBubble.ArrowDir arrowDir = (row < data.RowCnt - 1 - row) ? ClaimBubble.ArrowDir.Up : ClaimBubble.ArrowDir.Down;
                 this.claimBubble.Show(
                     index,

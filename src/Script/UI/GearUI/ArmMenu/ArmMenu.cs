@@ -311,7 +311,7 @@ public class ArmMenu : Menu
         if (tbl != null)
         {
             int idx = Convert.ToInt32(tbl["currentarm"]);
-            Arm[] arms = tbl["arms"] as Arm[];
+            Arm[] arms = tbl["arms"] is UnityScript.Lang.Array ? (Arm[])((UnityScript.Lang.Array)tbl["arms"]).ToBuiltin(typeof(Arm)) : tbl["arms"] as Arm[];
             if (arms != null)
                 GearData.Instance().Arms = arms;
             GearData.Instance().CurrentArmIndex = idx;

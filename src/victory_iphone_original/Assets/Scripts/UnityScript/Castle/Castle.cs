@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
-public class Castle
+public partial class Castle
 {
 	[NonSerialized]
 	private static Castle singleton;

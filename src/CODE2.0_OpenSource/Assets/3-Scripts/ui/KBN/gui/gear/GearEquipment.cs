@@ -1241,7 +1241,7 @@ public class GearEquipment : TabContentUIObject, ITouchable, GestureReceiver
 	{
 		armSort = new GearArmSort();
 		armSort.sequenceButton = sequenceButton;
-		armSort.OnSortChanged = OnSortChanged;
+		armSort.OnSortChanged = new CallableAction(OnSortChanged);
 		armSort.Init();
 	}
 
@@ -1410,9 +1410,9 @@ public class GearEquipment : TabContentUIObject, ITouchable, GestureReceiver
 	{
 		netTimer = new Timer();
 		netTimer.Init();
-		netTimer.OnTime = OnNetTime;
+		netTimer.OnTime = delegate(int t, object p) { OnNetTime(); };
 		saveInterval = 0;
-		GearNet.Instance().OnAfterKnightError = OnAfterKnightError;
+		GearNet.Instance().OnAfterKnightError = new CallableAction(OnAfterKnightError);
 	}
 
 	private void OnAfterKnightError()

@@ -1,10 +1,9 @@
-// Stand-in for Holoville.HOTween.Plugins.PlugFloat (HOTween plug-in): tweens a float property, eased by the
+// Stand-in for Holoville.HOTween.Plugins.Core.PlugFloat (HOTween plug-in): tweens a float property, eased by the
 // tween's ease or by an AnimationCurve evaluated over the tween's time.
 using System;
-using Holoville.HOTween.Plugins.Core;
 using UnityEngine;
 
-namespace Holoville.HOTween.Plugins
+namespace Holoville.HOTween.Plugins.Core
 {
 	public class PlugFloat : ABSTweenPlugin
 	{

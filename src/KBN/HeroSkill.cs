@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+
+namespace KBN
+{
+	// A skill or a fate of a hero (heroHouse.php hero "skills" / "fates"). Type is the hero's type
+	// times 100 plus the skill's index. Value is what the skill gives at its level (a percent where
+	// it improves a city property), NextValue what the next level gives.
+	public class HeroSkill
+	{
+		public int Type;
+		public int Level;
+		public int MaxLevel;
+		public bool Actived;
+		public HeroSkillConditionType ConditionType;
+		public int ConditionValue;
+		public bool AffectByLevel;
+		public bool AffectByAttack;
+		public bool AffectByHealth;
+		public bool AffectByLoad;
+		public HeroSkillAffectedProperty Property;
+		public float Value;
+		public float NextValue;
+		public HeroInfo Hero;
+		private List<HeroSkillLevelUpReqItem> levelUpReq = new List<HeroSkillLevelUpReqItem>();
+
+		public string Name
+		{
+			get { return Datas.getArString("heroSkillName.s" + Type); }
+		}
+
+		public string Description
+		{
+			get { return string.Format(Datas.getArString("heroSkillDesc.s" + Type), Value); }
+		}
+
+		public int NextLevel
+		{
+			get { return Level + 1; }
+		}
+
+		public bool IsMaxLevel
+		{
+			get { return Level >= MaxLevel; }
+		}
+
+		// The city bonus of the skill while it is active (0 when it improves no city property).
+		public float Ratio
+		{
+			get { return Actived && Property != 0 ? Value / 100f : 0f; }
+		}
+
+		// Active, or what switches the skill on.
+		public string ActiveMessage
+		{
+			get
+			{
+				if (Actived)
+					return Datas.getArString("HeroSkill.Actived");
+				switch (ConditionType)
+				{
+					case HeroSkillConditionType.HeroLevel:
+						return string.Format(Datas.getArString("HeroSkill.Condition_Level"), ConditionValue);
+					case HeroSkillConditionType.HeroElevate:
+						return string.Format(Datas.getArString("HeroSkill.Condition_Elevate"), ConditionValue);
+					case HeroSkillConditionType.OwnHero:
+						return string.Format(Datas.getArString("HeroSkill.Condition_Fate"), Datas.getArString("heroName.h" + ConditionValue));
+				}
+				return Datas.getArString("HeroSkill.NotActived");
+			}
+		}
+
+		public string GetNextLevelDescription()
+		{
+			return string.Format(Datas.getArString("heroSkillDesc.s" + Type), NextValue);
+		}
+
+		public List<HeroSkillLevelUpReqItem> GetlevelUpReqList()
+		{
+			return levelUpReq;
+		}
+
+		public static HeroSkill FromHash(HashObject s, HeroInfo hero)
+		{
+			HeroSkill skill = new HeroSkill();
+			skill.Hero = hero;
+			skill.Type = _Global.INT32(s["type"]);
+			skill.Level = _Global.INT32(s["level"]);
+			skill.MaxLevel = _Global.INT32(s["maxLevel"]);
+			skill.Actived = _Global.INT32(s["actived"]) != 0;
+			skill.ConditionType = (HeroSkillConditionType)_Global.INT32(s["conditionType"]);
+			skill.ConditionValue = _Global.INT32(s["conditionValue"]);
+			skill.AffectByLevel = _Global.INT32(s["affectLevel"]) != 0;
+			skill.AffectByAttack = _Global.INT32(s["affectAttack"]) != 0;
+			skill.AffectByHealth = _Global.INT32(s["affectHealth"]) != 0;
+			skill.AffectByLoad = _Global.INT32(s["affectLoad"]) != 0;
+			skill.Property = (HeroSkillAffectedProperty)_Global.INT32(s["property"]);
+			skill.Value = _Global.FLOAT(s["value"]);
+			skill.NextValue = _Global.FLOAT(s["nextValue"]);
+			object[] reqs = _Global.GetObjectValues(s["levelUpReq"]);
+			for (int i = 0; i < reqs.Length; i++)
+			{
+				HashObject r = reqs[i] as HashObject;
+				if (r == null)
+					continue;
+				HeroSkillLevelUpReqItem req = new HeroSkillLevelUpReqItem();
+				req.Type = _Global.INT32(r["type"]);
+				req.ID = _Global.INT32(r["id"]);
+				req.ReqNum = _Global.INT64(r["num"]);
+				req.Hero = hero;
+				skill.levelUpReq.Add(req);
+			}
+			return skill;
+		}
+	}
+}

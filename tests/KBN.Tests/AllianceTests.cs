@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	[Collection("Engine")]
+	public class AllianceTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public AllianceTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static bool Shows(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text == text)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// Runs frames until the screen shows text (server answers come in over the network).
+		private static bool WaitFor(UnityPlayer.Player player, string text)
+		{
+			for (int i = 0; i < 300; i++)
+			{
+				if (Shows(text))
+				{
+					return true;
+				}
+				player.Frames(2);
+				System.Threading.Thread.Sleep(10);
+			}
+			return Shows(text);
+		}
+
+		// Runs frames until the top menu is the main screen (the alliance menu closed).
+		private static void WaitForMainScreen(UnityPlayer.Player player)
+		{
+			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+			{
+				player.Frames(2);
+				System.Threading.Thread.Sleep(10);
+			}
+			Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+		}
+
+		private static DrawnControl Find(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text == text)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		// Clicks the button reading buttonText on the list row that shows rowText.
+		private static void ClickOnRow(UnityPlayer.Player player, string rowText, string buttonText)
+		{
+			DrawnControl row = Find(rowText);
+			Assert.NotNull(row);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text == buttonText && c.rect.yMax > row.rect.y && c.rect.y < row.rect.yMax)
+				{
+					player.Click(c.rect.center.x, c.rect.center.y);
+					return;
+				}
+			}
+			Assert.Fail("no " + buttonText + " on the row of " + rowText);
+		}
+
+		private static string S(string key)
+		{
+			return KBN.Datas.getArString(key);
+		}
+
+		// From the main screen: the alliance menu, its join page (the list of alliances).
+		private static UnityPlayer.Player OpenAllianceList(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(S("ModalTitle.Alliance")));
+			player.Frames(60);
+			Assert.IsType<AllianceMenu>(KBN.MenuMgr.instance.GetCurMenu());
+			Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
+			Assert.True(player.Click(S("Alliance.JoinAlliance_Button")));
+			Assert.True(WaitFor(player, "Iron Wolves"));
+			return player;
+		}
+
+		private static string Post(GameServer.Server server, string page, string form)
+		{
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage r = http.PostAsync(server.Url + "ajax/" + page + ".php", new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+				return r.Content.ReadAsStringAsync().Result;
+			}
+		}
+
+		[Fact]
+		public void PlayerWithoutAllianceJoinsAnOpenAllianceAndSeesItsInfo()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenAllianceList(server);
+				output.WriteLine(player.Screen());
+				Assert.Contains("allianceList", server.Requests);
+				// the world's alliances (data/alliances.json), ranked
+				Assert.True(Shows("Iron Wolves"));
+				Assert.True(Shows("Silver Crown"));
+				Assert.True(Shows("Dawn Riders"));
+				ClickOnRow(player, "Iron Wolves", S("Common.View"));
+				Assert.True(WaitFor(player, S("AllianceInfo.JoinAlliance")));
+				Assert.True(Shows(S("Alliance.AllianceInfo")));
+				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
+				WaitForMainScreen(player);
+				Assert.Contains("allianceJoinRequest", server.Requests);
+				Assert.Equal(101, KBN.Alliance.singleton.MyAllianceId());
+				// the menu again: the alliance's info, the player a member of it
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				Assert.True(Shows(S("Alliance.Members") + ": 5"));
+				Assert.True(Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_4")));
+				Assert.True(Shows(S("Alliance.Members")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void MemberPostsOnTheWallAndLeaves()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				// the wall: the alliance's post, then the player's
+				Assert.True(player.Click(S("Common.AllianceWall")));
+				Assert.True(WaitFor(player, "Welcome, wolves. Send help requests when you build."));
+				AllianceMenu menu = (AllianceMenu)KBN.MenuMgr.instance.GetCurMenu();
+				menu.tab_report.wallCon.it_message.txt = "Hello wolves";
+				Assert.True(player.Click(S("Common.Post")));
+				Assert.True(WaitFor(player, "Hello wolves"));
+				// leave: the confirm dialog, then the menu shows the join page again
+				Assert.True(player.Click(S("Common.Info")));
+				player.Frames(30);
+				Assert.True(player.Click(S("AllianceInfo.LeaveAlliance")));
+				Assert.True(WaitFor(player, S("Alliance.LeaveAllianceDescription")));
+				Assert.True(player.Click(S("Common.Leave")));
+				WaitForMainScreen(player);
+				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AskingToJoinACheckedAllianceWaitsForItsAnswer()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenAllianceList(server);
+				ClickOnRow(player, "Silver Crown", S("Common.View"));
+				Assert.True(WaitFor(player, S("Alliance.RequestJoin_Button")));
+				Assert.True(player.Click(S("Alliance.RequestJoin_Button")));
+				WaitForMainScreen(player);
+				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
+				// the request waits among the alliance's applicants; asking twice is refused
+				JsonNode again = JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=102"));
+				Assert.False(again["ok"].GetValue<bool>());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ServerRefusesWhatTheRulesDoNotAllow()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// no embassy in the seed: no alliance of one's own
+				Assert.False(JsonNode.Parse(Post(server, "allianceCreate", "name=Foxes&description=x"))["ok"].GetValue<bool>());
+				// an alliance that does not check requests takes the player at once
+				Assert.True(JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=103"))["ok"].GetValue<bool>());
+				// a member may not answer requests to join, nor set diplomacy
+				Assert.False(JsonNode.Parse(Post(server, "allianceApplicants", ""))["ok"].GetValue<bool>());
+				Assert.False(JsonNode.Parse(Post(server, "allianceDiplomacy", "otherAllianceId=101&relation=hostile"))["ok"].GetValue<bool>());
+				// one alliance at a time
+				Assert.False(JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=101"))["ok"].GetValue<bool>());
+				JsonNode info = JsonNode.Parse(Post(server, "getAllianceInfo", "allianceId=0"));
+				Assert.Equal("Dawn Riders", info["allianceInfo"]["allianceName"].ToString());
+				Assert.Equal(4, info["allianceInfo"]["officerType"].GetValue<int>());
+				// a member may leave; then the player is in no alliance
+				Assert.True(JsonNode.Parse(Post(server, "allianceManage", "action=leave"))["ok"].GetValue<bool>());
+				Assert.Null(JsonNode.Parse(Post(server, "getAllianceInfo", "allianceId=0"))["allianceInfo"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	[Collection("Engine")]
+	public class ItemsTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public ItemsTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static bool Shows(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text == text)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		[Fact]
+		public void ItemsShowsTheSeedsItemsAndUseChangesTheCount()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<InventoryMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				// my items, at the first category held: general, the seed's Jackpot Keys (i599 x3)
+				Assert.True(Shows("Jackpot Key"));
+				Assert.True(Shows("Owned: 3"));
+				Assert.True(player.Click("Speed Up"));
+				player.Frames(5);
+				Assert.True(Shows("Speed Up 1m"));
+				Assert.True(Shows("Owned: 5"));
+				Assert.True(Shows("Speed Up 15m"));
+				Assert.True(Shows("Owned: 2"));
+				Assert.True(player.Click("Production"));
+				player.Frames(5);
+				Assert.True(Shows("Food Boost"));
+				Assert.True(Shows("Owned: 3"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Use_button")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("boostProduction", server.Requests);
+				Assert.True(Shows("Owned: 2"));
+				Assert.Equal(2, KBN.MyItems.instance().GetItemCount(111));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void GambleShowsThePrizesAndAPlayGivesTheServersPrize()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Gamble")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<GambleMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Jackpot Keys: 3"));
+				// the prizes of the game data (data/gamble.json)
+				Assert.True(Shows("Food Boost"));
+				Assert.True(Shows("Speed Up 100d"));
+				Assert.True(player.Click(KBN.Datas.getArString("Gamble.Play")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("magicalboxPick", server.Requests);
+				Assert.True(Shows("Jackpot Keys: 2"));
+				string won = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.text != null && c.text.StartsWith("You won: "))
+					{
+						won = c.text.Substring("You won: ".Length);
+					}
+				}
+				Assert.NotNull(won);
+				// the prize went to the player's items, as the server holds it
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void WheelGameFromTheGambleSpinsToTheServersPrize()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Gamble")));
+				player.Frames(30);
+				// the seed's wheel game runs: its button opens the wheel, its prizes from wheelGameInfo.php
+				Assert.True(player.Click(KBN.Datas.getArString("WheelGame.PageTitle")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.IsType<WheelGameMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Contains("wheelGameInfo", server.Requests);
+				Assert.True(Shows(string.Format(KBN.Datas.getArString("WheelGame.LabelTokenAmount"), 2)));
+				Assert.True(player.Click(KBN.Datas.getArString("WheelGame.button_1darw")));
+				// the wheel turns for a few seconds of real time before it stops on the server's prize
+				string won = null;
+				for (int i = 0; i < 400 && won == null; i++)
+				{
+					player.Frames(200);
+					foreach (DrawnControl c in EngineHost.DrawList)
+					{
+						if (c.text != null && c.text.StartsWith("You won "))
+						{
+							won = c.text;
+						}
+					}
+				}
+				output.WriteLine(player.Screen());
+				Assert.NotNull(won);
+				Assert.Contains("wheelGameStart", server.Requests);
+				Assert.Contains("wheelGameReward", server.Requests);
+				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(600));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
+		{
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
+				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+			}
+		}
+
+		[Fact]
+		public void PlaysArePaidWithKeysThenGemsAndRefusedWithoutEither()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Dictionary<string, string> one = new Dictionary<string, string> { { "advanced", "0" }, { "isNinePlay", "0" }, { "advancedGambleAmount", "0" } };
+				Dictionary<string, string> nine = new Dictionary<string, string> { { "advanced", "0" }, { "isNinePlay", "1" }, { "advancedGambleAmount", "0" } };
+				// the seed's three Jackpot Keys go first
+				for (int i = 2; i >= 0; i--)
+				{
+					JsonObject answer = Ask(server, "magicalboxPick", one);
+					Assert.True((bool)answer["ok"]);
+					Assert.Equal(1, (int)answer["paid"]["tokens"]);
+					Assert.Equal(i, (int)answer["tokens"]);
+					Assert.Equal(9, ((JsonObject)answer["boxes"]).Count);
+				}
+				// then gems: 10 a box (250 in the seed)
+				JsonObject gems = Ask(server, "magicalboxPick", nine);
+				Assert.Equal(90, (int)gems["paid"]["gems"]);
+				Assert.Equal(160, (int)gems["gems"]);
+				Assert.Equal(9, ((JsonObject)gems["prizes"]).Count);
+				Ask(server, "magicalboxPick", nine);
+				JsonObject refused = Ask(server, "magicalboxPick", nine);
+				Assert.False((bool)refused["ok"]);
+				// the advanced play is off in the game data
+				Assert.False((bool)Ask(server, "magicalboxPick", new Dictionary<string, string> { { "advanced", "1" }, { "isNinePlay", "0" }, { "advancedGambleAmount", "5" } })["ok"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void PrizesAreDrawnFromTheGameDatasPrizes()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				JsonObject setting = Ask(server, "getMagicalBox", new Dictionary<string, string>());
+				HashSet<string> prizes = new HashSet<string>();
+				foreach (KeyValuePair<string, JsonNode> icon in (JsonObject)setting["data"]["icon"])
+				{
+					prizes.Add(((string)icon.Value).Substring(1));
+				}
+				Dictionary<string, string> one = new Dictionary<string, string> { { "advanced", "0" }, { "isNinePlay", "0" } };
+				for (int i = 0; i < 3; i++)
+				{
+					JsonObject answer = Ask(server, "magicalboxPick", one);
+					foreach (KeyValuePair<string, JsonNode> box in (JsonObject)answer["boxes"])
+					{
+						string id = box.Value.ToString();
+						Assert.Contains(id, prizes);
+					}
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
