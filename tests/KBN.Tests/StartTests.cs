@@ -31,6 +31,12 @@ namespace KBN.Tests
 		// clicked, then n frames.
 		public static UnityPlayer.Player Play(string url, int frames)
 		{
+			// the game of an earlier start in this process quits the way it restarts itself
+			if (KBN.GameMain.singleton != null)
+			{
+				KBN.GameMain.singleton.restartGame();
+				KBN.GameMain.singleton = null;
+			}
 			EngineHost.Reset();
 			EngineHost.LogToConsole = false;
 			EngineHost.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-start-" + Guid.NewGuid().ToString("N"));
