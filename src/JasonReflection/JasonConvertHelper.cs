@@ -22,6 +22,12 @@ namespace JasonReflection
 			return true;
 		}
 
+		// ParseToObjectOnce called on a helper instance.
+		public void ParseToObject(object target, HashObject data)
+		{
+			ParseToObjectOnce(target, data);
+		}
+
 		// The same for a row whose public fields all take the keys of their names (game-data rows).
 		public static void ParseAllFields(object target, HashObject data)
 		{

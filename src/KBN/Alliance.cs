@@ -136,6 +136,9 @@ namespace KBN
 			UnityNet.shortRequest("getAllianceInfo.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
 				HashObject info = result["allianceInfo"] != null ? result["allianceInfo"] : result["data"];
+				// the answer about the player's own alliance carries its diplomacy as the seed keeps it
+				if (result["allianceDiplomacies"] != null && seed != null)
+					seed["allianceDiplomacies"] = result["allianceDiplomacies"];
 				AllianceVO vo = new AllianceVO();
 				vo.readFrom(info);
 				if (info == null || vo.allianceId == 0)
@@ -492,6 +495,8 @@ namespace KBN
 			form.AddField("name", name);
 			form.AddField("description", description);
 			form.AddField("cid", cityId);
+			if (languageSet != 0)
+				form.AddField("language", languageSet);
 			UnityNet.shortRequest("allianceCreate.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
 				myAllianceId = _Global.INT32(result["allianceId"]);

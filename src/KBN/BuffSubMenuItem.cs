@@ -3,9 +3,8 @@ using UnityEngine;
 
 namespace KBN
 {
-	// One boost item in a boost menu's list (MarchCarmotBuffMenu): its icon, name, description
-	// and how many the player owns; "Use" when owned (the collect boost is used at once), else
-	// "Buy" at its shop price.
+	// One item of a buff's list (BuffMenu's page of a buff, MarchCarmotBuffMenu): its icon, name,
+	// description and how many the player owns; "Use" when owned, else "Buy" at its shop price.
 	[Serializable]
 	public class BuffSubMenuItem : ListItem
 	{
@@ -68,7 +67,12 @@ namespace KBN
 				return;
 			if (MyItems.instance().countForItem(item.id) > 0)
 			{
-				MyItems.instance().UseBosstCollectCarmot(item.id);
+				// a combat boost keeps the buff page open; any other item is used the way its
+				// id says (collect boosts, heal / ration / luck buffs, treaties, ...)
+				if (item.type == 3)
+					MyItems.instance().UseBoostCombat(item.id, true);
+				else
+					MyItems.instance().Use(item.id);
 			}
 			else
 			{

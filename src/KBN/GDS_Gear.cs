@@ -2,7 +2,9 @@ namespace KBN
 {
 	// Gear types (section "gear"): "<gearTypeId>" -> { type, rare, pic { t<tier>: name },
 	// attack/life { s<star>: { t<tier>: value } }, troop { s<star>: value }, exp { s<star> },
-	// toExp { t<tier> }, reqLevel { t<tier> }, might { s<star>: might the star level adds } }.
+	// toExp { t<tier> }, reqLevel { t<tier> }, might { s<star>: might the star level adds },
+	// setid (the gear set it belongs to, "0" for none), threesetattribute / fivesetattribute (the set's
+	// bonus of 3 and of 5 pieces worn, "attr:value" strings) }.
 	public class GDS_Gear
 	{
 		private HashObject data = new HashObject();
@@ -73,6 +75,18 @@ namespace KBN
 		{
 			HashObject req = field(gearTypeId, "reqLevel");
 			return req == null ? 0 : _Global.INT32(req["t" + tier]);
+		}
+
+		public string GetSetId(int gearTypeId)
+		{
+			HashObject id = field(gearTypeId, "setid");
+			return id == null ? "0" : _Global.GetString(id);
+		}
+
+		public string GetSetAttribute(int gearTypeId, string name)
+		{
+			HashObject attr = field(gearTypeId, name);
+			return attr == null ? string.Empty : _Global.GetString(attr);
 		}
 
 		// The might a piece of the type gains on reaching the star level.

@@ -7,7 +7,7 @@ namespace KBN
 	// The gear screens' piece picker: an arc of the six gear kinds (arcSelectControl) above a scroll
 	// list of the pieces of the chosen kind (weaponsView, whose item template the screen set, one
 	// GearScrollViewItem a piece). MAIN_WEAPON lists the pieces the current knight does not wear
-	// (the equipment screen), CurrentArms every piece of the kind (the upgrade screen).
+	// (the equipment screen), CurrentArms every piece of the kind but the one being raised (the upgrade screen).
 	// GearListDelegate, when set, gives the pieces instead of the gear storage (the tutorial).
 	public class GearArmSelect
 	{
@@ -110,6 +110,11 @@ namespace KBN
 					continue;
 				}
 				if (ArmsType == ArmsState.MAIN_WEAPON && knight != null && knight.GetArm(arm.Category) == arm)
+				{
+					continue;
+				}
+				// the piece being raised is not among the pieces to feed it
+				if (ArmsType == ArmsState.CurrentArms && GearData.singleton != null && GearData.singleton.CurrentArm == arm)
 				{
 					continue;
 				}

@@ -386,6 +386,22 @@ namespace KBN
 			return GearTable.GetMight(gearTypeId, starLevel);
 		}
 
+		// The gear set of a gear type ("0": none) and the set's bonus of 3 and of 5 pieces.
+		public string getSetid(int gdsId)
+		{
+			return GearTable.GetSetId(gdsId);
+		}
+
+		public object GetThreesetattribute(int gdsId)
+		{
+			return GearTable.GetSetAttribute(gdsId, "threesetattribute");
+		}
+
+		public object GetFivesetattribute(int gdsId)
+		{
+			return GearTable.GetSetAttribute(gdsId, "fivesetattribute");
+		}
+
 		// Whether the skill's value is a percent.
 		public bool IsPercent(int skillId)
 		{

@@ -223,6 +223,14 @@ namespace KBN
 			return 0;
 		}
 
+		// A destroyed item leaves the touchables.
+		public override void OnDestroy()
+		{
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RemoveTouchable(this);
+			base.OnDestroy();
+		}
+
 		public override void OnPopOver()
 		{
 			if (lblIcon != null)
@@ -233,7 +241,7 @@ namespace KBN
 			{
 				star.OnPopOver();
 			}
-			arm = null;
+			// the piece stays: a screen may still take it from an item the list has just dropped
 			if (GestureManager.singleton != null)
 				GestureManager.singleton.RemoveTouchable(this);
 			base.OnPopOver();

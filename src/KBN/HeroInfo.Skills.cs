@@ -11,8 +11,8 @@ namespace KBN
 
 		partial void FillSkills(HashObject h)
 		{
-			Skill = SkillsOf(h["skills"], this);
-			Fate = SkillsOf(h["fates"], this);
+			Skill = SkillsOf(h["skills"], this, Skill);
+			Fate = SkillsOf(h["fates"], this, Fate);
 		}
 
 		partial void AddSkillRatio(HeroSkillAffectedProperty property, ref float sum)
@@ -65,15 +65,27 @@ namespace KBN
 			return null;
 		}
 
-		private static List<HeroSkill> SkillsOf(HashObject node, HeroInfo hero)
+		// The skills of a heroHouse.php hero; a skill the screens already show (in old) keeps its object.
+		private static List<HeroSkill> SkillsOf(HashObject node, HeroInfo hero, List<HeroSkill> old)
 		{
 			List<HeroSkill> list = new List<HeroSkill>();
 			object[] skills = _Global.GetObjectValues(node);
 			for (int i = 0; i < skills.Length; i++)
 			{
 				HashObject s = skills[i] as HashObject;
-				if (s != null)
-					list.Add(HeroSkill.FromHash(s, hero));
+				if (s == null)
+					continue;
+				HeroSkill skill = null;
+				int type = _Global.INT32(s["type"]);
+				for (int j = 0; j < old.Count; j++)
+				{
+					if (old[j].Type == type)
+						skill = old[j];
+				}
+				if (skill == null)
+					skill = new HeroSkill();
+				skill.Fill(s, hero);
+				list.Add(skill);
 			}
 			return list;
 		}

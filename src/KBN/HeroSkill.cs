@@ -82,20 +82,29 @@ namespace KBN
 		public static HeroSkill FromHash(HashObject s, HeroInfo hero)
 		{
 			HeroSkill skill = new HeroSkill();
-			skill.Hero = hero;
-			skill.Type = _Global.INT32(s["type"]);
-			skill.Level = _Global.INT32(s["level"]);
-			skill.MaxLevel = _Global.INT32(s["maxLevel"]);
-			skill.Actived = _Global.INT32(s["actived"]) != 0;
-			skill.ConditionType = (HeroSkillConditionType)_Global.INT32(s["conditionType"]);
-			skill.ConditionValue = _Global.INT32(s["conditionValue"]);
-			skill.AffectByLevel = _Global.INT32(s["affectLevel"]) != 0;
-			skill.AffectByAttack = _Global.INT32(s["affectAttack"]) != 0;
-			skill.AffectByHealth = _Global.INT32(s["affectHealth"]) != 0;
-			skill.AffectByLoad = _Global.INT32(s["affectLoad"]) != 0;
-			skill.Property = (HeroSkillAffectedProperty)_Global.INT32(s["property"]);
-			skill.Value = _Global.FLOAT(s["value"]);
-			skill.NextValue = _Global.FLOAT(s["nextValue"]);
+			skill.Fill(s, hero);
+			return skill;
+		}
+
+		// Takes the skill's state from a heroHouse.php skill (the screens keep this object, so an
+		// answer that changes the skill fills it again).
+		public void Fill(HashObject s, HeroInfo hero)
+		{
+			Hero = hero;
+			Type = _Global.INT32(s["type"]);
+			Level = _Global.INT32(s["level"]);
+			MaxLevel = _Global.INT32(s["maxLevel"]);
+			Actived = _Global.INT32(s["actived"]) != 0;
+			ConditionType = (HeroSkillConditionType)_Global.INT32(s["conditionType"]);
+			ConditionValue = _Global.INT32(s["conditionValue"]);
+			AffectByLevel = _Global.INT32(s["affectLevel"]) != 0;
+			AffectByAttack = _Global.INT32(s["affectAttack"]) != 0;
+			AffectByHealth = _Global.INT32(s["affectHealth"]) != 0;
+			AffectByLoad = _Global.INT32(s["affectLoad"]) != 0;
+			Property = (HeroSkillAffectedProperty)_Global.INT32(s["property"]);
+			Value = _Global.FLOAT(s["value"]);
+			NextValue = _Global.FLOAT(s["nextValue"]);
+			levelUpReq.Clear();
 			object[] reqs = _Global.GetObjectValues(s["levelUpReq"]);
 			for (int i = 0; i < reqs.Length; i++)
 			{
@@ -107,9 +116,8 @@ namespace KBN
 				req.ID = _Global.INT32(r["id"]);
 				req.ReqNum = _Global.INT64(r["num"]);
 				req.Hero = hero;
-				skill.levelUpReq.Add(req);
+				levelUpReq.Add(req);
 			}
-			return skill;
 		}
 	}
 }

@@ -112,16 +112,19 @@ namespace KBN
 				return -1;
 			}
 			Color oldColor = prot_beginAlpha();
+			// the parts sit at their places inside the item: in its group (clipped to it), or
+			// without the group only moved to the item's place (parts may reach out of it)
 			if (useGroupDraw)
 			{
 				GUI.BeginGroup(rect);
 			}
+			else
+			{
+				GUI.BeginGroup(new Rect(rect.x, rect.y, Screen.width * 4, Screen.height * 4));
+			}
 			DrawBackground();
 			DrawItem();
-			if (useGroupDraw)
-			{
-				GUI.EndGroup();
-			}
+			GUI.EndGroup();
 			prot_endAlpha(oldColor);
 			prot_calcScreenRect();
 			return 0;

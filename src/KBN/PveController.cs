@@ -23,7 +23,7 @@ namespace KBN
 		public bool LevelFlagAnimation;
 
 		private PveTotalData totalData = new PveTotalData();
-		private PveMarchData marchData;
+		private PveMarchData marchData = IdleMarch();
 		private Dictionary<int, PveChapterData> chapters = new Dictionary<int, PveChapterData>();
 		private Dictionary<int, PveLevelData> levels = new Dictionary<int, PveLevelData>();
 		private Dictionary<int, HidenBossInfo> hidenBosses = new Dictionary<int, HidenBossInfo>();
@@ -57,14 +57,23 @@ namespace KBN
 			return totalData;
 		}
 
+		// The campaign march; with none out, marchID and levelID are -1 (the maps and menus test that).
 		public PveMarchData GetPveMarchInfo()
 		{
 			return marchData;
 		}
 
+		private static PveMarchData IdleMarch()
+		{
+			PveMarchData idle = new PveMarchData();
+			idle.marchID = -1;
+			idle.levelID = -1;
+			return idle;
+		}
+
 		public void SetPveMarchInfo(PveMarchData data)
 		{
-			marchData = data;
+			marchData = data == null ? IdleMarch() : data;
 		}
 
 		public PveChapterData GetChapterData(int chapterId)
@@ -181,20 +190,20 @@ namespace KBN
 
 		public bool IsAllianceBossMarch()
 		{
-			return marchData != null && marchData.isAllianceBoss;
+			return marchData.isAllianceBoss;
 		}
 
 		public void OnAllianceBossMarchOver(bool reqInfo)
 		{
-			if (marchData != null && marchData.isAllianceBoss)
-				marchData = null;
+			if (marchData.isAllianceBoss)
+				marchData = IdleMarch();
 			if (reqInfo)
 				AllianceBossController.instance().ReqAllianceBossInfo();
 		}
 
 		public void SetMarchEndTime(long endTime)
 		{
-			if (marchData != null)
+			if (marchData.marchID >= 0)
 				marchData.marchEndTime = endTime;
 		}
 
@@ -511,7 +520,9 @@ namespace KBN
 			}
 
 			HashObject march = result["march"];
-			if (march != null && _Global.INT32(march["marchId"]) != 0)
+			if (march != null && _Global.INT32(march["marchId"]) == 0)
+				marchData = IdleMarch();
+			else if (march != null)
 			{
 				PveMarchData m = new PveMarchData();
 				m.marchID = _Global.INT32(march["marchId"]);

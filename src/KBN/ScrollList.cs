@@ -6,7 +6,7 @@ using UnityEngine;
 namespace KBN
 {
 	// A list made from data: SetData makes one row a datum from the template item given to
-	// Init (copied, SetRowData, handlerDelegate = itemDelegate) and lays the rows out in a
+	// Init (copied, SetRowData, handlerDelegate = itemDelegate when set) and lays the rows out in a
 	// grid, colDist apart across and rowDist apart down. With no rowDist and a colDist the
 	// list runs across instead of down. The player drags it; it reads as pages of its own
 	// size (PageNum, CurrentPage, SetToPage), with optional page buttons.
@@ -112,7 +112,11 @@ namespace KBN
 				}
 				item.SetIndexInList(i);
 				item.SetListCount(dataList.Count);
-				item.handlerDelegate = itemDelegate;
+				// a row that found its handler itself in Init (e.g. its menu) keeps it when the list has none
+				if (itemDelegate != null)
+				{
+					item.handlerDelegate = itemDelegate;
+				}
 				item.SetRowData(dataList[i]);
 				items.Add(item);
 			}

@@ -57,6 +57,15 @@ namespace KBN
 		public override void Init()
 		{
 			base.Init();
+			// the fixed children (the prefab's own) are ready before the list is used
+			if (component != null)
+			{
+				for (int i = 0; i < component.Length; i++)
+				{
+					if (component[i] != null)
+						component[i].Init();
+				}
+			}
 			NeedScreenRect = true;
 			m_nOffSet = 0;
 			m_state = Panel_State.IDLE;

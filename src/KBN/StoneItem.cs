@@ -147,6 +147,14 @@ namespace KBN
 			return 0;
 		}
 
+		// A destroyed item leaves the touchables.
+		public override void OnDestroy()
+		{
+			if (GestureManager.singleton != null)
+				GestureManager.singleton.RemoveTouchable(this);
+			base.OnDestroy();
+		}
+
 		public override void OnPopOver()
 		{
 			if (lblIcon != null)

@@ -82,8 +82,10 @@ namespace KBN
 		}
 
 		// A tab shows its own page unless OnTabChanged picks the page (MappingIndex) itself.
+		// The page left is told it is no longer shown (OnInActive), the page shown that it is (OnSelect).
 		private void priv_onTabChanged(int index)
 		{
+			TabContentUIObject before = priv_current();
 			pageSet = false;
 			if (OnTabChanged != null)
 			{
@@ -92,6 +94,18 @@ namespace KBN
 			if (!pageSet)
 			{
 				MappingIndex = index;
+			}
+			TabContentUIObject after = priv_current();
+			if (after != before)
+			{
+				if (before != null)
+				{
+					before.OnInActive();
+				}
+				if (after != null)
+				{
+					after.OnSelect();
+				}
 			}
 		}
 

@@ -1708,6 +1708,12 @@ namespace KBN
 			clearNextCallbacks();
 		}
 
+		// The same for a caller that gives lambdas (they convert to neither ICallable nor MulticastDelegate).
+		public static void ClaimArtifact(int artifactId, Action<HashObject> okFunc, Action<string, string> errorFunc)
+		{
+			ClaimArtifact(artifactId, (MulticastDelegate)okFunc, (MulticastDelegate)errorFunc);
+		}
+
 		public static void GooglePlayBuyProduct(string signedData, string signature, string trkid, string payoutid, MulticastDelegate okFunc, MulticastDelegate errorFunc)
 		{
 			setNextCallbacks(okFunc, errorFunc);

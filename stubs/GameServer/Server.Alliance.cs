@@ -232,13 +232,16 @@ namespace GameServer
 		}
 
 		// getAllianceInfo.php: allianceId (0: the player's) -> {allianceInfo: {..., officerType: the
-		// player's rank in it}}; no allianceInfo when the player is in none.
+		// player's rank in it}}; no allianceInfo when the player is in none. About the player's own
+		// alliance (or none) it carries the seed's allianceDiplomacies too.
 		private string Php_getAllianceInfo(Dictionary<string, string> form)
 		{
 			long id = IntField(form, "allianceId");
 			if (id == 0 && PlayerAllianceId() == 0)
 			{
-				return Ok(new JsonObject());
+				JsonObject none = new JsonObject();
+				none["allianceDiplomacies"] = Need(seed, "allianceDiplomacies").DeepClone();
+				return Ok(none);
 			}
 			JsonObject alliance = AllianceById(id == 0 ? PlayerAllianceId() : id);
 			if (alliance == null)
@@ -254,6 +257,10 @@ namespace GameServer
 			}
 			JsonObject answer = new JsonObject();
 			answer["allianceInfo"] = info;
+			if (Num(alliance["allianceId"]) == PlayerAllianceId())
+			{
+				answer["allianceDiplomacies"] = Need(seed, "allianceDiplomacies").DeepClone();
+			}
 			return Ok(answer);
 		}
 
@@ -285,7 +292,7 @@ namespace GameServer
 			return Ok(answer);
 		}
 
-		// allianceCreate.php: name, description, cid -> {allianceId}; the player is its chancellor.
+		// allianceCreate.php: name, description, cid, language -> {allianceId}; the player is its chancellor.
 		private string Php_allianceCreate(Dictionary<string, string> form)
 		{
 			string name = Field(form, "name").Trim();
@@ -317,7 +324,7 @@ namespace GameServer
 			alliance["description"] = Field(form, "description");
 			alliance["level"] = 1;
 			alliance["league"] = 0;
-			alliance["languageId"] = 1;
+			alliance["languageId"] = IntField(form, "language") > 0 ? IntField(form, "language") : 1;
 			alliance["joinCheckMode"] = false;
 			alliance["minLevelCanJoin"] = 0;
 			alliance["minMightCanJoin"] = 0;
@@ -726,6 +733,35 @@ namespace GameServer
 				return Ok(answer);
 			}
 			return Error("There is no such player.", 414);
+		}
+
+		// allianceMessage.php: toIds (a member, 0: all), subject, message, type -> {sent: the
+		// number of members it went to}.
+		private string Php_allianceMessage(Dictionary<string, string> form)
+		{
+			string error;
+			JsonObject alliance = MyAllianceFor(out error);
+			if (alliance == null)
+			{
+				return error;
+			}
+			if (Field(form, "subject").Trim().Length == 0 || Field(form, "message").Trim().Length == 0)
+			{
+				return Error("The mail needs a subject and a message.", 105);
+			}
+			long to = IntField(form, "toIds");
+			int sent = 0;
+			foreach (JsonNode m in (JsonArray)alliance["members"])
+			{
+				long uid = Num(m["userId"]);
+				if (uid != PlayerId() && (to == 0 || to == Num(alliance["allianceId"]) || to == uid))
+				{
+					sent++;
+				}
+			}
+			JsonObject answer = new JsonObject();
+			answer["sent"] = sent;
+			return Ok(answer);
 		}
 
 		// allianceSetLanguage.php: language -> {languageId}.

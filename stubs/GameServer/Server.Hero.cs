@@ -106,8 +106,13 @@ namespace GameServer
 			return status;
 		}
 
+		// A locked hero's skills are all off; else the skill's condition decides.
 		private bool SkillActive(JsonObject hero, JsonObject rule)
 		{
+			if (Num(hero["status"]) == 0)
+			{
+				return false;
+			}
 			long value = Num(rule["conditionValue"]);
 			switch (Num(rule["conditionType"]))
 			{

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the world map, marches, mail and reports.
+// Stand-in for the game server: the world map, marches, mail, reports and chat.
 // The map: the tiles of data/map.json (other players' cities and their defenders) and the
 // player's own cities from the seed; every other tile is a wild whose type and level follow from
 // its coordinates. A march (march.php) takes its troops out of the city's units and goes into the
@@ -7,6 +7,7 @@
 // city's units and its slot is free again (the client learns it through updateMarch). Mail: the
 // mailboxes start from data/mail.json; a mail sent to a name the server knows lands in that
 // player's inbox (the player's own name: the player's own inbox), always in the sender's outbox.
+// Chat: the channels start from data/chat.json; a line sent joins its channel for everyone.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -584,6 +585,8 @@ namespace GameServer
 			LoadMail();
 			int rid = nextReportId++;
 			header["rid"] = rid;
+			// the report view reads a hero's Carmot mining speed from every header (0: none)
+			header["heroCarmotSpeed"] = 0;
 			header["reportUnixTime"] = time;
 			header["date"] = DateTimeOffset.FromUnixTimeSeconds(time).UtcDateTime.ToString("yyyy-MM-dd HH:mm");
 			header["messageRead"] = 0;
@@ -848,5 +851,128 @@ namespace GameServer
 			answer["message"] = Header(sent);
 			return Ok(answer);
 		}
-	}
+	
+		// ---- chat ----
+
+		// chat channel (1 global, 2 alliance, 3 private, 4 alliance help, 5 officers) -> its lines
+		private Dictionary<int, JsonArray> chats;
+		private int nextChatId = 1;
+
+		private void LoadChat()
+		{
+			if (chats != null)
+			{
+				return;
+			}
+			chats = new Dictionary<int, JsonArray>();
+			for (int ch = 1; ch <= 5; ch++)
+			{
+				chats[ch] = new JsonArray();
+			}
+			long now = Now();
+			foreach (JsonNode c in (JsonArray)((JsonObject)ReadData("chat.json"))["global"])
+			{
+				AddChat(1, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
+			}
+		}
+
+		// A chat line as the client reads it: a0 name, a3 text, a4 user id, a6 chat id, a7 time,
+		// a8/a9 alliance id and name.
+		private JsonArray AddChat(int ch, long userId, string name, string message, long allianceId, string allianceName, long time)
+		{
+			JsonArray line = new JsonArray();
+			line.Add(name);
+			line.Add(null);
+			line.Add(null);
+			line.Add(message);
+			line.Add(userId.ToString());
+			line.Add(null);
+			line.Add(nextChatId++);
+			line.Add(time);
+			line.Add(allianceId);
+			line.Add(allianceName);
+			chats[ch].Add(line);
+			return line;
+		}
+
+		// getChat.php: curNewest1/2/3/5 (the newest chat id the client has of each channel) ->
+		// data { newChats { "<ch>": [lines newer] }, nextNewests { "<ch>": newest id } }.
+		private string Php_getChat(Dictionary<string, string> form)
+		{
+			LoadChat();
+			JsonObject newChats = new JsonObject();
+			JsonObject next = new JsonObject();
+			for (int ch = 1; ch <= 5; ch++)
+			{
+				int have = IntField(form, "curNewest" + ch);
+				JsonArray list = new JsonArray();
+				long newest = have;
+				foreach (JsonNode line in chats[ch])
+				{
+					long id = Num(line[6]);
+					if (id > have)
+					{
+						list.Add(line.DeepClone());
+						newest = Math.Max(newest, id);
+					}
+				}
+				newChats[ch.ToString()] = list;
+				next[ch.ToString()] = newest;
+			}
+			JsonObject data = new JsonObject();
+			data["newChats"] = newChats;
+			data["nextNewests"] = next;
+			JsonObject answer = new JsonObject();
+			answer["data"] = data;
+			answer["resmicrotime"] = Now();
+			return Ok(answer);
+		}
+
+		// sendChat.php: ctype (1 global, 2 alliance, 3 private to "name"), comment. The line joins
+		// its channel (a private line: to a player the server knows; recipientId 0 if none).
+		private string Php_sendChat(Dictionary<string, string> form)
+		{
+			LoadChat();
+			int ch = IntField(form, "ctype");
+			string comment = Field(form, "comment");
+			if (comment.Trim() == "")
+			{
+				return Error("Say something.", 401);
+			}
+			if (!chats.ContainsKey(ch))
+			{
+				ch = 1;
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject answer = new JsonObject();
+			JsonObject data = new JsonObject();
+			if (ch == 3)
+			{
+				string to = Field(form, "name");
+				long toId = 0;
+				LoadMail();
+				foreach (JsonNode p in (JsonArray)mailData["players"])
+				{
+					if (string.Equals((string)p["name"], to, StringComparison.OrdinalIgnoreCase))
+					{
+						toId = Num(p["userId"]);
+					}
+				}
+				data["recipientId"] = toId;
+				data["online"] = 0;
+				if (toId == 0)
+				{
+					answer["data"] = data;
+					return Ok(answer);
+				}
+			}
+			JsonArray line = AddChat(ch, Num(player["userId"]), (string)player["name"], comment, Num(player["allianceId"]), "", Now());
+			data["newChatId"] = Num(line[6]);
+			answer["data"] = data;
+			JsonObject officer = new JsonObject();
+			officer["mvp"] = 0;
+			answer["allianceOfficer"] = officer;
+			return Ok(answer);
+		}
+}
 }

@@ -627,6 +627,14 @@ namespace GameServer
 			}
 			answer["updateSeed"] = Production();
 			((JsonObject)answer["updateSeed"])["updateMarch"] = MarchUpdates();
+			// new reports or mail: the client fetches them
+			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
+			{
+				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				{
+					((JsonObject)answer["updateSeed"])[flag] = true;
+				}
+			}
 			return answer;
 		}
 

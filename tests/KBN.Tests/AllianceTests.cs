@@ -30,13 +30,15 @@ namespace KBN.Tests
 			return false;
 		}
 
-		// Runs frames until the screen shows text (server answers come in over the network).
+		// Runs frames until the screen shows text (server answers come in over the network), then
+		// lets the page's slide-in finish (clicks wait for it).
 		private static bool WaitFor(UnityPlayer.Player player, string text)
 		{
 			for (int i = 0; i < 300; i++)
 			{
 				if (Shows(text))
 				{
+					player.Frames(30);
 					return true;
 				}
 				player.Frames(2);
@@ -54,6 +56,8 @@ namespace KBN.Tests
 				System.Threading.Thread.Sleep(10);
 			}
 			Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+			// the closing menu's slide-out
+			player.Frames(60);
 		}
 
 		private static DrawnControl Find(string text)
@@ -130,13 +134,24 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
 				Assert.Contains("allianceJoinRequest", server.Requests);
-				Assert.Equal(101, KBN.Alliance.singleton.MyAllianceId());
-				// the menu again: the alliance's info, the player a member of it
+				// the menu again: the alliance's info (the server's: the player is in it now), the
+				// player a member of it
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				Assert.Equal(101, KBN.Alliance.singleton.MyAllianceId());
 				Assert.True(Shows(S("Alliance.Members") + ": 5"));
 				Assert.True(Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_4")));
-				Assert.True(Shows(S("Alliance.Members")));
+				// its diplomacy (the alliance's friends and foes), its members (the server's list)
+				Assert.True(player.Click(S("AllianceInfo.ViewDiplomacy")));
+				Assert.True(WaitFor(player, "Dawn Riders"));
+				Assert.True(Shows(S("Alliance.relationFriendly")));
+				Assert.True(Shows("Silver Crown"));
+				Assert.True(Shows(S("Alliance.relationHostile")));
+				Assert.True(player.Click(S("Alliance.Members")));
+				Assert.True(WaitFor(player, "Helga"));
+				Assert.True(Shows("Bertrand"));
+				Assert.True(Shows("48.2K"));
+				Assert.True(Shows(KBN.GameMain.singleton.getSeed()["player"]["name"].Value.ToString()));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

@@ -44,11 +44,8 @@ namespace KBN.Tests
 				NoErrors();
 			}
 			Assert.True(KBN.HeroManager.Instance.Ready());
-			output.WriteLine("DBG " + KBN.MenuMgr.instance.getState() + " " + KBN.GameMain.singleton.IsOnClick + " " + KBN.GameMain.singleton.curSceneLev() + " " + KBN.MenuMgr.instance.netBlock);
 			KBN.GameMain.singleton.onHitSlot(99);
 			player.Frames(30);
-			output.WriteLine("DBG " + KBN.MenuMgr.instance.getState() + " " + KBN.MenuMgr.instance.GetCurMenuName() + " " + KBN.MenuMgr.instance.netBlock);
-			foreach (string e in EngineHost.Errors) output.WriteLine("ERR " + e);
 			output.WriteLine(player.Screen());
 			Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
 			return player;
@@ -149,6 +146,13 @@ namespace KBN.Tests
 				Assert.True(player.Click("Legend"));
 				player.Frames(5);
 				Assert.True(Shows("A knight of the old guard who knows every field of the valley."));
+				// an idle hero leaves its place: back in the house, the place is empty
+				Assert.True(player.Click("Unassign"));
+				Wait(player, server, "heroUnassign");
+				output.WriteLine(player.Screen());
+				Assert.Equal(0, KBN.HeroManager.Instance.GetHero(1).CityId);
+				Assert.True(Shows("Hero House"));
+				Assert.False(Shows("Aldwyn"));
 				NoErrors();
 			}
 			finally
@@ -321,6 +325,94 @@ namespace KBN.Tests
 				Assert.Equal(4500, (int)hero["renown"]);
 				Assert.Equal(10, (int)hero["level"]);
 				Assert.Equal(4008, (int)Post(server, "heroBoost.php", "heroId=1&itemId=30001&count=1")["error_code"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void CollectionShowsEveryHeroAndTheLockedOnesUnlock()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenHeroHouse(server);
+				// the collection button beside the title
+				ClickAt(player, 575, 180);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<KBN.HeroCollect>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Hero Collection"));
+				Assert.True(Shows("Aldwyn"));
+				Assert.True(Shows("Serves in Stonehaven"));
+				Assert.True(Shows("Brenna"));
+				Assert.True(Shows("Waiting for a post"));
+				Assert.True(Shows("Corvin"));
+				Assert.True(Shows("Locked"));
+				ClickInRow(player, "Details", "Corvin");
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Hero Details"));
+				Assert.True(Shows("Meet Corvin in a hero chest."));
+				Assert.True(Shows("Bulwark Lv 1"));
+				Assert.False(Shows("Active"));
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void KnightExperienceItemRaisesTheKnightByTheClientsLevelRule()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// knight 102: level 2, 60 experience; a Knight's Lesson (held: 2) adds 100 -> 160,
+				// level 4 (level L starts at 10 L (L - 1): 120 for 4, 200 for 5)
+				System.Text.Json.Nodes.JsonNode answer = Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0");
+				Assert.Equal(160, (int)answer["experience"]);
+				Assert.Equal(4, (int)answer["newlevel"]);
+				Assert.True((bool)Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0")["ok"]);
+				// none left and no gems offered: refused; with the price in gems: paid
+				Assert.Equal(26, (int)Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0")["error_code"]);
+				answer = Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=10");
+				Assert.Equal(360, (int)answer["experience"]);
+				Assert.Equal(6, (int)answer["newlevel"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void KnightExperienceMenuListsTheItemsAndUseRaisesTheKnight()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// what the Experience button of a knight's screen opens (GearKnightInfoMenu, GeneralItem)
+				Boo.Lang.Hash param = new Boo.Lang.Hash();
+				param["kid"] = 102;
+				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Experience"));
+				Assert.True(Shows("Knight's Lesson"));
+				Assert.True(Shows("Own: 2"));
+				Assert.True(Shows("Knight's Mastery"));
+				ClickInRow(player, "Use", "Knight's Lesson");
+				Wait(player, server, "experienceKnight");
+				output.WriteLine(player.Screen());
+				Assert.Equal(160, KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"]["experience"]));
+				Assert.Equal(1, KBN.MyItems.instance().countForItem(361));
+				NoErrors();
 			}
 			finally
 			{

@@ -25,15 +25,17 @@ namespace KBN.Tests
 			return c;
 		}
 
-		// The game's own restart (what it does before starting over) so the next start in this
-		// process begins from clean singletons.
-		public static void Leave(GameServer.Server server)
+		// A tab whose name starts with text (tabs add their unread count: "Inbox(2)").
+		private static void ShownTab(string text)
 		{
-			if (KBN.GameMain.singleton != null)
+			foreach (DrawnControl c in EngineHost.DrawList)
 			{
-				global::GameMain.instance().restartGame();
+				if (c.text != null && c.text.StartsWith(text) && c.rect.width > 0 && c.rect.height > 0)
+				{
+					return;
+				}
 			}
-			server.Stop();
+			Assert.Fail("no tab: " + text);
 		}
 
 		// The start, until the main screen is up.
@@ -87,22 +89,25 @@ namespace KBN.Tests
 			}
 			finally
 			{
-				Leave(server);
+				server.Stop();
 			}
 		}
 
 		[Fact]
-		public void MessagesShowTheMailTabsAndTheServersEmptyInbox()
+		public void MessagesShowTheMailTabsAndTheServersMail()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				UnityPlayer.Player player = Open(server, "Messages");
 				Assert.Contains("getEmail", server.Requests);
-				Shown(KBN.Datas.getArString("Common.Inbox"));
-				Shown(KBN.Datas.getArString("Common.Report"));
-				Shown(KBN.Datas.getArString("Common.Sent"));
-				Shown(KBN.Datas.getArString("MessagesModal.NoEmail"));
+				ShownTab(KBN.Datas.getArString("Common.Inbox"));
+				ShownTab(KBN.Datas.getArString("Common.Report"));
+				ShownTab(KBN.Datas.getArString("Common.Sent"));
+				// the first tab lists the mail the server sent: sender and subject
+				HashObject mail = Message.getInstance().getMessageHeader(EmailMenu.INBOX_TYPE, 0);
+				Assert.NotNull(mail);
+				Shown(mail["subject"].Value as string);
 				Shown(KBN.Datas.getArString("Common.Compose"));
 				// Edit turns the bottom bar into the delete / mark buttons
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Edit")));
@@ -113,7 +118,7 @@ namespace KBN.Tests
 			}
 			finally
 			{
-				Leave(server);
+				server.Stop();
 			}
 		}
 
@@ -136,7 +141,7 @@ namespace KBN.Tests
 			}
 			finally
 			{
-				Leave(server);
+				server.Stop();
 			}
 		}
 
@@ -160,7 +165,7 @@ namespace KBN.Tests
 			}
 			finally
 			{
-				Leave(server);
+				server.Stop();
 			}
 		}
 
@@ -186,14 +191,123 @@ namespace KBN.Tests
 			}
 			finally
 			{
-				Leave(server);
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheCastleShowsTheTaxRateAndTheProduction()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(0);
+				player.Click(at.x, at.y);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.IsType<KBN.NewCastleMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				// the tax rate the seed holds, on the input and the slider
+				int cityId = global::GameMain.instance().getCurCityId();
+				int tax = _Global.INT32(global::GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a1"]);
+				Shown(tax.ToString());
+				Shown(KBN.Datas.getArString("OpenPalace.chgtaxrate"));
+				// the production tab: a row a resource
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Production")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("Common.CurrentProduction"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AnEmptySlotListsTheBuildingsToBuildAndBuildsOne()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				int cityId = global::GameMain.instance().getCurCityId();
+				// the first empty city slot (slots 33 and up hold the special buildings)
+				int slot = 1;
+				while (global::GameMain.instance().getSeed()["buildings"]["city" + cityId]["pos" + slot] != null)
+				{
+					slot++;
+				}
+				Assert.True(slot < 33);
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.IsType<global::CreatBuilding>(KBN.MenuMgr.instance.GetCurMenu());
+				// the list of what the slot can hold, from the game data
+				UnityScript.Lang.Array list = Building.instance().getCreatBuildingList(cityId, slot);
+				global::Building.BuildingInfo first = list[0] as global::Building.BuildingInfo;
+				DrawnControl row = Shown(first.buildName);
+				player.Click(row.rect.x + 5, row.rect.y + 5);
+				player.Frames(60);
+				Shown(first.description);
+				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.ManualBuild")));
+				player.Frames(60);
+				for (int i = 0; i < 30 && BuildingQueueMgr.instance().first(cityId) == null; i++)
+				{
+					player.Frames(30);
+				}
+				output.WriteLine(player.Screen());
+				// the building goes up: the queue holds it and the main screen shows it
+				Assert.NotNull(BuildingQueueMgr.instance().first(cityId));
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				Shown(first.buildName);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ViewsLinkChildrenAndTemplatesAsAPrefabDoes()
+		{
+			EngineHost.LogToConsole = false;
+			string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-views-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Views"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(root, "Views", "StandardBuildingContent.json"),
+				"{ \"con_title2\": {\"name\": \"next\"}, \"clone_requirecon\": {\"$asset\": true}," +
+				" \"content\": {\"component\": [{\"$type\": \"Button\", \"name\": \"btn_destroy\"}, \"con_title2\", {\"$ref\": \"con_title2\"}]} }");
+			string old = EngineHost.ResourcesRoot;
+			EngineHost.ResourcesRoot = root;
+			try
+			{
+				int errors = EngineHost.Errors.Count;
+				global::StandardBuildingContent prefab = Resources.Load("ViewsTestContent", typeof(global::StandardBuildingContent)) as global::StandardBuildingContent;
+				// a list of children of several kinds, one of them also a field
+				Assert.IsType<KBN.Button>(prefab.content.getChildByID("btn_destroy"));
+				Assert.Same(prefab.con_title2, prefab.content.getChildByID("next"));
+				Assert.Same(prefab.con_title2, prefab.content.component[2]);
+				// a template is an asset of its own, not a part of the prefab
+				Assert.Null(prefab.clone_requirecon.transform.parent);
+				global::StandardBuildingContent copy = UnityEngine.Object.Instantiate(prefab) as global::StandardBuildingContent;
+				Assert.NotSame(prefab.con_title2, copy.con_title2);
+				Assert.Same(copy.con_title2, copy.content.component[1]);
+				Assert.Same(prefab.clone_requirecon, copy.clone_requirecon);
+				Assert.Equal(errors, EngineHost.Errors.Count);
+				UnityEngine.Object.Destroy(copy.gameObject);
+			}
+			finally
+			{
+				EngineHost.ResourcesRoot = old;
 			}
 		}
 
 		[Fact]
 		public void AMissingViewValueIsReported()
 		{
-			EngineHost.Reset();
 			EngineHost.LogToConsole = false;
 			string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-views-" + Guid.NewGuid().ToString("N"));
 			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Views"));
@@ -202,15 +316,15 @@ namespace KBN.Tests
 			EngineHost.ResourcesRoot = root;
 			try
 			{
+				int errors = EngineHost.Errors.Count;
 				KBN.Label label = Resources.Load("ViewsTestLabel", typeof(KBN.Label)) as KBN.Label;
 				Assert.Equal(new Rect(1, 2, 30, 40), label.rect);
-				Assert.Single(EngineHost.Errors);
-				Assert.Contains("noSuchField", EngineHost.Errors[0]);
+				Assert.Equal(errors + 1, EngineHost.Errors.Count);
+				Assert.Contains("noSuchField", EngineHost.Errors[errors]);
 			}
 			finally
 			{
 				EngineHost.ResourcesRoot = old;
-				EngineHost.Reset();
 			}
 		}
 	}

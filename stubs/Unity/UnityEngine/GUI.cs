@@ -2,7 +2,8 @@
 // call adds a DrawnControl (kind, text, on-screen rect after BeginGroup/BeginScrollView offsets
 // and GUI.matrix) to the list of the current OnGUI pass; the Repaint pass's list is the frame's
 // draw list (EngineHost.DrawList). Input comes from the Player through EngineHost: for a click,
-// the control hit is the topmost one (lowest GUI.depth, then last drawn) whose visible rect holds
+// the control hit is the topmost one (lowest GUI.depth, then first drawn in the pass, as Unity gives
+// the event to the first control that uses it) whose visible rect holds
 // the point in the Layout pass; it becomes the hot control on MouseDown, and on MouseUp a Button
 // returns true and a Toggle flips. A clicked text field takes the keyboard focus; typed text
 // reaches it in a KeyDown pass.
@@ -183,7 +184,7 @@ namespace UnityEngine
 			{
 				if (!d.interactive || !d.enabled || !d.visible || !d.visibleRect.Contains(point))
 					continue;
-				if (best == null || d.depth <= best.depth)
+				if (best == null || d.depth < best.depth)
 					best = d;
 			}
 			target = best == null ? null : new ControlRef(best);

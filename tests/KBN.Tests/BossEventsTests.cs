@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The museum (city building type 20 on slot 8 of the seed's city): its event and artifact
+	// exchanges from the server, and a claim that trades the pieces for the reward.
+	[Collection("Engine")]
+	public class BossEventsTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public BossEventsTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static bool Shows(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text == text)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static string Post(GameServer.Server server, string name, string body)
+		{
+			using (HttpClient client = new HttpClient())
+			{
+				StringContent content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+				return client.PostAsync(server.Url + "ajax/" + name + ".php", content).Result.Content.ReadAsStringAsync().Result;
+			}
+		}
+
+		// The museum stands on city slot 8: the Player's city slots are a grid, slot n at
+		// x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90.
+		private static void OpenMuseum(UnityPlayer.Player player)
+		{
+			player.Click(267, 250);
+			player.Frames(60);
+		}
+
+		// One start per test process is what the engine's statics allow today, so the museum's
+		// job is one test: its artifacts, its events, a claim.
+		[Fact]
+		public void MuseumShowsItsExchangesAndAClaimTradesPiecesForTheReward()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenMuseum(player);
+				Assert.IsType<MuseumBuilding>(KBN.MenuMgr.instance.GetCurMenu());
+				// artifacts (seed museum.artifacts): the first sub-tab's artifact and its pieces
+				Assert.True(player.Click("Artifacts"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("museumList", server.Requests);
+				Assert.True(Shows("Relics"));
+				Assert.True(Shows("Speed Up 8h  x1"));
+				Assert.True(Shows("<color=white>6</color>/5"));
+				Assert.True(Shows("<color=white>3</color>/3"));
+				// three events run (seed museum.events), two on the first sub-tab
+				Assert.True(player.Click("Events(3)"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Speed Up 1h  x2"));
+				Assert.True(Shows("Claim:0/3"));
+				// pieces owned / needed: 6 Ancient Coins of 2, 3 Bronze Relics of 1
+				Assert.True(Shows("<color=white>6</color>/2"));
+				Assert.True(Shows("<color=white>3</color>/1"));
+				Assert.True(Shows("Jackpot Key  x1"));
+				// the exchange's popup, then its claim
+				player.Click(320, 260);
+				player.Frames(30);
+				Assert.True(player.Click("Claim"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("claimEventReward", server.Requests);
+				Assert.True(Shows("Claim:1/3"));
+				Assert.True(Shows("<color=white>4</color>/2"));
+				Assert.True(Shows("<color=white>2</color>/1"));
+				Assert.Equal(4L, KBN.MyItems.instance().countForItem(6001));
+				Assert.Equal(2L, KBN.MyItems.instance().countForItem(6002));
+				Assert.Equal(2L, KBN.MyItems.instance().countForItem(3));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The event board stands on the city's empty slot 33 (x 373, y 610): it lists the events; the
+		// campaign's is off in the seed (pveOpened 0), which the board says.
+		[Fact]
+		public void EventBoardListsTheEvents()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click(373, 610);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.IsType<ActivityEventListMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Contains("tournamentInfo", server.Requests);
+				Assert.True(Shows(KBN.Datas.getArString("Board.Title")));
+				Assert.True(Shows("Alliance Boss"));
+				Assert.True(Shows("Fight the alliance boss with your alliance."));
+				Assert.True(Shows("Alliance Tournament"));
+				Assert.True(Shows("World Boss"));
+				Assert.True(Shows("The campaign is closed now."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ClaimWithoutThePiecesIsRefusedAndTakesNothing()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// event 103 takes 3 Jade Shards; the seed holds 1
+				JsonObject answer = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=103"));
+				Assert.False((bool)answer["ok"]);
+				Assert.Equal(104, (int)answer["error_code"]);
+				JsonObject seed = (JsonObject)JsonNode.Parse(Post(server, "getSeed", ""))["seed"];
+				Assert.Equal(1, (int)seed["items"]["i6003"]);
+				Assert.Null(seed["items"]["i4"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void EventClaimsStopAtTheLimit()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// event 101 (limit 3) takes 2 Ancient Coins and 1 Bronze Relic: the seed has pieces for 3
+				for (int i = 0; i < 3; i++)
+				{
+					JsonObject ok = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=101"));
+					Assert.True((bool)ok["ok"]);
+					Assert.Equal(2, (int)ok["reward"]["3"]);
+				}
+				JsonObject answer = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=101"));
+				Assert.False((bool)answer["ok"]);
+				Assert.Equal(103, (int)answer["error_code"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}

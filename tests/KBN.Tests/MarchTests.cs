@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The world map, marches, mail and reports: reached by clicks from the start, then the server
+	// stand-in's rules they rest on.
+	[Collection("Engine")]
+	public class MarchTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public MarchTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static bool Shows(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text == text)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
+		{
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
+				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+			}
+		}
+
+		private static UnityPlayer.Player OpenWorld(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(KBN.Datas.getArString("Common.World")));
+			player.Frames(200);
+			return player;
+		}
+
+		[Fact]
+		public void WorldShowsTheTilesAroundTheCityAndATileOpensItsPopUp()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenWorld(server);
+				output.WriteLine(player.Screen());
+				Assert.Contains("fetchMapTilesForPlayer", server.Requests);
+				// the view is centred on the player's city (seed: Stonehaven at 120,245); Corwin's
+				// city Ashford (map.json, 116,250) is in sight
+				Assert.True(Shows("[Stonehaven]"));
+				Assert.True(Shows("(120,245)"));
+				Assert.True(Shows("Ashford"));
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("(116,250) Lv 3"));
+				Assert.True(Shows("Corwin"));
+				Assert.True(Shows("Might: 860"));
+				Assert.True(Shows(KBN.Datas.getArString("Common.Attack")));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AttackSendsAMarchWithTheChosenTroops()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenWorld(server);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Attack")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.NotNull(KBN.MenuMgr.instance.getMenu("MarchMenu") as MarchMenu);
+				Assert.True(Shows("Militiaman  0 / 250"));
+				// the Militiaman line's "+" (a tenth of the 250 a click)
+				player.Click(555, 437);
+				player.Frames(2);
+				player.Click(555, 437);
+				player.Frames(2);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Militiaman  50 / 250"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.March") + " (50)"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("march", server.Requests);
+				Assert.True(Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
+				// the server's march: 50 Militiamen on their way to Ashford; the city keeps 200
+				JsonObject marches = Ask(server, "getMarchesInfo", new Dictionary<string, string>());
+				JsonObject m = (JsonObject)marches["marches"]["c10001"]["m1"];
+				Assert.Equal(1, (int)m["marchStatus"]);
+				Assert.Equal(116, (int)m["toXCoord"]);
+				Assert.Equal(50, (long)m["unit2Count"]);
+				Assert.Equal(200, KBN._Global.INT32(KBN.GameMain.instance().getSeed()["units"]["city10001"]["unt2"]));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void MessagesListsTheMailboxesAndTheReports()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				player.Frames(100);
+				output.WriteLine(player.Screen());
+				// mail.json: one system mail, two in the inbox, one report
+				Assert.True(Shows("Kingdom Herald"));
+				Assert.True(Shows("The realm welcomes you"));
+				// the inbox lists Corwin's and Brenna's mails; a click reads one (its body from the server)
+				Assert.True(player.Click("Inbox(2)"));
+				player.Frames(30);
+				Assert.True(Shows("Brenna"));
+				Assert.True(player.Click("Corwin"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("I have stone to spare and need food. Fair terms."));
+				// the mail's back button (top left) returns to the list
+				player.Click(40, 40);
+				player.Frames(30);
+				Assert.True(player.Click("Report(1)"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Attack on (122,247)"));
+				Assert.Contains("listReports", server.Requests);
+				// the report: its header and totals, then its detail: each side's troops fought / survived
+				player.Click(300, 200);
+				player.Frames(60);
+				Assert.Contains("fetchReport", server.Requests);
+				Assert.True(Shows("Barbarian Camp"));
+				Assert.True(player.Click("Details"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Militiaman  120  /  104"));
+				Assert.True(Shows("Supply Troop  60  /  0"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AMarchArrivesFightsWritesAReportAndComesHome()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// the wild next to the city: one tile, so the march takes the shortest time (5 s)
+				JsonObject sent = Ask(server, "march", new Dictionary<string, string> { { "cid", "10001" }, { "type", "4" }, { "xcoord", "121" }, { "ycoord", "245" }, { "u2", "200" }, { "u4", "100" } });
+				Assert.True((bool)sent["ok"]);
+				Assert.Equal(5, (long)sent["eta"] - (long)sent["initTS"]);
+				System.Threading.Thread.Sleep(5500);
+				JsonObject list = Ask(server, "listReports", new Dictionary<string, string> { { "maxReportId", "1" } });
+				JsonArray reports = (JsonArray)list["reports"];
+				Assert.Single(reports);
+				Assert.Equal("Battle report (121,245)", (string)reports[0]["subject"]);
+				int rid = (int)reports[0]["rid"];
+				JsonObject report = (JsonObject)Ask(server, "fetchReport", new Dictionary<string, string> { { "rid", rid.ToString() }, { "side", "1" }, { "setRead", "1" } })["report"];
+				// the attackers fought with what they took; fewer survived
+				Assert.Equal(200, (long)report["fght"]["s1"]["u2"][0]);
+				Assert.True((long)report["fght"]["s1"]["u2"][1] < 200);
+				Assert.Equal(1, (int)report["winner"]);
+				JsonArray log = (JsonArray)Ask(server, "getReportLog", new Dictionary<string, string> { { "reportId", rid.ToString() } })["log"];
+				Assert.Equal(2, log.Count);
+				// on its way home, then home: the survivors are back in the city, the slot is free
+				JsonObject m = (JsonObject)Ask(server, "getMarchesInfo", new Dictionary<string, string>())["marches"]["c10001"]["m1"];
+				Assert.Equal(8, (int)m["marchStatus"]);
+				long survivors = (long)m["unit2Return"];
+				System.Threading.Thread.Sleep(5500);
+				m = (JsonObject)Ask(server, "getMarchesInfo", new Dictionary<string, string>())["marches"]["c10001"]["m1"];
+				Assert.Equal(0, (int)m["marchStatus"]);
+				JsonObject seed = (JsonObject)Ask(server, "getSeed", new Dictionary<string, string>())["seed"];
+				Assert.Equal(250 - 200 + survivors, (long)seed["units"]["city10001"]["unt2"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AMarchNeedsTheTroopsItTakesAndACoordinateOnTheMap()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				JsonObject tooMany = Ask(server, "march", new Dictionary<string, string> { { "cid", "10001" }, { "type", "4" }, { "xcoord", "121" }, { "ycoord", "245" }, { "u2", "251" } });
+				Assert.False((bool)tooMany["ok"]);
+				Assert.Equal(104, (int)tooMany["error_code"]);
+				JsonObject none = Ask(server, "march", new Dictionary<string, string> { { "cid", "10001" }, { "type", "4" }, { "xcoord", "121" }, { "ycoord", "245" } });
+				Assert.Equal(105, (int)none["error_code"]);
+				JsonObject off = Ask(server, "march", new Dictionary<string, string> { { "cid", "10001" }, { "type", "4" }, { "xcoord", "0" }, { "ycoord", "245" }, { "u2", "1" } });
+				Assert.Equal(103, (int)off["error_code"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void MailGoesToAKnownPlayerOnlyAndAMailToOneselfLandsInTheInbox()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				JsonObject unknown = Ask(server, "sendeEmail", new Dictionary<string, string> { { "emailTo", "Nobody" }, { "subject", "Hi" }, { "message", "Hello" } });
+				Assert.False((bool)unknown["ok"]);
+				Assert.Equal(303, (int)unknown["error_code"]);
+				JsonObject self = Ask(server, "sendeEmail", new Dictionary<string, string> { { "emailTo", "Aldric" }, { "subject", "Note" }, { "message", "Remember the walls." } });
+				Assert.True((bool)self["ok"]);
+				Assert.Equal("Note", (string)self["message"]["subject"]);
+				JsonArray inbox = (JsonArray)Ask(server, "getEmail", new Dictionary<string, string> { { "requestType", "GET_MESSAGE_HEADERS" }, { "boxType", "inbox" }, { "maxmailid", "0" } })["messages"];
+				JsonObject mine = (JsonObject)inbox[inbox.Count - 1];
+				Assert.Equal("Note", (string)mine["subject"]);
+				Assert.Null(mine["messageBody"]);
+				JsonObject body = (JsonObject)Ask(server, "getEmail", new Dictionary<string, string> { { "requestType", "GET_MESSAGE_FOR_ID" }, { "boxType", "inbox" }, { "messageId", (string)mine["messageId"] } })["message"];
+				Assert.Equal("Remember the walls.", (string)body["messageBody"]);
+				Assert.Equal(1, (int)body["messageRead"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	
+		[Fact]
+		public void AChatLineSentJoinsItsChannelAfterTheLinesTheClientHas()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				JsonObject first = (JsonObject)Ask(server, "getChat", new Dictionary<string, string> { { "curNewest1", "0" } })["data"];
+				JsonArray global = (JsonArray)first["newChats"]["1"];
+				Assert.Equal(2, global.Count);
+				Assert.Equal("Brenna", (string)global[0][0]);
+				long newest = (long)first["nextNewests"]["1"];
+				Assert.False((bool)Ask(server, "sendChat", new Dictionary<string, string> { { "ctype", "1" }, { "comment", " " } })["ok"]);
+				Assert.True((bool)Ask(server, "sendChat", new Dictionary<string, string> { { "ctype", "1" }, { "comment", "Hail, neighbours" } })["ok"]);
+				JsonArray fresh = (JsonArray)Ask(server, "getChat", new Dictionary<string, string> { { "curNewest1", newest.ToString() } })["data"]["newChats"]["1"];
+				Assert.Single(fresh);
+				Assert.Equal("Aldric", (string)fresh[0][0]);
+				Assert.Equal("Hail, neighbours", (string)fresh[0][3]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+}
+}
