@@ -2,7 +2,7 @@
 // object named n holding a collider (SlotBuildController.hitSlot reads the slot id from the hit
 // collider's parent), kept on a grid of the screen in front of the city camera, so that
 // "click X Y" at a slot's place hits it. Slot n's centre: x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90
-// (screen, top-left origin).
+// (screen, top-left origin) for the city's slots 0..41; the hero house (slot 99) at 585,790.
 using UnityEngine;
 
 namespace UnityPlayer
@@ -10,21 +10,31 @@ namespace UnityPlayer
 	public class CitySlots : MonoBehaviour
 	{
 		public const int Count = 42;
+		public const int HeroHouse = 99;
 		private const float Depth = 100f;
 
 		private GameObject[] slots;
 
 		public static Vector2 ScreenOf(int n)
 		{
+			if (n == HeroHouse)
+			{
+				return new Vector2(585f, 790f);
+			}
 			return new Vector2(55f + (n % 6) * 106f, 160f + (n / 6) * 90f);
+		}
+
+		private static int IdOf(int index)
+		{
+			return index < Count ? index : HeroHouse;
 		}
 
 		public void Awake()
 		{
-			slots = new GameObject[Count];
-			for (int n = 0; n < Count; n++)
+			slots = new GameObject[Count + 1];
+			for (int n = 0; n <= Count; n++)
 			{
-				GameObject slot = new GameObject(n.ToString());
+				GameObject slot = new GameObject(IdOf(n).ToString());
 				slot.transform.parent = transform;
 				GameObject hit = new GameObject("hit");
 				hit.transform.parent = slot.transform;
@@ -46,9 +56,9 @@ namespace UnityPlayer
 			Camera cam = GetComponent<Camera>();
 			float halfH = cam.orthographic ? cam.orthographicSize : Depth * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float halfW = halfH * cam.aspect;
-			for (int n = 0; n < Count; n++)
+			for (int n = 0; n <= Count; n++)
 			{
-				Vector2 s = ScreenOf(n);
+				Vector2 s = ScreenOf(IdOf(n));
 				slots[n].transform.localPosition = new Vector3((s.x / 640f * 2f - 1f) * halfW, ((960f - s.y) / 960f * 2f - 1f) * halfH, Depth);
 				BoxCollider box = slots[n].transform.Find("hit").GetComponent<BoxCollider>();
 				box.size = new Vector3(halfW * 2f * 90f / 640f, halfH * 2f * 70f / 960f, 1f);

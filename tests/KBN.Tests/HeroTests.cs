@@ -44,7 +44,7 @@ namespace KBN.Tests
 				NoErrors();
 			}
 			Assert.True(KBN.HeroManager.Instance.Ready());
-			KBN.GameMain.singleton.onHitSlot(99);
+			player.Click(585, 790);
 			player.Frames(30);
 			output.WriteLine(player.Screen());
 			Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());

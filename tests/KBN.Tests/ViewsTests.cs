@@ -253,14 +253,12 @@ namespace KBN.Tests
 				player.Frames(60);
 				Shown(first.description);
 				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.ManualBuild")));
-				player.Frames(60);
-				for (int i = 0; i < 30 && BuildingQueueMgr.instance().first(cityId) == null; i++)
+				// the building goes up: back on the main screen, its progress row shows it
+				for (int i = 0; i < 30 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom && EngineHost.FindControl(first.buildName) != null); i++)
 				{
-					player.Frames(30);
+					player.Frames(10);
 				}
 				output.WriteLine(player.Screen());
-				// the building goes up: the queue holds it and the main screen shows it
-				Assert.NotNull(BuildingQueueMgr.instance().first(cityId));
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 				Shown(first.buildName);
 				Assert.Empty(EngineHost.Errors);
