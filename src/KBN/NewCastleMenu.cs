@@ -9,10 +9,10 @@ namespace KBN
 	public class NewCastleMenu : global::StandardBuilding
 	{
 		public ToolBar toolBar;
-		// The city overview (the game's OverviewContent): tax, production and their details.
-		public UIObject overviewContent;
-		// The wilds the city holds (the game's ConquerContent).
-		public UIObject conquerContent;
+		// The city overview: tax, production and their details.
+		public global::OverviewContent overviewContent;
+		// The wilds the city holds.
+		public global::ConquerContent conquerContent;
 
 		private int selectedIndex;
 
@@ -35,7 +35,7 @@ namespace KBN
 			conquerContent.rect.y = 150;
 			toolBar.selectedIndex = 0;
 			selectedIndex = 0;
-			overviewContent.SendMessage("setData");
+			overviewContent.setData();
 			conquerContent.setData(buildInfo);
 		}
 
@@ -44,7 +44,7 @@ namespace KBN
 			base.handleNotification(type, body);
 			if (type == "UpdateItem" || type == "resourceChanged")
 			{
-				overviewContent.SendMessage("setData");
+				overviewContent.setData();
 			}
 		}
 

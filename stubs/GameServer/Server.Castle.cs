@@ -1,0 +1,19 @@
+// Part of the game-server stand-in: the castle's requests (see Server.cs).
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// getCityWilds.php: the wilds the city holds (the seed's wilderness.city<cid>, tile key ->
+		// tile).
+		private string Php_getCityWilds(Dictionary<string, string> form)
+		{
+			JsonObject wilds = Need(Need(seed, "wilderness"), "city" + CityIdOf(form));
+			JsonObject answer = new JsonObject();
+			answer["wilderness"] = wilds.DeepClone();
+			return Ok(answer);
+		}
+	}
+}
