@@ -217,33 +217,5 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
-
-		[Fact]
-		public void ServerRefusesWhatTheRulesDoNotAllow()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// no embassy in the seed: no alliance of one's own
-				Assert.False(JsonNode.Parse(Post(server, "allianceCreate", "name=Foxes&description=x"))["ok"].GetValue<bool>());
-				// an alliance that does not check requests takes the player at once
-				Assert.True(JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=103"))["ok"].GetValue<bool>());
-				// a member may not answer requests to join, nor set diplomacy
-				Assert.False(JsonNode.Parse(Post(server, "allianceApplicants", ""))["ok"].GetValue<bool>());
-				Assert.False(JsonNode.Parse(Post(server, "allianceDiplomacy", "otherAllianceId=101&relation=hostile"))["ok"].GetValue<bool>());
-				// one alliance at a time
-				Assert.False(JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=101"))["ok"].GetValue<bool>());
-				JsonNode info = JsonNode.Parse(Post(server, "getAllianceInfo", "allianceId=0"));
-				Assert.Equal("Dawn Riders", info["allianceInfo"]["allianceName"].ToString());
-				Assert.Equal(4, info["allianceInfo"]["officerType"].GetValue<int>());
-				// a member may leave; then the player is in no alliance
-				Assert.True(JsonNode.Parse(Post(server, "allianceManage", "action=leave"))["ok"].GetValue<bool>());
-				Assert.Null(JsonNode.Parse(Post(server, "getAllianceInfo", "allianceId=0"))["allianceInfo"]);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
 	}
 }

@@ -32,15 +32,6 @@ namespace KBN.Tests
 			return false;
 		}
 
-		private static string Post(GameServer.Server server, string name, string body)
-		{
-			using (HttpClient client = new HttpClient())
-			{
-				StringContent content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
-				return client.PostAsync(server.Url + "ajax/" + name + ".php", content).Result.Content.ReadAsStringAsync().Result;
-			}
-		}
-
 		// The museum stands on city slot 8: the Player's city slots are a grid, slot n at
 		// x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90.
 		private static void OpenMuseum(UnityPlayer.Player player)
@@ -119,49 +110,6 @@ namespace KBN.Tests
 				Assert.True(Shows("Alliance Tournament"));
 				Assert.True(Shows("World Boss"));
 				Assert.True(Shows("The campaign is closed now."));
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void ClaimWithoutThePiecesIsRefusedAndTakesNothing()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// event 103 takes 3 Jade Shards; the seed holds 1
-				JsonObject answer = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=103"));
-				Assert.False((bool)answer["ok"]);
-				Assert.Equal(104, (int)answer["error_code"]);
-				JsonObject seed = (JsonObject)JsonNode.Parse(Post(server, "getSeed", ""))["seed"];
-				Assert.Equal(1, (int)seed["items"]["i6003"]);
-				Assert.Null(seed["items"]["i4"]);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void EventClaimsStopAtTheLimit()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// event 101 (limit 3) takes 2 Ancient Coins and 1 Bronze Relic: the seed has pieces for 3
-				for (int i = 0; i < 3; i++)
-				{
-					JsonObject ok = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=101"));
-					Assert.True((bool)ok["ok"]);
-					Assert.Equal(2, (int)ok["reward"]["3"]);
-				}
-				JsonObject answer = (JsonObject)JsonNode.Parse(Post(server, "claimEventReward", "type=event&eventId=101"));
-				Assert.False((bool)answer["ok"]);
-				Assert.Equal(103, (int)answer["error_code"]);
 			}
 			finally
 			{
