@@ -385,7 +385,16 @@ namespace GameServer
 				case "datameerTracking":
 				case "clientError":
 				case "paymentError":
+					return Ok(answer);
 				case "pushNotification":
+					// the player's notification settings, read again at the next sign-in
+					foreach (string set in new string[] { "city_set", "march_set", "mail_set" })
+					{
+						if (form.ContainsKey(set))
+						{
+							Need(seed, "push")[set] = IntField(form, set);
+						}
+					}
 					return Ok(answer);
 				default:
 					// the actions of each part of the game are in Server.<Part>.cs, one method a
