@@ -103,6 +103,15 @@ namespace KBN
 			{
 				titleTab.selectedIndex = selectedTab;
 			}
+			// a menu closed on a sub menu (whose stack its OnPop cleared) shows its content again
+			if (subMenuStack.Count == 0)
+			{
+				UIObject content = priv_tabContent();
+				if (content != null)
+				{
+					content.SetVisible(true);
+				}
+			}
 		}
 
 		public override void OnPop()
@@ -294,6 +303,16 @@ namespace KBN
 			for (int i = 0; i < subMenuStack.Count; i++)
 			{
 				subMenuStack[i].handleNotification(type, body);
+			}
+		}
+
+		// The menu's background and its head (menus that draw their head themselves override this).
+		public override void DrawBackground()
+		{
+			base.DrawBackground();
+			if (menuHead != null)
+			{
+				menuHead.Draw();
 			}
 		}
 

@@ -1,8 +1,9 @@
 namespace KBN
 {
-	// The steps of the hero exploration screen (HeroExplore): Teach and Help the first time, Wait while
-	// the server starts the exploration, ShowFirst/ShowNext/ShowLast while the rewards fly in, Normal
-	// while the player explores, Timeout when the exploration has run out.
+	// The steps of the hero exploration screen (HeroExplore): Teach and Help the first time, Game while
+	// the player rubs the orb, Timeout when its time has run out, Wait while the server starts the
+	// exploration, ShowFirst/ShowNext/ShowLast while the rewards fly in, Normal
+	// while the player explores.
 	public enum HeroExploreStatusType
 	{
 		Teach,
@@ -12,6 +13,7 @@ namespace KBN
 		ShowNext,
 		ShowLast,
 		Normal,
-		Timeout
+		Timeout,
+		Game
 	}
 }

@@ -7,7 +7,7 @@ namespace KBN
 	// The hero exploration (heroExplore.php): a hero's exploration has an id, the strength (stamina)
 	// it has left, the rewards found so far, and what one more step costs (an item, or gems when the
 	// player has none). The answers of "init" and "process" carry that state:
-	// { exploreId, strength, costItemId, costGems, items: [ { type, count } ] }.
+	// { exploreId, strength, costItemId, costGems, items: [ { type, count } ], hero, found }.
 	public abstract partial class HeroManager
 	{
 		protected long exploreId;
@@ -49,7 +49,8 @@ namespace KBN
 			return exploreCostItemId == 0 ? 0 : MyItems.singleton.countForItem(exploreCostItemId);
 		}
 
-		// Starts (or resumes) the hero's exploration; the menu hears "hero_explore_init".
+		// Starts the hero's exploration (one of its explorations of the day); the menu hears
+		// "hero_explore_init". The answer's "hero" refills the hero (its explorations).
 		public void RequestInitHeroExplore(long heroId, int cityId, int speedLevel)
 		{
 			WWWForm form = new WWWForm();
@@ -57,15 +58,12 @@ namespace KBN
 			form.AddField("heroId", heroId.ToString());
 			form.AddField("cid", cityId);
 			form.AddField("speed", speedLevel);
-			UnityNet.shortRequest("heroExplore.php", form, new Action<HashObject>(delegate(HashObject result)
-			{
-				ParseExplore(result);
-				MenuMgr.instance.sendNotification("hero_explore_init", result);
-			}), null);
+			ExploreRequest(form, "hero_explore_init", 0, 0);
 		}
 
-		// One more step of the exploration, paid with the item (itemId) or with gems (gems > 0);
-		// the menu hears "hero_explore_process".
+		// One more step of the exploration, paid with the item (itemId) or with gems (gems > 0) when
+		// the strength has run out; the menu hears "hero_explore_process". The answer's "found"
+		// ({ type, count }) is added to the player's items.
 		public void RequestProcessHeroExplore(long heroId, long exploreId, int itemId, int gems)
 		{
 			WWWForm form = new WWWForm();
@@ -75,15 +73,35 @@ namespace KBN
 			form.AddField("itemId", itemId);
 			form.AddField("gems", gems);
 			form.AddField("cid", GameMain.instance().getCurCityId());
+			ExploreRequest(form, "hero_explore_process", itemId, gems);
+		}
+
+		// A refusal shows the server's message; the menu hears "hero_explore_error".
+		private void ExploreRequest(WWWForm form, string notice, int itemId, int gems)
+		{
 			UnityNet.shortRequest("heroExplore.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
 				if (gems > 0)
 					Payment.instance().SubtractGems(gems);
 				else if (itemId != 0)
 					MyItems.singleton.subtractItem(itemId);
+				HashObject h = result["hero"];
+				if (h != null)
+				{
+					HeroInfo hero = GetHero(_Global.INT64(h["heroId"]));
+					if (hero != null)
+						hero.Fill(h);
+				}
+				HashObject found = result["found"];
+				if (found != null && _Global.INT32(found["count"]) > 0)
+					MyItems.singleton.AddItem(_Global.INT32(found["type"]), _Global.INT32(found["count"]));
 				ParseExplore(result);
-				MenuMgr.instance.sendNotification("hero_explore_process", result);
-			}), null);
+				MenuMgr.instance.sendNotification(notice, result);
+			}), new Action<string, string>(delegate(string msg, string errorCode)
+			{
+				ErrorMgr.instance().PushError(string.Empty, string.IsNullOrEmpty(msg) ? Datas.getArString("Error.err_" + errorCode) : msg);
+				MenuMgr.instance.sendNotification("hero_explore_error", notice);
+			}));
 		}
 
 		private void ParseExplore(HashObject result)

@@ -75,6 +75,13 @@ namespace KBN
 		public Button btnSales;
 		public Button btnDailyLogin;
 
+		// The chat: the latest chat lines over the city/fields/world switch (ChatMenu gives the main
+		// chrome its newest ones) and the Chat button beside the switch, which opens the chat.
+		public Button btnChat;
+		public Label chatText1;
+		public Label chatText2;
+		private long lastChatUpdate;
+
 		// The queue items on show in the progress list (QueueItem).
 		public UnityScript.Lang.Array myCurProgressList;
 
@@ -128,6 +135,9 @@ namespace KBN
 			btnWorldBoss = MakeButton(btnWorldBoss);
 			btnSales = MakeButton(btnSales);
 			btnDailyLogin = MakeButton(btnDailyLogin);
+			btnChat = MakeButton(btnChat);
+			chatText1 = MakeLabel(chatText1);
+			chatText2 = MakeLabel(chatText2);
 			chromBtnQuest = MakeChromeButton(chromBtnQuest);
 			chromBtnMail = MakeChromeButton(chromBtnMail);
 			chromBtnAlliance = MakeChromeButton(chromBtnAlliance);
@@ -167,6 +177,10 @@ namespace KBN
 			btnSales.OnClick = new Action(OpenSales);
 			btnDailyLogin.txt = KBN.Datas.getArString("Dailylogin.Button");
 			btnDailyLogin.OnClick = new Action(OpenDailyLogin);
+			btnChat.txt = KBN.Datas.getArString("Common.Chat");
+			btnChat.OnClick = new Action(OpenChat);
+			chatText1.txt = string.Empty;
+			chatText2.txt = string.Empty;
 			moveMapLoadingLabel.txt = KBN.Datas.getArString("MainChrome.Loadingddd");
 			moveMapLoadingLabel.SetVisible(false);
 			btnWorldBoss.SetVisible(false);
@@ -227,6 +241,15 @@ namespace KBN
 			btnCity.rect = new Rect(10, bottomY - 50, 120, 40);
 			btnField.rect = new Rect(140, bottomY - 50, 120, 40);
 			btnWorld.rect = new Rect(270, bottomY - 50, 120, 40);
+			btnChat.rect = new Rect(400, bottomY - 50, 100, 40);
+			chatText1.rect = new Rect(10, bottomY - 100, 620, 22);
+			chatText2.rect = new Rect(10, bottomY - 78, 620, 22);
+			ChatMenu chat = MenuMgr.getInstance() != null ? MenuMgr.getInstance().getChatMenu() : null;
+			if (chat != null)
+			{
+				chat.MainChromChatTextWidth = (int)chatText1.rect.width;
+				chat.MainChromChatTextGUIStyle = chatText1.mystyle;
+			}
 
 			ChromeButtonObj[] buttons = ChromeButtons();
 			float width = 640f / buttons.Length;
@@ -553,9 +576,10 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("DailyLoginRewardMenu", null, "trans_zoomComp");
 		}
 
+		// param: the embassy level the alliance menu offers creation with; none (-1): the city's own
 		public void openAlliance(object param)
 		{
-			MenuMgr.getInstance().PushMenu("AllianceMenu", param);
+			MenuMgr.getInstance().PushMenu("AllianceMenu", param == null ? (object)(-1) : param);
 		}
 
 		public void OpenGamble(object param)
@@ -639,6 +663,31 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("ServerMergeMenu", null);
 		}
 
+		public override void OpenChat()
+		{
+			MenuMgr.getInstance().PushMenu("ChatMenu", null);
+		}
+
+		// The two newest chat lines (ChatMenu.generateMesForMainChrom: "name:text  hh:mm").
+		private void UpdateChatMessage(ChatMenu chat)
+		{
+			UnityScript.Lang.Array lines = chat.generateMesForMainChrom();
+			chatText1.txt = string.Empty;
+			chatText2.txt = string.Empty;
+			if (lines == null)
+			{
+				return;
+			}
+			if (lines.length > 0)
+			{
+				chatText1.txt = (lines[0] as Hashtable)["message"] as string;
+			}
+			if (lines.length > 1)
+			{
+				chatText2.txt = (lines[1] as Hashtable)["message"] as string;
+			}
+		}
+
 		private void OpenMore()
 		{
 			MenuMgr.getInstance().PushMenu("MainChromPopUpMenu", null);
@@ -684,6 +733,25 @@ namespace KBN
 			{
 				coordinateBar.Update();
 			}
+			// The chat is fetched while the chrome is on top (the chat menu fetches its own).
+			ChatMenu chat = MenuMgr.getInstance().getChatMenu();
+			if (chat == null)
+			{
+				return;
+			}
+			if (chat.whetherGetChat(false))
+			{
+				chat.getChat(true);
+			}
+			long now = GameMain.unixtime();
+			if (now - lastChatUpdate >= 1)
+			{
+				lastChatUpdate = now;
+				if (chat.isNeedUpdateMes)
+				{
+					UpdateChatMessage(chat);
+				}
+			}
 		}
 
 		// The chrome lies over the scene: no background of its own.
@@ -721,6 +789,9 @@ namespace KBN
 			btnCity.Draw();
 			btnField.Draw();
 			btnWorld.Draw();
+			chatText1.Draw();
+			chatText2.Draw();
+			btnChat.Draw();
 			ChromeButtonObj[] buttons = ChromeButtons();
 			for (int i = 0; i < buttons.Length; i++)
 			{

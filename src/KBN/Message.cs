@@ -402,6 +402,7 @@ namespace KBN
 			Action show = delegate()
 			{
 				HashObject result = new HashObject();
+				result["ok"] = new HashObject(true);
 				result["pageNo"] = new HashObject(page);
 				result["totalPages"] = new HashObject(CountPage(t));
 				call(okFunc, result, pageHeaders(t, page));

@@ -62,6 +62,7 @@ namespace KBN
 		protected List<InventoryInfo> treasureChestList = new List<InventoryInfo>();
 		protected List<InventoryInfo> treasureItemList = new List<InventoryInfo>();
 		protected List<InventoryInfo> equipStrengthenList = new List<InventoryInfo>();
+		protected List<InventoryInfo> stoneList = new List<InventoryInfo>();
 		private Dictionary<int, List<InventoryInfo>> otherLists = new Dictionary<int, List<InventoryInfo>>();
 
 		protected List<int> mayDropGearItemIds = new List<int>();
@@ -184,6 +185,8 @@ namespace KBN
 				return heroList;
 			case Category.Item_ExchangeChest:
 				return exchangeList;
+			case Category.Stone:
+				return StoneList();
 			}
 			List<InventoryInfo> list = null;
 			if (!otherLists.TryGetValue((int)category, out list))
@@ -192,6 +195,57 @@ namespace KBN
 				otherLists[(int)category] = list;
 			}
 			return list;
+		}
+
+		// The gem stones the player holds: the seed's items of the Stone category, each once with the
+		// seed's count (the list keeps its entries, and what the game set on them, from read to read).
+		private List<InventoryInfo> StoneList()
+		{
+			HashObject items = seed == null ? null : seed["items"];
+			List<InventoryInfo> kept = new List<InventoryInfo>();
+			List<int> seen = new List<int>();
+			for (int i = 0; i < stoneList.Count; i++)
+			{
+				InventoryInfo info = stoneList[i];
+				if (seen.Contains(info.id))
+				{
+					continue;
+				}
+				long count = countForItem(info.id);
+				if (count > 0)
+				{
+					info.quant = (int)count;
+					kept.Add(info);
+					seen.Add(info.id);
+				}
+			}
+			if (items != null)
+			{
+				foreach (DictionaryEntry entry in items.Table)
+				{
+					string key = entry.Key as string;
+					if (key == null || key.Length < 2 || key[0] != 'i')
+					{
+						continue;
+					}
+					int itemId = _Global.INT32(key.Substring(1));
+					long count = _Global.INT64(entry.Value);
+					if (count <= 0 || seen.Contains(itemId) || GetItemCategoryByItemId(itemId) != Category.Stone)
+					{
+						continue;
+					}
+					InventoryInfo info = new InventoryInfo();
+					info.id = itemId;
+					info.quant = (int)count;
+					info.category = (int)Category.Stone;
+					info.useInList = priv_isItemCanUse(itemId, info.category);
+					kept.Add(info);
+					seen.Add(itemId);
+				}
+			}
+			stoneList.Clear();
+			stoneList.AddRange(kept);
+			return stoneList;
 		}
 
 		public InventoryInfo GetInventoryInfo(int itemId, Category category)

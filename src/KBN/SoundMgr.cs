@@ -8,8 +8,8 @@ namespace KBN
 	// component on its own kept GameObject (the network runs its request coroutines on it).
 	public class SoundMgr : MonoBehaviour
 	{
-		private const string MUSIC_KEY = "SoundMgr.music";
-		private const string EFFECT_KEY = "SoundMgr.effect";
+		private const string MUSIC_KEY = "GAME_MUSIC";
+		private const string EFFECT_KEY = "GAME_SFX";
 
 		private static SoundMgr s_instance;
 

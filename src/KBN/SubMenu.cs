@@ -45,18 +45,6 @@ namespace KBN
 			DefaultBack(null);
 		}
 
-		public override void DrawTitle()
-		{
-			if (title != null)
-			{
-				title.Draw();
-			}
-			if (btnBack != null)
-			{
-				btnBack.Draw();
-			}
-		}
-
 		public override void DrawItem()
 		{
 			for (int i = 0; i < componetList.Count; i++)

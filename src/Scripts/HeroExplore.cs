@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using KBN;
 
-// The hero exploration screen (menu "HeroExplore", pushed with the exploring HeroInfo). It runs one
-// HeroExploreStatus at a time: the first time Teach and Help, then Wait (the server starts the
-// exploration: "hero_explore_init"), ShowFirst/ShowNext/ShowLast (the rewards fly in), Normal (the
-// player explores: "hero_explore_process" brings the new rewards, or the end of the time: Timeout).
+// The hero exploration screen (menu "HeroExplore", pushed with the exploring HeroInfo). It loads the
+// HeroExplore scene (level 7, HeroExploreController: the orb the player rubs) and goes back to the
+// city when it closes. It runs one HeroExploreStatus at a time: the first time Teach and Help, then
+// Game (the player rubs the orb for argument.gameTime seconds: the fires lit are the speed), Timeout,
+// Wait (the server starts the exploration: "hero_explore_init"), ShowFirst/ShowNext/ShowLast (the
+// rewards fly in), Normal (the player explores: "hero_explore_process" brings the new rewards).
 [Serializable]
 public class HeroExplore : Menu
 {
@@ -53,6 +55,7 @@ public class HeroExplore : Menu
 		public Vector2[] itemNext;
 		public Vector2[] itemEnd;
 		public float itemAlphaTipsDelay = 1f;
+		public float gameTime = 5f;
 		public int npcSpeakCount = 3;
 		public float arrowSpeed = 0.5f;
 		public Vector2 arrowFromPos;
@@ -194,6 +197,7 @@ public class HeroExplore : Menu
 	private HeroExploreAnimationPlayer animation = new HeroExploreAnimationPlayer();
 	private Dictionary<HeroExploreStatusType, HeroExploreStatus> statuses = new Dictionary<HeroExploreStatusType, HeroExploreStatus>();
 	private HeroExploreStatus current;
+	private bool explored;
 
 	public HeroInfo HeroInfo
 	{
@@ -210,6 +214,7 @@ public class HeroExplore : Menu
 		base.Init();
 		statuses.Clear();
 		AddStatus(new HeroExploreStatusTeach(this, control, argument));
+		AddStatus(new HeroExploreStatusGame(this, control, argument));
 		AddStatus(new HeroExploreStatusHelp(this, control, argument));
 		AddStatus(new HeroExploreStatusWait(this, control, argument));
 		AddStatus(new HeroExploreStatusShowFirst(this, control, argument));
@@ -217,6 +222,9 @@ public class HeroExplore : Menu
 		AddStatus(new HeroExploreStatusShowLast(this, control, argument, exploreAnimation));
 		AddStatus(new HeroExploreStatusNormal(this, control, argument, exploreAnimation));
 		AddStatus(new HeroExploreStatusTimeout(this, control, argument));
+		control.npcTitle.txt = Datas.getArString("HeroHouse.ExploreButton");
+		control.npcName.txt = Datas.getArString("HeroHouse.Explore_MerlinName");
+		control.itemAlphaTips.txt = Datas.getArString("HeroHouse.Explore_Finds");
 	}
 
 	private void AddStatus(HeroExploreStatus status)
@@ -230,13 +238,30 @@ public class HeroExplore : Menu
 		base.OnPush(param);
 		heroInfo = param as HeroInfo;
 		animation.Clear();
+		control.message.txt = heroInfo == null ? string.Empty : heroInfo.Name;
 		current = null;
 		control.npcMessage.txt = Datas.getArString("HeroHouse.Explore_Merlin_Text1");
 		control.number.txt = string.Format("x {0}", KBN.HeroManager.Instance.GetCurrentExploreStrength());
+		explored = false;
+		if (GameMain.instance().curSceneLev() == SceneLev.HeroExplore && GameMain.instance().getHeroExploreController() != null)
+			Begin();
+		else
+			GameMain.instance().loadLevel(SceneLev.HeroExplore);
+	}
+
+	// The scene is there: Merlin teaches the first time, else the orb game starts.
+	private void Begin()
+	{
 		if (PlayerPrefs.GetInt("HERO_EXPLORE_OPENED", 0) == 0)
 			ChangeStatus(HeroExploreStatusType.Teach);
 		else
-			ChangeStatus(HeroExploreStatusType.Wait);
+			ChangeStatus(HeroExploreStatusType.Game);
+	}
+
+	// Whether the server has started this exploration (the help then goes back to exploring).
+	public bool Explored
+	{
+		get { return explored; }
 	}
 
 	public void ChangeStatus(HeroExploreStatusType type)
@@ -254,20 +279,31 @@ public class HeroExplore : Menu
 
 	public override void handleNotification(string type, object body)
 	{
+		if (type == "hero_explore_scene_loaded")
+		{
+			if (current == null)
+				Begin();
+			return;
+		}
 		if (current == null)
 			return;
-		HashObject result = body as HashObject;
-		if (type == "hero_explore_init")
+		if (type == "hero_explore_error")
 		{
+			// no exploration: close; a refused step: explore again
+			if ((body as string) == "hero_explore_init")
+				MenuMgr.getInstance().PopMenu("HeroExplore");
+			else
+				ChangeStatus(HeroExploreStatusType.Normal);
+		}
+		else if (type == "hero_explore_init")
+		{
+			explored = true;
 			if (current.GetStatusType() == HeroExploreStatusType.Wait)
 				ChangeStatus(HeroExploreStatusType.ShowFirst);
 		}
 		else if (type == "hero_explore_process")
 		{
-			if (result != null && _Global.GetBoolean(result["timeout"]))
-				ChangeStatus(HeroExploreStatusType.Timeout);
-			else
-				ChangeStatus(HeroExploreStatusType.ShowFirst);
+			ChangeStatus(HeroExploreStatusType.ShowFirst);
 		}
 	}
 
@@ -296,6 +332,9 @@ public class HeroExplore : Menu
 			current.Leave();
 		current = null;
 		animation.Clear();
+		// back to the city (the controller's "back" state loads it)
+		if (GameMain.instance().curSceneLev() == SceneLev.HeroExplore && GameMain.instance().getHeroExploreController() != null)
+			GameMain.instance().getHeroExploreController().ChangeStatus(4);
 		base.OnPopOver();
 	}
 }

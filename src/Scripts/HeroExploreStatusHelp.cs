@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using KBN;
 
-// The first exploration, after Merlin's talk (Teach): Merlin tells how exploring works; a tap starts
-// the exploration (Wait).
+// After Merlin's talk (Teach), or the hero's head while exploring: Merlin tells how exploring works;
+// a tap starts the orb game (Game), or goes back to exploring (Normal) once the exploration runs.
 [Serializable]
 public class HeroExploreStatusHelp : HeroExploreStatus
 {
@@ -37,7 +37,7 @@ public class HeroExploreStatusHelp : HeroExploreStatus
 	{
 		if (control.npcMessage.alpha > 0.99f && Input.GetMouseButtonDown(0))
 		{
-			main.ChangeStatus(HeroExploreStatusType.Wait);
+			main.ChangeStatus(main.Explored ? HeroExploreStatusType.Normal : HeroExploreStatusType.Game);
 		}
 	}
 

@@ -30,8 +30,10 @@ public class HeroExploreStatusNormal : HeroExploreStatus
 	{
 		foreach (Button item in control.explore)
 		{
+			item.txt = Datas.getArString("HeroHouse.Explore_Path");
 			item.OnClick = new Action<object>(OnExploreClick);
 		}
+		control.finish.txt = Datas.getArString("HeroHouse.Explore_Finish");
 		control.finish.OnClick = new Action<object>(OnFinishClick);
 		control.headButton.OnClick = new Action<object>(OnHeadClick);
 	}

@@ -103,10 +103,10 @@ namespace KBN.Tests
 				Assert.True(Shows("480"));
 				Assert.Contains("knightGearSave", server.Requests);
 				// the knight info tab lists the pieces worn
-				Assert.True(player.Click("Common.KnightEquipInfoTab"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
 				player.Frames(30);
-				Assert.True(Shows("gearName.g1011"));
-				Assert.True(Shows("gearName.g1003"));
+				Assert.True(Shows(KBN.Datas.getArString("gearName.g1011")));
+				Assert.True(Shows(KBN.Datas.getArString("gearName.g1003")));
 			}
 			finally
 			{
@@ -122,18 +122,18 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenGear(server);
-				Assert.True(player.Click("Common.KnightEquipInfoTab"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
 				player.Frames(30);
 				// the sword's reinforce button opens the arm menu on it
 				player.Click(580, 415);
 				player.Frames(100);
 				Assert.IsType<ArmMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Gear.EquipmentEXP   120/250"));
+				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   120/250"));
 				// the list of the pieces to feed starts with sword 70004 (toExp 120); 70001 itself is not in it
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Gear.EquipmentEXP   240/250"));
+				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   240/250"));
 				Assert.Contains("knightGearUnlockSkill", server.Requests);
 			}
 			finally
@@ -226,6 +226,124 @@ namespace KBN.Tests
 				Assert.True((bool)Post(server, "knightGearMount", new Dictionary<string, string> { { "uniqId", "70001" } })["ok"]);
 				arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
 				Assert.Equal(0L, N(arms["70001"]["skills"]["a0"]["stone"]));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Knight info -> the sword's reinforce button -> ArmMenu on the sword.
+		private static UnityPlayer.Player OpenSwordArmMenu(GameServer.Server server)
+		{
+			UnityPlayer.Player player = OpenGear(server);
+			Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
+			player.Frames(30);
+			player.Click(580, 415);
+			player.Frames(100);
+			Assert.IsType<ArmMenu>(KBN.MenuMgr.instance.GetCurMenu());
+			return player;
+		}
+
+		[Fact]
+		public void TheGemsTabListsTheStonesOfTheSeed()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentInfoTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				// the seed's stones: 42001 x3, 42003 x1, 42101 x2, 42201 x1, 42301 x2 (item list category 14)
+				List<KBN.InventoryInfo> stones = KBN.MyItems.instance().GetList(KBN.MyItems.Category.Stone);
+				Assert.Equal(5, stones.Count);
+				Assert.Equal(5, GearManager.Instance().GetStonesByType(0).Count);
+				Assert.Equal(2, GearManager.Instance().GetStonesByType(42000).Count);
+				// the list's row of stones shows the counts above one
+				int counts = 0;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.rect.y == 830 && (c.text == "3" || c.text == "2"))
+					{
+						counts++;
+					}
+				}
+				Assert.Equal(3, counts);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void DoubleClickingAHammerStrengthensThePiece()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
+				player.Frames(60);
+				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
+				// the second hammer (5102: sure at level 1, gearLevelUp itemRates)
+				DoubleClick(player, 75, 950);
+				player.Frames(300);
+				output.WriteLine(player.Screen());
+				Assert.Contains("gearStrengthen", server.Requests);
+				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
+				Assert.True(Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
+				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
+				Assert.Equal(2L, N(arms["70001"]["skillLevel"]));
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void EachBuildingOfTheCityOpensItsMenu()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				for (int i = 0; i < 20 && EngineHost.FindControl("More") == null; i++)
+				{
+					player.Frames(30);
+				}
+				int cityId = global::GameMain.instance().getCurCityId();
+				HashObject city = global::GameMain.instance().getSeed()["buildings"]["city" + cityId];
+				for (int slot = 0; slot < UnityPlayer.CitySlots.Count; slot++)
+				{
+					if (city["pos" + slot] == null)
+					{
+						continue;
+					}
+					string name = KBN.Datas.getArString("buildingName.b" + _Global.INT32(city["pos" + slot]["a0"]));
+					Vector2 at = UnityPlayer.CitySlots.ScreenOf(slot);
+					player.Click(at.x, at.y);
+					player.Frames(90);
+					output.WriteLine(player.Screen());
+					Assert.NotEqual("MainChrom", KBN.MenuMgr.instance.GetCurMenuName());
+					bool named = false;
+					foreach (DrawnControl c in EngineHost.DrawList)
+					{
+						named = named || (c.visible && c.text.StartsWith(name));
+					}
+					Assert.True(named, "slot " + slot + ": " + name);
+					// close: the menu's X, else its back button
+					if (!player.Click("X"))
+					{
+						player.Click(50, 50);
+					}
+					player.Frames(60);
+					Assert.Equal("MainChrom", KBN.MenuMgr.instance.GetCurMenuName());
+				}
 			}
 			finally
 			{

@@ -40,8 +40,9 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			// as Unity: another kind of object is never equal; a destroyed Object equals null and itself
 			Object o = other as Object;
-			if (o == null && other != null)
+			if (ReferenceEquals(o, null) && other != null)
 				return false;
 			return this == o;
 		}

@@ -302,7 +302,7 @@ public class StrengthenItem : ListItem, ITouchable
         if (-1 != this.hammerId)
         {
             itemBackgroundBtn.clickParam = this;
-            itemBackgroundBtn.OnClick = ( MulticastDelegate )del;
+            itemBackgroundBtn.OnClick = new Action<object>(delegate(object param) { del.Call(new object[] { param }); });
         }
     }
 

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The chat (main screen chat line -> ChatMenu) and the mail's Sent tab, reached by clicks from
+	// the start, then the server stand-in's chat rules they rest on.
+	[Collection("Engine")]
+	public class ChatTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public ChatTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static bool Shows(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text == text)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static bool ShowsPart(string part)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text != null && c.text.Contains(part))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
+		{
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
+				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+			}
+		}
+
+		[Fact]
+		public void SentTabListsTheMailThePlayerSent()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Dictionary<string, string> form = new Dictionary<string, string>();
+				form["emailTo"] = "Corwin";
+				form["subject"] = "Stone for food";
+				form["message"] = "I can spare 5000 stone.";
+				Assert.True((bool)Ask(server, "sendeEmail", form)["ok"]);
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				player.Frames(60);
+				Assert.True(player.Click("Sent"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(ShowsPart("Stone for food"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ChatLineOpensTheChatWhichShowsTheServersLinesAndSendsOne()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Frames(120);
+				output.WriteLine(player.Screen());
+				// the main screen's chat line: the two lines of data/chat.json (name:text  hh:mm)
+				Assert.True(ShowsPart("Corwin:Anyone trading stone for food?"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows(KBN.Datas.getArString("Common.Global")));
+				Assert.True(Shows("Brenna"));
+				Assert.True(Shows("[Iron Oaks]"));
+				Assert.True(Shows("Barbarians sighted near the lake, careful out there."));
+				Assert.True(Shows("Anyone trading stone for food?"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
+				player.Frames(400);
+				output.WriteLine(player.Screen());
+				Assert.Contains("sendChat", server.Requests);
+				// the line sent comes back from the server: a balloon under the player's name below
+				// the two lines of the other players
+				bool mine = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.text == "Aldric" && c.rect.y > 400)
+					{
+						mine = true;
+					}
+				}
+				Assert.True(mine);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ChatHandsOnlyTheLinesAfterTheClientsNewestAndRefusesAnEmptyLine()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Dictionary<string, string> form = new Dictionary<string, string>();
+				form["ctype"] = "1";
+				form["comment"] = "   ";
+				Assert.False((bool)Ask(server, "sendChat", form)["ok"]);
+				form["comment"] = "Hello realm";
+				JsonObject sent = Ask(server, "sendChat", form);
+				Assert.True((bool)sent["ok"]);
+				long id = (long)sent["data"]["newChatId"];
+				Dictionary<string, string> get = new Dictionary<string, string>();
+				get["curNewest1"] = (id - 1).ToString();
+				get["curNewest2"] = "-1";
+				get["curNewest3"] = "-1";
+				get["curNewest5"] = "-1";
+				JsonObject data = (JsonObject)Ask(server, "getChat", get)["data"];
+				JsonArray lines = (JsonArray)data["newChats"]["1"];
+				Assert.Single(lines);
+				Assert.Equal("Hello realm", (string)lines[0][3]);
+				Assert.Equal(id, (long)data["nextNewests"]["1"]);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}

@@ -1,0 +1,183 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The hero exploration (Explore of the hero house: the HeroExplore scene, heroExplore.php) and
+	// the knight level items (experienceKnightLevel.php).
+	[Collection("Engine")]
+	public class ExploreTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public ExploreTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private void NoErrors()
+		{
+			foreach (string e in EngineHost.Errors)
+				output.WriteLine(e);
+			Assert.Empty(EngineHost.Errors);
+		}
+
+		private static bool Shows(string text)
+		{
+			return EngineHost.FindControl(text) != null;
+		}
+
+		[Fact]
+		public void ExploreRunsTheOrbGameThenAStepFindsAReward()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				KBN.HeroManager.Free();
+				PlayerPrefs.DeleteKey("HERO_EXPLORE_OPENED");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// the city's tap handler reports the hero house (slot 99)
+				KBN.GameMain.singleton.onHitSlot(99);
+				player.Frames(30);
+				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Explorations: 3/3"));
+				Assert.True(player.Click("Explore"));
+				player.Frames(30);
+				// the scene of the orb; the first time Merlin talks (three taps), then tells how it works
+				Assert.IsType<HeroExplore>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Equal(SceneLev.HeroExplore, KBN.GameMain.singleton.curSceneLev());
+				Assert.True(Shows("Welcome, traveller. I am Merlin, keeper of the orb."));
+				for (int i = 0; i < 3; i++)
+				{
+					player.Click(320, 600);
+					player.Frames(20);
+				}
+				Assert.True(Shows("Tap to start. Rub the orb until the time runs out; every step of the exploration spends one strength and finds a reward."));
+				player.Click(320, 600);
+				player.Frames(5);
+				Assert.True(Shows("Press and rub the orb!"));
+				player.Click(320, 600);
+				player.Frames(400);
+				output.WriteLine(player.Screen());
+				// the exploration runs: strength 3 (no fire lit), the rewards, one exploration used
+				Assert.Contains("heroExplore", server.Requests);
+				Assert.True(Shows("x 3"));
+				Assert.True(Shows("Aldwyn"));
+				HeroExplore menu = (HeroExplore)KBN.MenuMgr.instance.GetCurMenu();
+				Assert.Equal(1, menu.HeroInfo.Explored);
+				long gifts = MyItems.singleton.countForItem(30001);
+				Assert.True(player.Click("Explore"));
+				player.Frames(400);
+				output.WriteLine(player.Screen());
+				// a step: one strength spent, the first reward (Small Gift) found and owned
+				Assert.True(Shows("x 2"));
+				Assert.Equal(1, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
+				Assert.Equal(gifts + 1, MyItems.singleton.countForItem(30001));
+				// Finish -> End: back to the city
+				Assert.True(player.Click("Finish"));
+				player.Frames(30);
+				Assert.True(player.Click("End"));
+				player.Frames(60);
+				Assert.Equal(SceneLev.City, KBN.GameMain.singleton.curSceneLev());
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Straight to exploring (Merlin has talked before): the orb game runs out, the exploration starts.
+		private UnityPlayer.Player Explore(GameServer.Server server)
+		{
+			KBN.HeroManager.Free();
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			PlayerPrefs.SetInt("HERO_EXPLORE_OPENED", 1);
+			KBN.GameMain.singleton.onHitSlot(99);
+			player.Frames(30);
+			Assert.True(player.Click("Explore"));
+			player.Frames(30);
+			player.Click(320, 600);
+			player.Frames(400);
+			Assert.True(Shows("x 3"));
+			return player;
+		}
+
+		[Fact]
+		public void WithoutStrengthTheDraughtRefillsItAndTheStepIsTaken()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Explore(server);
+				for (int i = 0; i < 3; i++)
+				{
+					Assert.True(player.Click("Explore"));
+					player.Frames(400);
+				}
+				Assert.True(Shows("x 0"));
+				// no strength: the refill offer (one Explorer's Draught owned)
+				Assert.True(player.Click("Explore"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<HeroExploreBuy>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Out of Strength"));
+				Assert.True(Shows("Owned: 1"));
+				Assert.True(player.Click("Use"));
+				player.Frames(400);
+				output.WriteLine(player.Screen());
+				// refilled to 3, one spent on the step; the draught is used up
+				Assert.True(Shows("x 2"));
+				Assert.Equal(0, MyItems.singleton.countForItem(37001));
+				// steps 0..3 found Small Gift, Fine Gift, Small Gift, Skill Book
+				Assert.Equal(2, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
+				Assert.Equal(1, KBN.HeroManager.Instance.GetHeroExploreItem(3).Count);
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AKnightLevelItemRaisesTheKnightOneLevel()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// what the Experience button of a knight's screen opens
+				Boo.Lang.Hash param = new Boo.Lang.Hash();
+				param["kid"] = 102;
+				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Knight's Step"));
+				DrawnControl row = EngineHost.FindControl("Knight's Step");
+				DrawnControl use = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.visible && c.interactive && c.text == "Use" && c.rect.y >= row.rect.y - 10 && (use == null || c.rect.y < use.rect.y))
+						use = c;
+				}
+				Assert.NotNull(use);
+				player.Click(use.center.x, use.center.y);
+				for (int i = 0; i < 100 && !server.Requests.Contains("experienceKnightLevel"); i++)
+					player.Frames(5);
+				player.Frames(30);
+				HashObject knight = KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"];
+				Assert.Equal(3, KBN._Global.INT32(knight["knightLevel"]));
+				Assert.Equal(60, KBN._Global.INT32(knight["experience"]));
+				Assert.Equal(0, KBN.MyItems.instance().countForItem(2201));
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
