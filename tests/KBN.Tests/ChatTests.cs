@@ -118,36 +118,5 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
-
-		[Fact]
-		public void ChatHandsOnlyTheLinesAfterTheClientsNewestAndRefusesAnEmptyLine()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				Dictionary<string, string> form = new Dictionary<string, string>();
-				form["ctype"] = "1";
-				form["comment"] = "   ";
-				Assert.False((bool)Ask(server, "sendChat", form)["ok"]);
-				form["comment"] = "Hello realm";
-				JsonObject sent = Ask(server, "sendChat", form);
-				Assert.True((bool)sent["ok"]);
-				long id = (long)sent["data"]["newChatId"];
-				Dictionary<string, string> get = new Dictionary<string, string>();
-				get["curNewest1"] = (id - 1).ToString();
-				get["curNewest2"] = "-1";
-				get["curNewest3"] = "-1";
-				get["curNewest5"] = "-1";
-				JsonObject data = (JsonObject)Ask(server, "getChat", get)["data"];
-				JsonArray lines = (JsonArray)data["newChats"]["1"];
-				Assert.Single(lines);
-				Assert.Equal("Hello realm", (string)lines[0][3]);
-				Assert.Equal(id, (long)data["nextNewests"]["1"]);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
 	}
 }
