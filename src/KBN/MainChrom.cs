@@ -743,8 +743,9 @@ namespace KBN
 			{
 				chat.getChat(true);
 			}
+			// once a game second (the clock may also be set back to the server's)
 			long now = GameMain.unixtime();
-			if (now - lastChatUpdate >= 1)
+			if (now != lastChatUpdate)
 			{
 				lastChatUpdate = now;
 				if (chat.isNeedUpdateMes)

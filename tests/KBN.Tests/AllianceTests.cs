@@ -18,25 +18,13 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.visible && c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		// Runs frames until the screen shows text (server answers come in over the network), then
 		// lets the page's slide-in finish (clicks wait for it).
 		private static bool WaitFor(UnityPlayer.Player player, string text)
 		{
 			for (int i = 0; i < 300; i++)
 			{
-				if (Shows(text))
+				if (StartTests.Shows(text))
 				{
 					player.Frames(30);
 					return true;
@@ -44,7 +32,7 @@ namespace KBN.Tests
 				player.Frames(2);
 				System.Threading.Thread.Sleep(10);
 			}
-			return Shows(text);
+			return StartTests.Shows(text);
 		}
 
 		// Runs frames until the top menu is the main screen (the alliance menu closed).
@@ -125,12 +113,12 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("allianceList", server.Requests);
 				// the world's alliances (data/alliances.json), ranked
-				Assert.True(Shows("Iron Wolves"));
-				Assert.True(Shows("Silver Crown"));
-				Assert.True(Shows("Dawn Riders"));
+				Assert.True(StartTests.Shows("Iron Wolves"));
+				Assert.True(StartTests.Shows("Silver Crown"));
+				Assert.True(StartTests.Shows("Dawn Riders"));
 				ClickOnRow(player, "Iron Wolves", S("Common.View"));
 				Assert.True(WaitFor(player, S("AllianceInfo.JoinAlliance")));
-				Assert.True(Shows(S("Alliance.AllianceInfo")));
+				Assert.True(StartTests.Shows(S("Alliance.AllianceInfo")));
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
 				Assert.Contains("allianceJoinRequest", server.Requests);
@@ -139,19 +127,19 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
 				Assert.Equal(101, KBN.Alliance.singleton.MyAllianceId());
-				Assert.True(Shows(S("Alliance.Members") + ": 5"));
-				Assert.True(Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_4")));
+				Assert.True(StartTests.Shows(S("Alliance.Members") + ": 5"));
+				Assert.True(StartTests.Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_4")));
 				// its diplomacy (the alliance's friends and foes), its members (the server's list)
 				Assert.True(player.Click(S("AllianceInfo.ViewDiplomacy")));
 				Assert.True(WaitFor(player, "Dawn Riders"));
-				Assert.True(Shows(S("Alliance.relationFriendly")));
-				Assert.True(Shows("Silver Crown"));
-				Assert.True(Shows(S("Alliance.relationHostile")));
+				Assert.True(StartTests.Shows(S("Alliance.relationFriendly")));
+				Assert.True(StartTests.Shows("Silver Crown"));
+				Assert.True(StartTests.Shows(S("Alliance.relationHostile")));
 				Assert.True(player.Click(S("Alliance.Members")));
 				Assert.True(WaitFor(player, "Helga"));
-				Assert.True(Shows("Bertrand"));
-				Assert.True(Shows("48.2K"));
-				Assert.True(Shows(KBN.GameMain.singleton.getSeed()["player"]["name"].Value.ToString()));
+				Assert.True(StartTests.Shows("Bertrand"));
+				Assert.True(StartTests.Shows("48.2K"));
+				Assert.True(StartTests.Shows(KBN.GameMain.singleton.getSeed()["player"]["name"].Value.ToString()));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

@@ -20,18 +20,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		// The museum stands on city slot 8: the Player's city slots are a grid, slot n at
 		// x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90.
 		private static void OpenMuseum(UnityPlayer.Player player)
@@ -56,20 +44,20 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.Contains("museumList", server.Requests);
-				Assert.True(Shows("Relics"));
-				Assert.True(Shows("Speed Up 8h  x1"));
-				Assert.True(Shows("<color=white>6</color>/5"));
-				Assert.True(Shows("<color=white>3</color>/3"));
+				Assert.True(StartTests.Shows("Relics"));
+				Assert.True(StartTests.Shows("Speed Up 8h  x1"));
+				Assert.True(StartTests.Shows("<color=white>6</color>/5"));
+				Assert.True(StartTests.Shows("<color=white>3</color>/3"));
 				// three events run (seed museum.events), two on the first sub-tab
 				Assert.True(player.Click("Events(3)"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Speed Up 1h  x2"));
-				Assert.True(Shows("Claim:0/3"));
+				Assert.True(StartTests.Shows("Speed Up 1h  x2"));
+				Assert.True(StartTests.Shows("Claim:0/3"));
 				// pieces owned / needed: 6 Ancient Coins of 2, 3 Bronze Relics of 1
-				Assert.True(Shows("<color=white>6</color>/2"));
-				Assert.True(Shows("<color=white>3</color>/1"));
-				Assert.True(Shows("Jackpot Key  x1"));
+				Assert.True(StartTests.Shows("<color=white>6</color>/2"));
+				Assert.True(StartTests.Shows("<color=white>3</color>/1"));
+				Assert.True(StartTests.Shows("Jackpot Key  x1"));
 				// the exchange's popup, then its claim
 				player.Click(320, 260);
 				player.Frames(30);
@@ -77,9 +65,9 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.Contains("claimEventReward", server.Requests);
-				Assert.True(Shows("Claim:1/3"));
-				Assert.True(Shows("<color=white>4</color>/2"));
-				Assert.True(Shows("<color=white>2</color>/1"));
+				Assert.True(StartTests.Shows("Claim:1/3"));
+				Assert.True(StartTests.Shows("<color=white>4</color>/2"));
+				Assert.True(StartTests.Shows("<color=white>2</color>/1"));
 				Assert.Equal(4L, KBN.MyItems.instance().countForItem(6001));
 				Assert.Equal(2L, KBN.MyItems.instance().countForItem(6002));
 				Assert.Equal(2L, KBN.MyItems.instance().countForItem(3));
@@ -104,12 +92,12 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.IsType<ActivityEventListMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.Contains("tournamentInfo", server.Requests);
-				Assert.True(Shows(KBN.Datas.getArString("Board.Title")));
-				Assert.True(Shows("Alliance Boss"));
-				Assert.True(Shows("Fight the alliance boss with your alliance."));
-				Assert.True(Shows("Alliance Tournament"));
-				Assert.True(Shows("World Boss"));
-				Assert.True(Shows("The campaign is closed now."));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Board.Title")));
+				Assert.True(StartTests.Shows("Alliance Boss"));
+				Assert.True(StartTests.Shows("Fight the alliance boss with your alliance."));
+				Assert.True(StartTests.Shows("Alliance Tournament"));
+				Assert.True(StartTests.Shows("World Boss"));
+				Assert.True(StartTests.Shows("The campaign is closed now."));
 			}
 			finally
 			{

@@ -20,18 +20,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		private static bool ShowsPart(string part)
 		{
 			foreach (DrawnControl c in EngineHost.DrawList)
@@ -85,18 +73,22 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				player.Frames(120);
+				// the chat is asked for when due
+				for (int i = 0; i < 60 && !ShowsPart("Corwin:"); i++)
+				{
+					player.Frames(10);
+				}
 				output.WriteLine(player.Screen());
 				// the main screen's chat line: the two lines of data/chat.json (name:text  hh:mm)
 				Assert.True(ShowsPart("Corwin:Anyone trading stone for food?"));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows(KBN.Datas.getArString("Common.Global")));
-				Assert.True(Shows("Brenna"));
-				Assert.True(Shows("[Iron Oaks]"));
-				Assert.True(Shows("Barbarians sighted near the lake, careful out there."));
-				Assert.True(Shows("Anyone trading stone for food?"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Global")));
+				Assert.True(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("[Iron Oaks]"));
+				Assert.True(StartTests.Shows("Barbarians sighted near the lake, careful out there."));
+				Assert.True(StartTests.Shows("Anyone trading stone for food?"));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(400);
 				output.WriteLine(player.Screen());

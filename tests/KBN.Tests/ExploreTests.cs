@@ -24,11 +24,6 @@ namespace KBN.Tests
 			Assert.Empty(EngineHost.Errors);
 		}
 
-		private static bool Shows(string text)
-		{
-			return EngineHost.FindControl(text) != null;
-		}
-
 		[Fact]
 		public void ExploreRunsTheOrbGameThenAStepFindsAReward()
 		{
@@ -42,29 +37,29 @@ namespace KBN.Tests
 				KBN.GameMain.singleton.onHitSlot(99);
 				player.Frames(30);
 				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Explorations: 3/3"));
+				Assert.True(StartTests.Shows("Explorations: 3/3"));
 				Assert.True(player.Click("Explore"));
 				player.Frames(30);
 				// the scene of the orb; the first time Merlin talks (three taps), then tells how it works
 				Assert.IsType<HeroExplore>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.Equal(SceneLev.HeroExplore, KBN.GameMain.singleton.curSceneLev());
-				Assert.True(Shows("Welcome, traveller. I am Merlin, keeper of the orb."));
+				Assert.True(StartTests.Shows("Welcome, traveller. I am Merlin, keeper of the orb."));
 				for (int i = 0; i < 3; i++)
 				{
 					player.Click(320, 600);
 					player.Frames(20);
 				}
-				Assert.True(Shows("Tap to start. Rub the orb until the time runs out; every step of the exploration spends one strength and finds a reward."));
+				Assert.True(StartTests.Shows("Tap to start. Rub the orb until the time runs out; every step of the exploration spends one strength and finds a reward."));
 				player.Click(320, 600);
 				player.Frames(5);
-				Assert.True(Shows("Press and rub the orb!"));
+				Assert.True(StartTests.Shows("Press and rub the orb!"));
 				player.Click(320, 600);
 				player.Frames(400);
 				output.WriteLine(player.Screen());
 				// the exploration runs: strength 3 (no fire lit), the rewards, one exploration used
 				Assert.Contains("heroExplore", server.Requests);
-				Assert.True(Shows("x 3"));
-				Assert.True(Shows("Aldwyn"));
+				Assert.True(StartTests.Shows("x 3"));
+				Assert.True(StartTests.Shows("Aldwyn"));
 				HeroExplore menu = (HeroExplore)KBN.MenuMgr.instance.GetCurMenu();
 				Assert.Equal(1, menu.HeroInfo.Explored);
 				long gifts = MyItems.singleton.countForItem(30001);
@@ -72,7 +67,7 @@ namespace KBN.Tests
 				player.Frames(400);
 				output.WriteLine(player.Screen());
 				// a step: one strength spent, the first reward (Small Gift) found and owned
-				Assert.True(Shows("x 2"));
+				Assert.True(StartTests.Shows("x 2"));
 				Assert.Equal(1, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
 				Assert.Equal(gifts + 1, MyItems.singleton.countForItem(30001));
 				// Finish -> End: back to the city
@@ -101,7 +96,7 @@ namespace KBN.Tests
 			player.Frames(30);
 			player.Click(320, 600);
 			player.Frames(400);
-			Assert.True(Shows("x 3"));
+			Assert.True(StartTests.Shows("x 3"));
 			return player;
 		}
 
@@ -117,19 +112,19 @@ namespace KBN.Tests
 					Assert.True(player.Click("Explore"));
 					player.Frames(400);
 				}
-				Assert.True(Shows("x 0"));
+				Assert.True(StartTests.Shows("x 0"));
 				// no strength: the refill offer (one Explorer's Draught owned)
 				Assert.True(player.Click("Explore"));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.IsType<HeroExploreBuy>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Out of Strength"));
-				Assert.True(Shows("Owned: 1"));
+				Assert.True(StartTests.Shows("Out of Strength"));
+				Assert.True(StartTests.Shows("Owned: 1"));
 				Assert.True(player.Click("Use"));
 				player.Frames(400);
 				output.WriteLine(player.Screen());
 				// refilled to 3, one spent on the step; the draught is used up
-				Assert.True(Shows("x 2"));
+				Assert.True(StartTests.Shows("x 2"));
 				Assert.Equal(0, MyItems.singleton.countForItem(37001));
 				// steps 0..3 found Small Gift, Fine Gift, Small Gift, Skill Book
 				Assert.Equal(2, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
@@ -155,7 +150,7 @@ namespace KBN.Tests
 				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Knight's Step"));
+				Assert.True(StartTests.Shows("Knight's Step"));
 				DrawnControl row = EngineHost.FindControl("Knight's Step");
 				DrawnControl use = null;
 				foreach (DrawnControl c in EngineHost.DrawList)

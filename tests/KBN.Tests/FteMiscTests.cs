@@ -18,18 +18,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		// The game's own restart (its managers forget this player), then the server stops: the next
 		// start in the same process begins afresh.
 		private static void Leave(GameServer.Server server)
@@ -94,8 +82,8 @@ namespace KBN.Tests
 				Assert.Equal("DailyLoginRewardMenu", calendar.GetType().Name);
 				// the month of the calendar and the days logged in come from sign-up and the seed
 				string month = Datas.getArString("Common.Month" + DateTime.UtcNow.Month);
-				Assert.True(Shows(string.Format(Datas.getArString("Dailylogin.Logintitle"), month)));
-				Assert.True(Shows(string.Format(Datas.getArString("Dailylogin.Logindesc_1"), 1)));
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Dailylogin.Logintitle"), month)));
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Dailylogin.Logindesc_1"), 1)));
 				DailyLoginRewardData data = DailyLoginRewardMgr.Instance.Data;
 				Assert.Equal(28, data.Length);
 				Assert.Equal(7, data.ColCnt);
@@ -105,15 +93,15 @@ namespace KBN.Tests
 				player.Click(menu.x + 16 + 38, menu.y + 158 + 38);
 				player.Frames(5);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows(Datas.getArString("itemName.i1") + "\nx 3"));
-				Assert.True(Shows(Datas.getArString("fortuna_gamble.win_claimButton")));
+				Assert.True(StartTests.Shows(Datas.getArString("itemName.i1") + "\nx 3"));
+				Assert.True(StartTests.Shows(Datas.getArString("fortuna_gamble.win_claimButton")));
 				// day 2 is not reached yet
 				player.Click(menu.x + 16 + 38, menu.y + 158 + 38);
 				player.Frames(5);
 				player.Click(menu.x + 16 + 82 + 38, menu.y + 158 + 38);
 				player.Frames(5);
-				Assert.True(Shows(Datas.getArString("itemName.i111") + "\nx 1"));
-				Assert.True(Shows(string.Format(Datas.getArString("Dailylogin.ClaimTip"), 1)));
+				Assert.True(StartTests.Shows(Datas.getArString("itemName.i111") + "\nx 1"));
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Dailylogin.ClaimTip"), 1)));
 			}
 			finally
 			{
@@ -139,8 +127,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(KBN.MenuMgr.instance.hasMenuByName("DailyLoginRewardMenu"));
 				string month = Datas.getArString("Common.Month" + DateTime.UtcNow.Month);
-				Assert.True(Shows(string.Format(Datas.getArString("Dailylogin.Logintitle"), month)));
-				Assert.True(Shows(string.Format(Datas.getArString("Dailylogin.Logindesc_1"), 1)));
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Dailylogin.Logintitle"), month)));
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Dailylogin.Logindesc_1"), 1)));
 			}
 			finally
 			{
@@ -167,13 +155,13 @@ namespace KBN.Tests
 				Assert.Equal(before + 3, MyItems.instance().countForItem(1));
 				Assert.True(DailyLoginRewardMgr.Instance.AllClaimed);
 				player.Frames(5);
-				Assert.True(Shows(Datas.getArString("Dailylogin.Logindesc_2")));
+				Assert.True(StartTests.Shows(Datas.getArString("Dailylogin.Logindesc_2")));
 				// a second claim of the day, and a claim of a day not reached: the server refuses,
 				// the calendar shows its message, no items come
 				DailyLoginRewardMgr.Instance.ClaimReward(1);
 				player.Frames(30);
 				Assert.True(ErrorMgr.instance().IsShow());
-				Assert.True(Shows("You have claimed this reward already."));
+				Assert.True(StartTests.Shows("You have claimed this reward already."));
 				Assert.Equal(before + 3, MyItems.instance().countForItem(1));
 				Assert.False(DailyLoginRewardMgr.Instance.HasClaimedOnDay(2));
 				Assert.True(player.Click(Datas.getArString("Common.OK")));
@@ -206,10 +194,10 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Equal("InGameHelp", KBN.MenuMgr.instance.GetCurMenu().GetType().Name);
 				// the help of the building type: its name, then each section of the strings
-				Assert.True(Shows(Datas.getArString("buildingName.b5")));
-				Assert.True(Shows(Datas.getArString("IngameHelp.Cottage_Subtitle1")));
-				Assert.True(Shows(Datas.getArString("IngameHelp.Cottage_Text1")));
-				Assert.True(Shows(Datas.getArString("IngameHelp.HelpLink")));
+				Assert.True(StartTests.Shows(Datas.getArString("buildingName.b5")));
+				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Cottage_Subtitle1")));
+				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Cottage_Text1")));
+				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.HelpLink")));
 			}
 			finally
 			{

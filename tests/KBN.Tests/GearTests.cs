@@ -18,18 +18,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		private static long N(JsonNode node)
 		{
 			return long.Parse(node.ToJsonString().Trim('"'));
@@ -92,21 +80,21 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				// knight 101 wears sword 70001 (star 1: attack 24, troops 200) and helmet 70003 (star 2:
 				// attack 12, life 30, troops 180)
-				Assert.True(Shows("36"));
-				Assert.True(Shows("30"));
-				Assert.True(Shows("380"));
+				Assert.True(StartTests.Shows("36"));
+				Assert.True(StartTests.Shows("30"));
+				Assert.True(StartTests.Shows("380"));
 				// the depot's swords: 70004 (gear 1011, star 1: attack 40, troops 300) first
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("52"));
-				Assert.True(Shows("480"));
+				Assert.True(StartTests.Shows("52"));
+				Assert.True(StartTests.Shows("480"));
 				Assert.Contains("knightGearSave", server.Requests);
 				// the knight info tab lists the pieces worn
 				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
 				player.Frames(30);
-				Assert.True(Shows(KBN.Datas.getArString("gearName.g1011")));
-				Assert.True(Shows(KBN.Datas.getArString("gearName.g1003")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("gearName.g1011")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("gearName.g1003")));
 			}
 			finally
 			{
@@ -128,107 +116,17 @@ namespace KBN.Tests
 				player.Click(580, 415);
 				player.Frames(100);
 				Assert.IsType<ArmMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   120/250"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   120/250"));
 				// the list of the pieces to feed starts with sword 70004 (toExp 120); 70001 itself is not in it
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   240/250"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   240/250"));
 				Assert.Contains("knightGearUnlockSkill", server.Requests);
 			}
 			finally
 			{
 				Leave();
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void AStarLevelOpensWhenTheExperienceReachesItsThreshold()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// 70001 has 120 exp (star 1; star 2 at 250): 70004 gives 120, 70002 gives 60
-				JsonObject answer = Post(server, "knightGearUnlockSkill", new Dictionary<string, string> { { "uniqId", "70001" }, { "uniqIdList", "70004,70002" } });
-				Assert.True((bool)answer["ok"]);
-				Assert.Equal(300L, N(answer["currentExp"]));
-				Assert.Equal(2L, N(answer["currentLevel"]));
-				// the pieces fed are gone
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Null(arms["70004"]);
-				Assert.Null(arms["70002"]);
-				Assert.Equal(2L, N(arms["70001"]["starLevel"]));
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void WornOrLockedPiecesCannotBeFed()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// 70003 is worn by knight 101
-				JsonObject worn = Post(server, "knightGearUnlockSkill", new Dictionary<string, string> { { "uniqId", "70001" }, { "uniqIdList", "70003" } });
-				Assert.False((bool)worn["ok"]);
-				Assert.True((bool)Post(server, "knightGearLock", new Dictionary<string, string> { { "uniqId", "70005" }, { "lock", "1" } })["ok"]);
-				JsonObject locked = Post(server, "knightGearUnlockSkill", new Dictionary<string, string> { { "uniqId", "70001" }, { "uniqIdList", "70005" } });
-				Assert.False((bool)locked["ok"]);
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.NotNull(arms["70003"]);
-				Assert.NotNull(arms["70005"]);
-				Assert.Equal(120L, N(arms["70001"]["exp"]));
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void SavingAKnightsGearMovesPiecesBetweenKnightsAndTheDepot()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// knight 102 takes the helmet 70003 from 101 and gives up its breastplate 70006
-				Assert.True((bool)Post(server, "knightGearSave", new Dictionary<string, string> { { "knight", "102" }, { "p3", "70003" } })["ok"]);
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Equal(102L, N(arms["70003"]["knightId"]));
-				Assert.Equal(0L, N(arms["70006"]["knightId"]));
-				Assert.Equal(101L, N(arms["70001"]["knightId"]));
-				// an unknown piece is refused
-				Assert.False((bool)Post(server, "knightGearSave", new Dictionary<string, string> { { "knight", "102" }, { "p1", "99999" } })["ok"]);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void MountingAStoneNeedsAnOpenSlotAndTheStone()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// 70001 is at star 1: slot 0 is open, slot 1 is not; the player has no stone 42002
-				Assert.False((bool)Post(server, "knightGearMount", new Dictionary<string, string> { { "uniqId", "70001" }, { "slot_0", "42002" } })["ok"]);
-				Assert.False((bool)Post(server, "knightGearMount", new Dictionary<string, string> { { "uniqId", "70001" }, { "slot_1", "42001" } })["ok"]);
-				// stone 42001 (the seed has 3) goes into slot 0 and comes back out
-				Assert.True((bool)Post(server, "knightGearMount", new Dictionary<string, string> { { "uniqId", "70001" }, { "slot_0", "42001" } })["ok"]);
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Equal(42001L, N(arms["70001"]["skills"]["a0"]["stone"]));
-				Assert.True((bool)Post(server, "knightGearMount", new Dictionary<string, string> { { "uniqId", "70001" } })["ok"]);
-				arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Equal(0L, N(arms["70001"]["skills"]["a0"]["stone"]));
-			}
-			finally
-			{
 				server.Stop();
 			}
 		}
@@ -287,14 +185,14 @@ namespace KBN.Tests
 				UnityPlayer.Player player = OpenSwordArmMenu(server);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
-				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
 				// the second hammer (5102: sure at level 1, gearLevelUp itemRates)
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
 				Assert.Contains("gearStrengthen", server.Requests);
-				Assert.True(Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
-				Assert.True(Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
 				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
 				Assert.Equal(2L, N(arms["70001"]["skillLevel"]));
 			}

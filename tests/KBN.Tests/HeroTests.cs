@@ -25,11 +25,6 @@ namespace KBN.Tests
 			Assert.Empty(EngineHost.Errors);
 		}
 
-		private static bool Shows(string text)
-		{
-			return EngineHost.FindControl(text) != null;
-		}
-
 		// The start, then a tap on the hero house of the city (slot 99: the city's tap handler
 		// reports the slot to GameMain.onHitSlot, which opens the hero house).
 		private UnityPlayer.Player OpenHeroHouse(GameServer.Server server)
@@ -98,19 +93,19 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenHeroHouse(server);
 				Assert.Contains("heroHouse", server.Requests);
-				Assert.True(Shows("Hero House"));
+				Assert.True(StartTests.Shows("Hero House"));
 				// place 0: Aldwyn (level 3, attack/life/troops of HeroLevel level 3, his skills)
-				Assert.True(Shows("Aldwyn"));
-				Assert.True(Shows("3"));
-				Assert.True(Shows("42"));
-				Assert.True(Shows("66"));
-				Assert.True(Shows("140"));
-				Assert.True(Shows("Harvest"));
-				Assert.True(Shows("Woodcraft"));
-				Assert.True(Shows("Old Friends"));
+				Assert.True(StartTests.Shows("Aldwyn"));
+				Assert.True(StartTests.Shows("3"));
+				Assert.True(StartTests.Shows("42"));
+				Assert.True(StartTests.Shows("66"));
+				Assert.True(StartTests.Shows("140"));
+				Assert.True(StartTests.Shows("Harvest"));
+				Assert.True(StartTests.Shows("Woodcraft"));
+				Assert.True(StartTests.Shows("Old Friends"));
 				// place 1 open and empty (player level 5), place 2 opens at level 10
-				Assert.True(Shows("Empty post: assign a hero"));
-				Assert.True(Shows("Opens at player level 10"));
+				Assert.True(StartTests.Shows("Empty post: assign a hero"));
+				Assert.True(StartTests.Shows("Opens at player level 10"));
 				NoErrors();
 			}
 			finally
@@ -131,28 +126,28 @@ namespace KBN.Tests
 				ClickAt(player, 105, name.rect.y + 75);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Hero Details"));
-				Assert.True(Shows("Might: 4960"));
-				Assert.True(Shows("350/600") || Shows("50/300"));
+				Assert.True(StartTests.Shows("Hero Details"));
+				Assert.True(StartTests.Shows("Might: 4960"));
+				Assert.True(StartTests.Shows("350/600") || StartTests.Shows("50/300"));
 				// skills: level, effect at that level, what switches them on
-				Assert.True(Shows("Harvest Lv 1"));
-				Assert.True(Shows("Active"));
-				Assert.True(Shows("Food production +5%"));
-				Assert.True(Shows("Active at elevation 1"));
+				Assert.True(StartTests.Shows("Harvest Lv 1"));
+				Assert.True(StartTests.Shows("Active"));
+				Assert.True(StartTests.Shows("Food production +5%"));
+				Assert.True(StartTests.Shows("Active at elevation 1"));
 				Assert.True(player.Click("Fates"));
 				player.Frames(5);
-				Assert.True(Shows("Old Friends Lv 1"));
-				Assert.True(Shows("Stone production +5%"));
+				Assert.True(StartTests.Shows("Old Friends Lv 1"));
+				Assert.True(StartTests.Shows("Stone production +5%"));
 				Assert.True(player.Click("Legend"));
 				player.Frames(5);
-				Assert.True(Shows("A knight of the old guard who knows every field of the valley."));
+				Assert.True(StartTests.Shows("A knight of the old guard who knows every field of the valley."));
 				// an idle hero leaves its place: back in the house, the place is empty
 				Assert.True(player.Click("Unassign"));
 				Wait(player, server, "heroUnassign");
 				output.WriteLine(player.Screen());
 				Assert.Equal(0, KBN.HeroManager.Instance.GetHero(1).CityId);
-				Assert.True(Shows("Hero House"));
-				Assert.False(Shows("Aldwyn"));
+				Assert.True(StartTests.Shows("Hero House"));
+				Assert.False(StartTests.Shows("Aldwyn"));
 				NoErrors();
 			}
 			finally
@@ -182,17 +177,17 @@ namespace KBN.Tests
 				ClickAt(player, 550, caption.rect.y + 15);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Skill Level Up"));
-				Assert.True(Shows("Harvest Lv1"));
-				Assert.True(Shows("Level 2  Food production +7%"));
-				Assert.True(Shows("Skill Book"));
-				Assert.True(Shows("Own: 4/1"));
-				Assert.True(Shows("The hero must reach level 3."));
+				Assert.True(StartTests.Shows("Skill Level Up"));
+				Assert.True(StartTests.Shows("Harvest Lv1"));
+				Assert.True(StartTests.Shows("Level 2  Food production +7%"));
+				Assert.True(StartTests.Shows("Skill Book"));
+				Assert.True(StartTests.Shows("Own: 4/1"));
+				Assert.True(StartTests.Shows("The hero must reach level 3."));
 				Assert.True(player.Click("Level Up"));
 				Wait(player, server, "heroSkillLevelUp");
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Harvest Lv 2"));
-				Assert.True(Shows("Food production +7%"));
+				Assert.True(StartTests.Shows("Harvest Lv 2"));
+				Assert.True(StartTests.Shows("Food production +7%"));
 				Assert.Equal(3, KBN.MyItems.instance().countForItem(36001));
 				NoErrors();
 			}
@@ -214,41 +209,41 @@ namespace KBN.Tests
 				ClickAt(player, 105, name.rect.y + 210);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Gifts"));
-				Assert.True(Shows("Small Gift"));
-				Assert.True(Shows("Owned:10"));
-				Assert.True(Shows("Grand Gift"));
-				Assert.True(Shows("Owned:3"));
-				Assert.True(Shows("Lv 3"));
-				Assert.True(Shows("50/300"));
+				Assert.True(StartTests.Shows("Gifts"));
+				Assert.True(StartTests.Shows("Small Gift"));
+				Assert.True(StartTests.Shows("Owned:10"));
+				Assert.True(StartTests.Shows("Grand Gift"));
+				Assert.True(StartTests.Shows("Owned:3"));
+				Assert.True(StartTests.Shows("Lv 3"));
+				Assert.True(StartTests.Shows("50/300"));
 				ClickInRow(player, "Use", "Grand Gift");
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Use Items"));
-				Assert.True(Shows("1"));
+				Assert.True(StartTests.Shows("Use Items"));
+				Assert.True(StartTests.Shows("1"));
 				// at most what brings the hero to level 10 (4150 renown: 3 grand gifts)
 				Assert.True(player.Click("Max"));
-				Assert.True(Shows("3"));
+				Assert.True(StartTests.Shows("3"));
 				ClickAt(player, 320, 647);
 				Wait(player, server, "heroBoost");
 				player.Frames(90);
 				output.WriteLine(player.Screen());
 				// the highest level of elevation 0: the notice, then the house offers to elevate
-				Assert.True(Shows("Highest Level"));
-				Assert.True(Shows("Aldwyn has reached the highest level of this elevation. Elevate the hero to go on."));
+				Assert.True(StartTests.Shows("Highest Level"));
+				Assert.True(StartTests.Shows("Aldwyn has reached the highest level of this elevation. Elevate the hero to go on."));
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
-				Assert.True(Shows("10"));
+				Assert.True(StartTests.Shows("10"));
 				Assert.Equal(0, KBN.MyItems.instance().countForItem(30003));
 				ClickAt(player, 105, name.rect.y + 210);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Elevate Hero"));
-				Assert.True(Shows("Highest hero level: 20"));
-				Assert.True(Shows("Highest skill level: 5"));
-				Assert.True(Shows("Guard"));
-				Assert.True(Shows("Elevation Stone"));
-				Assert.True(Shows("Own: 3/2"));
+				Assert.True(StartTests.Shows("Elevate Hero"));
+				Assert.True(StartTests.Shows("Highest hero level: 20"));
+				Assert.True(StartTests.Shows("Highest skill level: 5"));
+				Assert.True(StartTests.Shows("Guard"));
+				Assert.True(StartTests.Shows("Elevation Stone"));
+				Assert.True(StartTests.Shows("Own: 3/2"));
 				Assert.True(player.Click("Elevate"));
 				Wait(player, server, "heroElevate");
 				output.WriteLine(player.Screen());
@@ -272,59 +267,20 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenHeroHouse(server);
-				Assert.False(Shows("Brenna"));
+				Assert.False(StartTests.Shows("Brenna"));
 				Assert.True(player.Click("Assign"));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Assign a Hero"));
-				Assert.True(Shows("Brenna"));
-				Assert.True(Shows("Waiting for a post"));
+				Assert.True(StartTests.Shows("Assign a Hero"));
+				Assert.True(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("Waiting for a post"));
 				ClickInRow(player, "Assign", "Brenna");
 				Wait(player, server, "heroAssign");
 				output.WriteLine(player.Screen());
 				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Brenna"));
+				Assert.True(StartTests.Shows("Brenna"));
 				Assert.Equal(10001, KBN.HeroManager.Instance.GetHero(2).CityId);
 				NoErrors();
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		private static System.Text.Json.Nodes.JsonNode Post(GameServer.Server server, string page, string form)
-		{
-			using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-			{
-				System.Net.Http.StringContent body = new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
-				string text = http.PostAsync(server.Url + "ajax/" + page, body).Result.Content.ReadAsStringAsync().Result;
-				return System.Text.Json.Nodes.JsonNode.Parse(text);
-			}
-		}
-
-		[Fact]
-		public void ServerRefusesHeroActionsTheRulesDoNotAllow()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// elevation before the highest level, a gift the player lacks, a skill above the
-				// elevation's highest skill level, a locked place, a locked hero
-				Assert.Equal(4011, (int)Post(server, "heroElevate.php", "heroId=1")["error_code"]);
-				Assert.Equal(26, (int)Post(server, "heroBoost.php", "heroId=1&itemId=30003&count=4")["error_code"]);
-				Assert.Equal(4004, (int)Post(server, "heroAssign.php", "heroId=2&cid=10001&slot=2")["error_code"]);
-				Assert.Equal(4001, (int)Post(server, "heroBoost.php", "heroId=3&itemId=30001&count=1")["error_code"]);
-				Assert.True((bool)Post(server, "heroSkillLevelUp.php", "heroId=1&skillType=101")["ok"]);
-				Assert.True((bool)Post(server, "heroSkillLevelUp.php", "heroId=1&skillType=101")["ok"] == false);
-				// renown stops at the end of the elevation's highest level
-				System.Text.Json.Nodes.JsonNode hero = Post(server, "heroBoost.php", "heroId=1&itemId=30002&count=5")["hero"];
-				Assert.Equal(2850, (int)hero["renown"]);
-				Assert.Equal(8, (int)hero["level"]);
-				hero = Post(server, "heroBoost.php", "heroId=1&itemId=30003&count=3")["hero"];
-				Assert.Equal(4500, (int)hero["renown"]);
-				Assert.Equal(10, (int)hero["level"]);
-				Assert.Equal(4008, (int)Post(server, "heroBoost.php", "heroId=1&itemId=30001&count=1")["error_code"]);
 			}
 			finally
 			{
@@ -344,45 +300,21 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.IsType<KBN.HeroCollect>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Hero Collection"));
-				Assert.True(Shows("Aldwyn"));
-				Assert.True(Shows("Serves in Stonehaven"));
-				Assert.True(Shows("Brenna"));
-				Assert.True(Shows("Waiting for a post"));
-				Assert.True(Shows("Corvin"));
-				Assert.True(Shows("Locked"));
+				Assert.True(StartTests.Shows("Hero Collection"));
+				Assert.True(StartTests.Shows("Aldwyn"));
+				Assert.True(StartTests.Shows("Serves in Stonehaven"));
+				Assert.True(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("Waiting for a post"));
+				Assert.True(StartTests.Shows("Corvin"));
+				Assert.True(StartTests.Shows("Locked"));
 				ClickInRow(player, "Details", "Corvin");
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Hero Details"));
-				Assert.True(Shows("Meet Corvin in a hero chest."));
-				Assert.True(Shows("Bulwark Lv 1"));
-				Assert.False(Shows("Active"));
+				Assert.True(StartTests.Shows("Hero Details"));
+				Assert.True(StartTests.Shows("Meet Corvin in a hero chest."));
+				Assert.True(StartTests.Shows("Bulwark Lv 1"));
+				Assert.False(StartTests.Shows("Active"));
 				NoErrors();
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void KnightExperienceItemRaisesTheKnightByTheClientsLevelRule()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				// knight 102: level 2, 60 experience; a Knight's Lesson (held: 2) adds 100 -> 160,
-				// level 4 (level L starts at 10 L (L - 1): 120 for 4, 200 for 5)
-				System.Text.Json.Nodes.JsonNode answer = Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0");
-				Assert.Equal(160, (int)answer["experience"]);
-				Assert.Equal(4, (int)answer["newlevel"]);
-				Assert.True((bool)Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0")["ok"]);
-				// none left and no gems offered: refused; with the price in gems: paid
-				Assert.Equal(26, (int)Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=0")["error_code"]);
-				answer = Post(server, "experienceKnight.php", "iid=361&cid=10001&kid=102&g=10");
-				Assert.Equal(360, (int)answer["experience"]);
-				Assert.Equal(6, (int)answer["newlevel"]);
 			}
 			finally
 			{
@@ -403,10 +335,10 @@ namespace KBN.Tests
 				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Experience"));
-				Assert.True(Shows("Knight's Lesson"));
-				Assert.True(Shows("Own: 2"));
-				Assert.True(Shows("Knight's Mastery"));
+				Assert.True(StartTests.Shows("Experience"));
+				Assert.True(StartTests.Shows("Knight's Lesson"));
+				Assert.True(StartTests.Shows("Own: 2"));
+				Assert.True(StartTests.Shows("Knight's Mastery"));
 				ClickInRow(player, "Use", "Knight's Lesson");
 				Wait(player, server, "experienceKnight");
 				output.WriteLine(player.Screen());

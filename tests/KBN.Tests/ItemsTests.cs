@@ -18,18 +18,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		[Fact]
 		public void ItemsShowsTheSeedsItemsAndUseChangesTheCount()
 		{
@@ -42,23 +30,23 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.IsType<InventoryMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				// my items, at the first category held: general, the seed's Jackpot Keys (i599 x3)
-				Assert.True(Shows("Jackpot Key"));
-				Assert.True(Shows("Owned: 3"));
+				Assert.True(StartTests.Shows("Jackpot Key"));
+				Assert.True(StartTests.Shows("Owned: 3"));
 				Assert.True(player.Click("Speed Up"));
 				player.Frames(5);
-				Assert.True(Shows("Speed Up 1m"));
-				Assert.True(Shows("Owned: 5"));
-				Assert.True(Shows("Speed Up 15m"));
-				Assert.True(Shows("Owned: 2"));
+				Assert.True(StartTests.Shows("Speed Up 1m"));
+				Assert.True(StartTests.Shows("Owned: 5"));
+				Assert.True(StartTests.Shows("Speed Up 15m"));
+				Assert.True(StartTests.Shows("Owned: 2"));
 				Assert.True(player.Click("Production"));
 				player.Frames(5);
-				Assert.True(Shows("Food Boost"));
-				Assert.True(Shows("Owned: 3"));
+				Assert.True(StartTests.Shows("Food Boost"));
+				Assert.True(StartTests.Shows("Owned: 3"));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Use_button")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.Contains("boostProduction", server.Requests);
-				Assert.True(Shows("Owned: 2"));
+				Assert.True(StartTests.Shows("Owned: 2"));
 				Assert.Equal(2, KBN.MyItems.instance().GetItemCount(111));
 				Assert.Empty(EngineHost.Errors);
 			}
@@ -79,15 +67,15 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.IsType<GambleMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Jackpot Keys: 3"));
+				Assert.True(StartTests.Shows("Jackpot Keys: 3"));
 				// the prizes of the game data (data/gamble.json)
-				Assert.True(Shows("Food Boost"));
-				Assert.True(Shows("Speed Up 100d"));
+				Assert.True(StartTests.Shows("Food Boost"));
+				Assert.True(StartTests.Shows("Speed Up 100d"));
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.Play")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.Contains("magicalboxPick", server.Requests);
-				Assert.True(Shows("Jackpot Keys: 2"));
+				Assert.True(StartTests.Shows("Jackpot Keys: 2"));
 				string won = null;
 				foreach (DrawnControl c in EngineHost.DrawList)
 				{
@@ -121,7 +109,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.IsType<WheelGameMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.Contains("wheelGameInfo", server.Requests);
-				Assert.True(Shows(string.Format(KBN.Datas.getArString("WheelGame.LabelTokenAmount"), 2)));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("WheelGame.LabelTokenAmount"), 2)));
 				Assert.True(player.Click(KBN.Datas.getArString("WheelGame.button_1darw")));
 				// the wheel turns for a few seconds of real time before it stops on the server's prize
 				string won = null;

@@ -20,18 +20,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
 		{
 			using (HttpClient http = new HttpClient())
@@ -60,16 +48,16 @@ namespace KBN.Tests
 				Assert.Contains("fetchMapTilesForPlayer", server.Requests);
 				// the view is centred on the player's city (seed: Stonehaven at 120,245); Corwin's
 				// city Ashford (map.json, 116,250) is in sight
-				Assert.True(Shows("[Stonehaven]"));
-				Assert.True(Shows("(120,245)"));
-				Assert.True(Shows("Ashford"));
+				Assert.True(StartTests.Shows("[Stonehaven]"));
+				Assert.True(StartTests.Shows("(120,245)"));
+				Assert.True(StartTests.Shows("Ashford"));
 				Assert.True(player.Click("Ashford"));
 				player.Frames(5);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("(116,250) Lv 3"));
-				Assert.True(Shows("Corwin"));
-				Assert.True(Shows("Might: 860"));
-				Assert.True(Shows(KBN.Datas.getArString("Common.Attack")));
+				Assert.True(StartTests.Shows("(116,250) Lv 3"));
+				Assert.True(StartTests.Shows("Corwin"));
+				Assert.True(StartTests.Shows("Might: 860"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Attack")));
 			}
 			finally
 			{
@@ -90,19 +78,19 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.NotNull(KBN.MenuMgr.instance.getMenu("MarchMenu") as MarchMenu);
-				Assert.True(Shows("Militiaman  0 / 250"));
+				Assert.True(StartTests.Shows("Militiaman  0 / 250"));
 				// the Militiaman line's "+" (a tenth of the 250 a click)
 				player.Click(555, 437);
 				player.Frames(2);
 				player.Click(555, 437);
 				player.Frames(2);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Militiaman  50 / 250"));
+				Assert.True(StartTests.Shows("Militiaman  50 / 250"));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.March") + " (50)"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.Contains("march", server.Requests);
-				Assert.True(Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
 				// the server's march: 50 Militiamen on their way to Ashford; the city keeps 200
 				JsonObject marches = Ask(server, "getMarchesInfo", new Dictionary<string, string>());
 				JsonObject m = (JsonObject)marches["marches"]["c10001"]["m1"];
@@ -128,34 +116,34 @@ namespace KBN.Tests
 				player.Frames(100);
 				output.WriteLine(player.Screen());
 				// mail.json: one system mail, two in the inbox, one report
-				Assert.True(Shows("Kingdom Herald"));
-				Assert.True(Shows("The realm welcomes you"));
+				Assert.True(StartTests.Shows("Kingdom Herald"));
+				Assert.True(StartTests.Shows("The realm welcomes you"));
 				// the inbox lists Corwin's and Brenna's mails; a click reads one (its body from the server)
 				Assert.True(player.Click("Inbox(2)"));
 				player.Frames(30);
-				Assert.True(Shows("Brenna"));
+				Assert.True(StartTests.Shows("Brenna"));
 				Assert.True(player.Click("Corwin"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("I have stone to spare and need food. Fair terms."));
+				Assert.True(StartTests.Shows("I have stone to spare and need food. Fair terms."));
 				// the mail's back button (top left) returns to the list
 				player.Click(40, 40);
 				player.Frames(30);
 				Assert.True(player.Click("Report(1)"));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Attack on (122,247)"));
+				Assert.True(StartTests.Shows("Attack on (122,247)"));
 				Assert.Contains("listReports", server.Requests);
 				// the report: its header and totals, then its detail: each side's troops fought / survived
 				player.Click(300, 200);
 				player.Frames(60);
 				Assert.Contains("fetchReport", server.Requests);
-				Assert.True(Shows("Barbarian Camp"));
+				Assert.True(StartTests.Shows("Barbarian Camp"));
 				Assert.True(player.Click("Details"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Militiaman  120  /  104"));
-				Assert.True(Shows("Supply Troop  60  /  0"));
+				Assert.True(StartTests.Shows("Militiaman  120  /  104"));
+				Assert.True(StartTests.Shows("Supply Troop  60  /  0"));
 			}
 			finally
 			{

@@ -16,18 +16,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static bool Shows(string text)
-		{
-			foreach (DrawnControl c in EngineHost.DrawList)
-			{
-				if (c.text == text)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		private static void Leave(GameServer.Server server)
 		{
 			if (KBN.GameMain.singleton != null)
@@ -55,8 +43,8 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenFromMore(server, "Rank");
-				Assert.True(Shows("Might Rank"));
-				Assert.True(Shows("City Siege Rank"));
+				Assert.True(StartTests.Shows("Might Rank"));
+				Assert.True(StartTests.Shows("City Siege Rank"));
 				// the first row of the rank list: the might board
 				player.Click(300, 300);
 				player.Frames(40);
@@ -64,17 +52,17 @@ namespace KBN.Tests
 				Assert.Contains("getLeaderboard", server.Requests);
 				Assert.IsType<LeaderboardMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				// the mightiest lord of the data first, with the alliance; ten a page of 15
-				Assert.True(Shows("Isolde"));
-				Assert.True(Shows("Silver Crown"));
-				Assert.True(Shows("90.5K"));
-				Assert.True(Shows("1/2") || Shows("/2"));
-				Assert.False(Shows("Aldric"));
+				Assert.True(StartTests.Shows("Isolde"));
+				Assert.True(StartTests.Shows("Silver Crown"));
+				Assert.True(StartTests.Shows("90.5K"));
+				Assert.True(StartTests.Shows("1/2") || StartTests.Shows("/2"));
+				Assert.False(StartTests.Shows("Aldric"));
 				// the next page has the player, ranked by the seed's might
 				player.Click(490, 910);
 				player.Frames(30);
-				Assert.True(Shows("Aldric"));
-				Assert.True(Shows("1,520"));
-				Assert.True(Shows("13"));
+				Assert.True(StartTests.Shows("Aldric"));
+				Assert.True(StartTests.Shows("1,520"));
+				Assert.True(StartTests.Shows("13"));
 			}
 			finally
 			{
@@ -94,12 +82,12 @@ namespace KBN.Tests
 				// might gained of all time: Isolde 54,300
 				Assert.True(player.Click("Might Gained"));
 				player.Frames(30);
-				Assert.True(Shows("54.3K"));
-				Assert.True(Shows("All Time"));
+				Assert.True(StartTests.Shows("54.3K"));
+				Assert.True(StartTests.Shows("All Time"));
 				// a search needs three letters; then only the names holding them
 				Assert.True(player.Click("Search"));
 				player.Frames(5);
-				Assert.True(Shows("Enter at least 3 letters to search."));
+				Assert.True(StartTests.Shows("Enter at least 3 letters to search."));
 			}
 			finally
 			{
@@ -119,11 +107,11 @@ namespace KBN.Tests
 				player.Frames(40);
 				Assert.Contains("pveTroopKillLeaderboard", server.Requests);
 				Assert.IsType<LeaderBoardPveMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Isolde"));
-				Assert.True(Shows("18.1K"));
+				Assert.True(StartTests.Shows("Isolde"));
+				Assert.True(StartTests.Shows("18.1K"));
 				// the player has no campaign kills: no rank of its own
-				Assert.True(Shows("My rank: "));
-				Assert.True(Shows("My kills: 0"));
+				Assert.True(StartTests.Shows("My rank: "));
+				Assert.True(StartTests.Shows("My kills: 0"));
 			}
 			finally
 			{
@@ -139,25 +127,25 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenFromMore(server, "Settings");
 				Assert.IsType<PlayerSetting>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Privetor ID"));
-				Assert.True(Shows("General Setting"));
-				Assert.True(Shows("Language"));
+				Assert.True(StartTests.Shows("Privetor ID"));
+				Assert.True(StartTests.Shows("General Setting"));
+				Assert.True(StartTests.Shows("Language"));
 				// General Setting (third row): music on, as the player left it
 				player.Click(300, 380);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("Music"));
+				Assert.True(StartTests.Shows("Music"));
 				Assert.Equal(1, PlayerPrefs.GetInt("GAME_MUSIC", 1));
 				player.Click(500, 240);
 				player.Frames(5);
 				Assert.Equal(0, PlayerPrefs.GetInt("GAME_MUSIC", 1));
-				Assert.True(Shows("OFF"));
+				Assert.True(StartTests.Shows("OFF"));
 				// the page read again shows the switch as saved
 				Assert.True(player.Click("Back"));
 				player.Frames(40);
 				player.Click(300, 380);
 				player.Frames(40);
-				Assert.True(Shows("OFF"));
+				Assert.True(StartTests.Shows("OFF"));
 			}
 			finally
 			{
@@ -175,8 +163,8 @@ namespace KBN.Tests
 				// Language (sixth row): the languages of the game, English chosen
 				player.Click(300, 590);
 				player.Frames(40);
-				Assert.True(Shows("English"));
-				Assert.True(Shows("Français"));
+				Assert.True(StartTests.Shows("English"));
+				Assert.True(StartTests.Shows("Français"));
 				Assert.Equal(0, Datas.instance().getGameLanguage());
 				// Français's radio button, OK: the game keeps the language and restarts
 				player.Click(540, 340);
@@ -202,10 +190,10 @@ namespace KBN.Tests
 				// Privetor ID (first row) -> Create a Privetor ID
 				player.Click(300, 240);
 				player.Frames(40);
-				Assert.True(Shows("Create a Privetor ID"));
+				Assert.True(StartTests.Shows("Create a Privetor ID"));
 				player.Click(300, 525);
 				player.Frames(40);
-				Assert.True(Shows("Create Account"));
+				Assert.True(StartTests.Shows("Create Account"));
 				player.Click(300, 290);
 				player.Frames(3);
 				player.Type("lord@example.com");

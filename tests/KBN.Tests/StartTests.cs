@@ -49,6 +49,12 @@ namespace KBN.Tests
 			return player;
 		}
 
+		// Whether a visible control of the frame reads text.
+		public static bool Shows(string text)
+		{
+			return EngineHost.FindControl(text) != null;
+		}
+
 		public static GameServer.Server StartServer()
 		{
 			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
