@@ -38,6 +38,10 @@ namespace KBN
 				addition = new GameObject("addition").AddComponent<Label>();
 			}
 			addition.txt = string.Empty;
+			// the skill screen finds the slot a dragged stone is released on among the touchables
+			NeedScreenRect = true;
+			// above the screen it lies on, so that the slot takes the release before the screen does
+			m_zOrder = 10;
 			circleShown = false;
 			lit = false;
 			priv_updateView();

@@ -1,8 +1,10 @@
 // The city scene's building slots (the part of the City scene the Player makes): slot n is an
 // object named n holding a collider (SlotBuildController.hitSlot reads the slot id from the hit
 // collider's parent), kept on a grid of the screen in front of the city camera, so that
-// "click X Y" at a slot's place hits it. Slot n's centre: x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90
-// (screen, top-left origin) for the city's slots 0..41; the hero house (slot 99) at 585,790.
+// "click X Y" at a slot's place hits it. The level sets its slot ids: first and count (the City
+// level: 0 and 42 with the hero house, slot 99, at 585,790; the Fields level: 100 and 40, the field
+// slots FieldsController fills). Slot first + i's centre: x = 55 + (i % 6) * 106, y = 160 + (i / 6) * 90
+// (screen, top-left origin).
 using UnityEngine;
 
 namespace UnityPlayer
@@ -13,6 +15,9 @@ namespace UnityPlayer
 		public const int HeroHouse = 99;
 		private const float Depth = 100f;
 
+		public int first = 0;
+		public int count = Count;
+
 		private GameObject[] slots;
 
 		public static Vector2 ScreenOf(int n)
@@ -21,18 +26,20 @@ namespace UnityPlayer
 			{
 				return new Vector2(585f, 790f);
 			}
-			return new Vector2(55f + (n % 6) * 106f, 160f + (n / 6) * 90f);
+			int i = n % 100;
+			return new Vector2(55f + (i % 6) * 106f, 160f + (i / 6) * 90f);
 		}
 
-		private static int IdOf(int index)
+		private int IdOf(int index)
 		{
-			return index < Count ? index : HeroHouse;
+			return index < count ? first + index : HeroHouse;
 		}
 
-		public void Awake()
+		// Start, not Awake: the level sets first and count after adding the component.
+		public void Start()
 		{
-			slots = new GameObject[Count + 1];
-			for (int n = 0; n <= Count; n++)
+			slots = new GameObject[first == 0 ? count + 1 : count];
+			for (int n = 0; n < slots.Length; n++)
 			{
 				GameObject slot = new GameObject(IdOf(n).ToString());
 				slot.transform.parent = transform;
@@ -56,7 +63,7 @@ namespace UnityPlayer
 			Camera cam = GetComponent<Camera>();
 			float halfH = cam.orthographic ? cam.orthographicSize : Depth * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float halfW = halfH * cam.aspect;
-			for (int n = 0; n <= Count; n++)
+			for (int n = 0; n < slots.Length; n++)
 			{
 				Vector2 s = ScreenOf(IdOf(n));
 				slots[n].transform.localPosition = new Vector3((s.x / 640f * 2f - 1f) * halfW, ((960f - s.y) / 960f * 2f - 1f) * halfH, Depth);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: the host's part and no more. It points the client's server
 // setting at the given address, registers each level's root objects (scenes are not written: a
 // level is the list of named objects and the game components on them), loads level 0 and runs
-// frames. Commands: frames N, screen, click TEXT, click X Y, type TEXT, quit.
+// frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold half a
+// second, move, release: EngineHost.Drag), type TEXT, quit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +48,12 @@ namespace UnityPlayer
 					if (index == 2)
 					{
 						made[0].AddComponent<CitySlots>();
+					}
+					if (index == 3)
+					{
+						CitySlots fields = made[0].AddComponent<CitySlots>();
+						fields.first = 100;
+						fields.count = 40;
 					}
 					if (index == 0)
 					{
@@ -162,6 +169,17 @@ namespace UnityPlayer
 							break;
 						}
 						Frames(2);
+						break;
+					case "drag":
+						string[] xyxy = rest.Split(' ');
+						float x1, y1, x2, y2;
+						if (xyxy.Length != 4 || !float.TryParse(xyxy[0], out x1) || !float.TryParse(xyxy[1], out y1) || !float.TryParse(xyxy[2], out x2) || !float.TryParse(xyxy[3], out y2))
+						{
+							output.WriteLine("drag X1 Y1 X2 Y2");
+							break;
+						}
+						EngineHost.Drag(x1, y1, x2, y2);
+						Frames(EngineHost.DragFrames(15, 10) + 2);
 						break;
 					case "type":
 						Type(rest);

@@ -176,6 +176,48 @@ namespace KBN.Tests
 			}
 		}
 
+		// A long press on the first stone of the Gems tab (42001 x3), a move and a release on the first
+		// skill slot (screen rect 20,340 140x180) mount it: knightGearMount.php sets it into the sword's
+		// skill a0 and takes it from the items; the list shows 2 left and the slot what it adds.
+		[Fact]
+		public void DraggingAStoneOntoASkillSlotMountsIt()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentInfoTab")));
+				player.Frames(60);
+				EngineHost.Drag(70, 810, 90, 430);
+				player.Frames(EngineHost.DragFrames(15, 10) + 60);
+				output.WriteLine(player.Screen());
+				Assert.Equal(2L, KBN.MyItems.instance().countForItem(42001));
+				bool shown = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.rect.x == 20 && c.rect.y == 830 && c.text == "2")
+					{
+						shown = true;
+					}
+				}
+				Assert.True(shown);
+				// the mount goes out from GearNet's queue (every 0.5 s) through a request
+				long stone = 0;
+				for (int i = 0; i < 20 && stone == 0; i++)
+				{
+					player.Frames(15);
+					JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
+					stone = N(arms["70001"]["skills"]["a0"]["stone"]);
+				}
+				Assert.Equal(42001L, stone);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void DoubleClickingAHammerStrengthensThePiece()
 		{

@@ -196,6 +196,33 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void AClickOnAFieldInTheFieldsViewOpensItsMenu()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("Fields"));
+				player.Frames(60);
+				// the seed's farm on field slot 100
+				int cityId = global::GameMain.instance().getCurCityId();
+				int type = _Global.INT32(global::GameMain.instance().getSeed()["buildings"]["city" + cityId]["pos100"]["a0"]);
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(100);
+				player.Click(at.x, at.y);
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.IsType<global::StandardBuilding>(KBN.MenuMgr.instance.GetCurMenu());
+				Shown(Building.instance().buildingInfo(100, type).description);
+				Shown(KBN.Datas.getArString("ModalBuild.ManualUpgrade"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void TheCastleShowsTheTaxRateAndTheProduction()
 		{
 			GameServer.Server server = StartTests.StartServer();

@@ -35,6 +35,17 @@
 //                               press (GetMouseButtonDown, touch Began) in that frame and the
 //                               release (GetMouseButtonUp, touch Ended) in the frame after.
 //     EngineHost.ClickText(string text) -> bool   Click at the centre of FindControl(text).
+//     EngineHost.Drag(x1, y1, x2, y2[, holdFrames, moveFrames])
+//                               queues a drag (after queued clicks): in its first frame the
+//                               GUI gets MouseDown at (x1, y1) and Input reports the press
+//                               (GetMouseButtonDown, touch Began); it is held there holdFrames
+//                               frames (default 15: half a second, past the game's 0.4 s long
+//                               press; touch Stationary), moves in moveFrames equal steps
+//                               (default 10) to (x2, y2) (GUI MouseDrag, mousePosition
+//                               following, touch Moved) and is released there in the next
+//                               frame (GUI MouseUp, GetMouseButtonUp, touch Ended). A Button
+//                               pressed at the start is not clicked when the end is elsewhere.
+//                               EngineHost.DragFrames(holdFrames, moveFrames): frames it takes.
 //     EngineHost.Type(string text)  to the open TouchScreenKeyboard at once (a final "\n"
 //                               closes it as done), else in the next frame to the text field
 //                               that has keyboard focus (a clicked TextField/PasswordField/
@@ -65,6 +76,15 @@ namespace UnityEngine
 {
 	public static partial class EngineHost
 	{
+		sealed class DragMove
+		{
+			public Vector2 from;
+			public Vector2 to;
+			public int hold;
+			public int move;
+			public int step;
+		}
+
 		sealed class LevelLoad
 		{
 			public int index;
@@ -81,6 +101,10 @@ namespace UnityEngine
 		static bool escapePending;
 		static float scrollPending;
 		static bool releasePending;
+		static readonly Queue<DragMove> drags = new Queue<DragMove>();
+		static DragMove dragging;
+		static EventType dragEvent;
+		static Rect dragPressed;
 		static List<DrawnControl> drawList = new List<DrawnControl>();
 		static string dataRoot;
 
@@ -225,6 +249,27 @@ namespace UnityEngine
 			clicks.Enqueue(new Vector2(x, y));
 		}
 
+		public static void Drag(float x1, float y1, float x2, float y2)
+		{
+			Drag(x1, y1, x2, y2, 15, 10);
+		}
+
+		public static void Drag(float x1, float y1, float x2, float y2, int holdFrames, int moveFrames)
+		{
+			DragMove d = new DragMove();
+			d.from = new Vector2(x1, y1);
+			d.to = new Vector2(x2, y2);
+			d.hold = Math.Max(0, holdFrames);
+			d.move = Math.Max(1, moveFrames);
+			drags.Enqueue(d);
+		}
+
+		// Frames from a drag's press to its release, both included.
+		public static int DragFrames(int holdFrames, int moveFrames)
+		{
+			return 1 + Math.Max(0, holdFrames) + Math.Max(1, moveFrames) + 1;
+		}
+
 		public static DrawnControl FindControl(string text)
 		{
 			string wanted = text.Trim();
@@ -300,6 +345,17 @@ namespace UnityEngine
 				return false;
 			}
 			Input.touching = false;
+			dragEvent = EventType.Ignore;
+			if (dragging == null && clicks.Count == 0 && drags.Count > 0)
+			{
+				dragging = drags.Dequeue();
+				dragging.step = 0;
+			}
+			if (dragging != null)
+			{
+				StepDrag();
+				return false;
+			}
 			if (clicks.Count == 0)
 				return false;
 			click = clicks.Dequeue();
@@ -312,6 +368,47 @@ namespace UnityEngine
 			Input.touching = true;
 			releasePending = true;
 			return true;
+		}
+
+		// One frame of the current drag: press, hold, move steps, release.
+		static void StepDrag()
+		{
+			DragMove d = dragging;
+			int step = d.step++;
+			Vector2 at;
+			Input.touching = true;
+			Input.buttonHeld = true;
+			if (step == 0)
+			{
+				at = d.from;
+				Input.buttonDown = true;
+				Input.phase = TouchPhase.Began;
+				dragEvent = EventType.MouseDown;
+			}
+			else if (step <= d.hold)
+			{
+				at = d.from;
+				Input.phase = TouchPhase.Stationary;
+			}
+			else if (step <= d.hold + d.move)
+			{
+				at = Vector2.Lerp(d.from, d.to, (float)(step - d.hold) / d.move);
+				Input.phase = TouchPhase.Moved;
+				dragEvent = EventType.MouseDrag;
+			}
+			else
+			{
+				at = d.to;
+				Input.buttonHeld = false;
+				Input.buttonUp = true;
+				Input.phase = TouchPhase.Ended;
+				dragEvent = EventType.MouseUp;
+				dragging = null;
+			}
+			Vector2 p = ToInput(at);
+			Input.pointer = new Vector3(p.x, p.y, 0f);
+			if (step == 0)
+				Input.lastPointer = Input.pointer;
 		}
 
 		// ---- the frame ----
@@ -379,6 +476,35 @@ namespace UnityEngine
 				GUIPass(ordered, EventType.MouseDown, click);
 				GUIPass(ordered, EventType.Layout, click);
 				GUIPass(ordered, EventType.MouseUp, click);
+				GUI.ClearTarget();
+			}
+			if (dragEvent == EventType.MouseDown)
+			{
+				List<DrawnControl> layout = GUIPass(ordered, EventType.Layout, pointer);
+				GUI.SetTarget(layout, pointer);
+				dragPressed = Rect.zero;
+				int pressedDepth = 0;
+				foreach (DrawnControl d in layout)
+				{
+					if (d.interactive && d.enabled && d.visible && d.visibleRect.Contains(pointer) && (dragPressed.width == 0f || d.depth < pressedDepth))
+					{
+						dragPressed = d.visibleRect;
+						pressedDepth = d.depth;
+					}
+				}
+				GUIPass(ordered, EventType.MouseDown, pointer);
+			}
+			else if (dragEvent == EventType.MouseDrag)
+			{
+				GUIPass(ordered, EventType.Layout, pointer);
+				GUIPass(ordered, EventType.MouseDrag, pointer);
+			}
+			else if (dragEvent == EventType.MouseUp)
+			{
+				GUIPass(ordered, EventType.Layout, pointer);
+				if (!dragPressed.Contains(pointer))
+					GUI.ClearTarget();
+				GUIPass(ordered, EventType.MouseUp, pointer);
 				GUI.ClearTarget();
 			}
 			if (typed != null && GUI.HasFocusedField)
@@ -454,6 +580,9 @@ namespace UnityEngine
 			typing.Clear();
 			escapePending = false;
 			releasePending = false;
+			drags.Clear();
+			dragging = null;
+			dragEvent = EventType.Ignore;
 			scrollPending = 0f;
 			drawList = new List<DrawnControl>();
 			loadedLevel = -1;
