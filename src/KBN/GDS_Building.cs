@@ -220,11 +220,11 @@ namespace KBN
 			return max;
 		}
 
-		// Whether the level is the first of a new prestige step (prestige > 0).
+		// Whether the level is the last of its prestige step: the next upgrade is a prestige (a new step).
 		public bool isPrestigeLevel(int typeId, int level)
 		{
-			int prestige = getPrestigeStep(typeId, level);
-			return prestige > 0 && getPrestigeStep(typeId, level - 1) != prestige;
+			int next = getPrestigeStep(typeId, level + 1);
+			return level > 0 && levelData(typeId, level + 1) != null && next > getPrestigeStep(typeId, level);
 		}
 
 		public string getPrestigeImgName(int typeId, int level)

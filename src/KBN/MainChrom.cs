@@ -270,18 +270,25 @@ namespace KBN
 		{
 			base.OnPush(param);
 			SetVisible(true);
+			FillProgressList();
 			UpdateData();
 		}
 
 		// After a change of city: the progress list shows the queues of the new city.
 		public void InitAfterChangeCity()
 		{
+			FillProgressList();
+			UpdateData();
+		}
+
+		// The progress list from the queues of the current city (as the seed started them).
+		private void FillProgressList()
+		{
 			myCurProgressList = new UnityScript.Lang.Array();
 			int cityId = GameMain.instance().getCurCityId();
 			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
 			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
-			AddProgress(Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem);
-			UpdateData();
+			AddTrainProgress();
 		}
 
 		// The scene on show (SceneLev): the world map shows the coordinate bar instead of the resources.
@@ -363,20 +370,26 @@ namespace KBN
 			AddProgress(qItem);
 		}
 
-		// The training queue of the current city changed: show its first slot.
+		// A training queue of the current city changed (troops, wall defences, the wounded): show
+		// the first of each. The queues as they parsed the seed (empty until their init).
 		public void AddTrainProgress()
 		{
 			int cityId = GameMain.instance().getCurCityId();
-			QueueItem train = Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem;
+			System.Collections.Generic.List<global::HealQueue.HealQueueItem> heal = global::HealQueue.instance().Queue();
+			QueueItem[] firsts = new QueueItem[] { Barracks.instance().Queue.First(), global::Walls.instance().Queue.First(), heal.Count > 0 ? heal[0] : null };
+			QueueType[] types = new QueueType[] { QueueType.TRAIN, QueueType.fortifications, QueueType.HEAL };
 			for (int i = myCurProgressList.length - 1; i >= 0; i--)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;
-				if (train != null && item.classType == train.classType && item.cityId == cityId)
+				if (item.cityId == cityId && System.Array.IndexOf(types, item.classType) >= 0)
 				{
 					myCurProgressList.RemoveAt(i);
 				}
 			}
-			AddProgress(train);
+			for (int i = 0; i < firsts.Length; i++)
+			{
+				AddProgress(firsts[i]);
+			}
 		}
 
 		public void setNeedResort(bool need)
