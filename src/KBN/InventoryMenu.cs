@@ -179,11 +179,12 @@ namespace KBN
 		}
 
 		// Speed-ups are used on a running timer (the speed-up menu) and hero items on a hero (the hero
-		// house), not from the list; items the game data does not know cannot be used.
+		// house), not from the list; other items where MyItems.Use has a use for them (a Knight's
+		// Lesson is used from a knight, a Wheel Token by the wheel game).
 		protected bool prot_canUse(int itemId)
 		{
 			int category = LIST_CATEGORIES[listTab.selectedIndex];
-			return category != (int)MyItems.Category.Speed && category != (int)MyItems.Category.Hero && MyItems.GetItemCategoryByItemId(itemId) != MyItems.Category.Item_Unknown;
+			return category != (int)MyItems.Category.Speed && category != (int)MyItems.Category.Hero && MyItems.instance().HasUse(itemId);
 		}
 
 		public override void Update()

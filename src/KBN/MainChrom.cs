@@ -80,6 +80,7 @@ namespace KBN
 		public Button btnChat;
 		public Label chatText1;
 		public Label chatText2;
+		private long lastStatsUpdate;
 		private long lastChatUpdate;
 
 		// The queue items on show in the progress list (QueueItem).
@@ -713,6 +714,12 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
 		}
 
+		// Back on top after a menu: the gems and resources as the menu left them in the seed.
+		public override void OnBack(string preMenuName)
+		{
+			UpdateData();
+		}
+
 		public override void handleNotification(string type, object body)
 		{
 			switch (type)
@@ -732,6 +739,14 @@ namespace KBN
 			if (coordinateBar != null && coordinateBar.isVisible())
 			{
 				coordinateBar.Update();
+			}
+			// the gems and the resources (which grow) once a game second, as the seed holds them
+			long second = GameMain.unixtime();
+			if (second != lastStatsUpdate)
+			{
+				lastStatsUpdate = second;
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+				UpdateResText();
 			}
 			// The chat is fetched while the chrome is on top (the chat menu fetches its own).
 			ChatMenu chat = MenuMgr.getInstance().getChatMenu();

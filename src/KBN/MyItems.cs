@@ -325,6 +325,31 @@ namespace KBN
 			return category != (int)Category.Item_Unknown;
 		}
 
+		// Whether Use(itemId) does something for the item: the items its branches name (the same
+		// ranges and lists, in its order); any other item falls through Use without an effect.
+		public bool HasUse(int itemId)
+		{
+			if (IsResourceBoostId(itemId) || IsVipItem(itemId))
+			{
+				return true;
+			}
+			int[] listed = new int[] { 261, 262, 263, 264, 265, 271, 272, 273, 274, 275, 281, 291, 301, 311, 144, 145, 146, 147, 148, 149,
+				410, 411, 412, 4201, 501, 502, 503, 511, 512, 513, 514, 521, 522, 523, 524, 21100, 21101, 21102, 21103, 1202, 2501,
+				351, 352, 353, 355, 599, 901, 903, 904, 905, 911, 912, 915, 916, 922, 923, 942, 3201, 3202, 2411,
+				47000, 47001, 47002, 47003, 47004, 47005, 47006, 47007, 47008, 47009, 48000, 48010, 48020, 48030,
+				48201, 48202, 48203, 48211, 48212, 48213 };
+			if (_Global.IsValueInArray(listed, itemId))
+			{
+				return true;
+			}
+			MystryChest chests = MystryChest.instance();
+			return (itemId >= 3300 && itemId < 3700) || (itemId >= 2101 && itemId <= 2106) || (itemId > 700 && itemId < 900)
+				|| (itemId > 1000 && itemId < 1080) || (itemId >= 10000 && itemId < 20000) || chests.IsMystryChest(itemId)
+				|| (itemId >= 20500 && itemId < 20600) || (itemId > 30000 && itemId <= 30100) || chests.IsLevelChest(itemId)
+				|| itemId >= 50000 || (shadowGemItemRanges != null && shadowGemItemRanges.Contains(itemId))
+				|| (itemId >= 6100 && itemId < 6600);
+		}
+
 		public void saveItemCoutDic()
 		{
 			savedItemCounts.Clear();

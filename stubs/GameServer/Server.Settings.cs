@@ -185,20 +185,54 @@ namespace GameServer
 
 		// inviteCode.php, op check_redeem_entrance: whether the settings menu shows the "redeem an
 		// invite code" entry (data/settings.json "redeemInviteCode"; the player has not redeemed one).
-		// Op get_invite_code (the share menu) is answered in Server.Share.cs.
+		// Op check_has_awarded: canInput (no code redeemed yet), else whoInvitedMe. Op
+		// active_invite_code, invite_code: the code of another lord (data/settings.json "inviteCodes":
+		// code -> name) is redeemed once; answers toast.msgParams.a0, the lord's name. Op
+		// get_invite_code (the share menu) is answered in Server.Share.cs.
 		private string Php_inviteCode(Dictionary<string, string> form)
 		{
-			if (Field(form, "op") == "get_invite_code")
+			string op = Field(form, "op");
+			if (op == "get_invite_code")
 			{
 				return InviteCodeOfPlayer();
 			}
-			if (Field(form, "op") != "check_redeem_entrance")
+			JsonObject settings = (JsonObject)ReadData("settings.json");
+			JsonObject player = (JsonObject)seed["player"];
+			string invitedBy = (string)player["invitedBy"];
+			JsonObject answer = new JsonObject();
+			if (op == "check_redeem_entrance")
+			{
+				answer["canOpenRedeemUI"] = settings["redeemInviteCode"] != null && settings["redeemInviteCode"].GetValue<bool>();
+				return Ok(answer);
+			}
+			if (op == "check_has_awarded")
+			{
+				answer["canInput"] = string.IsNullOrEmpty(invitedBy);
+				answer["whoInvitedMe"] = invitedBy == null ? "" : invitedBy;
+				return Ok(answer);
+			}
+			if (op != "active_invite_code")
 			{
 				return Error("Unknown invite code request.", 100);
 			}
-			JsonObject settings = (JsonObject)ReadData("settings.json");
-			JsonObject answer = new JsonObject();
-			answer["canOpenRedeemUI"] = settings["redeemInviteCode"] != null && settings["redeemInviteCode"].GetValue<bool>();
+			if (!string.IsNullOrEmpty(invitedBy))
+			{
+				return Error("You have redeemed an invite code already.", 100);
+			}
+			string code = Field(form, "invite_code").Trim().ToUpperInvariant();
+			JsonObject codes = Obj(settings, "inviteCodes");
+			if (code == ((string)player["inviteCode"] ?? "").ToUpperInvariant())
+			{
+				return Error("This is your own invite code.", 100);
+			}
+			if (codes == null || codes[code] == null)
+			{
+				return Error("No lord has this invite code.", 100);
+			}
+			player["invitedBy"] = (string)codes[code];
+			JsonObject toast = new JsonObject();
+			toast["msgParams"] = new JsonObject { ["a0"] = (string)codes[code] };
+			answer["toast"] = toast;
 			return Ok(answer);
 		}
 

@@ -369,9 +369,6 @@ namespace GameServer
 						answer["data"] = new JsonArray();
 					}
 					return Ok(answer);
-				case "dailyQuest":
-					answer["dailyQuests"] = new JsonArray();
-					return Ok(answer);
 				case "mystryChest":
 					answer["chests"] = new JsonArray();
 					answer["order"] = new JsonArray();
@@ -538,6 +535,10 @@ namespace GameServer
 					JsonObject player = (JsonObject)seed["player"];
 					JsonObject troop = Obj(Table("troop"), Num(s["type"]).ToString());
 					player["might"] = Num(player["might"]) + (troop == null ? 0 : Num(troop["MIGHT"]) * Num(s["quant"]));
+					if (prefix == "unt")
+					{
+						CountDailyQuest(2, Num(s["quant"]));
+					}
 					s["quant"] = 0;
 					s["status"] = 0;
 				}

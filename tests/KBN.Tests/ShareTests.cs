@@ -46,7 +46,7 @@ namespace KBN.Tests
 				Assert.IsType<NewShareMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.Contains("inviteCode", server.Requests);
 				// the seed's invite code, in the menu's description of it
-				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Share.InviteCodeDesc"), "ALD7Q2K")));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Share.InviteCodeDesc"), "KBN1001")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_Connect")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_Mail")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_SMS")));

@@ -126,6 +126,7 @@ public class PlayerSetting : ComposedMenu
         about.title.txt = KBN.Datas.getArString("Settings.About");
         sound.title.txt = KBN.Datas.getArString("Settings.GeneralSetting");
         redeemInviteCode.title.txt = KBN.Datas.getArString("Settings.RedeemInviteCode");
+        help.title.txt = KBN.Datas.getArString("Settings.Help");
 
         m_color = new Color(1, 1, 1, 1);
         redeemInviteCode.SetVisible(false);
@@ -146,6 +147,7 @@ public class PlayerSetting : ComposedMenu
         sound.SetClickFunc(OpenSound);
         notification.SetClickFunc(OpenPush);
         redeemInviteCode.SetClickFunc(OpenRedeemInviteCode);
+        help.SetClickFunc(OpenHelp);
 
         settingContent.component = new UIObject[] { title, line, backLabel2, scroll };
         tabArray = new ComposedUIObj[] { settingContent };
@@ -180,6 +182,7 @@ public class PlayerSetting : ComposedMenu
     {
         scroll.clearUIObject();
         scroll.UnshiftUIObject(redeemInviteCode);
+        scroll.UnshiftUIObject(help);
         scroll.UnshiftUIObject(language);
         scroll.UnshiftUIObject(notification);
         scroll.UnshiftUIObject(about);
@@ -272,6 +275,7 @@ public class PlayerSetting : ComposedMenu
     private void RefreshLayout()
     {
         PlayerSetting self = this;
+        redeemInviteCode.SetVisible(redeemInviteCodeStatus == RedeemInviteCodeStatus.EntranceVisible);
         self.priv_adjustYPosition();
         scroll.AutoLayout();
         scroll.MoveToTop();
