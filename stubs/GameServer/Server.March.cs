@@ -417,7 +417,7 @@ namespace GameServer
 			}
 			detail["fght"] = fght;
 			detail["winner"] = won ? 1 : 0;
-			detail["success"] = won ? 1 : 0;
+			detail["success"] = won;
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject header = new JsonObject();
 			header["marchtype"] = type;
@@ -566,7 +566,7 @@ namespace GameServer
 				fght["s0"] = r["s0"].DeepClone();
 				detail["fght"] = fght;
 				detail["winner"] = Num(r["winner"]);
-				detail["success"] = Num(r["winner"]);
+				detail["success"] = Num(r["winner"]) != 0;
 				detail["loot"] = r["loot"].DeepClone();
 				JsonArray rounds = new JsonArray();
 				JsonArray rr = (JsonArray)r["rounds"];
@@ -874,6 +874,10 @@ namespace GameServer
 			{
 				AddChat(1, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
 			}
+			foreach (JsonNode c in (JsonArray)((JsonObject)ReadData("chat.json"))["alliance"])
+			{
+				AddChat(2, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
+			}
 		}
 
 		// A chat line as the client reads it: a0 name, a3 text, a4 user id, a6 chat id, a7 time,
@@ -922,6 +926,7 @@ namespace GameServer
 			JsonObject data = new JsonObject();
 			data["newChats"] = newChats;
 			data["nextNewests"] = next;
+			AllianceChatData(data, newChats);
 			JsonObject answer = new JsonObject();
 			answer["data"] = data;
 			answer["resmicrotime"] = Now();
@@ -969,9 +974,7 @@ namespace GameServer
 			JsonArray line = AddChat(ch, Num(player["userId"]), (string)player["name"], comment, Num(player["allianceId"]), "", Now());
 			data["newChatId"] = Num(line[6]);
 			answer["data"] = data;
-			JsonObject officer = new JsonObject();
-			officer["mvp"] = 0;
-			answer["allianceOfficer"] = officer;
+			answer["allianceOfficer"] = MyOfficerInfo();
 			return Ok(answer);
 		}
 }
