@@ -3,6 +3,9 @@
 // ranks (allianceOfficer {"<userId>": officerType}) and its MVPs (mvp {dat: [userIds]}), as the
 // chat reads them; getUserInformation.php answers a player's profile (PlayerProfile) from the
 // players the server knows: the player, the alliances' members and mail.json's players.
+// privatechat.php holds the one-to-one conversations: the lines other players sent the player
+// (data/chat.json "private", by sender) and the player's own, a conversation deleted up to its
+// newest line.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -119,6 +122,142 @@ namespace GameServer
 			info["rankKilled"] = Num(row["rankKilled"]);
 			info["maxkinghtlevel"] = Num(row["maxKnightLevel"]);
 			return info;
+		}
+
+		// one-to-one lines: {chatId, fromUserId, toUserId, message, time}
+		private JsonArray privateLines;
+		// the other player's id -> the newest of the player's lines deleted with the conversation
+		private Dictionary<long, long> deletedUpTo = new Dictionary<long, long>();
+
+		private JsonArray PrivateLines()
+		{
+			if (privateLines == null)
+			{
+				LoadChat();
+				privateLines = new JsonArray();
+				long now = Now();
+				foreach (JsonNode c in (JsonArray)((JsonObject)ReadData("chat.json"))["private"])
+				{
+					AddPrivateLine(Num(c["fromUserId"]), PlayerId(), (string)c["message"], now - Num(c["secondsAgo"]));
+				}
+			}
+			return privateLines;
+		}
+
+		private JsonObject AddPrivateLine(long from, long to, string message, long time)
+		{
+			JsonObject line = new JsonObject { ["chatId"] = nextChatId++, ["fromUserId"] = from, ["toUserId"] = to, ["message"] = message, ["time"] = time };
+			privateLines.Add(line);
+			return line;
+		}
+
+		// The name and alliance of a player the server knows (null if none).
+		private JsonObject PlayerCard(long uid)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			form["uid"] = uid.ToString();
+			JsonObject answer = (JsonObject)JsonNode.Parse(Php_getUserInformation(form));
+			if (!(bool)answer["ok"])
+			{
+				return null;
+			}
+			JsonObject info = (JsonObject)answer["userInfo"]["a0"];
+			return new JsonObject { ["playerName"] = (string)info["name"], ["allianceName"] = (string)info["allianceName"] };
+		}
+
+		// The lines uid sent the player after chatId (and after the conversation was deleted).
+		private JsonObject LinesFrom(long uid, long chatId)
+		{
+			long deleted;
+			deletedUpTo.TryGetValue(uid, out deleted);
+			JsonObject lines = new JsonObject();
+			foreach (JsonNode l in PrivateLines())
+			{
+				long id = Num(l["chatId"]);
+				if (Num(l["fromUserId"]) == uid && Num(l["toUserId"]) == PlayerId() && id > chatId && id > deleted)
+				{
+					lines[id.ToString()] = new JsonObject { ["a0"] = (string)l["message"], ["a1"] = Num(l["time"]), ["a2"] = "", ["a3"] = "" };
+				}
+			}
+			return lines;
+		}
+
+		// privatechat.php: type list (conversationCount, recipient<i>, chatId<i>: the client's
+		// conversations and their newest line) -> players {uid: {playerName, allianceName}}, data
+		// {uid: {newChats {chatId: {a0 text, a1 time}}}} of the newer lines; type delete
+		// (deleteCount, recipient<i>) forgets those conversations; type detail (userId, lastChatId)
+		// -> {userId, displayName, allianceName, data}; type send (recipient, comment) ->
+		// {recipient, chatId}.
+		private string Php_privatechat(Dictionary<string, string> form)
+		{
+			PrivateLines();
+			string type = Field(form, "type");
+			JsonObject answer = new JsonObject();
+			if (type == "delete")
+			{
+				for (int i = 0; i < IntField(form, "deleteCount"); i++)
+				{
+					deletedUpTo[IntField(form, "recipient" + i)] = nextChatId;
+				}
+				return Ok(answer);
+			}
+			if (type == "detail")
+			{
+				long uid = IntField(form, "userId");
+				JsonObject card = PlayerCard(uid);
+				if (card == null)
+				{
+					return Error("There is no such player.", 414);
+				}
+				answer["userId"] = uid;
+				answer["displayName"] = (string)card["playerName"];
+				answer["allianceName"] = (string)card["allianceName"];
+				answer["data"] = LinesFrom(uid, IntField(form, "lastChatId"));
+				return Ok(answer);
+			}
+			if (type == "send")
+			{
+				long to = IntField(form, "recipient");
+				string comment = Field(form, "comment");
+				if (PlayerCard(to) == null)
+				{
+					return Error("There is no such player.", 414);
+				}
+				if (comment.Trim() == "")
+				{
+					return Error("Say something.", 401);
+				}
+				answer["recipient"] = to;
+				answer["chatId"] = Num(AddPrivateLine(PlayerId(), to, comment, Now())["chatId"]);
+				return Ok(answer);
+			}
+			Dictionary<long, long> have = new Dictionary<long, long>();
+			for (int i = 0; i < IntField(form, "conversationCount"); i++)
+			{
+				have[IntField(form, "recipient" + i)] = IntField(form, "chatId" + i);
+			}
+			JsonObject players = new JsonObject();
+			JsonObject data = new JsonObject();
+			foreach (JsonNode l in privateLines)
+			{
+				long from = Num(l["fromUserId"]);
+				if (Num(l["toUserId"]) != PlayerId() || data.ContainsKey(from.ToString()))
+				{
+					continue;
+				}
+				long chatId;
+				have.TryGetValue(from, out chatId);
+				JsonObject lines = LinesFrom(from, chatId);
+				JsonObject card = PlayerCard(from);
+				if (lines.Count > 0 && card != null)
+				{
+					players[from.ToString()] = card;
+					data[from.ToString()] = new JsonObject { ["newChats"] = lines };
+				}
+			}
+			answer["players"] = players;
+			answer["data"] = data;
+			return Ok(answer);
 		}
 	}
 }
