@@ -25,6 +25,8 @@ namespace KBN
 		public Button btn_warHall;
 		public Button btn_message;
 		public Button btn_leave;
+		// the alliance's language; who may manage the alliance's state changes it
+		public Button btn_language;
 
 		protected AllianceVO avo;
 
@@ -38,6 +40,10 @@ namespace KBN
 			priv_initButton(btn_message, "IM_MESSAGE", "MembersInfo.MsgEveryone", buttonHandler);
 			priv_initButton(btn_leave, "IM_LEAVE", "AllianceInfo.LeaveAlliance", buttonHandler);
 			btn_leave.changeToRedNew();
+			btn_language.OnClick = new Action(delegate()
+			{
+				MenuMgr.instance.PushMenu("AllianceLanguageMenu", 1, "trans_zoomComp");
+			});
 		}
 
 		private void priv_initButton(Button btn, string param, string key, Action<object> handler)
@@ -63,6 +69,9 @@ namespace KBN
 			btn_pending.SetVisible(avo.HaveRights(AllianceRights.RightsType.LISTALLREQUEST));
 			btn_dipSet.SetVisible(avo.HaveRights(AllianceRights.RightsType.MANAGESTATE));
 			btn_warHall.SetVisible(Building.instance().getMaxLevelForType(24, GameMain.instance().getCurCityId()) > 0);
+			AllianceLanguage language = GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItemById(avo.languageId);
+			btn_language.txt = Datas.getArString("Alliance.Language") + ": " + (language == null ? string.Empty : Datas.getArString(language.LanguageName));
+			btn_language.SetDisabled(!avo.HaveRights(AllianceRights.RightsType.MANAGESTATE));
 		}
 
 		// Back from a menu opened over the alliance menu (the join conditions, a new chancellor):
@@ -93,6 +102,7 @@ namespace KBN
 			btn_warHall.Draw();
 			btn_message.Draw();
 			btn_leave.Draw();
+			btn_language.Draw();
 			GUI.EndGroup();
 			return 0;
 		}

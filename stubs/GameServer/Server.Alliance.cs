@@ -329,7 +329,7 @@ namespace GameServer
 			alliance["minLevelCanJoin"] = 0;
 			alliance["minMightCanJoin"] = 0;
 			alliance["members"] = new JsonArray(new JsonObject { ["userId"] = PlayerId(), ["name"] = player["name"].ToString(), ["might"] = Num(player["might"]), ["officerType"] = 1, ["lastLoginTime"] = Now() });
-			alliance["applicants"] = new JsonArray();
+			alliance["applicants"] = NewAllianceApplicants();
 			alliance["wall"] = new JsonArray();
 			alliance["friendly"] = new JsonArray();
 			alliance["hostile"] = new JsonArray();
@@ -516,7 +516,7 @@ namespace GameServer
 						applicants.RemoveAt(i);
 						if (Field(form, "op") == "approve")
 						{
-							members.Add(new JsonObject { ["userId"] = uid, ["name"] = a["name"].ToString(), ["might"] = Num(a["might"]), ["officerType"] = 4, ["lastLoginTime"] = Now() });
+							members.Add(new JsonObject { ["userId"] = uid, ["name"] = a["name"].ToString(), ["title"] = Num(a["title"]), ["might"] = Num(a["might"]), ["officerType"] = 4, ["lastLoginTime"] = Now() });
 						}
 					}
 				}
@@ -701,7 +701,7 @@ namespace GameServer
 		}
 
 		// getUserGeneralInfo.php: uid -> {userInfo: {userId, name, might, allianceName, officerType,
-		// isMVP, lastLogin}} for the player and the alliances' members.
+		// isMVP, lastLogin: when last seen}} for the player and the alliances' members.
 		private string Php_getUserGeneralInfo(Dictionary<string, string> form)
 		{
 			long uid = IntField(form, "uid");
@@ -720,7 +720,7 @@ namespace GameServer
 				info["allianceName"] = a["name"].ToString();
 				info["officerType"] = Num(m["officerType"]);
 				info["isMVP"] = Num(m["isMVP"]);
-				info["lastLogin"] = Math.Max(0, Now() - Num(m["lastLoginTime"]));
+				info["lastLogin"] = Num(m["lastLoginTime"]);
 				JsonObject answer = new JsonObject();
 				answer["userInfo"] = info;
 				return Ok(answer);

@@ -259,5 +259,25 @@ namespace GameServer
 			answer["data"] = data;
 			return Ok(answer);
 		}
+
+		// The players who ask to join an alliance the player creates (alliances.json
+		// newAllianceApplicants), asked the given seconds ago.
+		private JsonArray NewAllianceApplicants()
+		{
+			Alliances();
+			JsonArray applicants = new JsonArray();
+			JsonArray data = allianceData["newAllianceApplicants"] as JsonArray;
+			if (data == null)
+			{
+				return applicants;
+			}
+			foreach (JsonNode a in data)
+			{
+				JsonObject r = (JsonObject)a.DeepClone();
+				r["requestTime"] = Now() - Num(a["requestedSecondsAgo"]);
+				applicants.Add(r);
+			}
+			return applicants;
+		}
 	}
 }
