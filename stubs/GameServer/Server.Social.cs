@@ -1,0 +1,283 @@
+// Stand-in for the game server: the social parts beside chat and the alliances. The alliance
+// channels of getChat.php carry the lines of the player's own alliance only, with its officers'
+// ranks (allianceOfficer {"<userId>": officerType}) and its MVPs (mvp {dat: [userIds]}), as the
+// chat reads them; getUserInformation.php answers a player's profile (PlayerProfile) from the
+// players the server knows: the player, the alliances' members and mail.json's players.
+// privatechat.php holds the one-to-one conversations: the lines other players sent the player
+// (data/chat.json "private", by sender) and the player's own, a conversation deleted up to its
+// newest line.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// The alliance channels (2 alliance, 4 help, 5 officers) of getChat.php's newChats keep the
+		// lines of the player's alliance; data gets the alliance's officers and MVPs.
+		private void AllianceChatData(JsonObject data, JsonObject newChats)
+		{
+			JsonObject alliance = MyAllianceOrNull();
+			long allianceId = alliance == null ? -1 : Num(alliance["allianceId"]);
+			foreach (string ch in new string[] { "2", "4", "5" })
+			{
+				JsonArray kept = new JsonArray();
+				foreach (JsonNode line in (JsonArray)newChats[ch])
+				{
+					if (Num(line[8]) == allianceId)
+					{
+						kept.Add(line.DeepClone());
+					}
+				}
+				newChats[ch] = kept;
+			}
+			JsonObject officers = new JsonObject();
+			JsonArray mvps = new JsonArray();
+			if (alliance != null)
+			{
+				foreach (JsonNode m in (JsonArray)alliance["members"])
+				{
+					officers[Num(m["userId"]).ToString()] = Num(m["officerType"]);
+					if (Num(m["isMVP"]) != 0)
+					{
+						mvps.Add(Num(m["userId"]));
+					}
+				}
+			}
+			data["allianceOfficer"] = officers;
+			data["mvp"] = new JsonObject { ["dat"] = mvps };
+		}
+
+		// sendChat.php's allianceOfficer: the player's rank in the alliance and whether an MVP.
+		private JsonObject MyOfficerInfo()
+		{
+			JsonObject officer = new JsonObject();
+			JsonObject alliance = MyAllianceOrNull();
+			JsonObject me = alliance == null ? null : MemberOf(alliance, PlayerId());
+			if (me != null)
+			{
+				officer[PlayerId().ToString()] = Num(me["officerType"]);
+			}
+			officer["mvp"] = me == null ? 0 : Num(me["isMVP"]);
+			return officer;
+		}
+
+		// getUserInformation.php: uid -> userInfo {a0: {userId, name, title (level), might,
+		// allianceId, allianceName, portraitname, mightKilled, rankKilled, maxkinghtlevel}} and the
+		// player's own rank in its alliance (userOfficerType).
+		private string Php_getUserInformation(Dictionary<string, string> form)
+		{
+			long uid = IntField(form, "uid");
+			JsonObject info = null;
+			JsonObject player = (JsonObject)seed["player"];
+			if (uid == PlayerId())
+			{
+				JsonObject mine = MyAllianceOrNull();
+				info = ProfileOf(uid, player, mine);
+				info["portraitname"] = player["portraitname"] == null ? "" : (string)player["portraitname"];
+			}
+			foreach (JsonNode a in Alliances())
+			{
+				SyncPlayerMember((JsonObject)a);
+				JsonObject m = MemberOf((JsonObject)a, uid);
+				if (info == null && m != null)
+				{
+					info = ProfileOf(uid, m, (JsonObject)a);
+				}
+			}
+			LoadMail();
+			foreach (JsonNode p in (JsonArray)mailData["players"])
+			{
+				if (info == null && Num(p["userId"]) == uid)
+				{
+					info = ProfileOf(uid, p, null);
+					info["allianceId"] = Num(p["allianceId"]);
+					info["allianceName"] = (string)p["allianceName"];
+				}
+			}
+			if (info == null)
+			{
+				return Error("There is no such player.", 414);
+			}
+			JsonObject answer = new JsonObject();
+			answer["userInfo"] = new JsonObject { ["a0"] = info };
+			answer["userOfficerType"] = Num(player["officerType"]);
+			return Ok(answer);
+		}
+
+		// A profile from the data's row of the player (name, title, might, mightKilled, rankKilled,
+		// maxKnightLevel) and its alliance.
+		private static JsonObject ProfileOf(long uid, JsonNode row, JsonObject alliance)
+		{
+			JsonObject info = new JsonObject();
+			info["userId"] = uid;
+			info["name"] = (string)row["name"];
+			info["title"] = Num(row["title"]);
+			info["might"] = Num(row["might"]);
+			info["allianceId"] = alliance == null ? 0 : Num(alliance["allianceId"]);
+			info["allianceName"] = alliance == null ? "" : (string)alliance["name"];
+			info["portraitname"] = "";
+			info["mightKilled"] = Num(row["mightKilled"]);
+			info["rankKilled"] = Num(row["rankKilled"]);
+			info["maxkinghtlevel"] = Num(row["maxKnightLevel"]);
+			return info;
+		}
+
+		// one-to-one lines: {chatId, fromUserId, toUserId, message, time}
+		private JsonArray privateLines;
+		// the other player's id -> the newest of the player's lines deleted with the conversation
+		private Dictionary<long, long> deletedUpTo = new Dictionary<long, long>();
+
+		private JsonArray PrivateLines()
+		{
+			if (privateLines == null)
+			{
+				LoadChat();
+				privateLines = new JsonArray();
+				long now = Now();
+				foreach (JsonNode c in (JsonArray)((JsonObject)ReadData("chat.json"))["private"])
+				{
+					AddPrivateLine(Num(c["fromUserId"]), PlayerId(), (string)c["message"], now - Num(c["secondsAgo"]));
+				}
+			}
+			return privateLines;
+		}
+
+		private JsonObject AddPrivateLine(long from, long to, string message, long time)
+		{
+			JsonObject line = new JsonObject { ["chatId"] = nextChatId++, ["fromUserId"] = from, ["toUserId"] = to, ["message"] = message, ["time"] = time };
+			privateLines.Add(line);
+			return line;
+		}
+
+		// The name and alliance of a player the server knows (null if none).
+		private JsonObject PlayerCard(long uid)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			form["uid"] = uid.ToString();
+			JsonObject answer = (JsonObject)JsonNode.Parse(Php_getUserInformation(form));
+			if (!(bool)answer["ok"])
+			{
+				return null;
+			}
+			JsonObject info = (JsonObject)answer["userInfo"]["a0"];
+			return new JsonObject { ["playerName"] = (string)info["name"], ["allianceName"] = (string)info["allianceName"] };
+		}
+
+		// The lines uid sent the player after chatId (and after the conversation was deleted).
+		private JsonObject LinesFrom(long uid, long chatId)
+		{
+			long deleted;
+			deletedUpTo.TryGetValue(uid, out deleted);
+			JsonObject lines = new JsonObject();
+			foreach (JsonNode l in PrivateLines())
+			{
+				long id = Num(l["chatId"]);
+				if (Num(l["fromUserId"]) == uid && Num(l["toUserId"]) == PlayerId() && id > chatId && id > deleted)
+				{
+					lines[id.ToString()] = new JsonObject { ["a0"] = (string)l["message"], ["a1"] = Num(l["time"]), ["a2"] = "", ["a3"] = "" };
+				}
+			}
+			return lines;
+		}
+
+		// privatechat.php: type list (conversationCount, recipient<i>, chatId<i>: the client's
+		// conversations and their newest line) -> players {uid: {playerName, allianceName}}, data
+		// {uid: {newChats {chatId: {a0 text, a1 time}}}} of the newer lines; type delete
+		// (deleteCount, recipient<i>) forgets those conversations; type detail (userId, lastChatId)
+		// -> {userId, displayName, allianceName, data}; type send (recipient, comment) ->
+		// {recipient, chatId}.
+		private string Php_privatechat(Dictionary<string, string> form)
+		{
+			PrivateLines();
+			string type = Field(form, "type");
+			JsonObject answer = new JsonObject();
+			if (type == "delete")
+			{
+				for (int i = 0; i < IntField(form, "deleteCount"); i++)
+				{
+					deletedUpTo[IntField(form, "recipient" + i)] = nextChatId;
+				}
+				return Ok(answer);
+			}
+			if (type == "detail")
+			{
+				long uid = IntField(form, "userId");
+				JsonObject card = PlayerCard(uid);
+				if (card == null)
+				{
+					return Error("There is no such player.", 414);
+				}
+				answer["userId"] = uid;
+				answer["displayName"] = (string)card["playerName"];
+				answer["allianceName"] = (string)card["allianceName"];
+				answer["data"] = LinesFrom(uid, IntField(form, "lastChatId"));
+				return Ok(answer);
+			}
+			if (type == "send")
+			{
+				long to = IntField(form, "recipient");
+				string comment = Field(form, "comment");
+				if (PlayerCard(to) == null)
+				{
+					return Error("There is no such player.", 414);
+				}
+				if (comment.Trim() == "")
+				{
+					return Error("Say something.", 401);
+				}
+				answer["recipient"] = to;
+				answer["chatId"] = Num(AddPrivateLine(PlayerId(), to, comment, Now())["chatId"]);
+				return Ok(answer);
+			}
+			Dictionary<long, long> have = new Dictionary<long, long>();
+			for (int i = 0; i < IntField(form, "conversationCount"); i++)
+			{
+				have[IntField(form, "recipient" + i)] = IntField(form, "chatId" + i);
+			}
+			JsonObject players = new JsonObject();
+			JsonObject data = new JsonObject();
+			foreach (JsonNode l in privateLines)
+			{
+				long from = Num(l["fromUserId"]);
+				if (Num(l["toUserId"]) != PlayerId() || data.ContainsKey(from.ToString()))
+				{
+					continue;
+				}
+				long chatId;
+				have.TryGetValue(from, out chatId);
+				JsonObject lines = LinesFrom(from, chatId);
+				JsonObject card = PlayerCard(from);
+				if (lines.Count > 0 && card != null)
+				{
+					players[from.ToString()] = card;
+					data[from.ToString()] = new JsonObject { ["newChats"] = lines };
+				}
+			}
+			answer["players"] = players;
+			answer["data"] = data;
+			return Ok(answer);
+		}
+
+		// The players who ask to join an alliance the player creates (alliances.json
+		// newAllianceApplicants), asked the given seconds ago.
+		private JsonArray NewAllianceApplicants()
+		{
+			Alliances();
+			JsonArray applicants = new JsonArray();
+			JsonArray data = allianceData["newAllianceApplicants"] as JsonArray;
+			if (data == null)
+			{
+				return applicants;
+			}
+			foreach (JsonNode a in data)
+			{
+				JsonObject r = (JsonObject)a.DeepClone();
+				r["requestTime"] = Now() - Num(a["requestedSecondsAgo"]);
+				applicants.Add(r);
+			}
+			return applicants;
+		}
+	}
+}
