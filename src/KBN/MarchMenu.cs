@@ -5,18 +5,22 @@ using UnityEngine;
 
 namespace KBN
 {
-	// The march menu (pushed with { "x", "y", "type" } by the world map's tile pop-up): the target
-	// and the march type in the title, one line a troop type the city holds with -/+ buttons for
-	// how many go, the general who leads (a button cycles the city's free generals), the combat
-	// boosts the march can take (MarchBoostCon), and March, which sends the march (march.php
-	// through March.executeMarch). The server's march goes into the seed and the city's march
-	// list; the troops leave the city.
+	// The march menu (pushed with { "x", "y", "type" } by the world map's tile pop-up, or with no
+	// target by the rally point's March button): the game's MarchTypeCon for the target (the X/Y
+	// fields and the bookmarks when no target was given) and the march type, one line a troop type
+	// the city holds with -/+ buttons for how many go (at most March.getTroopMax), the general who
+	// leads (a button cycles the city's free generals), the combat boosts the march can take
+	// (MarchBoostCon), and March, which sends the march (march.php through March.executeMarch)
+	// once Attack.checkOverMarch allows another. The server's march goes into the seed
+	// (March.addToSeed) and the city's march list; the troops leave the city.
 	[Serializable]
-	public class MarchMenu : PopMenu
+	public class MarchMenu : PopMenu, IEventHandler
 	{
 		public const float ROW_HEIGHT = 50f;
 
 		public Label targetLabel;
+		public MarchTypeCon marchTypeCon;
+		public Label troopMaxLabel;
 		public Button knightButton;
 		public Button marchButton;
 		public MarchBoostCon boosts;
@@ -35,6 +39,10 @@ namespace KBN
 		[NonSerialized] private int knightIndex;
 		[NonSerialized] private List<string> boostItems = new List<string>();
 		[NonSerialized] private bool sending;
+		[NonSerialized] private bool hasTarget;
+		[NonSerialized] private long troopMax;
+		[NonSerialized] private float contentTop;
+		[NonSerialized] private Hashtable typeParams = new Hashtable();
 
 		public int TargetX
 		{
@@ -70,14 +78,22 @@ namespace KBN
 		public override void Init()
 		{
 			base.Init();
+			setLayout(600, 900);
 			if (targetLabel.rect.width <= 0f)
-				targetLabel.rect = new Rect(30f, 100f, 540f, 40f);
+				targetLabel.rect = new Rect(30f, 85f, 540f, 40f);
+			if (marchTypeCon.rect.width <= 0f)
+				marchTypeCon.rect = new Rect(30f, 85f, 540f, 260f);
 			if (knightButton.rect.width <= 0f)
-				knightButton.rect = new Rect(30f, 145f, 540f, 50f);
+				knightButton.rect = new Rect(30f, 0f, 540f, 50f);
+			if (troopMaxLabel.rect.width <= 0f)
+				troopMaxLabel.rect = new Rect(30f, 0f, 540f, 36f);
 			if (marchButton.rect.width <= 0f)
-				marchButton.rect = new Rect(190f, 560f, 260f, 60f);
+				marchButton.rect = new Rect(170f, 815f, 260f, 60f);
 			if (boosts.rect.width <= 0f)
-				boosts.rect = new Rect(30f, 470f, 540f, 0f);
+				boosts.rect = new Rect(30f, 0f, 540f, 0f);
+			marchTypeCon.Init();
+			marchTypeCon.t_scroll.itemDelegate = this;
+			marchTypeCon.btn_bookmark.txt = Datas.getArString("Common.Bookmark");
 			boosts.Init();
 			boosts.SetBuffCallback(new Action<string>(onBoost));
 			knightButton.OnClick = new Action(nextKnight);
@@ -88,17 +104,67 @@ namespace KBN
 		{
 			base.OnPush(param);
 			Hashtable data = param as Hashtable;
-			targetX = _Global.INT32(data["x"]);
-			targetY = _Global.INT32(data["y"]);
-			marchType = _Global.INT32(data["type"]);
+			targetX = data == null ? 0 : _Global.INT32(data["x"]);
+			targetY = data == null ? 0 : _Global.INT32(data["y"]);
+			hasTarget = targetX > 0 && targetY > 0;
+			marchType = data == null || data["type"] == null ? MarchType.MARCH_TYPE_ATTACK : _Global.INT32(data["type"]);
 			cityId = GameMain.instance().getCurCityId();
 			sending = false;
-			title.txt = marchType == MarchType.MARCH_TYPE_SCOUT ? Datas.getArString("Common.Scout") : Datas.getArString("Common.Attack");
-			targetLabel.txt = "(" + targetX + "," + targetY + ")";
+			title.txt = Datas.getArString("OpenRallyPoint.MarchTroops");
+			targetLabel.txt = Datas.getArString("Common.Target") + ": (" + targetX + "," + targetY + ")";
+			targetLabel.SetVisible(hasTarget);
+			// a scout goes only where the map sent it: no type to choose
+			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT);
+			if (marchTypeCon.isVisible())
+			{
+				typeParams = new Hashtable();
+				if (hasTarget)
+				{
+					typeParams["x"] = targetX;
+					typeParams["y"] = targetY;
+				}
+				else
+				{
+					marchTypeCon.setXY(string.Empty, string.Empty);
+				}
+				typeParams["types"] = new int[] { MarchType.MARCH_TYPE_ATTACK, MarchType.MARCH_TYPE_REINFORCE };
+				typeParams["defaultSelectType"] = marchType;
+				marchTypeCon.show(typeParams);
+				marchType = _Global.INT32((marchTypeCon.getDefaultTypeData() as Hashtable)["type"]);
+				marchTypeCon.rect.y = hasTarget ? targetLabel.rect.yMax + 5f : targetLabel.rect.y;
+				contentTop = marchTypeCon.rect.y + marchTypeCon.typeCon.rect.y + marchTypeCon.typeCon.rect.height + 10f;
+			}
+			else
+			{
+				contentTop = targetLabel.rect.yMax + 10f;
+			}
+			title.txt = global::March.getMarchTypeString(marchType);
 			boostItems = new List<string>();
-			boosts.updateData(marchType);
 			ReadKnights();
 			ReadTroops();
+			Refresh();
+		}
+
+		// A march type chosen in MarchTypeCon's list: the list shows it chosen, the troops and
+		// boosts follow it.
+		public void handleItemAction(string action, object param)
+		{
+			Hashtable chosen = param as Hashtable;
+			if (action != "march_type_select" || chosen == null)
+				return;
+			marchType = _Global.INT32(chosen["type"]);
+			typeParams["defaultSelectType"] = marchType;
+			marchTypeCon.show(typeParams);
+			title.txt = global::March.getMarchTypeString(marchType);
+			boostItems = new List<string>();
+			ReadTroops();
+			Refresh();
+		}
+
+		// A bookmark chosen for the march (BookmarkMenu in march mode): the target's X and Y fields.
+		public override void setXY(string xStr, string yStr)
+		{
+			marchTypeCon.setXY(xStr, yStr);
 			Refresh();
 		}
 
@@ -134,7 +200,7 @@ namespace KBN
 				if (t == null)
 					continue;
 				t.selectNum = 0;
-				float y = 205f + troops.Count * ROW_HEIGHT;
+				float y = contentTop + 95f + troops.Count * ROW_HEIGHT;
 				Label l = new Label();
 				if (rowTemplate != null)
 					l.mystyle = rowTemplate.mystyle;
@@ -144,7 +210,11 @@ namespace KBN
 				plusButtons.Add(MakeButton(new Rect(500f, y, 70f, ROW_HEIGHT - 6f), "+", troops.Count, true));
 				troops.Add(t);
 			}
-			boosts.rect.y = 215f + troops.Count * ROW_HEIGHT;
+			knightButton.rect.y = contentTop;
+			troopMaxLabel.rect.y = contentTop + 55f;
+			boosts.updateData(marchType);
+			boosts.rect.y = contentTop + 100f + troops.Count * ROW_HEIGHT;
+			troopMax = global::March.instance().getTroopMax(cityId, GearManager.Instance().GetKnight(KnightId), false);
 		}
 
 		private Button MakeButton(Rect r, string text, int index, bool more)
@@ -166,7 +236,9 @@ namespace KBN
 		private void addTroops(object param)
 		{
 			BarracksBase.TroopInfo t = troops[(int)param];
-			t.selectNum = Math.Min(t.owned, t.selectNum + step(t));
+			// no more than the march can take (March.getTroopMax) less the others chosen
+			long room = Math.Max(0L, troopMax - (TotalChosen - t.selectNum));
+			t.selectNum = Math.Min(Math.Min(t.owned, room), t.selectNum + step(t));
 			Refresh();
 		}
 
@@ -181,6 +253,7 @@ namespace KBN
 		{
 			if (knightIds.Count > 0)
 				knightIndex = (knightIndex + 1) % knightIds.Count;
+			troopMax = global::March.instance().getTroopMax(cityId, GearManager.Instance().GetKnight(KnightId), false);
 			Refresh();
 		}
 
@@ -211,13 +284,50 @@ namespace KBN
 			for (int i = 0; i < troops.Count; i++)
 				names[i].txt = troops[i].troopName + "  " + _Global.NumFormat(troops[i].selectNum) + " / " + _Global.NumFormat(troops[i].owned);
 			knightButton.txt = knightIds.Count > 0 ? Datas.getArString("Common.General") + ": " + General.singleton.getKnightShowNameById(KnightId) + knightLevel(KnightId) : Datas.getArString("Common.General") + ": -";
+			troopMaxLabel.txt = Datas.getArString("Common.Troops") + ": " + _Global.NumFormat(TotalChosen) + " / " + _Global.NumFormat(troopMax);
 			marchButton.txt = Datas.getArString("Common.March") + " (" + _Global.NumFormat(TotalChosen) + ")" + (boostItems.Count > 0 ? " +" + boostItems.Count : string.Empty);
 			marchButton.SetDisabled(TotalChosen <= 0 || sending);
 		}
 
+		// The target: the one the menu was opened for, else MarchTypeCon's X and Y fields.
+		private void readTarget()
+		{
+			if (hasTarget || !marchTypeCon.isVisible())
+				return;
+			targetX = _Global.INT32(marchTypeCon.p_it_x.txt);
+			targetY = _Global.INT32(marchTypeCon.p_it_y.txt);
+		}
+
+		// The game's checks before a march leaves (as the rally point's and the profile's March):
+		// a free march slot, troops within what a march can take, a target on the map.
+		private bool checkMarch()
+		{
+			if (!Attack.instance().checkOverMarch())
+			{
+				int maxMarchCount = Building.instance().getMaxMarchCount();
+				if (maxMarchCount == 10 + global::Technology.instance().getTechAddMaxMarchCount())
+					ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.MaxMarchLimit"));
+				else
+					ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.OverMarch"));
+				return false;
+			}
+			if (TotalChosen > troopMax)
+			{
+				ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.OverTroops", new object[] { _Global.NumFormat(troopMax) }));
+				return false;
+			}
+			readTarget();
+			if (targetX < 1 || targetY < 1)
+			{
+				ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.NoTarget"));
+				return false;
+			}
+			return true;
+		}
+
 		private void send()
 		{
-			if (TotalChosen <= 0 || sending)
+			if (TotalChosen <= 0 || sending || !checkMarch())
 				return;
 			sending = true;
 			Hashtable req = new Hashtable();
@@ -236,8 +346,8 @@ namespace KBN
 			global::March.instance().executeMarch(req, new global::CallableAction(new Action<object>(onSent)));
 		}
 
-		// The server took the march: it goes into the seed and the city's march list, its troops
-		// leave the city, its general is out.
+		// The server took the march: it goes into the seed (March.addToSeed, with the troops it
+		// took) and the city's march list, its troops leave the city, its general is out.
 		private void onSent(object param)
 		{
 			HashObject result = param as HashObject;
@@ -245,20 +355,23 @@ namespace KBN
 			if (result == null || result["march"] == null)
 				return;
 			HashObject march = result["march"];
-			int mid = _Global.INT32(result["marchId"]);
-			HashObject seed = GameMain.instance().getSeed();
-			if (seed["outgoing_marches"]["c" + cityId] == null)
-				seed["outgoing_marches"]["c" + cityId] = new HashObject();
-			seed["outgoing_marches"]["c" + cityId]["m" + mid] = march;
+			HashObject smObj = global::March.instance().addToSeed(_Global.GetString(result["marchId"]), _Global.INT64(result["initTS"]), _Global.INT64(result["eta"]),
+				targetX.ToString(), targetY.ToString(), marchType.ToString(), KnightId.ToString(),
+				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 0, 0) as HashObject;
+			smObj["fromXCoord"] = march["fromXCoord"];
+			smObj["fromYCoord"] = march["fromYCoord"];
+			smObj["toPlayerId"] = march["toPlayerId"];
+			smObj["knightName"] = march["knightName"];
 			for (int i = 0; i < troops.Count; i++)
 			{
 				if (troops[i].selectNum > 0)
+				{
+					smObj["unit" + troops[i].typeId + "Count"] = new HashObject(troops[i].selectNum);
 					Barracks.instance().addUnitsToSeed(troops[i].typeId, (int)(-troops[i].selectNum), cityId);
+				}
 			}
 			Barracks.instance().UpadateAllTroop();
-			if (KnightId > 0)
-				General.singleton.setGeneralStatus(cityId, KnightId, 10);
-			global::March.instance().addSeedMarchObj2Mgr(cityId, march);
+			global::March.instance().addSeedMarchObj2Mgr(cityId, smObj);
 			MenuMgr.getInstance().PopMenu("MarchMenu");
 			MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.MarchSent"));
 		}
@@ -271,7 +384,9 @@ namespace KBN
 		public override void DrawItem()
 		{
 			targetLabel.Draw();
+			marchTypeCon.Draw();
 			knightButton.Draw();
+			troopMaxLabel.Draw();
 			for (int i = 0; i < troops.Count; i++)
 			{
 				names[i].Draw();

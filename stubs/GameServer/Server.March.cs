@@ -24,6 +24,7 @@ namespace GameServer
 		private JsonArray reports;
 		private int nextMailId = 1;
 		private int nextReportId = 1;
+		private int nextMarchId = 1;
 		// march id -> the march's report and the changes the client has not been told yet
 		private readonly JsonObject marchUpdates = new JsonObject();
 
@@ -243,16 +244,36 @@ namespace GameServer
 			{
 				return Error("Choose the troops to send.", 105);
 			}
+			// the city's rally point: how many marches may be out at once, how many troops one takes
+			JsonObject rally = RallyPointLevelData(cid);
+			int active = 0;
+			foreach (KeyValuePair<string, JsonNode> m in Need(Need(seed, "outgoing_marches"), "c" + cid))
+			{
+				if (Num(m.Value["marchStatus"]) != 0)
+				{
+					active++;
+				}
+			}
+			if (rally == null || active >= Num(rally["maxMarch"]))
+			{
+				return Error("All your march slots are in use.", 107);
+			}
+			if (total > Num(rally["effect"]["8"]))
+			{
+				return Error("A march from this Rally Point can take at most " + Num(rally["effect"]["8"]) + " troops.", 108);
+			}
+			JsonObject target = TileAt(x, y);
+			if (type == 2 && Num(target["tileType"]) != 51)
+			{
+				return Error("Only a city can be reinforced.", 109);
+			}
 			foreach (KeyValuePair<string, JsonNode> s in sent)
 			{
 				units["unt" + s.Key.Substring(1)] = Num(units["unt" + s.Key.Substring(1)]) - Num(s.Value);
 			}
 			JsonObject marches = Need(Need(seed, "outgoing_marches"), "c" + cid);
-			int mid = 1;
-			while (marches["m" + mid] != null && Num(marches["m" + mid]["marchStatus"]) != 0)
-			{
-				mid++;
-			}
+			// a new march gets a new id (the client's march list skips an id it already knows)
+			int mid = nextMarchId++;
 			long now = Now();
 			long travel = Math.Max(5, (long)Math.Ceiling(Distance(Num(from["x"]), Num(from["y"]), x, y) * 600.0 / slowest));
 			JsonObject tile = TileAt(x, y);
@@ -271,6 +292,9 @@ namespace GameServer
 			march["marchType"] = type;
 			march["marchStatus"] = 1;
 			march["knightId"] = IntField(form, "kid");
+			// the general's name as the seed has it (the rally point shows who leads the march)
+			JsonNode knight = Need(Need(seed, "knights"), "city" + cid)["knt" + IntField(form, "kid")];
+			march["knightName"] = knight != null ? (string)knight["knightName"] : "";
 			march["marchUnixTime"] = now;
 			march["destinationUnixTime"] = now + travel;
 			march["returnUnixTime"] = now + 2 * travel;
@@ -287,6 +311,26 @@ namespace GameServer
 			answer["march"] = march.DeepClone();
 			answer["buffItems"] = "";
 			return Ok(answer);
+		}
+
+		// The building table's entry for the level of the city's rally point (type 12); null when
+		// the city has none.
+		private JsonObject RallyPointLevelData(int cid)
+		{
+			long level = 0;
+			foreach (KeyValuePair<string, JsonNode> b in Need(Need(seed, "buildings"), "city" + cid))
+			{
+				JsonArray building = b.Value as JsonArray;
+				if (building != null && Num(building[0]) == 12)
+				{
+					level = Math.Max(level, Num(building[1]));
+				}
+			}
+			if (level == 0)
+			{
+				return null;
+			}
+			return (JsonObject)Table("building")["b12"]["l" + level];
 		}
 
 		// The power of a side: each troop's attack and life from the troop table.
@@ -396,6 +440,20 @@ namespace GameServer
 					atk["u" + i] = Num(march["unit" + i + "Count"]);
 				}
 			}
+			if (type == 2)
+			{
+				// reinforcements encamp at the city they went to until they are recalled
+				march["marchStatus"] = 2;
+				JsonObject camp = new JsonObject();
+				camp["marchStatus"] = 2;
+				for (int i = 1; i < 34; i++)
+				{
+					march["unit" + i + "Return"] = Num(march["unit" + i + "Count"]);
+					camp["unit" + i + "Return"] = Num(march["unit" + i + "Count"]);
+				}
+				Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = camp;
+				return;
+			}
 			JsonObject defenders = DefendersAt(x, y);
 			JsonObject fght = new JsonObject();
 			JsonArray rounds = new JsonArray();
@@ -456,6 +514,10 @@ namespace GameServer
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 8;
 			update["returnUnixTime"] = Num(march["returnUnixTime"]);
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
 			JsonObject f = new JsonObject();
 			f["s1"] = back;
 			update["fght"] = f;
@@ -478,6 +540,39 @@ namespace GameServer
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 0;
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
+		}
+
+		// undefend.php: cid, mid -> the encamped march (a reinforcement) turns home now; it takes
+		// as long to come back as it took to go.
+		private string Php_undefend(Dictionary<string, string> form)
+		{
+			ResolveMarches();
+			int cid = CityIdOf(form);
+			int mid = IntField(form, "mid");
+			JsonObject march = Need(Need(seed, "outgoing_marches"), "c" + cid)["m" + mid] as JsonObject;
+			if (march == null)
+			{
+				return Error("No such march.", 106);
+			}
+			if (Num(march["marchStatus"]) != 2)
+			{
+				return Error("Only troops that have arrived can be recalled.", 110);
+			}
+			long now = Now();
+			long travel = Num(march["destinationUnixTime"]) - Num(march["marchUnixTime"]);
+			march["marchStatus"] = 8;
+			march["destinationUnixTime"] = now;
+			march["returnUnixTime"] = now + travel;
+			JsonObject update = new JsonObject();
+			update["marchStatus"] = 8;
+			update["returningTime"] = now;
+			update["returnUnixTime"] = now + travel;
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
+			Need(marchUpdates, "c" + cid)["m" + mid] = update;
+			return Ok(new JsonObject());
 		}
 
 		// The march changes the client has not been told (updateSeed's "updateMarch"), then

@@ -635,13 +635,14 @@ namespace GameServer
 				}
 			}
 			answer["updateSeed"] = Production();
-			((JsonObject)answer["updateSeed"])["updateMarch"] = MarchUpdates();
+			// autoUpdateResult reads the marches' changes and the new-report flags at the top
+			answer["updateMarch"] = MarchUpdates();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
 				if (seed[flag] != null && seed[flag].GetValue<bool>())
 				{
-					((JsonObject)answer["updateSeed"])[flag] = true;
+					answer[flag] = true;
 				}
 			}
 			return answer;
