@@ -46,7 +46,7 @@ namespace KBN
 
 		public bool CanPutArm(Arm arm, Knight knight)
 		{
-			return arm != null && knight != null && arm.Category >= 1 && arm.Category <= Knight.ARM_SLOTS;
+			return arm != null && knight != null && arm.Category >= 1 && arm.Category <= Knight.ARM_SLOTS && knight.Level >= GetArmReqLevel(arm);
 		}
 
 		// Puts the piece on the knight; what the knight wore in that slot goes back to the depot,

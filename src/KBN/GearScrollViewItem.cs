@@ -43,6 +43,8 @@ namespace KBN
 
 		private Arm arm;
 		private bool lit;
+		// the type of a list's row while it is a placeholder
+		private ItemType listedType;
 
 		public override void Init()
 		{
@@ -90,8 +92,18 @@ namespace KBN
 			}
 		}
 
+		// A row of a list: a blank row (no piece) is a placeholder, which takes no touch.
 		public override void SetRowData(object data)
 		{
+			if (data == null && tagItem.type != ItemType.Placeholder)
+			{
+				listedType = tagItem.type;
+				tagItem.type = ItemType.Placeholder;
+			}
+			else if (data != null && tagItem.type == ItemType.Placeholder)
+			{
+				tagItem.type = listedType;
+			}
 			TheArm = data as Arm;
 		}
 
@@ -219,7 +231,10 @@ namespace KBN
 			GUI.EndGroup();
 			GUI.color = old;
 			prot_calcScreenRect();
-			prot_activateTouch();
+			if (tagItem.type != ItemType.Placeholder)
+			{
+				prot_activateTouch();
+			}
 			return 0;
 		}
 

@@ -91,6 +91,8 @@ namespace KBN
 					HeroInfo hero = GetHero(_Global.INT64(h["heroId"]));
 					if (hero != null)
 						hero.Fill(h);
+					// the house shows the explorations left
+					MenuMgr.instance.sendNotification("hero_status_updated", null);
 				}
 				HashObject found = result["found"];
 				if (found != null && _Global.INT32(found["count"]) > 0)

@@ -105,7 +105,8 @@ namespace GameServer
 
 		private void Reply(HttpListenerContext context)
 		{
-			string body;
+			string body = null;
+			byte[] bytes = null;
 			try
 			{
 				Dictionary<string, string> form = ReadForm(context.Request);
@@ -119,7 +120,16 @@ namespace GameServer
 				{
 					lock (stateLock)
 					{
-						body = Answer(name, form);
+						// a protocol-buffer request (its "pbdata") is answered in bytes: byte[] Pb_<name>(form)
+						MethodInfo pb = typeof(Server).GetMethod("Pb_" + name, BindingFlags.Instance | BindingFlags.NonPublic);
+						if (pb != null)
+						{
+							bytes = (byte[])pb.Invoke(this, new object[] { form });
+						}
+						else
+						{
+							body = Answer(name, form);
+						}
 					}
 				}
 				else
@@ -131,10 +141,13 @@ namespace GameServer
 			{
 				body = Error(e.Message, 500);
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			if (bytes == null)
+			{
+				bytes = Encoding.UTF8.GetBytes(body);
+			}
 			try
 			{
-				context.Response.ContentType = "application/json; charset=utf-8";
+				context.Response.ContentType = body == null ? "application/x-protobuf" : "application/json; charset=utf-8";
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
