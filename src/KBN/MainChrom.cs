@@ -428,6 +428,15 @@ namespace KBN
 			}
 		}
 
+		// The player's gems as the seed has them.
+		public void UpdateGems()
+		{
+			if (btnGems != null)
+			{
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			}
+		}
+
 		// Reads the player and the city from the seed again.
 		public override void UpdateData()
 		{
@@ -435,7 +444,7 @@ namespace KBN
 			playerNameLabel.txt = gameMain.getUserName();
 			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
 			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
-			btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			UpdateGems();
 			HashObject seed = gameMain.getSeed();
 			if (seed != null)
 			{

@@ -207,6 +207,9 @@ namespace KBN
 				p[key] = new HashObject(value);
 			else
 				p[key].Value = value;
+			// the chrome's gem count follows
+			if (MenuMgr.instance != null && MenuMgr.instance.MainChrom != null)
+				MenuMgr.instance.MainChrom.UpdateGems();
 		}
 
 		public void AddGems(int gems)

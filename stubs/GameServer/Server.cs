@@ -358,17 +358,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "payments":
-					// the stand-in sells nothing: no packages, and a purchase answers unpaid
-					if (Field(form, "type") == "buy")
-					{
-						answer["paid"] = 0;
-					}
-					else
-					{
-						answer["data"] = new JsonArray();
-					}
-					return Ok(answer);
 				case "dailyQuest":
 					answer["dailyQuests"] = new JsonArray();
 					return Ok(answer);
