@@ -550,7 +550,7 @@ public partial class GameMain : KBN.GameMain
 			string message;
 			int serverTvuid;
 			string boundPlayerId;
-			ICallable confirmCallback;
+			CompilerGenerated.ug confirmCallback;
 			message = KBN.Datas.getArString("GameCenter.LinkAccountWarning");
 			serverTvuid = KBN._Global.INT32(result["tvuid"]);
 			boundPlayerId = Datas.instance().GetGameCenterPlayerId_Binded();
@@ -604,7 +604,7 @@ public partial class GameMain : KBN.GameMain
 			{
 				MenuMgr.getInstance().PopMenu("");
 				if (confirmCallback != null)
-				confirmCallback.Call(new object[0]);
+				confirmCallback();
 			}
 			;
 			ConfirmDialog dialog;

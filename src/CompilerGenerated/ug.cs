@@ -1,33 +1,6 @@
-using System;
-using Boo.Lang;
-
 namespace CompilerGenerated
 {
-	// Adapter from the UnityScript compiler: a function without arguments as an ICallable.
-	public class ug : ICallable
-	{
-		private Action action;
-
-		public ug(Action action)
-		{
-			this.action = action;
-		}
-
-		public object Call(object[] args)
-		{
-			action();
-			return null;
-		}
-
-		public void Invoke()
-		{
-			action();
-		}
-
-		// Where a delegate is expected (Button.OnClick ...), the function itself.
-		public static implicit operator MulticastDelegate(ug u)
-		{
-			return u == null ? null : new Action(u.Invoke);
-		}
-	}
+	// The UnityScript compiler's callable type of a function without arguments and result: a
+	// delegate, so it goes where a delegate is expected (Button.OnClick, a MulticastDelegate).
+	public delegate void ug();
 }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang;
 
 namespace KBN
 {
@@ -7,24 +6,9 @@ namespace KBN
 	// (MyItems passes its answer delegates to RequestChangeAvatar).
 	public static class AvatarMgrExtensions
 	{
-		private class DelegateCallable : ICallable
-		{
-			private readonly Delegate target;
-
-			public DelegateCallable(Delegate target)
-			{
-				this.target = target;
-			}
-
-			public object Call(object[] args)
-			{
-				return UnityNet.invoke(target, args != null ? args : new object[0]);
-			}
-		}
-
 		public static void RequestChangeAvatar(this global::AvatarMgr mgr, string avatar, MulticastDelegate succFunc, MulticastDelegate failFunc)
 		{
-			mgr.RequestChangeAvatar(avatar, succFunc == null ? null : new DelegateCallable(succFunc), failFunc == null ? null : new DelegateCallable(failFunc));
+			mgr.RequestChangeAvatar(avatar, succFunc == null ? null : new Boo.Lang.Runtime.DelegateCallable(succFunc), failFunc == null ? null : new Boo.Lang.Runtime.DelegateCallable(failFunc));
 		}
 	}
 }

@@ -222,7 +222,7 @@ namespace KBN
 			}));
 		}
 
-		public void DownLoadInboxs(bool isSys, Action okFunc)
+		public void DownLoadInboxs(bool isSys, MulticastDelegate okFunc)
 		{
 			downloadBox(isSys ? MessageCacheType.sysInbox : MessageCacheType.inbox, okFunc);
 		}

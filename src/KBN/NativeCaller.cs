@@ -16,8 +16,8 @@ namespace KBN
 
 		private static string inputBoxText = string.Empty;
 		private static int inputBoxMaxChars;
-		private static bool inputBoxVisible;
 		private static Rect inputBoxRect;
+		private static TouchScreenKeyboard keyboard;
 		private static Hashtable shareLogins = new Hashtable();
 		private static Hashtable productCents = new Hashtable();
 		private static Hashtable productNames = new Hashtable();
@@ -99,12 +99,15 @@ namespace KBN
 			return false;
 		}
 
-		// ---- native text box (the game's own text field stands in for it) ----
+		// ---- native text box: on a device it is the phone's keyboard (TouchScreenKeyboard) ----
 
 		public static void ShowInputBoxAt(float x, float y, float width, float height, int guid)
 		{
 			inputBoxRect = new Rect(x, y, width, height);
-			inputBoxVisible = true;
+			if (IsDevice && keyboard == null)
+			{
+				keyboard = TouchScreenKeyboard.Open(inputBoxText);
+			}
 		}
 
 		public static void ChangeInputBoxAt(float x, float y, float width, float height)
@@ -114,12 +117,12 @@ namespace KBN
 
 		public static void HideInputBox()
 		{
-			inputBoxVisible = false;
-		}
-
-		public static bool IsInputBoxVisible()
-		{
-			return inputBoxVisible;
+			GetInputBoxText();
+			if (keyboard != null)
+			{
+				keyboard.active = false;
+				keyboard = null;
+			}
 		}
 
 		public static void SetInputBoxText(string text)
@@ -129,10 +132,24 @@ namespace KBN
 			{
 				inputBoxText = inputBoxText.Substring(0, inputBoxMaxChars);
 			}
+			if (keyboard != null)
+			{
+				keyboard.text = inputBoxText;
+			}
 		}
 
+		// What the box holds: what was typed on the keyboard while it is up.
 		public static string GetInputBoxText()
 		{
+			if (keyboard != null)
+			{
+				string typed = keyboard.text;
+				if (keyboard.done)
+				{
+					keyboard = null;
+				}
+				SetInputBoxText(typed);
+			}
 			return inputBoxText;
 		}
 

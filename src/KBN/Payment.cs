@@ -414,7 +414,7 @@ namespace KBN
 
 		// Asks the server to sell the package; gems come only if the server says it was paid,
 		// and then onPurchased runs.
-		public void BuyItem(PaymentElement element, Boo.Lang.ICallable onPurchased)
+		public void BuyItem(PaymentElement element, MulticastDelegate onPurchased)
 		{
 			if (element == null || CheckBlockAndPopMessage())
 				return;
@@ -434,7 +434,7 @@ namespace KBN
 						setSeedGems("gems", _Global.INT64(result["gems"]));
 					MenuMgr.getInstance().PushMessage(Datas.getArString("Payment.BuySuccess"));
 					if (onPurchased != null)
-						onPurchased.Call(new object[0]);
+						UnityNet.invoke(onPurchased, new object[0]);
 				}
 				else
 				{

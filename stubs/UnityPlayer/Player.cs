@@ -2,8 +2,15 @@
 // setting at the given address, registers each level's root objects (scenes are not written: a
 // level is the list of named objects and the game components on them), loads level 0 and runs
 // frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold half a
-// second, move, release: EngineHost.Drag), type TEXT, quit.
+// second, move, release: EngineHost.Drag), type TEXT (the phone's keyboard, or the focused text
+// field), quit.
+// RealTime (the Player program sets it): frames run at 30 a second of real time, each advancing
+// the game's time by the real time since the last (as Unity's Time.deltaTime on a device, capped
+// at Time.maximumDeltaTime), and frames go on while the Player waits for a command, so the
+// game's clock (its one-second timer) keeps step with the server's. Off (tests): frames run as
+// fast as they can at 1/30 s of game time each, waiting a little only while a request is pending.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -17,7 +24,7 @@ namespace UnityPlayer
 		private static readonly object[][] Levels =
 		{
 			new object[] { 0, "Loading", new string[][] { new string[] { "Loading", "Loading" } } },
-			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" } } },
+			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" }, new string[] { "InstanceHolder", "InstanceHolder" } } },
 			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
 			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Fields", "FieldsController" } } },
 			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
@@ -29,6 +36,12 @@ namespace UnityPlayer
 		};
 
 		private readonly string server;
+
+		// frames paced to real time (see the top)
+		public bool RealTime;
+		private System.Diagnostics.Stopwatch clock;
+		private double lastFrame;
+		private BlockingCollection<string> lines;
 
 		public Player(string server)
 		{
@@ -90,18 +103,45 @@ namespace UnityPlayer
 			return made;
 		}
 
-		// Runs n frames; while a request or a level load is pending, a frame also waits a little
-		// real time, so that the server's answers arrive within the frames they are awaited in.
+		// Runs n frames. Off real time, while a request or a level load is pending, a frame also
+		// waits a little real time, so that the server's answers arrive within the frames they are
+		// awaited in.
 		public void Frames(int n)
 		{
 			for (int i = 0; i < n; i++)
 			{
+				if (RealTime)
+				{
+					Pace();
+				}
 				EngineHost.Frame();
-				if (EngineHost.Busy)
+				if (!RealTime && EngineHost.Busy)
 				{
 					Thread.Sleep(5);
 				}
 			}
+		}
+
+		// Waits for the next frame's turn (30 a second) and gives the frame the real time since the
+		// last one.
+		private void Pace()
+		{
+			const double frameTime = 1.0 / 30.0;
+			if (clock == null)
+			{
+				clock = System.Diagnostics.Stopwatch.StartNew();
+				lastFrame = 0;
+				EngineHost.FrameStep = (float)frameTime;
+				return;
+			}
+			double wait = lastFrame + frameTime - clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+			{
+				Thread.Sleep((int)Math.Ceiling(wait * 1000));
+			}
+			double now = clock.Elapsed.TotalSeconds;
+			EngineHost.FrameStep = (float)Math.Min(now - lastFrame, Time.maximumDeltaTime);
+			lastFrame = now;
 		}
 
 		public string Screen()
@@ -132,6 +172,41 @@ namespace UnityPlayer
 			EngineHost.Type(text);
 		}
 
+		// The next command. In real time the game runs on while the Player waits for it, as on a
+		// device.
+		private string NextLine(TextReader input)
+		{
+			if (!RealTime)
+			{
+				return input.ReadLine();
+			}
+			if (lines == null)
+			{
+				lines = new BlockingCollection<string>();
+				Thread reader = new Thread(delegate()
+				{
+					string read;
+					while ((read = input.ReadLine()) != null)
+					{
+						lines.Add(read);
+					}
+					lines.CompleteAdding();
+				});
+				reader.IsBackground = true;
+				reader.Start();
+			}
+			string line;
+			while (!lines.TryTake(out line))
+			{
+				if (lines.IsCompleted)
+				{
+					return null;
+				}
+				Frames(1);
+			}
+			return line;
+		}
+
 		public void Quit()
 		{
 			EngineHost.Shutdown();
@@ -140,7 +215,7 @@ namespace UnityPlayer
 		public void Run(TextReader input, TextWriter output)
 		{
 			string line;
-			while ((line = input.ReadLine()) != null)
+			while ((line = NextLine(input)) != null)
 			{
 				line = line.Trim();
 				int space = line.IndexOf(' ');

@@ -23,6 +23,8 @@ namespace UnityPlayer
 				return 2;
 			}
 			Player player = new Player(server);
+			// a device: frames at 30 a second of real time, the game's clock in step with the server's
+			player.RealTime = true;
 			player.Start();
 			player.Run(Console.In, Console.Out);
 			player.Quit();

@@ -89,6 +89,15 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("[Iron Oaks]"));
 				Assert.True(StartTests.Shows("Barbarians sighted near the lake, careful out there."));
 				Assert.True(StartTests.Shows("Anyone trading stone for food?"));
+				// an empty line: the game's own check sends nothing
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
+				player.Frames(30);
+				Assert.DoesNotContain("sendChat", server.Requests);
+				// the phone's chat bar: a tap on its field brings up the keyboard, the line is typed
+				Assert.True(player.Click(KBN.Datas.getArString("Common.MaxCharacters")));
+				player.Frames(2);
+				player.Type("Stone for sale at the lake");
+				player.Frames(2);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(400);
 				output.WriteLine(player.Screen());
@@ -98,12 +107,13 @@ namespace KBN.Tests
 				bool mine = false;
 				foreach (DrawnControl c in EngineHost.DrawList)
 				{
-					if (c.text == "Aldric" && c.rect.y > 400)
+					if (c.text == "Stone for sale at the lake" && c.rect.y > 400)
 					{
 						mine = true;
 					}
 				}
 				Assert.True(mine);
+				Assert.True(StartTests.Shows("Aldric"));
 			}
 			finally
 			{

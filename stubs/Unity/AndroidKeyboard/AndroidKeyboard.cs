@@ -1,33 +1,42 @@
 // Stand-in for AndroidKeyboard (the game's Android native chat-bar plug-in): the native chat bar
-// with its text field, hint and send button. Off Android there is no native bar: the stand-in
-// keeps the state the game sets (text, hint, limits, shown or not) and shows nothing.
+// with its text field, hint, "+" and send button, a native view over the game's at the bottom of
+// the screen while shown on Android. A tap on its field brings up the phone's keyboard (the
+// engine's TouchScreenKeyboard, which the Player's `type` feeds) and the field shows what is
+// typed; Send hands the text to the listener (the game's AndroidChat) as the plug-in does,
+// through its handleAndroid("send", text), and empties the field; "+" is handleAndroid
+// ("plusclicked", ""). Off Android the bar keeps the state the game sets and shows nothing.
+using System.Reflection;
+using UnityEngine;
+
 public class AndroidKeyboard
 {
 	private static AndroidKeyboard instance;
 
 	private object listener;
 	private bool chatBarShown;
-	private bool keyboardShown;
 	private bool plusShown;
 	private string text = string.Empty;
 	private string hint = string.Empty;
 	private string sendButtonText = string.Empty;
 	private int maxChars;
+	private TouchScreenKeyboard keyboard;
+	private readonly System.Action view;
 
-	public static AndroidKeyboard Instance()
+	private AndroidKeyboard()
 	{
-		if (instance == null)
-			instance = new AndroidKeyboard();
-		return instance;
+		view = Draw;
 	}
 
-	public object Listener { get { return listener; } }
-	public bool IsChatBarShown { get { return chatBarShown; } }
-	public bool IsKeyboardShown { get { return keyboardShown; } }
-	public bool IsPlusShown { get { return plusShown; } }
-	public string Hint { get { return hint; } }
-	public string SendButtonText { get { return sendButtonText; } }
-	public int MaxChars { get { return maxChars; } }
+	// One bar for the program (a new one after the engine's Reset).
+	public static AndroidKeyboard Instance()
+	{
+		if (instance == null || !EngineHost.HasNativeView(instance.view))
+		{
+			instance = new AndroidKeyboard();
+			EngineHost.AddNativeView(instance.view);
+		}
+		return instance;
+	}
 
 	// listener receives the bar's events (the game's AndroidChat).
 	public void Initialize(object listener)
@@ -35,15 +44,17 @@ public class AndroidKeyboard
 		this.listener = listener;
 	}
 
-	public void ShowChatBar(bool show)
+	// Shows the bar, with the keyboard up or not.
+	public void ShowChatBar(bool showKeyboard)
 	{
-		chatBarShown = show;
+		chatBarShown = true;
+		ShowKeyboard(showKeyboard);
 	}
 
 	public void CloseChatBar()
 	{
 		chatBarShown = false;
-		keyboardShown = false;
+		ShowKeyboard(false);
 	}
 
 	public void ShowPlus(bool show)
@@ -53,7 +64,17 @@ public class AndroidKeyboard
 
 	public void ShowKeyboard(bool show)
 	{
-		keyboardShown = show;
+		if (show && keyboard == null)
+		{
+			keyboard = TouchScreenKeyboard.Open(text);
+		}
+		else if (!show && keyboard != null)
+		{
+			TakeTyped();
+			keyboard.active = false;
+			keyboard = null;
+			GUI.ClearFocus();
+		}
 	}
 
 	public void SetSendButtonText(string s)
@@ -64,8 +85,7 @@ public class AndroidKeyboard
 	public void SetMaxChars(int n)
 	{
 		maxChars = n;
-		if (maxChars > 0 && text.Length > maxChars)
-			text = text.Substring(0, maxChars);
+		SetText(text);
 	}
 
 	public void SetHint(string s)
@@ -78,10 +98,68 @@ public class AndroidKeyboard
 		text = s ?? string.Empty;
 		if (maxChars > 0 && text.Length > maxChars)
 			text = text.Substring(0, maxChars);
+		if (keyboard != null)
+			keyboard.text = text;
 	}
 
 	public string GetText()
 	{
+		TakeTyped();
 		return text;
+	}
+
+	// What the keyboard holds goes to the field (within the bar's limit).
+	private void TakeTyped()
+	{
+		if (keyboard == null)
+			return;
+		string typed = keyboard.text;
+		if (maxChars > 0 && typed.Length > maxChars)
+			typed = typed.Substring(0, maxChars);
+		text = typed;
+		if (keyboard.done)
+		{
+			keyboard = null;
+			GUI.ClearFocus();
+		}
+	}
+
+	private void Send(string type, string message)
+	{
+		if (listener == null)
+			return;
+		MethodInfo handler = listener.GetType().GetMethod("handleAndroid", new System.Type[] { typeof(string), typeof(object) });
+		if (handler != null)
+			handler.Invoke(listener, new object[] { type, message });
+	}
+
+	// The bar over the game's view: "+" (when shown), the field, Send.
+	private void Draw()
+	{
+		if (!chatBarShown || Application.platform != RuntimePlatform.Android)
+			return;
+		TakeTyped();
+		float top = Screen.height - 80f;
+		float left = 10f;
+		if (plusShown)
+		{
+			if (GUI.Button(new Rect(10f, top + 10f, 60f, 60f), "+"))
+				Send("plusclicked", string.Empty);
+			left = 80f;
+		}
+		Rect field = new Rect(left, top + 10f, 490f - left, 60f);
+		if (text.Length == 0)
+			GUI.Label(field, hint);
+		string edited = GUI.TextField(field, text);
+		if (edited != text)
+			SetText(edited);
+		if (GUI.LastHasFocus && keyboard == null)
+			ShowKeyboard(true);
+		if (GUI.Button(new Rect(500f, top + 10f, 130f, 60f), sendButtonText))
+		{
+			string message = GetText();
+			SetText(string.Empty);
+			Send("send", message);
+		}
 	}
 }

@@ -2,7 +2,7 @@
 // registers (EngineHost.SetLevels); LoadLevel destroys the scene's objects except those kept with
 // DontDestroyOnLoad, LoadLevelAdditive keeps them; the Async forms load in the next frame.
 // persistentDataPath / temporaryCachePath are folders under EngineHost.DataRoot (created on use).
-// The platform is EngineHost.Platform (default OSXEditor, so isEditor is true).
+// The platform is EngineHost.Platform (default Android, so isEditor is false).
 using System;
 using System.IO;
 

@@ -406,9 +406,23 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours())
 			{
-				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled)
+				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled && !DestroyPending(mb))
 					Send(mb, name);
 			}
+		}
+
+		// Whether a script's Destroy (of itself, its object or a parent) waits for the frame's
+		// end: it gets no further Update, LateUpdate or OnGUI.
+		internal static bool DestroyPending(MonoBehaviour mb)
+		{
+			if (mb.destroyPending)
+				return true;
+			for (Transform t = mb.transform; t != null; t = t.parent)
+			{
+				if (t.gameObject != null && t.gameObject.destroyPending)
+					return true;
+			}
+			return false;
 		}
 
 		internal static bool CallMessage(MonoBehaviour mb, string name, object value)

@@ -18,10 +18,13 @@
 //     EngineHost.Frame()        one frame: pending level loads, input, Start, FixedUpdate (as
 //                               often as fixedDeltaTime fits), Update, Invoke timers,
 //                               coroutines, LateUpdate, OnGUI passes (Layout + input events,
-//                               Layout + Repaint), WaitForEndOfFrame coroutines, Destroy.
+//                               Layout + Repaint), WaitForEndOfFrame coroutines, Destroy. A
+//                               script whose Destroy waits for the frame's end gets no further
+//                               Update, LateUpdate or OnGUI in it.
 //     EngineHost.Frames(int n)  n frames.
-//     EngineHost.FrameStep      game seconds per frame (1/30): Time.time and Time.deltaTime
-//                               advance by it (scaled by Time.timeScale).
+//     EngineHost.FrameStep      game seconds of the next frame (default 1/30; the Player in
+//                               real time sets it to the real time each frame took): Time.time
+//                               and Time.deltaTime advance by it (scaled by Time.timeScale).
 //     EngineHost.Busy           true while a WWW request or an async level load is pending.
 //   Draw list
 //     EngineHost.DrawList       List<DrawnControl> of the last Repaint pass (kind, text, image,
@@ -53,7 +56,8 @@
 //     EngineHost.PressEscape()  the back key: Input.GetKeyDown(KeyCode.Escape) next frame.
 //     EngineHost.Scroll(delta)  Input.GetAxis("Mouse ScrollWheel") next frame.
 //   Other
-//     EngineHost.Platform       Application.platform (default OSXEditor: isEditor is true).
+//     EngineHost.Platform       Application.platform (default Android: the phone the game
+//                               ships on; isEditor is false).
 //     EngineHost.DataRoot       folder for PlayerPrefs, persistentDataPath, temporaryCachePath
 //                               (default ./UnityPlayerData under the current directory).
 //     EngineHost.Errors         messages of Debug.LogError and of exceptions thrown by scripts
@@ -107,13 +111,14 @@ namespace UnityEngine
 		static Rect dragPressed;
 		static List<DrawnControl> drawList = new List<DrawnControl>();
 		static string dataRoot;
+		static readonly List<Action> nativeViews = new List<Action>();
 
 		internal static int loadedLevel = -1;
 		internal static string loadedLevelName = "";
 		internal static float levelLoadTime;
 
 		public static float FrameStep = 1f / 30f;
-		public static RuntimePlatform Platform = RuntimePlatform.OSXEditor;
+		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static readonly List<string> Errors = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
@@ -539,7 +544,7 @@ namespace UnityEngine
 				Event.Set(type, point);
 			foreach (MonoBehaviour mb in scripts)
 			{
-				if (mb.destroyed || !mb.isActiveAndEnabled)
+				if (mb.destroyed || !mb.isActiveAndEnabled || DestroyPending(mb))
 					continue;
 				GUI.BeginOnGUI(mb);
 				try
@@ -551,8 +556,43 @@ namespace UnityEngine
 					GUI.EndOnGUI(mb);
 				}
 			}
+			// the device's native views lie over the game's view
+			foreach (Action view in nativeViews.ToArray())
+			{
+				GUI.BeginOnGUI(null);
+				GUI.depth = NativeViewDepth;
+				try
+				{
+					view();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+				finally
+				{
+					GUI.EndOnGUI(null);
+				}
+			}
 			GUI.passList = new List<DrawnControl>();
 			return list;
+		}
+
+		// ---- native views (plug-ins' views over the game's, e.g. the Android chat bar) ----
+
+		internal const int NativeViewDepth = -1000000;
+
+		// draw runs in every GUI pass after the scripts' OnGUI, in front of them (GUI.depth
+		// NativeViewDepth), until Reset.
+		internal static void AddNativeView(Action draw)
+		{
+			if (!nativeViews.Contains(draw))
+				nativeViews.Add(draw);
+		}
+
+		internal static bool HasNativeView(Action draw)
+		{
+			return nativeViews.Contains(draw);
 		}
 
 		// Back to a fresh engine (for tests in one process): every object destroyed without
@@ -576,6 +616,7 @@ namespace UnityEngine
 			levels.Clear();
 			levelNames.Clear();
 			pendingLoads.Clear();
+			nativeViews.Clear();
 			clicks.Clear();
 			typing.Clear();
 			escapePending = false;
@@ -588,6 +629,7 @@ namespace UnityEngine
 			loadedLevel = -1;
 			loadedLevelName = "";
 			levelLoadTime = 0f;
+			FrameStep = 1f / 30f;
 			Time.gameTime = 0f;
 			Time.unscaledGameTime = 0f;
 			Time.fixedGameTime = 0f;

@@ -219,6 +219,12 @@ namespace UnityEngine
 			return hot != null && hot.Is(d);
 		}
 
+		// Whether the control drawn last in this pass has the keyboard focus.
+		internal static bool LastHasFocus
+		{
+			get { return passList.Count > 0 && IsFocus(passList[passList.Count - 1]); }
+		}
+
 		static bool IsFocus(DrawnControl d)
 		{
 			return focus != null && focus.Is(d);

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Time (Unity engine). Game time advances by a fixed step per
-// EngineHost.Frame (EngineHost.FrameStep, 1/30 s), scaled by timeScale; realtimeSinceStartup
-// is the real clock since the program started.
+// Stand-in for UnityEngine.Time (Unity engine). Game time advances by EngineHost.FrameStep per
+// EngineHost.Frame (1/30 s, or the real time the frame took when the Player runs in real time),
+// scaled by timeScale; realtimeSinceStartup is the real clock since the program started.
 using System.Diagnostics;
 
 namespace UnityEngine

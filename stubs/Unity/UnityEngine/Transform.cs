@@ -149,8 +149,21 @@ namespace UnityEngine
 			parentTransform = null;
 		}
 
+		// A blank placeholder holds the children it is asked for by index too (blank, named after
+		// it and the index): the prefab would have held them.
 		public Transform GetChild(int index)
 		{
+			if (index >= children.Count && index >= 0 && gameObject != null && gameObject.isPlaceholder && !gameObject.destroyed)
+			{
+				while (children.Count <= index)
+				{
+					GameObject child = new GameObject(gameObject.name + children.Count, gameObject.isAsset);
+					child.isPlaceholder = true;
+					child.transform.SetParent(this, false);
+				}
+			}
+			if (index < 0 || index >= children.Count)
+				throw new System.IndexOutOfRangeException("Transform child out of bounds");
 			return children[index];
 		}
 

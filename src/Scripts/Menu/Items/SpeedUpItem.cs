@@ -103,7 +103,7 @@ public class SpeedUpItem : ListItem
 			contentData["count"] = itemCount;
 		};
 
-			SpeedUp.instance().apply(type, itemId, targetId, targetData, new CompilerGenerated.ug(action));
+			SpeedUp.instance().apply(type, itemId, targetId, targetData, new CallableAction(action));
 	}
 
 	private void conNoItem()

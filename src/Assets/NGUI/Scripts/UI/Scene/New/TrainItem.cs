@@ -167,7 +167,7 @@ public class TrainItem : ListItem
 	public override void CancelTrain(System.Object param)
 	{
 		System.Action uiCancelTrain = delegate() {MenuMgr.getInstance().sendNotification("cancel_trian", null);};
-		Barracks.instance().removeTraining(troopInfo.id,troopInfo.cityId,troopInfo.itemType,troopInfo.quant,troopInfo.endTime,troopInfo.startTime,troopInfo.needed,new CompilerGenerated.ug(uiCancelTrain));
+		Barracks.instance().removeTraining(troopInfo.id,troopInfo.cityId,troopInfo.itemType,troopInfo.quant,troopInfo.endTime,troopInfo.startTime,troopInfo.needed,new CallableAction(uiCancelTrain));
 	}
 	
 	public void SpeedUp(System.Object param)
