@@ -193,9 +193,13 @@ namespace KBN
 			get { return Gems; }
 		}
 
+		// Whether the player has the gems; if not, the game's not-enough-gems dialog tells so.
 		public bool CheckGems(int gems)
 		{
-			return Gems >= gems;
+			if (Gems >= gems)
+				return true;
+			ErrorMgr.instance().OpenNoMoneyDialog(gems);
+			return false;
 		}
 
 		private void setSeedGems(string key, long value)

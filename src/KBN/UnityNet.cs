@@ -350,11 +350,18 @@ namespace KBN
 			}
 			string msg = _Global.GetString(result["msg"]);
 			string code = _Global.GetString(result["error_code"]);
+			string feedback = result["feedback"] == null ? null : _Global.GetString(result["feedback"]);
 			if (errorFunc == null)
 			{
+				// no caller handles it: the player sees the server's refusal
 				_Global.LogWarning("UnityNet " + url + " : error " + code + " " + msg);
+				if (ErrorMgr.instance() != null)
+				{
+					ErrorMgr.instance().PushError(string.Empty, localError(code, msg, feedback));
+				}
+				yield break;
 			}
-			invoke(errorFunc, new object[] { msg, code, result["feedback"] == null ? null : _Global.GetString(result["feedback"]) });
+			invoke(errorFunc, new object[] { msg, code, feedback });
 		}
 
 		// Calls a callback (a delegate or a Boo ICallable) with as many of the arguments as it takes.
