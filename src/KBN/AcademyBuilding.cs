@@ -4,18 +4,20 @@ using UnityEngine;
 namespace KBN
 {
 	// The academy's menu: tab 0 the academy itself (level, upgrade: StandardBuildingContent), tab 1
-	// the research list with each technology's level and time and the research button.
+	// the research list (TechnologyList) whose item opens a technology's page (TechnologyContent:
+	// its requirements, time, research, speed-up and instant research), as the rally point's
+	// movement list opens a march.
 	[Serializable]
-	public class AcademyBuilding : global::StandardBuilding
+	public class AcademyBuilding : global::StandardBuilding, IEventHandler
 	{
 		// Tab to open on the next push (set before pushing, e.g. by the quests); -1: the first.
 		public static int gm_startPageIndex = -1;
 
 		public ToolBar toolBar;
-		public GUIStyle rowStyle = new GUIStyle();
-		public GUIStyle buttonStyle = new GUIStyle();
+		public TechnologyList technologyList;
+		public TechnologyContent technologyContent;
 
-		private string message = "";
+		protected NavigatorController nc;
 
 		public override void Init()
 		{
@@ -23,22 +25,75 @@ namespace KBN
 			toolBar.Init();
 			toolBar.ToMainTabTexture();
 			toolBar.toolbarStrings = new string[] { Datas.getArString("Common.Details"), Datas.getArString("Common.Research") };
+			toolBar.indexChangedFunc = changeTab;
+
+			technologyList.Init();
+			technologyList.scroll.itemDelegate = this;
+			technologyContent.Init();
+			technologyContent.f_click_callBack = new Boo.Lang.Runtime.DelegateCallable(new Action(delegate { nc.pop(); refreshList(); }));
+			nc = new NavigatorController();
+			nc.push(technologyList);
 		}
 
 		public override void OnPush(object param)
 		{
 			base.OnPush(param);
 			menuHead.rect.height = 150;
-			toolBar.rect.y = 90;
 			toolBar.selectedIndex = gm_startPageIndex < 0 ? 0 : gm_startPageIndex;
 			gm_startPageIndex = -1;
-			message = "";
+			nc.pop2Root();
+			refreshList();
 		}
 
 		public override void ClickBuildUpgrade()
 		{
 			toolBar.SelectTab(0);
 			base.ClickBuildUpgrade();
+		}
+
+		protected override void changeTab(int index)
+		{
+			if (index == 1)
+			{
+				nc.pop2Root();
+				refreshList();
+			}
+		}
+
+		// The technologies of the city with their levels and whether their requirements are met.
+		protected void refreshList()
+		{
+			Research research = Research.instance();
+			research.updateAllTVO();
+			technologyList.updateData(research.getTechnologyList(GameMain.instance().getCurCityId()));
+		}
+
+		// A technology of the list: its page.
+		public override void handleItemAction(string action, object param)
+		{
+			if (action == "open_tech_content")
+			{
+				technologyContent.updateData(param);
+				nc.push(technologyContent);
+			}
+		}
+
+		public override void handleNotification(string type, object body)
+		{
+			base.handleNotification(type, body);
+			switch (type)
+			{
+				case "research_start":
+				case "research_complte":
+				case "research_speedup":
+				case "UpdateSeed":
+					refreshList();
+					if (nc.topUI == technologyContent)
+					{
+						technologyContent.updateData((object)null);
+					}
+					break;
+			}
 		}
 
 		public override void Update()
@@ -50,14 +105,19 @@ namespace KBN
 			else
 			{
 				menuHead.Update();
+				nc.u_Update();
 			}
+		}
+
+		public override void DrawTitle()
+		{
+			toolBar.Draw();
 		}
 
 		// the building's own content sits below the tool bar
 		public override void DrawItem()
 		{
-			int index = toolBar.Draw();
-			if (index == 0)
+			if (toolBar.selectedIndex == 0)
 			{
 				GUI.BeginGroup(new Rect(0, 60, rect.width, rect.height - 60));
 				base.DrawItem();
@@ -65,53 +125,15 @@ namespace KBN
 			}
 			else
 			{
-				DrawResearchList();
+				nc.DrawItems();
 			}
 		}
 
-		// Each technology: its level, what the next level needs in time, and research / researching.
-		private void DrawResearchList()
+		public override void OnPopOver()
 		{
-			Research research = Research.instance();
-			int cityId = GameMain.instance().getCurCityId();
-			research.updateAllTVO();
-			UnityScript.Lang.Array techs = research.getTechnologyList(cityId);
-			float y = 160;
-			for (int i = 0; techs != null && i < techs.length; i++)
-			{
-				TechVO tvo = techs[i] as TechVO;
-				if (tvo == null)
-				{
-					continue;
-				}
-				string line = tvo.name + "  " + Datas.getArString("Common.Lv") + " " + tvo.level;
-				GUI.Label(new Rect(30, y, 380, 40), line, rowStyle);
-				if (tvo.queueStatus != null)
-				{
-					long left = tvo.queueStatus.endTime - GameMain.unixtime();
-					GUI.Label(new Rect(410, y, 200, 40), _Global.timeFormatStr(left < 0 ? 0 : left), rowStyle);
-				}
-				else if (tvo.isOtherUpgrading)
-				{
-					GUI.Label(new Rect(410, y, 200, 40), "-", rowStyle);
-				}
-				else if (GUI.Button(new Rect(410, y, 200, 40), Datas.getArString("Common.Research") + " " + _Global.timeFormatStr(tvo.need_time), buttonStyle))
-				{
-					if (!tvo.req_ok)
-					{
-						message = Datas.getArString("Common.RequirementsNotMet");
-					}
-					else if (research.upgrade(tvo.tid, tvo.level + 1))
-					{
-						message = "";
-					}
-				}
-				y += 45;
-			}
-			if (message != "")
-			{
-				GUI.Label(new Rect(30, y + 10, 580, 40), message, rowStyle);
-			}
+			technologyList.clear();
+			technologyContent.ClearScrollListOfRequireCon();
+			base.OnPopOver();
 		}
 	}
 }

@@ -873,7 +873,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = Num(cost["a10"]) * times;
+			long time = ResearchTime(tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;
@@ -881,6 +881,21 @@ namespace GameServer
 			answer["help_max"] = 0;
 			answer["updateSeed"] = Production();
 			return Ok(answer);
+		}
+
+		// The time of research level lv as the client's Research.getResearchAloneTime counts it: the
+		// first level of techs 1 and 6 takes 30 s, of techs 2, 3 and 4 10 s; else a10 * 2^(lv-1).
+		private static long ResearchTime(int tid, int lv, long a10)
+		{
+			if (lv == 1 && (tid == 1 || tid == 6))
+			{
+				return 30;
+			}
+			if (lv == 1 && tid >= 2 && tid <= 4)
+			{
+				return 10;
+			}
+			return a10 * (1L << (lv - 1));
 		}
 
 		// cancelConstruction.php: cityId, buildingPosition, buildingId. The client gives back half the
