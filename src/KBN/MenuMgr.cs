@@ -99,6 +99,12 @@ namespace KBN
 			sendNotification(type, body);
 		}
 
+		// A notification of a type alone (no body): sendNotification(object) takes a whole note.
+		public void sendNotification(string type)
+		{
+			sendNotification(type, null);
+		}
+
 		public void PushMenu(string menuName)
 		{
 			PushMenu(menuName, null);
