@@ -80,6 +80,7 @@ namespace KBN
 		public Button btnChat;
 		public Label chatText1;
 		public Label chatText2;
+		private long lastStatsUpdate;
 		private long lastChatUpdate;
 
 		// The queue items on show in the progress list (QueueItem).
@@ -441,6 +442,15 @@ namespace KBN
 			}
 		}
 
+		// The player's gems as the seed has them.
+		public void UpdateGems()
+		{
+			if (btnGems != null)
+			{
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			}
+		}
+
 		// Reads the player and the city from the seed again.
 		public override void UpdateData()
 		{
@@ -448,7 +458,7 @@ namespace KBN
 			playerNameLabel.txt = gameMain.getUserName();
 			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
 			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
-			btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			UpdateGems();
 			HashObject seed = gameMain.getSeed();
 			if (seed != null)
 			{
@@ -726,6 +736,12 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
 		}
 
+		// Back on top after a menu: the gems and resources as the menu left them in the seed.
+		public override void OnBack(string preMenuName)
+		{
+			UpdateData();
+		}
+
 		public override void handleNotification(string type, object body)
 		{
 			switch (type)
@@ -745,6 +761,14 @@ namespace KBN
 			if (coordinateBar != null && coordinateBar.isVisible())
 			{
 				coordinateBar.Update();
+			}
+			// the gems and the resources (which grow) once a game second, as the seed holds them
+			long second = GameMain.unixtime();
+			if (second != lastStatsUpdate)
+			{
+				lastStatsUpdate = second;
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+				UpdateResText();
 			}
 			// The chat is fetched while the chrome is on top (the chat menu fetches its own).
 			ChatMenu chat = MenuMgr.getInstance().getChatMenu();

@@ -105,7 +105,8 @@ namespace GameServer
 
 		private void Reply(HttpListenerContext context)
 		{
-			string body;
+			string body = null;
+			byte[] bytes = null;
 			try
 			{
 				Dictionary<string, string> form = ReadForm(context.Request);
@@ -119,7 +120,16 @@ namespace GameServer
 				{
 					lock (stateLock)
 					{
-						body = Answer(name, form);
+						// a protocol-buffer request (its "pbdata") is answered in bytes: byte[] Pb_<name>(form)
+						MethodInfo pb = typeof(Server).GetMethod("Pb_" + name, BindingFlags.Instance | BindingFlags.NonPublic);
+						if (pb != null)
+						{
+							bytes = (byte[])pb.Invoke(this, new object[] { form });
+						}
+						else
+						{
+							body = Answer(name, form);
+						}
 					}
 				}
 				else
@@ -131,10 +141,13 @@ namespace GameServer
 			{
 				body = Error(e.Message, 500);
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			if (bytes == null)
+			{
+				bytes = Encoding.UTF8.GetBytes(body);
+			}
 			try
 			{
-				context.Response.ContentType = "application/json; charset=utf-8";
+				context.Response.ContentType = body == null ? "application/x-protobuf" : "application/json; charset=utf-8";
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
@@ -358,20 +371,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "payments":
-					// the stand-in sells nothing: no packages, and a purchase answers unpaid
-					if (Field(form, "type") == "buy")
-					{
-						answer["paid"] = 0;
-					}
-					else
-					{
-						answer["data"] = new JsonArray();
-					}
-					return Ok(answer);
-				case "dailyQuest":
-					answer["dailyQuests"] = new JsonArray();
-					return Ok(answer);
 				case "mystryChest":
 					answer["chests"] = new JsonArray();
 					answer["order"] = new JsonArray();
@@ -538,6 +537,10 @@ namespace GameServer
 					JsonObject player = (JsonObject)seed["player"];
 					JsonObject troop = Obj(Table("troop"), Num(s["type"]).ToString());
 					player["might"] = Num(player["might"]) + (troop == null ? 0 : Num(troop["MIGHT"]) * Num(s["quant"]));
+					if (prefix == "unt")
+					{
+						CountDailyQuest(2, Num(s["quant"]));
+					}
 					s["quant"] = 0;
 					s["status"] = 0;
 				}
@@ -635,13 +638,14 @@ namespace GameServer
 				}
 			}
 			answer["updateSeed"] = Production();
-			((JsonObject)answer["updateSeed"])["updateMarch"] = MarchUpdates();
+			// autoUpdateResult reads the marches' changes and the new-report flags at the top
+			answer["updateMarch"] = MarchUpdates();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
 				if (seed[flag] != null && seed[flag].GetValue<bool>())
 				{
-					((JsonObject)answer["updateSeed"])[flag] = true;
+					answer[flag] = true;
 				}
 			}
 			return answer;
