@@ -1,240 +1,304 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Array = UnityScript.Lang.Array;
 
 namespace KBN
 {
-	// The barracks' menu: tab 0 the troops the city has (and dismissing them), tab 1 the troops the
-	// barracks can train with their stats and cost in time, and the training queue under both.
+	// The barracks' menu, laid out as the first-commit building menus (HospitalMenu, RallyPointBuilding):
+	// tab 0 the building itself (StandardBuildingContent); tab 1 the troops the city can train, each
+	// with how many (TroopSelectionListItem, at most Barracks.trainMax), and Train; tab 2 the training
+	// queue (TrainItem rows: time left, speed up, cancel); tab 3 the city's troops and Dismiss.
 	[Serializable]
 	public class BarrackMenu : Menu
 	{
+		public const int TAB_DETAILS = 0;
+		public const int TAB_TRAIN = 1;
+		public const int TAB_QUEUE = 2;
+		public const int TAB_TROOPS = 3;
+
+		public MenuHead clone_menuHead;
+		public StandardBuildingContent clone_content;
 		public ToolBar titleTab;
-		public Label titleLabel;
-		public GUIStyle rowStyle = new GUIStyle();
-		public GUIStyle buttonStyle = new GUIStyle();
-		public GUIStyle inputStyle = new GUIStyle();
+		public ScrollList trainList;
+		public ScrollList queueList;
+		public ScrollList troopList;
+		public TroopSelectionListItem troopItem;
+		public TrainItem trainItem;
+		public Label l_time;
+		public Label l_tip;
+		public Button btnTrain;
+		public Button btnDismiss;
 
-		private int selectedTroopId;
-		private string quantityText = "";
-		private string message = "";
-
-		private class Callback : Boo.Lang.ICallable
-		{
-			private Action action;
-
-			public Callback(Action action)
-			{
-				this.action = action;
-			}
-
-			public object Call(object[] args)
-			{
-				action();
-				return null;
-			}
-		}
+		protected MenuHead menuHead;
+		protected StandardBuildingContent buildingContent;
+		protected global::Building.BuildingInfo buildInfo;
+		protected List<TroopSelectionListItem.DisplayData> trainChoices = new List<TroopSelectionListItem.DisplayData>();
+		protected List<TroopSelectionListItem.DisplayData> troopChoices = new List<TroopSelectionListItem.DisplayData>();
 
 		public override void Init()
 		{
 			base.Init();
-			if (titleTab == null)
-			{
-				titleTab = new ToolBar();
-			}
-			if (titleLabel == null)
-			{
-				titleLabel = new Label();
-			}
-			if (rect.width <= 0)
-			{
-				rect = new Rect(0, 0, 640, 960);
-			}
+			menuHead = (MenuHead)UnityEngine.Object.Instantiate(clone_menuHead);
+			menuHead.Init();
+			buildingContent = (StandardBuildingContent)UnityEngine.Object.Instantiate(clone_content);
+			buildingContent.Init();
+
 			titleTab.Init();
-			titleTab.toolbarStrings = new string[] { Datas.getArString("Common.Overview"), Datas.getArString("Common.Train") };
-			titleTab.rect = new Rect(20, 90, 600, 50);
-			titleTab.indexChangedFunc = new Action<int>(OnTabChanged);
-			titleLabel.rect = new Rect(0, 20, 640, 50);
-			titleLabel.txt = Datas.getArString("buildingName.b13");
-			btnClose = btnClose != null ? btnClose : new Button();
-			btnClose.rect = new Rect(560, 20, 60, 50);
-			btnClose.txt = "X";
-			btnClose.OnClick = new Action(delegate { MenuMgr.getInstance().PopMenu(menuName); });
+			titleTab.ToMainTabTexture();
+			titleTab.toolbarStrings = new string[] { Datas.getArString("Common.Details"), Datas.getArString("Common.Train"), Datas.getArString("OpenBarracks.Training"), Datas.getArString("OpenBarracks.MyTroops") };
+			titleTab.indexChangedFunc = changeTab;
+
+			trainList.Init(troopItem);
+			troopList.Init(troopItem);
+			queueList.Init(trainItem);
+
+			btnTrain.txt = Datas.getArString("Common.Train");
+			btnTrain.changeToBlueNew();
+			btnTrain.OnClick = new Action(ClickTrain);
+			btnDismiss.txt = Datas.getArString("Common.Dismiss");
+			btnDismiss.changeToRedNew();
+			btnDismiss.OnClick = new Action(ClickDismiss);
 		}
 
 		public override void OnPush(object param)
 		{
 			base.OnPush(param);
-			titleTab.selectedIndex = 0;
-			selectedTroopId = 0;
-			quantityText = "";
-			message = "";
-			Barracks.instance().UpadateAllTroop();
+			menuHead.rect.height = 150;
+			buildingContent.rect.y = menuHead.rect.height;
+			buildInfo = param as global::Building.BuildingInfo;
+			if (buildInfo == null)
+			{
+				int cityId = GameMain.instance().getCurCityId();
+				int slot = Building.instance().getPositionForType(13);
+				buildInfo = Building.instance().buildingInfo(slot, 13);
+			}
+			UpdateData(buildInfo);
+			titleTab.selectedIndex = TAB_DETAILS;
+			RefreshLists();
+			SoundMgr.instance().PlayOpenBuildMenu(buildInfo.typeId);
 		}
 
-		private void OnTabChanged(int index)
+		public override void UpdateData(object param)
 		{
-			selectedTroopId = 0;
-			quantityText = "";
-			message = "";
+			buildInfo = param as global::Building.BuildingInfo;
+			if (buildInfo == null)
+			{
+				return;
+			}
+			HashObject levelData = GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
+			menuHead.setTitle(buildInfo.buildName, _Global.INT32(levelData["level"]), _Global.INT32(levelData["prestige"]));
+			buildingContent.UpdateData(buildInfo);
 		}
 
 		public void SwitchToTrainList()
 		{
-			titleTab.SelectTab(1);
+			titleTab.SelectTab(TAB_QUEUE);
+			RefreshLists();
 		}
 
 		// Troops were dismissed: the lists show the new counts.
 		public void OnDismissOk()
 		{
-			Barracks.instance().UpadateAllTroop();
-			selectedTroopId = 0;
-			quantityText = "";
-			message = Datas.getArString("Common.Done");
+			RefreshLists();
+		}
+
+		protected override void changeTab(int index)
+		{
+			RefreshLists();
+		}
+
+		// The troops to train (at most what the city's resources, people and items allow: trainMax),
+		// the training queue and the troops the city has.
+		protected void RefreshLists()
+		{
+			Barracks barracks = Barracks.instance();
+			int cityId = GameMain.instance().getCurCityId();
+			int cityOrder = GameMain.instance().getCurCityOrder();
+			barracks.UpadateAllTroop();
+			Array troops = barracks.GetTroopListInCurCity();
+			trainChoices.Clear();
+			troopChoices.Clear();
+			for (int i = 0; troops != null && i < troops.length; i++)
+			{
+				BarracksBase.TroopInfo info = troops[i] as BarracksBase.TroopInfo;
+				if (info == null)
+				{
+					continue;
+				}
+				if (info.trainable && !info.bLocked && barracks.CanTrainInThisCity(info.needCityOrder, cityOrder))
+				{
+					TroopSelectionListItem.DisplayData train = new TroopSelectionListItem.DisplayData(info.typeId, Math.Max(0, barracks.trainMax(info.typeId)));
+					train.onValueChanged = new Action(UpdateTrainTime);
+					trainChoices.Add(train);
+				}
+				long owned = barracks.getUnitCountForType(info.typeId, cityId);
+				if (owned > 0)
+				{
+					troopChoices.Add(new TroopSelectionListItem.DisplayData(info.typeId, (int)owned));
+				}
+			}
+			trainList.SetData(trainChoices.ToArray());
+			troopList.SetData(troopChoices.ToArray());
+			barracks.Queue.SynDataWithSeed();
+			queueList.SetData(barracks.Queue.GetTraiQueue());
+			UpdateTrainTime();
+			UpdateTip();
+		}
+
+		// The time the chosen troops take to train.
+		protected void UpdateTrainTime()
+		{
+			long time = 0;
+			foreach (TroopSelectionListItem.DisplayData choice in trainChoices)
+			{
+				if (choice.selectCount > 0)
+				{
+					time += (long)Barracks.instance().trainTime(choice.troopId, choice.selectCount);
+				}
+			}
+			l_time.txt = Datas.getArString("Common.Time") + ": " + _Global.timeFormatStr(time);
+		}
+
+		protected void UpdateTip()
+		{
+			l_tip.SetVisible(false);
+			if (titleTab.selectedIndex == TAB_QUEUE && queueList.GetDataLength() == 0)
+			{
+				l_tip.txt = Datas.getArString("OpenBarracks.NoTraining");
+				l_tip.SetVisible(true);
+			}
+			else if (titleTab.selectedIndex == TAB_TROOPS && troopChoices.Count == 0)
+			{
+				l_tip.txt = Datas.getArString("March.NO_Troop");
+				l_tip.SetVisible(true);
+			}
+		}
+
+		// Trains the chosen troops, one type after another: each takes a free training slot
+		// (Barracks.trainUnit refuses with the game's message when none is free).
+		protected void ClickTrain()
+		{
+			// a count still being typed counts
+			InputText.closeActiveInput();
+			List<TroopSelectionListItem.DisplayData> chosen = new List<TroopSelectionListItem.DisplayData>();
+			foreach (TroopSelectionListItem.DisplayData choice in trainChoices)
+			{
+				if (choice.selectCount > 0)
+				{
+					chosen.Add(choice);
+				}
+			}
+			TrainNext(chosen, 0);
+		}
+
+		protected void TrainNext(List<TroopSelectionListItem.DisplayData> chosen, int index)
+		{
+			if (index >= chosen.Count)
+			{
+				if (index > 0)
+				{
+					RefreshLists();
+					MenuMgr.getInstance().OnTrain();
+				}
+				return;
+			}
+			TroopSelectionListItem.DisplayData choice = chosen[index];
+			Barracks.instance().trainUnit(choice.troopId, choice.selectCount, 0, new Boo.Lang.Runtime.DelegateCallable(new Action(delegate { TrainNext(chosen, index + 1); })));
+		}
+
+		// Dismisses the chosen troops (Barracks.dismissDo; MenuMgr.OnDismiss brings OnDismissOk).
+		protected void ClickDismiss()
+		{
+			InputText.closeActiveInput();
+			foreach (TroopSelectionListItem.DisplayData choice in troopChoices)
+			{
+				if (choice.selectCount > 0)
+				{
+					Barracks.instance().dismissDo(choice.troopId, choice.selectCount);
+				}
+			}
 		}
 
 		public override void handleNotification(string type, object body)
 		{
-			if (type == "Train" || type == "UpdateItem" || type == "trainComplete")
+			switch (type)
 			{
-				Barracks.instance().UpadateAllTroop();
+				case "building_progress_complete":
+					BuildingQueueMgr.QueueElement qItem = body as BuildingQueueMgr.QueueElement;
+					if (buildInfo != null && qItem != null && qItem.slotId == buildInfo.slotId)
+					{
+						UpdateData(Building.instance().buildingInfo(buildInfo.slotId, buildInfo.typeId));
+					}
+					break;
+				case "train_complete":
+				case "cancel_trian":
+				case "UpdateItem":
+				case "UpdateSeed":
+					RefreshLists();
+					break;
 			}
 		}
 
 		public override void Update()
 		{
-			titleTab.Update();
+			menuHead.Update();
+			switch (titleTab.selectedIndex)
+			{
+				case TAB_DETAILS:
+					buildingContent.Update();
+					break;
+				case TAB_TRAIN:
+					trainList.Update();
+					break;
+				case TAB_QUEUE:
+					queueList.Update();
+					break;
+				default:
+					troopList.Update();
+					break;
+			}
+		}
+
+		public override void DrawTitle()
+		{
+			menuHead.Draw();
+			titleTab.Draw();
 		}
 
 		public override void DrawItem()
 		{
-			titleLabel.Draw();
-			btnClose.Draw();
-			titleTab.Draw();
-			float y = 160;
-			y = titleTab.selectedIndex == 0 ? DrawOwnedTroops(y) : DrawTrainableTroops(y);
-			y = DrawSelected(y + 10);
-			DrawQueue(Math.Max(y + 10, 700));
+			switch (titleTab.selectedIndex)
+			{
+				case TAB_DETAILS:
+					buildingContent.Draw();
+					break;
+				case TAB_TRAIN:
+					trainList.Draw();
+					l_time.Draw();
+					btnTrain.Draw();
+					break;
+				case TAB_QUEUE:
+					queueList.Draw();
+					break;
+				default:
+					troopList.Draw();
+					btnDismiss.Draw();
+					break;
+			}
+			l_tip.Draw();
 		}
 
-		private float DrawOwnedTroops(float y)
+		public override void OnPopOver()
 		{
-			Array troops = Barracks.instance().GetTroopListInCurCity();
-			for (int i = 0; troops != null && i < troops.length; i++)
-			{
-				BarracksBase.TroopInfo info = troops[i] as BarracksBase.TroopInfo;
-				if (info == null || info.owned <= 0)
-				{
-					continue;
-				}
-				GUI.Label(new Rect(40, y, 400, 40), info.troopName + "  " + _Global.NumFormat(info.owned), rowStyle);
-				if (GUI.Button(new Rect(460, y, 140, 40), Datas.getArString("Common.Dismiss"), buttonStyle))
-				{
-					selectedTroopId = info.typeId;
-					quantityText = "";
-				}
-				y += 45;
-			}
-			return y;
-		}
-
-		private float DrawTrainableTroops(float y)
-		{
-			Array troops = Barracks.instance().GetTroopListInCurCity();
-			int cityOrder = GameMain.instance().getCurCityOrder();
-			for (int i = 0; troops != null && i < troops.length; i++)
-			{
-				BarracksBase.TroopInfo info = troops[i] as BarracksBase.TroopInfo;
-				if (info == null || !info.trainable)
-				{
-					continue;
-				}
-				bool canTrain = !info.bLocked && Barracks.instance().CanTrainInThisCity(info.needCityOrder, cityOrder);
-				string line = info.troopName + "  " + Datas.getArString("Common.Attack") + " " + info.attack + "  " + Datas.getArString("Common.Health") + " " + info.health;
-				if (!canTrain)
-				{
-					line += "  (" + Datas.getArString("Common.Locked") + ")";
-				}
-				GUI.Label(new Rect(40, y, 420, 40), line, rowStyle);
-				if (canTrain && GUI.Button(new Rect(470, y, 130, 40), Datas.getArString("Common.Train"), buttonStyle))
-				{
-					selectedTroopId = info.typeId;
-					quantityText = "";
-					message = "";
-				}
-				y += 45;
-			}
-			return y;
-		}
-
-		// The troop picked: how many, then train (tab 1) or dismiss (tab 0).
-		private float DrawSelected(float y)
-		{
-			if (selectedTroopId == 0)
-			{
-				if (message != "")
-				{
-					GUI.Label(new Rect(40, y, 560, 40), message, rowStyle);
-					y += 45;
-				}
-				return y;
-			}
-			Barracks barracks = Barracks.instance();
-			int cityId = GameMain.instance().getCurCityId();
-			bool train = titleTab.selectedIndex == 1;
-			long max = train ? barracks.trainMax(selectedTroopId) : barracks.getUnitCountForType(selectedTroopId, cityId);
-			GUI.Label(new Rect(40, y, 560, 40), Datas.getArString("unitName.u" + selectedTroopId) + "  (" + Datas.getArString("Common.Max") + " " + _Global.NumFormat(max) + ")", rowStyle);
-			y += 45;
-			quantityText = GUI.TextField(new Rect(40, y, 200, 40), quantityText, inputStyle);
-			int quantity = _Global.INT32(quantityText);
-			if (train && quantity > 0)
-			{
-				GUI.Label(new Rect(250, y, 200, 40), _Global.timeFormatStr((long)barracks.trainTime(selectedTroopId, quantity)), rowStyle);
-			}
-			string action = train ? Datas.getArString("Common.Train") : Datas.getArString("Common.Dismiss");
-			if (GUI.Button(new Rect(470, y, 130, 40), action, buttonStyle))
-			{
-				if (quantity <= 0 || quantity > max)
-				{
-					message = Datas.getArString("Common.InvalidNumber");
-				}
-				else if (train)
-				{
-					int troopId = selectedTroopId;
-					barracks.trainUnit(troopId, quantity, 0, new Callback(delegate
-					{
-						message = Datas.getArString("Common.Train") + ": " + Datas.getArString("unitName.u" + troopId) + " x" + quantity;
-						MenuMgr.getInstance().OnTrain();
-					}));
-					selectedTroopId = 0;
-				}
-				else
-				{
-					barracks.dismissDo(selectedTroopId, quantity);
-					selectedTroopId = 0;
-				}
-			}
-			return y + 45;
-		}
-
-		// The city's training queue: what trains and how long it still takes.
-		private void DrawQueue(float y)
-		{
-			Barracks barracks = Barracks.instance();
-			barracks.Queue.SynDataWithSeed();
-			Array queue = barracks.Queue.GetTraiQueue();
-			for (int i = 0; queue != null && i < queue.length; i++)
-			{
-				Barracks.TrainInfo info = queue[i] as Barracks.TrainInfo;
-				if (info == null)
-				{
-					continue;
-				}
-				long left = info.endTime - GameMain.unixtime();
-				GUI.Label(new Rect(40, y, 560, 40), info.itemName + " x" + info.quant + "  " + _Global.timeFormatStr(left < 0 ? 0 : left), rowStyle);
-				y += 45;
-			}
+			trainList.Clear();
+			troopList.Clear();
+			queueList.Clear();
+			buildingContent.Clear();
+			UIObject.TryDestroy(buildingContent);
+			buildingContent = null;
+			UIObject.TryDestroy(menuHead);
+			menuHead = null;
 		}
 	}
 }

@@ -813,6 +813,10 @@ namespace GameServer
 			{
 				return Error("No free training slot.", 100);
 			}
+			if (wall && WallSpaceLeft(cid, troop) < quant * Math.Max(1, Num(troop["attr5"])))
+			{
+				return Error("There is no room on the wall for that many.", 100);
+			}
 			if (!Pay(cid, Obj(troop, "cost"), quant))
 			{
 				return Error("Not enough resources.", 4003);
