@@ -31,6 +31,8 @@ namespace KBN
 		protected bool isMultiLine;
 		protected bool done = true;
 		protected bool lastVisible;
+		// the text the keyboard was last given or gave: a txt that differs was set by the code
+		protected string keyboardTxt;
 
 		public static TouchScreenKeyboard getKeyBoard()
 		{
@@ -183,6 +185,7 @@ namespace KBN
 				lastVisible = true;
 				TouchScreenKeyboard.hideInput = hidInput;
 				keyboard = TouchScreenKeyboard.Open(txt, type, true, isMultiLine, false);
+				keyboardTxt = txt;
 				activeTarget = this;
 				if (startInput != null)
 				{
@@ -248,6 +251,11 @@ namespace KBN
 			}
 			if (activeTarget == this && keyboard != null)
 			{
+				// a text the code set while the keyboard is up (a field emptied) is the keyboard's too
+				if (txt != keyboardTxt)
+				{
+					keyboard.text = txt;
+				}
 				string typed = filterInput(keyboard.text);
 				if (typed != keyboard.text)
 				{
@@ -257,6 +265,7 @@ namespace KBN
 				{
 					_txt = typed;
 				}
+				keyboardTxt = txt;
 				GUI.Label(rect, shownText(), mystyle);
 				if (keyboard.done)
 				{

@@ -35,6 +35,8 @@ namespace KBN
 		public Label rowCount;
 		public Label rowDesc;
 		public Button rowAction;
+		// a chest's row: its contents (the game's ChestDetail)
+		public Button rowDetail;
 		public float listTop = 230;
 		public float rowHeight = 110;
 		public int rowsPerPage = 6;
@@ -65,6 +67,8 @@ namespace KBN
 			btnPrev.OnClick = new Action(delegate { priv_turnPage(-1); });
 			btnNext.OnClick = new Action(delegate { priv_turnPage(1); });
 			rowAction.OnClick = new Action<object>(priv_onRowAction);
+			rowDetail.txt = Datas.getArString("Common.Details");
+			rowDetail.OnClick = new Action<object>(priv_onRowDetail);
 		}
 
 		public override void OnPush(object param)
@@ -134,11 +138,18 @@ namespace KBN
 			if (mainTab.selectedIndex == TAB_MYITEMS)
 			{
 				MyItems items = MyItems.instance();
-				List<InventoryInfo> list = items.GetList((MyItems.Category)category);
+				List<InventoryInfo> list = new List<InventoryInfo>(items.GetList((MyItems.Category)category));
+				if (category == (int)MyItems.Category.Item_Chest)
+				{
+					// the chests of the chest configuration are filed apart: mystery, level, exchange
+					list.AddRange(items.GetList(MyItems.Category.Item_MysticalChest));
+					list.AddRange(items.GetList(MyItems.Category.Item_LevelChest));
+					list.AddRange(items.GetList(MyItems.Category.Item_ExchangeChest));
+				}
 				for (int i = 0; i < list.Count; i++)
 				{
 					int count = items.GetItemCount(list[i].id);
-					if (count > 0)
+					if (count > 0 && !rowIds.Contains(list[i].id))
 					{
 						rowIds.Add(list[i].id);
 						rowNumbers.Add(count);
@@ -170,6 +181,13 @@ namespace KBN
 			int category = LIST_CATEGORIES[listTab.selectedIndex];
 			if (mainTab.selectedIndex == TAB_MYITEMS)
 			{
+				InventoryInfo info = MyItems.instance().GetInventoryInfo(itemId, MyItems.Category.Item_Chest);
+				if (info != null && info.mayDropGear)
+				{
+					// a chest that may hold gear: open it or sell it
+					MenuMgr.getInstance().PushMenu("ChestSellAndUseDialog", itemId, "trans_zoomComp");
+					return;
+				}
 				MyItems.instance().Use(itemId);
 			}
 			else
@@ -178,13 +196,24 @@ namespace KBN
 			}
 		}
 
+		// A chest's detail: what it holds (the game data's chestlist), or for a mystery chest what it may hold.
+		private void priv_onRowDetail(object param)
+		{
+			int itemId = _Global.INT32(param);
+			Hashtable data = new Hashtable();
+			data["ID"] = itemId;
+			data["Category"] = (int)MyItems.GetItemCategoryByItemId(itemId);
+			data["inShop"] = mainTab.selectedIndex == TAB_SHOP;
+			MenuMgr.getInstance().PushMenu("ChestDetail", new HashObject(data), "trans_zoomComp");
+		}
+
 		// Speed-ups are used on a running timer (the speed-up menu) and hero items on a hero (the hero
 		// house), not from the list; other items where MyItems.Use has a use for them (a Knight's
 		// Lesson is used from a knight, a Wheel Token by the wheel game).
 		protected bool prot_canUse(int itemId)
 		{
 			int category = LIST_CATEGORIES[listTab.selectedIndex];
-			return category != (int)MyItems.Category.Speed && category != (int)MyItems.Category.Hero && MyItems.instance().HasUse(itemId);
+			return category != (int)MyItems.Category.Speed && category != (int)MyItems.Category.Hero && MyItems.GetItemCategoryByItemId(itemId) != MyItems.Category.Item_Unknown && MyItems.instance().HasUse(itemId);
 		}
 
 		public override void Update()
@@ -216,6 +245,7 @@ namespace KBN
 			Rect countRect = rowCount.rect;
 			Rect descRect = rowDesc.rect;
 			Rect actionRect = rowAction.rect;
+			Rect detailRect = rowDetail.rect;
 			for (int i = page * rowsPerPage; i < rowIds.Count && i < (page + 1) * rowsPerPage; i++)
 			{
 				int itemId = rowIds[i];
@@ -243,11 +273,18 @@ namespace KBN
 				rowCount.Draw();
 				rowDesc.Draw();
 				rowAction.Draw();
+				if (LIST_CATEGORIES[listTab.selectedIndex] == (int)MyItems.Category.Item_Chest)
+				{
+					rowDetail.rect = new Rect(detailRect.x, y + detailRect.y, detailRect.width, detailRect.height);
+					rowDetail.clickParam = itemId;
+					rowDetail.Draw();
+				}
 			}
 			rowName.rect = nameRect;
 			rowCount.rect = countRect;
 			rowDesc.rect = descRect;
 			rowAction.rect = actionRect;
+			rowDetail.rect = detailRect;
 			if (pages > 1)
 			{
 				pageLabel.txt = (page + 1) + "/" + pages;

@@ -369,10 +369,6 @@ namespace GameServer
 						answer["data"] = new JsonArray();
 					}
 					return Ok(answer);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
