@@ -53,6 +53,15 @@ namespace KBN
 			if (s_singleton == null)
 			{
 				s_singleton = new MystryChest();
+				// a restarted game loads the configuration again
+				if (GameMain.instance() != null)
+				{
+					GameMain.instance().resgisterRestartFunc(new Func<object>(delegate()
+					{
+						s_singleton = null;
+						return null;
+					}));
+				}
 			}
 			return s_singleton;
 		}

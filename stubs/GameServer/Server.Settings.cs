@@ -242,7 +242,7 @@ namespace GameServer
 		//   settings.json "registerRewards": gems, items, chests) go to the player. Answers naid,
 		//   privetor_id, access_token, rewards.
 		//   act login (email, password): the account's naid, privetor_id, access_token, the world
-		//   and player it plays (lastServerId, tvuid).
+		//   and player it plays (lastServerId, tvuid), clientData (naid, kabamid, email).
 		private string Php_privetorId(Dictionary<string, string> form)
 		{
 			string email = Field(form, "email").Trim();
@@ -297,6 +297,14 @@ namespace GameServer
 					}
 					answer["lastServerId"] = Num(player["worldId"]);
 					answer["tvuid"] = Num(player["userId"]);
+					// the account's data the client keeps (Datas.SaveServerDataForClient)
+					JsonObject clientData = new JsonObject();
+					clientData["gcuid"] = "";
+					clientData["gcunick"] = "";
+					clientData["naid"] = (string)account["naid"];
+					clientData["kabamid"] = Num(account["privetorId"]);
+					clientData["email"] = (string)account["email"];
+					answer["clientData"] = clientData;
 					break;
 				default:
 					return Error("Unknown account request.", 100);

@@ -7,7 +7,7 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The daily login reward calendar and the help pages.
+	// The daily login reward calendar and the buildings' help.
 	[Collection("Engine")]
 	public class FteMiscTests
 	{
@@ -163,10 +163,15 @@ namespace KBN.Tests
 				Assert.True(ErrorMgr.instance().IsShow());
 				Assert.True(StartTests.Shows("You have claimed this reward already."));
 				Assert.Equal(before + 3, MyItems.instance().countForItem(1));
-				Assert.False(DailyLoginRewardMgr.Instance.HasClaimedOnDay(2));
 				Assert.True(player.Click(Datas.getArString("Common.OK")));
 				player.Frames(5);
 				Assert.False(ErrorMgr.instance().IsShow());
+				long day2Item = MyItems.instance().countForItem(111);
+				DailyLoginRewardMgr.Instance.ClaimReward(2);
+				player.Frames(30);
+				Assert.True(ErrorMgr.instance().IsShow());
+				Assert.False(DailyLoginRewardMgr.Instance.HasClaimedOnDay(2));
+				Assert.Equal(day2Item, MyItems.instance().countForItem(111));
 			}
 			finally
 			{
@@ -198,28 +203,6 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Cottage_Subtitle1")));
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Cottage_Text1")));
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.HelpLink")));
-			}
-			finally
-			{
-				Leave(server);
-			}
-		}
-
-		[Fact]
-		public void HelpPagesOpenTheServersAddresses()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = Start(server);
-				bool failed = false;
-				UnityNet.GetHelp(1, new Action<HashObject>(delegate(HashObject result) { Application.OpenURL(result["url"].Value as string); }), null);
-				UnityNet.GetHelp(2, new Action<HashObject>(delegate(HashObject result) { Application.OpenURL(result["url"].Value as string); }), null);
-				UnityNet.GetHelp(9, null, new Action<string, string>(delegate(string msg, string code) { failed = true; }));
-				player.Frames(30);
-				Assert.Contains("https://help.example.com/faq", EngineHost.OpenedUrls);
-				Assert.Contains("https://help.example.com/contact", EngineHost.OpenedUrls);
-				Assert.True(failed);
 			}
 			finally
 			{

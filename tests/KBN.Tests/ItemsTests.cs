@@ -32,6 +32,13 @@ namespace KBN.Tests
 				// my items, at the first category held: general, the seed's Jackpot Keys (i599 x3)
 				Assert.True(StartTests.Shows("Jackpot Key"));
 				Assert.True(StartTests.Shows("Owned: 3"));
+				// Use only where the game has a use: the key opens the Gamble; a Knight's Lesson is used
+				// on a knight, a Wheel Token by the wheel game
+				Assert.True(StartTests.Shows("Knight's Lesson"));
+				Assert.True(StartTests.Shows("Wheel Token"));
+				Assert.True(RowHasUse("Jackpot Key"));
+				Assert.False(RowHasUse("Knight's Lesson"));
+				Assert.False(RowHasUse("Wheel Token"));
 				Assert.True(player.Click("Speed Up"));
 				player.Frames(5);
 				Assert.True(StartTests.Shows("Speed Up 1m"));
@@ -48,6 +55,113 @@ namespace KBN.Tests
 				Assert.Contains("boostProduction", server.Requests);
 				Assert.True(StartTests.Shows("Owned: 2"));
 				Assert.Equal(2, KBN.MyItems.instance().GetItemCount(111));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Whether the row of the item named name has a Use button.
+		private static bool RowHasUse(string name)
+		{
+			DrawnControl row = EngineHost.FindControl(name);
+			Assert.NotNull(row);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.kind == "Button" && c.text == KBN.Datas.getArString("Common.Use_button") && c.rect.y >= row.rect.y && c.rect.y < row.rect.y + 100)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// The Use button of the Chests tab's row of the chest named name.
+		private static void UseChest(UnityPlayer.Player player, string name)
+		{
+			DrawnControl row = EngineHost.FindControl(name);
+			Assert.NotNull(row);
+			player.Click(540, row.rect.y + 50);
+		}
+
+		[Fact]
+		public void ChestsOpenToTheirItemsAndALevelChestWaitsForItsLevel()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chest")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				// the seed's item chests, mystery chest and level chests (mystryChest.php's configuration)
+				Assert.Contains("mystryChest", server.Requests);
+				Assert.True(StartTests.Shows("Wooden Chest"));
+				Assert.True(StartTests.Shows("Knight's Chest"));
+				Assert.True(StartTests.Shows("Lord's Coffer"));
+				// the detail lists what the chest holds (the game data's chestlist)
+				DrawnControl wooden = EngineHost.FindControl("Wooden Chest");
+				player.Click(540, wooden.rect.y + 96);
+				player.Frames(30);
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("ChestDetail"));
+				Assert.True(StartTests.Shows("Speed Up 1m x5"));
+				Assert.True(StartTests.Shows("Food Boost x1"));
+				KBN.MenuMgr.instance.PopMenu(string.Empty);
+				player.Frames(30);
+				// opening it gives them: 5 + 5 speed-ups, 3 + 1 boosts
+				UseChest(player, "Wooden Chest");
+				player.Frames(40);
+				Assert.Contains("itemChest", server.Requests);
+				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(10001));
+				Assert.Equal(10, KBN.MyItems.instance().GetItemCount(1));
+				Assert.Equal(4, KBN.MyItems.instance().GetItemCount(111));
+				// a chest of level 10 at level 5: the game's message, the chest kept
+				UseChest(player, "Lord's Coffer");
+				player.Frames(10);
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("MessagesModal.LevelUpChests"), 10)));
+				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(30013));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AMysteryChestThatMayHoldGearOpensFromItsDialogToItsPrize()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chest")));
+				player.Frames(10);
+				int keys = KBN.MyItems.instance().GetItemCount(599);
+				int speedUps = KBN.MyItems.instance().GetItemCount(1);
+				int boosts = KBN.MyItems.instance().GetItemCount(111);
+				UseChest(player, "Knight's Chest");
+				player.Frames(30);
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("ChestSellAndUseDialog"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Sellitem.GearChestSell_Text")));
+				// the dialog's Use
+				player.Click(205, 650);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				// the game's chest detail shows the one prize the server drew, and the player has it
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("ChestDetail"));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("itemDesc.MysteryChest_2"), 1)));
+				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(10101));
+				bool prize = (StartTests.Shows("Speed Up 1m x5") && KBN.MyItems.instance().GetItemCount(1) == speedUps + 5)
+					|| (StartTests.Shows("Food Boost x2") && KBN.MyItems.instance().GetItemCount(111) == boosts + 2)
+					|| (StartTests.Shows("Jackpot Key x1") && KBN.MyItems.instance().GetItemCount(599) == keys + 1);
+				Assert.True(prize);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

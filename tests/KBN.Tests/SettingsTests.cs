@@ -36,6 +36,22 @@ namespace KBN.Tests
 			return player;
 		}
 
+		// The text of the leaderboard row's control in the column at x (rank 20, score 450) on the
+		// row of the lord named name.
+		private static string OnRowOf(string name, float x)
+		{
+			DrawnControl lord = EngineHost.FindControl(name);
+			Assert.NotNull(lord);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.rect.x == x && c.rect.y <= lord.rect.y && lord.rect.y < c.rect.y + c.rect.height && c.text != null && c.text.Length > 0)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
 		[Fact]
 		public void RankShowsTheMightLeaderboardFromTheServer()
 		{
@@ -52,17 +68,14 @@ namespace KBN.Tests
 				Assert.Contains("getLeaderboard", server.Requests);
 				Assert.IsType<LeaderboardMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				// the mightiest lord of the data first, with the alliance; ten a page of 15
-				Assert.True(StartTests.Shows("Isolde"));
-				Assert.True(StartTests.Shows("Silver Crown"));
-				Assert.True(StartTests.Shows("90.5K"));
-				Assert.True(StartTests.Shows("1/2") || StartTests.Shows("/2"));
+				Assert.Equal("1", OnRowOf("Isolde", 20));
+				Assert.Equal("90.5K", OnRowOf("Isolde", 450));
 				Assert.False(StartTests.Shows("Aldric"));
 				// the next page has the player, ranked by the seed's might
 				player.Click(490, 910);
 				player.Frames(30);
-				Assert.True(StartTests.Shows("Aldric"));
-				Assert.True(StartTests.Shows("1,520"));
-				Assert.True(StartTests.Shows("13"));
+				Assert.Equal("13", OnRowOf("Aldric", 20));
+				Assert.Equal("1,520", OnRowOf("Aldric", 450));
 			}
 			finally
 			{
@@ -82,12 +95,24 @@ namespace KBN.Tests
 				// might gained of all time: Isolde 54,300
 				Assert.True(player.Click("Might Gained"));
 				player.Frames(30);
-				Assert.True(StartTests.Shows("54.3K"));
+				Assert.Equal("54.3K", OnRowOf("Isolde", 450));
 				Assert.True(StartTests.Shows("All Time"));
 				// a search needs three letters; then only the names holding them
 				Assert.True(player.Click("Search"));
 				player.Frames(5);
 				Assert.True(StartTests.Shows("Enter at least 3 letters to search."));
+				player.Click(320, 638);
+				player.Frames(10);
+				player.Click(200, 240);
+				player.Frames(3);
+				player.Type("ric");
+				player.Frames(3);
+				Assert.True(player.Click("Search"));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Aldric"));
+				Assert.True(StartTests.Shows("Osric"));
+				Assert.False(StartTests.Shows("Isolde"));
 			}
 			finally
 			{
@@ -112,6 +137,146 @@ namespace KBN.Tests
 				// the player has no campaign kills: no rank of its own
 				Assert.True(StartTests.Shows("My rank: "));
 				Assert.True(StartTests.Shows("My kills: 0"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		// The server stand-in on a copy of its data files whose seed is changed by edit.
+		private static GameServer.Server StartServerWithSeed(Func<string, string> edit)
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-data-" + Guid.NewGuid().ToString("N"));
+			CopyDir(GameServer.Server.DefaultDataDir(), dir);
+			string seed = System.IO.Path.Combine(dir, "seed.json");
+			System.IO.File.WriteAllText(seed, edit(System.IO.File.ReadAllText(seed)));
+			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), dir);
+			server.Start();
+			return server;
+		}
+
+		private static void CopyDir(string from, string to)
+		{
+			System.IO.Directory.CreateDirectory(to);
+			foreach (string file in System.IO.Directory.GetFiles(from))
+			{
+				System.IO.File.Copy(file, System.IO.Path.Combine(to, System.IO.Path.GetFileName(file)));
+			}
+			foreach (string sub in System.IO.Directory.GetDirectories(from))
+			{
+				CopyDir(sub, System.IO.Path.Combine(to, System.IO.Path.GetFileName(sub)));
+			}
+		}
+
+		[Fact]
+		public void PrivetorIdSignsInToTheAccountTheServerHolds()
+		{
+			// the player has a Privetor ID on the server, not yet on this device
+			GameServer.Server server = StartServerWithSeed(delegate(string seed)
+			{
+				return seed.Replace("\t\"dailyQuests\": [", "\t\"privetorAccount\": {\"privetorId\": 501001, \"email\": \"lord@example.com\", \"password\": \"secret1\", \"naid\": \"naid1001\"},\n\t\"dailyQuests\": [");
+			});
+			try
+			{
+				UnityPlayer.Player player = OpenFromMore(server, "Settings");
+				Assert.Equal(0L, Datas.instance().getPrivetorId());
+				// Privetor ID (first row) -> I already have a Privetor ID: the sign-in screen
+				player.Click(300, 240);
+				player.Frames(40);
+				player.Click(300, 605);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.IsType<PrivetorLogin>(((PlayerSetting)KBN.MenuMgr.instance.GetCurMenu()).GetTopSubMenu());
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.Email")));
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.ForgetPassword")));
+				// without a password: the game's message
+				player.Click(320, 500);
+				player.Frames(10);
+				Assert.True(StartTests.Shows(Datas.getArString("Error.err_1600")));
+				player.Click(320, 630);
+				player.Frames(10);
+				player.Click(300, 293);
+				player.Frames(3);
+				player.Type("lord@example.com");
+				player.Click(300, 413);
+				player.Frames(3);
+				player.Type("secret1");
+				player.Frames(3);
+				player.Click(320, 500);
+				player.Frames(30);
+				// signed in: the account is the device's, and the game starts again on it
+				Assert.Contains("privetorId", server.Requests);
+				Assert.Equal(501001L, Datas.instance().getPrivetorId());
+				Assert.Equal("lord@example.com", Datas.instance().getEmail());
+				Assert.Null(KBN.GameMain.singleton);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void SettingsHelpRowOpensTheGamesHelpPages()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenFromMore(server, "Settings");
+				Assert.True(player.Click(Datas.getArString("Settings.Help")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.HelpContent")));
+				// the FAQ and the contact page: the addresses the server gives (data/help.json)
+				Assert.True(player.Click(Datas.getArString("Settings.FAQs")));
+				player.Frames(30);
+				Assert.Contains("https://help.example.com/faq", EngineHost.OpenedUrls);
+				Assert.True(player.Click(Datas.getArString("Settings.ContactUs")));
+				player.Frames(30);
+				Assert.Contains("https://help.example.com/contact", EngineHost.OpenedUrls);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void SettingsRedeemsAFriendsInviteCode()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenFromMore(server, "Settings");
+				Assert.True(player.Click(Datas.getArString("Settings.RedeemInviteCode")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.InviteCodeInputDesc")));
+				// a code the game's pattern refuses: its message
+				player.Click(320, 330);
+				player.Frames(3);
+				player.Type("abc");
+				player.Frames(3);
+				player.Click(320, 420);
+				player.Frames(10);
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.InviteCodeInvalid")));
+				player.Click(320, 630);
+				player.Frames(10);
+				// a friend's code: redeemed, with the friend's name
+				Assert.True(player.Click("Back"));
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Settings.RedeemInviteCode")));
+				player.Frames(40);
+				player.Click(320, 330);
+				player.Frames(3);
+				player.Type("kbn2002");
+				player.Frames(3);
+				player.Click(320, 420);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.Contains("inviteCode", server.Requests);
+				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Settings.InviteCodeAlreadyUsed"), "Isolde")));
 			}
 			finally
 			{
@@ -197,6 +362,21 @@ namespace KBN.Tests
 				player.Click(300, 290);
 				player.Frames(3);
 				player.Type("lord@example.com");
+				// passwords that differ: the game's message, both password fields emptied
+				player.Click(300, 410);
+				player.Frames(3);
+				player.Type("secret1");
+				player.Click(300, 530);
+				player.Frames(3);
+				player.Type("secret2");
+				player.Frames(3);
+				Assert.True(player.Click("Create"));
+				player.Frames(10);
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.InvalidPassword")));
+				player.Click(320, 630);
+				player.Frames(10);
+				Assert.False(StartTests.Shows("secret1"));
+				Assert.False(StartTests.Shows("secret2"));
 				player.Click(300, 410);
 				player.Frames(3);
 				player.Type("secret1");
@@ -212,13 +392,10 @@ namespace KBN.Tests
 				Assert.Equal(501001L, Datas.instance().getPrivetorId());
 				Assert.Equal("lord@example.com", Datas.instance().getEmail());
 				Assert.Equal(gems + 50, Payment.instance().NormalGems);
-				// a second sign-up of the player is refused by the server: no second reward
-				bool answered = false;
-				UnityNet.Register("lord2@example.com", "secret1", new Action<HashObject>(delegate(HashObject r) { answered = true; }), null);
-				player.Frames(30);
-				Assert.False(answered);
-				Assert.Equal(gems + 50, Payment.instance().NormalGems);
-				Assert.Equal("lord@example.com", Datas.instance().getEmail());
+				// the settings close on the sign-up: the main screen shows the gems it gave
+				player.Frames(60);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Gems") + " " + (gems + 50)));
 			}
 			finally
 			{

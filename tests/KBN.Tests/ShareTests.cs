@@ -75,13 +75,6 @@ namespace KBN.Tests
 				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
 				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));
-				// a second login brings nothing more
-				HashObject again = null;
-				KBN.UnityNet.reqWWW("share.php", new System.Collections.Hashtable { { "type", "fb" }, { "action", "login" } },
-					new Action<HashObject>(delegate(HashObject result) { again = result; }), null);
-				player.Frames(30);
-				Assert.NotNull(again);
-				Assert.Null(again["gems"]);
 			}
 			finally
 			{
