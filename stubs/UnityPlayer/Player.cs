@@ -62,6 +62,12 @@ namespace UnityPlayer
 					}
 				});
 			}
+			// the phone lets the game notify the player: its native side records the kinds of
+			// notification allowed (all four), as SendPushToKen reports them for Android
+			if (!PlayerPrefs.HasKey("PUSH_TYPE"))
+			{
+				PlayerPrefs.SetInt("PUSH_TYPE", 15);
+			}
 			Application.LoadLevel(0);
 			Frames(1);
 		}
