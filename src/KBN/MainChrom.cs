@@ -271,18 +271,25 @@ namespace KBN
 		{
 			base.OnPush(param);
 			SetVisible(true);
+			FillProgressList();
 			UpdateData();
 		}
 
 		// After a change of city: the progress list shows the queues of the new city.
 		public void InitAfterChangeCity()
 		{
+			FillProgressList();
+			UpdateData();
+		}
+
+		// The progress list from the queues of the current city (as the seed started them).
+		private void FillProgressList()
+		{
 			myCurProgressList = new UnityScript.Lang.Array();
 			int cityId = GameMain.instance().getCurCityId();
 			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
 			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
-			AddProgress(Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem);
-			UpdateData();
+			AddTrainProgress();
 		}
 
 		// The scene on show (SceneLev): the world map shows the coordinate bar instead of the resources.
@@ -364,20 +371,26 @@ namespace KBN
 			AddProgress(qItem);
 		}
 
-		// The training queue of the current city changed: show its first slot.
+		// A training queue of the current city changed (troops, wall defences, the wounded): show
+		// the first of each. The queues as they parsed the seed (empty until their init).
 		public void AddTrainProgress()
 		{
 			int cityId = GameMain.instance().getCurCityId();
-			QueueItem train = Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem;
+			System.Collections.Generic.List<global::HealQueue.HealQueueItem> heal = global::HealQueue.instance().Queue();
+			QueueItem[] firsts = new QueueItem[] { Barracks.instance().Queue.First(), global::Walls.instance().Queue.First(), heal.Count > 0 ? heal[0] : null };
+			QueueType[] types = new QueueType[] { QueueType.TRAIN, QueueType.fortifications, QueueType.HEAL };
 			for (int i = myCurProgressList.length - 1; i >= 0; i--)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;
-				if (train != null && item.classType == train.classType && item.cityId == cityId)
+				if (item.cityId == cityId && System.Array.IndexOf(types, item.classType) >= 0)
 				{
 					myCurProgressList.RemoveAt(i);
 				}
 			}
-			AddProgress(train);
+			for (int i = 0; i < firsts.Length; i++)
+			{
+				AddProgress(firsts[i]);
+			}
 		}
 
 		public void setNeedResort(bool need)
@@ -429,6 +442,15 @@ namespace KBN
 			}
 		}
 
+		// The player's gems as the seed has them.
+		public void UpdateGems()
+		{
+			if (btnGems != null)
+			{
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			}
+		}
+
 		// Reads the player and the city from the seed again.
 		public override void UpdateData()
 		{
@@ -436,7 +458,7 @@ namespace KBN
 			playerNameLabel.txt = gameMain.getUserName();
 			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
 			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
-			btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			UpdateGems();
 			HashObject seed = gameMain.getSeed();
 			if (seed != null)
 			{
