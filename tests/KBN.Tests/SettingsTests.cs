@@ -284,6 +284,53 @@ namespace KBN.Tests
 			}
 		}
 
+		// ON / OFF of the switch beside the setting named name.
+		private static string SwitchOf(string name)
+		{
+			DrawnControl setting = EngineHost.FindControl(name);
+			Assert.NotNull(setting);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if ((c.text == "ON" || c.text == "OFF") && c.rect.y >= setting.rect.y && c.rect.y < setting.rect.y + setting.rect.height)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void SettingsNotificationSwitchesArePlayersToSet()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenFromMore(server, "Settings");
+				Assert.True(player.Click(Datas.getArString("Settings.Notification")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				// the phone allows notifications: the switches are the player's, with the tip saying so
+				Assert.True(StartTests.Shows(Datas.getArString("Settings.Notification_GlobalOn_Tip")));
+				DrawnControl city = EngineHost.FindControl(Datas.getArString("Settings.Notification_Title1"));
+				player.Click(490, city.rect.y + 35);
+				player.Frames(5);
+				Assert.Equal("OFF", SwitchOf(Datas.getArString("Settings.Notification_Title1")));
+				// back: the settings go to the server, which keeps them
+				Assert.True(player.Click("Back"));
+				player.Frames(30);
+				Assert.Contains("pushNotification", server.Requests);
+				Assert.Equal(0, KBN._Global.INT32(GameMain.instance().getSeed()["push"]["city_set"]));
+				Assert.True(player.Click(Datas.getArString("Settings.Notification")));
+				player.Frames(40);
+				Assert.Equal("OFF", SwitchOf(Datas.getArString("Settings.Notification_Title1")));
+				Assert.Equal("ON", SwitchOf(Datas.getArString("Settings.Notification_Title2")));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
 		[Fact]
 		public void SettingsGeneralSettingSwitchesTheMusic()
 		{
