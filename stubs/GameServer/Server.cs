@@ -371,10 +371,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
