@@ -677,9 +677,10 @@ namespace KBN
 
 		private void deleteMessages(MessageCacheType t, int[] ids, Action okFunc)
 		{
+			// the rows go at once: the menu lists the cache again right after asking
+			removeIds(t, "messageId", ids);
 			messageAction("delete", t, ids, delegate()
 			{
-				removeIds(t, "messageId", ids);
 				if (okFunc != null)
 					okFunc();
 			});
@@ -736,10 +737,10 @@ namespace KBN
 			WWWForm form = new WWWForm();
 			form.AddField("s0rids", joinIds(side0.ToArray()));
 			form.AddField("s1rids", joinIds(side1.ToArray()));
+			removeIds(MessageCacheType.report, "rid", rids);
+			removeIds(MessageCacheType.avaReport, "rid", rids);
 			UnityNet.shortRequest("deleteCheckedReports.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
-				removeIds(MessageCacheType.report, "rid", rids);
-				removeIds(MessageCacheType.avaReport, "rid", rids);
 				if (okFunc != null)
 					okFunc();
 			}), null);

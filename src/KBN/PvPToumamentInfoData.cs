@@ -83,6 +83,9 @@ namespace KBN
 		{
 			noticeIndexOfSelectTab = tab;
 			MenuMgr.getInstance().PushMenu("NoticePadMenu", null, "trans_zoomComp");
+			// the details tab shows the tournament's rewards and text (the other tabs ask for theirs)
+			if (tab == 0)
+				RequestToumamentInfo();
 		}
 
 		public void RequestToumamentInfo()

@@ -279,5 +279,14 @@ namespace GameServer
 			}
 			return applicants;
 		}
+
+		// The seed's tournament {startTime, endTime} (TournamentManager: whether it runs), the
+		// times tournamentInfo.php answers.
+		private void TournamentSeed()
+		{
+			JsonObject data = TournamentData();
+			long start = tournamentBase + Num(data["startIn"]);
+			seed["tournament"] = new JsonObject { ["startTime"] = start, ["endTime"] = start + Num(data["duration"]) };
+		}
 	}
 }

@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
