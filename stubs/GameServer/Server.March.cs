@@ -663,6 +663,12 @@ namespace GameServer
 				detail["winner"] = Num(r["winner"]);
 				detail["success"] = Num(r["winner"]) != 0;
 				detail["loot"] = r["loot"].DeepClone();
+				if (r["unts"] != null)
+				{
+					// a scout report: what the scouts saw (score: how much they could tell)
+					detail["unts"] = r["unts"].DeepClone();
+					detail["score"] = Num(r["score"]);
+				}
 				JsonArray rounds = new JsonArray();
 				JsonArray rr = (JsonArray)r["rounds"];
 				for (int j = 0; j < rr.Count; j++)
@@ -672,6 +678,11 @@ namespace GameServer
 					rounds.Add(round);
 				}
 				AddReport(header, detail, rounds, now - Num(r["secondsAgo"]));
+				if (r["read"] != null && r["read"].GetValue<bool>())
+				{
+					header["messageRead"] = 1;
+					header["unread"] = 0;
+				}
 			}
 		}
 
