@@ -1032,7 +1032,7 @@ namespace GameServer
 			JsonObject data = new JsonObject();
 			data["newChats"] = newChats;
 			data["nextNewests"] = next;
-			AllianceChatData(data, newChats);
+			AllianceChatData(data, form);
 			JsonObject answer = new JsonObject();
 			answer["data"] = data;
 			answer["resmicrotime"] = Now();

@@ -15,22 +15,27 @@ namespace GameServer
 	public partial class Server
 	{
 		// The alliance channels (2 alliance, 4 help, 5 officers) of getChat.php's newChats keep the
-		// lines of the player's alliance; data gets the alliance's officers and MVPs.
-		private void AllianceChatData(JsonObject data, JsonObject newChats)
+		// lines of the player's alliance (their newest id the client's next curNewest, so that lines
+		// of an alliance joined later still come); data gets the alliance's officers and MVPs.
+		private void AllianceChatData(JsonObject data, Dictionary<string, string> form)
 		{
+			JsonObject newChats = (JsonObject)data["newChats"];
 			JsonObject alliance = MyAllianceOrNull();
 			long allianceId = alliance == null ? -1 : Num(alliance["allianceId"]);
 			foreach (string ch in new string[] { "2", "4", "5" })
 			{
 				JsonArray kept = new JsonArray();
+				long newest = IntField(form, "curNewest" + ch);
 				foreach (JsonNode line in (JsonArray)newChats[ch])
 				{
 					if (Num(line[8]) == allianceId)
 					{
 						kept.Add(line.DeepClone());
+						newest = Math.Max(newest, Num(line[6]));
 					}
 				}
 				newChats[ch] = kept;
+				data["nextNewests"][ch] = newest;
 			}
 			JsonObject officers = new JsonObject();
 			JsonArray mvps = new JsonArray();

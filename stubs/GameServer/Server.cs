@@ -644,7 +644,7 @@ namespace GameServer
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (seed[flag] != null && seed[flag].GetValueKind() == System.Text.Json.JsonValueKind.True)
 				{
 					answer[flag] = true;
 				}

@@ -20,7 +20,7 @@ namespace KBN.Tests
 
 		// Runs frames until the screen shows text (server answers come in over the network), then
 		// lets the page's slide-in finish (clicks wait for it).
-		private static bool WaitFor(UnityPlayer.Player player, string text)
+		internal static bool WaitFor(UnityPlayer.Player player, string text)
 		{
 			for (int i = 0; i < 300; i++)
 			{
@@ -36,7 +36,7 @@ namespace KBN.Tests
 		}
 
 		// Runs frames until the top menu is the main screen (the alliance menu closed).
-		private static void WaitForMainScreen(UnityPlayer.Player player)
+		internal static void WaitForMainScreen(UnityPlayer.Player player)
 		{
 			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
 			{
@@ -48,7 +48,7 @@ namespace KBN.Tests
 			player.Frames(60);
 		}
 
-		private static DrawnControl Find(string text)
+		internal static DrawnControl Find(string text)
 		{
 			foreach (DrawnControl c in EngineHost.DrawList)
 			{
@@ -60,14 +60,16 @@ namespace KBN.Tests
 			return null;
 		}
 
-		// Clicks the button reading buttonText on the list row that shows rowText.
-		private static void ClickOnRow(UnityPlayer.Player player, string rowText, string buttonText)
+		// Clicks the button reading buttonText on the list row that shows rowText (null: the row's
+		// control that reads nothing, a tick box or an image button).
+		internal static void ClickOnRow(UnityPlayer.Player player, string rowText, string buttonText)
 		{
 			DrawnControl row = Find(rowText);
 			Assert.NotNull(row);
 			foreach (DrawnControl c in EngineHost.DrawList)
 			{
-				if (c.visible && c.text == buttonText && c.rect.yMax > row.rect.y && c.rect.y < row.rect.yMax)
+				bool match = buttonText == null ? c.interactive && string.IsNullOrEmpty(c.text) && c.rect.width < 200 : c.text == buttonText;
+				if (c.visible && match && c.rect.yMax > row.rect.y && c.rect.y < row.rect.yMax)
 				{
 					player.Click(c.rect.center.x, c.rect.center.y);
 					return;
@@ -76,13 +78,13 @@ namespace KBN.Tests
 			Assert.Fail("no " + buttonText + " on the row of " + rowText);
 		}
 
-		private static string S(string key)
+		internal static string S(string key)
 		{
 			return KBN.Datas.getArString(key);
 		}
 
 		// From the main screen: the alliance menu, its join page (the list of alliances).
-		private static UnityPlayer.Player OpenAllianceList(GameServer.Server server)
+		internal static UnityPlayer.Player OpenAllianceList(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click(S("ModalTitle.Alliance")));
@@ -195,9 +197,103 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("Alliance.RequestJoin_Button")));
 				WaitForMainScreen(player);
 				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
-				// the request waits among the alliance's applicants; asking twice is refused
-				JsonNode again = JsonNode.Parse(Post(server, "allianceJoinRequest", "allianceId=102"));
-				Assert.False(again["ok"].GetValue<bool>());
+				Assert.True(StartTests.Shows(S("ToastMsg.Alliance_RequestJoin")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// From the main screen: an alliance of the player's own (the creation page's name), its
+		// join conditions closed, the players who asked to join (data/alliances.json
+		// newAllianceApplicants) accepted; the menu's info page.
+		internal static UnityPlayer.Player FoundAllianceWithMembers(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(S("ModalTitle.Alliance")));
+			Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
+			ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+			Assert.True(WaitFor(player, S("Alliance.Language")));
+			// the name field (the keyboard opens on a click; the line typed ends with a return)
+			player.Click(320, 253);
+			player.Frames(2);
+			player.Type("Oakshield\n");
+			player.Frames(2);
+			Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
+			Assert.True(WaitFor(player, S("Common.Done")));
+			Assert.True(player.Click(S("Common.Done")));
+			Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
+			Assert.True(player.Click(S("AllianceInfo.ViewRequests")));
+			Assert.True(WaitFor(player, "Wulfric"));
+			ClickOnRow(player, "Tamsin", null);
+			ClickOnRow(player, "Wulfric", null);
+			Assert.True(player.Click(S("Common.Accept")));
+			player.Frames(60);
+			return player;
+		}
+
+		[Fact]
+		public void ChancellorPromotesMakesMvpAndRemovesMembersFromTheirProfiles()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = FoundAllianceWithMembers(server);
+				Assert.True(player.Click(S("Alliance.Members")));
+				Assert.True(WaitFor(player, "Wulfric"));
+				// Tamsin's profile: her might and rank, then Position: Officer
+				Assert.True(player.Click("Tamsin"));
+				Assert.True(WaitFor(player, S("Common.Might") + ": 5,200"));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(S("Profile.AlliancePosition") + " " + S("Alliance.Officer_4")));
+				Assert.True(player.Click(S("Alliance.PositionLabel")));
+				Assert.True(WaitFor(player, S("Alliance.PermissionListLabel")));
+				Assert.True(player.Click(S("Alliance.Officer_3")));
+				player.Frames(5);
+				Assert.True(player.Click(S("Common.OK_Button")));
+				Assert.True(WaitFor(player, S("ToastMsg.Alliance_PromoteSuccess")));
+				Assert.True(StartTests.Shows(S("Profile.AlliancePosition") + " " + S("Alliance.Officer_3")));
+				// then the alliance's MVP
+				Assert.True(player.Click(S("Alliance.MakeMvpBtn")));
+				Assert.True(WaitFor(player, string.Format(S("Alliance.ToasterMvpIsMade"), "Tamsin")));
+				player.Click(570, 185);
+				player.Frames(60);
+				// Wulfric leaves the alliance: the members list without him
+				Assert.True(player.Click("Wulfric"));
+				Assert.True(WaitFor(player, S("Common.Might") + ": 2,900"));
+				Assert.True(player.Click(S("Common.Remove")));
+				Assert.True(WaitFor(player, S("ToastMsg.Alliance_Kicksuccess")));
+				Assert.True(player.Click(S("Alliance.Members")));
+				player.Frames(60);
+				Assert.True(WaitFor(player, "Tamsin"));
+				Assert.False(StartTests.Shows("Wulfric"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ChancellorChangesTheAlliancesLanguage()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = FoundAllianceWithMembers(server);
+				Assert.True(player.Click(S("Common.Info")));
+				Assert.True(WaitFor(player, S("Alliance.Language") + ": English"));
+				Assert.True(player.Click(S("Alliance.Language") + ": English"));
+				Assert.True(WaitFor(player, S("Alliance.Language_Title")));
+				output.WriteLine(player.Screen());
+				Assert.True(player.Click(S("Alliance.Language_German")));
+				player.Frames(5);
+				Assert.True(player.Click(S("paymentLabel.ok")));
+				Assert.True(WaitFor(player, S("Alliance.Language") + ": " + S("Alliance.Language_German")));
+				Assert.Contains("allianceSetLanguage", server.Requests);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

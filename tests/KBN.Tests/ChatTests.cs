@@ -32,33 +32,133 @@ namespace KBN.Tests
 			return false;
 		}
 
-		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
-				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-			}
-		}
-
 		[Fact]
-		public void SentTabListsTheMailThePlayerSent()
+		public void ComposedMailReachesTheSentTab()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				Dictionary<string, string> form = new Dictionary<string, string>();
-				form["emailTo"] = "Corwin";
-				form["subject"] = "Stone for food";
-				form["message"] = "I can spare 5000 stone.";
-				Assert.True((bool)Ask(server, "sendeEmail", form)["ok"]);
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click("Messages"));
 				player.Frames(60);
-				Assert.True(player.Click("Sent"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Compose")));
+				player.Frames(30);
+				// To, Subject and the message: each field opens the keyboard; a return ends the line
+				player.Click(350, 180);
+				player.Frames(2);
+				player.Type("Corwin\n");
+				player.Click(380, 240);
+				player.Frames(2);
+				player.Type("Stone for food\n");
+				player.Click(320, 500);
+				player.Frames(2);
+				player.Type("I can spare 5000 stone.\n");
+				player.Frames(2);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(60);
+				Assert.Contains("sendeEmail", server.Requests);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Sent")));
+				Assert.True(AllianceTests.WaitFor(player, "Stone for food"));
 				output.WriteLine(player.Screen());
-				Assert.True(ShowsPart("Stone for food"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void PrivateTabListsTheConversationsAndDeletesOne()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
+				// chat.json's private lines: Brenna's and Corwin's conversations
+				Assert.True(AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some."));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Thanks for the help with the barracks."));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Chat.ConversationNumber"), 2, 20)));
+				// Edit: tick Brenna's conversation, Delete
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Edit")));
+				player.Frames(5);
+				AllianceTests.ClickOnRow(player, "Aldric, do you still need stone? I can send some.", null);
+				player.Frames(2);
+				Assert.True(player.Click(KBN.Datas.getArString("MessagesModal.Delete_button")));
+				player.Frames(5);
+				Assert.False(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("Corwin"));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Chat.ConversationNumber"), 1, 20)));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void LinesAvatarOpensThePlayersProfile()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				// the avatar left of Brenna's line, then of Corwin's
+				DrawnControl brenna = AllianceTests.Find("Brenna");
+				player.Click(40, brenna.rect.y + 28);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("MainChrome.MightInfo_Title") + ": 4,200"));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.PlayerProfile_Tilte")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.LevelInfo_Title") + ": 7"));
+				Assert.True(StartTests.Shows("Iron Oaks"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Whisper")));
+				Assert.Contains("getUserInformation", server.Requests);
+				// Whisper goes back to the chat
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
+				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				DrawnControl corwin = AllianceTests.Find("Corwin");
+				player.Click(40, corwin.rect.y + 28);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("MainChrome.MightInfo_Title") + ": 860"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.LevelInfo_Title") + ": 3"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AllianceChannelShowsTheAlliancesLinesAfterJoining()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = AllianceTests.OpenAllianceList(server);
+				AllianceTests.ClickOnRow(player, "Iron Wolves", KBN.Datas.getArString("Common.View"));
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("AllianceInfo.JoinAlliance")));
+				Assert.True(player.Click(KBN.Datas.getArString("AllianceInfo.JoinAlliance")));
+				AllianceTests.WaitForMainScreen(player);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Alliance")));
+				// chat.json's alliance lines: Iron Wolves' (Helga's), not Silver Crown's
+				Assert.True(AllianceTests.WaitFor(player, "Wolves, gather at the pass before nightfall."));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Helga"));
+				Assert.False(StartTests.Shows("The Crown holds the river fords."));
+				// the help request's button opens its modal
+				DrawnControl send = AllianceTests.Find(KBN.Datas.getArString("Common.Send_button"));
+				player.Click(send.rect.xMax + 60, send.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Alliance.ReqHelpModal")));
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{

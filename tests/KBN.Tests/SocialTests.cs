@@ -1,0 +1,169 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// Reports, the embassy and the tournament's notice pad, reached by clicks from the start.
+	[Collection("Engine")]
+	public class SocialTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public SocialTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static string S(string key)
+		{
+			return KBN.Datas.getArString(key);
+		}
+
+		[Fact]
+		public void ScoutReportShowsTheTroopsTheScoutsSaw()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				Assert.True(AllianceTests.WaitFor(player, S("Common.Report") + "(1)"));
+				Assert.True(player.Click(S("Common.Report") + "(1)"));
+				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
+				Assert.True(player.Click("Scouting at (125,243)"));
+				Assert.True(AllianceTests.WaitFor(player, S("ScoutReport.AvaTroop")));
+				output.WriteLine(player.Screen());
+				// mail.json's scout report: 300, 150 and 40 troops seen
+				Assert.True(StartTests.Shows(S("ModalMessagesViewReports.ScoutingReport") + "\n"));
+				Assert.True(StartTests.Shows("300"));
+				Assert.True(StartTests.Shows("150"));
+				Assert.True(StartTests.Shows("40"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ReportsDeletedInEditModeLeaveTheListAtOnce()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				Assert.True(AllianceTests.WaitFor(player, S("Common.Report") + "(1)"));
+				Assert.True(player.Click(S("Common.Report") + "(1)"));
+				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				Assert.True(player.Click(S("Common.Edit")));
+				player.Frames(20);
+				// the tick box of the attack's row
+				AllianceTests.ClickOnRow(player, "Attack on (122,247)", null);
+				player.Frames(5);
+				Assert.True(player.Click(S("MessagesModal.Delete_button")));
+				player.Frames(5);
+				output.WriteLine(player.Screen());
+				Assert.False(StartTests.Shows("Attack on (122,247)"));
+				Assert.True(StartTests.Shows("Scouting at (125,243)"));
+				Assert.Contains("deleteCheckedReports", server.Requests);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void EmbassyLeadsAPlayerWithoutAnAllianceToCreatingOne()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// the embassy: slot 9 of the city
+				player.Click(373, 250);
+				Assert.True(AllianceTests.WaitFor(player, S("Embassy.EncampedAllies")));
+				Assert.True(player.Click(S("Embassy.EncampedAllies")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(S("Embassy.NotInAlliance")));
+				Assert.True(player.Click(S("Embassy.ViewAlliance")));
+				Assert.True(AllianceTests.WaitFor(player, S("AllianceInfo.CreateAlliance")));
+				AllianceTests.ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+				Assert.True(AllianceTests.WaitFor(player, S("Alliance.CreateAlliance_button")));
+				player.Click(320, 253);
+				player.Frames(2);
+				player.Type("Embassy Guard\n");
+				player.Frames(2);
+				Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
+				Assert.True(AllianceTests.WaitFor(player, S("Common.Done")));
+				Assert.True(KBN.Alliance.singleton.MyAllianceId() > 0);
+				Assert.True(StartTests.Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_1")));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TournamentRowOfTheEventBoardOpensTheNoticePad()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// a member of Iron Wolves (the tournament is for alliances)
+				UnityPlayer.Player player = AllianceTests.OpenAllianceList(server);
+				AllianceTests.ClickOnRow(player, "Iron Wolves", S("Common.View"));
+				Assert.True(AllianceTests.WaitFor(player, S("AllianceInfo.JoinAlliance")));
+				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
+				AllianceTests.WaitForMainScreen(player);
+				// the seed's update after joining
+				for (int i = 0; i < 100 && KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["player"]["allianceId"]) == 0; i++)
+				{
+					player.Frames(5);
+					System.Threading.Thread.Sleep(10);
+				}
+				// the event board (slot 33), its tournament row (the campaign's closed notice first)
+				player.Click(373, 610);
+				Assert.True(AllianceTests.WaitFor(player, S("PVP.Event_Title")));
+				player.Frames(60);
+				if (StartTests.Shows(S("Common.OK_Button")))
+				{
+					player.Click(S("Common.OK_Button"));
+					player.Frames(30);
+				}
+				DrawnControl row = AllianceTests.Find(S("PVP.Event_Title"));
+				player.Click(row.rect.center.x, row.rect.center.y + 60);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(AllianceTests.WaitFor(player, "1st place"));
+				output.WriteLine(player.Screen());
+				// tournament.json's text and reward rows, the time left
+				Assert.True(StartTests.Shows("Alliances fight over the tournament tiles of the world map: each tile held gives points every hour."));
+				Assert.True(StartTests.Shows("2nd - 3rd place"));
+				Assert.True(AllianceTests.Find(S("PVP.Event_Detail_Title")) != null);
+				if (StartTests.Shows(S("Common.OK_Button")))
+				{
+					player.Click(S("Common.OK_Button"));
+					player.Frames(30);
+				}
+				// the tiles the alliance shares
+				Assert.True(player.Click(S("PVP.Event_Share_Title")));
+				Assert.True(AllianceTests.WaitFor(player, "(130,352)"));
+				Assert.True(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("(120,340)"));
+				Assert.Contains("tournamentShared", server.Requests);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
