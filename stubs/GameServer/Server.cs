@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -639,7 +640,7 @@ namespace GameServer
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (seed[flag] != null && seed[flag].GetValueKind() == System.Text.Json.JsonValueKind.True)
 				{
 					answer[flag] = true;
 				}
