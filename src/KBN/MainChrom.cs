@@ -147,6 +147,10 @@ namespace KBN
 			if (coordinateBar != null)
 			{
 				coordinateBar.Init();
+				coordinateBar.searchBtn.txt = Datas.getArString("Common.Search");
+				coordinateBar.myCityBtn.txt = Datas.getArString("Common.MyCity");
+				coordinateBar.bookmarkBtn.txt = Datas.getArString("Common.Bookmark");
+				coordinateBar.showLevelBtn.txt = Datas.getArString("Common.Level");
 			}
 
 			chromBtnQuest.setData(ButtonData("button_icon_quests", "MainChrome.QuestsTab_Title"));

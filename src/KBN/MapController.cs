@@ -42,7 +42,7 @@ namespace KBN
 
 		// Where the map shows its tiles on screen (between the main chrome's top and bottom bars),
 		// TILE_SCREEN_SIZE a tile, the view centre in the middle; the map draws behind the menus.
-		public Rect tileArea = new Rect(0, 70, 640, 704);
+		public Rect tileArea = new Rect(0, 100, 640, 704);
 		public int guiDepth = 100;
 
 		public override void Awake()

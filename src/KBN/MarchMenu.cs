@@ -357,7 +357,7 @@ namespace KBN
 			HashObject march = result["march"];
 			HashObject smObj = global::March.instance().addToSeed(_Global.GetString(result["marchId"]), _Global.INT64(result["initTS"]), _Global.INT64(result["eta"]),
 				targetX.ToString(), targetY.ToString(), marchType.ToString(), KnightId.ToString(),
-				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 0, 0) as HashObject;
+				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 1, 0, 0) as HashObject;
 			smObj["fromXCoord"] = march["fromXCoord"];
 			smObj["fromYCoord"] = march["fromYCoord"];
 			smObj["toPlayerId"] = march["toPlayerId"];

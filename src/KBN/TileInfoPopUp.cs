@@ -36,7 +36,7 @@ namespace KBN
 			public UnityScript.Lang.Array troopList = new UnityScript.Lang.Array();
 		}
 
-		public Rect popupRect = new Rect(20, 560, 600, 300);
+		public Rect popupRect = new Rect(20, 430, 600, 300);
 
 		public Label title;
 		public Label label1;
@@ -54,6 +54,8 @@ namespace KBN
 		public Button shareBtn2;
 		public Button bottomBtn1;
 		public Button bottomBtn2;
+		// Bookmarks the tile (Bookmark.setLocation): the coordinate bar's bookmarks list it.
+		public Button bookmarkBtn;
 		public Button avaBtn1;
 		public Button avaBtn2;
 		public Button avaBtn3;
@@ -112,7 +114,7 @@ namespace KBN
 		private UIObject[] allItems()
 		{
 			return new UIObject[] { title, label1, label2, label3, label4, label5, l_topRight, sharedIcon, loadingIndicator,
-				label1Btn, topRightBtn, moveCityIcon, shareBtn, shareBtn2, bottomBtn1, bottomBtn2, avaBtn1, avaBtn2, avaBtn3 };
+				label1Btn, topRightBtn, moveCityIcon, shareBtn, shareBtn2, bottomBtn1, bottomBtn2, bookmarkBtn, avaBtn1, avaBtn2, avaBtn3 };
 		}
 
 		// Hides every line and button (before the tile's own are shown).
@@ -155,6 +157,7 @@ namespace KBN
 			if (label4 == null) label4 = new Label();
 			if (bottomBtn1 == null) bottomBtn1 = new Button();
 			if (bottomBtn2 == null) bottomBtn2 = new Button();
+			if (bookmarkBtn == null) bookmarkBtn = new Button();
 			Label[] lines = new Label[] { title, label1, label2, label3, label4, label5 };
 			for (int i = 0; i < lines.Length; i++)
 			{
@@ -165,6 +168,8 @@ namespace KBN
 				bottomBtn1.rect = new Rect(20, popupRect.height - 70, 180, 56);
 			if (bottomBtn2 != null && bottomBtn2.rect.width <= 0f)
 				bottomBtn2.rect = new Rect(210, popupRect.height - 70, 180, 56);
+			if (bookmarkBtn.rect.width <= 0f)
+				bookmarkBtn.rect = new Rect(400, popupRect.height - 70, 180, 56);
 		}
 
 		// What the player may do at a tile that is not the player's own: attack it, scout it
@@ -185,6 +190,32 @@ namespace KBN
 				bottomBtn2.OnClick = new Action<object>(onMarch);
 				bottomBtn2.SetVisible(true);
 			}
+		}
+
+		private void showBookmarkButton()
+		{
+			bookmarkBtn.txt = Datas.getArString("Common.Bookmark");
+			bookmarkBtn.OnClick = new Action<object>(onBookmark);
+			bookmarkBtn.SetVisible(true);
+		}
+
+		// The tile joins the bookmarks under the name of what stands there.
+		private void onBookmark(object param)
+		{
+			if (tileData == null)
+				return;
+			string name = tileData["cityName"] != null ? _Global.GetString(tileData["cityName"]) : MapView.instance().TileTypeNames[_Global.INT32(tileData["tileType"]).ToString()];
+			UnityScript.Lang.Array types = new UnityScript.Lang.Array();
+			types.Add(0);
+			types.Add(0);
+			types.Add(0);
+			Bookmark.instance().reqServerBookmarks(new global::CallableAction(new Action(delegate()
+			{
+				Bookmark.instance().setLocation(_Global.GetString(tileData["tileId"]), name, tileX.ToString(), tileY.ToString(), types, new global::CallableAction(new Action(delegate()
+				{
+					MenuMgr.getInstance().PushMessage(Datas.getArString("bookmark.BookmarkSaved"));
+				})));
+			})));
 		}
 
 		private void onMarch(object marchType)
@@ -257,6 +288,8 @@ namespace KBN
 				}
 				if (tile != null && _Global.INT32(tile["tileUserId"]) != GameMain.instance().getUserId())
 					showMarchButtons();
+				if (tile != null)
+					showBookmarkButton();
 			}
 			displaying = true;
 		}

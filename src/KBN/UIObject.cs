@@ -139,8 +139,25 @@ namespace KBN
 			return 0;
 		}
 
+		// A widget laid out by a UI layout file (its UIFrame, e.g. the world map's coordinate bar)
+		// draws the pieces the layout places inside its own rect.
 		protected virtual void prot_drawItems()
 		{
+			UILayout.UIFrame frame = UIFrame;
+			if (frame == null)
+			{
+				return;
+			}
+			frame.Arrange(new Rect(0, 0, rect.width, rect.height));
+			System.Collections.Generic.List<UIObject> items = new System.Collections.Generic.List<UIObject>();
+			frame.Collect(items);
+			for (int i = 0; i < items.Count; i++)
+			{
+				if (items[i] != null && items[i].isVisible())
+				{
+					items[i].Draw();
+				}
+			}
 		}
 
 		public virtual void SetVisible(bool visible)

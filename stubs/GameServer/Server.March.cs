@@ -539,6 +539,10 @@ namespace GameServer
 			march["marchStatus"] = 0;
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 0;
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
 		}
 
