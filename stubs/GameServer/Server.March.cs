@@ -404,6 +404,7 @@ namespace GameServer
 		// a return gives the survivors back to the city and frees the slot.
 		private void ResolveMarches()
 		{
+			ResolveIncoming();
 			long now = Now();
 			JsonObject all = Need(seed, "outgoing_marches");
 			foreach (KeyValuePair<string, JsonNode> c in all)

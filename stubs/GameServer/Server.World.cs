@@ -1,7 +1,9 @@
 // Stand-in for the game server: the world map's bookmarks (tileBookmark.php), kept for the player
 // in memory from the tiles the player bookmarked; the teleport items (relocate.php: the city moves
 // to an empty wild tile) and the peace doves (doveOut.php: a truce of the item's hours, data.json's
-// itemlist truceHours).
+// itemlist truceHours); the attacks on the player's city (data/map.json incoming: a city of the map
+// sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
+// level shows; on arrival the city's troops fight them and a report is written).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -172,6 +174,162 @@ namespace GameServer
 			JsonObject answer = new JsonObject();
 			answer["truceExpireUnixTime"] = Num(player["truceExpireUnixTime"]);
 			return Ok(answer);
+		}
+	
+		private bool incomingMade;
+		private int nextIncomingId = 900001;
+
+		// The city's highest level of a building type (0: none).
+		private long BuildingLevelOf(int cid, long type)
+		{
+			long level = 0;
+			foreach (KeyValuePair<string, JsonNode> b in Need(Need(seed, "buildings"), "city" + cid))
+			{
+				JsonArray building = b.Value as JsonArray;
+				if (building != null && Num(building[0]) == type)
+				{
+					level = Math.Max(level, Num(building[1]));
+				}
+			}
+			return level;
+		}
+
+		// Sends map.json's incoming attacks once, then keeps queue_atkinc as the watchtower (type 14)
+		// of the attacked city sees it: its level is the score of what shows (2 the attacker, 3 the
+		// general, 4 the alliance, 5 the army size, 6 the troop types, 7 their numbers). An attack
+		// whose time has come is fought.
+		private void ResolveIncoming()
+		{
+			JsonObject atkinc = Need(seed, "queue_atkinc");
+			JsonArray incoming = MapData()["incoming"] as JsonArray;
+			int cid = CityIdOf(new Dictionary<string, string>());
+			if (!incomingMade && incoming != null)
+			{
+				incomingMade = true;
+				JsonObject home = CityOf(cid);
+				for (int i = 0; i < incoming.Count; i++)
+				{
+					JsonObject from = TileAt((int)Num(incoming[i]["x"]), (int)Num(incoming[i]["y"]));
+					long slowest = long.MaxValue;
+					long count = 0;
+					foreach (KeyValuePair<string, JsonNode> u in (JsonObject)incoming[i]["units"])
+					{
+						JsonNode t = TroopData()[u.Key.Substring(1)];
+						slowest = Math.Min(slowest, Math.Max(1, t != null ? Num(t["SPEED"]) : 100));
+						count += Num(u.Value);
+					}
+					long travel = Math.Max(60, (long)Math.Ceiling(Distance(Num(incoming[i]["x"]), Num(incoming[i]["y"]), Num(home["x"]), Num(home["y"])) * 600.0 / slowest));
+					JsonObject march = new JsonObject();
+					march["marchId"] = nextIncomingId;
+					march["marchType"] = 4;
+					march["marchStatus"] = 1;
+					march["incoming"] = (JsonObject)incoming[i].DeepClone();
+					march["fromPlayerId"] = Num(from["tileUserId"]);
+					march["fromName"] = (string)from["userName"];
+					march["toCityId"] = cid;
+					march["toTileX"] = Num(home["x"]);
+					march["toTileY"] = Num(home["y"]);
+					march["toTileType"] = 51;
+					march["arrivalTime"] = Now() + travel;
+					march["cnt"] = count;
+					atkinc["m" + nextIncomingId] = march;
+					nextIncomingId++;
+				}
+			}
+			long level = BuildingLevelOf(cid, 14);
+			List<string> arrived = new List<string>();
+			foreach (KeyValuePair<string, JsonNode> m in atkinc)
+			{
+				JsonObject march = (JsonObject)m.Value;
+				if (march["incoming"] == null)
+				{
+					continue;
+				}
+				if (Num(march["arrivalTime"]) <= Now())
+				{
+					arrived.Add(m.Key);
+					continue;
+				}
+				JsonObject data = (JsonObject)march["incoming"];
+				foreach (string k in new string[] { "score", "pid", "knt", "aid", "unts" })
+				{
+					march.Remove(k);
+				}
+				if (level <= 0)
+				{
+					continue;
+				}
+				march["score"] = level;
+				if (level >= 2)
+				{
+					march["pid"] = Num(march["fromPlayerId"]);
+					Need(seed, "players")["u" + Num(march["fromPlayerId"])] = new JsonObject { ["n"] = (string)march["fromName"] };
+				}
+				if (level >= 3)
+				{
+					march["knt"] = new JsonObject { ["cbt"] = Num(data["knightLevel"]) };
+				}
+				if (level >= 6)
+				{
+					JsonObject unts = new JsonObject();
+					foreach (KeyValuePair<string, JsonNode> u in (JsonObject)data["units"])
+					{
+						unts[u.Key] = level >= 7 ? Num(u.Value).ToString() : "";
+					}
+					march["unts"] = unts;
+				}
+			}
+			foreach (string key in arrived)
+			{
+				Defend(cid, (JsonObject)atkinc[key]);
+				atkinc.Remove(key);
+			}
+		}
+
+		// An attack arrives: the city's troops fight it, each side keeps its survivors, and the
+		// player gets the battle's report.
+		private void Defend(int cid, JsonObject march)
+		{
+			JsonObject data = (JsonObject)march["incoming"];
+			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			JsonObject def = new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> u in units)
+			{
+				if (Num(u.Value) > 0)
+				{
+					def["u" + u.Key.Substring(3)] = Num(u.Value);
+				}
+			}
+			JsonObject fght = new JsonObject();
+			JsonArray rounds = new JsonArray();
+			bool attackerWon = Fight((JsonObject)data["units"].DeepClone(), def, TroopData(), fght, rounds);
+			foreach (KeyValuePair<string, JsonNode> u in (JsonObject)fght["s0"])
+			{
+				units["unt" + u.Key.Substring(1)] = Num(((JsonArray)u.Value)[1]);
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject header = new JsonObject();
+			header["marchtype"] = 4;
+			header["side"] = 0;
+			header["xcoord"] = Num(march["toTileX"]);
+			header["ycoord"] = Num(march["toTileY"]);
+			header["tiletype"] = 51;
+			header["tilelv"] = 1;
+			header["atknm"] = (string)march["fromName"];
+			header["atkxcoord"] = Num(data["x"]);
+			header["atkycoord"] = Num(data["y"]);
+			header["atkCityId"] = 0;
+			header["side0PlayerId"] = Num(player["userId"]);
+			header["defid"] = Num(player["userId"]);
+			header["defnm"] = (string)player["name"];
+			header["defCityId"] = cid;
+			header["subject"] = "Defence report (" + Num(march["toTileX"]) + "," + Num(march["toTileY"]) + ")";
+			JsonObject detail = new JsonObject();
+			detail["fght"] = fght;
+			detail["winner"] = attackerWon ? 1 : 0;
+			detail["success"] = attackerWon ? 0 : 1;
+			AddReport(header, detail, rounds, Num(march["arrivalTime"]));
+			seed["hasNewReport"] = true;
 		}
 	}
 }

@@ -637,6 +637,9 @@ namespace GameServer
 			answer["updateSeed"] = Production();
 			// autoUpdateResult reads the marches' changes and the new-report flags at the top
 			answer["updateMarch"] = MarchUpdates();
+			// the attacks coming (as the watchtower sees them) and the names of their players
+			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
+			answer["players"] = Need(seed, "players").DeepClone();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
