@@ -3,7 +3,8 @@
 // to an empty wild tile) and the peace doves (doveOut.php: a truce of the item's hours, data.json's
 // itemlist truceHours); the attacks on the player's city (data/map.json incoming: a city of the map
 // sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
-// level shows; on arrival the city's troops fight them and a report is written).
+// level shows; on arrival the city's troops fight them and a report is written); the war hall's
+// rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -330,6 +331,40 @@ namespace GameServer
 			detail["success"] = attackerWon ? 0 : 1;
 			AddReport(header, detail, rounds, Num(march["arrivalTime"]));
 			seed["hasNewReport"] = true;
+		}
+	
+		// The rallies the player's alliance has started (rally id -> rally); a player without an
+		// alliance has none.
+		private readonly JsonObject rallies = new JsonObject();
+
+		// getRallyList.php: cid -> rallies of the player's alliance.
+		private string Php_getRallyList(Dictionary<string, string> form)
+		{
+			JsonObject answer = new JsonObject();
+			JsonObject list = new JsonObject();
+			if (Num(seed["player"]["allianceId"]) != 0)
+			{
+				foreach (KeyValuePair<string, JsonNode> r in rallies)
+				{
+					list[r.Key] = r.Value.DeepClone();
+				}
+			}
+			answer["rallies"] = list;
+			return Ok(answer);
+		}
+
+		// getRallyDetail.php: rallyId -> the rally, its target and partners.
+		private string Php_getRallyDetail(Dictionary<string, string> form)
+		{
+			JsonNode rally = rallies["r" + IntField(form, "rallyId")];
+			if (rally == null || Num(seed["player"]["allianceId"]) == 0)
+			{
+				return Error("That rally is over.", 701);
+			}
+			JsonObject answer = new JsonObject();
+			answer["rally"] = rally.DeepClone();
+			answer["partners"] = new JsonObject();
+			return Ok(answer);
 		}
 	}
 }
