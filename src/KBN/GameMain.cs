@@ -638,9 +638,20 @@ namespace KBN
 		private Texture2D gearShareTexture;
 
 		// Keeps the picture of the screen part that the gear share shows.
+		// Keeps the picture of the screen part that the gear share shows: at the end of the frame (the
+		// screen drawn) it is read, then the gear menu hears "ShowShareMenu" and shows it.
 		public void SaveGearShareTexture(Rect screenRect)
 		{
+			StartCoroutine(readGearShareTexture(screenRect));
+		}
+
+		private IEnumerator readGearShareTexture(Rect screenRect)
+		{
+			yield return new WaitForEndOfFrame();
 			gearShareTexture = new Texture2D(Mathf.Max(1, (int)screenRect.width), Mathf.Max(1, (int)screenRect.height));
+			gearShareTexture.ReadPixels(screenRect, 0, 0);
+			gearShareTexture.Apply();
+			MenuMgr.getInstance().sendNotification("ShowShareMenu", string.Empty);
 		}
 
 		public Texture GetGearShareTexture()

@@ -85,6 +85,8 @@ namespace KBN
 		private UIObject Copy(UIObject panel)
 		{
 			UIObject copy = UnityEngine.Object.Instantiate(panel) as UIObject;
+			// a copy has the prefab's fields only: it sets itself up as the panel did
+			copy.Init();
 			copy.rect = panel.rect;
 			copy.SetVisible(true);
 			return copy;

@@ -47,6 +47,13 @@ namespace UnityEngine
 		{
 		}
 
+		// Reads screen pixels into the texture: nothing is rendered here, so the screen is blank
+		// and the texture keeps no pixels of it.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			pixels = null;
+		}
+
 		public bool LoadImage(byte[] data)
 		{
 			// PNG: 8-byte signature, then the IHDR chunk with big-endian width and height.
