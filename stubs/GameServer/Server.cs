@@ -371,20 +371,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "payments":
-					// the stand-in sells nothing: no packages, and a purchase answers unpaid
-					if (Field(form, "type") == "buy")
-					{
-						answer["paid"] = 0;
-					}
-					else
-					{
-						answer["data"] = new JsonArray();
-					}
-					return Ok(answer);
-				case "dailyQuest":
-					answer["dailyQuests"] = new JsonArray();
-					return Ok(answer);
 				case "mystryChest":
 					answer["chests"] = new JsonArray();
 					answer["order"] = new JsonArray();
@@ -551,6 +537,10 @@ namespace GameServer
 					JsonObject player = (JsonObject)seed["player"];
 					JsonObject troop = Obj(Table("troop"), Num(s["type"]).ToString());
 					player["might"] = Num(player["might"]) + (troop == null ? 0 : Num(troop["MIGHT"]) * Num(s["quant"]));
+					if (prefix == "unt")
+					{
+						CountDailyQuest(2, Num(s["quant"]));
+					}
 					s["quant"] = 0;
 					s["status"] = 0;
 				}
@@ -648,13 +638,14 @@ namespace GameServer
 				}
 			}
 			answer["updateSeed"] = Production();
-			((JsonObject)answer["updateSeed"])["updateMarch"] = MarchUpdates();
+			// autoUpdateResult reads the marches' changes and the new-report flags at the top
+			answer["updateMarch"] = MarchUpdates();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
 				if (seed[flag] != null && seed[flag].GetValue<bool>())
 				{
-					((JsonObject)answer["updateSeed"])[flag] = true;
+					answer[flag] = true;
 				}
 			}
 			return answer;
