@@ -113,6 +113,13 @@ namespace KBN
 			return find(artifacts, artifactId);
 		}
 
+		// Counts again the pieces owned into every exchange (a claim takes pieces other rows need too).
+		public void RecountPieces()
+		{
+			countPieces(events);
+			countPieces(artifacts);
+		}
+
 		// Counts the pieces the player owns into each exchange.
 		private void countPieces(List<EventEntity> list)
 		{

@@ -112,6 +112,7 @@ namespace KBN
 					MyItems.instance().AddItem(_Global.INT32(key), _Global.INT32(result["reward"][key]));
 				}
 				takePieces(claimed);
+				Museum.instance().RecountPieces();
 				claimed.changedQuantity++;
 				if (eventHandler != null)
 					eventHandler.handleItemAction(EventDetail.RESET_EVENT_DISPLAY, isArt ? 1 : 0);

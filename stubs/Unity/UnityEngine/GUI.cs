@@ -244,6 +244,9 @@ namespace UnityEngine
 
 		public static void Label(Rect position, GUIContent content, GUIStyle style)
 		{
+			// a rich-text style shows the text without its markup (<color=..>, <b>, ...)
+			if (style != null && style.richText && content != null && content.text != null && content.text.IndexOf('<') >= 0)
+				content = new GUIContent(style.Plain(content.text), content.image);
 			Record("Label", position, content, false, false);
 		}
 

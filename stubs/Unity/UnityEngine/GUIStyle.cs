@@ -99,7 +99,7 @@ namespace UnityEngine
 			return Size * 0.55f;
 		}
 
-		string Plain(string text)
+		internal string Plain(string text)
 		{
 			if (text == null)
 				return "";
