@@ -132,7 +132,8 @@ namespace KBN
 			sleepQueue.Add(item);
 		}
 
-		// Uses the item that brings a new hero, then loads the heroes again.
+		// Uses the item that brings a new hero: the hero met shows (HeroUnlock), the collection counts it
+		// as new, then the heroes are loaded again. A refusal shows the server's message.
 		public void RequestAddHero(int itemId)
 		{
 			WWWForm form = new WWWForm();
@@ -140,9 +141,26 @@ namespace KBN
 			form.AddField("cid", GameMain.instance().getCurCityId());
 			UnityNet.shortRequest("heroAdd.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
+				MyItems.singleton.subtractItem(itemId);
+				HashObject h = result["hero"];
+				HeroInfo hero = h == null ? null : GetHero(_Global.INT64(h["heroId"]));
+				if (hero == null && h != null)
+				{
+					hero = new HeroInfo();
+					heroes.Add(hero);
+				}
+				if (hero != null)
+				{
+					hero.Fill(h);
+					PlayerPrefs.SetInt("HERO_COLLECT_COUNT", PlayerPrefs.GetInt("HERO_COLLECT_COUNT", 0) + 1);
+					MenuMgr.instance.PushMenu("HeroUnlock", hero, "trans_zoomComp");
+				}
 				loaded = false;
 				RequestHeroHouseList(GameMain.instance().getCurCityId());
-			}), null);
+			}), new Action<string, string>(delegate(string msg, string errorCode)
+			{
+				ErrorMgr.instance().PushError(string.Empty, string.IsNullOrEmpty(msg) ? Datas.getArString("Error.err_" + errorCode) : msg);
+			}));
 		}
 
 		public HeroInfo GetHero(long heroId)

@@ -276,6 +276,37 @@ namespace GameServer
 			return HeroAnswer(hero);
 		}
 
+		// heroAdd.php (itemId, cid): a hero chest (data/heroes.json "heroChests": item id -> hero type)
+		// is used up and its hero, locked until now, is met: it waits for a place.
+		private string Php_heroAdd(Dictionary<string, string> form)
+		{
+			LoadHeroRules();
+			int itemId = IntField(form, "itemId");
+			JsonNode type = Obj(heroRules, "heroChests")?[itemId.ToString()];
+			if (type == null)
+			{
+				return Error("This item brings no hero.", 4030);
+			}
+			JsonObject hero = null;
+			foreach (KeyValuePair<string, JsonNode> pair in HeroStates())
+			{
+				if (Num(pair.Value["type"]) == Num(type))
+				{
+					hero = (JsonObject)pair.Value;
+				}
+			}
+			if (hero == null || HeroStatusNow(hero) != 0)
+			{
+				return Error("You have met this hero already.", 4031);
+			}
+			if (!UseItem(itemId))
+			{
+				return Error("You have no such item.", 4032);
+			}
+			hero["status"] = 1;
+			return HeroAnswer(hero);
+		}
+
 		// heroUnassign.php (heroId, cid): an idle hero leaves its place.
 		private string Php_heroUnassign(Dictionary<string, string> form)
 		{
