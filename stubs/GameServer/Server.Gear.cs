@@ -43,6 +43,26 @@ namespace GameServer
 			return Ok(answer);
 		}
 
+		// changeGearRemark.php (gearId, remark): the piece's name (empty: its gear type's name again), at
+		// most the seed's maxPlayerNameCharactor letters.
+		private string Php_changeGearRemark(Dictionary<string, string> form)
+		{
+			JsonObject arm = GearArm(IntField(form, "gearId"));
+			string remark = Field(form, "remark").Trim();
+			if (arm == null)
+			{
+				return Error("No such gear.", 3120);
+			}
+			if (remark.Length > Num(Obj(seed, "serverSetting")?["maxPlayerNameCharactor"]))
+			{
+				return Error("The name is too long.", 4107);
+			}
+			arm["remark"] = remark;
+			JsonObject answer = new JsonObject();
+			answer["newRemark"] = remark;
+			return Ok(answer);
+		}
+
 		// knightGearSave.php: knight, p1..p6 (the uniqId worn in each slot, 0 for none). The knight
 		// wears those pieces; what it wore besides goes back to the depot, and a piece another knight
 		// wore leaves that knight.
