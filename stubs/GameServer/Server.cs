@@ -1212,9 +1212,18 @@ namespace GameServer
 			}
 			player["gems"] = Num(player["gems"]) - price;
 			JsonObject items = Need(seed, "items");
-			items["i" + itemId] = Num(items["i" + itemId]) + count;
+			// a pack of the monster shop gives its tokens
+			long tokens = MonsterPack(itemId) * count;
+			if (tokens > 0)
+			{
+				items["i" + Num(Monster()["tokenItem"])] = Num(items["i" + Num(Monster()["tokenItem"])]) + tokens;
+			}
+			else
+			{
+				items["i" + itemId] = Num(items["i" + itemId]) + count;
+			}
 			JsonObject answer = new JsonObject();
-			answer["amount"] = count;
+			answer["amount"] = tokens > 0 ? tokens : count;
 			return Ok(answer);
 		}
 
