@@ -60,6 +60,8 @@ namespace KBN
 		public Label playerLevelLabel;
 		public Label playerMightLabel;
 		public Button btnGems;
+		// The player's VIP level; opens the VIP menu (while the server has VIP on).
+		public Button btnVip;
 
 		public ChromeButtonObj chromBtnQuest;
 		public ChromeButtonObj chromBtnMail;
@@ -128,6 +130,7 @@ namespace KBN
 			playerMightLabel = MakeLabel(playerMightLabel);
 			moveMapLoadingLabel = MakeLabel(moveMapLoadingLabel);
 			btnGems = MakeButton(btnGems);
+			btnVip = MakeButton(btnVip);
 			btnRes = MakeButton(btnRes);
 			btnCity = MakeButton(btnCity);
 			btnField = MakeButton(btnField);
@@ -165,6 +168,7 @@ namespace KBN
 
 			btnRes.OnClick = new Action(OpenResource);
 			btnGems.OnClick = new Action(OpenPayment);
+			btnVip.OnClick = new Action(OpenVip);
 			btnCity.txt = KBN.Datas.getArString("Common.City");
 			btnCity.OnClick = new Action(delegate { ChangeView(SceneLev.City); });
 			btnField.txt = KBN.Datas.getArString("Common.Field");
@@ -227,6 +231,7 @@ namespace KBN
 			playerLevelLabel.rect = new Rect(10, 32, 150, 24);
 			playerMightLabel.rect = new Rect(160, 32, 200, 24);
 			btnGems.rect = new Rect(480, 10, 150, 40);
+			btnVip.rect = new Rect(370, 10, 100, 40);
 			btnRes.rect = new Rect(0, TOP_BAR_HEIGHT, 640, RES_BAR_HEIGHT);
 			if (coordinateBar != null)
 			{
@@ -445,6 +450,11 @@ namespace KBN
 			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
 			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
 			UpdateGems();
+			HashObject vip = gameMain.GetVipData();
+			if (vip != null)
+			{
+				btnVip.txt = "VIP " + _Global.INT32(vip["vipLevel"]);
+			}
 			HashObject seed = gameMain.getSeed();
 			if (seed != null)
 			{
@@ -712,6 +722,11 @@ namespace KBN
 			MenuMgr.getInstance().PushPaymentMenu();
 		}
 
+		private void OpenVip()
+		{
+			MenuMgr.getInstance().PushMenu("VIPMenu", GameMain.instance().GetVipData());
+		}
+
 		private void OpenWorldBoss()
 		{
 			MenuMgr.getInstance().PushMenu("WorldBossInfoMenu", worldBossInfo);
@@ -775,6 +790,10 @@ namespace KBN
 			playerLevelLabel.Draw();
 			playerMightLabel.Draw();
 			btnGems.Draw();
+			if (GameMain.instance().IsVipOpened())
+			{
+				btnVip.Draw();
+			}
 			if (coordinateBar != null && coordinateBar.isVisible())
 			{
 				coordinateBar.Draw();

@@ -1,7 +1,8 @@
 // Stand-in for the game server: the gem store (payments.php). The packages for sale are game data
 // (data/payments.json); the store's offer (the notice) is the seed's live "activity" offer with the
 // lowest display position. Billing is not there: a purchase, and the store's receipt check of a
-// purchase made in an app store, answer unpaid and grant nothing.
+// purchase made in an app store, answer unpaid and grant nothing. The monthly card the player
+// already holds (the seed's "monthlyCard") gives its items once a day.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -97,6 +98,41 @@ namespace GameServer
 				}
 			}
 			return best;
+		}
+
+		// getMonthlyCardReward.php: the day's items of the player's monthly card, once a day while the
+		// card lasts. Answers subItems {"<itemId>": count}.
+		private string Php_getMonthlyCardReward(Dictionary<string, string> form)
+		{
+			JsonObject card = seed["monthlyCard"] as JsonObject;
+			if (card == null || Num(card["endTime"]) <= Now())
+			{
+				return Error("You have no monthly card.", 100);
+			}
+			long today = Now() / 86400;
+			if (Num(card["receiveDay"]) != today)
+			{
+				card["isReceive"] = false;
+			}
+			if (card["isReceive"] != null && card["isReceive"].GetValue<bool>())
+			{
+				return Error("The monthly card's reward of today is collected.", 100);
+			}
+			JsonObject items = Need(seed, "items");
+			JsonObject given = new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> pair in Obj(card, "subItems"))
+			{
+				long id = Num(pair.Value["itemId"]);
+				long count = Num(pair.Value["count"]);
+				items["i" + id] = Num(items["i" + id]) + count;
+				given[id.ToString()] = count;
+			}
+			card["isReceive"] = true;
+			card["receiveDay"] = today;
+			card["day"] = Num(card["day"]) + 1;
+			JsonObject answer = new JsonObject();
+			answer["subItems"] = given;
+			return Ok(answer);
 		}
 	}
 }

@@ -182,6 +182,13 @@ namespace GameServer
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
 		}
 
+		// A game data table's version: its content's, so that a client's cached copy is fetched
+		// again when the table changes.
+		private static string TableVersion(string file)
+		{
+			return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 8);
+		}
+
 		private static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -305,13 +312,13 @@ namespace GameServer
 					}
 					foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "gds"), "*.json"))
 					{
-						answer[Path.GetFileNameWithoutExtension(file)] = "1";
+						answer[Path.GetFileNameWithoutExtension(file)] = TableVersion(file);
 					}
 					return Ok(answer);
 				case "gds":
 					string table = Path.GetFileName(Field(form, "type"));
 					string tableFile = Path.Combine(dataDir, "gds", table + ".json");
-					answer["version"] = "1";
+					answer["version"] = File.Exists(tableFile) ? TableVersion(tableFile) : "1";
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
@@ -616,7 +623,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
 			{
 				if (seed[part] != null)
 				{
