@@ -65,6 +65,13 @@ namespace KBN
 			{
 				return a.offerPriority != b.offerPriority ? a.offerPriority.CompareTo(b.offerPriority) : a.Id.CompareTo(b.Id);
 			});
+			// an offer that pops up by itself shows a little after the game is on (once a day)
+			PaymentOfferData[] pop = GetPopOfferDatas();
+			global::GameMain game = GameMain.instance() as global::GameMain;
+			if (pop.Length > 0 && game != null)
+			{
+				game.StartCoroutine(game.DelayToShowPaymentOfferIfAny(pop[0]));
+			}
 		}
 
 		private bool isLive(PaymentOfferData d)
