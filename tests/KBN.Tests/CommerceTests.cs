@@ -1,0 +1,217 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The gem shop, the store's offer, VIP, the monthly card, the gamble's gems and the monster
+	// event, from the start by clicks. Billing answers unpaid: no purchase grants gems.
+	[Collection("Engine")]
+	public class CommerceTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public CommerceTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		private static UnityPlayer.Player Start(GameServer.Server server)
+		{
+			return StartTests.Play(server.Url, 600);
+		}
+
+		// A server whose data has the seed's offer pop up by itself.
+		private static GameServer.Server StartServerWithPopUpOffer()
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-offer-" + Guid.NewGuid().ToString("N"));
+			string from = GameServer.Server.DefaultDataDir();
+			foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+			{
+				string to = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(from, file));
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+				System.IO.File.Copy(file, to);
+			}
+			string seed = System.IO.Path.Combine(dir, "seed.json");
+			System.IO.File.WriteAllText(seed, System.IO.File.ReadAllText(seed).Replace("\"popup\": false", "\"popup\": true"));
+			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), dir);
+			server.Start();
+			return server;
+		}
+
+		private static void Leave(GameServer.Server server)
+		{
+			if (KBN.GameMain.singleton != null)
+			{
+				global::GameMain.instance().restartGame();
+			}
+			server.Stop();
+		}
+
+		[Fact]
+		public void GemShopListsTheServersPackagesAndABuyEndsUnpaid()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("Gems 250"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("PaymentMenu"));
+				Assert.True(StartTests.Shows("500 Gems"));
+				Assert.True(StartTests.Shows("$49.99"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("paymentLabel.Best_Value")));
+				Assert.True(player.Click("6,500 Gems (30% bonus)"));
+				Assert.True(player.Click(KBN.Datas.getArString("Temple_BuyGoldModal.BuyGold_Button")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
+				Assert.Equal(250, KBN.Payment.instance().Gems);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				Assert.True(StartTests.Shows("Gems 250"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void TheOfferPopsUpAfterTheStartAndItsBuyEndsUnpaid()
+		{
+			GameServer.Server server = StartServerWithPopUpOffer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("OfferPopMenu"));
+				Assert.True(StartTests.Shows("Beginner's Offer"));
+				// the offer's items, and the package of its price point at its price
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i3") + " x5"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
+				Assert.True(StartTests.Shows("$19.98"));
+				Assert.True(player.Click("$9.99"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
+				Assert.Equal(250, KBN.Payment.instance().Gems);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void GambleGemsFollowOnTheChromeUntilTheyAreShort()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("Gamble"));
+				player.Frames(30);
+				// 3 keys: nine plays take 90 gems
+				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
+				player.Frames(200);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				Assert.Contains("You won: ", ((KBN.GambleMenu)KBN.MenuMgr.instance.GetCurMenu()).resultLabel.txt);
+				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
+				player.Frames(200);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(20);
+				// 70 gems: nine plays are refused
+				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Not enough keys or gems to play."));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				player.Click(595, 40);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Gems 70"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void VipButtonOpensThePrivilegesOfEachLevel()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("VIP 1"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<VIPMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("40 / 100"));
+				Assert.True(StartTests.Shows("VIP 1 privileges"));
+				Assert.True(StartTests.Shows("Construction 5% faster"));
+				player.Click(585, 470);
+				player.Frames(5);
+				Assert.True(StartTests.Shows("VIP 2 privileges"));
+				Assert.True(StartTests.Shows("Construction 10% faster"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void MonthlyCardGivesTheDaysItemsOnce()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				int keys = KBN.MyItems.instance().GetItemCount(599);
+				player.Click(267, 700);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("MonthlyCardMenu"));
+				Assert.True(StartTests.Shows("Monthly Card(Day3)"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i599") + " x1"));
+				Assert.True(player.Click(KBN.Datas.getArString("Monthlypack.Collect")));
+				player.Frames(60);
+				Assert.Contains("getMonthlyCardReward", server.Requests);
+				Assert.Equal(keys + 1, KBN.MyItems.instance().GetItemCount(599));
+				Assert.False(StartTests.Shows(KBN.Datas.getArString("Monthlypack.Collect")));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void MonsterEventOpensTheLabyrinth()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				player.Click(55, 700);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("monsterEvent", server.Requests);
+				Assert.IsType<MonsterMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Mode_Text1")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Mode_Text2")));
+				Assert.NotNull(EngineHost.FindControl(KBN.Datas.getArString("Labyrinth.TimeEnd") + MonsterController.instance().GetLeftTime()));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+	}
+}
