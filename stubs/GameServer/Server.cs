@@ -196,6 +196,13 @@ namespace GameServer
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
 		}
 
+		// A game data table's version: its content's, so that a client's cached copy is fetched
+		// again when the table changes.
+		private static string TableVersion(string file)
+		{
+			return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 8);
+		}
+
 		private static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -319,13 +326,13 @@ namespace GameServer
 					}
 					foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "gds"), "*.json"))
 					{
-						answer[Path.GetFileNameWithoutExtension(file)] = "1";
+						answer[Path.GetFileNameWithoutExtension(file)] = TableVersion(file);
 					}
 					return Ok(answer);
 				case "gds":
 					string table = Path.GetFileName(Field(form, "type"));
 					string tableFile = Path.Combine(dataDir, "gds", table + ".json");
-					answer["version"] = "1";
+					answer["version"] = File.Exists(tableFile) ? TableVersion(tableFile) : "1";
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
@@ -627,7 +634,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
 			{
 				if (seed[part] != null)
 				{
@@ -1246,9 +1253,18 @@ namespace GameServer
 			}
 			player["gems"] = Num(player["gems"]) - price;
 			JsonObject items = Need(seed, "items");
-			items["i" + itemId] = Num(items["i" + itemId]) + count;
+			// a pack of the monster shop gives its tokens
+			long tokens = MonsterPack(itemId) * count;
+			if (tokens > 0)
+			{
+				items["i" + Num(Monster()["tokenItem"])] = Num(items["i" + Num(Monster()["tokenItem"])]) + tokens;
+			}
+			else
+			{
+				items["i" + itemId] = Num(items["i" + itemId]) + count;
+			}
 			JsonObject answer = new JsonObject();
-			answer["amount"] = count;
+			answer["amount"] = tokens > 0 ? tokens : count;
 			return Ok(answer);
 		}
 
