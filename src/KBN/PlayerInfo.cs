@@ -6,7 +6,8 @@ using UnityEngine;
 namespace KBN
 {
 	// The player's profile menu: tab 0 the player (name, level, might, title), tab 1 the
-	// cities with their state. ViewCity opens the cities tab on one city.
+	// cities with their state. ViewCity opens the cities tab on one city. Param: null, or a table
+	// with "avatar_selector" (an avatar change: the avatar picker opens over it).
 	[Serializable]
 	public class PlayerInfo : Menu
 	{
@@ -47,6 +48,12 @@ namespace KBN
 			base.OnPush(param);
 			selectedCitySequence = -1;
 			titleTab.selectedIndex = 0;
+			// MyItems.ChangeAvatar: the player's page with the avatar picker over it
+			Hashtable context = param as Hashtable;
+			if (context != null && context["avatar_selector"] != null)
+			{
+				MenuMgr.getInstance().PushMenu("AvatarSelector", null, "trans_zoomComp");
+			}
 		}
 
 		public void ViewCity(int citySequence)

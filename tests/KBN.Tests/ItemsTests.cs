@@ -78,7 +78,7 @@ namespace KBN.Tests
 			return false;
 		}
 
-		// The Use button of the Chests tab's row of the chest named name.
+		// The Use button of the row of the item (a chest) named name.
 		private static void UseChest(UnityPlayer.Player player, string name)
 		{
 			DrawnControl row = EngineHost.FindControl(name);
@@ -162,6 +162,49 @@ namespace KBN.Tests
 					|| (StartTests.Shows("Food Boost x2") && KBN.MyItems.instance().GetItemCount(111) == boosts + 2)
 					|| (StartTests.Shows("Jackpot Key x1") && KBN.MyItems.instance().GetItemCount(599) == keys + 1);
 				Assert.True(prize);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AnAvatarTokenChangesTheAvatarInTheGamesPicker()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				// the token's Use: the player's page with the avatar picker (MyItems.ChangeAvatar)
+				UseChest(player, KBN.Datas.getArString("itemName.i2411"));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("AvatarSelector"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Avatar.SelectorTitle")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i2411") + "   " + KBN.Datas.getArString("Common.Owned") + ": 1"));
+				Assert.Equal("1_1001", AvatarMgr.instance().PlayerAvatar);
+				// another avatar than the player's (the rows from the top), then Use: enabled once chosen
+				DrawnControl use = null;
+				for (int i = 0; i < 20 && (use == null || !use.enabled); i++)
+				{
+					player.Click(120, 320 + (i % 4) * 110);
+					player.Frames(5);
+					use = EngineHost.FindControl(KBN.Datas.getArString("Common.Use_button"));
+				}
+				Assert.Equal(220, use.rect.x);
+				Assert.True(use.enabled);
+				player.Click(320, 790);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.Contains("changeportrait", server.Requests);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Avatar.SelectSucceed")));
+				Assert.NotEqual("1_1001", AvatarMgr.instance().PlayerAvatar);
+				Assert.True(AvatarMgr.instance().AvatarAvailable(AvatarMgr.instance().PlayerAvatar));
+				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(2411));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
