@@ -13,6 +13,9 @@ namespace KBN
 	{
 		public ToolBar titleTab;
 		public Label titleLabel;
+		// a new name for the player (tab 0) or the city (tab 1), and the button that asks for it
+		public InputText nameInput;
+		public Button btnRename;
 
 		protected int selectedCitySequence = -1;
 
@@ -41,6 +44,70 @@ namespace KBN
 			btnClose.rect = new Rect(560, 20, 60, 50);
 			btnClose.txt = "X";
 			btnClose.OnClick = new Action(delegate { MenuMgr.getInstance().PopMenu(menuName); });
+			nameInput = nameInput != null ? nameInput : new InputText();
+			nameInput.Init();
+			nameInput.rect = new Rect(40, 360, 380, 56);
+			nameInput.maxChar = 15;
+			btnRename = btnRename != null ? btnRename : new Button();
+			btnRename.rect = new Rect(440, 360, 160, 56);
+			btnRename.OnClick = new Action(priv_rename);
+			titleTab.indexChangedFunc = new Action<int>(delegate(int index) { priv_fillName(); });
+		}
+
+		// The name the input starts from: the player's, or the city's on the cities tab.
+		private void priv_fillName()
+		{
+			InputText.closeActiveInput();
+			KBN.City city = priv_renamedCity();
+			nameInput.txt = titleTab.selectedIndex == 0 ? GameMain.instance().getUserName() : (city != null ? city.cityName : string.Empty);
+			btnRename.txt = KBN.Datas.getArString(titleTab.selectedIndex == 0 ? "itemName.i922" : "itemName.i923");
+		}
+
+		// The city the cities tab renames: the one viewed, else the current city.
+		private KBN.City priv_renamedCity()
+		{
+			List<KBN.City> cities = CityQueue.instance().Cities;
+			for (int i = 0; cities != null && i < cities.Count; i++)
+			{
+				if (cities[i].state == KBN.City.STATE_VALID && (cities[i].citySequence == selectedCitySequence || (selectedCitySequence < 0 && cities[i].cityId == GameMain.instance().getCurCityId())))
+				{
+					return cities[i];
+				}
+			}
+			return null;
+		}
+
+		// The game's renames (MyItems): the player's name with a Name Change (bought on the way when
+		// the player has none), a city's with a City Rename.
+		private void priv_rename()
+		{
+			InputText.closeActiveInput();
+			string name = nameInput.txt == null ? string.Empty : nameInput.txt.Trim();
+			if (titleTab.selectedIndex == 0)
+			{
+				if (MyItems.instance().countForItem(922) > 0)
+				{
+					MyItems.instance().changeNameDo(name);
+				}
+				else
+				{
+					MyItems.instance().changeNameBuyAndDo(name);
+				}
+				return;
+			}
+			KBN.City city = priv_renamedCity();
+			if (city != null)
+			{
+				MyItems.instance().setNewCityName(name, city.cityId);
+			}
+		}
+
+		public override void handleNotification(string type, object body)
+		{
+			if (type == "ChangeName" || type == "RenameCity")
+			{
+				priv_fillName();
+			}
 		}
 
 		public override void OnPush(object param)
@@ -48,6 +115,7 @@ namespace KBN
 			base.OnPush(param);
 			selectedCitySequence = -1;
 			titleTab.selectedIndex = 0;
+			priv_fillName();
 			// MyItems.ChangeAvatar: the player's page with the avatar picker over it
 			Hashtable context = param as Hashtable;
 			if (context != null && context["avatar_selector"] != null)
@@ -60,6 +128,7 @@ namespace KBN
 		{
 			selectedCitySequence = citySequence;
 			titleTab.SelectTab(1);
+			priv_fillName();
 		}
 
 		public override void Update()
@@ -94,6 +163,10 @@ namespace KBN
 			{
 				GUI.Label(new Rect(40, y + 135, 560, 40), KBN.Datas.getArString("Common.Title") + " " + _Global.GetString(seed["player"]["title"]));
 			}
+			nameInput.rect = new Rect(40, 360, 380, 56);
+			btnRename.rect = new Rect(440, 360, 160, 56);
+			nameInput.Draw();
+			btnRename.Draw();
 		}
 
 		private void DrawCities()
@@ -107,6 +180,14 @@ namespace KBN
 				string mark = city.citySequence == selectedCitySequence ? "> " : string.Empty;
 				GUI.Label(new Rect(40, y, 560, 40), mark + state + (city.state == KBN.City.STATE_VALID ? " (" + city.x + "," + city.y + ")" : string.Empty));
 				y += 50;
+			}
+			// a City Rename renames the city viewed
+			if (MyItems.instance().countForItem(923) > 0 && priv_renamedCity() != null)
+			{
+				nameInput.rect = new Rect(40, y + 20, 380, 56);
+				btnRename.rect = new Rect(440, y + 20, 160, 56);
+				nameInput.Draw();
+				btnRename.Draw();
 			}
 		}
 	}

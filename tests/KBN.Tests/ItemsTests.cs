@@ -78,10 +78,17 @@ namespace KBN.Tests
 			return false;
 		}
 
-		// The Use button of the row of the item (a chest) named name.
+		// The Use button of the row of the item named name (on this page of the list or the next).
 		private static void UseChest(UnityPlayer.Player player, string name)
 		{
 			DrawnControl row = EngineHost.FindControl(name);
+			if (row == null)
+			{
+				// on the next page of the list
+				Assert.True(player.Click(">"));
+				player.Frames(5);
+				row = EngineHost.FindControl(name);
+			}
 			Assert.NotNull(row);
 			player.Click(540, row.rect.y + 50);
 		}
@@ -205,6 +212,61 @@ namespace KBN.Tests
 				Assert.NotEqual("1_1001", AvatarMgr.instance().PlayerAvatar);
 				Assert.True(AvatarMgr.instance().AvatarAvailable(AvatarMgr.instance().PlayerAvatar));
 				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(2411));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void NameChangeAndCityRenameRenameOnThePlayersPage()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				// a Name Change's Use: the player's page with the name to change
+				UseChest(player, KBN.Datas.getArString("itemName.i922"));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("PlayerInfo"));
+				DrawnControl input = EngineHost.FindControl("Aldric");
+				Assert.Equal("Button", input.kind);
+				// the same name: the game's message
+				Assert.True(player.Click(KBN.Datas.getArString("itemName.i922")));
+				player.Frames(10);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.err_50")));
+				player.Click(320, 630);
+				player.Frames(10);
+				player.Click(200, 388);
+				player.Frames(3);
+				player.Type("the");
+				player.Frames(3);
+				Assert.True(player.Click(KBN.Datas.getArString("itemName.i922")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.Contains("changename", server.Requests);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.ChangeNameSuccess")));
+				Assert.Equal("Aldricthe", GameMain.instance().getUserName());
+				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(922));
+				// the cities tab: the city's new name with the City Rename
+				Assert.True(player.Click(KBN.Datas.getArString("Common.City")));
+				player.Frames(10);
+				DrawnControl city = EngineHost.FindControl("Stonehaven");
+				player.Click(200, city.rect.y + 28);
+				player.Frames(3);
+				player.Type("ia");
+				player.Frames(3);
+				Assert.True(player.Click(KBN.Datas.getArString("itemName.i923")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.Contains("changeCityName", server.Requests);
+				Assert.True(StartTests.Shows("Stonehavenia (120,245)"));
+				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(923));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
