@@ -30,12 +30,6 @@ namespace GameFramework
 				list.Remove(handler);
 		}
 
-		public bool HasHandler(int id)
-		{
-			List<EventHandler<GameEventArgs>> list;
-			return handlers.TryGetValue(id, out list) && list.Count > 0;
-		}
-
 		public void Fire(object sender, GameEventArgs e)
 		{
 			if (e == null)

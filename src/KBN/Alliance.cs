@@ -109,11 +109,6 @@ namespace KBN
 			return myAllianceId > 0 && AllianceRights.IsHaveRights(myOfficerType, right);
 		}
 
-		public int MyAllianceLanguage()
-		{
-			return myAllianceLanguage;
-		}
-
 		public void SetMyAllianceLanguage(int languageId)
 		{
 			myAllianceLanguage = languageId;

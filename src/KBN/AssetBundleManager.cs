@@ -116,11 +116,6 @@ namespace KBN
 			return true;
 		}
 
-		public bool IsAssetBundleLoaded(string name)
-		{
-			return loaded.Contains(name);
-		}
-
 		// Asks the server for the list of bundles and downloads the ones missing or outdated.
 		public void ReqResourceList()
 		{

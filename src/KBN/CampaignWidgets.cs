@@ -86,18 +86,6 @@ namespace KBN
 			updatePosition(w);
 		}
 
-		public GameObject getWidgetGO(int type)
-		{
-			Widget w;
-			return widgets.TryGetValue(type, out w) ? w.go : null;
-		}
-
-		public string getWidgetText(int numberType)
-		{
-			string s;
-			return numbers.TryGetValue(numberType, out s) ? s : string.Empty;
-		}
-
 		// Shows cur (and "/max" when max is not 0) on the widget the number belongs to.
 		public void setWidgetData(int numberType, int cur, int max)
 		{

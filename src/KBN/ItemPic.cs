@@ -30,10 +30,5 @@ namespace KBN
 		{
 			SetId((int)id);
 		}
-
-		public int GetId()
-		{
-			return itemId;
-		}
 	}
 }

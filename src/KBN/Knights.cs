@@ -90,10 +90,5 @@ namespace KBN
 			knights.TryGetValue(knightId, out knight);
 			return knight;
 		}
-
-		public List<Knight> GetKnights()
-		{
-			return new List<Knight>(knights.Values);
-		}
 	}
 }

@@ -45,11 +45,5 @@ namespace KBN
 				_Global.Log("[LoadingProfiler] " + name + " : " + (duration * 1000f).ToString("0") + " ms");
 			}
 		}
-
-		public float GetDuration(string name)
-		{
-			float d;
-			return durations.TryGetValue(name, out d) ? d : 0f;
-		}
 	}
 }

@@ -248,12 +248,6 @@ namespace KBN
 			protectedTiles["t" + tileId] = protectTime;
 		}
 
-		public bool isTileProtected(int tileId)
-		{
-			long t;
-			return protectedTiles.TryGetValue("t" + tileId, out t) && t > GameMain.unixtime();
-		}
-
 		public void toggleShowTileLevel()
 		{
 			showTileLevel = !showTileLevel;

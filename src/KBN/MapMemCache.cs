@@ -92,17 +92,5 @@ namespace KBN
 		{
 			userNames[userId] = newName;
 		}
-
-		public string GetCityName(int x, int y)
-		{
-			string name;
-			return cityNames.TryGetValue(((long)x << 32) | (uint)y, out name) ? name : null;
-		}
-
-		public string GetUserName(uint userId)
-		{
-			string name;
-			return userNames.TryGetValue(userId, out name) ? name : null;
-		}
 	}
 }

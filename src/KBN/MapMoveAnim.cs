@@ -37,11 +37,6 @@ namespace KBN
 			noForcedUpdateUntil = GameMain.unixtime() + seconds;
 		}
 
-		public static bool canForceUpdateWorldMap()
-		{
-			return GameMain.unixtime() >= noForcedUpdateUntil;
-		}
-
 		public float frontHeight = 1f;
 
 		protected MoveState moveState = MoveState.MARCHING;

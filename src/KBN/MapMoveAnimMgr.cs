@@ -80,12 +80,6 @@ namespace KBN
 			get { return isInitDone; }
 		}
 
-		// The troop object of a march on the map, or null.
-		public GameObject getMoveObj(int marchId)
-		{
-			return MoveObjList[marchId] as GameObject;
-		}
-
 		public int MoveObjCount
 		{
 			get { return MoveObjList.Count; }

@@ -12,6 +12,10 @@ namespace KBN
 	// headers by index (getMessageHeader) and act on them by id.
 	public class Message
 	{
+		// the version of the device's mail store (CheckSqlVersion)
+		private const int SQL_VERSION = 1;
+		private const string SQL_VERSION_KEY = "MAIL_SQL_VERSION";
+
 		public const int PAGE_SIZE = 10;
 
 		// Box numbers the mail menus use (EmailMenu.INBOX_TYPE, ...).
@@ -88,10 +92,17 @@ namespace KBN
 			get { return countUnread(MessageCacheType.report); }
 		}
 
-		// The mail cache keeps no database of its own: any version is current.
+		// Whether the mail and reports kept on the device (the "user_" files that
+		// Datas.clearMailAndReport deletes) are of this client's store version; if not, the
+		// current version is kept and the caller clears them.
 		public bool CheckSqlVersion()
 		{
-			return true;
+			if (PlayerPrefs.GetInt(SQL_VERSION_KEY, 0) == SQL_VERSION)
+			{
+				return true;
+			}
+			PlayerPrefs.SetInt(SQL_VERSION_KEY, SQL_VERSION);
+			return false;
 		}
 
 		public void SetMessageReady()

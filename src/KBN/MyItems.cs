@@ -271,11 +271,6 @@ namespace KBN
 			}
 		}
 
-		public void ClearNewItem(int itemId)
-		{
-			newItemIds.Remove(itemId);
-		}
-
 		protected int SortItem_Basic(InventoryInfo a, InventoryInfo b)
 		{
 			return a.id.CompareTo(b.id);

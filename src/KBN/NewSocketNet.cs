@@ -84,11 +84,6 @@ namespace KBN
 			return instance;
 		}
 
-		public bool IsConnected()
-		{
-			return connected;
-		}
-
 		public virtual void RegisterAllHandlers()
 		{
 			handlers.Clear();

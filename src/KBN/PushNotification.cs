@@ -17,11 +17,6 @@ namespace KBN
 			return instance;
 		}
 
-		public void addNotice(long secondsFromNow, string message)
-		{
-			notices.Add(secondsFromNow + "|" + message);
-		}
-
 		public void clear()
 		{
 			notices.Clear();

@@ -71,11 +71,6 @@ namespace KBN
 			return idle;
 		}
 
-		public void SetPveMarchInfo(PveMarchData data)
-		{
-			marchData = data == null ? IdleMarch() : data;
-		}
-
 		public PveChapterData GetChapterData(int chapterId)
 		{
 			PveChapterData data;

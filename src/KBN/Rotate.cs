@@ -75,11 +75,6 @@ namespace KBN
 			playing = true;
 		}
 
-		public void stopEffect()
-		{
-			playing = false;
-		}
-
 		public void updateEffect()
 		{
 			if (!playing)

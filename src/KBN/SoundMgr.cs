@@ -46,16 +46,6 @@ namespace KBN
 			return musicSource != null && musicSource.isPlaying;
 		}
 
-		public bool IsMusicEnable()
-		{
-			return musicEnabled;
-		}
-
-		public bool IsEffectEnable()
-		{
-			return effectEnabled;
-		}
-
 		public void SetMusicEnable(bool enable)
 		{
 			musicEnabled = enable;
@@ -118,15 +108,6 @@ namespace KBN
 			if (musicEnabled && musicSource.clip != null)
 			{
 				musicSource.Play();
-			}
-		}
-
-		public void StopMusic()
-		{
-			curMusic = null;
-			if (musicSource != null)
-			{
-				musicSource.Stop();
 			}
 		}
 

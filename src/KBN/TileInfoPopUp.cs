@@ -104,11 +104,6 @@ namespace KBN
 			return myNavigator;
 		}
 
-		public void setNavigator(NavigatorController navigator)
-		{
-			myNavigator = navigator;
-		}
-
 		private UIObject[] allItems()
 		{
 			return new UIObject[] { title, label1, label2, label3, label4, label5, l_topRight, sharedIcon, loadingIndicator,

@@ -103,12 +103,6 @@ namespace KBN
 			}));
 		}
 
-		public bool isAllianceHelpCityMarch(int cityId, int marchId)
-		{
-			List<int> list;
-			return helpedMarches.TryGetValue(cityId, out list) && list.Contains(marchId);
-		}
-
 		// The troops lost in the tournament that can be restored: the answer's "troops"
 		// ("troop_<id>_<count>_...") goes to the restore menu ("WorldMapTroopRestoreOK").
 		public void requestTroopRestoreCheck()

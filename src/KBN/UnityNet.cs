@@ -698,17 +698,17 @@ namespace KBN
 			return new System.Collections.Generic.List<object>();
 		}
 
+		// The monster event's requests: only MonsterController has the event and sends them (an
+		// overrider of one part: ShowSkiiController has none of them, MonsterController no show
+		// skills, so they cannot be abstract).
 		public virtual void AttackMonster(int requestType, int bossType)
 		{
-			WWWForm form = new WWWForm();
-			form.AddField("type", requestType);
-			form.AddField("bossType", bossType);
-			send("monsterAttack.php", form, null, null);
+			throw new NotSupportedException(GetType().Name + " has no monster event");
 		}
 
 		public virtual void GetMonsterPool()
 		{
-			send("monsterPool.php", new WWWForm(), null, null);
+			throw new NotSupportedException(GetType().Name + " has no monster event");
 		}
 
 		// A seed update's monster part; a plain UnityNet has no monster event to update.
@@ -723,7 +723,7 @@ namespace KBN
 		// The skills shown on the show-skill screen (ShowSkiiController answers it).
 		public virtual void GetShowSkills()
 		{
-			send("getShowSkills.php", new WWWForm(), null, null);
+			throw new NotSupportedException(GetType().Name + " has no show skills");
 		}
 
 		// ---- requests that callers send with delegates: the global UnityNet builds the form ----

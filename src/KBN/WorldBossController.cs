@@ -33,12 +33,6 @@ namespace KBN
 			return curBoss;
 		}
 
-		public void SelectBoss(PBMsgWorldBossSocket.PBMsgWorldBossSocket boss)
-		{
-			curBoss = boss;
-			bossSelected = boss != null;
-		}
-
 		public void HideBossSelect()
 		{
 			bossSelected = false;
@@ -80,13 +74,6 @@ namespace KBN
 			b.state = state;
 			b.hitState = hitState;
 			b.animation = animation;
-		}
-
-		public BossState GetBossState(int x, int y)
-		{
-			BossState b;
-			bosses.TryGetValue(x + "_" + y, out b);
-			return b;
 		}
 	}
 }

@@ -37,10 +37,5 @@ namespace KBN
 		{
 			return notices;
 		}
-
-		public bool HasNotice()
-		{
-			return notices.Count > 0;
-		}
 	}
 }

@@ -102,22 +102,40 @@ namespace KBN.Tests
 		}
 
 		[Fact]
-		public void RefusedRequestReachesTheErrorCallbackWithTheServersMessage()
+		public void ASignUpWithATooShortPasswordShowsTheServersMessage()
 		{
 			GameServer.Server server = StartServer();
 			try
 			{
 				UnityPlayer.Player player = Play(server.Url, 600);
-				bool ok = false;
-				string msg = null, code = null;
-				KBN.UnityNet.reqWWW("noSuchRequest.php", new System.Collections.Hashtable(),
-					new Action<HashObject>(delegate(HashObject result) { ok = true; }),
-					new Action<string, string>(delegate(string m, string c) { msg = m; code = c; }));
+				// More -> Settings -> Privetor ID -> Create a Privetor ID
+				Assert.True(player.Click("More"));
 				player.Frames(30);
-				Assert.False(ok);
-				Assert.Equal("9000", code);
-				Assert.Equal(msg, KBN.UnityNet.localError(code, msg));
-				Assert.Equal(KBN.Datas.getArString("Error.Network_error"), KBN.UnityNet.localError(KBN.UnityNet.NET_ERROR, msg));
+				Assert.True(player.Click("Settings"));
+				player.Frames(30);
+				player.Click(300, 240);
+				player.Frames(40);
+				player.Click(300, 525);
+				player.Frames(40);
+				Assert.True(Shows("Create Account"));
+				player.Click(300, 290);
+				player.Frames(3);
+				player.Type("lord@example.com");
+				player.Click(300, 410);
+				player.Frames(3);
+				player.Type("abc");
+				player.Click(300, 530);
+				player.Frames(3);
+				player.Type("abc");
+				player.Frames(3);
+				Assert.True(player.Click("Create"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				// the sign-up passes no error callback: the game's error dialog shows the refusal
+				Assert.Contains("privetorId", server.Requests);
+				Assert.True(KBN.ErrorMgr.instance().IsShow());
+				Assert.True(Shows("The password needs at least 6 characters."));
+				Assert.Equal(0L, KBN.Datas.instance().getPrivetorId());
 			}
 			finally
 			{

@@ -249,16 +249,16 @@ public class PveLeaderListItem : ListItem
         }
     }
 
-    public virtual LeaderBoardItemInfo GetData()
+    public override LeaderBoardItemInfo GetData()
     {
         return this.m_data;
     }
-    public virtual void SetDisplayNameType(PveLeaderListItem.DISPLAYE_NAME_TYPE _type)
+    public override void SetDisplayNameType(PveLeaderListItem.DISPLAYE_NAME_TYPE _type)
     {
         this.displayNameType = _type;
         this.ShowName();
     }
-    public virtual void SetJudgeType(PveLeaderListItem.JUDGE_TYPE _type)
+    public override void SetJudgeType(PveLeaderListItem.JUDGE_TYPE _type)
     {
         this.judgeType = _type;
     }

@@ -242,7 +242,7 @@ public class KnightInfoEquipItem
 		VisitSource = uiData.source;
 	}
 	
-	public virtual VisitSourceType VisitSource 
+	public override VisitSourceType VisitSource 
 	{
 		get  { return visitSource; }
 		set
