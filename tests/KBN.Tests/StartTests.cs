@@ -142,5 +142,72 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		[Fact]
+		public void AnUpgradeWhileTheBuildingQueueIsBusyShowsTheGamesDialog()
+		{
+			GameServer.Server server = StartServer();
+			try
+			{
+				UnityPlayer.Player player = Play(server.Url, 600);
+				// the cottage of slot 3 upgrades: its menu closes for the main screen
+				player.Click(373, 160);
+				player.Frames(30);
+				Assert.True(player.Click("Upgrade"));
+				player.Frames(60);
+				Assert.Contains("construct", server.Requests);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				// the other cottage (slot 2) while the queue builds: the game's dialog, with the
+				// gems that would finish the first now
+				player.Click(267, 160);
+				player.Frames(30);
+				Assert.True(player.Click("Upgrade"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows(KBN.Datas.getArString("BuildingModal.QueueFull")));
+				bool finishNow = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					finishNow |= c.text.EndsWith(" " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish"));
+				}
+				Assert.True(finishNow);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AShopBuyWithTooFewGemsShowsTheGamesMessage()
+		{
+			GameServer.Server server = StartServer();
+			try
+			{
+				UnityPlayer.Player player = Play(server.Url, 600);
+				Assert.True(player.Click("Items"));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Shop")));
+				player.Frames(30);
+				Assert.True(player.Click("Speed Up"));
+				player.Frames(20);
+				Assert.True(player.Click(">"));
+				player.Frames(20);
+				// the second row of the second page costs 450 gems; the player has 250
+				Assert.True(Shows("Price: 450  Owned: 0"));
+				player.Click(540, 380);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows(KBN.Datas.getArString("Error.NeedCash")));
+				Assert.True(KBN.ErrorMgr.instance().IsShow());
+				Assert.DoesNotContain("buyItemBatch", server.Requests);
+				Assert.Equal(250L, KBN.Payment.instance().Gems);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
