@@ -663,7 +663,7 @@ namespace KBN
 				paymentErrorWithDlg("no product " + productId);
 				return;
 			}
-			Payment.instance().BuyItem(element, new CompilerGenerated.ug(delegate()
+			Payment.instance().BuyItem(element, new Action(delegate()
 			{
 				PaymentOfferManager.Instance.UpdateSurplusTimes(offerId);
 			}));

@@ -1,8 +1,8 @@
 // Stand-in for the Unity player: the host's part and no more. It points the client's server
 // setting at the given address, registers each level's root objects (scenes are not written: a
 // level is the list of named objects and the game components on them), loads level 0 and runs
-// frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold half a
-// second, move, release: EngineHost.Drag), type TEXT (the phone's keyboard, or the focused text
+// frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold 0.6
+// s, move, release: EngineHost.Drag), type TEXT (the phone's keyboard, or the focused text
 // field), quit.
 // RealTime (the Player program sets it): frames run at 30 a second of real time, each advancing
 // the game's time by the real time since the last (as Unity's Time.deltaTime on a device, capped
@@ -254,7 +254,7 @@ namespace UnityPlayer
 							break;
 						}
 						EngineHost.Drag(x1, y1, x2, y2);
-						Frames(EngineHost.DragFrames(15, 10) + 2);
+						Frames(EngineHost.DragFrames(EngineHost.DragHold, 10) + 2);
 						break;
 					case "type":
 						Type(rest);

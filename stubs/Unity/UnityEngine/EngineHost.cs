@@ -42,17 +42,19 @@
 //                               queues a drag (after queued clicks): in its first frame the
 //                               GUI gets MouseDown at (x1, y1) and Input reports the press
 //                               (GetMouseButtonDown, touch Began); it is held there holdFrames
-//                               frames (default 15: half a second, past the game's 0.4 s long
-//                               press; touch Stationary), moves in moveFrames equal steps
-//                               (default 10) to (x2, y2) (GUI MouseDrag, mousePosition
+//                               frames (default DragHold, 18: 0.6 s, past the game's long
+//                               press, 0.5 s on Android; touch Stationary), moves in moveFrames
+//                               equal steps (default 10) to (x2, y2) (GUI MouseDrag, mousePosition
 //                               following, touch Moved) and is released there in the next
 //                               frame (GUI MouseUp, GetMouseButtonUp, touch Ended). A Button
 //                               pressed at the start is not clicked when the end is elsewhere.
 //                               EngineHost.DragFrames(holdFrames, moveFrames): frames it takes.
-//     EngineHost.Type(string text)  to the open TouchScreenKeyboard at once (a final "\n"
-//                               closes it as done), else in the next frame to the text field
-//                               that has keyboard focus (a clicked TextField/PasswordField/
-//                               TextArea); "\b" deletes a character. Input.inputString too.
+//     EngineHost.Type(string text)  to the open TouchScreenKeyboard (the phone's keyboard: the
+//                               game's native input box and the Android chat bar open it) at
+//                               once (a final "\n" closes it as done), else in the next frame to
+//                               the text field that has keyboard focus (a clicked TextField/
+//                               PasswordField/TextArea); "\b" deletes a character.
+//                               Input.inputString too.
 //     EngineHost.PressEscape()  the back key: Input.GetKeyDown(KeyCode.Escape) next frame.
 //     EngineHost.Scroll(delta)  Input.GetAxis("Mouse ScrollWheel") next frame.
 //   Other
@@ -68,6 +70,8 @@
 //                               values (Views/, see EngineHost.Views.cs); default: Resources
 //                               beside the program if it exists; null: none.
 //     EngineHost.OpenedUrls     URLs given to Application.OpenURL.
+//     Native views              plug-ins' views over the game's (the Android chat bar) draw
+//                               through GUI after every script's OnGUI, in front of them.
 //     EngineHost.QuitRequested  set by Application.Quit.
 //     EngineHost.Shutdown()     sends OnApplicationQuit to every script.
 //     EngineHost.Reset()        a fresh engine for the next test in the same process (the engine
@@ -256,7 +260,7 @@ namespace UnityEngine
 
 		public static void Drag(float x1, float y1, float x2, float y2)
 		{
-			Drag(x1, y1, x2, y2, 15, 10);
+			Drag(x1, y1, x2, y2, DragHold, 10);
 		}
 
 		public static void Drag(float x1, float y1, float x2, float y2, int holdFrames, int moveFrames)
@@ -268,6 +272,10 @@ namespace UnityEngine
 			d.move = Math.Max(1, moveFrames);
 			drags.Enqueue(d);
 		}
+
+		// Frames a drag holds its press by default: 0.6 s, past the game's long press (0.4 s, 0.5 s
+		// on Android).
+		public const int DragHold = 18;
 
 		// Frames from a drag's press to its release, both included.
 		public static int DragFrames(int holdFrames, int moveFrames)
