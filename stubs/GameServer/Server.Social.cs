@@ -5,7 +5,8 @@
 // players the server knows: the player, the alliances' members and mail.json's players.
 // privatechat.php holds the one-to-one conversations: the lines other players sent the player
 // (data/chat.json "private", by sender) and the player's own, a conversation deleted up to its
-// newest line.
+// newest line. allianceRequest.php keeps the player's requests to its alliance (resources,
+// reinforcements).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -292,6 +293,53 @@ namespace GameServer
 			JsonObject data = TournamentData();
 			long start = tournamentBase + Num(data["startIn"]);
 			seed["tournament"] = new JsonObject { ["startTime"] = start, ["endTime"] = start + Num(data["duration"]) };
+		}
+
+		// the player's requests to the alliance: {requestType, fromCityId, resources [gold, r1..r4], time}
+		private JsonArray allianceRequests = new JsonArray();
+
+		// allianceRequest.php: action sent, requestType (1 resources: gold, r1..r4; 0
+		// reinforcements; 2 a march's speed-up: marchId), fromCityId: the request waits for the
+		// alliance's members (the chat's help line tells them).
+		private string Php_allianceRequest(Dictionary<string, string> form)
+		{
+			string error;
+			JsonObject alliance = MyAllianceFor(out error);
+			if (alliance == null)
+			{
+				return error;
+			}
+			if (Field(form, "action") != "sent")
+			{
+				return Error("Unknown alliance request action " + Field(form, "action") + ".", 413);
+			}
+			if (CityOf(IntField(form, "fromCityId")) == null)
+			{
+				return Error("There is no such city.", 415);
+			}
+			int type = IntField(form, "requestType");
+			JsonArray resources = new JsonArray();
+			long total = 0;
+			for (int i = 0; i < 5; i++)
+			{
+				long n = IntField(form, i == 0 ? "gold" : "r" + i);
+				resources.Add(n);
+				total += n;
+			}
+			if (type == 1 && total <= 0)
+			{
+				return Error("Ask for some resources.", 1408);
+			}
+			JsonObject request = new JsonObject();
+			request["requestType"] = type;
+			request["fromCityId"] = IntField(form, "fromCityId");
+			request["resources"] = resources;
+			request["marchId"] = IntField(form, "marchId");
+			request["time"] = Now();
+			allianceRequests.Add(request);
+			JsonObject answer = new JsonObject();
+			answer["requestCount"] = allianceRequests.Count;
+			return Ok(answer);
 		}
 	}
 }

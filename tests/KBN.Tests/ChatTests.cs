@@ -158,6 +158,40 @@ namespace KBN.Tests
 				DrawnControl send = AllianceTests.Find(KBN.Datas.getArString("Common.Send_button"));
 				player.Click(send.rect.xMax + 60, send.rect.center.y);
 				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Alliance.ReqHelpModal")));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Alliance.ReqResource")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Destination")));
+				// the modal's Send (below the chat's): asking for nothing is refused by the game's check
+				DrawnControl submit = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.visible && c.text == KBN.Datas.getArString("Common.Send_button") && c.rect.y < 850)
+					{
+						submit = c;
+					}
+				}
+				Assert.NotNull(submit);
+				player.Click(submit.rect.center.x, submit.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Error.err_1408")));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(30);
+				// 1000 gold (the first resource's amount field), Send
+				DrawnControl gold = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (gold == null && c.visible && c.kind == "Button" && c.text == "0")
+					{
+						gold = c;
+					}
+				}
+				Assert.NotNull(gold);
+				player.Click(gold.rect.center.x, gold.rect.center.y);
+				player.Frames(2);
+				player.Type("1000\n");
+				player.Frames(2);
+				player.Click(submit.rect.center.x, submit.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.actionSucess")));
+				Assert.Contains("allianceRequest", server.Requests);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

@@ -21,6 +21,34 @@ namespace KBN.Tests
 			return KBN.Datas.getArString(key);
 		}
 
+		// The mail menu's report tab (its label counts the unread reports: "Report(1)").
+		private static DrawnControl ReportTab()
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.kind == "Toggle" && c.text != null && c.text.StartsWith(S("Common.Report")))
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		private static void OpenReports(UnityPlayer.Player player)
+		{
+			Assert.True(player.Click("Messages"));
+			for (int i = 0; i < 200 && ReportTab() == null; i++)
+			{
+				player.Frames(2);
+				System.Threading.Thread.Sleep(10);
+			}
+			// the menu's slide-in, then the tab where it stays
+			player.Frames(30);
+			DrawnControl tab = ReportTab();
+			Assert.NotNull(tab);
+			player.Click(tab.rect.center.x, tab.rect.center.y);
+		}
+
 		[Fact]
 		public void ScoutReportShowsTheTroopsTheScoutsSaw()
 		{
@@ -28,9 +56,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("Messages"));
-				Assert.True(AllianceTests.WaitFor(player, S("Common.Report") + "(1)"));
-				Assert.True(player.Click(S("Common.Report") + "(1)"));
+				OpenReports(player);
 				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
 				Assert.True(player.Click("Scouting at (125,243)"));
 				Assert.True(AllianceTests.WaitFor(player, S("ScoutReport.AvaTroop")));
@@ -55,9 +81,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("Messages"));
-				Assert.True(AllianceTests.WaitFor(player, S("Common.Report") + "(1)"));
-				Assert.True(player.Click(S("Common.Report") + "(1)"));
+				OpenReports(player);
 				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
 				Assert.True(player.Click(S("Common.Edit")));
 				player.Frames(20);
