@@ -404,6 +404,7 @@ namespace GameServer
 		// a return gives the survivors back to the city and frees the slot.
 		private void ResolveMarches()
 		{
+			ResolveIncoming();
 			long now = Now();
 			JsonObject all = Need(seed, "outgoing_marches");
 			foreach (KeyValuePair<string, JsonNode> c in all)
@@ -539,6 +540,10 @@ namespace GameServer
 			march["marchStatus"] = 0;
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 0;
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
 		}
 
