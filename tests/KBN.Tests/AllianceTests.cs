@@ -301,5 +301,32 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		[Fact]
+		public void TooShortAllianceNameIsRefused()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
+				ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+				Assert.True(WaitFor(player, S("Alliance.CreateAlliance_button")));
+				player.Click(320, 253);
+				player.Frames(2);
+				player.Type("Ab\n");
+				player.Frames(2);
+				Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(WaitFor(player, "The alliance name is too short."));
+				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }

@@ -149,14 +149,18 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
 				player.Frames(30);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Alliance")));
-				// chat.json's alliance lines: Iron Wolves' (Helga's), not Silver Crown's
-				Assert.True(AllianceTests.WaitFor(player, "Wolves, gather at the pass before nightfall."));
+				// chat.json's alliance lines: Iron Wolves' (Helga's), not Silver Crown's, from the
+				// chat's next poll
+				for (int i = 0; i < 20 && !StartTests.Shows("Wolves, gather at the pass before nightfall."); i++)
+				{
+					AllianceTests.WaitFor(player, "Wolves, gather at the pass before nightfall.");
+				}
+				Assert.True(StartTests.Shows("Wolves, gather at the pass before nightfall."));
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Helga"));
 				Assert.False(StartTests.Shows("The Crown holds the river fords."));
-				// the help request's button opens its modal
-				DrawnControl send = AllianceTests.Find(KBN.Datas.getArString("Common.Send_button"));
-				player.Click(send.rect.xMax + 60, send.rect.center.y);
+				// the chat bar's "+" (on the alliance channel) opens the help request's modal
+				Assert.True(player.Click("+"));
 				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Alliance.ReqHelpModal")));
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Alliance.ReqResource")));
