@@ -124,6 +124,8 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
 				Assert.Contains("allianceJoinRequest", server.Requests);
+				// the game's word after joining
+				Assert.True(StartTests.Shows(string.Format(S("AllianceJoin.toaster"), "Iron Wolves")));
 				// the menu again: the alliance's info (the server's: the player is in it now), the
 				// player a member of it
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
