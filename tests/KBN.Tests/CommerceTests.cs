@@ -193,7 +193,7 @@ namespace KBN.Tests
 		}
 
 		[Fact]
-		public void MonsterEventOpensTheLabyrinth()
+		public void MonsterEventAttacksTheBossAndItsShopSellsTokens()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -204,9 +204,24 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("monsterEvent", server.Requests);
 				Assert.IsType<MonsterMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Mode_Text1")));
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Mode_Text2")));
-				Assert.NotNull(EngineHost.FindControl(KBN.Datas.getArString("Labyrinth.TimeEnd") + MonsterController.instance().GetLeftTime()));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Boss_Goblin")));
+				Assert.True(StartTests.Shows("100%"));
+				// the day's free attack takes some of the boss's blood and gives a reward
+				Assert.True(player.Click(KBN.Datas.getArString("Labyrinth.Attack_Text2")));
+				player.Frames(120);
+				output.WriteLine(player.Screen());
+				Assert.False(StartTests.Shows("100%"));
+				// the tokens owned (none) open the monster shop; a pack of 5 tokens for 45 gems
+				Assert.True(player.Click("0"));
+				player.Frames(60);
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("MonsterShopMenu"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Exchang_Text2") + "250"));
+				player.Click(505, 258);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Exchang_Text2") + "205"));
+				Assert.Equal(5, KBN.MyItems.instance().GetItemCount(4201));
+				Assert.True(StartTests.Shows("5"));
 			}
 			finally
 			{

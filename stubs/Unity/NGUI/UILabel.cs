@@ -10,4 +10,9 @@ public class UILabel : UIWidget
 		get { return mText; }
 		set { mText = value == null ? "" : value; }
 	}
+
+	protected override string DrawnText()
+	{
+		return mText;
+	}
 }
