@@ -87,6 +87,12 @@ namespace KBN
 			{
 				return;
 			}
+			// without a free play or the keys, a play is paid in gems: the game's gems check first
+			int plays = nine ? 9 : 1;
+			if (!advanced && (nine || prot_freePlays() <= 0) && MyItems.instance().GetItemCount(TOKEN_ITEM) < plays && !Payment.instance().CheckGems(gemsCost * plays))
+			{
+				return;
+			}
 			waiting = true;
 			resultLabel.txt = Datas.getArString("Gamble.Waiting");
 			UnityScript.Lang.Array args = new UnityScript.Lang.Array();

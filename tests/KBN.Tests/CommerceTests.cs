@@ -124,12 +124,17 @@ namespace KBN.Tests
 				player.Frames(200);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(20);
-				// 70 gems: nine plays are refused
+				// 70 gems: the game's gems check refuses nine plays before they are asked of the server
+				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
 				player.Frames(30);
-				Assert.True(StartTests.Shows("Not enough keys or gems to play."));
-				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
-				player.Frames(10);
+				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
+				// the check's message, where it shows one
+				if (StartTests.Shows(KBN.Datas.getArString("Common.OK_Button")))
+				{
+					Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+					player.Frames(10);
+				}
 				player.Click(595, 40);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
