@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -378,10 +379,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
@@ -647,10 +644,13 @@ namespace GameServer
 			answer["updateSeed"] = Production();
 			// autoUpdateResult reads the marches' changes and the new-report flags at the top
 			answer["updateMarch"] = MarchUpdates();
+			// the attacks coming (as the watchtower sees them) and the names of their players
+			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
+			answer["players"] = Need(seed, "players").DeepClone();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (seed[flag] != null && seed[flag].GetValueKind() == System.Text.Json.JsonValueKind.True)
 				{
 					answer[flag] = true;
 				}
@@ -820,6 +820,10 @@ namespace GameServer
 			{
 				return Error("No free training slot.", 100);
 			}
+			if (wall && WallSpaceLeft(cid, troop) < quant * Math.Max(1, Num(troop["attr5"])))
+			{
+				return Error("There is no room on the wall for that many.", 100);
+			}
 			if (!Pay(cid, Obj(troop, "cost"), quant))
 			{
 				return Error("Not enough resources.", 4003);
@@ -884,7 +888,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = Num(cost["a10"]) * times;
+			long time = ResearchTime(tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;
@@ -892,6 +896,21 @@ namespace GameServer
 			answer["help_max"] = 0;
 			answer["updateSeed"] = Production();
 			return Ok(answer);
+		}
+
+		// The time of research level lv as the client's Research.getResearchAloneTime counts it: the
+		// first level of techs 1 and 6 takes 30 s, of techs 2, 3 and 4 10 s; else a10 * 2^(lv-1).
+		private static long ResearchTime(int tid, int lv, long a10)
+		{
+			if (lv == 1 && (tid == 1 || tid == 6))
+			{
+				return 30;
+			}
+			if (lv == 1 && tid >= 2 && tid <= 4)
+			{
+				return 10;
+			}
+			return a10 * (1L << (lv - 1));
 		}
 
 		// cancelConstruction.php: cityId, buildingPosition, buildingId. The client gives back half the
