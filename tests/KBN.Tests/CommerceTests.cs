@@ -129,12 +129,9 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
 				player.Frames(30);
 				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
-				// the check's message, where it shows one
-				if (StartTests.Shows(KBN.Datas.getArString("Common.OK_Button")))
-				{
-					Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
-					player.Frames(10);
-				}
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.NeedCash")));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
 				player.Click(595, 40);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
