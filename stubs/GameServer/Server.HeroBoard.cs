@@ -2,8 +2,8 @@
 // its "pbdata" is a PBMsgReqHeroLeaderboard (1 leaderboardType, 2 page from 1, 3 pageSize), its answer
 // a PBMsgPveLeaderboard (1 total, 2 the player's position, 3 the player's score, 4 the page's rows:
 // 1 userId, 2 displayName, 3 score, 4 allianceId, 5 allianceName). The boards (the hero house's
-// tabs): 0 the might of the heroes met, 1 the level of the best hero, 2 the heroes met; the other
-// lords' scores are "heroes" { might, level, count } of data/leaderboard.json, the player's come from
+// tabs): 0 the might of the heroes met, 1 the level of the best hero, 2 their renown; the other
+// lords' scores are "heroes" { might, level, renown } of data/leaderboard.json, the player's come from
 // its heroes (seed heroHouse.heroes, as heroHouse.php answers them).
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		private static readonly string[] HeroBoards = new string[] { "might", "level", "count" };
+		private static readonly string[] HeroBoards = new string[] { "might", "level", "renown" };
 
 		private byte[] Pb_heroLeaderboard(Dictionary<string, string> form)
 		{
@@ -34,7 +34,7 @@ namespace GameServer
 				scores.Add(Num(Obj(lord, "heroes") == null ? null : Obj(lord, "heroes")[board]));
 			}
 			// the player's heroes: those met (not locked)
-			long might = 0, level = 0, count = 0;
+			long might = 0, level = 0, renown = 0;
 			foreach (KeyValuePair<string, JsonNode> pair in HeroStates())
 			{
 				JsonObject hero = (JsonObject)pair.Value;
@@ -45,9 +45,9 @@ namespace GameServer
 				JsonObject h = HeroJson(hero);
 				might += Num(h["might"]);
 				level = Math.Max(level, Num(h["level"]));
-				count++;
+				renown += Num(h["renown"]);
 			}
-			long selfScore = board == "might" ? might : board == "level" ? level : count;
+			long selfScore = board == "might" ? might : board == "level" ? level : renown;
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject self = new JsonObject();
 			self["userId"] = Num(player["userId"]);

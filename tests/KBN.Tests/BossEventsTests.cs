@@ -20,6 +20,18 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
+		// The text of the control drawn last (topmost) at the top left corner x, y of its rect.
+		private static string TextAt(float x, float y)
+		{
+			string text = null;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text.Length > 0 && Mathf.Abs(c.rect.x - x) < 0.5f && Mathf.Abs(c.rect.y - y) < 0.5f)
+					text = c.text;
+			}
+			return text;
+		}
+
 		// The museum stands on city slot 8: the Player's city slots are a grid, slot n at
 		// x = 55 + (n % 6) * 106, y = 160 + (n / 6) * 90.
 		private static void OpenMuseum(UnityPlayer.Player player)
@@ -46,8 +58,8 @@ namespace KBN.Tests
 				Assert.Contains("museumList", server.Requests);
 				Assert.True(StartTests.Shows("Relics"));
 				Assert.True(StartTests.Shows("Speed Up 8h  x1"));
-				Assert.True(StartTests.Shows("<color=white>6</color>/5"));
-				Assert.True(StartTests.Shows("<color=white>3</color>/3"));
+				Assert.True(StartTests.Shows("6/5"));
+				Assert.True(StartTests.Shows("3/3"));
 				// three events run (seed museum.events), two on the first sub-tab
 				Assert.True(player.Click("Events(3)"));
 				player.Frames(60);
@@ -55,8 +67,10 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Speed Up 1h  x2"));
 				Assert.True(StartTests.Shows("Claim:0/3"));
 				// pieces owned / needed: 6 Ancient Coins of 2, 3 Bronze Relics of 1
-				Assert.True(StartTests.Shows("<color=white>6</color>/2"));
-				Assert.True(StartTests.Shows("<color=white>3</color>/1"));
+				Assert.Equal("6/2", TextAt(150, 332));
+				Assert.Equal("3/1", TextAt(265, 332));
+				// the second exchange needs 2 Bronze Relics
+				Assert.Equal("3/2", TextAt(150, 532));
 				Assert.True(StartTests.Shows("Jackpot Key  x1"));
 				// the exchange's popup, then its claim
 				player.Click(320, 260);
@@ -66,8 +80,10 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("claimEventReward", server.Requests);
 				Assert.True(StartTests.Shows("Claim:1/3"));
-				Assert.True(StartTests.Shows("<color=white>4</color>/2"));
-				Assert.True(StartTests.Shows("<color=white>2</color>/1"));
+				Assert.Equal("4/2", TextAt(150, 332));
+				Assert.Equal("2/1", TextAt(265, 332));
+				// the other exchange's Bronze Relics follow the claim
+				Assert.Equal("2/2", TextAt(150, 532));
 				Assert.Equal(4L, KBN.MyItems.instance().countForItem(6001));
 				Assert.Equal(2L, KBN.MyItems.instance().countForItem(6002));
 				Assert.Equal(2L, KBN.MyItems.instance().countForItem(3));

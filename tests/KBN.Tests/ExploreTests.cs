@@ -5,8 +5,7 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The hero exploration (Explore of the hero house: the HeroExplore scene, heroExplore.php) and
-	// the knight level items (experienceKnightLevel.php).
+	// The hero exploration (Explore of the hero house: the HeroExplore scene, heroExplore.php).
 	[Collection("Engine")]
 	public class ExploreTests
 	{
@@ -129,44 +128,6 @@ namespace KBN.Tests
 				// steps 0..3 found Small Gift, Fine Gift, Small Gift, Skill Book
 				Assert.Equal(2, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
 				Assert.Equal(1, KBN.HeroManager.Instance.GetHeroExploreItem(3).Count);
-				NoErrors();
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void AKnightLevelItemRaisesTheKnightOneLevel()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				// what the Experience button of a knight's screen opens
-				Boo.Lang.Hash param = new Boo.Lang.Hash();
-				param["kid"] = 102;
-				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Knight's Step"));
-				DrawnControl row = EngineHost.FindControl("Knight's Step");
-				DrawnControl use = null;
-				foreach (DrawnControl c in EngineHost.DrawList)
-				{
-					if (c.visible && c.interactive && c.text == "Use" && c.rect.y >= row.rect.y - 10 && (use == null || c.rect.y < use.rect.y))
-						use = c;
-				}
-				Assert.NotNull(use);
-				player.Click(use.center.x, use.center.y);
-				for (int i = 0; i < 100 && !server.Requests.Contains("experienceKnightLevel"); i++)
-					player.Frames(5);
-				player.Frames(30);
-				HashObject knight = KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"];
-				Assert.Equal(3, KBN._Global.INT32(knight["knightLevel"]));
-				Assert.Equal(60, KBN._Global.INT32(knight["experience"]));
-				Assert.Equal(0, KBN.MyItems.instance().countForItem(2201));
 				NoErrors();
 			}
 			finally

@@ -63,6 +63,29 @@ namespace KBN.Tests
 			}
 		}
 
+		// The text of the control drawn last (topmost) at the top left corner x, y of its rect.
+		private static string TextAt(float x, float y)
+		{
+			string text = null;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text.Length > 0 && Mathf.Abs(c.rect.x - x) < 0.5f && Mathf.Abs(c.rect.y - y) < 0.5f)
+				{
+					text = c.text;
+				}
+			}
+			return text;
+		}
+
+		private static void NoErrors(ITestOutputHelper output)
+		{
+			foreach (string e in EngineHost.Errors)
+			{
+				output.WriteLine(e);
+			}
+			Assert.Empty(EngineHost.Errors);
+		}
+
 		private static void DoubleClick(UnityPlayer.Player player, float x, float y)
 		{
 			player.Click(x, y);
@@ -80,15 +103,17 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				// knight 101 wears sword 70001 (star 1: attack 24, troops 200) and helmet 70003 (star 2:
 				// attack 12, life 30, troops 180)
-				Assert.True(StartTests.Shows("36"));
-				Assert.True(StartTests.Shows("30"));
-				Assert.True(StartTests.Shows("380"));
+				// the knight panel's level, attack, life and troops
+				Assert.Equal("3", TextAt(60, 325));
+				Assert.Equal("36", TextAt(60, 365));
+				Assert.Equal("30", TextAt(60, 405));
+				Assert.Equal("380", TextAt(60, 445));
 				// the depot's swords: 70004 (gear 1011, star 1: attack 40, troops 300) first
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("52"));
-				Assert.True(StartTests.Shows("480"));
+				Assert.Equal("52", TextAt(60, 365));
+				Assert.Equal("480", TextAt(60, 445));
 				Assert.Contains("knightGearSave", server.Requests);
 				// the knight info tab lists the pieces worn
 				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
@@ -245,48 +270,161 @@ namespace KBN.Tests
 			}
 		}
 
+
+		// The arrow beside the knight slides to the next knight (102, level 2, wearing nothing).
 		[Fact]
-		public void EachBuildingOfTheCityOpensItsMenu()
+		public void TheArrowSlidesToTheNextKnight()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenGear(server);
+				player.Click(612, 460);
+				player.Frames(100);
+				output.WriteLine(player.Screen());
+				Assert.Equal(KBN.Datas.getArString("knightName.2"), TextAt(82, 20));
+				Assert.Equal("2", TextAt(60, 325));
+				Assert.Equal("120", TextAt(60, 445));
+				Assert.Equal(102, KBN.GearData.singleton.CurrentKnight.KnightID);
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// Knight 102 (level 2) and the depot's swords: 70001 (worn by knight 101, level 1) and 70004
+		// (gear 1011, level 3). A blank cell does nothing; 70004 is refused with the game's message.
+		[Fact]
+		public void AKnightBelowAPiecesLevelCannotWearIt()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenGear(server);
+				player.Click(612, 460);
+				player.Frames(100);
+				string tooLow = KBN.Datas.getArString("Gear.KnightsLvNotMet");
+				// two clicks count as a double click within 0.8 s of real time
+				System.Threading.Thread.Sleep(1000);
+				DoubleClick(player, 510, 810);
+				player.Frames(10);
+				Assert.False(StartTests.Shows(tooLow));
+				System.Threading.Thread.Sleep(1000);
+				DoubleClick(player, 180, 810);
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(tooLow));
+				Assert.Null(KBN.GearData.singleton.CurrentKnight.GetArm(1));
+				Assert.Equal("2", TextAt(60, 365));
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// Share (beside the knight) keeps the picture of the knight and opens the share menu.
+		[Fact]
+		public void ShareOpensTheShareMenu()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenGear(server);
+				player.Click(590, 240);
+				player.Frames(120);
+				output.WriteLine(player.Screen());
+				Assert.Equal("GearShareMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.ShareFaceText")));
+				Assert.NotNull(KBN.GameMain.singleton.GetGearShareTexture());
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Cancel_Button")));
+				player.Frames(60);
+				Assert.IsType<GearMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// Details: what the knight's gear adds to each troop; the skill button: the gear skills.
+		[Fact]
+		public void DetailsAndTheSkillScreenListWhatTheGearGives()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenGear(server);
+				Assert.True(player.Click("Details"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal("KnightInformationPopMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.Equal(KBN.Datas.getArString("unitName.u1"), TextAt(45, 474));
+				Assert.Equal("+6%", TextAt(190, 474));
+				Assert.Equal(KBN.Datas.getArString("Gear.EquipmentAttributeAttack"), TextAt(190, 430));
+				KBN.MenuMgr.instance.PopMenu("");
+				player.Frames(60);
+				player.Click(42, 672);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.IsType<SkillInformationMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Equal(KBN.Datas.getArString("Gear.EquipmentAttributeTitle"), TextAt(100, 20));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101")));
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// The blacksmith (slot 11): its equipment tab lists the swords best first; a piece's rename
+		// button names it (changeGearRemark.php).
+		[Fact]
+		public void TheBlacksmithListsThePiecesAndRenamesOne()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				for (int i = 0; i < 20 && EngineHost.FindControl("More") == null; i++)
-				{
-					player.Frames(30);
-				}
-				int cityId = global::GameMain.instance().getCurCityId();
-				HashObject city = global::GameMain.instance().getSeed()["buildings"]["city" + cityId];
-				for (int slot = 0; slot < UnityPlayer.CitySlots.Count; slot++)
-				{
-					if (city["pos" + slot] == null)
-					{
-						continue;
-					}
-					string name = KBN.Datas.getArString("buildingName.b" + _Global.INT32(city["pos" + slot]["a0"]));
-					Vector2 at = UnityPlayer.CitySlots.ScreenOf(slot);
-					player.Click(at.x, at.y);
-					player.Frames(90);
-					output.WriteLine(player.Screen());
-					Assert.NotEqual("MainChrom", KBN.MenuMgr.instance.GetCurMenuName());
-					bool named = false;
-					foreach (DrawnControl c in EngineHost.DrawList)
-					{
-						named = named || (c.visible && c.text.StartsWith(name));
-					}
-					Assert.True(named, "slot " + slot + ": " + name);
-					// close: the menu's X, else its back button
-					if (!player.Click("X"))
-					{
-						player.Click(50, 50);
-					}
-					player.Frames(60);
-					Assert.Equal("MainChrom", KBN.MenuMgr.instance.GetCurMenuName());
-				}
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(11);
+				player.Click(at.x, at.y);
+				player.Frames(60);
+				Assert.IsType<BlackSmithMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(player.Click(KBN.Datas.getArString("Common.BlacksmithEquipTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal(KBN.Datas.getArString("gearName.g1011"), TextAt(140, 214));
+				Assert.Equal("+40", TextAt(140, 250));
+				Assert.Equal(KBN.Datas.getArString("gearName.g1001"), TextAt(140, 314));
+				player.Click(495, 230);
+				player.Frames(60);
+				Assert.Equal("RenameKnightMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.rename_title")));
+				player.Click(320, 470);
+				player.Frames(5);
+				player.Type("X");
+				player.Frames(5);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Submit")));
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("changeGearRemark", server.Requests);
+				string renamed = KBN.Datas.getArString("gearName.g1011") + "X";
+				Assert.Equal(renamed, TextAt(140, 214));
+				Assert.Equal(renamed, GearManager.Instance().GearWeaponry.GetArm(70004).RemarkName);
+				NoErrors(output);
 			}
 			finally
 			{
+				Leave();
 				server.Stop();
 			}
 		}

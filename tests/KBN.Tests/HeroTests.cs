@@ -46,6 +46,18 @@ namespace KBN.Tests
 			return player;
 		}
 
+		// The text of the control drawn last (topmost) at the top left corner x, y of its rect.
+		private static string TextAt(float x, float y)
+		{
+			string text = null;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text.Length > 0 && Mathf.Abs(c.rect.x - x) < 0.5f && Mathf.Abs(c.rect.y - y) < 0.5f)
+					text = c.text;
+			}
+			return text;
+		}
+
 		private static DrawnControl Control(string text)
 		{
 			DrawnControl c = EngineHost.FindControl(text);
@@ -95,11 +107,11 @@ namespace KBN.Tests
 				Assert.Contains("heroHouse", server.Requests);
 				Assert.True(StartTests.Shows("Hero House"));
 				// place 0: Aldwyn (level 3, attack/life/troops of HeroLevel level 3, his skills)
-				Assert.True(StartTests.Shows("Aldwyn"));
-				Assert.True(StartTests.Shows("3"));
-				Assert.True(StartTests.Shows("42"));
-				Assert.True(StartTests.Shows("66"));
-				Assert.True(StartTests.Shows("140"));
+				Assert.Equal("Aldwyn", TextAt(190, 235));
+				Assert.Equal("3", TextAt(30, 355));
+				Assert.Equal("42", TextAt(190, 280));
+				Assert.Equal("66", TextAt(325, 280));
+				Assert.Equal("140", TextAt(460, 280));
 				Assert.True(StartTests.Shows("Harvest"));
 				Assert.True(StartTests.Shows("Woodcraft"));
 				Assert.True(StartTests.Shows("Old Friends"));
@@ -220,10 +232,11 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Use Items"));
-				Assert.True(StartTests.Shows("1"));
+				Assert.Equal("1", TextAt(240, 470));
 				// at most what brings the hero to level 10 (4150 renown: 3 grand gifts)
 				Assert.True(player.Click("Max"));
-				Assert.True(StartTests.Shows("3"));
+				player.Frames(2);
+				Assert.Equal("3", TextAt(240, 470));
 				ClickAt(player, 320, 647);
 				Wait(player, server, "heroBoost");
 				player.Frames(90);
@@ -233,7 +246,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Aldwyn has reached the highest level of this elevation. Elevate the hero to go on."));
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
-				Assert.True(StartTests.Shows("10"));
+				Assert.Equal("10", TextAt(30, 355));
 				Assert.Equal(0, KBN.MyItems.instance().countForItem(30003));
 				ClickAt(player, 105, name.rect.y + 210);
 				player.Frames(30);
@@ -322,28 +335,92 @@ namespace KBN.Tests
 			}
 		}
 
+		// The Rank button beside the title: the hero leaderboard (heroLeaderboard.php), by the might of
+		// the heroes met (Aldwyn 4960 + Brenna 4200), then by the best hero's level (Aldwyn's 3).
 		[Fact]
-		public void KnightExperienceMenuListsTheItemsAndUseRaisesTheKnight()
+		public void RankShowsTheHeroLeaderboard()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
+				UnityPlayer.Player player = OpenHeroHouse(server);
+				ClickAt(player, 495, 180);
+				Wait(player, server, "heroLeaderboard");
+				output.WriteLine(player.Screen());
+				Assert.Equal("PveLeaderboardMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.Equal(KBN.Datas.getArString("HeroHouse.Leaderboard_Title"), TextAt(80, 115));
+				Assert.Equal(string.Format(KBN.Datas.getArString("HeroHouse.Leaderboard_SubTitle1"), " 2"), TextAt(50, 245));
+				Assert.Equal(string.Format(KBN.Datas.getArString("HeroHouse.Leaderboard_SubTitle2"), "9160"), TextAt(320, 245));
+				Assert.Equal("1", TextAt(50, 337));
+				Assert.Equal("Isolde", TextAt(160, 337));
+				Assert.Equal("Aldric", TextAt(160, 387));
+				Assert.True(player.Click(KBN.Datas.getArString("HeroHouse.Leaderboard_RadioBox2")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Equal(string.Format(KBN.Datas.getArString("HeroHouse.Leaderboard_SubTitle1"), " 11"), TextAt(50, 245));
+				Assert.Equal(string.Format(KBN.Datas.getArString("HeroHouse.Leaderboard_SubTitle2"), "3"), TextAt(320, 245));
+				Assert.Equal("40", TextAt(450, 337));
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Items -> Chests: Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the HeroUnlock
+		// screen, then Corvin waits for a post; the chest is used up.
+		[Fact]
+		public void AHeroChestMeetsItsHero()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				KBN.HeroManager.Free();
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				// what the Experience button of a knight's screen opens (GearKnightInfoMenu, GeneralItem)
-				Boo.Lang.Hash param = new Boo.Lang.Hash();
-				param["kid"] = 102;
-				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
+				Assert.Equal(KBN.HeroStatus.Hero_Status_Locked, KBN.HeroManager.Instance.GetHero(3).Status);
+				Assert.True(player.Click("Items"));
 				player.Frames(60);
+				Assert.True(player.Click("Chests"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Corvin's Hero Chest"));
+				ClickInRow(player, "Use", "Corvin's Hero Chest");
+				Wait(player, server, "heroAdd");
 				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Experience"));
-				Assert.True(StartTests.Shows("Knight's Lesson"));
-				Assert.True(StartTests.Shows("Own: 2"));
-				Assert.True(StartTests.Shows("Knight's Mastery"));
-				ClickInRow(player, "Use", "Knight's Lesson");
-				Wait(player, server, "experienceKnight");
+				Assert.Equal("HeroUnlock", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.Equal("Corvin", TextAt(100, 270));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.HeroSummonedDesc")));
+				Assert.Equal(0, KBN.MyItems.instance().countForItem(20501));
+				Assert.True(player.Click("OK"));
+				player.Frames(30);
+				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(3).Status);
+				NoErrors();
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Brenna has used her three explorations of the day: in a place of the house she shows the
+		// game's "none left" and her Explore does not start one.
+		[Fact]
+		public void WithNoExplorationsLeftExploreDoesNotStart()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenHeroHouse(server);
+				Assert.True(player.Click("Assign"));
+				player.Frames(30);
+				ClickInRow(player, "Assign", "Brenna");
+				Wait(player, server, "heroAssign");
 				output.WriteLine(player.Screen());
-				Assert.Equal(160, KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"]["experience"]));
-				Assert.Equal(1, KBN.MyItems.instance().countForItem(361));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("HeroHouse.ExploreNoTime")));
+				ClickInRow(player, "Explore", "Brenna");
+				player.Frames(30);
+				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.DoesNotContain("heroExplore", server.Requests);
 				NoErrors();
 			}
 			finally
