@@ -32,8 +32,8 @@ namespace KBN.Tests
 				KBN.HeroManager.Free();
 				PlayerPrefs.DeleteKey("HERO_EXPLORE_OPENED");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				// the city's tap handler reports the hero house (slot 99)
-				KBN.GameMain.singleton.onHitSlot(99);
+				// the hero house of the city
+				player.Click(585, 790);
 				player.Frames(30);
 				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows("Explorations: 3/3"));
@@ -75,6 +75,10 @@ namespace KBN.Tests
 				Assert.True(player.Click("End"));
 				player.Frames(60);
 				Assert.Equal(SceneLev.City, KBN.GameMain.singleton.curSceneLev());
+				// the house counts the exploration used
+				player.Click(585, 790);
+				player.Frames(30);
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("HeroHouse.ExploreTime"), 2, 3)));
 				NoErrors();
 			}
 			finally
@@ -89,7 +93,7 @@ namespace KBN.Tests
 			KBN.HeroManager.Free();
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			PlayerPrefs.SetInt("HERO_EXPLORE_OPENED", 1);
-			KBN.GameMain.singleton.onHitSlot(99);
+			player.Click(585, 790);
 			player.Frames(30);
 			Assert.True(player.Click("Explore"));
 			player.Frames(30);

@@ -354,9 +354,9 @@ namespace KBN.Tests
 			}
 		}
 
-		// Details: what the knight's gear adds to each troop; the skill button: the gear skills.
+		// Details: what the knight's gear adds to each troop.
 		[Fact]
-		public void DetailsAndTheSkillScreenListWhatTheGearGives()
+		public void DetailsListWhatTheGearGivesEachTroop()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -369,8 +369,23 @@ namespace KBN.Tests
 				Assert.Equal(KBN.Datas.getArString("unitName.u1"), TextAt(45, 474));
 				Assert.Equal("+6%", TextAt(190, 474));
 				Assert.Equal(KBN.Datas.getArString("Gear.EquipmentAttributeAttack"), TextAt(190, 430));
-				KBN.MenuMgr.instance.PopMenu("");
-				player.Frames(60);
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// The skill button under the knight: the gear skills, what each adds and to which troops.
+		[Fact]
+		public void TheSkillButtonListsTheGearSkills()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenGear(server);
 				player.Click(42, 672);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
