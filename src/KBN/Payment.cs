@@ -193,9 +193,13 @@ namespace KBN
 			get { return Gems; }
 		}
 
+		// Whether the player has the gems; if not, the game's not-enough-gems dialog tells so.
 		public bool CheckGems(int gems)
 		{
-			return Gems >= gems;
+			if (Gems >= gems)
+				return true;
+			ErrorMgr.instance().OpenNoMoneyDialog(gems);
+			return false;
 		}
 
 		private void setSeedGems(string key, long value)
@@ -417,7 +421,7 @@ namespace KBN
 
 		// Asks the server to sell the package; gems come only if the server says it was paid,
 		// and then onPurchased runs.
-		public void BuyItem(PaymentElement element, Boo.Lang.ICallable onPurchased)
+		public void BuyItem(PaymentElement element, MulticastDelegate onPurchased)
 		{
 			if (element == null || CheckBlockAndPopMessage())
 				return;
@@ -437,7 +441,7 @@ namespace KBN
 						setSeedGems("gems", _Global.INT64(result["gems"]));
 					MenuMgr.getInstance().PushMessage(Datas.getArString("Payment.BuySuccess"));
 					if (onPurchased != null)
-						onPurchased.Call(new object[0]);
+						UnityNet.invoke(onPurchased, new object[0]);
 				}
 				else
 				{

@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -195,6 +196,13 @@ namespace GameServer
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
 		}
 
+		// A game data table's version: its content's, so that a client's cached copy is fetched
+		// again when the table changes.
+		private static string TableVersion(string file)
+		{
+			return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 8);
+		}
+
 		private static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -318,13 +326,13 @@ namespace GameServer
 					}
 					foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "gds"), "*.json"))
 					{
-						answer[Path.GetFileNameWithoutExtension(file)] = "1";
+						answer[Path.GetFileNameWithoutExtension(file)] = TableVersion(file);
 					}
 					return Ok(answer);
 				case "gds":
 					string table = Path.GetFileName(Field(form, "type"));
 					string tableFile = Path.Combine(dataDir, "gds", table + ".json");
-					answer["version"] = "1";
+					answer["version"] = File.Exists(tableFile) ? TableVersion(tableFile) : "1";
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
@@ -371,10 +379,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
@@ -630,7 +634,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
 			{
 				if (seed[part] != null)
 				{
@@ -640,10 +644,13 @@ namespace GameServer
 			answer["updateSeed"] = Production();
 			// autoUpdateResult reads the marches' changes and the new-report flags at the top
 			answer["updateMarch"] = MarchUpdates();
+			// the attacks coming (as the watchtower sees them) and the names of their players
+			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
+			answer["players"] = Need(seed, "players").DeepClone();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (seed[flag] != null && seed[flag].GetValueKind() == System.Text.Json.JsonValueKind.True)
 				{
 					answer[flag] = true;
 				}
@@ -813,6 +820,10 @@ namespace GameServer
 			{
 				return Error("No free training slot.", 100);
 			}
+			if (wall && WallSpaceLeft(cid, troop) < quant * Math.Max(1, Num(troop["attr5"])))
+			{
+				return Error("There is no room on the wall for that many.", 100);
+			}
 			if (!Pay(cid, Obj(troop, "cost"), quant))
 			{
 				return Error("Not enough resources.", 4003);
@@ -877,7 +888,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = Num(cost["a10"]) * times;
+			long time = ResearchTime(tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;
@@ -885,6 +896,21 @@ namespace GameServer
 			answer["help_max"] = 0;
 			answer["updateSeed"] = Production();
 			return Ok(answer);
+		}
+
+		// The time of research level lv as the client's Research.getResearchAloneTime counts it: the
+		// first level of techs 1 and 6 takes 30 s, of techs 2, 3 and 4 10 s; else a10 * 2^(lv-1).
+		private static long ResearchTime(int tid, int lv, long a10)
+		{
+			if (lv == 1 && (tid == 1 || tid == 6))
+			{
+				return 30;
+			}
+			if (lv == 1 && tid >= 2 && tid <= 4)
+			{
+				return 10;
+			}
+			return a10 * (1L << (lv - 1));
 		}
 
 		// cancelConstruction.php: cityId, buildingPosition, buildingId. The client gives back half the
@@ -1227,9 +1253,18 @@ namespace GameServer
 			}
 			player["gems"] = Num(player["gems"]) - price;
 			JsonObject items = Need(seed, "items");
-			items["i" + itemId] = Num(items["i" + itemId]) + count;
+			// a pack of the monster shop gives its tokens
+			long tokens = MonsterPack(itemId) * count;
+			if (tokens > 0)
+			{
+				items["i" + Num(Monster()["tokenItem"])] = Num(items["i" + Num(Monster()["tokenItem"])]) + tokens;
+			}
+			else
+			{
+				items["i" + itemId] = Num(items["i" + itemId]) + count;
+			}
 			JsonObject answer = new JsonObject();
-			answer["amount"] = count;
+			answer["amount"] = tokens > 0 ? tokens : count;
 			return Ok(answer);
 		}
 

@@ -401,7 +401,7 @@ namespace KBN.Tests
 			}
 		}
 
-		// The blacksmith (slot 11): its equipment tab lists the swords best first; a piece's rename
+		// The blacksmith (slot 15): its equipment tab lists the swords best first; a piece's rename
 		// button names it (changeGearRemark.php).
 		[Fact]
 		public void TheBlacksmithListsThePiecesAndRenamesOne()
@@ -410,7 +410,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Vector2 at = UnityPlayer.CitySlots.ScreenOf(11);
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(15);
 				player.Click(at.x, at.y);
 				player.Frames(60);
 				Assert.IsType<BlackSmithMenu>(KBN.MenuMgr.instance.GetCurMenu());

@@ -5,7 +5,7 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The Knights Hall (city slot 10): its generals (knights 101 "Knight 1", level 3, and 102
+	// The Knights Hall (city slot 14): its generals (knights 101 "Knight 1", level 3, and 102
 	// "Knight 2", level 2) and the posts they hold (101 construction, 102 praetorian).
 	[Collection("Engine")]
 	public class GeneralsTests
@@ -46,7 +46,7 @@ namespace KBN.Tests
 		private UnityPlayer.Player OpenKnightsHall(GameServer.Server server, string tab)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-			Vector2 at = UnityPlayer.CitySlots.ScreenOf(10);
+			Vector2 at = UnityPlayer.CitySlots.ScreenOf(14);
 			player.Click(at.x, at.y);
 			player.Frames(60);
 			Assert.IsType<GeneralMenu>(KBN.MenuMgr.instance.GetCurMenu());
