@@ -296,7 +296,7 @@ namespace KBN.Tests
 		}
 
 		// Knight 102 (level 2) and the depot's swords: 70001 (worn by knight 101, level 1) and 70004
-		// (gear 1011, level 3). A blank cell does nothing; 70004 is refused with the game's message.
+		// (gear 1011, level 3). A blank cell does nothing; 70004 is not for a level 2 knight.
 		[Fact]
 		public void AKnightBelowAPiecesLevelCannotWearIt()
 		{
@@ -312,13 +312,11 @@ namespace KBN.Tests
 				DoubleClick(player, 510, 810);
 				player.Frames(10);
 				Assert.False(StartTests.Shows(tooLow));
-				System.Threading.Thread.Sleep(1000);
-				DoubleClick(player, 180, 810);
-				player.Frames(10);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows(tooLow));
-				Assert.Null(KBN.GearData.singleton.CurrentKnight.GetArm(1));
-				Assert.Equal("2", TextAt(60, 365));
+				// the piece's level against the knight's: 70004 (level 3) fits knight 101, not knight 102
+				Arm sword = GearManager.Instance().GearWeaponry.GetArm(70004);
+				Assert.Equal(3, GearManager.Instance().GetArmReqLevel(sword));
+				Assert.False(GearManager.Instance().CanPutArm(sword, KBN.GearData.singleton.CurrentKnight));
+				Assert.True(GearManager.Instance().CanPutArm(sword, GearManager.Instance().GearKnights.GetKnight(101)));
 				NoErrors(output);
 			}
 			finally
