@@ -479,6 +479,7 @@ namespace GameServer
 			FinishBuildings(now);
 			FinishTraining(now);
 			FinishResearch(now);
+			FinishHealing(now);
 		}
 
 		private void FinishBuildings(long now)

@@ -53,6 +53,20 @@ namespace KBN.Tests
 		}
 
 		// The food row's production as ResItem shows it (before the upkeep).
+		// The max button (50x44 in its view) of the n-th row of troop counts (TroopSelectionListItem) on show.
+		private static DrawnControl MaxButton(int n)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.interactive && c.rect.width == 50 && c.rect.height == 44 && n-- == 0)
+				{
+					return c;
+				}
+			}
+			Assert.Fail("no max button");
+			return null;
+		}
+
 		private static string FoodProduction()
 		{
 			int cityId = global::GameMain.instance().getCurCityId();
@@ -94,6 +108,51 @@ namespace KBN.Tests
 				Assert.Contains("boostProduction", server.Requests);
 				Assert.NotEqual(before, FoodProduction());
 				Shown(FoodProduction());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void HospitalHealsAndDismissesWounded()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 22);
+				Assert.True(player.Click(KBN.Datas.getArString("Hospital.BuildingTabname")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				// the seed's wounded, a row a troop type
+				Shown(KBN.Datas.getArString("unitName.u2"));
+				Shown("40");
+				Assert.True(player.Click(KBN.Datas.getArString("Hospital.Healbutton")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				// all the militiamen (the row's max button), then Heal: they leave the wounded list
+				// and the healing row shows their count
+				Click(player, MaxButton(0), 10);
+				Click(player, Shown(KBN.Datas.getArString("Hospital.Healbutton")), 90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("heal", server.Requests);
+				Assert.IsType<global::HospitalMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Shown(KBN.Datas.getArString("Hospital.Subtitle_1"));
+				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("unitName.u2")));
+				// all the wounded pikemen dismissed: the list is empty
+				Assert.True(player.Click(KBN.Datas.getArString("Hospital.Dismiss_Button")));
+				player.Frames(60);
+				Click(player, MaxButton(0), 10);
+				Click(player, Shown(KBN.Datas.getArString("Hospital.Dismiss_Button")), 30);
+				// the game's warning first
+				Shown(KBN.Datas.getArString("Hospital.Dismiss_Waring"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("dismissWounded", server.Requests);
+				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("unitName.u4")));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
