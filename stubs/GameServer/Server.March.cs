@@ -404,6 +404,7 @@ namespace GameServer
 		// a return gives the survivors back to the city and frees the slot.
 		private void ResolveMarches()
 		{
+			ResolveIncoming();
 			long now = Now();
 			JsonObject all = Need(seed, "outgoing_marches");
 			foreach (KeyValuePair<string, JsonNode> c in all)
@@ -539,6 +540,10 @@ namespace GameServer
 			march["marchStatus"] = 0;
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 0;
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
 		}
 
@@ -663,6 +668,12 @@ namespace GameServer
 				detail["winner"] = Num(r["winner"]);
 				detail["success"] = Num(r["winner"]) != 0;
 				detail["loot"] = r["loot"].DeepClone();
+				if (r["unts"] != null)
+				{
+					// a scout report: what the scouts saw (score: how much they could tell)
+					detail["unts"] = r["unts"].DeepClone();
+					detail["score"] = Num(r["score"]);
+				}
 				JsonArray rounds = new JsonArray();
 				JsonArray rr = (JsonArray)r["rounds"];
 				for (int j = 0; j < rr.Count; j++)
@@ -672,6 +683,11 @@ namespace GameServer
 					rounds.Add(round);
 				}
 				AddReport(header, detail, rounds, now - Num(r["secondsAgo"]));
+				if (r["read"] != null && r["read"].GetValue<bool>())
+				{
+					header["messageRead"] = 1;
+					header["unread"] = 0;
+				}
 			}
 		}
 
@@ -1021,7 +1037,7 @@ namespace GameServer
 			JsonObject data = new JsonObject();
 			data["newChats"] = newChats;
 			data["nextNewests"] = next;
-			AllianceChatData(data, newChats);
+			AllianceChatData(data, form);
 			JsonObject answer = new JsonObject();
 			answer["data"] = data;
 			answer["resmicrotime"] = Now();

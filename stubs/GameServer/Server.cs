@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -195,6 +196,13 @@ namespace GameServer
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
 		}
 
+		// A game data table's version: its content's, so that a client's cached copy is fetched
+		// again when the table changes.
+		private static string TableVersion(string file)
+		{
+			return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 8);
+		}
+
 		private static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -318,13 +326,13 @@ namespace GameServer
 					}
 					foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "gds"), "*.json"))
 					{
-						answer[Path.GetFileNameWithoutExtension(file)] = "1";
+						answer[Path.GetFileNameWithoutExtension(file)] = TableVersion(file);
 					}
 					return Ok(answer);
 				case "gds":
 					string table = Path.GetFileName(Field(form, "type"));
 					string tableFile = Path.Combine(dataDir, "gds", table + ".json");
-					answer["version"] = "1";
+					answer["version"] = File.Exists(tableFile) ? TableVersion(tableFile) : "1";
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
@@ -371,10 +379,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
@@ -631,7 +635,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
 			{
 				if (seed[part] != null)
 				{
@@ -641,10 +645,13 @@ namespace GameServer
 			answer["updateSeed"] = Production();
 			// autoUpdateResult reads the marches' changes and the new-report flags at the top
 			answer["updateMarch"] = MarchUpdates();
+			// the attacks coming (as the watchtower sees them) and the names of their players
+			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
+			answer["players"] = Need(seed, "players").DeepClone();
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (seed[flag] != null && seed[flag].GetValueKind() == System.Text.Json.JsonValueKind.True)
 				{
 					answer[flag] = true;
 				}
@@ -1247,9 +1254,18 @@ namespace GameServer
 			}
 			player["gems"] = Num(player["gems"]) - price;
 			JsonObject items = Need(seed, "items");
-			items["i" + itemId] = Num(items["i" + itemId]) + count;
+			// a pack of the monster shop gives its tokens
+			long tokens = MonsterPack(itemId) * count;
+			if (tokens > 0)
+			{
+				items["i" + Num(Monster()["tokenItem"])] = Num(items["i" + Num(Monster()["tokenItem"])]) + tokens;
+			}
+			else
+			{
+				items["i" + itemId] = Num(items["i" + itemId]) + count;
+			}
 			JsonObject answer = new JsonObject();
-			answer["amount"] = count;
+			answer["amount"] = tokens > 0 ? tokens : count;
 			return Ok(answer);
 		}
 

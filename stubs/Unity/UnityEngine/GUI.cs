@@ -219,6 +219,12 @@ namespace UnityEngine
 			return hot != null && hot.Is(d);
 		}
 
+		// Whether the control drawn last in this pass has the keyboard focus.
+		internal static bool LastHasFocus
+		{
+			get { return passList.Count > 0 && IsFocus(passList[passList.Count - 1]); }
+		}
+
 		static bool IsFocus(DrawnControl d)
 		{
 			return focus != null && focus.Is(d);
@@ -244,6 +250,9 @@ namespace UnityEngine
 
 		public static void Label(Rect position, GUIContent content, GUIStyle style)
 		{
+			// a rich-text style shows the text without its markup (<color=..>, <b>, ...)
+			if (style != null && style.richText && content != null && content.text != null && content.text.IndexOf('<') >= 0)
+				content = new GUIContent(style.Plain(content.text), content.image);
 			Record("Label", position, content, false, false);
 		}
 
