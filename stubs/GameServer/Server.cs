@@ -778,7 +778,7 @@ namespace GameServer
 				city["pos" + pos] = building;
 			}
 			long now = Now();
-			long time = Num(level["time"]);
+			long time = BuildTime(cid, Num(level["time"]));
 			JsonObject answer = new JsonObject();
 			if (instant)
 			{
@@ -889,7 +889,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = ResearchTime(tid, lv, Num(cost["a10"]));
+			long time = ResearchTimeFor(cid, tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;

@@ -29,9 +29,11 @@ namespace KBN.Tests
 		private static UnityPlayer.Player Start(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-			for (int i = 0; i < 20 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+			// the answers come in real time: up to half a minute on a busy machine
+			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
 			{
-				player.Frames(30);
+				player.Frames(10);
+				System.Threading.Thread.Sleep(100);
 			}
 			Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 			return player;
@@ -53,6 +55,49 @@ namespace KBN.Tests
 		}
 
 		// The food row's production as ResItem shows it (before the upkeep).
+		// The count field left of a row's max button: a click, then the count typed.
+		private static void TypeCount(UnityPlayer.Player player, DrawnControl max, int count)
+		{
+			player.Click(max.rect.x - 60, max.rect.y + max.rect.height / 2);
+			player.Frames(5);
+			player.Type(count.ToString());
+			player.Frames(5);
+		}
+
+		// A control whose text starts with text.
+		private static DrawnControl ShownStart(string text)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text != null && c.text.StartsWith(text) && c.rect.width > 0 && c.rect.height > 0)
+				{
+					return c;
+				}
+			}
+			Assert.Fail("not drawn: " + text + "...");
+			return null;
+		}
+
+		private static long Units(GameServer.Server server, int type)
+		{
+			return Barracks.instance().getUnitCountForType(type, global::GameMain.instance().getCurCityId());
+		}
+
+		// The last control that reads text (the menu's own button after the rows').
+		private static DrawnControl LastShown(string text)
+		{
+			DrawnControl last = null;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.text == text && c.interactive)
+				{
+					last = c;
+				}
+			}
+			Assert.True(last != null, "not drawn: " + text);
+			return last;
+		}
+
 		// The max button (50x44 in its view) of the n-th row of troop counts (TroopSelectionListItem) on show.
 		private static DrawnControl MaxButton(int n)
 		{
@@ -153,6 +198,220 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("dismissWounded", server.Requests);
 				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("unitName.u4")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TrainingTwoTypesQueuesBothTheThirdIsRefusedAndTheNextStartShowsTheTraining()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 13);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				// the troops to train, each up to what the resources allow (Barracks.trainMax)
+				Shown(KBN.Datas.getArString("unitName.u1"));
+				Shown(Barracks.instance().trainMax(1).ToString());
+				TypeCount(player, MaxButton(0), 50);
+				TypeCount(player, MaxButton(1), 30);
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
+				output.WriteLine(player.Screen());
+				// both in the queue (two barracks: two at a time), on the Training tab
+				Assert.True(player.Click(KBN.Datas.getArString("OpenBarracks.Training")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("unitName.u1"));
+				Shown(KBN.Datas.getArString("unitName.u2"));
+				Shown(KBN.Datas.getArString("Common.Train") + ":50");
+				// a third type: the game's message
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				TypeCount(player, MaxButton(2), 10);
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 60);
+				Shown(KBN.Datas.getArString("Error.NoTrainSlot"));
+				Assert.Empty(EngineHost.Errors);
+				// the next start reaches the main screen; its progress list shows the training
+				player = Start(server);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("unitName.u1"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void DismissingTroopsTakesThemFromTheCity()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 13);
+				Assert.True(player.Click(KBN.Datas.getArString("OpenBarracks.MyTroops")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				long owned = Units(server, 1);
+				Shown(owned.ToString());
+				TypeCount(player, MaxButton(0), 10);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Dismiss")));
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("dismissUnits", server.Requests);
+				Assert.Equal(owned - 10, Units(server, 1));
+				Shown((owned - 10).ToString());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheWallBuildsDefencesUpToItsRoom()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 19);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				int cityId = global::GameMain.instance().getCurCityId();
+				int room = global::Walls.instance().getWallSpace(cityId, "6_1");
+				int crossbows = (int)global::Walls.instance().trainMax(53);
+				Assert.True(crossbows < 999);
+				// more than the wall holds: the count stops at the wall's room
+				TypeCount(player, MaxButton(0), 999);
+				TypeCount(player, MaxButton(1), 10);
+				Shown(crossbows.ToString());
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("fortify", server.Requests);
+				ShownStart(KBN.Datas.getArString("Wall.Space") + ": " + _Global.NumFormat(room) + "/" + _Global.NumFormat(room));
+				Assert.Equal(0, (int)global::Walls.instance().trainMax(53));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Academy, Research, a technology's page (the row n of the list).
+		private UnityPlayer.Player OpenTechnology(UnityPlayer.Player player, string name)
+		{
+			Assert.True(player.Click(KBN.Datas.getArString("Common.Research")));
+			player.Frames(20);
+			DrawnControl row = ShownStart(name + " (");
+			player.Click(row.rect.x + 5, row.rect.y + 5);
+			player.Frames(20);
+			return player;
+		}
+
+		[Fact]
+		public void ResearchRunsWithItsTimerAndASecondIsRefused()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenTechnology(OpenBuilding(Start(server), 11), KBN.Datas.getArString("techName.t3"));
+				output.WriteLine(player.Screen());
+				long time = Research.getResearchAloneTime(3, 0);
+				Shown(KBN.Datas.getArString("Common.Time") + ":" + _Global.timeFormatStr(time));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Research")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				ShownStart(KBN.Datas.getArString("Common.TimeRemining"));
+				// the server queued it for the time the client counts
+				Research.ResearchQueueElement q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
+				Assert.Equal(time, q.endTime - q.startTime);
+				// back, another technology: refused with the game's message
+				DrawnControl back = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.rect.x == 10 && c.rect.y == 160; });
+				Click(player, back, 20);
+				DrawnControl row = ShownStart(KBN.Datas.getArString("techName.t4") + " (");
+				player.Click(row.rect.x + 5, row.rect.y + 5);
+				player.Frames(20);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Research")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("ResearchModal.QueueFull"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void SpeedUpTakesAnItemsTimeThenGemsFinishTheResearch()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenTechnology(OpenBuilding(Start(server), 11), KBN.Datas.getArString("techName.t5"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Research")));
+				player.Frames(60);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				// the speed-up items the player has, the time left and the gems
+				Shown(KBN.Datas.getArString("itemName.i1"));
+				Shown(KBN.Datas.getArString("Common.Own") + ": " + MyItems.instance().countForItem(1));
+				Research.ResearchQueueElement q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
+				long before = q.endTime;
+				long count = MyItems.instance().countForItem(1);
+				// the 1-minute item: a minute less, one item less
+				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
+				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
+				Click(player, use, 90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("speedupResearch", server.Requests);
+				Assert.Equal(count - 1, MyItems.instance().countForItem(1));
+				Shown(KBN.Datas.getArString("Common.Own") + ": " + (count - 1));
+				q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
+				Assert.Equal(before - 60, q.endTime);
+				// gems finish it: the technology's level goes up
+				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)q.timeRemaining).ToString() + " "), 120);
+				output.WriteLine(player.Screen());
+				Assert.Contains("speedupUseGems", server.Requests);
+				ShownStart(KBN.Datas.getArString("techName.t5") + " (" + KBN.Datas.getArString("Common.Lv") + "1)");
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ALevelOneBuildingOffersUpgradeAndBuildNowRaisesItForGems()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 22);
+				output.WriteLine(player.Screen());
+				global::Building.BuildingInfo info = Building.instance().buildingInfo(Building.instance().getPositionForType(22), 22);
+				Shown(KBN.Datas.getArString("ModalBuild.ManualUpgrade"));
+				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("Common.PrestigeBtn")));
+				long gems = Payment.instance().Gems;
+				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.InstantBuild")));
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("construct", server.Requests);
+				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
+				Assert.True(Payment.instance().Gems < gems);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

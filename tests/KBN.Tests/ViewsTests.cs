@@ -42,9 +42,11 @@ namespace KBN.Tests
 		private static UnityPlayer.Player Start(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-			for (int i = 0; i < 20 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+			// the answers come in real time: up to half a minute on a busy machine
+			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
 			{
-				player.Frames(30);
+				player.Frames(10);
+				System.Threading.Thread.Sleep(100);
 			}
 			Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 			return player;
