@@ -203,6 +203,7 @@ namespace KBN
 
 		protected DeviceInfo deviceInfo;
 		protected KBNString arString = new KBNString();
+		private bool localStringsRead;
 		protected HashObject gameData;
 		protected string dataVersion;
 		protected string strVersion;
@@ -242,6 +243,13 @@ namespace KBN
 			if (singleton == null || singleton.arString == null)
 			{
 				return keyPath;
+			}
+			// before the server's strings come: the strings the game ships (its last download, else
+			// Resources/Data/string_<language>)
+			if (singleton.arString.Count == 0 && !singleton.localStringsRead)
+			{
+				singleton.localStringsRead = true;
+				singleton.loadStringsFromLocal();
 			}
 			string s = singleton.arString[keyPath];
 			if (s == null)

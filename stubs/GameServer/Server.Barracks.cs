@@ -26,6 +26,26 @@ namespace GameServer
 			return Ok(new JsonObject());
 		}
 
+		// The slot that trains now (speedupUseGems.php names none for troops and defences): of the
+		// slots still training, the one that ends first.
+		private static JsonObject RunningSlot(JsonObject slots, long now)
+		{
+			JsonObject running = null;
+			if (slots == null)
+			{
+				return null;
+			}
+			foreach (KeyValuePair<string, JsonNode> pair in slots)
+			{
+				JsonObject slot = (JsonObject)pair.Value;
+				if (Num(slot["quant"]) > 0 && Num(slot["eta"]) > now && (running == null || Num(slot["eta"]) < Num(running["eta"])))
+				{
+					running = slot;
+				}
+			}
+			return running;
+		}
+
 		// The wall's room left for defences of the troop's tier, as Walls.trainMax counts it: the
 		// wall level's effect 6_<tier> less the space (attr5 each) of the defences built and training.
 		private long WallSpaceLeft(int cid, JsonObject troop)

@@ -1088,9 +1088,8 @@ namespace GameServer
 			}
 			else if (act == 4 || act == 9)
 			{
-				JsonObject slot = act == 4
-					? Obj(Obj(Need(seed, "training_queue"), "c" + cid), "t" + Field(form, "mid"))
-					: Obj(Obj(Need(seed, "fortify_queue"), "c" + cid), "f" + Field(form, "mid"));
+				JsonObject slots = Obj(Need(seed, act == 4 ? "training_queue" : "fortify_queue"), "c" + cid);
+				JsonObject slot = Field(form, "mid").Length > 0 ? Obj(slots, (act == 4 ? "t" : "f") + Field(form, "mid")) : RunningSlot(slots, now);
 				if (slot == null || Num(slot["quant"]) <= 0)
 				{
 					return Error("Nothing is being trained there.", 100);

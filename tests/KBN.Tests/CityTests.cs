@@ -83,6 +83,26 @@ namespace KBN.Tests
 			return Barracks.instance().getUnitCountForType(type, global::GameMain.instance().getCurCityId());
 		}
 
+		// A server whose player has only that many gems (a copy of the data with the seed's gems set).
+		private static GameServer.Server StartServerWithGems(long gems)
+		{
+			string from = GameServer.Server.DefaultDataDir();
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-city-" + Guid.NewGuid().ToString("N"));
+			foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+			{
+				string to = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(from, file));
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+				System.IO.File.Copy(file, to);
+			}
+			string seedFile = System.IO.Path.Combine(dir, "seed.json");
+			System.Text.Json.Nodes.JsonNode seed = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(seedFile));
+			seed["player"]["gems"] = gems;
+			System.IO.File.WriteAllText(seedFile, seed.ToJsonString());
+			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), dir);
+			server.Start();
+			return server;
+		}
+
 		// The last control that reads text (the menu's own button after the rows').
 		private static DrawnControl LastShown(string text)
 		{
@@ -412,6 +432,80 @@ namespace KBN.Tests
 				Assert.Contains("construct", server.Requests);
 				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
 				Assert.True(Payment.instance().Gems < gems);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void SpeedUpOfATrainingTakesAnItemAndTooFewGemsShowTheGamesMessage()
+		{
+			GameServer.Server server = StartServerWithGems(20);
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 13);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				Click(player, MaxButton(0), 10);
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
+				Assert.True(player.Click(KBN.Datas.getArString("OpenBarracks.Training")));
+				player.Frames(20);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Barracks.TrainInfo train = Barracks.instance().Queue.First();
+				long before = train.endTime;
+				// the 15-minute item
+				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i2"));
+				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
+				Click(player, use, 90);
+				Assert.Contains("speedupTraining", server.Requests);
+				Assert.Equal(before - 15 * 60, Barracks.instance().Queue.First().endTime);
+				// finishing now costs more gems than the player has: the game's message
+				int cost = SpeedUp.instance().getTotalGemCost((int)Barracks.instance().Queue.First().timeRemaining);
+				Assert.True(cost > 20);
+				Click(player, ShownStart(cost + " "), 30);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("Error.NeedCash"));
+				Assert.DoesNotContain("speedupUseGems", server.Requests);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void SpeedUpOfABuildTakesAnItemThenGemsFinishIt()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 13);
+				global::Building.BuildingInfo info = Building.instance().buildingInfo(Building.instance().getPositionForType(13), 13);
+				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.ManualUpgrade")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				int cityId = global::GameMain.instance().getCurCityId();
+				QueueItem build = BuildingQueueMgr.instance().first(cityId) as QueueItem;
+				long before = build.endTime;
+				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
+				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
+				Click(player, use, 90);
+				Assert.Contains("speedupConstruction", server.Requests);
+				build = BuildingQueueMgr.instance().first(cityId) as QueueItem;
+				Assert.Equal(before - 60, build.endTime);
+				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)build.timeRemaining) + " "), 120);
+				output.WriteLine(player.Screen());
+				Assert.Contains("speedupUseGems", server.Requests);
+				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
