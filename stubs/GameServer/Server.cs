@@ -483,6 +483,7 @@ namespace GameServer
 			FinishBuildings(now);
 			FinishTraining(now);
 			FinishResearch(now);
+			FinishHealing(now);
 		}
 
 		private void FinishBuildings(long now)
@@ -777,7 +778,7 @@ namespace GameServer
 				city["pos" + pos] = building;
 			}
 			long now = Now();
-			long time = Num(level["time"]);
+			long time = BuildTime(cid, Num(level["time"]));
 			JsonObject answer = new JsonObject();
 			if (instant)
 			{
@@ -888,7 +889,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = ResearchTime(tid, lv, Num(cost["a10"]));
+			long time = ResearchTimeFor(cid, tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;
@@ -1087,9 +1088,8 @@ namespace GameServer
 			}
 			else if (act == 4 || act == 9)
 			{
-				JsonObject slot = act == 4
-					? Obj(Obj(Need(seed, "training_queue"), "c" + cid), "t" + Field(form, "mid"))
-					: Obj(Obj(Need(seed, "fortify_queue"), "c" + cid), "f" + Field(form, "mid"));
+				JsonObject slots = Obj(Need(seed, act == 4 ? "training_queue" : "fortify_queue"), "c" + cid);
+				JsonObject slot = Field(form, "mid").Length > 0 ? Obj(slots, (act == 4 ? "t" : "f") + Field(form, "mid")) : RunningSlot(slots, now);
 				if (slot == null || Num(slot["quant"]) <= 0)
 				{
 					return Error("Nothing is being trained there.", 100);
