@@ -177,6 +177,21 @@ namespace GameServer
 			return Ok(answer);
 		}
 	
+		// A seed flag: true, or a number other than 0 (the seed's data writes 0 and 1).
+		private static bool IsOn(JsonNode flag)
+		{
+			if (flag == null)
+			{
+				return false;
+			}
+			bool b;
+			if (flag is JsonValue && ((JsonValue)flag).TryGetValue<bool>(out b))
+			{
+				return b;
+			}
+			return Num(flag) != 0;
+		}
+
 		private bool incomingMade;
 		private int nextIncomingId = 900001;
 

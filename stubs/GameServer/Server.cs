@@ -602,6 +602,8 @@ namespace GameServer
 		// might), the troops and training slots, and the production of the cities.
 		private JsonObject UpdateSeedAnswer()
 		{
+			// the marches whose time has come first: the troops they bring home are in the counts
+			ResolveMarches();
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject answer = new JsonObject();
 			answer["resmicrotime"] = Now();
@@ -643,7 +645,7 @@ namespace GameServer
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (seed[flag] != null && seed[flag].GetValue<bool>())
+				if (IsOn(seed[flag]))
 				{
 					answer[flag] = true;
 				}

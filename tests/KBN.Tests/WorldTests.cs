@@ -1,10 +1,15 @@
 using System;
+using System.Threading;
 using KBN;
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
+	// The world's jobs by clicks from the start: marches that come home with their report, the rally
+	// point's march without a target and its recall, the coordinate bar and bookmarks, teleport and
+	// truce, the watchtower and the war hall; then the game's checks they rest on.
 	[Collection("Engine")]
 	public class WorldTests
 	{
@@ -15,32 +20,109 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
+		// Clicks the "+" of a troop's line in the march menu (the line reads "<name>  n / owned").
+		private static void More(UnityPlayer.Player player, string line)
+		{
+			DrawnControl c = EngineHost.FindControl(line);
+			Assert.NotNull(c);
+			player.Click(555, c.rect.y + 20);
+			player.Frames(2);
+		}
+
+		private static int Units(int unitId)
+		{
+			return _Global.INT32(GameMain.instance().getSeed()["units"]["city10001"]["unt" + unitId]);
+		}
+
+		// The rally point (slot 6) of the city.
+		private static UnityPlayer.Player OpenRallyPoint(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(Datas.getArString("Common.City")));
+			player.Frames(30);
+			player.Click(55, 250);
+			player.Frames(30);
+			return player;
+		}
+
 		[Fact]
-		public void Scratch()
+		public void AScoutComesHomeAndItsReportArrivesInTheSameSession()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				player.Click("City"); player.Frames(60);
-				player.Click(55, 250); player.Frames(30);
-				player.Click("March"); player.Frames(30);
-				player.Click(170, 185); player.Frames(2); player.Type("116"); player.Frames(2);
-				player.Click(380, 185); player.Frames(2); player.Type("250"); player.Frames(2);
-				player.Click("Reinforce"); player.Frames(5);
-				player.Click(555, 598); player.Frames(2);
-				player.Click("March (25)"); player.Frames(30);
-				HashObject seed = GameMain.instance().getSeed();
-				output.WriteLine(_Global.GetString(seed["outgoing_marches"]["c10001"]["m1"]["toXCoord"]));
-				output.WriteLine("list " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				output.WriteLine("unixtime " + GameMain.unixtime() + " " + _Global.GetString(seed["outgoing_marches"]["c10001"]["m1"]["destinationUnixTime"]));
-				UpdateSeed.instance().update_seed_ajax_Force();
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(100);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("Common.Scout")));
+				player.Frames(30);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				player.Frames(10);
+				Assert.Equal(36, Units(3));
+				// 5 seconds there, 5 back (server time); the client's next seed update brings the
+				// march home and the report
+				Thread.Sleep(11000);
+				player.Frames(1000);
+				Assert.Equal(40, Units(3));
+				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
 				player.Frames(60);
-				output.WriteLine("list1b " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				player.Click("Troop Movement"); player.Frames(2);
-				output.WriteLine("list2 " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				output.WriteLine("rp " + KBN.RallyPoint.instance().getMoveMentList(10001).length + " cur " + GameMain.instance().getCurCityId());
 				output.WriteLine(player.Screen());
+				Assert.True(player.Click("Report(2)"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Scout report (116,250)"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	
+		// The rally point's March opens the march menu without a target: X and Y typed, Reinforce
+		// chosen; the march is listed, viewed (its general) and, once encamped, recalled.
+		[Fact]
+		public void TheRallyPointSendsAReinforcementAndRecallsIt()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Target")));
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("116");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("250");
+				player.Frames(2);
+				Assert.True(player.Click(Datas.getArString("Common.Reinforce")));
+				player.Frames(5);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				player.Frames(5);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("(116,250)"));
+				// there in 5 seconds (server time): encamped at Ashford, then recalled
+				Thread.Sleep(6000);
+				player.Frames(1000);
+				output.WriteLine(player.Screen());
+				player.Click(540, 215);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("fetchMarch", server.Requests);
+				Assert.True(StartTests.Shows(Datas.getArString("Common.General") + ": 1"));
+				Assert.True(player.Click(Datas.getArString("Common.Recall")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("undefend", server.Requests);
 			}
 			finally
 			{
