@@ -60,6 +60,8 @@ namespace KBN
 		public Label playerLevelLabel;
 		public Label playerMightLabel;
 		public Button btnGems;
+		// The player's VIP level; opens the VIP menu (while the server has VIP on).
+		public Button btnVip;
 
 		public ChromeButtonObj chromBtnQuest;
 		public ChromeButtonObj chromBtnMail;
@@ -80,6 +82,7 @@ namespace KBN
 		public Button btnChat;
 		public Label chatText1;
 		public Label chatText2;
+		private long lastStatsUpdate;
 		private long lastChatUpdate;
 
 		// The queue items on show in the progress list (QueueItem).
@@ -128,6 +131,7 @@ namespace KBN
 			playerMightLabel = MakeLabel(playerMightLabel);
 			moveMapLoadingLabel = MakeLabel(moveMapLoadingLabel);
 			btnGems = MakeButton(btnGems);
+			btnVip = MakeButton(btnVip);
 			btnRes = MakeButton(btnRes);
 			btnCity = MakeButton(btnCity);
 			btnField = MakeButton(btnField);
@@ -169,6 +173,7 @@ namespace KBN
 
 			btnRes.OnClick = new Action(OpenResource);
 			btnGems.OnClick = new Action(OpenPayment);
+			btnVip.OnClick = new Action(OpenVip);
 			btnCity.txt = KBN.Datas.getArString("Common.City");
 			btnCity.OnClick = new Action(delegate { ChangeView(SceneLev.City); });
 			btnField.txt = KBN.Datas.getArString("Common.Field");
@@ -231,6 +236,7 @@ namespace KBN
 			playerLevelLabel.rect = new Rect(10, 32, 150, 24);
 			playerMightLabel.rect = new Rect(160, 32, 200, 24);
 			btnGems.rect = new Rect(480, 10, 150, 40);
+			btnVip.rect = new Rect(370, 10, 100, 40);
 			btnRes.rect = new Rect(0, TOP_BAR_HEIGHT, 640, RES_BAR_HEIGHT);
 			if (coordinateBar != null)
 			{
@@ -274,18 +280,25 @@ namespace KBN
 		{
 			base.OnPush(param);
 			SetVisible(true);
+			FillProgressList();
 			UpdateData();
 		}
 
 		// After a change of city: the progress list shows the queues of the new city.
 		public void InitAfterChangeCity()
 		{
+			FillProgressList();
+			UpdateData();
+		}
+
+		// The progress list from the queues of the current city (as the seed started them).
+		private void FillProgressList()
+		{
 			myCurProgressList = new UnityScript.Lang.Array();
 			int cityId = GameMain.instance().getCurCityId();
 			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
 			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
-			AddProgress(Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem);
-			UpdateData();
+			AddTrainProgress();
 		}
 
 		// The scene on show (SceneLev): the world map shows the coordinate bar instead of the resources.
@@ -367,20 +380,26 @@ namespace KBN
 			AddProgress(qItem);
 		}
 
-		// The training queue of the current city changed: show its first slot.
+		// A training queue of the current city changed (troops, wall defences, the wounded): show
+		// the first of each. The queues as they parsed the seed (empty until their init).
 		public void AddTrainProgress()
 		{
 			int cityId = GameMain.instance().getCurCityId();
-			QueueItem train = Barracks.instance().Queue.FirstByCityId(cityId) as QueueItem;
+			System.Collections.Generic.List<global::HealQueue.HealQueueItem> heal = global::HealQueue.instance().Queue();
+			QueueItem[] firsts = new QueueItem[] { Barracks.instance().Queue.First(), global::Walls.instance().Queue.First(), heal.Count > 0 ? heal[0] : null };
+			QueueType[] types = new QueueType[] { QueueType.TRAIN, QueueType.fortifications, QueueType.HEAL };
 			for (int i = myCurProgressList.length - 1; i >= 0; i--)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;
-				if (train != null && item.classType == train.classType && item.cityId == cityId)
+				if (item.cityId == cityId && System.Array.IndexOf(types, item.classType) >= 0)
 				{
 					myCurProgressList.RemoveAt(i);
 				}
 			}
-			AddProgress(train);
+			for (int i = 0; i < firsts.Length; i++)
+			{
+				AddProgress(firsts[i]);
+			}
 		}
 
 		public void setNeedResort(bool need)
@@ -432,6 +451,15 @@ namespace KBN
 			}
 		}
 
+		// The player's gems as the seed has them.
+		public void UpdateGems()
+		{
+			if (btnGems != null)
+			{
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			}
+		}
+
 		// Reads the player and the city from the seed again.
 		public override void UpdateData()
 		{
@@ -439,7 +467,12 @@ namespace KBN
 			playerNameLabel.txt = gameMain.getUserName();
 			playerLevelLabel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
 			playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
-			btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+			UpdateGems();
+			HashObject vip = gameMain.GetVipData();
+			if (vip != null)
+			{
+				btnVip.txt = "VIP " + _Global.INT32(vip["vipLevel"]);
+			}
 			HashObject seed = gameMain.getSeed();
 			if (seed != null)
 			{
@@ -707,6 +740,11 @@ namespace KBN
 			MenuMgr.getInstance().PushPaymentMenu();
 		}
 
+		private void OpenVip()
+		{
+			MenuMgr.getInstance().PushMenu("VIPMenu", GameMain.instance().GetVipData());
+		}
+
 		private void OpenWorldBoss()
 		{
 			MenuMgr.getInstance().PushMenu("WorldBossInfoMenu", worldBossInfo);
@@ -715,6 +753,12 @@ namespace KBN
 		private void OpenSales()
 		{
 			MenuMgr.getInstance().PushMenu("InventoryMenu", null);
+		}
+
+		// Back on top after a menu: the gems and resources as the menu left them in the seed.
+		public override void OnBack(string preMenuName)
+		{
+			UpdateData();
 		}
 
 		public override void handleNotification(string type, object body)
@@ -736,6 +780,14 @@ namespace KBN
 			if (coordinateBar != null && coordinateBar.isVisible())
 			{
 				coordinateBar.Update();
+			}
+			// the gems and the resources (which grow) once a game second, as the seed holds them
+			long second = GameMain.unixtime();
+			if (second != lastStatsUpdate)
+			{
+				lastStatsUpdate = second;
+				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+				UpdateResText();
 			}
 			// The chat is fetched while the chrome is on top (the chat menu fetches its own).
 			ChatMenu chat = MenuMgr.getInstance().getChatMenu();
@@ -770,6 +822,10 @@ namespace KBN
 			playerLevelLabel.Draw();
 			playerMightLabel.Draw();
 			btnGems.Draw();
+			if (GameMain.instance().IsVipOpened())
+			{
+				btnVip.Draw();
+			}
 			if (coordinateBar != null && coordinateBar.isVisible())
 			{
 				coordinateBar.Draw();

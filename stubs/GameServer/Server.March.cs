@@ -476,7 +476,7 @@ namespace GameServer
 			}
 			detail["fght"] = fght;
 			detail["winner"] = won ? 1 : 0;
-			detail["success"] = won ? 1 : 0;
+			detail["success"] = won;
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject header = new JsonObject();
 			header["marchtype"] = type;
@@ -666,8 +666,14 @@ namespace GameServer
 				fght["s0"] = r["s0"].DeepClone();
 				detail["fght"] = fght;
 				detail["winner"] = Num(r["winner"]);
-				detail["success"] = Num(r["winner"]);
+				detail["success"] = Num(r["winner"]) != 0;
 				detail["loot"] = r["loot"].DeepClone();
+				if (r["unts"] != null)
+				{
+					// a scout report: what the scouts saw (score: how much they could tell)
+					detail["unts"] = r["unts"].DeepClone();
+					detail["score"] = Num(r["score"]);
+				}
 				JsonArray rounds = new JsonArray();
 				JsonArray rr = (JsonArray)r["rounds"];
 				for (int j = 0; j < rr.Count; j++)
@@ -677,6 +683,11 @@ namespace GameServer
 					rounds.Add(round);
 				}
 				AddReport(header, detail, rounds, now - Num(r["secondsAgo"]));
+				if (r["read"] != null && r["read"].GetValue<bool>())
+				{
+					header["messageRead"] = 1;
+					header["unread"] = 0;
+				}
 			}
 		}
 
@@ -974,6 +985,10 @@ namespace GameServer
 			{
 				AddChat(1, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
 			}
+			foreach (JsonNode c in (JsonArray)((JsonObject)ReadData("chat.json"))["alliance"])
+			{
+				AddChat(2, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
+			}
 		}
 
 		// A chat line as the client reads it: a0 name, a3 text, a4 user id, a6 chat id, a7 time,
@@ -1022,6 +1037,7 @@ namespace GameServer
 			JsonObject data = new JsonObject();
 			data["newChats"] = newChats;
 			data["nextNewests"] = next;
+			AllianceChatData(data, form);
 			JsonObject answer = new JsonObject();
 			answer["data"] = data;
 			answer["resmicrotime"] = Now();
@@ -1069,9 +1085,7 @@ namespace GameServer
 			JsonArray line = AddChat(ch, Num(player["userId"]), (string)player["name"], comment, Num(player["allianceId"]), "", Now());
 			data["newChatId"] = Num(line[6]);
 			answer["data"] = data;
-			JsonObject officer = new JsonObject();
-			officer["mvp"] = 0;
-			answer["allianceOfficer"] = officer;
+			answer["allianceOfficer"] = MyOfficerInfo();
 			return Ok(answer);
 		}
 }

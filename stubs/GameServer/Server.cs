@@ -62,6 +62,7 @@ namespace GameServer
 		public void Start()
 		{
 			seed = (JsonObject)ReadData("seed.json");
+			TournamentSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -105,7 +106,8 @@ namespace GameServer
 
 		private void Reply(HttpListenerContext context)
 		{
-			string body;
+			string body = null;
+			byte[] bytes = null;
 			try
 			{
 				Dictionary<string, string> form = ReadForm(context.Request);
@@ -119,7 +121,16 @@ namespace GameServer
 				{
 					lock (stateLock)
 					{
-						body = Answer(name, form);
+						// a protocol-buffer request (its "pbdata") is answered in bytes: byte[] Pb_<name>(form)
+						MethodInfo pb = typeof(Server).GetMethod("Pb_" + name, BindingFlags.Instance | BindingFlags.NonPublic);
+						if (pb != null)
+						{
+							bytes = (byte[])pb.Invoke(this, new object[] { form });
+						}
+						else
+						{
+							body = Answer(name, form);
+						}
 					}
 				}
 				else
@@ -131,10 +142,13 @@ namespace GameServer
 			{
 				body = Error(e.Message, 500);
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			if (bytes == null)
+			{
+				bytes = Encoding.UTF8.GetBytes(body);
+			}
 			try
 			{
-				context.Response.ContentType = "application/json; charset=utf-8";
+				context.Response.ContentType = body == null ? "application/x-protobuf" : "application/json; charset=utf-8";
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
@@ -180,6 +194,13 @@ namespace GameServer
 		private JsonNode ReadData(string file)
 		{
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, file)));
+		}
+
+		// A game data table's version: its content's, so that a client's cached copy is fetched
+		// again when the table changes.
+		private static string TableVersion(string file)
+		{
+			return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 8);
 		}
 
 		private static long Now()
@@ -305,13 +326,13 @@ namespace GameServer
 					}
 					foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "gds"), "*.json"))
 					{
-						answer[Path.GetFileNameWithoutExtension(file)] = "1";
+						answer[Path.GetFileNameWithoutExtension(file)] = TableVersion(file);
 					}
 					return Ok(answer);
 				case "gds":
 					string table = Path.GetFileName(Field(form, "type"));
 					string tableFile = Path.Combine(dataDir, "gds", table + ".json");
-					answer["version"] = "1";
+					answer["version"] = File.Exists(tableFile) ? TableVersion(tableFile) : "1";
 					answer["data"] = File.Exists(tableFile) ? JsonNode.Parse(File.ReadAllText(tableFile)) : new JsonObject();
 					return Ok(answer);
 				case "getSeed":
@@ -358,24 +379,6 @@ namespace GameServer
 					return ShowShop();
 				case "buyItemBatch":
 					return BuyItems(form);
-				case "payments":
-					// the stand-in sells nothing: no packages, and a purchase answers unpaid
-					if (Field(form, "type") == "buy")
-					{
-						answer["paid"] = 0;
-					}
-					else
-					{
-						answer["data"] = new JsonArray();
-					}
-					return Ok(answer);
-				case "dailyQuest":
-					answer["dailyQuests"] = new JsonArray();
-					return Ok(answer);
-				case "mystryChest":
-					answer["chests"] = new JsonArray();
-					answer["order"] = new JsonArray();
-					return Ok(answer);
 				case "broadcast":
 					answer["popups"] = new JsonArray();
 					return Ok(answer);
@@ -538,6 +541,10 @@ namespace GameServer
 					JsonObject player = (JsonObject)seed["player"];
 					JsonObject troop = Obj(Table("troop"), Num(s["type"]).ToString());
 					player["might"] = Num(player["might"]) + (troop == null ? 0 : Num(troop["MIGHT"]) * Num(s["quant"]));
+					if (prefix == "unt")
+					{
+						CountDailyQuest(2, Num(s["quant"]));
+					}
 					s["quant"] = 0;
 					s["status"] = 0;
 				}
@@ -629,7 +636,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
 			{
 				if (seed[part] != null)
 				{
@@ -815,6 +822,10 @@ namespace GameServer
 			{
 				return Error("No free training slot.", 100);
 			}
+			if (wall && WallSpaceLeft(cid, troop) < quant * Math.Max(1, Num(troop["attr5"])))
+			{
+				return Error("There is no room on the wall for that many.", 100);
+			}
 			if (!Pay(cid, Obj(troop, "cost"), quant))
 			{
 				return Error("Not enough resources.", 4003);
@@ -879,7 +890,7 @@ namespace GameServer
 				return Error("Not enough resources.", 4003);
 			}
 			long now = Now();
-			long time = Num(cost["a10"]) * times;
+			long time = ResearchTime(tid, lv, Num(cost["a10"]));
 			queue.Add(new JsonArray(tid, lv, now, now + time, 0, time, 0, 0, 0));
 			JsonObject answer = new JsonObject();
 			answer["timeNeeded"] = time;
@@ -887,6 +898,21 @@ namespace GameServer
 			answer["help_max"] = 0;
 			answer["updateSeed"] = Production();
 			return Ok(answer);
+		}
+
+		// The time of research level lv as the client's Research.getResearchAloneTime counts it: the
+		// first level of techs 1 and 6 takes 30 s, of techs 2, 3 and 4 10 s; else a10 * 2^(lv-1).
+		private static long ResearchTime(int tid, int lv, long a10)
+		{
+			if (lv == 1 && (tid == 1 || tid == 6))
+			{
+				return 30;
+			}
+			if (lv == 1 && tid >= 2 && tid <= 4)
+			{
+				return 10;
+			}
+			return a10 * (1L << (lv - 1));
 		}
 
 		// cancelConstruction.php: cityId, buildingPosition, buildingId. The client gives back half the
@@ -1229,9 +1255,18 @@ namespace GameServer
 			}
 			player["gems"] = Num(player["gems"]) - price;
 			JsonObject items = Need(seed, "items");
-			items["i" + itemId] = Num(items["i" + itemId]) + count;
+			// a pack of the monster shop gives its tokens
+			long tokens = MonsterPack(itemId) * count;
+			if (tokens > 0)
+			{
+				items["i" + Num(Monster()["tokenItem"])] = Num(items["i" + Num(Monster()["tokenItem"])]) + tokens;
+			}
+			else
+			{
+				items["i" + itemId] = Num(items["i" + itemId]) + count;
+			}
 			JsonObject answer = new JsonObject();
-			answer["amount"] = count;
+			answer["amount"] = tokens > 0 ? tokens : count;
 			return Ok(answer);
 		}
 
