@@ -29,6 +29,15 @@ namespace KBN.Tests
 			player.Frames(2);
 		}
 
+		// Marches run on the server's clock: from here frames run in real time and the game's clock
+		// takes the server's from a seed update (the fast frames of the start ran it ahead).
+		private static void InStep(UnityPlayer.Player player)
+		{
+			player.RealTime = true;
+			UpdateSeed.instance().update_seed_ajax_Force();
+			player.Frames(10);
+		}
+
 		private static int Units(int unitId)
 		{
 			return _Global.INT32(GameMain.instance().getSeed()["units"]["city10001"]["unt" + unitId]);
@@ -52,8 +61,9 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				InStep(player);
 				Assert.True(player.Click(Datas.getArString("Common.World")));
-				player.Frames(100);
+				player.Frames(30);
 				Assert.True(player.Click("Ashford"));
 				player.Frames(5);
 				Assert.True(player.Click(Datas.getArString("Common.Scout")));
@@ -62,10 +72,8 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
 				player.Frames(10);
 				Assert.Equal(36, Units(3));
-				// 5 seconds there, 5 back (server time); the client's next seed update brings the
-				// march home and the report
-				Thread.Sleep(11000);
-				player.Frames(1000);
+				// 5 seconds there, 5 back: the seed updates bring the march home and the report
+				player.Frames(400);
 				Assert.Equal(40, Units(3));
 				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
 				player.Frames(60);
@@ -90,6 +98,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
 				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
@@ -110,19 +119,25 @@ namespace KBN.Tests
 				player.Frames(5);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("(116,250)"));
-				// there in 5 seconds (server time): encamped at Ashford, then recalled
-				Thread.Sleep(6000);
-				player.Frames(1000);
+				// there in 5 seconds: encamped at Ashford, then recalled
+				player.Frames(240);
 				output.WriteLine(player.Screen());
 				player.Click(540, 215);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.Contains("fetchMarch", server.Requests);
-				Assert.True(StartTests.Shows(Datas.getArString("Common.General") + ": 1"));
+				// the march's general (the server keeps its knightName) and its state: encamped
+				Assert.True(StartTests.Shows(Datas.getArString("Common.General") + ": " + General.singleton.getKnightShowNameById(101)));
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Type") + ": " + Datas.getArString("Common.Reinforce")));
+				Assert.True(StartTests.Shows("x4"));
 				Assert.True(player.Click(Datas.getArString("Common.Recall")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.Contains("undefend", server.Requests);
+				// on the way home (the server's march), back in 5 seconds with its 4 scouts
+				Assert.Equal("8", _Global.GetString(GameMain.instance().getSeed()["outgoing_marches"]["c10001"]["m1"]["marchStatus"]));
+				player.Frames(330);
+				Assert.Equal(40, Units(3));
 			}
 			finally
 			{
