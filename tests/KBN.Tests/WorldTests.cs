@@ -144,5 +144,191 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+	
+		// The rally point (level 2) lets two marches out at once: a third is refused with the
+		// game's message (Attack.checkOverMarch), and the server keeps two.
+		[Fact]
+		public void AThirdMarchIsRefusedWhenTheRallyPointsSlotsAreInUse()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(30);
+				// a "+" takes a tenth of the militiamen at home: 25, then 22, then 20
+				int home = 250;
+				for (int i = 0; i < 3; i++)
+				{
+					Assert.True(player.Click("Ashford"));
+					player.Frames(5);
+					Assert.True(player.Click(Datas.getArString("Common.Attack")));
+					player.Frames(20);
+					More(player, "Militiaman  0 / " + home);
+					Assert.True(player.Click(Datas.getArString("Common.March") + " (" + home / 10 + ")"));
+					player.Frames(20);
+					if (i < 2)
+						home -= home / 10;
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("ModalAttack.OverMarch")));
+				Assert.Equal(203, Units(2));
+				int sent = 0;
+				foreach (string r in server.Requests)
+				{
+					if (r == "march")
+						sent++;
+				}
+				Assert.Equal(2, sent);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The coordinate bar: X and Y typed, Search centres the map there; the tile's pop-up
+		// bookmarks it, the bar's Bookmark lists it and a click goes back to it.
+		[Fact]
+		public void TheCoordinateBarSearchesATileAndItsBookmarkLeadsBack()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(60);
+				player.Click(75, 80);
+				player.Frames(2);
+				player.Type("116");
+				player.Click(195, 80);
+				player.Frames(2);
+				player.Type("250");
+				Assert.True(player.Click(Datas.getArString("Common.Search")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("(116,250)"));
+				Assert.True(player.Click("[Ashford]"));
+				player.Frames(5);
+				// the pop-up's Bookmark (the bar has one too)
+				player.Click(510, 688);
+				player.Frames(30);
+				Assert.Contains("tileBookmark", server.Requests);
+				Assert.True(StartTests.Shows(Datas.getArString("bookmark.BookmarkSaved")));
+				Assert.True(player.Click(Datas.getArString("Common.MyCity")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("[Stonehaven]"));
+				player.Click(490, 80);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Bookmark.Bookmarks")));
+				Assert.True(StartTests.Shows("Ashford"));
+				Assert.True(player.Click("Ashford"));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("[Ashford]"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Items: a peace dove starts a truce (doveOut.php), the Advanced Teleport moves the city to
+		// the tile typed (relocate.php); the world map and its bar show it there.
+		[Fact]
+		public void APeaceDoveAndATeleportFromTheItems()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.Inventory")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("Peace Dove (12h)"));
+				player.Click(540, 600);
+				player.Frames(30);
+				Assert.Contains("doveOut", server.Requests);
+				Assert.True(StartTests.Shows(Datas.getArString("ToastMsg.UseItem")));
+				Assert.True(_Global.INT64(GameMain.instance().getSeed()["player"]["truceExpireUnixTime"]) > GameMain.unixtime());
+				// the Advanced Teleport's Use: the new coordinates (the fields start at 1: typed on)
+				player.Click(540, 820);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.CurrentCoordinates") + "\n(120, 245)"));
+				player.Click(185, 470);
+				player.Frames(2);
+				player.Type("18");
+				player.Click(425, 470);
+				player.Frames(2);
+				player.Type("50");
+				player.Frames(2);
+				Assert.True(player.Click(Datas.getArString("Common.Submit")));
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				player.Frames(200);
+				output.WriteLine(player.Screen());
+				Assert.Contains("relocate", server.Requests);
+				Assert.True(StartTests.Shows("[Stonehaven]"));
+				Assert.True(StartTests.Shows("118"));
+				Assert.True(StartTests.Shows("150"));
+				Assert.Equal("118", _Global.GetString(GameMain.instance().getSeed()["cities"]["a0"]["a2"]));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The watchtower (slot 12, level 5) lists the attack the server sends at the city: who, how
+		// many, the general's level.
+		[Fact]
+		public void TheWatchtowerListsTheIncomingAttack()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(55, 340);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("WatchTower.IncomingAttacks")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 1"));
+				Assert.True(StartTests.Shows("Draven (None)"));
+				Assert.True(player.Click(Datas.getArString("Common.View")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("100"));
+				Assert.True(StartTests.Shows("4"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The war hall (slot 13) opens with its building details and its rallies tab.
+		[Fact]
+		public void TheWarHallOpens()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("War Hall Lv1 Prestige 1"));
+				Assert.True(StartTests.Shows(Datas.getArString("WarHall.Rally")));
+				Assert.Contains("getRallyList", server.Requests);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
