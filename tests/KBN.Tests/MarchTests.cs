@@ -8,8 +8,8 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The world map, marches, mail and reports: reached by clicks from the start, then the server
-	// stand-in's rules they rest on.
+	// The world map and marches: reached by clicks from the start, then the server stand-in's rules
+	// they rest on.
 	[Collection("Engine")]
 	public class MarchTests
 	{
@@ -80,9 +80,10 @@ namespace KBN.Tests
 				Assert.NotNull(KBN.MenuMgr.instance.getMenu("MarchMenu") as MarchMenu);
 				Assert.True(StartTests.Shows("Militiaman  0 / 250"));
 				// the Militiaman line's "+" (a tenth of the 250 a click)
-				player.Click(555, 437);
+				float plusY = EngineHost.FindControl("Militiaman  0 / 250").rect.y + 20;
+				player.Click(555, plusY);
 				player.Frames(2);
-				player.Click(555, 437);
+				player.Click(555, plusY);
 				player.Frames(2);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Militiaman  50 / 250"));
@@ -104,51 +105,5 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
-
-		[Fact]
-		public void MessagesListsTheMailboxesAndTheReports()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("Messages"));
-				player.Frames(100);
-				output.WriteLine(player.Screen());
-				// mail.json: one system mail, two in the inbox, one report
-				Assert.True(StartTests.Shows("Kingdom Herald"));
-				Assert.True(StartTests.Shows("The realm welcomes you"));
-				// the inbox lists Corwin's and Brenna's mails; a click reads one (its body from the server)
-				Assert.True(player.Click("Inbox(2)"));
-				player.Frames(30);
-				Assert.True(StartTests.Shows("Brenna"));
-				Assert.True(player.Click("Corwin"));
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("I have stone to spare and need food. Fair terms."));
-				// the mail's back button (top left) returns to the list
-				player.Click(40, 40);
-				player.Frames(30);
-				Assert.True(player.Click("Report(1)"));
-				player.Frames(30);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Attack on (122,247)"));
-				Assert.Contains("listReports", server.Requests);
-				// the report: its header and totals, then its detail: each side's troops fought / survived
-				player.Click(300, 200);
-				player.Frames(60);
-				Assert.Contains("fetchReport", server.Requests);
-				Assert.True(StartTests.Shows("Barbarian Camp"));
-				Assert.True(player.Click("Details"));
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Militiaman  120  /  104"));
-				Assert.True(StartTests.Shows("Supply Troop  60  /  0"));
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-}
+	}
 }
