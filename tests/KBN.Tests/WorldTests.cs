@@ -11,13 +11,24 @@ namespace KBN.Tests
 	// point's march without a target and its recall, the coordinate bar and bookmarks, teleport and
 	// truce, the watchtower and the war hall; then the game's checks they rest on.
 	[Collection("Engine")]
-	public class WorldTests
+	public class WorldTests : IDisposable
 	{
 		private readonly ITestOutputHelper output;
 
 		public WorldTests(ITestOutputHelper output)
 		{
 			this.output = output;
+		}
+
+		// Each test's game quits as the game restarts itself, so that a test after it that resets
+		// the engine without a game (WidgetTests) leaves no game half ended for the next start.
+		public void Dispose()
+		{
+			if (GameMain.singleton != null)
+			{
+				GameMain.singleton.restartGame();
+				GameMain.singleton = null;
+			}
 		}
 
 		// Clicks the "+" of a troop's line in the march menu (the line reads "<name>  n / owned").
