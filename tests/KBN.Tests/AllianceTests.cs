@@ -124,6 +124,8 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
 				Assert.Contains("allianceJoinRequest", server.Requests);
+				// the game's word after joining
+				Assert.True(StartTests.Shows(string.Format(S("AllianceJoin.toaster"), "Iron Wolves")));
 				// the menu again: the alliance's info (the server's: the player is in it now), the
 				// player a member of it
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
@@ -295,6 +297,33 @@ namespace KBN.Tests
 				Assert.True(WaitFor(player, S("Alliance.Language") + ": " + S("Alliance.Language_German")));
 				Assert.Contains("allianceSetLanguage", server.Requests);
 				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TooShortAllianceNameIsRefused()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
+				ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+				Assert.True(WaitFor(player, S("Alliance.CreateAlliance_button")));
+				player.Click(320, 253);
+				player.Frames(2);
+				player.Type("Ab\n");
+				player.Frames(2);
+				Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(WaitFor(player, "The alliance name is too short."));
+				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
 			}
 			finally
 			{
