@@ -1,12 +1,17 @@
 using System;
+using System.Threading;
 using KBN;
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
+	// The world's jobs by clicks from the start: marches that come home with their report, the rally
+	// point's march without a target and its recall, the coordinate bar and bookmarks, teleport and
+	// truce, the watchtower and the war hall; then the game's checks they rest on.
 	[Collection("Engine")]
-	public class WorldTests
+	public class WorldTests : IDisposable
 	{
 		private readonly ITestOutputHelper output;
 
@@ -15,32 +20,321 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
+		// Each test's game quits as the game restarts itself, so that a test after it that resets
+		// the engine without a game (WidgetTests) leaves no game half ended for the next start.
+		public void Dispose()
+		{
+			if (GameMain.singleton != null)
+			{
+				GameMain.singleton.restartGame();
+				GameMain.singleton = null;
+			}
+		}
+
+		// Clicks the "+" of a troop's line in the march menu (the line reads "<name>  n / owned").
+		private static void More(UnityPlayer.Player player, string line)
+		{
+			DrawnControl c = EngineHost.FindControl(line);
+			Assert.NotNull(c);
+			player.Click(555, c.rect.y + 20);
+			player.Frames(2);
+		}
+
+		// Marches run on the server's clock: from here frames run in real time and the game's clock
+		// takes the server's from a seed update (the fast frames of the start ran it ahead).
+		private static void InStep(UnityPlayer.Player player)
+		{
+			player.RealTime = true;
+			UpdateSeed.instance().update_seed_ajax_Force();
+			player.Frames(10);
+		}
+
+		private static int Units(int unitId)
+		{
+			return _Global.INT32(GameMain.instance().getSeed()["units"]["city10001"]["unt" + unitId]);
+		}
+
+		// The rally point (slot 6) of the city.
+		private static UnityPlayer.Player OpenRallyPoint(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(Datas.getArString("Common.City")));
+			player.Frames(30);
+			player.Click(55, 250);
+			player.Frames(30);
+			return player;
+		}
+
 		[Fact]
-		public void Scratch()
+		public void AScoutComesHomeAndItsReportArrivesInTheSameSession()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				player.Click("City"); player.Frames(60);
-				player.Click(55, 250); player.Frames(30);
-				player.Click("March"); player.Frames(30);
-				player.Click(170, 185); player.Frames(2); player.Type("116"); player.Frames(2);
-				player.Click(380, 185); player.Frames(2); player.Type("250"); player.Frames(2);
-				player.Click("Reinforce"); player.Frames(5);
-				player.Click(555, 598); player.Frames(2);
-				player.Click("March (25)"); player.Frames(30);
-				HashObject seed = GameMain.instance().getSeed();
-				output.WriteLine(_Global.GetString(seed["outgoing_marches"]["c10001"]["m1"]["toXCoord"]));
-				output.WriteLine("list " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				output.WriteLine("unixtime " + GameMain.unixtime() + " " + _Global.GetString(seed["outgoing_marches"]["c10001"]["m1"]["destinationUnixTime"]));
-				UpdateSeed.instance().update_seed_ajax_Force();
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(30);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("Common.Scout")));
+				player.Frames(30);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				player.Frames(10);
+				Assert.Equal(36, Units(3));
+				// 5 seconds there, 5 back: the seed updates bring the march home and the report
+				player.Frames(400);
+				Assert.Equal(40, Units(3));
+				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
 				player.Frames(60);
-				output.WriteLine("list1b " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				player.Click("Troop Movement"); player.Frames(2);
-				output.WriteLine("list2 " + global::March.instance().getMarchListByFilter((Boo.Lang.ICallable)null).length);
-				output.WriteLine("rp " + KBN.RallyPoint.instance().getMoveMentList(10001).length + " cur " + GameMain.instance().getCurCityId());
 				output.WriteLine(player.Screen());
+				Assert.True(player.Click("Report(2)"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Scout report (116,250)"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	
+		// The rally point's March opens the march menu without a target: X and Y typed, Reinforce
+		// chosen; the march is listed, viewed (its general) and, once encamped, recalled.
+		[Fact]
+		public void TheRallyPointSendsAReinforcementAndRecallsIt()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Target")));
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("116");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("250");
+				player.Frames(2);
+				Assert.True(player.Click(Datas.getArString("Common.Reinforce")));
+				player.Frames(5);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				player.Frames(5);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("(116,250)"));
+				// there in 5 seconds: encamped at Ashford, then recalled
+				player.Frames(240);
+				output.WriteLine(player.Screen());
+				player.Click(540, 215);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("fetchMarch", server.Requests);
+				// the march's general (the server keeps its knightName) and its state: encamped
+				Assert.True(StartTests.Shows(Datas.getArString("Common.General") + ": " + General.singleton.getKnightShowNameById(101)));
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Type") + ": " + Datas.getArString("Common.Reinforce")));
+				Assert.True(StartTests.Shows("x4"));
+				Assert.True(player.Click(Datas.getArString("Common.Recall")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("undefend", server.Requests);
+				// on the way home (the server's march), back in 5 seconds with its 4 scouts
+				Assert.Equal("8", _Global.GetString(GameMain.instance().getSeed()["outgoing_marches"]["c10001"]["m1"]["marchStatus"]));
+				player.Frames(330);
+				Assert.Equal(40, Units(3));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	
+		// The rally point (level 2) lets two marches out at once: a third is refused with the
+		// game's message (Attack.checkOverMarch), and the server keeps two.
+		[Fact]
+		public void AThirdMarchIsRefusedWhenTheRallyPointsSlotsAreInUse()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(30);
+				// a "+" takes a tenth of the militiamen at home: 25, then 22, then 20
+				int home = 250;
+				for (int i = 0; i < 3; i++)
+				{
+					Assert.True(player.Click("Ashford"));
+					player.Frames(5);
+					Assert.True(player.Click(Datas.getArString("Common.Attack")));
+					player.Frames(20);
+					More(player, "Militiaman  0 / " + home);
+					Assert.True(player.Click(Datas.getArString("Common.March") + " (" + home / 10 + ")"));
+					player.Frames(20);
+					if (i < 2)
+						home -= home / 10;
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("ModalAttack.OverMarch")));
+				Assert.Equal(203, Units(2));
+				int sent = 0;
+				foreach (string r in server.Requests)
+				{
+					if (r == "march")
+						sent++;
+				}
+				Assert.Equal(2, sent);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The coordinate bar: X and Y typed, Search centres the map there; the tile's pop-up
+		// bookmarks it, the bar's Bookmark lists it and a click goes back to it.
+		[Fact]
+		public void TheCoordinateBarSearchesATileAndItsBookmarkLeadsBack()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(60);
+				player.Click(75, 80);
+				player.Frames(2);
+				player.Type("116");
+				player.Click(195, 80);
+				player.Frames(2);
+				player.Type("250");
+				Assert.True(player.Click(Datas.getArString("Common.Search")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("(116,250)"));
+				Assert.True(player.Click("[Ashford]"));
+				player.Frames(5);
+				// the pop-up's Bookmark (the bar has one too)
+				player.Click(510, 688);
+				player.Frames(30);
+				Assert.Contains("tileBookmark", server.Requests);
+				Assert.True(StartTests.Shows(Datas.getArString("bookmark.BookmarkSaved")));
+				Assert.True(player.Click(Datas.getArString("Common.MyCity")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("[Stonehaven]"));
+				player.Click(490, 80);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Bookmark.Bookmarks")));
+				Assert.True(StartTests.Shows("Ashford"));
+				Assert.True(player.Click("Ashford"));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("[Ashford]"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Items: a peace dove starts a truce (doveOut.php), the Advanced Teleport moves the city to
+		// the tile typed (relocate.php); the world map and its bar show it there.
+		[Fact]
+		public void APeaceDoveAndATeleportFromTheItems()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.Inventory")));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("Peace Dove (12h)"));
+				player.Click(540, 600);
+				player.Frames(30);
+				Assert.Contains("doveOut", server.Requests);
+				Assert.True(StartTests.Shows(Datas.getArString("ToastMsg.UseItem")));
+				Assert.True(_Global.INT64(GameMain.instance().getSeed()["player"]["truceExpireUnixTime"]) > GameMain.unixtime());
+				// the Advanced Teleport's Use: the new coordinates (the fields start at 1: typed on)
+				player.Click(540, 820);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.CurrentCoordinates") + "\n(120, 245)"));
+				player.Click(185, 470);
+				player.Frames(2);
+				player.Type("18");
+				player.Click(425, 470);
+				player.Frames(2);
+				player.Type("50");
+				player.Frames(2);
+				Assert.True(player.Click(Datas.getArString("Common.Submit")));
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				player.Frames(200);
+				output.WriteLine(player.Screen());
+				Assert.Contains("relocate", server.Requests);
+				Assert.True(StartTests.Shows("[Stonehaven]"));
+				Assert.True(StartTests.Shows("118"));
+				Assert.True(StartTests.Shows("150"));
+				Assert.Equal("118", _Global.GetString(GameMain.instance().getSeed()["cities"]["a0"]["a2"]));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The watchtower (slot 12, level 5) lists the attack the server sends at the city: who, how
+		// many, the general's level.
+		[Fact]
+		public void TheWatchtowerListsTheIncomingAttack()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(55, 340);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("WatchTower.IncomingAttacks")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 1"));
+				Assert.True(StartTests.Shows("Draven (None)"));
+				Assert.True(player.Click(Datas.getArString("Common.View")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("100"));
+				Assert.True(StartTests.Shows("4"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The war hall (slot 13) opens with its building details and its rallies tab.
+		[Fact]
+		public void TheWarHallOpens()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("War Hall Lv1 Prestige 1"));
+				Assert.True(StartTests.Shows(Datas.getArString("WarHall.Rally")));
+				Assert.Contains("getRallyList", server.Requests);
 			}
 			finally
 			{
