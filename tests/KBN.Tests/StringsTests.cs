@@ -34,6 +34,11 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// the server's answers come in real time: on a busy machine the main screen may take more frames
+				for (int i = 0; i < 60 && !(MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+				{
+					player.Frames(10);
+				}
 				List<string> found = new List<string>();
 				AddRawKeys("main", found);
 				string[] buttons = { "Quests", "Messages", "Alliance", "Items", "Gamble", "More", "Daily Login" };
