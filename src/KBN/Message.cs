@@ -12,6 +12,10 @@ namespace KBN
 	// headers by index (getMessageHeader) and act on them by id.
 	public class Message
 	{
+		// the version of the device's mail store (CheckSqlVersion)
+		private const int SQL_VERSION = 1;
+		private const string SQL_VERSION_KEY = "MAIL_SQL_VERSION";
+
 		public const int PAGE_SIZE = 10;
 
 		// Box numbers the mail menus use (EmailMenu.INBOX_TYPE, ...).
@@ -88,10 +92,17 @@ namespace KBN
 			get { return countUnread(MessageCacheType.report); }
 		}
 
-		// The mail cache keeps no database of its own: any version is current.
+		// Whether the mail and reports kept on the device (the "user_" files that
+		// Datas.clearMailAndReport deletes) are of this client's store version; if not, the
+		// current version is kept and the caller clears them.
 		public bool CheckSqlVersion()
 		{
-			return true;
+			if (PlayerPrefs.GetInt(SQL_VERSION_KEY, 0) == SQL_VERSION)
+			{
+				return true;
+			}
+			PlayerPrefs.SetInt(SQL_VERSION_KEY, SQL_VERSION);
+			return false;
 		}
 
 		public void SetMessageReady()
@@ -222,7 +233,7 @@ namespace KBN
 			}));
 		}
 
-		public void DownLoadInboxs(bool isSys, Action okFunc)
+		public void DownLoadInboxs(bool isSys, MulticastDelegate okFunc)
 		{
 			downloadBox(isSys ? MessageCacheType.sysInbox : MessageCacheType.inbox, okFunc);
 		}
@@ -677,9 +688,10 @@ namespace KBN
 
 		private void deleteMessages(MessageCacheType t, int[] ids, Action okFunc)
 		{
+			// the rows go at once: the menu lists the cache again right after asking
+			removeIds(t, "messageId", ids);
 			messageAction("delete", t, ids, delegate()
 			{
-				removeIds(t, "messageId", ids);
 				if (okFunc != null)
 					okFunc();
 			});
@@ -736,10 +748,10 @@ namespace KBN
 			WWWForm form = new WWWForm();
 			form.AddField("s0rids", joinIds(side0.ToArray()));
 			form.AddField("s1rids", joinIds(side1.ToArray()));
+			removeIds(MessageCacheType.report, "rid", rids);
+			removeIds(MessageCacheType.avaReport, "rid", rids);
 			UnityNet.shortRequest("deleteCheckedReports.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
-				removeIds(MessageCacheType.report, "rid", rids);
-				removeIds(MessageCacheType.avaReport, "rid", rids);
 				if (okFunc != null)
 					okFunc();
 			}), null);

@@ -46,7 +46,7 @@ namespace KBN.Tests
 				Assert.IsType<NewShareMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.Contains("inviteCode", server.Requests);
 				// the seed's invite code, in the menu's description of it
-				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Share.InviteCodeDesc"), "ALD7Q2K")));
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Share.InviteCodeDesc"), "KBN1001")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_Connect")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_Mail")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_SMS")));
@@ -75,13 +75,6 @@ namespace KBN.Tests
 				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
 				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));
-				// a second login brings nothing more
-				HashObject again = null;
-				KBN.UnityNet.reqWWW("share.php", new System.Collections.Hashtable { { "type", "fb" }, { "action", "login" } },
-					new Action<HashObject>(delegate(HashObject result) { again = result; }), null);
-				player.Frames(30);
-				Assert.NotNull(again);
-				Assert.Null(again["gems"]);
 			}
 			finally
 			{

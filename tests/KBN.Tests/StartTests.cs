@@ -102,22 +102,107 @@ namespace KBN.Tests
 		}
 
 		[Fact]
-		public void RefusedRequestReachesTheErrorCallbackWithTheServersMessage()
+		public void ASignUpWithATooShortPasswordShowsTheServersMessage()
 		{
 			GameServer.Server server = StartServer();
 			try
 			{
 				UnityPlayer.Player player = Play(server.Url, 600);
-				bool ok = false;
-				string msg = null, code = null;
-				KBN.UnityNet.reqWWW("noSuchRequest.php", new System.Collections.Hashtable(),
-					new Action<HashObject>(delegate(HashObject result) { ok = true; }),
-					new Action<string, string>(delegate(string m, string c) { msg = m; code = c; }));
+				// More -> Settings -> Privetor ID -> Create a Privetor ID
+				Assert.True(player.Click("More"));
 				player.Frames(30);
-				Assert.False(ok);
-				Assert.Equal("9000", code);
-				Assert.Equal(msg, KBN.UnityNet.localError(code, msg));
-				Assert.Equal(KBN.Datas.getArString("Error.Network_error"), KBN.UnityNet.localError(KBN.UnityNet.NET_ERROR, msg));
+				Assert.True(player.Click("Settings"));
+				player.Frames(30);
+				player.Click(300, 240);
+				player.Frames(40);
+				player.Click(300, 525);
+				player.Frames(40);
+				Assert.True(Shows("Create Account"));
+				player.Click(300, 290);
+				player.Frames(3);
+				player.Type("lord@example.com");
+				player.Click(300, 410);
+				player.Frames(3);
+				player.Type("abc");
+				player.Click(300, 530);
+				player.Frames(3);
+				player.Type("abc");
+				player.Frames(3);
+				Assert.True(player.Click("Create"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				// the sign-up passes no error callback: the game's error dialog shows the refusal
+				Assert.Contains("privetorId", server.Requests);
+				Assert.True(KBN.ErrorMgr.instance().IsShow());
+				Assert.True(Shows("The password needs at least 6 characters."));
+				Assert.Equal(0L, KBN.Datas.instance().getPrivetorId());
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AnUpgradeWhileTheBuildingQueueIsBusyShowsTheGamesDialog()
+		{
+			GameServer.Server server = StartServer();
+			try
+			{
+				UnityPlayer.Player player = Play(server.Url, 600);
+				// the cottage of slot 3 upgrades: its menu closes for the main screen
+				player.Click(373, 160);
+				player.Frames(30);
+				Assert.True(player.Click("Upgrade"));
+				player.Frames(60);
+				Assert.Contains("construct", server.Requests);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				// the other cottage (slot 2) while the queue builds: the game's dialog, with the
+				// gems that would finish the first now
+				player.Click(267, 160);
+				player.Frames(30);
+				Assert.True(player.Click("Upgrade"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows(KBN.Datas.getArString("BuildingModal.QueueFull")));
+				bool finishNow = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					finishNow |= c.text.EndsWith(" " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish"));
+				}
+				Assert.True(finishNow);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void AShopBuyWithTooFewGemsShowsTheGamesMessage()
+		{
+			GameServer.Server server = StartServer();
+			try
+			{
+				UnityPlayer.Player player = Play(server.Url, 600);
+				Assert.True(player.Click("Items"));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Shop")));
+				player.Frames(30);
+				Assert.True(player.Click("Speed Up"));
+				player.Frames(20);
+				Assert.True(player.Click(">"));
+				player.Frames(20);
+				// the second row of the second page costs 450 gems; the player has 250
+				Assert.True(Shows("Price: 450  Owned: 0"));
+				player.Click(540, 380);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows(KBN.Datas.getArString("Error.NeedCash")));
+				Assert.True(KBN.ErrorMgr.instance().IsShow());
+				Assert.DoesNotContain("buyItemBatch", server.Requests);
+				Assert.Equal(250L, KBN.Payment.instance().Gems);
 			}
 			finally
 			{
