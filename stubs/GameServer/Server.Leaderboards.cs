@@ -1,0 +1,84 @@
+// The City Siege and AVA leaderboards of the game-server stand-in.
+// leaderboardlist.php is a protocol-buffer request like heroLeaderboard.php: its "pbdata" is a
+// PBMsgReqHeroLeaderboard (1 leaderboardType: 1 attack, 0 defense; 2 page from 1; 3 pageSize), its
+// answer a PBMsgPveLeaderboard (1 total, 2 the player's position, 3 the player's score, 4 the rows:
+// 1 userId, 2 displayName, 3 score, 4 allianceId, 5 allianceName). The other lords' points are
+// "citySiege" { attack, defend } of data/leaderboard.json, the player's the seed's player.citySiege.
+// avaLeaderboard.php: page (from 1) -> {ok, total, page, pageSize, position, score, list: [{rank,
+// allianceId, allianceName, league, score}]}: the alliances by their AVA points ("avaScore" of
+// data/alliances.json, the player's alliance among them), highest first.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		private byte[] Pb_leaderboardlist(Dictionary<string, string> form)
+		{
+			Dictionary<int, long> req = ReadPb(Convert.FromBase64String(Field(form, "pbdata")));
+			string board = PbField(req, 1) == 1 ? "attack" : "defend";
+			int page = Math.Max((int)PbField(req, 2), 1);
+			int pageSize = Math.Max((int)PbField(req, 3), 1);
+			List<JsonObject> lords = new List<JsonObject>();
+			List<long> scores = new List<long>();
+			foreach (JsonNode node in (JsonArray)((JsonObject)ReadData("leaderboard.json"))["players"])
+			{
+				JsonObject lord = (JsonObject)node;
+				lords.Add(lord);
+				scores.Add(Num(Obj(lord, "citySiege") == null ? null : Obj(lord, "citySiege")[board]));
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			long selfScore = Num(Obj(player, "citySiege") == null ? null : Obj(player, "citySiege")[board]);
+			JsonObject self = new JsonObject();
+			self["userId"] = Num(player["userId"]);
+			self["name"] = (string)player["displayName"];
+			self["allianceId"] = Num(player["allianceId"]);
+			self["allianceName"] = AllianceNameOf(Num(player["allianceId"]));
+			lords.Add(self);
+			scores.Add(selfScore);
+			List<int> order = RankByScore(scores);
+			MemoryStream answer = new MemoryStream();
+			PbVarint(answer, 1, order.Count);
+			PbVarint(answer, 2, order.IndexOf(lords.Count - 1) + 1);
+			PbVarint(answer, 3, selfScore);
+			for (int r = (page - 1) * pageSize; r < page * pageSize && r < order.Count; r++)
+			{
+				JsonObject lord = lords[order[r]];
+				MemoryStream row = new MemoryStream();
+				PbVarint(row, 1, Num(lord["userId"]));
+				PbString(row, 2, (string)lord["name"]);
+				PbVarint(row, 3, scores[order[r]]);
+				if (Num(lord["allianceId"]) > 0)
+				{
+					PbVarint(row, 4, Num(lord["allianceId"]));
+					PbString(row, 5, (string)lord["allianceName"]);
+				}
+				PbBytes(answer, 4, row.ToArray());
+			}
+			return answer.ToArray();
+		}
+
+		// The indexes of the positive scores, highest first; the earlier of two equal scores first.
+		private static List<int> RankByScore(List<long> scores)
+		{
+			List<int> order = new List<int>();
+			for (int i = 0; i < scores.Count; i++)
+			{
+				if (scores[i] <= 0)
+				{
+					continue;
+				}
+				int at = order.Count;
+				while (at > 0 && scores[order[at - 1]] < scores[i])
+				{
+					at--;
+				}
+				order.Insert(at, i);
+			}
+			return order;
+		}
+	}
+}

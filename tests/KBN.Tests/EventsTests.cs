@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace KBN.Tests
+{
+	// Events and their boards: the City Siege, League and AVA leaderboards, the event board's AVA row,
+	// treasure and stakes, server merge, season events and migration.
+	[Collection("Engine")]
+	public class EventsTests
+	{
+		private static void Leave(GameServer.Server server)
+		{
+			if (KBN.GameMain.singleton != null)
+			{
+				global::GameMain.instance().restartGame();
+			}
+			server.Stop();
+		}
+
+		// The text of the row's control in the column at x on the row of the named lord or alliance.
+		private static string OnRowOf(string name, float x)
+		{
+			DrawnControl row = EngineHost.FindControl(name);
+			Assert.NotNull(row);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.rect.x == x && c.rect.y <= row.rect.y && row.rect.y < c.rect.y + c.rect.height && c.text != null && c.text.Length > 0)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
+		private static UnityPlayer.Player OpenRank(GameServer.Server server, string board)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click("More"));
+			player.Frames(20);
+			Assert.True(player.Click("Rank"));
+			player.Frames(20);
+			Assert.True(player.Click(board));
+			player.Frames(40);
+			return player;
+		}
+
+		[Fact]
+		public void CitySiegeRankShowsTheAttackAndDefenseBoards()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRank(server, "City Siege Rank");
+				Assert.True(StartTests.Shows("Attack points: 140"));
+				Assert.Equal("1", OnRowOf("Isolde", 20));
+				Assert.Equal("530", OnRowOf("Isolde", 450));
+				Assert.Equal("7", OnRowOf("Aldric", 20));
+				Assert.True(player.Click("Defense"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows("Defense points: 95"));
+				Assert.True(StartTests.Shows("My rank:7"));
+				Assert.Equal("1", OnRowOf("Isolde", 20));
+				Assert.Equal("410", OnRowOf("Isolde", 450));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+	}
+}
