@@ -4,9 +4,9 @@
 // answer a PBMsgPveLeaderboard (1 total, 2 the player's position, 3 the player's score, 4 the rows:
 // 1 userId, 2 displayName, 3 score, 4 allianceId, 5 allianceName). The other lords' points are
 // "citySiege" { attack, defend } of data/leaderboard.json, the player's the seed's player.citySiege.
-// avaLeaderboard.php: page (from 1) -> {ok, total, page, pageSize, position, score, list: [{rank,
-// allianceId, allianceName, league, score}]}: the alliances by their AVA points ("avaScore" of
-// data/alliances.json, the player's alliance among them), highest first.
+// avaLeaderboard.php: type ("ava" or "league"), page (from 1) -> {ok, total, page, pageSize, position,
+// list: [{rank, allianceId, allianceName, league, score}]}: the alliances by their AVA points ("avaScore" of
+// data/alliances.json) or by league (then might), highest first; position is the player's alliance's.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,6 +59,52 @@ namespace GameServer
 				PbBytes(answer, 4, row.ToArray());
 			}
 			return answer.ToArray();
+		}
+
+		// avaLeaderboard.php: type ("ava": by AVA points; "league": by league, then might), page (from 1).
+		private string Php_avaLeaderboard(Dictionary<string, string> form)
+		{
+			bool league = Field(form, "type") == "league";
+			List<JsonObject> ranked = RankedAlliances(league ? "league" : "might");
+			List<long> scores = new List<long>();
+			foreach (JsonObject a in ranked)
+			{
+				scores.Add(league ? Num(a["league"]) : Num(a["avaScore"]));
+			}
+			List<int> order = RankByScore(scores);
+			int size = AlliancePageSize();
+			int page = Math.Max(1, IntField(form, "page"));
+			JsonArray list = new JsonArray();
+			long position = 0;
+			for (int r = 0; r < order.Count; r++)
+			{
+				JsonObject a = ranked[order[r]];
+				if (Num(a["allianceId"]) == PlayerAllianceId())
+				{
+					position = r + 1;
+				}
+				if (r < (page - 1) * size || r >= page * size)
+				{
+					continue;
+				}
+				JsonObject row = new JsonObject();
+				row["rank"] = r + 1;
+				row["allianceId"] = Num(a["allianceId"]);
+				row["allianceName"] = (string)a["name"];
+				row["league"] = Num(a["league"]);
+				if (!league)
+				{
+					row["score"] = Num(a["avaScore"]);
+				}
+				list.Add(row);
+			}
+			JsonObject answer = new JsonObject();
+			answer["total"] = order.Count;
+			answer["page"] = page;
+			answer["pageSize"] = size;
+			answer["position"] = position;
+			answer["list"] = list;
+			return Ok(answer);
 		}
 
 		// The indexes of the positive scores, highest first; the earlier of two equal scores first.

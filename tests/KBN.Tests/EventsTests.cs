@@ -68,5 +68,52 @@ namespace KBN.Tests
 				Leave(server);
 			}
 		}
+
+		[Fact]
+		public void RankShowsTheAvaAndLeagueBoardsOfTheAlliances()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRank(server, "AVA Leaderboard");
+				Assert.True(StartTests.Shows("AVA Points"));
+				Assert.Equal("1", OnRowOf("Silver Crown", 20));
+				Assert.Equal("6,150", OnRowOf("Silver Crown", 450));
+				Assert.Equal("3", OnRowOf("Dawn Riders", 20));
+				player.Click(50, 50);
+				player.Frames(20);
+				Assert.True(player.Click("League Leaderboard"));
+				player.Frames(40);
+				Assert.Equal("1", OnRowOf("Dawn Riders", 450));
+				Assert.Equal("3", OnRowOf("Dawn Riders", 20));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void EventBoardAvaRowOpensTheAvaEvent()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click(373, 610);
+				player.Frames(30);
+				player.Click("OK");
+				player.Frames(10);
+				Assert.True(player.Click("Alliance vs Alliance"));
+				player.Frames(40);
+				Assert.NotNull(EngineHost.FindControl("AVA Points"));
+				Assert.True(StartTests.Shows("No Alliance vs Alliance event is running. Alliances earn AVA points in each event; the board shows the best."));
+				Assert.Equal("2", OnRowOf("Iron Wolves", 20));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
 	}
 }
