@@ -115,5 +115,51 @@ namespace KBN.Tests
 				Leave(server);
 			}
 		}
+	
+		// The storehouse (slot 7), its Treasure tab, a chest's Use: the stakes to put on it.
+		private static UnityPlayer.Player OpenChest(GameServer.Server server, float useY)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			player.Click(161, 250);
+			player.Frames(30);
+			Assert.True(player.Click("Treasure"));
+			player.Frames(30);
+			player.Click(550, useY);
+			player.Frames(40);
+			return player;
+		}
+
+		[Fact]
+		public void TreasureChestOpensWithAStakeForMoreOfItsTreasure()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenChest(server, 331);
+				Assert.True(StartTests.Shows("Copper Stake"));
+				Assert.True(StartTests.Shows("Stake it on a treasure chest for 2 more Speed Up 1m."));
+				Assert.True(StartTests.Shows("Holds 5 Speed Up 1m and a Food Boost."));
+				Assert.True(player.Click("Use and Open"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows("Speed Up 1m ( x 7 )"));
+				Assert.True(player.Click("OK"));
+				player.Frames(20);
+				Assert.True(StartTests.Shows("Owned: 1"));
+				// the Silver Chest with a Golden Stake bought on the way (60 gems)
+				player.Click(550, 461);
+				player.Frames(40);
+				Assert.True(player.Click("Buy and Open"));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("Speed Up 15m ( x 7 )"));
+				Assert.True(player.Click("OK"));
+				player.Frames(20);
+				Assert.False(StartTests.Shows("Silver Chest"));
+				Assert.True(StartTests.Shows("Wooden Chest"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
 	}
 }
