@@ -1,5 +1,6 @@
 // Stand-in for the game server: starts Server on the loopback port given on the command line.
-//   dotnet run --project stubs/GameServer -- PORT
+//   dotnet run --project stubs/GameServer -- [--force-merge] PORT
+// --force-merge: the seed's server merge is forced (the client opens the merge menu at the start).
 using System;
 
 namespace GameServer
@@ -11,6 +12,10 @@ namespace GameServer
 			int port = args.Length > 0 ? int.Parse(args[args.Length - 1]) : 8080;
 			Server server = new Server(port, Server.DefaultDataDir());
 			server.Start();
+			if (Array.IndexOf(args, "--force-merge") >= 0)
+			{
+				server.ForceServerMerge();
+			}
 			Console.WriteLine("game server stand-in on " + server.Url + " (Ctrl+C stops it)");
 			Console.CancelKeyPress += delegate { server.Stop(); };
 			server.Wait();

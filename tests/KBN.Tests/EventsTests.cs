@@ -161,5 +161,35 @@ namespace KBN.Tests
 				Leave(server);
 			}
 		}
+	
+		[Fact]
+		public void ForcedServerMergeOpensTheMergeMenuAndKeepsTheChosenAccount()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				server.ForceServerMerge();
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(StartTests.Shows("World Merge"));
+				Assert.True(StartTests.Shows("Merging into Camelot"));
+				Assert.True(StartTests.Shows("Might: 1520"));
+				Assert.False(StartTests.Shows("Reset"));
+				// the second account (Lyonesse), its toggle beside it
+				player.Click(75, 520);
+				player.Frames(10);
+				Assert.True(StartTests.Shows("Gems returned: 200"));
+				Assert.True(player.Click("Choose"));
+				player.Frames(20);
+				Assert.True(StartTests.Shows("Keep your account on Lyonesse when the worlds merge into Camelot?"));
+				Assert.True(player.Click("Confirm"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Reset"));
+				Assert.False(StartTests.Shows("Choose"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
 	}
 }
