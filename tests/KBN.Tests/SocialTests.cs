@@ -103,6 +103,38 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void PrivateConversationShowsItsMessages()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("Common.Chat")));
+				player.Frames(30);
+				Assert.True(player.Click(S("Chat.PrivateTab")));
+				Assert.True(AllianceTests.WaitFor(player, "Brenna"));
+				// Brenna's conversation: chat.json's line from her, in the message list
+				Assert.True(player.Click("Brenna"));
+				DrawnControl line = null;
+				for (int i = 0; i < 100 && (line == null || line.rect.y < 400); i++)
+				{
+					player.Frames(2);
+					System.Threading.Thread.Sleep(10);
+					line = AllianceTests.Find("Aldric, do you still need stone? I can send some.");
+				}
+				output.WriteLine(player.Screen());
+				// below the header, in the list above the input bar
+				Assert.True(line.rect.y > 400 && line.rect.yMax < 890);
+				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void EmbassyLeadsAPlayerWithoutAnAllianceToCreatingOne()
 		{
 			GameServer.Server server = StartTests.StartServer();
