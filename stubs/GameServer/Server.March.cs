@@ -706,6 +706,7 @@ namespace GameServer
 			report["header"] = header;
 			report["detail"] = detail;
 			report["log"] = rounds;
+			AddBattleInfo(header, detail, rounds);
 			reports.Add(report);
 			return rid;
 		}

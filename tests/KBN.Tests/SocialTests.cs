@@ -75,6 +75,36 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void CombatReportsLogListsTheRounds()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenReports(player);
+				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				Assert.True(player.Click("Attack on (122,247)"));
+				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.Boost")));
+				// mail.json's battle: 160 fought, 142 came through
+				Assert.True(StartTests.Shows(S("BattleReport.Survived")));
+				Assert.True(StartTests.Shows("142"));
+				Assert.True(player.Click(S("BattleReport.Log")));
+				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.BattleLog_Abscissa")));
+				output.WriteLine(player.Screen());
+				Assert.Contains("getReportLog", server.Requests);
+				// the rounds' losses, and the troops standing: 160 at the start, 2 rounds
+				Assert.True(StartTests.Shows(string.Format(S("BattleReport.Round"), 2)));
+				Assert.True(StartTests.Shows(S("Common.Attackers") + ": -6 " + S("unitName.u2") + ", -1 " + S("unitName.u4") + "\n" + S("Common.Defenders") + ": -25 " + S("unitName.u1") + ", -18 " + S("unitName.u2")));
+				Assert.True(StartTests.Shows("160"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void ReportsDeletedInEditModeLeaveTheListAtOnce()
 		{
 			GameServer.Server server = StartTests.StartServer();
