@@ -198,6 +198,42 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void EmbassyListsTheAlliesEncampedInTheCity()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// a member of Iron Wolves, whose Helga and Osric have troops in the city (seed queue_atkinc)
+				UnityPlayer.Player player = AllianceTests.OpenAllianceList(server);
+				AllianceTests.ClickOnRow(player, "Iron Wolves", S("Common.View"));
+				Assert.True(AllianceTests.WaitFor(player, S("AllianceInfo.JoinAlliance")));
+				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
+				AllianceTests.WaitForMainScreen(player);
+				for (int i = 0; i < 100 && KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["player"]["allianceId"]) == 0; i++)
+				{
+					player.Frames(5);
+					System.Threading.Thread.Sleep(10);
+				}
+				player.Click(373, 250);
+				Assert.True(AllianceTests.WaitFor(player, S("Embassy.EncampedAllies")));
+				Assert.True(player.Click(S("Embassy.EncampedAllies")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				// each ally's upkeep: its troops' food (Militiaman 3, Pikeman 6, Supply Troop 2 each)
+				Assert.True(StartTests.Shows("Helga"));
+				Assert.True(StartTests.Shows(S("Common.UpKeep") + ": 900 " + S("ResourceName.a1")));
+				Assert.True(StartTests.Shows(S("Embassy.SentFrom") + ": (131, 239)"));
+				Assert.True(StartTests.Shows("Osric"));
+				Assert.True(StartTests.Shows(S("Common.UpKeep") + ": 240 " + S("ResourceName.a1")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void TournamentRowOfTheEventBoardOpensTheNoticePad()
 		{
 			GameServer.Server server = StartTests.StartServer();
