@@ -75,6 +75,36 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void CombatReportsLogListsTheRounds()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenReports(player);
+				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				Assert.True(player.Click("Attack on (122,247)"));
+				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.Boost")));
+				// mail.json's battle: 160 fought, 142 came through
+				Assert.True(StartTests.Shows(S("BattleReport.Survived")));
+				Assert.True(StartTests.Shows("142"));
+				Assert.True(player.Click(S("BattleReport.Log")));
+				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.BattleLog_Abscissa")));
+				output.WriteLine(player.Screen());
+				Assert.Contains("getReportLog", server.Requests);
+				// the rounds' losses, and the troops standing: 160 at the start, 2 rounds
+				Assert.True(StartTests.Shows(string.Format(S("BattleReport.Round"), 2)));
+				Assert.True(StartTests.Shows(S("Common.Attackers") + ": -6 " + S("unitName.u2") + ", -1 " + S("unitName.u4") + "\n" + S("Common.Defenders") + ": -25 " + S("unitName.u1") + ", -18 " + S("unitName.u2")));
+				Assert.True(StartTests.Shows("160"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void ReportsDeletedInEditModeLeaveTheListAtOnce()
 		{
 			GameServer.Server server = StartTests.StartServer();
@@ -94,6 +124,38 @@ namespace KBN.Tests
 				Assert.False(StartTests.Shows("Attack on (122,247)"));
 				Assert.True(StartTests.Shows("Scouting at (125,243)"));
 				Assert.Contains("deleteCheckedReports", server.Requests);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void PrivateConversationShowsItsMessages()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("Common.Chat")));
+				player.Frames(30);
+				Assert.True(player.Click(S("Chat.PrivateTab")));
+				Assert.True(AllianceTests.WaitFor(player, "Brenna"));
+				// Brenna's conversation: chat.json's line from her, in the message list
+				Assert.True(player.Click("Brenna"));
+				DrawnControl line = null;
+				for (int i = 0; i < 100 && (line == null || line.rect.y < 400); i++)
+				{
+					player.Frames(2);
+					System.Threading.Thread.Sleep(10);
+					line = AllianceTests.Find("Aldric, do you still need stone? I can send some.");
+				}
+				output.WriteLine(player.Screen());
+				// below the header, in the list above the input bar
+				Assert.True(line.rect.y > 400 && line.rect.yMax < 890);
+				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -128,6 +190,42 @@ namespace KBN.Tests
 				Assert.True(AllianceTests.WaitFor(player, S("Common.Done")));
 				Assert.True(KBN.Alliance.singleton.MyAllianceId() > 0);
 				Assert.True(StartTests.Shows(S("Alliance.Position") + ": " + S("Alliance.Officer_1")));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void EmbassyListsTheAlliesEncampedInTheCity()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				// a member of Iron Wolves, whose Helga and Osric have troops in the city (seed queue_atkinc)
+				UnityPlayer.Player player = AllianceTests.OpenAllianceList(server);
+				AllianceTests.ClickOnRow(player, "Iron Wolves", S("Common.View"));
+				Assert.True(AllianceTests.WaitFor(player, S("AllianceInfo.JoinAlliance")));
+				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
+				AllianceTests.WaitForMainScreen(player);
+				for (int i = 0; i < 100 && KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["player"]["allianceId"]) == 0; i++)
+				{
+					player.Frames(5);
+					System.Threading.Thread.Sleep(10);
+				}
+				player.Click(373, 250);
+				Assert.True(AllianceTests.WaitFor(player, S("Embassy.EncampedAllies")));
+				Assert.True(player.Click(S("Embassy.EncampedAllies")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				// each ally's upkeep: its troops' food (Militiaman 3, Pikeman 6, Supply Troop 2 each)
+				Assert.True(StartTests.Shows("Helga"));
+				Assert.True(StartTests.Shows(S("Common.UpKeep") + ": 900 " + S("ResourceName.a1")));
+				Assert.True(StartTests.Shows(S("Embassy.SentFrom") + ": (131, 239)"));
+				Assert.True(StartTests.Shows("Osric"));
+				Assert.True(StartTests.Shows(S("Common.UpKeep") + ": 240 " + S("ResourceName.a1")));
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{
