@@ -489,7 +489,10 @@ namespace KBN.Tests
 				global::Building.BuildingInfo info = Building.instance().buildingInfo(Building.instance().getPositionForType(13), 13);
 				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.ManualUpgrade")));
 				player.Frames(60);
+				// the upgrade runs in the chrome's progress list; the building's page speeds it up
 				output.WriteLine(player.Screen());
+				Shown(info.buildName);
+				OpenBuilding(player, 13);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
