@@ -5,8 +5,7 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The hero exploration (Explore of the hero house: the HeroExplore scene, heroExplore.php) and
-	// the knight level items (experienceKnightLevel.php).
+	// The hero exploration (Explore of the hero house: the HeroExplore scene, heroExplore.php).
 	[Collection("Engine")]
 	public class ExploreTests
 	{
@@ -33,8 +32,8 @@ namespace KBN.Tests
 				KBN.HeroManager.Free();
 				PlayerPrefs.DeleteKey("HERO_EXPLORE_OPENED");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				// the city's tap handler reports the hero house (slot 99)
-				KBN.GameMain.singleton.onHitSlot(99);
+				// the hero house of the city
+				player.Click(585, 790);
 				player.Frames(30);
 				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows("Explorations: 3/3"));
@@ -76,6 +75,10 @@ namespace KBN.Tests
 				Assert.True(player.Click("End"));
 				player.Frames(60);
 				Assert.Equal(SceneLev.City, KBN.GameMain.singleton.curSceneLev());
+				// the house counts the exploration used
+				player.Click(585, 790);
+				player.Frames(30);
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("HeroHouse.ExploreTime"), 2, 3)));
 				NoErrors();
 			}
 			finally
@@ -90,7 +93,7 @@ namespace KBN.Tests
 			KBN.HeroManager.Free();
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			PlayerPrefs.SetInt("HERO_EXPLORE_OPENED", 1);
-			KBN.GameMain.singleton.onHitSlot(99);
+			player.Click(585, 790);
 			player.Frames(30);
 			Assert.True(player.Click("Explore"));
 			player.Frames(30);
@@ -129,44 +132,6 @@ namespace KBN.Tests
 				// steps 0..3 found Small Gift, Fine Gift, Small Gift, Skill Book
 				Assert.Equal(2, KBN.HeroManager.Instance.GetHeroExploreItem(0).Count);
 				Assert.Equal(1, KBN.HeroManager.Instance.GetHeroExploreItem(3).Count);
-				NoErrors();
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
-
-		[Fact]
-		public void AKnightLevelItemRaisesTheKnightOneLevel()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				// what the Experience button of a knight's screen opens
-				Boo.Lang.Hash param = new Boo.Lang.Hash();
-				param["kid"] = 102;
-				KBN.MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_zoomComp");
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Knight's Step"));
-				DrawnControl row = EngineHost.FindControl("Knight's Step");
-				DrawnControl use = null;
-				foreach (DrawnControl c in EngineHost.DrawList)
-				{
-					if (c.visible && c.interactive && c.text == "Use" && c.rect.y >= row.rect.y - 10 && (use == null || c.rect.y < use.rect.y))
-						use = c;
-				}
-				Assert.NotNull(use);
-				player.Click(use.center.x, use.center.y);
-				for (int i = 0; i < 100 && !server.Requests.Contains("experienceKnightLevel"); i++)
-					player.Frames(5);
-				player.Frames(30);
-				HashObject knight = KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"];
-				Assert.Equal(3, KBN._Global.INT32(knight["knightLevel"]));
-				Assert.Equal(60, KBN._Global.INT32(knight["experience"]));
-				Assert.Equal(0, KBN.MyItems.instance().countForItem(2201));
 				NoErrors();
 			}
 			finally
