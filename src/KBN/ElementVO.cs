@@ -27,6 +27,11 @@ namespace KBN
 			}
 			type = getString("type");
 			text = getString("text");
+			if (text == null && !string.IsNullOrEmpty(getString("textPath")))
+			{
+				// The steps name their texts by string key ("FTE.NPC_Map_1").
+				text = Datas.getArString(getString("textPath"));
+			}
 			group = getString("group");
 			action = getString("action");
 			belowMask = object.Equals(getValue("belowMask"), true);
@@ -46,10 +51,15 @@ namespace KBN
 			resetTextAlign();
 		}
 
-		// Takes the alignment the data names ("align": UpperLeft, MiddleCenter, ...), if any.
+		// Takes the alignment the data names ("align" or the steps' "textAligh": UpperLeft,
+		// middlecenter, ...), if any.
 		public void resetTextAlign()
 		{
 			string align = getString("align");
+			if (string.IsNullOrEmpty(align))
+			{
+				align = getString("textAligh");
+			}
 			if (string.IsNullOrEmpty(align))
 			{
 				return;

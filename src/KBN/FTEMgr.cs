@@ -5,11 +5,13 @@ using UnityEngine;
 namespace KBN
 {
 	// The first time experience: the tutorial that leads a new player step by step
-	// (FTEConstant.FTE_Steps(): "step<id>" -> { "nextStep", "desc", "uiElements", ... }). The seed
-	// says whether the player finished it (players.u<id>.fteFinishTime). While it runs the menus'
-	// own events are held back: the game moves on with checkNextFTE(step) when the player does
-	// what the step asks, and the player can skip it.
-	public class FTEMgr
+	// (FTEConstant.FTE_Steps(): "step<id>" -> { "type", "nextStep", "uiElements", ... }). The seed
+	// says whether the player finished it (players.u<id>.fteFinishTime). Each step is shown by
+	// the game's FTEDialog through its step view (StepViewFactory: FTEStepView,
+	// FTEStoryCardStepView); the FTELocalServer fills the seed for each step. While a step shows,
+	// the menus' own events are held back: the game moves on with checkNextFTE(step) when the
+	// player does what the step asks, or the step's views send "next" to handleItemAction.
+	public class FTEMgr : IEventHandler
 	{
 		private const string STEP_KEY = "FTE_STEP_";
 		private const string START_KEY = "FTE_START_";
@@ -26,9 +28,7 @@ namespace KBN
 
 		private bool running;
 		private bool stepVisible;
-		private int shownStep = -1;
-		private float stepStartTime;
-		private float stepAlpha = 1;
+		private FTEDialog dialog;
 
 		public FTEMgr()
 		{
@@ -118,8 +118,29 @@ namespace KBN
 			isFinished = s_skip || finishTime > 0;
 			if (!isFinished)
 			{
+				// A tutorial left half way starts again at its step's roll-back step.
 				curStep = PlayerPrefs.GetInt(StepKey(), 0);
+				Hashtable data = curStep != 0 ? FTEConstant.FTE_Steps()["step" + curStep] as Hashtable : null;
+				curStep = data != null && data["rollStep"] != null ? _Global.INT32(data["rollStep"]) : 0;
+				if (!isReachable(curStep))
+				{
+					curStep = 0;
+				}
 			}
+		}
+
+		private bool isReachable(int step)
+		{
+			int s = FTEConstant.Step.FTE_FIRST_STEP;
+			for (int i = 0; i < 100 && s < FTEConstant.Step.COMPLETE_STEP; i++)
+			{
+				if (s == step)
+				{
+					return true;
+				}
+				s = getNextStepBy(s);
+			}
+			return false;
 		}
 
 		// The first step, when the tutorial has not begun yet.
@@ -157,18 +178,35 @@ namespace KBN
 			}
 			PlayerPrefs.SetInt(START_KEY + Datas.instance().tvuid() + "_" + Datas.instance().worldid(), 1);
 			running = true;
-			stepVisible = true;
+			global::FTELocalServer server = global::FTELocalServer.getInstance();
+			server.setMgr(this);
+			server.firstInitSeed();
+			GameMain.instance().preInit(server.getSeed());
+			dialog = new FTEDialog();
+			dialog.Init(this);
+			showStep(curStep);
 		}
 
+		// The step after the given one: the step's "nextStep", else the next number of its module
+		// (steps 301-305 follow each other), FTE_SKIP2_STEP when the tutorial is over.
 		public int getNextStepBy(int step)
 		{
 			Hashtable steps = FTEConstant.FTE_Steps();
 			Hashtable data = steps != null ? steps["step" + step] as Hashtable : null;
-			if (data == null || data["nextStep"] == null)
+			if (data == null)
 			{
-				return 0;
+				return FTEConstant.Step.COMPLETE_STEP;
 			}
-			return _Global.INT32(data["nextStep"]);
+			int next = data["nextStep"] != null ? _Global.INT32(data["nextStep"]) : 0;
+			if (next <= 0)
+			{
+				next = step + 1;
+			}
+			if (steps["step" + next] == null)
+			{
+				return FTEConstant.Step.COMPLETE_STEP;
+			}
+			return next;
 		}
 
 		// The player did what the step asks: go on to the next one.
@@ -178,12 +216,7 @@ namespace KBN
 			{
 				return;
 			}
-			curStep = getNextStepBy(step);
-			PlayerPrefs.SetInt(StepKey(), curStep);
-			if (curStep == 0)
-			{
-				finish();
-			}
+			nextFTE();
 		}
 
 		// Any of the steps: the one the player is at goes on.
@@ -201,82 +234,158 @@ namespace KBN
 
 		public void showFTENext(int step)
 		{
-			checkNextFTE(step);
-			stepVisible = running;
+			if (!running || curStep != step)
+			{
+				return;
+			}
+			stepVisible = true;
+			dialog.showNext();
 		}
 
 		public void hideFTE(int step)
 		{
-			if (curStep == step)
+			if (running && curStep == step)
 			{
 				stepVisible = false;
+				dialog.hideStep();
 			}
 		}
 
 		public void Debug_SkipTo(int step)
 		{
-			curStep = step;
-			stepVisible = running;
+			if (!running)
+			{
+				return;
+			}
+			goToStep(step);
 		}
 
-		private void finish()
+		// Goes on to the next step: the local server fills the seed for it and its view fades in.
+		private void nextFTE()
 		{
-			running = false;
-			stepVisible = false;
-			isFinished = true;
-			curStep = 0;
-			PlayerPrefs.SetInt(SECOND_KEY + Datas.instance().tvuid(), 1);
-			PlayerPrefs.DeleteKey(StepKey());
+			goToStep(getNextStepBy(curStep));
 		}
 
-		// Steps with "time2Next" go on by themselves after that many seconds.
-		public void Update()
+		private void goToStep(int step)
+		{
+			int module = curStep / 100;
+			if (step >= FTEConstant.Step.COMPLETE_STEP || FTEConstant.FTE_Steps()["step" + step] == null)
+			{
+				finish();
+				return;
+			}
+			curStep = step;
+			PlayerPrefs.SetInt(StepKey(), curStep);
+			global::FTELocalServer server = global::FTELocalServer.getInstance();
+			server.fillSeedByStep(step);
+			if (step / 100 != module)
+			{
+				server.readyForNextFTEModule(step / 100);
+			}
+			showStep(step);
+		}
+
+		private void showStep(int step)
+		{
+			stepVisible = true;
+			if (dialog.loadStep(step) == null)
+			{
+				finish();
+			}
+		}
+
+		// The step views' actions: next, show the waiting controls, the global mask of the story
+		// cards, skip to the end, and the end of the last step.
+		public void handleItemAction(string action, object param)
 		{
 			if (!running)
 			{
 				return;
 			}
-			if (shownStep != curStep)
+			if (action == FTEConstant.Action.Next)
 			{
-				shownStep = curStep;
-				stepStartTime = Time.realtimeSinceStartup;
-				stepAlpha = 0;
+				nextFTE();
 			}
-			Hashtable steps = FTEConstant.FTE_Steps();
-			Hashtable data = steps != null ? steps["step" + curStep] as Hashtable : null;
-			if (data != null && data["time2Next"] != null && Time.realtimeSinceStartup - stepStartTime >= _Global.FLOAT(data["time2Next"]))
+			else if (action == FTEConstant.Action.ShowNext)
 			{
-				checkNextFTE(curStep);
+				dialog.showNext();
 			}
-		}
-
-		// Fades the step text in.
-		public void FixedUpdate()
-		{
-			if (running && stepAlpha < 1)
+			else if (action == FTEConstant.Action.Show_GlobalMask)
 			{
-				stepAlpha = Mathf.Min(1, stepAlpha + 0.05f);
+				dialog.globalMask = param is bool && (bool)param;
 			}
-		}
-
-		// The text of the step and the skip button.
-		public void Draw()
-		{
-			if (!running || !stepVisible)
+			else if (action == FTEConstant.Action.SkipToEnd)
 			{
-				return;
+				goToStep(FTEConstant.Step.END_NPC_1);
 			}
-			Hashtable steps = FTEConstant.FTE_Steps();
-			Hashtable data = steps != null ? steps["step" + curStep] as Hashtable : null;
-			string text = data != null && data["desc"] != null ? Datas.getArString(data["desc"] as string) : string.Empty;
-			Color old = GUI.color;
-			GUI.color = new Color(old.r, old.g, old.b, old.a * stepAlpha);
-			GUI.Label(new Rect(40, 700, 560, 120), text);
-			GUI.color = old;
-			if (GUI.Button(new Rect(500, 840, 120, 50), Datas.getArString("Common.Skip")))
+			else if (action == "end")
 			{
 				finish();
 			}
+		}
+
+		// The tutorial is over: the server is told (fte.php), the seed gets what the server
+		// answers for the city and is read again from the server, the views go.
+		private void finish()
+		{
+			bool wasRunning = running;
+			running = false;
+			stepVisible = false;
+			isFinished = true;
+			curStep = 0;
+			if (dialog != null)
+			{
+				dialog.clearStep();
+				dialog.globalMask = false;
+			}
+			PlayerPrefs.SetInt(SECOND_KEY + Datas.instance().tvuid(), 1);
+			PlayerPrefs.DeleteKey(StepKey());
+			if (!wasRunning)
+			{
+				return;
+			}
+			WWWForm form = new WWWForm();
+			form.AddField("cid", GameMain.instance().getCurCityId());
+			form.AddField("step", FTEConstant.Step.COMPLETE_STEP);
+			form.AddField("act", 1);
+			UnityNet.shortRequest("fte.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				if (result["buildings"] != null)
+				{
+					global::FTELocalServer.getInstance().fillFTEEndData(result);
+				}
+				Datas.instance().setFteEndTime(GameMain.unixtime());
+				// The tutorial's local seed gives way to the server's.
+				GameMain.instance().seedUpdate(true);
+				GameMain.instance().OpenDailyLoginRewardIfNeeded();
+			}), null);
+		}
+
+		public void Update()
+		{
+			if (running && dialog != null)
+			{
+				dialog.Update();
+			}
+		}
+
+		public void FixedUpdate()
+		{
+			if (running && dialog != null)
+			{
+				dialog.FixedUpdate();
+			}
+		}
+
+		// The step's views over the game: story cards, the NPC's words, the hand and light on the
+		// control the player is to press, and the step's buttons.
+		public void Draw()
+		{
+			if (!running || !stepVisible || dialog == null)
+			{
+				return;
+			}
+			dialog.Draw();
 		}
 	}
 }

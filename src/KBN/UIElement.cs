@@ -16,6 +16,13 @@ namespace KBN
 		protected int fadeState; // 0: none, 1: fading in, 2: fading out
 		protected bool inEffect;
 
+		// An element covers the screen until its data give it a place (a step view draws its
+		// elements in a group of its rect).
+		public UIElement()
+		{
+			rect = new Rect(0, 0, 640, 960);
+		}
+
 		public virtual void Sys_Constructor()
 		{
 			if (mystyle == null)
@@ -24,11 +31,12 @@ namespace KBN
 			}
 			visible = true;
 			alpha = 1.0f;
+			// The element's own set-up (textures, typing speed), as its UnityScript constructor ran it.
+			Init();
 		}
 
 		public virtual void Init(object data)
 		{
-			Init();
 		}
 
 		public virtual void Init(ElementVO evo)
@@ -37,12 +45,10 @@ namespace KBN
 			{
 				rect = evo.rect;
 			}
-			Init();
 		}
 
 		public virtual void Init(StepVO stepVO, IEventHandler handler)
 		{
-			Init();
 		}
 
 		public virtual void InitContent()

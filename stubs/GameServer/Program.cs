@@ -1,5 +1,6 @@
 // Stand-in for the game server: starts Server on the loopback port given on the command line.
-//   dotnet run --project stubs/GameServer -- PORT
+//   dotnet run --project stubs/GameServer -- [--new-player] PORT
+//   --new-player: the player has not finished the tutorial.
 using System;
 
 namespace GameServer
@@ -10,6 +11,7 @@ namespace GameServer
 		{
 			int port = args.Length > 0 ? int.Parse(args[args.Length - 1]) : 8080;
 			Server server = new Server(port, Server.DefaultDataDir());
+			server.NewPlayer = Array.IndexOf(args, "--new-player") >= 0;
 			server.Start();
 			Console.WriteLine("game server stand-in on " + server.Url + " (Ctrl+C stops it)");
 			Console.CancelKeyPress += delegate { server.Stop(); };

@@ -159,6 +159,7 @@ public class ElementFactory
 				blueNext.txt = KBN.Datas.getArString( "Common.Next_Button" );
 			}
 			elvo.initDefaultGroup( "next" );
+			result = blueNext;
 		}
 		else if( elType == FTEConstant.ElementType.ET_END )
 		{

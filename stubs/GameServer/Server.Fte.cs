@@ -1,0 +1,62 @@
+// Stand-in for the game server: the first-time experience (tutorial). A server started with
+// --new-player serves its player as not having finished it (players.u<id>.fteFinishTime 0); the
+// client's FTEMgr reports the end (fte.php), which the server keeps.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// Set before Start: the player has not finished the tutorial.
+		public bool NewPlayer;
+
+		private void FteSeed()
+		{
+			if (!NewPlayer)
+			{
+				return;
+			}
+			JsonObject me = PlayerOfSeed();
+			if (me != null)
+			{
+				me["fteFinishTime"] = 0;
+			}
+		}
+
+		private JsonObject PlayerOfSeed()
+		{
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject players = seed["players"] as JsonObject;
+			if (player == null || players == null)
+			{
+				return null;
+			}
+			return players["u" + player["userId"]] as JsonObject;
+		}
+
+		// fte.php: cid, step, act. The tutorial's last step (9999) finishes it: the player's
+		// fteFinishTime becomes now. Answers the step and the finish time.
+		private string Php_fte(Dictionary<string, string> form)
+		{
+			int step = IntField(form, "step");
+			if (step <= 0)
+			{
+				return Error("No tutorial step.", 100);
+			}
+			JsonObject me = PlayerOfSeed();
+			if (me == null)
+			{
+				return Error("No such player.", 100);
+			}
+			JsonObject answer = new JsonObject();
+			answer["step"] = step;
+			if (step >= 9999)
+			{
+				me["fteFinishTime"] = Now();
+			}
+			answer["fteFinishTime"] = me["fteFinishTime"].DeepClone();
+			return Ok(answer);
+		}
+	}
+}
