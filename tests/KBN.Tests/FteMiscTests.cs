@@ -209,5 +209,36 @@ namespace KBN.Tests
 				Leave(server);
 			}
 		}
+	
+
+		// Settings, Language, another language, OK: the game restarts to the loading screen with
+		// the language kept, and no script of the old city runs after the restart.
+		[Fact]
+		public void LanguageChangeRestartsWithoutAnException()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("More"));
+				player.Frames(30);
+				Assert.True(player.Click("Settings"));
+				player.Frames(30);
+				player.Click(300, 590);
+				player.Frames(40);
+				player.Click(540, 340);
+				player.Frames(3);
+				Assert.True(player.Click("OK"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal(1, Datas.instance().getGameLanguage());
+				Assert.True(StartTests.Shows("release"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
 	}
 }

@@ -5,8 +5,9 @@
 //     EngineHost.RegisterLevel(int index, string name, Action createRoots)
 //         The action creates the level's root objects, normally with CreateSceneObject.
 //         Application.LoadLevel(index|name) destroys every scene object not kept with
-//         DontDestroyOnLoad, LoadLevelAdditive keeps them; both (and their Async forms) run at
-//         the start of the next Frame(). After the action, OnLevelWasLoaded(index) is sent.
+//         DontDestroyOnLoad (at the end of the frame it is called in, as Object.Destroy does),
+//         LoadLevelAdditive keeps them; both (and their Async forms) run at the start of the
+//         next Frame(). After the action, OnLevelWasLoaded(index) is sent.
 //     EngineHost.CreateSceneObject(string name, params Type[] components) -> GameObject
 //         A scene root object as Unity would load it: its components' serializable fields are
 //         filled as deserialized (see EngineHost.Placeholders.cs); a field of component type
@@ -178,8 +179,19 @@ namespace UnityEngine
 			levelNames[index] = name == null ? "" : name;
 		}
 
+		// As Unity's LoadLevel: the scene's objects (not kept with DontDestroyOnLoad) are destroyed
+		// at the frame's end, so they get no further Update, LateUpdate or OnGUI in this frame; the
+		// new level's objects start in the next frame.
 		internal static void LoadLevel(int index, string name, bool additive)
 		{
+			if (!additive)
+			{
+				foreach (GameObject go in SceneObjects())
+				{
+					if (go.transform.parent == null && !go.keepOnLoad)
+						QueueDestroy(go, 0f);
+				}
+			}
 			LoadLevelLater(index, name, additive);
 		}
 
