@@ -121,7 +121,8 @@ namespace KBN
 				// A tutorial left half way starts again at its step's roll-back step.
 				curStep = PlayerPrefs.GetInt(StepKey(), 0);
 				Hashtable data = curStep != 0 ? FTEConstant.FTE_Steps()["step" + curStep] as Hashtable : null;
-				curStep = data != null && data["rollStep"] != null ? _Global.INT32(data["rollStep"]) : 0;
+				int roll = data != null && data["rollStep"] != null ? _Global.INT32(data["rollStep"]) : 0;
+				curStep = roll != 0 ? roll : curStep;
 				if (!isReachable(curStep))
 				{
 					curStep = 0;
