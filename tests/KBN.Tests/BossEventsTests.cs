@@ -94,6 +94,37 @@ namespace KBN.Tests
 			}
 		}
 
+		// The seed's museum stands at level 10, the last of its prestige step (building data b20):
+		// its details offer Prestige, which opens PrestigeConfirmMenu; its Prestige starts the
+		// upgrade to the next step's first level (l11: prestige 2, level 1).
+		[Fact]
+		public void MuseumPrestigeConfirmsAndStartsTheNextStep()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenMuseum(player);
+				Assert.True(StartTests.Shows("Museum Lv10 Prestige 1"));
+				Assert.True(player.Click("Prestige"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Museum will go back to level 1 with a prestige bonus."));
+				Assert.True(StartTests.Shows("Museum, prestige 2, level 1."));
+				// the menu's own Prestige button (the details' one lies under it)
+				player.Click(460, 827);
+				player.Frames(30);
+				Assert.Contains("construct", server.Requests);
+				OpenMuseum(player);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Upgrading"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The event board stands on the city's empty slot 33 (x 373, y 610): it lists the events; the
 		// campaign's is off in the seed (pveOpened 0), which the board says.
 		[Fact]
