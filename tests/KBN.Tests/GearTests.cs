@@ -253,7 +253,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
-				// the second hammer (5102: sure at level 1, gearLevelUp itemRates)
+				// the second hammer (5102: sure from level 1 to 2, gearLevelUp l2 itemRates)
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
@@ -262,6 +262,35 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
 				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
 				Assert.Equal(2L, N(arms["70001"]["skillLevel"]));
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// The seed has two 5102 hammers: a third double click shows the game's word for none left.
+		[Fact]
+		public void AHammerWithNoneLeftShowsTheGamesWord()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
+				player.Frames(60);
+				for (int i = 0; i < 2; i++)
+				{
+					DoubleClick(player, 75, 950);
+					player.Frames(300);
+				}
+				Assert.Equal(0L, KBN.MyItems.instance().countForItem(5102));
+				DoubleClick(player, 75, 950);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.TipsOfNoHammer")));
+				NoErrors(output);
 			}
 			finally
 			{

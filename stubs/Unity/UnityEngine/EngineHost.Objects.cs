@@ -110,7 +110,11 @@ namespace UnityEngine
 		{
 			Component c = CreateComponent(go, type);
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null && !go.isAsset && go.activeInHierarchy)
+			// the game uses most menu prefabs as loaded (MenuMgr); a script it adds to one at run
+			// time (a widget animation) runs as on a scene object
+			if (mb != null && go.isAsset && go.activeInHierarchy)
+				behaviours.Add(mb);
+			if (mb != null && go.activeInHierarchy)
 				Awaken(mb);
 			return c;
 		}
