@@ -96,7 +96,7 @@ namespace KBN.Tests
 
 		// The seed's museum stands at level 10, the last of its prestige step (building data b20):
 		// its details offer Prestige, which opens PrestigeConfirmMenu; its Prestige starts the
-		// upgrade to the next step's first level (l11: prestige 2, level 1).
+		// upgrade to the next step's first level (l11: prestige 2, level 1), which shows once done.
 		[Fact]
 		public void MuseumPrestigeConfirmsAndStartsTheNextStep()
 		{
@@ -118,6 +118,15 @@ namespace KBN.Tests
 				OpenMuseum(player);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Upgrading"));
+				// finished with gems, the museum stands at the new step's first level
+				Assert.True(player.Click("Speed Up"));
+				player.Frames(30);
+				player.Click(450, 178);
+				player.Frames(60);
+				Assert.Contains("speedupUseGems", server.Requests);
+				OpenMuseum(player);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Museum Lv1 Prestige 2"));
 			}
 			finally
 			{
