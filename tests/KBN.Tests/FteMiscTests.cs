@@ -233,7 +233,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Equal(1, Datas.instance().getGameLanguage());
 				Assert.True(StartTests.Shows("release"));
-				Assert.Empty(EngineHost.Errors);
+				Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
 			}
 			finally
 			{

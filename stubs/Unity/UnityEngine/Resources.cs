@@ -2,7 +2,8 @@
 // or else the type the caller casts the result to (read from the caller's IL), else a Texture2D
 // for paths under "Textures", else a GameObject. A TextAsset or texture whose file exists under
 // EngineHost.ResourcesRoot (path + .txt/.bytes/.json/.xml/.csv, or .png/.jpg) is read from it, as
-// from a Resources folder; anything else is a blank placeholder named after the path's last part
+// from a Resources folder; a TextAsset with no file is null, as a missing asset is in Unity;
+// anything else is a blank placeholder named after the path's last part
 // (see EngineHost.CreateAsset). The same path and type give the same asset until
 // UnloadUnusedAssets.
 using System;
@@ -41,7 +42,7 @@ namespace UnityEngine
 			if (slash >= 0)
 				name = name.Substring(slash + 1);
 			asset = FromFile(path, systemTypeInstance, name);
-			if (asset == null)
+			if (asset == null && systemTypeInstance != typeof(TextAsset))
 				asset = EngineHost.CreateAsset(systemTypeInstance, name);
 			if (asset != null)
 				loaded[key] = asset;
