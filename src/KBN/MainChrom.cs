@@ -630,9 +630,12 @@ namespace KBN
 			MenuMgr.getInstance().PushMenu("EmailMenu", new Hashtable());
 		}
 
+		// The loading animation shows while the campaign tables load; then pveInfo.php is asked
+		// (GameMain.Update) and its answer enters the campaign map (PveController.OnPveInfo).
 		public void GotoCampaignScene(object param)
 		{
 			GameMain.instance().GotoCampaignScene();
+			GameMain.instance().CheckPveGds();
 		}
 
 		public void OpenMission()

@@ -823,8 +823,8 @@ namespace KBN
 			return default(UnityScript.Lang.Array);
 		}
 
-		protected object _mainChromChatTextWidth;
-		public virtual object MainChromChatTextWidth
+		protected int _mainChromChatTextWidth;
+		public virtual int MainChromChatTextWidth
 		{
 			set
 			{

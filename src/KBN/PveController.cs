@@ -564,6 +564,19 @@ namespace KBN
 				resultData = r;
 			}
 			lastStaminaTick = GameMain.unixtime();
+			EnterCampaign();
+		}
+
+		// Asked from outside the campaign (GotoCampaignScene, once the tables are loaded): the
+		// campaign map's level loads and the campaign's chrome comes over the main chrome.
+		private void EnterCampaign()
+		{
+			int lev = GameMain.instance().curSceneLev();
+			if (lev == SceneLev.PveCampaign || lev == SceneLev.PveChapter || lev == SceneLev.AllianceBoss)
+				return;
+			GameMain.instance().loadLevel(SceneLev.PveCampaign);
+			if (MenuMgr.getInstance().getMenu("PveMainChromMenu") == null)
+				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
 		}
 
 		// A level entry of pveInfo.php: {levelId, type, bossName, desc, bossIcon, bossBackImg, bossLevel,

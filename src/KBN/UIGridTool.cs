@@ -51,6 +51,8 @@ namespace KBN
 					item.rect = new Rect(x + i * step, y, step, ITEM_SIZE);
 				else
 					item.rect = new Rect(x, y + i * step, ITEM_SIZE, step);
+				// an item may keep its place on its transform (it reads it back each frame)
+				item.transform.localPosition = new Vector3(item.rect.x, item.rect.y, 0f);
 				items.Add(item);
 			}
 		}

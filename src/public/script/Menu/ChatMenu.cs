@@ -1171,7 +1171,7 @@ public class ChatMenu : Menu
 			return mesArray;
 		}
 		//
-		public override object	MainChromChatTextWidth{
+		public override int	MainChromChatTextWidth{
 			set{
 				wordsLength = (int)value;
 				}

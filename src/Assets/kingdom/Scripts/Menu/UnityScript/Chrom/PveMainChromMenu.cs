@@ -333,7 +333,7 @@ public class PveMainChromMenu : Menu {
         if (MenuMgr.getInstance() != null)
         {
             ChatMenu chatMenu = MenuMgr.getInstance().Chat;
-            chatMenu.MainChromChatTextWidth = chatText1.rect.width;
+            chatMenu.MainChromChatTextWidth = (int)chatText1.rect.width;
             chatMenu.MainChromChatTextGUIStyle = chatText1.mystyle;
         }
     }
