@@ -153,7 +153,8 @@ namespace KBN
 		public void OnClickLevel(int levelId)
 		{
 			curSelecteLevelID = levelId;
-			MenuMgr.getInstance().PushMenu("PveLevelMenu", levelId, "trans_zoomComp");
+			HashObject param = new HashObject(new Hashtable { { "levelID", levelId }, { "isHIdeBossInfo", 0 } });
+			MenuMgr.getInstance().PushMenu("BossMenu", param, "transition_BlowUp");
 		}
 
 		public void SetPveFteStep(int step)
