@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace KBN.Tests
+{
+	// The PvE campaign: More -> Campaign enters the campaign map (pveInfo.php, level 5) under the
+	// campaign's chrome; a chapter opens its map; a level opens its boss.
+	[Collection("Engine")]
+	public class CampaignTests
+	{
+		private readonly ITestOutputHelper output;
+
+		public CampaignTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		// The campaign map's chapter 1 is at 80,330 and a chapter's first level at 100,330
+		// (stubs/UnityPlayer/CampaignSlots.cs, ChapterSlots.cs).
+		[Fact]
+		public void CampaignOpensAChapterAndALevelsBoss()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				Assert.Contains("pveInfo", server.Requests);
+				Assert.Equal(KBN.SceneLev.PveCampaign, KBN.GameMain.singleton.curSceneLev());
+				Assert.True(StartTests.Shows("Normal"));
+				Assert.True(StartTests.Shows("Elite"));
+
+				// chapter 1, its map (the camera glides to it before the levels take a touch)
+				player.Click(80, 330);
+				player.Frames(400);
+				Assert.Equal(KBN.SceneLev.PveChapter, KBN.GameMain.singleton.curSceneLev());
+				Assert.True(StartTests.Shows("The Bandit Hills"));
+
+				// its first level: the boss, its might and the level's rewards from pve data
+				player.Click(100, 330);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.IsType<BossMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("Bandit Chief"));
+				Assert.True(StartTests.Shows("Score: 1200"));
+				Assert.True(StartTests.Shows("2,000"));
+				Assert.True(StartTests.Shows("Attack"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
