@@ -65,9 +65,10 @@ namespace KBN
 			{
 				Pve_Leader_Board,
 				HeroHouse_Leader_Board,
-				ACTIVITY_CAMPAIGN_LEADBOARD,
-				PVE_CHAPTER,
-				Star
+				// the campaign's leader board as the score, the chapter map and the campaign map open it
+				ACTIVITY_CAMPAIGN_LEADBOARD = Pve_Leader_Board,
+				PVE_CHAPTER = Pve_Leader_Board,
+				Star = Pve_Leader_Board
 			}
 		}
 

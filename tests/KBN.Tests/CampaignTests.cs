@@ -55,5 +55,35 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The campaign map's rank widget (181,271) opens the campaign's leader board: by score the
+		// player's best level scores (1200, 14th), by stars its stars (2, 13th), among the lords'.
+		[Fact]
+		public void CampaignLeaderboardRanksByScoreAndByStars()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(181, 271);
+				player.Frames(60);
+				Assert.Contains("pveLeaderboard", server.Requests);
+				Assert.True(StartTests.Shows("Rank 14"));
+				Assert.True(StartTests.Shows("8470"));
+				Assert.True(player.Click("Stars"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rank 13"));
+				Assert.True(StartTests.Shows("25"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
