@@ -377,7 +377,7 @@ namespace KBN
 					Payment.instance().AddGems(-_Global.INT32(result["gems"]));
 				if (result["itemId"] != null)
 					MyItems.instance().AddItem(_Global.INT32(result["itemId"]), -1);
-				MenuMgr.getInstance().sendNotification("pve_stamina_updated", null);
+				MenuMgr.getInstance().sendNotification("update_pve_dtamina", null);
 			}), null);
 		}
 

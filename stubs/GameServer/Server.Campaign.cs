@@ -1,5 +1,5 @@
 // Stand-in for the game server's campaign requests (part of GameServer.Server): the campaign's
-// leader board.
+// leader board and the stamina refill.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -83,6 +83,55 @@ namespace GameServer
 			answer["total"] = order.Count;
 			answer["position"] = order.IndexOf(lords.Count - 1) + 1;
 			answer["score"] = selfScore;
+			return Ok(answer);
+		}
+
+		// pveRecoverStamina.php: type 2 (8 the advanced potion) uses one of the player's stamina
+		// potions (total.itemId), type 3 (9) buys one for total.gem gems while total.leftBuyNum lasts;
+		// either fills the stamina to its most. Answers stamina, leftBuyNum, and the gems spent or the
+		// item used.
+		private string Php_pveRecoverStamina(Dictionary<string, string> form)
+		{
+			if (pveData == null)
+			{
+				Php_pveInfo(form);
+			}
+			JsonObject total = (JsonObject)pveData["total"];
+			int type = IntField(form, "type");
+			JsonObject answer = new JsonObject();
+			if (Num(total["stamina"]) >= Num(total["maxStamina"]))
+			{
+				return Error("Your stamina is full.", 3001);
+			}
+			if (type == 2 || type == 8)
+			{
+				int itemId = (int)Num(total[type == 2 ? "itemId" : "advancedItemId"]);
+				if (!UseItem(itemId))
+				{
+					return Error("You have no stamina potion.", 3002);
+				}
+				answer["itemId"] = itemId;
+			}
+			else
+			{
+				JsonObject player = (JsonObject)seed["player"];
+				long price = Num(total[type == 3 ? "gem" : "advancedItemPrice"]);
+				string left = type == 3 ? "leftBuyNum" : "advancedItemLeftBuyNum";
+				if (Num(total[left]) <= 0)
+				{
+					return Error("No more stamina potions can be bought today.", 3003);
+				}
+				if (Num(player["gems"]) < price)
+				{
+					return Error("Not enough gems.", 3004);
+				}
+				player["gems"] = Num(player["gems"]) - price;
+				total[left] = Num(total[left]) - 1;
+				answer["gems"] = price;
+			}
+			total["stamina"] = Num(total["maxStamina"]);
+			answer["stamina"] = Num(total["stamina"]);
+			answer["leftBuyNum"] = Num(total["leftBuyNum"]);
 			return Ok(answer);
 		}
 	}

@@ -85,5 +85,39 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The stamina widget (390,271) opens RefillStaminaMenu: 40 of 50; Buy & Use buys a potion for
+		// 20 gems (pveRecoverStamina.php) and fills it; the menu closes, and again it reads 50/50 with
+		// Buy & Use off (the menu's own check of a full stamina).
+		[Fact]
+		public void StaminaRefillBuysAPotionAndFillsTheStamina()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(390, 271);
+				player.Frames(60);
+				Assert.True(StartTests.Shows("40/50"));
+				long gems = KBN.Payment.instance().DisplayGems;
+				Assert.True(player.Click("Buy & Use"));
+				player.Frames(60);
+				Assert.Contains("pveRecoverStamina", server.Requests);
+				Assert.Equal(gems - 20, KBN.Payment.instance().DisplayGems);
+				Assert.Equal(50, KBN.PveController.instance().GetSimina());
+				player.Click(390, 271);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("50/50"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
