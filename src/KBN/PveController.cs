@@ -148,7 +148,8 @@ namespace KBN
 		public void OnClickLevel(int levelId)
 		{
 			curSelecteLevelID = levelId;
-			MenuMgr.getInstance().PushMenu("PveLevelMenu", levelId, "trans_zoomComp");
+			HashObject param = new HashObject(new Hashtable { { "levelID", levelId }, { "isHIdeBossInfo", 0 } });
+			MenuMgr.getInstance().PushMenu("BossMenu", param, "transition_BlowUp");
 		}
 
 		public void SetPveFteStep(int step)
@@ -371,7 +372,7 @@ namespace KBN
 					Payment.instance().AddGems(-_Global.INT32(result["gems"]));
 				if (result["itemId"] != null)
 					MyItems.instance().AddItem(_Global.INT32(result["itemId"]), -1);
-				MenuMgr.getInstance().sendNotification("pve_stamina_updated", null);
+				MenuMgr.getInstance().sendNotification("update_pve_dtamina", null);
 			}), null);
 		}
 
@@ -559,6 +560,19 @@ namespace KBN
 				resultData = r;
 			}
 			lastStaminaTick = GameMain.unixtime();
+			EnterCampaign();
+		}
+
+		// Asked from outside the campaign (GotoCampaignScene, once the tables are loaded): the
+		// campaign map's level loads and the campaign's chrome comes over the main chrome.
+		private void EnterCampaign()
+		{
+			int lev = GameMain.instance().curSceneLev();
+			if (lev == SceneLev.PveCampaign || lev == SceneLev.PveChapter || lev == SceneLev.AllianceBoss)
+				return;
+			GameMain.instance().loadLevel(SceneLev.PveCampaign);
+			if (MenuMgr.getInstance().getMenu("PveMainChromMenu") == null)
+				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
 		}
 
 		// A level entry of pveInfo.php: {levelId, type, bossName, desc, bossIcon, bossBackImg, bossLevel,

@@ -1,0 +1,138 @@
+// Stand-in for the game server's campaign requests (part of GameServer.Server): the campaign's
+// leader board and the stamina refill.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// pveLeaderboard.php: type (0 score, 1 stars; 2 and 3 the same in a chapter's map), chapterId,
+		// page (from 1), pageSize. The lords' campaign score or stars ("pve" of data/leaderboard.json)
+		// and the player's (the best scores of its levels and its stars in the campaign data)
+		// ranked highest first: data [{ rank, userId, displayName, allianceId, allianceName, score }]
+		// of the page, total, the player's position and score.
+		private string Php_pveLeaderboard(Dictionary<string, string> form)
+		{
+			JsonObject board = (JsonObject)ReadData("leaderboard.json");
+			string key = IntField(form, "type") % 2 == 0 ? "score" : "stars";
+			if (pveData == null)
+			{
+				Php_pveInfo(form);
+			}
+			long selfScore = 0;
+			if (key == "stars")
+			{
+				selfScore = Num(pveData["total"]["totalStar"]);
+			}
+			else
+			{
+				foreach (JsonNode level in (JsonArray)pveData["levels"])
+				{
+					selfScore += Num(level["highestScore"]);
+				}
+			}
+			List<JsonObject> lords = new List<JsonObject>();
+			List<long> scores = new List<long>();
+			foreach (JsonNode node in (JsonArray)board["players"])
+			{
+				JsonObject lord = (JsonObject)node;
+				lords.Add(lord);
+				scores.Add(Obj(lord, "pve") == null ? 0 : Num(Obj(lord, "pve")[key]));
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject self = new JsonObject();
+			self["userId"] = Num(player["userId"]);
+			self["name"] = (string)player["displayName"];
+			self["allianceId"] = Num(player["allianceId"]);
+			self["allianceName"] = AllianceNameOf(Num(player["allianceId"]));
+			lords.Add(self);
+			scores.Add(selfScore);
+			List<int> order = new List<int>();
+			for (int i = 0; i < lords.Count; i++)
+			{
+				if (scores[i] <= 0)
+				{
+					continue;
+				}
+				int at = order.Count;
+				while (at > 0 && scores[order[at - 1]] < scores[i])
+				{
+					at--;
+				}
+				order.Insert(at, i);
+			}
+			int pageSize = Math.Max(IntField(form, "pageSize"), 1);
+			int first = (Math.Max(IntField(form, "page"), 1) - 1) * pageSize;
+			JsonArray data = new JsonArray();
+			for (int r = first; r < first + pageSize && r < order.Count; r++)
+			{
+				JsonObject lord = lords[order[r]];
+				JsonObject row = new JsonObject();
+				row["rank"] = r + 1;
+				row["userId"] = Num(lord["userId"]);
+				row["displayName"] = (string)lord["name"];
+				row["allianceId"] = Num(lord["allianceId"]);
+				row["allianceName"] = Num(lord["allianceId"]) > 0 ? (string)lord["allianceName"] : "";
+				row["score"] = scores[order[r]];
+				data.Add(row);
+			}
+			JsonObject answer = new JsonObject();
+			answer["data"] = data;
+			answer["total"] = order.Count;
+			answer["position"] = order.IndexOf(lords.Count - 1) + 1;
+			answer["score"] = selfScore;
+			return Ok(answer);
+		}
+
+		// pveRecoverStamina.php: type 2 (8 the advanced potion) uses one of the player's stamina
+		// potions (total.itemId), type 3 (9) buys one for total.gem gems while total.leftBuyNum lasts;
+		// either fills the stamina to its most. Answers stamina, leftBuyNum, and the gems spent or the
+		// item used.
+		private string Php_pveRecoverStamina(Dictionary<string, string> form)
+		{
+			if (pveData == null)
+			{
+				Php_pveInfo(form);
+			}
+			JsonObject total = (JsonObject)pveData["total"];
+			int type = IntField(form, "type");
+			JsonObject answer = new JsonObject();
+			if (Num(total["stamina"]) >= Num(total["maxStamina"]))
+			{
+				return Error("Your stamina is full.", 3001);
+			}
+			if (type == 2 || type == 8)
+			{
+				int itemId = (int)Num(total[type == 2 ? "itemId" : "advancedItemId"]);
+				if (!UseItem(itemId))
+				{
+					return Error("You have no stamina potion.", 3002);
+				}
+				answer["itemId"] = itemId;
+			}
+			else
+			{
+				JsonObject player = (JsonObject)seed["player"];
+				long price = Num(total[type == 3 ? "gem" : "advancedItemPrice"]);
+				string left = type == 3 ? "leftBuyNum" : "advancedItemLeftBuyNum";
+				if (Num(total[left]) <= 0)
+				{
+					return Error("No more stamina potions can be bought today.", 3003);
+				}
+				if (Num(player["gems"]) < price)
+				{
+					return Error("Not enough gems.", 3004);
+				}
+				player["gems"] = Num(player["gems"]) - price;
+				total[left] = Num(total[left]) - 1;
+				answer["gems"] = price;
+			}
+			total["stamina"] = Num(total["maxStamina"]);
+			answer["stamina"] = Num(total["stamina"]);
+			answer["leftBuyNum"] = Num(total["leftBuyNum"]);
+			return Ok(answer);
+		}
+	}
+}
