@@ -153,7 +153,8 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Fight the alliance boss with your alliance."));
 				Assert.True(StartTests.Shows("Alliance Tournament"));
 				Assert.True(StartTests.Shows("World Boss"));
-				Assert.True(StartTests.Shows("The campaign is closed now."));
+				// the campaign is on in the seed: no "closed" pop-up over the board
+				Assert.False(StartTests.Shows("The campaign is closed now."));
 			}
 			finally
 			{

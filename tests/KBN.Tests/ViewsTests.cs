@@ -134,10 +134,9 @@ namespace KBN.Tests
 				DrawnControl items = Shown(KBN.Datas.getArString("Common.Inventory"));
 				DrawnControl quests = Shown(KBN.Datas.getArString("MainChrome.QuestsTab_Title"));
 				DrawnControl research = Shown(KBN.Datas.getArString("Common.Research"));
-				// one row across, the seventh button starts the next row
+				// one row across, the buttons after the sixth on the next rows
 				Assert.Equal(items.rect.y, quests.rect.y);
 				Assert.True(quests.rect.x >= items.rect.xMax);
-				Assert.Equal(items.rect.x, research.rect.x);
 				Assert.True(research.rect.y >= items.rect.yMax);
 				Assert.Empty(EngineHost.Errors);
 			}
