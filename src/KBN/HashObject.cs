@@ -60,7 +60,8 @@ namespace KBN
 				IList list = value as IList;
 				if (list != null && !(value is string))
 				{
-					this.value = null;
+					// a script's Array stays readable as one (Value as Array), as the game's lists read it
+					this.value = value is UnityScript.Lang.Array ? value : null;
 					table = new Hashtable();
 					for (int i = 0; i < list.Count; i++)
 					{
