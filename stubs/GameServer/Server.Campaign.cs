@@ -47,43 +47,7 @@ namespace GameServer
 			self["name"] = (string)player["displayName"];
 			self["allianceId"] = Num(player["allianceId"]);
 			self["allianceName"] = AllianceNameOf(Num(player["allianceId"]));
-			lords.Add(self);
-			scores.Add(selfScore);
-			List<int> order = new List<int>();
-			for (int i = 0; i < lords.Count; i++)
-			{
-				if (scores[i] <= 0)
-				{
-					continue;
-				}
-				int at = order.Count;
-				while (at > 0 && scores[order[at - 1]] < scores[i])
-				{
-					at--;
-				}
-				order.Insert(at, i);
-			}
-			int pageSize = Math.Max(IntField(form, "pageSize"), 1);
-			int first = (Math.Max(IntField(form, "page"), 1) - 1) * pageSize;
-			JsonArray data = new JsonArray();
-			for (int r = first; r < first + pageSize && r < order.Count; r++)
-			{
-				JsonObject lord = lords[order[r]];
-				JsonObject row = new JsonObject();
-				row["rank"] = r + 1;
-				row["userId"] = Num(lord["userId"]);
-				row["displayName"] = (string)lord["name"];
-				row["allianceId"] = Num(lord["allianceId"]);
-				row["allianceName"] = Num(lord["allianceId"]) > 0 ? (string)lord["allianceName"] : "";
-				row["score"] = scores[order[r]];
-				data.Add(row);
-			}
-			JsonObject answer = new JsonObject();
-			answer["data"] = data;
-			answer["total"] = order.Count;
-			answer["position"] = order.IndexOf(lords.Count - 1) + 1;
-			answer["score"] = selfScore;
-			return Ok(answer);
+			return RankedPage(lords, scores, self, selfScore, form);
 		}
 
 		// pveRecoverStamina.php: type 2 (8 the advanced potion) uses one of the player's stamina

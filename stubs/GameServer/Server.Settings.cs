@@ -127,6 +127,14 @@ namespace GameServer
 			self["allianceName"] = AllianceNameOf(Num(player["allianceId"]));
 			JsonObject selfStats = Obj(Obj(seed, "leaderboard"), "campaign");
 			long selfScore = selfStats == null ? 0 : Num(selfStats[date]);
+			return RankedPage(lords, scores, self, selfScore, form);
+		}
+
+		// The player (self, selfScore) ranked among the lords by score, highest first (no score, no
+		// rank): data [{ rank, userId, displayName, allianceId, allianceName, score }] of the form's page
+		// (page from 1, pageSize), total, the player's position (0 unranked) and score.
+		private string RankedPage(List<JsonObject> lords, List<long> scores, JsonObject self, long selfScore, Dictionary<string, string> form)
+		{
 			lords.Add(self);
 			scores.Add(selfScore);
 			List<int> order = new List<int>();
