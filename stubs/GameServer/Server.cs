@@ -63,6 +63,7 @@ namespace GameServer
 		{
 			seed = (JsonObject)ReadData("seed.json");
 			TournamentSeed();
+			WorldBossSeed();
 			FteSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
