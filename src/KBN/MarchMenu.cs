@@ -113,8 +113,8 @@ namespace KBN
 			title.txt = Datas.getArString("OpenRallyPoint.MarchTroops");
 			targetLabel.txt = Datas.getArString("Common.Target") + ": (" + targetX + "," + targetY + ")";
 			targetLabel.SetVisible(hasTarget);
-			// a scout goes only where the map sent it: no type to choose
-			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT);
+			// a scout goes only where the map sent it, the campaign march to the boss: no type to choose
+			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE);
 			if (marchTypeCon.isVisible())
 			{
 				typeParams = new Hashtable();
@@ -317,7 +317,7 @@ namespace KBN
 				return false;
 			}
 			readTarget();
-			if (targetX < 1 || targetY < 1)
+			if (marchType != MarchType.MARCH_TYPE_PVE && (targetX < 1 || targetY < 1))
 			{
 				ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.NoTarget"));
 				return false;
@@ -330,6 +330,20 @@ namespace KBN
 			if (TotalChosen <= 0 || sending || !checkMarch())
 				return;
 			sending = true;
+			if (marchType == MarchType.MARCH_TYPE_PVE)
+			{
+				WWWForm form = new WWWForm();
+				form.AddField("cid", cityId);
+				form.AddField("kid", KnightId);
+				for (int i = 0; i < troops.Count; i++)
+				{
+					if (troops[i].selectNum > 0)
+						form.AddField("u" + troops[i].typeId, troops[i].selectNum.ToString());
+				}
+				Refresh();
+				PveController.instance().ReqPveMarch(form, new Action<bool>(onPveSent));
+				return;
+			}
 			Hashtable req = new Hashtable();
 			req["cid"] = cityId.ToString();
 			req["type"] = marchType.ToString();
@@ -376,6 +390,20 @@ namespace KBN
 			MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.MarchSent"));
 		}
 
+		// The campaign march left (PveController put it into the seed with its troops) or was refused.
+		private void onPveSent(bool ok)
+		{
+			sending = false;
+			if (!ok)
+			{
+				Refresh();
+				return;
+			}
+			Barracks.instance().UpadateAllTroop();
+			MenuMgr.getInstance().PopMenu("MarchMenu");
+			MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.MarchSent"));
+		}
+
 		public override void Update()
 		{
 			boosts.Update();
@@ -384,7 +412,8 @@ namespace KBN
 		public override void DrawItem()
 		{
 			targetLabel.Draw();
-			marchTypeCon.Draw();
+			if (marchTypeCon.isVisible())
+				marchTypeCon.Draw();
 			knightButton.Draw();
 			troopMaxLabel.Draw();
 			for (int i = 0; i < troops.Count; i++)

@@ -36,6 +36,7 @@ namespace KBN
 		private int flagAnimationLevelID;
 		private bool gdsReady;
 		private bool requesting;
+		private bool awaitingResult;
 		private long lastStaminaTick;
 
 		public static PveController instance()
@@ -515,27 +516,7 @@ namespace KBN
 				newHidenBossCount = hidenBosses.Count > seenHidenBossCount ? hidenBosses.Count - seenHidenBossCount : 0;
 			}
 
-			HashObject march = result["march"];
-			if (march != null && _Global.INT32(march["marchId"]) == 0)
-				marchData = IdleMarch();
-			else if (march != null)
-			{
-				PveMarchData m = new PveMarchData();
-				m.marchID = _Global.INT32(march["marchId"]);
-				m.cityID = _Global.INT32(march["cityId"]);
-				m.knightId = _Global.INT32(march["knightId"]);
-				m.levelID = _Global.INT32(march["levelId"]);
-				m.marchTime = _Global.INT64(march["marchTime"]);
-				m.marchEndTime = _Global.INT64(march["marchEndTime"]);
-				m.isAllianceBoss = _Global.INT32(march["isAllianceBoss"]) != 0;
-				HashObject units = march["units"];
-				if (units != null && units.Table != null)
-				{
-					for (int i = 0; i < units.Table.Count; i++)
-						m.units.Add(_Global.INT32(units[_Global.ap + i]));
-				}
-				marchData = m;
-			}
+			readMarch(result["march"]);
 			if (result["verifyEndTime"] != null)
 				verifyStatusLeftTime = _Global.INT64(result["verifyEndTime"]);
 			HashObject res = result["result"];
@@ -560,7 +541,59 @@ namespace KBN
 				resultData = r;
 			}
 			lastStaminaTick = GameMain.unixtime();
+			if (awaitingResult && res != null && _Global.INT32(res["levelId"]) != 0)
+			{
+				awaitingResult = false;
+				MenuMgr.getInstance().PushMenu("PveResultMenu", null, "trans_zoomComp");
+				return;
+			}
 			EnterCampaign();
+		}
+
+		// The campaign march (pveInfo.php and pveMarch.php "march"); marchId 0 is none out.
+		private void readMarch(HashObject march)
+		{
+			if (march != null && _Global.INT32(march["marchId"]) == 0)
+				marchData = IdleMarch();
+			else if (march != null)
+			{
+				PveMarchData m = new PveMarchData();
+				m.marchID = _Global.INT32(march["marchId"]);
+				m.cityID = _Global.INT32(march["cityId"]);
+				m.knightId = _Global.INT32(march["knightId"]);
+				m.levelID = _Global.INT32(march["levelId"]);
+				m.marchTime = _Global.INT64(march["marchTime"]);
+				m.marchEndTime = _Global.INT64(march["marchEndTime"]);
+				m.isAllianceBoss = _Global.INT32(march["isAllianceBoss"]) != 0;
+				HashObject units = march["units"];
+				if (units != null && units.Table != null)
+				{
+					for (int i = 0; i < units.Table.Count; i++)
+						m.units.Add(_Global.INT32(units[_Global.ap + i]));
+				}
+				marchData = m;
+			}
+		}
+
+		// The campaign march leaves for the selected level (pveMarch.php: the form of MarchMenu with
+		// levelId): it goes into the seed and the march list, the map shows it going; when it
+		// arrives pveInfo.php brings the battle's result.
+		public void ReqPveMarch(WWWForm form, Action<bool> done)
+		{
+			form.AddField("levelId", curSelecteLevelID);
+			UnityNet.shortRequest("pveMarch.php", form, new Action<HashObject>(delegate(HashObject result)
+			{
+				readMarch(result["march"]);
+				totalData.samina = _Global.INT32(result["stamina"]);
+				GameMain.instance().AddPveMarchToSeed();
+				GameMain.instance().CreatePveMarchAnimation(marchData.levelID, marchData.marchEndTime - marchData.marchTime);
+				MenuMgr.getInstance().sendNotification("pve_update_march_data", "updateAttackBtn");
+				done(true);
+			}), new Action<string, string>(delegate(string msg, string errorCode)
+			{
+				ErrorMgr.instance().PushError(string.Empty, msg);
+				done(false);
+			}));
 		}
 
 		// Asked from outside the campaign (GotoCampaignScene, once the tables are loaded): the
@@ -610,6 +643,12 @@ namespace KBN
 		// Runs every frame: stamina comes back one point each recover interval.
 		public void Update()
 		{
+			if (marchData.marchID > 0 && !marchData.isAllianceBoss && !requesting && GameMain.unixtime() >= marchData.marchEndTime)
+			{
+				awaitingResult = true;
+				marchData = IdleMarch();
+				ReqPveInfo();
+			}
 			if (totalData.recoverInterval <= 0 || totalData.samina >= totalData.maxEnergy)
 				return;
 			long now = GameMain.unixtime();

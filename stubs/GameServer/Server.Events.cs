@@ -159,6 +159,7 @@ namespace GameServer
 				}
 				total["recoverTime"] = Num(total["recoverTime"]) + interval;
 			}
+			ResolvePveMarch();
 			JsonObject answer = (JsonObject)pveData.DeepClone();
 			return Ok(answer);
 		}

@@ -1,0 +1,181 @@
+// Stand-in for the game server's campaign battle (part of GameServer.Server): the campaign march
+// (pveMarch.php) and, once it arrives, the battle against the level's boss that pveInfo.php
+// answers as "result".
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// pveMarch.php: cid, levelId, kid, u<id> = count. The level must be open, no campaign march
+		// out, the stamina the level costs there, the troops in the city. The troops leave, the
+		// stamina is spent; the march travels by its slowest troop. Answer: march {marchId, cityId,
+		// knightId, levelId, marchTime, marchEndTime, isAllianceBoss, units [count of type 1..]}, stamina.
+		private string Php_pveMarch(Dictionary<string, string> form)
+		{
+			if (pveData == null)
+			{
+				Php_pveInfo(form);
+			}
+			int cid = CityIdOf(form);
+			int levelId = IntField(form, "levelId");
+			JsonObject level = PveLevelOf(levelId);
+			if (level == null || Num(level["unlocked"]) == 0)
+			{
+				return Error("This level is not open yet.", 3101);
+			}
+			JsonObject out_ = pveData["march"] as JsonObject;
+			if (out_ != null && Num(out_["marchId"]) != 0)
+			{
+				return Error("Your troops are already out on the campaign.", 3102);
+			}
+			JsonObject total = (JsonObject)pveData["total"];
+			if (Num(total["stamina"]) < Num(level["energy"]))
+			{
+				return Error("Not enough stamina.", 3103);
+			}
+			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			JsonObject troops = TroopData();
+			JsonArray sent = new JsonArray();
+			long count = 0;
+			long slowest = long.MaxValue;
+			for (int id = 1; troops[id.ToString()] != null; id++)
+			{
+				long n = IntField(form, "u" + id);
+				if (n > 0 && Num(units["unt" + id]) < n)
+				{
+					return Error("Not enough troops.", 104);
+				}
+				sent.Add(Math.Max(n, 0));
+				if (n > 0)
+				{
+					count += n;
+					slowest = Math.Min(slowest, Math.Max(1, Num(troops[id.ToString()]["SPEED"])));
+				}
+			}
+			if (count == 0)
+			{
+				return Error("Choose the troops to send.", 105);
+			}
+			for (int i = 0; i < sent.Count; i++)
+			{
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) - Num(sent[i]);
+			}
+			total["stamina"] = Num(total["stamina"]) - Num(level["energy"]);
+			long now = Now();
+			JsonObject march = new JsonObject();
+			march["marchId"] = nextMarchId++;
+			march["cityId"] = cid;
+			march["knightId"] = IntField(form, "kid");
+			march["levelId"] = levelId;
+			march["marchTime"] = now;
+			march["marchEndTime"] = now + Math.Max(2, 360 / slowest);
+			march["isAllianceBoss"] = 0;
+			march["units"] = sent;
+			pveData["march"] = march;
+			JsonObject answer = new JsonObject();
+			answer["march"] = march.DeepClone();
+			answer["stamina"] = Num(total["stamina"]);
+			return Ok(answer);
+		}
+
+		private JsonObject PveLevelOf(long levelId)
+		{
+			foreach (JsonNode l in (JsonArray)pveData["levels"])
+			{
+				if (Num(l["levelId"]) == levelId)
+				{
+					return (JsonObject)l;
+				}
+			}
+			return null;
+		}
+
+		// The campaign march that has arrived fights the level's boss (PveBoss UINT "unitId*count"):
+		// the attack of the troops sent against the boss troops'. Won when at least as strong: stars
+		// 1..3 by the ratio (1, 1.5, 2), score 1000 a ratio (at most 3000), the level's resources and
+		// items to the city, the best stars and score kept. The troops lose the share the boss
+		// strikes down (all when lost) and the rest come home.
+		private void ResolvePveMarch()
+		{
+			JsonObject march = pveData["march"] as JsonObject;
+			if (march == null || Num(march["marchId"]) == 0 || Num(march["marchEndTime"]) > Now())
+			{
+				return;
+			}
+			int cid = (int)Num(march["cityId"]);
+			long levelId = Num(march["levelId"]);
+			JsonObject level = PveLevelOf(levelId);
+			JsonObject troops = TroopData();
+			JsonArray sent = (JsonArray)march["units"];
+			double power = 0;
+			for (int i = 0; i < sent.Count; i++)
+			{
+				power += Num(sent[i]) * Num(troops[(i + 1).ToString()]["ATTACK"]);
+			}
+			double bossPower = 0;
+			JsonNode boss = ((JsonObject)ReadData("gds/PveBoss.json"))[levelId.ToString()];
+			foreach (string part in ((string)boss["UINT"]).Split(','))
+			{
+				string[] pair = part.Split('*');
+				bossPower += long.Parse(pair[1]) * Num(troops[pair[0]]["ATTACK"]);
+			}
+			double ratio = bossPower > 0 ? power / bossPower : 3;
+			bool won = ratio >= 1;
+			int star = !won ? 0 : ratio >= 2 ? 3 : ratio >= 1.5 ? 2 : 1;
+			long score = won ? (long)(Math.Min(ratio, 3) * 1000) : 0;
+			double lost = won ? bossPower / power / 2 : 1;
+			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			for (int i = 0; i < sent.Count; i++)
+			{
+				long n = Num(sent[i]);
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - (long)Math.Ceiling(n * lost);
+			}
+			JsonObject result = new JsonObject();
+			result["levelId"] = levelId;
+			result["type"] = Num(level["type"]);
+			result["score"] = score;
+			result["star"] = star;
+			result["firstWin"] = won && Num(level["highestStar"]) == 0 ? 1 : 0;
+			result["newRecord"] = score > Num(level["highestScore"]) ? 1 : 0;
+			JsonArray items = new JsonArray();
+			if (won)
+			{
+				JsonObject reward = new JsonObject();
+				string[] kinds = new string[] { "gold", "food", "wood", "stone", "ore" };
+				for (int i = 0; i < kinds.Length; i++)
+				{
+					result[kinds[i]] = Num(level[kinds[i]]);
+					reward["a" + i] = Num(level[kinds[i]]);
+				}
+				Refund(cid, reward, 1, 1);
+				JsonObject owned = Need(seed, "items");
+				foreach (JsonNode item in (JsonArray)level["items"])
+				{
+					owned["i" + Num(item)] = Num(owned["i" + Num(item)]) + 1;
+					items.Add(Num(item));
+				}
+				long gained = star - Num(level["highestStar"]);
+				if (gained > 0)
+				{
+					level["highestStar"] = star;
+					pveData["total"]["totalStar"] = Num(pveData["total"]["totalStar"]) + gained;
+					foreach (JsonNode c in (JsonArray)pveData["chapters"])
+					{
+						if (Num(c["chapterId"]) == levelId / 1000000)
+						{
+							c["curStar"] = Num(c["curStar"]) + gained;
+						}
+					}
+				}
+				level["highestScore"] = Math.Max(score, Num(level["highestScore"]));
+			}
+			result["items"] = items;
+			level["lastScore"] = score;
+			pveData["result"] = result;
+			march["marchId"] = 0;
+		}
+	}
+}
