@@ -544,7 +544,7 @@ namespace KBN
 			if (awaitingResult && res != null && _Global.INT32(res["levelId"]) != 0)
 			{
 				awaitingResult = false;
-				MenuMgr.getInstance().PushMenu("PveResultMenu", null, "trans_zoomComp");
+				MenuMgr.getInstance().PushMenu("PveResultMenu", null, "trans_down");
 				return;
 			}
 			EnterCampaign();
