@@ -184,6 +184,8 @@ namespace KBN
 			form.AddField("blocks", getBlockList());
 			form.AddField("changed", changedOnly ? "1" : "0");
 			UnityNet.shortRequest("fetchMapTilesForPlayer.php", form, new Action<HashObject>(onTilesOk), new Action<string, string>(onTilesError));
+			// the world bosses standing on the map
+			WorldBossController.instance().ReqWorldBossList();
 		}
 
 		private void onTilesOk(HashObject result)
@@ -316,6 +318,14 @@ namespace KBN
 		{
 			selectedX = wrap(x);
 			selectedY = wrap(y);
+			// a world boss: the chrome's World Boss button opens it
+			PBMsgWorldBossSocket.PBMsgWorldBossSocket boss = WorldBossController.instance().GetBossAt(selectedX, selectedY);
+			if (boss != null)
+			{
+				showTip("(" + selectedX + "," + selectedY + ")");
+				WorldBossController.instance().SelectBoss(boss);
+				return;
+			}
 			HashObject tile = getTile(selectedX, selectedY);
 			string info = "(" + selectedX + "," + selectedY + ")";
 			if (tile != null && tile["tileLevel"] != null)
@@ -369,9 +379,16 @@ namespace KBN
 			return new Rect(cx + dx * TILE_SCREEN_SIZE - TILE_SCREEN_SIZE / 2f, cy + dy * TILE_SCREEN_SIZE - TILE_SCREEN_SIZE / 2f, TILE_SCREEN_SIZE, TILE_SCREEN_SIZE);
 		}
 
-		// What a tile shows: a city its name (the player's own marked), a wild its kind and level.
+		// What a tile shows: a world boss its name and blood, a city its name (the player's own
+		// marked), a wild its kind and level.
 		public string TileText(int x, int y)
 		{
+			PBMsgWorldBossSocket.PBMsgWorldBossSocket boss = WorldBossController.instance().GetBossAt(x, y);
+			if (boss != null)
+			{
+				DataTable.WorldBoss bossType = GameMain.GdsManager.GetGds<GDS_WorldBoss>().GetItemById(boss.bossTypeId);
+				return (bossType == null ? Datas.getArString("WorldBoss.Title") : Datas.getArString(bossType.Boss_name)) + " " + boss.blood / 100f + "%";
+			}
 			HashObject tile = getTile(x, y);
 			if (tile == null)
 				return string.Empty;
@@ -436,6 +453,7 @@ namespace KBN
 		public override void toBack()
 		{
 			isFront = false;
+			WorldBossController.instance().HideBossSelect();
 			onGotoCampaign();
 			base.toBack();
 		}

@@ -361,7 +361,7 @@ namespace KBN
 		}
 
 		// The server took the march: it goes into the seed (March.addToSeed, with the troops it
-		// took) and the city's march list, its troops leave the city, its general is out.
+		// took and the world boss it goes against) and the city's march list, its troops leave the city, its general is out.
 		private void onSent(object param)
 		{
 			HashObject result = param as HashObject;
@@ -371,7 +371,7 @@ namespace KBN
 			HashObject march = result["march"];
 			HashObject smObj = global::March.instance().addToSeed(_Global.GetString(result["marchId"]), _Global.INT64(result["initTS"]), _Global.INT64(result["eta"]),
 				targetX.ToString(), targetY.ToString(), marchType.ToString(), KnightId.ToString(),
-				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 1, 0, 0) as HashObject;
+				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 1, 0, _Global.INT32(march["worldBossId"])) as HashObject;
 			smObj["fromXCoord"] = march["fromXCoord"];
 			smObj["fromYCoord"] = march["fromYCoord"];
 			smObj["toPlayerId"] = march["toPlayerId"];

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace KBN
 {
-	// The world bosses on the world map: for each boss tile, its state as the marches against
-	// it leave it (alive or hit, and the animation it shows).
+	// The world bosses on the world map: the bosses of the running event as the server lists them
+	// (getWorldBossList.php, each as the socket's PBMsgWorldBossSocket describes a boss), the one
+	// the player has selected on the map (the main chrome's World Boss button opens its
+	// WorldBossInfoMenu) and, for each boss tile, its state as the marches against it leave it
+	// (alive or hit, and the animation it shows).
 	public class WorldBossController
 	{
 		public class BossState
@@ -16,26 +20,64 @@ namespace KBN
 			public int animation;
 		}
 
+		// getWorldBossList.php's list: the bosses of the world map.
+		public const int LIST_TYPE_WORLD_MAP = 0;
+
 		public static WorldBossController singleton;
 
 		private Dictionary<string, BossState> bosses = new Dictionary<string, BossState>();
+		private List<PBMsgWorldBossSocket.PBMsgWorldBossSocket> worldBosses = new List<PBMsgWorldBossSocket.PBMsgWorldBossSocket>();
 		private PBMsgWorldBossSocket.PBMsgWorldBossSocket curBoss;
 		private bool bossSelected;
+		private bool requesting;
 
 		public bool BossSelected
 		{
 			get { return bossSelected; }
 		}
 
-		// The boss the player has selected on the map (as the socket last described it).
+		// The boss the player has selected on the map (as the server last described it).
 		public PBMsgWorldBossSocket.PBMsgWorldBossSocket GetCurBoss()
 		{
 			return curBoss;
 		}
 
+		public List<PBMsgWorldBossSocket.PBMsgWorldBossSocket> GetBossList()
+		{
+			return worldBosses;
+		}
+
+		// The boss standing on the tile (x, y), null where none stands.
+		public PBMsgWorldBossSocket.PBMsgWorldBossSocket GetBossAt(int x, int y)
+		{
+			for (int i = 0; i < worldBosses.Count; i++)
+			{
+				if (worldBosses[i].xCoord == x && worldBosses[i].yCoord == y)
+					return worldBosses[i];
+			}
+			return null;
+		}
+
+		// The player touched a boss on the map: it is the current boss, its place is kept for the
+		// event's "Go to" button, and the main chrome shows the World Boss button for it.
+		public void SelectBoss(PBMsgWorldBossSocket.PBMsgWorldBossSocket boss)
+		{
+			if (boss == null)
+			{
+				HideBossSelect();
+				return;
+			}
+			curBoss = boss;
+			bossSelected = true;
+			PlayerPrefs.SetString(GameMain.singleton.getUserId() + "_" + Datas.singleton.worldid() + "_" + boss.bossId, boss.xCoord + "_" + boss.yCoord);
+			MenuMgr.getInstance().SetWorldBossInfoVis(true, boss);
+		}
+
 		public void HideBossSelect()
 		{
 			bossSelected = false;
+			if (MenuMgr.getInstance() != null)
+				MenuMgr.getInstance().SetWorldBossInfoVis(false, null);
 		}
 
 		// A march from the city at (cityX, cityY) hits the boss at (bossX, bossY) from the front
@@ -56,8 +98,54 @@ namespace KBN
 		public void Init()
 		{
 			bosses.Clear();
+			worldBosses.Clear();
 			curBoss = null;
 			bossSelected = false;
+			requesting = false;
+		}
+
+		// Asks the server for the bosses of the world map while the world boss event runs.
+		public void ReqWorldBossList()
+		{
+			if (requesting || !GameMain.singleton.IsHaveBossEvent())
+				return;
+			requesting = true;
+			UnityNet.getWorldBossList(LIST_TYPE_WORLD_MAP, new Action<HashObject>(OnWorldBossList), new Action<string, string>(OnWorldBossListError));
+		}
+
+		private void OnWorldBossList(HashObject result)
+		{
+			requesting = false;
+			worldBosses.Clear();
+			object[] list = _Global.GetObjectValues(result["bosses"]);
+			for (int i = 0; i < list.Length; i++)
+			{
+				HashObject h = list[i] as HashObject;
+				if (h == null)
+					continue;
+				PBMsgWorldBossSocket.PBMsgWorldBossSocket boss = new PBMsgWorldBossSocket.PBMsgWorldBossSocket();
+				boss.bossId = _Global.INT32(h["bossId"]);
+				boss.bossTypeId = _Global.INT32(h["bossTypeId"]);
+				boss.status = _Global.INT32(h["status"]);
+				boss.blood = _Global.INT64(h["blood"]);
+				boss.xCoord = _Global.INT32(h["xCoord"]);
+				boss.yCoord = _Global.INT32(h["yCoord"]);
+				worldBosses.Add(boss);
+				SetBossState(boss.xCoord, boss.yCoord, boss.status, 0, 0);
+				// the selected boss as it stands now
+				if (curBoss != null && curBoss.bossId == boss.bossId)
+				{
+					curBoss = boss;
+					if (bossSelected)
+						MenuMgr.getInstance().SetWorldBossInfoVis(true, boss);
+				}
+			}
+		}
+
+		private void OnWorldBossListError(string errorMessage, string errorCode)
+		{
+			requesting = false;
+			_Global.Log("WorldBossController boss list failed: " + errorMessage + " " + errorCode);
 		}
 
 		public void SetBossState(int x, int y, int state, int hitState, int animation)

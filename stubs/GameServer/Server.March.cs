@@ -112,6 +112,11 @@ namespace GameServer
 		// The troops that defend a tile: a city's from map.json, a wild's by its level.
 		private JsonObject DefendersAt(int x, int y)
 		{
+			JsonObject guard = WorldBossGuardAt(x, y);
+			if (guard != null)
+			{
+				return guard;
+			}
 			foreach (JsonNode n in (JsonArray)MapData()["tiles"])
 			{
 				if (Num(n["x"]) == x && Num(n["y"]) == y)
@@ -267,6 +272,11 @@ namespace GameServer
 			{
 				return Error("Only a city can be reinforced.", 109);
 			}
+			string bossError = WorldBossMarchError(type, x, y);
+			if (bossError != null)
+			{
+				return bossError;
+			}
 			foreach (KeyValuePair<string, JsonNode> s in sent)
 			{
 				units["unt" + s.Key.Substring(1)] = Num(units["unt" + s.Key.Substring(1)]) - Num(s.Value);
@@ -292,6 +302,7 @@ namespace GameServer
 			march["marchType"] = type;
 			march["marchStatus"] = 1;
 			march["knightId"] = IntField(form, "kid");
+			march["worldBossId"] = WorldBossIdAt(x, y);
 			// the general's name as the seed has it (the rally point shows who leads the march)
 			JsonNode knight = Need(Need(seed, "knights"), "city" + cid)["knt" + IntField(form, "kid")];
 			march["knightName"] = knight != null ? (string)knight["knightName"] : "";
@@ -494,6 +505,7 @@ namespace GameServer
 			header["defnm"] = tile["userName"] != null ? (string)tile["userName"] : "(" + x + "," + y + ")";
 			header["defCityId"] = tile["cityId"] != null ? Num(tile["cityId"]) : 0;
 			header["subject"] = (type == 3 ? "Scout report " : "Battle report ") + "(" + x + "," + y + ")";
+			WorldBossHit(march, atk, rounds, header, detail);
 			int rid = AddReport(header, detail, rounds, Now());
 			// the survivors turn home
 			JsonObject s1Fought = (JsonObject)fght["s1"];

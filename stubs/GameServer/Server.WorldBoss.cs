@@ -1,5 +1,6 @@
 // Stand-in for the game server's world boss event (part of GameServer.Server): the seed's
-// worldBoss event and its detail and ranking pages (data/worldBoss.json).
+// worldBoss event and its detail and ranking pages, the bosses on the world map
+// (getWorldBossList.php) and a march's fight against one (data/worldBoss.json).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -10,6 +11,8 @@ namespace GameServer
 	{
 		// The player's damage to the world bosses of the event (its score).
 		private long worldBossScore;
+		// boss id -> the life it has left (data: each boss's life)
+		private Dictionary<long, long> worldBossLife;
 
 		private JsonObject WorldBossData()
 		{
@@ -26,6 +29,14 @@ namespace GameServer
 			e["eventId"] = Num(data["eventId"]);
 			e["startTime"] = start;
 			e["endTime"] = start + Num(data["duration"]);
+			JsonArray ids = new JsonArray();
+			worldBossLife = new Dictionary<long, long>();
+			foreach (JsonNode b in (JsonArray)data["bosses"])
+			{
+				ids.Add(Num(b["bossId"]));
+				worldBossLife[Num(b["bossId"])] = Num(b["life"]);
+			}
+			e["bosses"] = ids;
 		}
 
 		// The lords of the event and the player (when it has a score), highest score first,
@@ -129,6 +140,154 @@ namespace GameServer
 				return error;
 			}
 			return Ok(WorldBossPage(WorldBossData(), IntField(form, "page")));
+		}
+	
+		// ---- the bosses on the world map ----
+
+		private bool WorldBossEventRuns()
+		{
+			JsonObject e = (JsonObject)seed["worldBoss"];
+			return Num(e["eventId"]) != 0 && Num(e["startTime"]) <= Now() && Num(e["endTime"]) > Now();
+		}
+
+		// The boss (data) standing at (x, y) while the event runs, else null.
+		private JsonObject WorldBossAt(int x, int y)
+		{
+			if (!WorldBossEventRuns())
+			{
+				return null;
+			}
+			foreach (JsonNode b in (JsonArray)WorldBossData()["bosses"])
+			{
+				if (Num(b["x"]) == x && Num(b["y"]) == y)
+				{
+					return (JsonObject)b;
+				}
+			}
+			return null;
+		}
+
+		// Its blood in hundredths of a percent of its life (10000: unhurt).
+		private long WorldBossBlood(JsonObject boss)
+		{
+			long life = Math.Max(1, Num(boss["life"]));
+			return (worldBossLife[Num(boss["bossId"])] * 10000 + life - 1) / life;
+		}
+
+		// Its status as the client reads it: 0 dead, 1 normal, 2 enraged (below the data's
+		// enrageBelow blood), 3 weak (below weakBelow).
+		private long WorldBossStatus(JsonObject boss)
+		{
+			JsonObject data = WorldBossData();
+			long blood = WorldBossBlood(boss);
+			if (blood <= 0)
+			{
+				return 0;
+			}
+			if (blood < Num(data["weakBelow"]))
+			{
+				return 3;
+			}
+			if (blood < Num(data["enrageBelow"]))
+			{
+				return 2;
+			}
+			return 1;
+		}
+
+		// getWorldBossList.php: type (0: the bosses of the world map) -> bosses [{ bossId, bossTypeId,
+		// status, blood, xCoord, yCoord }] of the running event (none when it does not run).
+		private string Php_getWorldBossList(Dictionary<string, string> form)
+		{
+			ResolveMarches();
+			JsonArray list = new JsonArray();
+			if (WorldBossEventRuns())
+			{
+				foreach (JsonNode node in (JsonArray)WorldBossData()["bosses"])
+				{
+					JsonObject b = (JsonObject)node;
+					JsonObject boss = new JsonObject();
+					boss["bossId"] = Num(b["bossId"]);
+					boss["bossTypeId"] = Num(b["bossTypeId"]);
+					boss["status"] = WorldBossStatus(b);
+					boss["blood"] = WorldBossBlood(b);
+					boss["xCoord"] = Num(b["x"]);
+					boss["yCoord"] = Num(b["y"]);
+					list.Add(boss);
+				}
+			}
+			JsonObject answer = new JsonObject();
+			answer["type"] = IntField(form, "type");
+			answer["bosses"] = list;
+			return Ok(answer);
+		}
+
+		// A march to (x, y) where a boss stands: only an attack on a living boss (null: allowed, or
+		// no boss there).
+		private string WorldBossMarchError(int type, int x, int y)
+		{
+			JsonObject boss = WorldBossAt(x, y);
+			if (boss == null)
+			{
+				return null;
+			}
+			if (type != 4)
+			{
+				return Error("Only an attack can go against a world boss.", 1554);
+			}
+			if (worldBossLife[Num(boss["bossId"])] <= 0)
+			{
+				return Error("This world boss has been defeated.", 1555);
+			}
+			return null;
+		}
+
+		private long WorldBossIdAt(int x, int y)
+		{
+			JsonObject boss = WorldBossAt(x, y);
+			return boss == null ? 0 : Num(boss["bossId"]);
+		}
+
+		// The guard that fights for the boss at (x, y) (its type's troops), null where none stands.
+		private JsonObject WorldBossGuardAt(int x, int y)
+		{
+			JsonObject boss = WorldBossAt(x, y);
+			if (boss == null)
+			{
+				return null;
+			}
+			return (JsonObject)WorldBossData()["guards"][Num(boss["bossTypeId"]).ToString()].DeepClone();
+		}
+
+		// A march fought the boss it went to: its damage is the attack of its troops in each round
+		// (those left at the round's start), taken from the boss's life and added to the player's
+		// score; the report is a world boss report (march type 101) with the score it gained.
+		private void WorldBossHit(JsonObject march, JsonObject atk, JsonArray rounds, JsonObject header, JsonObject detail)
+		{
+			long bossId = Num(march["worldBossId"]);
+			if (bossId == 0 || !worldBossLife.ContainsKey(bossId))
+			{
+				return;
+			}
+			JsonObject troops = TroopData();
+			JsonObject left = (JsonObject)atk.DeepClone();
+			double damage = 0;
+			foreach (JsonNode r in rounds)
+			{
+				double attack;
+				double life;
+				Power(left, troops, out attack, out life);
+				damage += attack;
+				foreach (KeyValuePair<string, JsonNode> lost in (JsonObject)r["s1"])
+				{
+					left[lost.Key] = Num(left[lost.Key]) - Num(lost.Value);
+				}
+			}
+			long hit = Math.Min(worldBossLife[bossId], (long)damage);
+			worldBossLife[bossId] -= hit;
+			worldBossScore += hit;
+			header["marchtype"] = 101;
+			detail["worldBossScore"] = hit;
 		}
 	}
 }

@@ -138,7 +138,13 @@ namespace UnityEngine
 					return c;
 			}
 			if (isPlaceholder && !destroyed)
+			{
+				// asked for a base class: the script the prefab's name names, when it is one
+				Type named = EngineHost.FindComponentType(name);
+				if (named != null && named != type && type.IsAssignableFrom(named))
+					return EngineHost.AddPlaceholderComponent(this, named);
 				return EngineHost.AddPlaceholderComponent(this, type);
+			}
 			return null;
 		}
 
@@ -155,7 +161,15 @@ namespace UnityEngine
 					return c;
 			}
 			if (isPlaceholder && !destroyed)
-				return EngineHost.AddPlaceholderComponent(this, EngineHost.FindComponentType(type));
+			{
+				// the prefab holds no script of that name where the caller wants another kind
+				// ("(Menu)GetComponent(name)" of a prefab whose script the name does not name)
+				Type named = EngineHost.FindComponentType(type);
+				Type wanted = CallerCast.TypeAfterCall(System.Reflection.MethodBase.GetCurrentMethod());
+				if (named != null && wanted != null && !wanted.IsAssignableFrom(named))
+					return null;
+				return EngineHost.AddPlaceholderComponent(this, named);
+			}
 			return null;
 		}
 
