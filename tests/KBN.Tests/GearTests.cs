@@ -253,6 +253,8 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
+				// the first skill's rise to the next level, a coloured rich text without its markup
+				Assert.Equal("+0.03 %", TextAt(100, 290));
 				// the second hammer (5102: sure from level 1 to 2, gearLevelUp l2 itemRates)
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
