@@ -1,7 +1,8 @@
 // Stand-in for the game server: starts Server on the loopback port given on the command line.
-//   dotnet run --project stubs/GameServer -- [--force-merge] [--new-player] PORT
+//   dotnet run --project stubs/GameServer -- [--force-merge] [--new-player] [--offer-popup] PORT
 // --force-merge: the seed's server merge is forced (the client opens the merge menu at the start).
 // --new-player: the player has not finished the tutorial.
+// --offer-popup: the seed's offers pop up by themselves after the start (OfferPopMenu).
 using System;
 
 namespace GameServer
@@ -17,6 +18,10 @@ namespace GameServer
 			if (Array.IndexOf(args, "--force-merge") >= 0)
 			{
 				server.ForceServerMerge();
+			}
+			if (Array.IndexOf(args, "--offer-popup") >= 0)
+			{
+				server.PopUpOffers();
 			}
 			Console.WriteLine("game server stand-in on " + server.Url + " (Ctrl+C stops it)");
 			Console.CancelKeyPress += delegate { server.Stop(); };

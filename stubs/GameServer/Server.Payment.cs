@@ -2,7 +2,8 @@
 // (data/payments.json); the store's offer (the notice) is the seed's live "activity" offer with the
 // lowest display position. Billing is not there: a purchase, and the store's receipt check of a
 // purchase made in an app store, answer unpaid and grant nothing. The monthly card the player
-// already holds (the seed's "monthlyCard") gives its items once a day.
+// already holds (the seed's "monthlyCard") gives its items once a day. The offers pop up by
+// themselves only with the program's --offer-popup.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -98,6 +99,22 @@ namespace GameServer
 				}
 			}
 			return best;
+		}
+
+		// Every offer of the seed's activity pops up by itself after the start (the client shows it once
+		// a day), only when the stand-in is started so (the program's --offer-popup), as the pop-up
+		// covers the main screen in every other job.
+		public void PopUpOffers()
+		{
+			JsonObject offers = Obj(seed["activity"], "offers");
+			if (offers == null)
+			{
+				return;
+			}
+			foreach (KeyValuePair<string, JsonNode> pair in offers)
+			{
+				pair.Value["popup"] = true;
+			}
 		}
 
 		// getMonthlyCardReward.php: the day's items of the player's monthly card, once a day while the

@@ -22,21 +22,11 @@ namespace KBN.Tests
 			return StartTests.Play(server.Url, 600);
 		}
 
-		// A server whose data has the seed's offer pop up by itself.
+		// A server started as with --offer-popup: the seed's offer pops up by itself.
 		private static GameServer.Server StartServerWithPopUpOffer()
 		{
-			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-offer-" + Guid.NewGuid().ToString("N"));
-			string from = GameServer.Server.DefaultDataDir();
-			foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
-			{
-				string to = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(from, file));
-				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
-				System.IO.File.Copy(file, to);
-			}
-			string seed = System.IO.Path.Combine(dir, "seed.json");
-			System.IO.File.WriteAllText(seed, System.IO.File.ReadAllText(seed).Replace("\"popup\": false", "\"popup\": true"));
-			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), dir);
-			server.Start();
+			GameServer.Server server = StartTests.StartServer();
+			server.PopUpOffers();
 			return server;
 		}
 
@@ -97,6 +87,14 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
 				Assert.Equal(250, KBN.Payment.instance().Gems);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("OfferPopMenu"));
+				// the pop-up's close button
+				player.Click(575, 105);
+				player.Frames(30);
+				Assert.False(KBN.MenuMgr.instance.hasMenuByName("OfferPopMenu"));
+				Assert.True(StartTests.Shows("Gems 250"));
 			}
 			finally
 			{
