@@ -219,6 +219,12 @@ namespace KBN
 			{
 				cloudMgr = new CloudMgr();
 			}
+			// init() asks it for the tutorial's first step also when the tutorial check waits (a
+			// migration's dialog at the start holds it back: CheckMigrate)
+			if (fteMgr == null)
+			{
+				fteMgr = FTEMgr.getInstance();
+			}
 			if (errorMgr == null)
 			{
 				errorMgr = ErrorMgr.instance() as global::ErrorMgr;

@@ -1,6 +1,7 @@
 // Stand-in for the game server: starts Server on the loopback port given on the command line.
-//   dotnet run --project stubs/GameServer -- [--force-merge] [--new-player] PORT
+//   dotnet run --project stubs/GameServer -- [--force-merge] [--migrating] [--new-player] PORT
 // --force-merge: the seed's server merge is forced (the client opens the merge menu at the start).
+// --migrating: the player's migration to another world waits (the client's waiting dialog at the start).
 // --new-player: the player has not finished the tutorial.
 using System;
 
@@ -17,6 +18,10 @@ namespace GameServer
 			if (Array.IndexOf(args, "--force-merge") >= 0)
 			{
 				server.ForceServerMerge();
+			}
+			if (Array.IndexOf(args, "--migrating") >= 0)
+			{
+				server.StartMigration();
 			}
 			Console.WriteLine("game server stand-in on " + server.Url + " (Ctrl+C stops it)");
 			Console.CancelKeyPress += delegate { server.Stop(); };

@@ -163,6 +163,28 @@ namespace KBN.Tests
 		}
 	
 		[Fact]
+		public void WaitingMigrationShowsItsDialogAtTheStartAndQuitLeavesTheGame()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				server.StartMigration();
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				long arrives = KBN._Global.INT64(KBN.GameMain.singleton.getSeed()["playerMigrateStatus"]["migrateTime"]);
+				Assert.True(StartTests.Shows("Your city is migrating to another world. It arrives at " + KBN._Global.DateTimeChatFormat2(arrives) + "."));
+				Assert.True(StartTests.Shows("Cancel"));
+				Assert.False(StartTests.Shows("Items"));
+				Assert.True(player.Click("Quit"));
+				player.Frames(2);
+				Assert.True(EngineHost.QuitRequested);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
 		public void ForcedServerMergeOpensTheMergeMenuAndKeepsTheChosenAccount()
 		{
 			GameServer.Server server = StartTests.StartServer();
