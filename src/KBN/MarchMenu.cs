@@ -361,7 +361,8 @@ namespace KBN
 		}
 
 		// The server took the march: it goes into the seed (March.addToSeed, with the troops it
-		// took and the world boss it goes against) and the city's march list, its troops leave the city, its general is out.
+		// took and the world boss it goes against) and the city's march list, its troops leave the
+		// city, its general is out.
 		private void onSent(object param)
 		{
 			HashObject result = param as HashObject;

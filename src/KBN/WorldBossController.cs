@@ -73,11 +73,13 @@ namespace KBN
 			MenuMgr.getInstance().SetWorldBossInfoVis(true, boss);
 		}
 
+		// No boss selected: the main chrome's World Boss button goes (it shows only for a selection).
 		public void HideBossSelect()
 		{
+			if (!bossSelected)
+				return;
 			bossSelected = false;
-			if (MenuMgr.getInstance() != null)
-				MenuMgr.getInstance().SetWorldBossInfoVis(false, null);
+			MenuMgr.getInstance().SetWorldBossInfoVis(false, null);
 		}
 
 		// A march from the city at (cityX, cityY) hits the boss at (bossX, bossY) from the front
