@@ -219,12 +219,6 @@ namespace KBN
 			{
 				cloudMgr = new CloudMgr();
 			}
-			// init() asks it for the tutorial's first step also when the tutorial check waits (a
-			// migration's dialog at the start holds it back: CheckMigrate)
-			if (fteMgr == null)
-			{
-				fteMgr = FTEMgr.getInstance();
-			}
 			if (errorMgr == null)
 			{
 				errorMgr = ErrorMgr.instance() as global::ErrorMgr;
@@ -274,7 +268,8 @@ namespace KBN
 		}
 
 		// Sign-up answered: the global GameMain's Init(result) reads it and asks for the seed; the
-		// game's init() runs once the seed is there.
+		// game's init() runs once the seed is there and the tutorial check has read it (fte_checkFTE:
+		// a waiting migration's dialog holds it back until the migration is cancelled).
 		public void signupOk(HashObject result)
 		{
 			StartCoroutine(ownRoutine("Init", result));
@@ -283,7 +278,7 @@ namespace KBN
 
 		private IEnumerator initWhenSeeded()
 		{
-			while (object.ReferenceEquals(seed, null))
+			while (object.ReferenceEquals(seed, null) || fteMgr == null)
 			{
 				yield return null;
 			}

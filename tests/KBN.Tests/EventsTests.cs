@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -177,6 +180,78 @@ namespace KBN.Tests
 				Assert.True(player.Click("Quit"));
 				player.Frames(2);
 				Assert.True(EngineHost.QuitRequested);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		// A request to the stand-in as another device of the player would send it.
+		private static JsonObject Post(GameServer.Server server, string page, Dictionary<string, string> form)
+		{
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage response = http.PostAsync(server.Url + "ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
+				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
+			}
+		}
+
+		[Fact]
+		public void CancellingAWaitingMigrationGivesItsItemsBackAndGoesOnToTheCity()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				server.StartMigration();
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Cancel"));
+				player.Frames(30);
+				// the seed's migration spent 4 Province Teleports; cancelling it keeps 1
+				Assert.True(StartTests.Shows("Cancel the migration? 1 of its items are kept; the rest come back to you."));
+				Assert.True(player.Click("Yes"));
+				player.Frames(60);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				JsonObject seed = (JsonObject)Post(server, "getSeed", new Dictionary<string, string>())["seed"];
+				Assert.Equal("0", seed["playerMigrateStatus"]["status"].ToJsonString());
+				Assert.Equal("3", seed["items"]["i911"].ToJsonString());
+				Assert.True(player.Click("Items"));
+				player.Frames(30);
+				// the count under the item's name
+				DrawnControl name = EngineHost.FindControl("Province Teleport");
+				Assert.NotNull(name);
+				string owned = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.rect.x == name.rect.x && c.rect.y == name.rect.y + name.rect.height)
+					{
+						owned = c.text;
+					}
+				}
+				Assert.Equal("Owned: 3", owned);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
+		public void CancelOfAMigrationTakenBackMeanwhileShowsTheGamesError()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				server.StartMigration();
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// another device of the player takes the migration back first
+				Dictionary<string, string> form = new Dictionary<string, string>();
+				form["type"] = "CancelMigrate";
+				Assert.Equal("true", Post(server, "migrateCancel", form)["ok"].ToJsonString());
+				Assert.True(player.Click("Cancel"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("No migration is waiting."));
+				Assert.True(StartTests.Shows("Restart"));
 			}
 			finally
 			{
