@@ -81,31 +81,34 @@ namespace KBN
 					c.x = _Global.INT32(city[_Global.ap + 2]);
 					c.y = _Global.INT32(city[_Global.ap + 3]);
 					c.provinceId = _Global.INT32(city[_Global.ap + 4]);
-					c.bCreat = true;
+					c.bCreat = false;
 					c.state = City.STATE_VALID;
 				}
 				else
 				{
 					c.cityId = 0;
-					c.bCreat = false;
 				}
 			}
 			UpdateCityDependency(seed);
 			updateQueue();
 		}
 
-		// A slot whose city is not built is buildable once the server has opened it (and its
-		// requirements, as CheckNewCtiyRequirement last found them, are met).
+		// A slot whose city is not built is buildable once the server has opened it; bCreat: its
+		// requirements, as CheckNewCtiyRequirement last found them, are met (the city may be created).
 		public void updateQueue()
 		{
 			long now = GameMain.unixtime();
 			for (int i = 0; i < cities.Count; i++)
 			{
 				City c = cities[i];
-				if (c.bCreat)
+				c.bCreat = false;
+				if (c.cityId != 0)
 					c.state = City.STATE_VALID;
 				else if (i < MaxReleasedCityCnt && (i == 0 || c.UnblockedTime <= now))
-					c.state = c.RequirementsMet() ? City.STATE_BUILDABLE : CityState.NOTADD;
+				{
+					c.state = City.STATE_BUILDABLE;
+					c.bCreat = c.RequirementsMet();
+				}
 				else
 					c.state = City.STATE_LOCKED;
 			}
@@ -138,7 +141,7 @@ namespace KBN
 		{
 			for (int i = 0; i < cities.Count; i++)
 			{
-				if (cities[i].cityId == cityId && cities[i].bCreat)
+				if (cities[i].cityId == cityId && cities[i].state == City.STATE_VALID)
 					return cities[i];
 			}
 			return null;
@@ -147,7 +150,7 @@ namespace KBN
 		// The built city in slot idx (0-based), or null.
 		public City GetCreatedCityByIdx(int idx)
 		{
-			if (idx < 0 || idx >= cities.Count || !cities[idx].bCreat)
+			if (idx < 0 || idx >= cities.Count || cities[idx].state != City.STATE_VALID)
 				return null;
 			return cities[idx];
 		}
@@ -168,7 +171,7 @@ namespace KBN
 
 		// Works out, for each open slot without a city, what building a city there needs
 		// (seed["newCityRequirement"]["cityN"] = { itemId, level, plain }) and whether the player
-		// has it: such a slot is CANADD when all is met, else NOTADD; the first CANADD one flashes.
+		// has it: such a slot may be created (bCreat) when all is met; the first such one flashes.
 		public void CheckNewCtiyRequirement()
 		{
 			updateQueue();
@@ -178,7 +181,7 @@ namespace KBN
 			{
 				City c = cities[i];
 				c.flash = false;
-				if (c.state != City.STATE_BUILDABLE && c.state != CityState.NOTADD)
+				if (c.state != City.STATE_BUILDABLE)
 					continue;
 				HashObject r = reqs == null ? null : reqs["city" + (i + 1)];
 				c.reqItem = null;
@@ -206,8 +209,8 @@ namespace KBN
 					c.reqPlain.title = Datas.getArString("Common.Plain");
 					c.reqPlain.isMet = hasPlain();
 				}
-				c.state = c.RequirementsMet() ? City.STATE_BUILDABLE : CityState.NOTADD;
-				if (!flashed && c.state == City.STATE_BUILDABLE)
+				c.bCreat = c.RequirementsMet();
+				if (!flashed && c.bCreat)
 				{
 					c.flash = true;
 					flashed = true;

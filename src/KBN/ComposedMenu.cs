@@ -358,7 +358,8 @@ namespace KBN
 			}
 		}
 
-		// Draws the top sub menu, or both ends of a running move.
+		// Draws the top sub menu, or both ends of a running move (the top of the stack itself: a
+		// menu's GetTopSubMenu may answer only a page to go back from).
 		protected virtual void DrawSubMenu()
 		{
 			if (curState == State.PUSH_SUB_MENU)
@@ -368,7 +369,7 @@ namespace KBN
 				{
 					from.Draw();
 				}
-				SubMenu top = GetTopSubMenu();
+				SubMenu top = subMenuStack.Count > 0 ? subMenuStack[subMenuStack.Count - 1] : null;
 				if (top != null)
 				{
 					top.Draw();
@@ -388,7 +389,7 @@ namespace KBN
 			}
 			else
 			{
-				SubMenu top = GetTopSubMenu();
+				SubMenu top = subMenuStack.Count > 0 ? subMenuStack[subMenuStack.Count - 1] : null;
 				if (top != null)
 				{
 					top.Draw();
