@@ -530,6 +530,17 @@ namespace KBN
 			shortRequest(name, form, okFunc, errorFunc);
 		}
 
+		// Sells count of an item for gold (sellItem.php: cid, iid, quant); the answer: the gold the
+		// city got and the items left.
+		public static void SellItem(int cityId, int itemId, int count, MulticastDelegate okFunc, MulticastDelegate errorFunc)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("cid", cityId);
+			form.AddField("iid", itemId);
+			form.AddField("quant", count);
+			send("sellItem.php", form, okFunc, errorFunc);
+		}
+
 		// Finishes a queue now with gems (speedupUseGems.php: cid, act, gems, ilist, mid).
 		public static void ReqGemsInstantSpeedUp(int cityId, int actionType, int gems, object itemList, int targetId, MulticastDelegate okFunc)
 		{

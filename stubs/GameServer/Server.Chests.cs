@@ -2,7 +2,7 @@
 // chests: id, type, name, image, level, prices, the gear they may drop) is data/chests.json, with
 // each mystery chest's prizes and their weights ("drops"); what an item chest or a level chest holds
 // is the game data's chestlist ({i<item>: count}). Opening a chest takes it from the seed's items and
-// puts in what it gives.
+// puts in what it gives. Selling one (sellItem.php) gives the city the gold of chests.json's sellGold.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -100,6 +100,34 @@ namespace GameServer
 			JsonObject answer = new JsonObject();
 			answer["items"] = items;
 			answer["gearDrop"] = new JsonObject();
+			return Ok(answer);
+		}
+
+		// sellItem.php: cid, iid, quant. Takes quant of the item from the player and gives the city
+		// quant times the item's sellGold; answers quant, gold and the items left (count).
+		private string Php_sellItem(Dictionary<string, string> form)
+		{
+			int cid = CityIdOf(form);
+			int itemId = IntField(form, "iid");
+			int quant = IntField(form, "quant");
+			JsonObject owned = Need(seed, "items");
+			string key = "i" + itemId;
+			long price = Num(Obj((JsonObject)ReadData("chests.json"), "sellGold")[key]);
+			if (price <= 0)
+			{
+				return Error("This item cannot be sold.", 26);
+			}
+			if (quant < 1 || Num(owned[key]) < quant)
+			{
+				return Error("You do not have that many.", 100);
+			}
+			owned[key] = Num(owned[key]) - quant;
+			JsonArray gold = (JsonArray)Obj(Obj(seed, "citystats"), "city" + cid)["gold"];
+			gold[0] = Num(gold[0]) + price * quant;
+			JsonObject answer = new JsonObject();
+			answer["quant"] = quant;
+			answer["gold"] = price * quant;
+			answer["count"] = Num(owned[key]);
 			return Ok(answer);
 		}
 	}

@@ -178,6 +178,58 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void ChestsThatMayHoldGearSellForTheirGold()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chest")));
+				player.Frames(10);
+				int cityId = GameMain.instance().getCurCityId();
+				double gold = Resource.instance().getCountForType(0, cityId);
+				// the use/sell dialog's Sell: the game's sell pop-up, one to all of the player's chests
+				UseChest(player, "Knight's Chest");
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Sell")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("SellItemPopupMenu"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Owned") + ": 2"));
+				Assert.False(EngineHost.FindControl("-").enabled);
+				Assert.True(player.Click("+"));
+				player.Frames(5);
+				Assert.False(EngineHost.FindControl("+").enabled);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Sell")));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				// two Knight's Chests at 2000 gold each (chests.json's sellGold)
+				Assert.Contains("sellItem", server.Requests);
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Sellitem.SellSuccess"), 2, "Knight's Chest", 4000)));
+				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(10101));
+				Assert.InRange(Resource.instance().getCountForType(0, cityId), gold + 4000, gold + 4100);
+				// a Silver Chest sells for 1500
+				UseChest(player, "Silver Chest");
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Sell")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Owned") + ": 1"));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Sell")));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Sellitem.SellSuccess"), 1, "Silver Chest", 1500)));
+				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(10002));
+				Assert.InRange(Resource.instance().getCountForType(0, cityId), gold + 5500, gold + 5600);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void AnAvatarTokenChangesTheAvatarInTheGamesPicker()
 		{
 			GameServer.Server server = StartTests.StartServer();
