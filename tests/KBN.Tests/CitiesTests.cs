@@ -36,6 +36,8 @@ namespace KBN.Tests
 				// the player's might of the seed (1520), and the seed's troops' count in the row below
 				Assert.True(StartTests.Shows("Total might"));
 				Assert.True(StartTests.Shows("1.52K"));
+				// the marches the city may send: its rally point's (level 2) two
+				Assert.Equal("2", RowValue("Marches"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -56,7 +58,22 @@ namespace KBN.Tests
 			return string.Empty;
 		}
 
-		// Items -> Cities (page 2 of General): the Cities menu of the city slots and the city's stats.
+		// The value on the row of the stat named name (the Cities menu's stats).
+		private static string RowValue(string name)
+		{
+			DrawnControl row = EngineHost.FindControl(name);
+			Assert.NotNull(row);
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.rect.y == row.rect.y && c.rect.x > row.rect.x + row.rect.width)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
+				// Items -> Cities (page 2 of General): the Cities menu of the city slots and the city's stats.
 		private static void OpenCities(UnityPlayer.Player player)
 		{
 			Assert.True(player.Click(KBN.Datas.getArString("Common.Inventory")));
@@ -122,14 +139,55 @@ namespace KBN.Tests
 				Assert.Equal(10002, GameMain.instance().getCurCityId());
 				Assert.Equal("abbey", GameMain.instance().getCityNameById(10002));
 				Assert.EndsWith("Food 1K  Wood 1K  Stone 1K  Ore 1K", ResourcesBar());
-				// back to the first city
+				// the city view is the new city's: its castle of level 1
+				Vector2 castle = UnityPlayer.CitySlots.ScreenOf(0);
+				player.Click(castle.x, castle.y);
+				player.Frames(40);
+				Assert.IsType<KBN.NewCastleMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("Castle Lv1 Prestige 1"));
+				KBN.MenuMgr.instance.PopMenu(string.Empty);
+				player.Frames(20);
+				// back to the first city (the stats are the new city's: no rally point, no marches)
 				OpenCities(player);
+				Assert.Equal("0", RowValue("Marches"));
 				player.Click(94, 219);
 				player.Frames(40);
 				player.Click(595, 40);
 				player.Frames(20);
 				Assert.Equal(10001, GameMain.instance().getCurCityId());
-				Assert.EndsWith("Food 50K  Wood 30K  Stone 20K  Ore 10K", ResourcesBar());
+				// the chrome's resources are the first city's again (its 12.5K gold)
+				Assert.StartsWith("Gold 12.", ResourcesBar());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+		[Fact]
+		public void TheServerRefusesANewCityNamedAsAnotherCity()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenCities(player);
+				player.Click(206, 219);
+				player.Frames(40);
+				Assert.True(player.Click("Plain(Lv 4) (118,243)"));
+				player.Frames(40);
+				player.Click(300, 595);
+				player.Frames(3);
+				player.Type("Stonehaven");
+				player.Frames(3);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Create")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				// buildCity.php's refusal in the game's error dialog; no restart, one city
+				Assert.Contains("buildCity", server.Requests);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.err_405")));
+				Assert.False(StartTests.Shows(KBN.Datas.getArString("AdditionalCity.RestartNotif")));
+				Assert.Equal(1, GameMain.instance().getCitiesNumber());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
