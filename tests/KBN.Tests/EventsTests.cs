@@ -87,7 +87,7 @@ namespace KBN.Tests
 				player.Frames(20);
 				Assert.True(player.Click("League Leaderboard"));
 				player.Frames(40);
-				Assert.Equal("1", OnRowOf("Dawn Riders", 450));
+				Assert.Equal("Bronze League", OnRowOf("Dawn Riders", 450));
 				Assert.Equal("3", OnRowOf("Dawn Riders", 20));
 			}
 			finally

@@ -18,7 +18,7 @@ public class AvaRankItem : ListItem
 		if (row["score"] != null)
 			lblScore.txt = _Global.NumSimlify(_Global.INT64(row["score"]), 3, false);
 		else
-			lblScore.txt = _Global.GetString(row["league"]);
+			lblScore.txt = Datas.getArString("LeagueName.League_" + _Global.GetString(row["league"]));
 	}
 
 	public override void DrawItem()
