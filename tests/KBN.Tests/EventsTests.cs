@@ -105,8 +105,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				player.Click(373, 610);
 				player.Frames(30);
-				player.Click("OK");
-				player.Frames(10);
+				Assert.False(StartTests.Shows("The campaign is closed now."));
 				Assert.True(player.Click("Alliance vs Alliance"));
 				player.Frames(40);
 				Assert.NotNull(EngineHost.FindControl("AVA Points"));
