@@ -87,7 +87,7 @@ namespace KBN.Tests
 				player.Frames(20);
 				Assert.True(player.Click("League Leaderboard"));
 				player.Frames(40);
-				Assert.Equal("1", OnRowOf("Dawn Riders", 450));
+				Assert.Equal("Bronze League", OnRowOf("Dawn Riders", 450));
 				Assert.Equal("3", OnRowOf("Dawn Riders", 20));
 			}
 			finally
@@ -105,8 +105,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				player.Click(373, 610);
 				player.Frames(30);
-				player.Click("OK");
-				player.Frames(10);
+				Assert.False(StartTests.Shows("The campaign is closed now."));
 				Assert.True(player.Click("Alliance vs Alliance"));
 				player.Frames(40);
 				Assert.NotNull(EngineHost.FindControl("AVA Points"));
