@@ -154,17 +154,6 @@ namespace KBN
 			}
 		}
 
-		// The leaf read as a number / a flag (as _Global.INT32 / _Global.GetBoolean read it).
-		public int _Int32()
-		{
-			return _Global.INT32(this);
-		}
-
-		public bool _GetBoolean()
-		{
-			return _Global.GetBoolean(this);
-		}
-
 		public HashObject Clone()
 		{
 			HashObject copy = new HashObject();

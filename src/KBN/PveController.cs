@@ -591,7 +591,7 @@ namespace KBN
 				done(true);
 			}), new Action<string, string>(delegate(string msg, string errorCode)
 			{
-				ErrorMgr.instance().PushError(string.Empty, msg);
+				ErrorMgr.instance().PushError(string.Empty, UnityNet.localError(errorCode, msg));
 				done(false);
 			}));
 		}

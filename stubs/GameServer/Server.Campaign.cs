@@ -1,5 +1,5 @@
 // Stand-in for the game server's campaign requests (part of GameServer.Server): the campaign's
-// leader board and the stamina refill.
+// leader board, the stamina refill and the hidden bosses.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -97,6 +97,35 @@ namespace GameServer
 			answer["stamina"] = Num(total["stamina"]);
 			answer["leftBuyNum"] = Num(total["leftBuyNum"]);
 			return Ok(answer);
+		}
+
+		// The hidden bosses of pveInfo.php (pve.json hiddenBosses: chapterId, curLevelId, needStars,
+		// duration, endTime, curHP, totalHP, names and icons): one shows on the campaign map once
+		// the player's stars reach its needStars, and stays its duration (endTime); a boss beaten
+		// leaves at once.
+		private void UpdateHiddenBosses()
+		{
+			long stars = Num(pveData["total"]["totalStar"]);
+			foreach (JsonNode node in (JsonArray)pveData["hiddenBosses"])
+			{
+				JsonObject boss = (JsonObject)node;
+				if (Num(boss["endTime"]) == 0 && Num(boss["curHP"]) > 0 && stars >= Num(boss["needStars"]))
+				{
+					boss["endTime"] = Now() + Num(boss["duration"]);
+				}
+			}
+		}
+
+		private JsonObject HiddenBossAt(long levelId)
+		{
+			foreach (JsonNode node in (JsonArray)pveData["hiddenBosses"])
+			{
+				if (Num(node["curLevelId"]) == levelId)
+				{
+					return (JsonObject)node;
+				}
+			}
+			return null;
 		}
 	}
 }

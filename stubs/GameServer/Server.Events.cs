@@ -160,6 +160,7 @@ namespace GameServer
 				total["recoverTime"] = Num(total["recoverTime"]) + interval;
 			}
 			ResolvePveMarch();
+			UpdateHiddenBosses();
 			JsonObject answer = (JsonObject)pveData.DeepClone();
 			return Ok(answer);
 		}

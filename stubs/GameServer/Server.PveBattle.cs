@@ -9,8 +9,9 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		// pveMarch.php: cid, levelId, kid, u<id> = count. The level must be open, no campaign march
-		// out, the stamina the level costs there, the troops in the city. The troops leave, the
+		// pveMarch.php: cid, levelId, kid, u<id> = count. The level must be open (a hidden boss's on
+		// the map), attacks left (maxAttackTimes, 0 no limit), no campaign march out, the stamina the
+		// level costs there, the troops in the city. The troops leave, the
 		// stamina is spent; the march travels by its slowest troop. Answer: march {marchId, cityId,
 		// knightId, levelId, marchTime, marchEndTime, isAllianceBoss, units [count of type 1..]}, stamina.
 		private string Php_pveMarch(Dictionary<string, string> form)
@@ -25,6 +26,15 @@ namespace GameServer
 			if (level == null || Num(level["unlocked"]) == 0)
 			{
 				return Error("This level is not open yet.", 3101);
+			}
+			JsonObject hidden = HiddenBossAt(levelId);
+			if (hidden != null && (Num(hidden["endTime"]) <= Now() || Num(hidden["curHP"]) <= 0))
+			{
+				return Error("This boss has left.", 3104);
+			}
+			if (Num(level["maxAttackTimes"]) > 0 && Num(level["curAttackTimes"]) >= Num(level["maxAttackTimes"]))
+			{
+				return Error("No attacks left at this level.", 3105);
 			}
 			JsonObject out_ = pveData["march"] as JsonObject;
 			if (out_ != null && Num(out_["marchId"]) != 0)
@@ -64,6 +74,7 @@ namespace GameServer
 				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) - Num(sent[i]);
 			}
 			total["stamina"] = Num(total["stamina"]) - Num(level["energy"]);
+			level["curAttackTimes"] = Num(level["curAttackTimes"]) + 1;
 			long now = Now();
 			JsonObject march = new JsonObject();
 			march["marchId"] = nextMarchId++;
@@ -96,7 +107,8 @@ namespace GameServer
 		// The campaign march that has arrived fights the level's boss (PveBoss UINT "unitId*count"):
 		// the attack of the troops sent against the boss troops'. Won when at least as strong: stars
 		// 1..3 by the ratio (1, 1.5, 2), score 1000 a ratio (at most 3000), the level's resources and
-		// items to the city, the best stars and score kept. The troops lose the share the boss
+		// items to the city, the best stars and score kept. A hidden boss loses the share of its
+		// health the troops match (all when beaten, and it leaves). The troops lose the share the boss
 		// strikes down (all when lost) and the rest come home.
 		private void ResolvePveMarch()
 		{
@@ -173,6 +185,16 @@ namespace GameServer
 				level["highestScore"] = Math.Max(score, Num(level["highestScore"]));
 			}
 			result["items"] = items;
+			JsonObject hidden = HiddenBossAt(levelId);
+			if (hidden != null)
+			{
+				long hp = Num(hidden["curHP"]) - (long)(Num(hidden["totalHP"]) * Math.Min(ratio, 1));
+				hidden["curHP"] = won ? 0 : Math.Max(hp, 0);
+				if (won)
+				{
+					hidden["endTime"] = Now();
+				}
+			}
 			level["lastScore"] = score;
 			pveData["result"] = result;
 			march["marchId"] = 0;
