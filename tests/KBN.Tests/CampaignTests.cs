@@ -119,5 +119,76 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The campaign map's hidden-boss widget (320,271) lists the hidden bosses: the Hollow King
+		// wants 6 stars (the player has 2: its card says so), the Wyrm of the Marsh is out (its
+		// info, 1 of 2). The Wyrm stands at a boss slot of the map (the game picks it at random),
+		// 300K health: 36 pikemen (1440 against its 4000) lose; its one attack spent, a second
+		// march is refused with the game's message.
+		[Fact]
+		public void HiddenBossListedAndFoughtOnceOnTheMap()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(320, 271);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("A hidden boss has appeared."));
+				Assert.True(StartTests.Shows("x2"));
+				player.Click(300, 490);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("(2/6)"));
+				player.Click(580, 210);
+				player.Frames(30);
+				player.Click(300, 650);
+				player.Frames(40);
+				Assert.IsType<BossMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("Wyrm of the Marsh"));
+				Assert.True(StartTests.Shows("1/2"));
+				player.Click(600, 100);
+				player.Frames(30);
+				player.Click(580, 200);
+				player.Frames(30);
+
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(101000001);
+				Assert.InRange(slot, 101, 110);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("300K"));
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				for (int i = 0; i < 3; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				Assert.True(StartTests.Shows("Defeat"));
+				player.Click("OK");
+				player.Frames(60);
+
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("Wyrm of the Marsh"));
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("You have no attacks left at this boss."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
