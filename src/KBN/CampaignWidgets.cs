@@ -32,25 +32,27 @@ namespace KBN
 		private Dictionary<int, Widget> widgets = new Dictionary<int, Widget>();
 		private Dictionary<int, string> numbers = new Dictionary<int, string>();
 
-		// Where each widget stands from the camera, in world units.
+		// Where each widget stands on the screen (a share of its width and height, from the bottom
+		// left) and how far in front of the camera, in world units: a row under the chrome, at the
+		// same place whatever the camera's size (the chapter map's camera zooms in).
 		private static Vector3 OffsetOf(int type)
 		{
 			switch (type)
 			{
 				case TYPE_LEADERBOARD:
 				case TYPE_LEADERBOARD_IN_CHAPTER_VIEW:
-					return new Vector3(-4f, -10f, 6f);
+					return new Vector3(0.283f, 0.718f, 10f);
 				case TYPE_MAIL:
 				case TYPE_MAIL_IN_CHAPTER_VIEW:
-					return new Vector3(-2f, -10f, 6f);
+					return new Vector3(0.391f, 0.718f, 10f);
 				case TYPE_HIDDEN_BOSS:
 				case TYPE_STARS_IN_CHPATER_VIEW:
-					return new Vector3(0f, -10f, 6f);
+					return new Vector3(0.5f, 0.718f, 10f);
 				case TYPE_STAMINA_POTION:
 				case TYPE_STAMINA_POTION_IN_CHAPTER_VIEW:
-					return new Vector3(2f, -10f, 6f);
+					return new Vector3(0.609f, 0.718f, 10f);
 				default:
-					return new Vector3(4f, -10f, 6f);
+					return new Vector3(0.717f, 0.718f, 10f);
 			}
 		}
 
@@ -106,7 +108,7 @@ namespace KBN
 		{
 			if (w.go == null || w.camera == null)
 				return;
-			w.go.transform.position = w.camera.transform.position + w.offset;
+			w.go.transform.position = w.camera.ScreenToWorldPoint(new Vector3(w.offset.x * Screen.width, w.offset.y * Screen.height, w.offset.z));
 		}
 
 		public void updatePositions()

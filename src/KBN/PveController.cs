@@ -491,6 +491,7 @@ namespace KBN
 			HashObject bossList = result["hiddenBosses"];
 			if (bossList != null && bossList.Table != null)
 			{
+				Dictionary<int, HidenBossInfo> oldBosses = new Dictionary<int, HidenBossInfo>(hidenBosses);
 				hidenBosses.Clear();
 				foreach (DictionaryEntry e in bossList.Table)
 				{
@@ -514,6 +515,7 @@ namespace KBN
 					hidenBosses[info.chapterID] = info;
 				}
 				newHidenBossCount = hidenBosses.Count > seenHidenBossCount ? hidenBosses.Count - seenHidenBossCount : 0;
+				updateMapBosses(oldBosses);
 			}
 
 			readMarch(result["march"]);
@@ -544,6 +546,7 @@ namespace KBN
 			if (awaitingResult && res != null && _Global.INT32(res["levelId"]) != 0)
 			{
 				awaitingResult = false;
+				addRewards(resultData);
 				MenuMgr.getInstance().PushMenu("PveResultMenu", null, "trans_down");
 				return;
 			}
@@ -606,6 +609,40 @@ namespace KBN
 			GameMain.instance().loadLevel(SceneLev.PveCampaign);
 			if (MenuMgr.getInstance().getMenu("PveMainChromMenu") == null)
 				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
+		}
+
+		// A won battle's rewards, which the server has given the city: its resources and items.
+		private static void addRewards(PveResultData r)
+		{
+			if (r.star <= 0)
+				return;
+			int cityId = GameMain.instance().getCurCityId();
+			long[] amounts = new long[] { r.gold, r.food, r.wood, r.stone, r.ore };
+			for (int i = 0; i < amounts.Length; i++)
+			{
+				if (amounts[i] > 0)
+					Resource.instance().addToSeed(i, amounts[i], cityId);
+			}
+			for (int i = 0; i < r.itemList.Count; i++)
+				MyItems.instance().AddItem(r.itemList[i]);
+		}
+
+		// A hidden boss the battle has hurt or beaten: the campaign map, when it is up, takes the new
+		// health (a beaten boss leaves it) and places its bosses again with it.
+		private void updateMapBosses(Dictionary<int, HidenBossInfo> oldBosses)
+		{
+			bool changed = false;
+			foreach (KeyValuePair<int, HidenBossInfo> p in hidenBosses)
+			{
+				HidenBossInfo old;
+				if (!oldBosses.TryGetValue(p.Key, out old) || old.curHP == p.Value.curHP)
+					continue;
+				changed = true;
+				if (p.Value.curHP <= 0)
+					GameMain.instance().SetCampaignBossHp(p.Value.curLevelID, p.Value.chapterID, p.Value.curHP, p.Value.totalHP);
+			}
+			if (changed && GameMain.instance().curSceneLev() == SceneLev.PveCampaign && GameMain.instance().getCampaignMapController() != null)
+				GameMain.instance().getCampaignMapController().InitAllBoss();
 		}
 
 		// A level entry of pveInfo.php: {levelId, type, bossName, desc, bossIcon, bossBackImg, bossLevel,

@@ -122,9 +122,9 @@ namespace KBN.Tests
 
 		// The campaign map's hidden-boss widget (320,271) lists the hidden bosses: the Hollow King
 		// wants 6 stars (the player has 2: its card says so), the Wyrm of the Marsh is out (its
-		// info, 1 of 2). The Wyrm stands at a boss slot of the map (the game picks it at random),
-		// 300K health: 36 pikemen (1440 against its 4000) lose; its one attack spent, a second
-		// march is refused with the game's message.
+		// info, 1 of 2). The Wyrm stands at a boss slot of the map (the game picks it at random):
+		// 36 pikemen (1440 against its 4000) lose and take 36% of its 300K health; its one attack
+		// spent, a second march is refused with the game's message.
 		[Fact]
 		public void HiddenBossListedAndFoughtOnceOnTheMap()
 		{
@@ -176,7 +176,7 @@ namespace KBN.Tests
 
 				player.Click(at.x, at.y);
 				player.Frames(40);
-				Assert.True(StartTests.Shows("Wyrm of the Marsh"));
+				Assert.True(StartTests.Shows("192K"));
 				Assert.True(player.Click("Attack"));
 				player.Frames(30);
 				player.Click(555, 410);
@@ -184,6 +184,48 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("You have no attacks left at this boss."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// All 120 pikemen (4800 against the Wyrm's 4000) beat the hidden boss: its rewards (8,000
+		// gold, a stamina potion), and it leaves the campaign map.
+		[Fact]
+		public void HiddenBossBeatenLeavesTheMap()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(101000001);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				long potions = KBN.MyItems.instance().countForItem(3001);
+				for (int i = 0; i < 10; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Victory"));
+				Assert.True(StartTests.Shows("8,000"));
+				Assert.Equal(potions + 1, KBN.MyItems.instance().countForItem(3001));
+				player.Click("OK");
+				player.Frames(60);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.False(StartTests.Shows("Wyrm of the Marsh"));
 			}
 			finally
 			{
