@@ -232,5 +232,39 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A chapter's map: its stars widget (320,271) opens the stars' rules (PveRuleMenu); the
+		// chrome's buff icon (30,162) opens the buffs (BuffMenu), the campaign's luck among them.
+		[Fact]
+		public void ChapterStarsOpenTheRulesAndTheChromeTheBuffs()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(320, 271);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("How stars are won"));
+				Assert.True(StartTests.Shows("1 star: win the battle."));
+				player.Click(580, 200);
+				player.Frames(30);
+				Assert.False(StartTests.Shows("How stars are won"));
+				player.Click(30, 162);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Buffs"));
+				Assert.True(StartTests.Shows("Better luck in the campaign."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
