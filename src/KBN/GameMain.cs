@@ -268,7 +268,8 @@ namespace KBN
 		}
 
 		// Sign-up answered: the global GameMain's Init(result) reads it and asks for the seed; the
-		// game's init() runs once the seed is there.
+		// game's init() runs once the seed is there and the tutorial check has read it (fte_checkFTE:
+		// a waiting migration's dialog holds it back until the migration is cancelled).
 		public void signupOk(HashObject result)
 		{
 			StartCoroutine(ownRoutine("Init", result));
@@ -277,7 +278,7 @@ namespace KBN
 
 		private IEnumerator initWhenSeeded()
 		{
-			while (object.ReferenceEquals(seed, null))
+			while (object.ReferenceEquals(seed, null) || fteMgr == null)
 			{
 				yield return null;
 			}
