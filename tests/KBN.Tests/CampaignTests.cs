@@ -122,7 +122,7 @@ namespace KBN.Tests
 
 		// The campaign map's hidden-boss widget (320,271) lists the hidden bosses: the Hollow King
 		// wants 6 stars (the player has 2: its card says so), the Wyrm of the Marsh is out (its
-		// info, 1 of 2). The Wyrm stands at a boss slot of the map (the game picks it at random):
+		// info, 1 of 2; the arrow goes on to the Hollow King's). The Wyrm stands at a boss slot of the map (the game picks it at random):
 		// 36 pikemen (1440 against its 4000) lose and take 36% of its 300K health; its one attack
 		// spent, a second march is refused with the game's message.
 		[Fact]
@@ -151,6 +151,10 @@ namespace KBN.Tests
 				Assert.IsType<BossMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows("Wyrm of the Marsh"));
 				Assert.True(StartTests.Shows("1/2"));
+				player.Click(590, 530);
+				player.Frames(20);
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("2/2"));
 				player.Click(600, 100);
 				player.Frames(30);
 				player.Click(580, 200);
