@@ -540,6 +540,9 @@ namespace KBN
 				object[] items = _Global.GetObjectValues(res["items"]);
 				for (int i = 0; i < items.Length; i++)
 					r.itemList.Add(_Global.INT32(items[i]));
+				object[] home = _Global.GetObjectValues(res["units"]);
+				for (int i = 0; i < home.Length; i++)
+					r.units.Add(_Global.INT32(home[i]));
 				resultData = r;
 			}
 			lastStaminaTick = GameMain.unixtime();
@@ -611,9 +614,15 @@ namespace KBN
 				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
 		}
 
-		// A won battle's rewards, which the server has given the city: its resources and items.
+		// A battle's end as the server has given it to the city: the troops that come home (as
+		// AddPveMarchToSeed took them out), and a won battle's resources and items.
 		private static void addRewards(PveResultData r)
 		{
+			for (int i = 0; i < r.units.Count; i++)
+			{
+				if (r.units[i] > 0)
+					Barracks.instance().addUnitsToSeed(i + 1, r.units[i]);
+			}
 			if (r.star <= 0)
 				return;
 			int cityId = GameMain.instance().getCurCityId();

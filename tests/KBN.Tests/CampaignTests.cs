@@ -270,5 +270,84 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The Hollow King wants 6 stars: three-star wins of the chapter's two open levels (108
+		// pikemen, 4320 against 2000; then pikemen, swordsmen and archers against 4000) bring the
+		// player's 2 stars to 6, and back on the campaign map the Hollow King stands at a boss slot.
+		[Fact]
+		public void HiddenBossComesOutAtItsStars()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				Assert.Equal(0, KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(102000001));
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(100, 330);
+				player.Frames(60);
+				player.Click("Attack");
+				player.Frames(30);
+				for (int i = 0; i < 9; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				Assert.True(StartTests.Shows("Victory"));
+				player.Click("OK");
+				player.Frames(60);
+
+				player.Click(247, 330);
+				player.Frames(60);
+				player.Click("Attack");
+				player.Frames(30);
+				for (int i = 0; i < 10; i++)
+				{
+					player.Click(555, 410);
+					player.Click(555, 460);
+					player.Click(555, 510);
+				}
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				// the game's one-second clock may lag the server's by a second or two here
+				for (int i = 0; i < 40 && !StartTests.Shows("Victory"); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+					player.Frames(10);
+				}
+				Assert.True(StartTests.Shows("Victory"));
+				Assert.Equal(6, KBN.PveController.instance().GetPveTotalInfo().totalStar);
+				player.Click("OK");
+				player.Frames(90);
+				for (int i = 0; i < 4; i++)
+				{
+					player.Click(320, 700);
+					player.Frames(90);
+				}
+
+				player.Click(55, 35);
+				player.Frames(300);
+				Assert.Equal(KBN.SceneLev.PveCampaign, KBN.GameMain.singleton.curSceneLev());
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(102000001);
+				Assert.InRange(slot, 101, 110);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("Attack"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
