@@ -540,9 +540,6 @@ namespace KBN
 				object[] items = _Global.GetObjectValues(res["items"]);
 				for (int i = 0; i < items.Length; i++)
 					r.itemList.Add(_Global.INT32(items[i]));
-				object[] home = _Global.GetObjectValues(res["units"]);
-				for (int i = 0; i < home.Length; i++)
-					r.units.Add(_Global.INT32(home[i]));
 				resultData = r;
 			}
 			lastStaminaTick = GameMain.unixtime();
@@ -592,6 +589,7 @@ namespace KBN
 				readMarch(result["march"]);
 				totalData.samina = _Global.INT32(result["stamina"]);
 				GameMain.instance().AddPveMarchToSeed();
+				March.instance().addPveQueueItem();
 				GameMain.instance().CreatePveMarchAnimation(marchData.levelID, marchData.marchEndTime - marchData.marchTime);
 				MenuMgr.getInstance().sendNotification("pve_update_march_data", "updateAttackBtn");
 				done(true);
@@ -614,15 +612,9 @@ namespace KBN
 				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
 		}
 
-		// A battle's end as the server has given it to the city: the troops that come home (as
-		// AddPveMarchToSeed took them out), and a won battle's resources and items.
+		// A won battle's rewards, which the server has given the city: its resources and items.
 		private static void addRewards(PveResultData r)
 		{
-			for (int i = 0; i < r.units.Count; i++)
-			{
-				if (r.units[i] > 0)
-					Barracks.instance().addUnitsToSeed(i + 1, r.units[i]);
-			}
 			if (r.star <= 0)
 				return;
 			int cityId = GameMain.instance().getCurCityId();

@@ -19,7 +19,5 @@ namespace KBN
 		public long stone;
 		public long ore;
 		public List<int> itemList = new List<int>();
-		// the troops that come home, count of type 1..
-		public List<int> units = new List<int>();
 	}
 }

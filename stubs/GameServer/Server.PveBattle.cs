@@ -111,7 +111,7 @@ namespace GameServer
 		// 1..3 by the ratio (1, 1.5, 2), score 1000 a ratio (at most 3000), the level's resources and
 		// items to the city, the best stars and score kept. A hidden boss loses the share of its
 		// health the troops match (all when beaten, and it leaves). The troops lose the share the boss
-		// strikes down (all when lost) and the rest come home (result units: count of type 1..).
+		// strikes down (all when lost) and the rest come home.
 		private void ResolvePveMarch()
 		{
 			JsonObject march = pveData["march"] as JsonObject;
@@ -142,16 +142,12 @@ namespace GameServer
 			long score = won ? (long)(Math.Min(ratio, 3) * 1000) : 0;
 			double lost = won ? bossPower / power / 2 : 1;
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
-			JsonArray home = new JsonArray();
 			for (int i = 0; i < sent.Count; i++)
 			{
 				long n = Num(sent[i]);
-				long back = n - (long)Math.Ceiling(n * lost);
-				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + back;
-				home.Add(back);
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - (long)Math.Ceiling(n * lost);
 			}
 			JsonObject result = new JsonObject();
-			result["units"] = home;
 			result["levelId"] = levelId;
 			result["type"] = Num(level["type"]);
 			result["score"] = score;

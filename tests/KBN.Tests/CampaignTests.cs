@@ -306,6 +306,8 @@ namespace KBN.Tests
 				player.Frames(60);
 				player.Click("Attack");
 				player.Frames(30);
+				// 25 of the 108 fell; the rest came home (the seed update after the march)
+				Assert.True(StartTests.Shows("Pikeman  0 / 95"));
 				for (int i = 0; i < 10; i++)
 				{
 					player.Click(555, 410);
