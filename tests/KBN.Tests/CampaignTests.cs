@@ -119,5 +119,237 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The campaign map's hidden-boss widget (320,271) lists the hidden bosses: the Hollow King
+		// wants 6 stars (the player has 2: its card says so), the Wyrm of the Marsh is out (its
+		// info, 1 of 2; the arrow goes on to the Hollow King's). The Wyrm stands at a boss slot of the map (the game picks it at random):
+		// 36 pikemen (1440 against its 4000) lose and take 36% of its 300K health; its one attack
+		// spent, a second march is refused with the game's message.
+		[Fact]
+		public void HiddenBossListedAndFoughtOnceOnTheMap()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(320, 271);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("A hidden boss has appeared."));
+				Assert.True(StartTests.Shows("x2"));
+				player.Click(300, 490);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("(2/6)"));
+				player.Click(580, 210);
+				player.Frames(30);
+				player.Click(300, 650);
+				player.Frames(40);
+				Assert.IsType<BossMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("Wyrm of the Marsh"));
+				Assert.True(StartTests.Shows("1/2"));
+				player.Click(590, 530);
+				player.Frames(20);
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("2/2"));
+				player.Click(600, 100);
+				player.Frames(30);
+				player.Click(580, 200);
+				player.Frames(30);
+
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(101000001);
+				Assert.InRange(slot, 101, 110);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("300K"));
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				for (int i = 0; i < 3; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				Assert.True(StartTests.Shows("Defeat"));
+				player.Click("OK");
+				player.Frames(60);
+
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("192K"));
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("You have no attacks left at this boss."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// All 120 pikemen (4800 against the Wyrm's 4000) beat the hidden boss: its rewards (8,000
+		// gold, a stamina potion), and it leaves the campaign map.
+		[Fact]
+		public void HiddenBossBeatenLeavesTheMap()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(101000001);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.True(player.Click("Attack"));
+				player.Frames(30);
+				long potions = KBN.MyItems.instance().countForItem(3001);
+				for (int i = 0; i < 10; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Victory"));
+				Assert.True(StartTests.Shows("8,000"));
+				Assert.Equal(potions + 1, KBN.MyItems.instance().countForItem(3001));
+				player.Click("OK");
+				player.Frames(60);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				Assert.False(StartTests.Shows("Wyrm of the Marsh"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A chapter's map: its stars widget (320,271) opens the stars' rules (PveRuleMenu); the
+		// chrome's buff icon (30,162) opens the buffs (BuffMenu), the campaign's luck among them.
+		[Fact]
+		public void ChapterStarsOpenTheRulesAndTheChromeTheBuffs()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(320, 271);
+				player.Frames(40);
+				Assert.True(StartTests.Shows("How stars are won"));
+				Assert.True(StartTests.Shows("1 star: win the battle."));
+				player.Click(580, 200);
+				player.Frames(30);
+				Assert.False(StartTests.Shows("How stars are won"));
+				player.Click(30, 162);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Buffs"));
+				Assert.True(StartTests.Shows("Better luck in the campaign."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The Hollow King wants 6 stars: three-star wins of the chapter's two open levels (108
+		// pikemen, 4320 against 2000; then pikemen, swordsmen and archers against 4000) bring the
+		// player's 2 stars to 6, and back on the campaign map the Hollow King stands at a boss slot.
+		[Fact]
+		public void HiddenBossComesOutAtItsStars()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				Assert.Equal(0, KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(102000001));
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(100, 330);
+				player.Frames(60);
+				player.Click("Attack");
+				player.Frames(30);
+				for (int i = 0; i < 9; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				Assert.True(StartTests.Shows("Victory"));
+				player.Click("OK");
+				player.Frames(60);
+
+				player.Click(247, 330);
+				player.Frames(60);
+				player.Click("Attack");
+				player.Frames(30);
+				// 25 of the 108 fell; the rest came home (the seed update after the march)
+				Assert.True(StartTests.Shows("Pikeman  0 / 95"));
+				for (int i = 0; i < 10; i++)
+				{
+					player.Click(555, 410);
+					player.Click(555, 460);
+					player.Click(555, 510);
+				}
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				// the game's one-second clock may lag the server's by a second or two here
+				for (int i = 0; i < 40 && !StartTests.Shows("Victory"); i++)
+				{
+					System.Threading.Thread.Sleep(100);
+					player.Frames(10);
+				}
+				Assert.True(StartTests.Shows("Victory"));
+				Assert.Equal(6, KBN.PveController.instance().GetPveTotalInfo().totalStar);
+				player.Click("OK");
+				player.Frames(90);
+				for (int i = 0; i < 4; i++)
+				{
+					player.Click(320, 700);
+					player.Frames(90);
+				}
+
+				player.Click(55, 35);
+				player.Frames(300);
+				Assert.Equal(KBN.SceneLev.PveCampaign, KBN.GameMain.singleton.curSceneLev());
+				int slot = KBN.GameMain.instance().getCampaignMapController().GetSlotIdFromBossId(102000001);
+				Assert.InRange(slot, 101, 110);
+				Vector2 at = UnityPlayer.CampaignSlots.ScreenOf(slot);
+				player.Click(at.x, at.y);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("The Hollow King"));
+				Assert.True(StartTests.Shows("Attack"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
