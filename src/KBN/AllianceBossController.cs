@@ -56,6 +56,10 @@ namespace KBN
 		private EVENT_TIME_STATE eventState = EVENT_TIME_STATE.NotOpen;
 		private bool requesting;
 		private bool watching;
+		// The player's march against the boss has arrived: the next answer brings its battle.
+		private bool awaitingBattle;
+		// The event of the seed the game started with is read (updateSeed.php brings it again).
+		private bool seedRead;
 		private long lastRefresh;
 
 		// Seconds between two refreshes while the scene is open.
@@ -262,6 +266,12 @@ namespace KBN
 			if (result == null || !_Global.GetBoolean(result["ok"]))
 				return;
 			HashObject data = result["data"] != null ? result["data"] : result;
+			bool battle = awaitingBattle && data["battle"] != null;
+			if (battle)
+			{
+				awaitingBattle = false;
+				rewardItem = null;
+			}
 			if (data["startTime"] != null)
 			{
 				eventStartTime = _Global.INT64(data["startTime"]);
@@ -271,12 +281,22 @@ namespace KBN
 			readBoss(data);
 			updateState();
 			lastRefresh = GameMain.unixtime();
+			// the battle is not fought yet on the server's clock: asked again in two seconds
+			if (awaitingBattle && !battle)
+				lastRefresh -= REFRESH_INTERVAL - 2;
 			if (GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS)
 			{
 				MenuMgr.getInstance().sendNotification("alliance_boss_info_updated", null);
 				ComposedMenu list = MenuMgr.getInstance().getMenu("AllianceBossListMenu") as ComposedMenu;
 				if (list != null)
 					list.UpdateMenu(false);
+				if (battle)
+				{
+					// the battle's outcome (the server's push to the attacker): the result menu; a
+					// boss killed gives its items once
+					isAllianceBossDie = rewardItem != null && rewardItem.Count > 0;
+					MenuMgr.getInstance().PushMenu("PveResultMenu", "alliance_boss", "trans_down");
+				}
 				return;
 			}
 			watching = true;
@@ -396,7 +416,20 @@ namespace KBN
 
 		public void Update()
 		{
+			HashObject seed = GameMain.instance().getSeed();
+			if (!seedRead && seed != null)
+			{
+				seedRead = true;
+				UpdateSeed(seed["pveAllianceBoss"]);
+			}
 			updateState();
+			PveMarchData march = PveController.instance().GetPveMarchInfo();
+			if (watching && !requesting && march.isAllianceBoss && march.marchID > 0 && GameMain.unixtime() >= march.marchEndTime)
+			{
+				awaitingBattle = true;
+				PveController.instance().OnAllianceBossMarchOver(true);
+				return;
+			}
 			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL)
 				ReqAllianceBossInfo();
 		}

@@ -114,7 +114,7 @@ namespace KBN
 			targetLabel.txt = Datas.getArString("Common.Target") + ": (" + targetX + "," + targetY + ")";
 			targetLabel.SetVisible(hasTarget);
 			// a scout goes only where the map sent it, the campaign march to the boss: no type to choose
-			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE);
+			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_ALLIANCE_BOSS);
 			if (marchTypeCon.isVisible())
 			{
 				typeParams = new Hashtable();
@@ -317,7 +317,7 @@ namespace KBN
 				return false;
 			}
 			readTarget();
-			if (marchType != MarchType.MARCH_TYPE_PVE && (targetX < 1 || targetY < 1))
+			if (marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_ALLIANCE_BOSS && (targetX < 1 || targetY < 1))
 			{
 				ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.NoTarget"));
 				return false;
@@ -330,7 +330,7 @@ namespace KBN
 			if (TotalChosen <= 0 || sending || !checkMarch())
 				return;
 			sending = true;
-			if (marchType == MarchType.MARCH_TYPE_PVE)
+			if (marchType == MarchType.MARCH_TYPE_PVE || marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
 			{
 				WWWForm form = new WWWForm();
 				form.AddField("cid", cityId);
@@ -341,7 +341,9 @@ namespace KBN
 						form.AddField("u" + troops[i].typeId, troops[i].selectNum.ToString());
 				}
 				Refresh();
-				PveController.instance().ReqPveMarch(form, new Action<bool>(onPveSent));
+				if (marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
+					form.AddField("act", "march");
+				PveController.instance().ReqPveMarch(marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS ? "allianceBoss.php" : "pveMarch.php", form, new Action<bool>(onPveSent));
 				return;
 			}
 			Hashtable req = new Hashtable();

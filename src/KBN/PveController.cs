@@ -578,10 +578,11 @@ namespace KBN
 		// The campaign march leaves for the selected level (pveMarch.php: the form of MarchMenu with
 		// levelId): it goes into the seed and the march list, the map shows it going; when it
 		// arrives pveInfo.php brings the battle's result.
-		public void ReqPveMarch(WWWForm form, Action<bool> done)
+		// (the alliance boss's march, type 12, the same way through allianceBoss.php act march).
+		public void ReqPveMarch(string url, WWWForm form, Action<bool> done)
 		{
 			form.AddField("levelId", curSelecteLevelID);
-			UnityNet.shortRequest("pveMarch.php", form, new Action<HashObject>(delegate(HashObject result)
+			UnityNet.shortRequest(url, form, new Action<HashObject>(delegate(HashObject result)
 			{
 				readMarch(result["march"]);
 				totalData.samina = _Global.INT32(result["stamina"]);

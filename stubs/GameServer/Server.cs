@@ -64,6 +64,7 @@ namespace GameServer
 			seed = (JsonObject)ReadData("seed.json");
 			TournamentSeed();
 			WorldBossSeed();
+			AllianceBossSeed();
 			FteSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
@@ -639,7 +640,7 @@ namespace GameServer
 				answer["upgradeRate"] = seed["upgradeRate"].DeepClone();
 			}
 			// the seed's parts that the client takes again on each update, where the player has them
-			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard" })
+			foreach (string part in new string[] { "wheelgame", "allianceDiplomacies", "monthlyCard", "pveAllianceBoss" })
 			{
 				if (seed[part] != null)
 				{

@@ -7,7 +7,7 @@
 // "click X Y" at a place hits it (screen, top-left origin):
 //   chapter n (1-12, 61-72, i = n % 60 - 1): x = 80 + (i % 4) * 160, y = 330 + (i / 4) * 110
 //   boss 101-110 (i = n - 101): x = 64 + (i % 5) * 128, y = 680 + (i / 5) * 90
-//   alliance boss 401: 320, 850
+//   alliance boss 401: 320, 615
 //   widgets 200, 204, 201, 202, 203: y = 271, x = 181, 250, 320, 390, 459
 using UnityEngine;
 
@@ -27,7 +27,7 @@ namespace UnityPlayer
 			}
 			if (n == 401)
 			{
-				return new Vector2(320f, 850f);
+				return new Vector2(320f, 615f);
 			}
 			int i = n % 60 - 1;
 			return new Vector2(80f + (i % 4) * 160f, 330f + (i / 4) * 110f);

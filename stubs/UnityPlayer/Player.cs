@@ -31,7 +31,7 @@ namespace UnityPlayer
 			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera", "UnityEngine.Camera" }, new string[] { "CampaignMap", "UnityPlayer.CampaignSlots", "CampaignMapController" } } },
 			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera", "UnityEngine.Camera" }, new string[] { "ChapterMap", "UnityPlayer.ChapterSlots", "ChapterMapController" } } },
 			new object[] { 7, "HeroExplore", new string[][] { new string[] { "HeroExplore", "HeroExploreController" } } },
-			new object[] { 8, "AllianceBoss", new string[][] { new string[] { "AllianceBoss", "AllianceBoss" } } },
+			new object[] { 8, "AllianceBoss", new string[][] { new string[] { "AllianceBoss", "AllianceBoss", "UnityPlayer.AllianceBossScene" } } },
 			new object[] { 9, "Map2", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map2", "KBN.MapController" } } },
 		};
 

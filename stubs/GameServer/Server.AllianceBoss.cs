@@ -1,0 +1,447 @@
+// Stand-in for the game server's alliance boss (part of GameServer.Server): the seed's
+// pveAllianceBoss event and allianceBoss.php. The boss is game data (data/allianceBoss.json: the
+// event's times, its layers of boss levels with their health and strength factor, the attacks the
+// alliance has at a level, the rewards by place); the alliance's progress against it (layer, level,
+// the boss's health, attacks left, the officers' messages), the player's march against it and the
+// battle's outcome are kept here.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		private JsonObject allianceBossData;
+		private JsonObject allianceBossState;
+		// The player's march against the boss (marchId 0: none out), and the outcome of its battle
+		// that the client has not been told.
+		private JsonObject allianceBossMarch;
+		private JsonObject allianceBossBattle;
+		// The player has fought the boss (counts among the players who joined).
+		private bool allianceBossJoined;
+
+		private JsonObject AllianceBossData()
+		{
+			if (allianceBossData == null)
+			{
+				allianceBossData = (JsonObject)ReadData("allianceBoss.json");
+			}
+			return allianceBossData;
+		}
+
+		// seed["pveAllianceBoss"]: { startTime, endTime, rewardEndTime } of the event, relative to
+		// the server's start (data: startIn, duration, rewardDuration in seconds).
+		private void AllianceBossSeed()
+		{
+			JsonObject info = AllianceBossInfo();
+			JsonObject e = new JsonObject();
+			e["startTime"] = Num(info["startTime"]);
+			e["endTime"] = Num(info["endTime"]);
+			e["rewardEndTime"] = Num(info["rewardEndTime"]);
+			seed["pveAllianceBoss"] = e;
+		}
+
+		// The alliance's progress: layer and level index reached, the boss's health, the attacks
+		// the alliance has left at the level, the damage of the last attack, its strength buff (tenths
+		// of a percent), whether the level was failed, the messages left at each level.
+		private JsonObject AllianceBossState()
+		{
+			if (allianceBossState == null)
+			{
+				JsonObject data = AllianceBossData();
+				allianceBossState = new JsonObject();
+				allianceBossState["layer"] = 0;
+				allianceBossState["levelIndex"] = 0;
+				allianceBossState["curHp"] = BossLevelHp(0, 0);
+				allianceBossState["damage"] = 0;
+				allianceBossState["leftAttackNum"] = Num(data["attackNum"]);
+				allianceBossState["buff"] = Num(data["buff"]);
+				allianceBossState["increbuff"] = 0;
+				allianceBossState["fail"] = 0;
+				allianceBossState["attackerName"] = "";
+				allianceBossState["messages"] = new JsonObject();
+			}
+			return allianceBossState;
+		}
+
+		private JsonArray BossLayers()
+		{
+			return AllianceBossData()["layers"] as JsonArray ?? new JsonArray();
+		}
+
+		private long BossLevelHp(int layer, int index)
+		{
+			JsonArray layers = BossLayers();
+			if (layer >= layers.Count)
+			{
+				return 0;
+			}
+			JsonArray hps = layers[layer]["hp"] as JsonArray;
+			return hps == null || index >= hps.Count ? 0 : Num(hps[index]);
+		}
+
+		private long BossLevelId(int layer, int index)
+		{
+			JsonArray layers = BossLayers();
+			if (layer >= layers.Count)
+			{
+				return 0;
+			}
+			JsonArray levels = layers[layer]["levels"] as JsonArray;
+			return levels == null || index >= levels.Count ? 0 : Num(levels[index]);
+		}
+
+		// A boss level of the event (data "levels": its boss, resources and items), or null.
+		private JsonObject AllianceBossLevel(long levelId)
+		{
+			foreach (JsonNode l in AllianceBossData()["levels"] as JsonArray ?? new JsonArray())
+			{
+				if (Num(l["levelId"]) == levelId)
+				{
+					return (JsonObject)l;
+				}
+			}
+			return null;
+		}
+
+		// The boss levels as pveInfo.php's "levels" give them (the boss menu and the result menu read
+		// a level's boss and rewards there): open, no stars, no stamina.
+		private void AllianceBossLevels(JsonArray levels)
+		{
+			foreach (JsonNode l in AllianceBossData()["levels"] as JsonArray ?? new JsonArray())
+			{
+				JsonObject level = (JsonObject)l.DeepClone();
+				level["unlocked"] = 1;
+				level["highestStar"] = 0;
+				level["highestScore"] = 0;
+				level["type"] = 1;
+				level["energy"] = 0;
+				level["curAttackTimes"] = 0;
+				level["maxAttackTimes"] = 0;
+				levels.Add(level);
+			}
+		}
+
+		// The event's times: relative to the server's start (data: startIn, duration, rewardDuration
+		// in seconds).
+		private long bossEventBase;
+
+		private JsonObject AllianceBossInfo()
+		{
+			JsonObject data = AllianceBossData();
+			JsonObject state = AllianceBossState();
+			if (bossEventBase == 0)
+			{
+				bossEventBase = Now();
+			}
+			long start = bossEventBase + Num(data["startIn"]);
+			long end = start + Num(data["duration"]);
+			JsonObject info = new JsonObject();
+			info["startTime"] = start;
+			info["endTime"] = end;
+			info["rewardEndTime"] = end + Num(data["rewardDuration"]);
+			int layer = (int)Num(state["layer"]);
+			int index = (int)Num(state["levelIndex"]);
+			JsonArray layers = BossLayers();
+			JsonObject messages = (JsonObject)state["messages"];
+			JsonArray opened = new JsonArray();
+			for (int l = 0; l <= layer && l < layers.Count; l++)
+			{
+				JsonArray levels = layers[l]["levels"] as JsonArray ?? new JsonArray();
+				JsonObject o = new JsonObject();
+				o["layer"] = l;
+				o["factor"] = Num(layers[l]["factor"]);
+				JsonArray ids = new JsonArray();
+				JsonArray msgs = new JsonArray();
+				JsonArray avatars = new JsonArray();
+				for (int i = 0; i < levels.Count; i++)
+				{
+					long levelId = Num(levels[i]);
+					ids.Add(levelId);
+					JsonObject m = messages[l + "_" + levelId] as JsonObject;
+					msgs.Add(m == null ? "" : (string)m["msg"]);
+					avatars.Add(m == null ? "" : (string)m["avatar"]);
+				}
+				o["levels"] = ids;
+				o["leaveMsg"] = msgs;
+				o["avatar"] = avatars;
+				opened.Add(o);
+			}
+			JsonArray curLevels = layer < layers.Count ? layers[layer]["levels"] as JsonArray : null;
+			info["layer"] = layer;
+			info["levelIndex"] = index;
+			info["level"] = BossLevelId(layer, index);
+			info["layerCount"] = layers.Count;
+			info["levelCount"] = curLevels == null ? 0 : curLevels.Count;
+			info["curHp"] = Num(state["curHp"]);
+			info["totalHp"] = BossLevelHp(layer, index);
+			info["damage"] = Num(state["damage"]);
+			info["joinNum"] = Num(data["joinNum"]) + (allianceBossJoined ? 1 : 0);
+			info["leftAttackNum"] = Num(state["leftAttackNum"]);
+			info["disappearTime"] = end;
+			info["buff"] = Num(state["buff"]);
+			info["increbuff"] = Num(state["increbuff"]);
+			info["fail"] = Num(state["fail"]);
+			info["attackerName"] = (string)state["attackerName"];
+			info["layers"] = opened;
+			return info;
+		}
+
+		// allianceBoss.php (for a member of an alliance): act info (the alliance's progress, with the
+		// outcome of the player's battle once its march has arrived), march (the player's troops
+		// leave for the boss), reset (back to the first layer), reward (the rewards by alliance and
+		// player place), msg (an officer's message at a boss: msg, level, layer 1-based), report (the
+		// alliance's boss battle reports: none kept here).
+		private string Php_allianceBoss(Dictionary<string, string> form)
+		{
+			string act = Field(form, "act");
+			JsonObject answer = new JsonObject();
+			if (Num(seed["player"]["allianceId"]) == 0)
+			{
+				return Error("You are not in an alliance.", 3201);
+			}
+			if (act == "march")
+			{
+				return AllianceBossMarch(form);
+			}
+			if (act == "reset")
+			{
+				allianceBossState = null;
+				answer["data"] = AllianceBossInfo();
+				return Ok(answer);
+			}
+			if (act == "reward")
+			{
+				JsonObject rewards = AllianceBossData()["rewards"] as JsonObject ?? new JsonObject();
+				answer["alliance"] = (rewards["alliance"] ?? new JsonArray()).DeepClone();
+				answer["player"] = (rewards["player"] ?? new JsonArray()).DeepClone();
+				return Ok(answer);
+			}
+			if (act == "msg")
+			{
+				string msg = Field(form, "msg");
+				if (msg.Length == 0)
+				{
+					return Error("The message is empty.", 105);
+				}
+				JsonObject player = (JsonObject)seed["player"];
+				JsonObject m = new JsonObject();
+				m["msg"] = msg;
+				m["avatar"] = player["avatar"] == null ? "" : player["avatar"].ToString();
+				((JsonObject)AllianceBossState()["messages"])[(IntField(form, "layer") - 1) + "_" + IntField(form, "level")] = m;
+				return Ok(answer);
+			}
+			if (act == "report")
+			{
+				answer["reports"] = new JsonArray();
+				return Ok(answer);
+			}
+			ResolveAllianceBossMarch();
+			JsonObject info = AllianceBossInfo();
+			if (allianceBossBattle != null)
+			{
+				foreach (KeyValuePair<string, JsonNode> p in allianceBossBattle)
+				{
+					info[p.Key] = p.Value == null ? null : p.Value.DeepClone();
+				}
+				allianceBossBattle = null;
+			}
+			JsonObject march = allianceBossMarch == null ? new JsonObject { ["marchId"] = 0 } : (JsonObject)allianceBossMarch.DeepClone();
+			info["march"] = march;
+			answer["data"] = info;
+			return Ok(answer);
+		}
+
+		// act march: cid, kid, u<n> (the troops of MarchMenu). Only while the event runs, when the
+		// alliance has not failed the level and has attacks left, and no campaign march is out; the
+		// troops leave the city and march (slowest troop's speed) to the boss the alliance faces.
+		private string AllianceBossMarch(Dictionary<string, string> form)
+		{
+			JsonObject info = AllianceBossInfo();
+			JsonObject state = AllianceBossState();
+			long now = Now();
+			if (now < Num(info["startTime"]) || now >= Num(info["endTime"]))
+			{
+				return Error("The alliance boss event is not running.", 3202);
+			}
+			if (Num(state["fail"]) != 0 || Num(state["curHp"]) <= 0)
+			{
+				return Error("The boss cannot be attacked now.", 3203);
+			}
+			if (Num(state["leftAttackNum"]) <= 0)
+			{
+				return Error("No attacks left against this boss.", 3204);
+			}
+			JsonObject campaign = pveData == null ? null : pveData["march"] as JsonObject;
+			if ((allianceBossMarch != null && Num(allianceBossMarch["marchId"]) != 0) || (campaign != null && Num(campaign["marchId"]) != 0))
+			{
+				return Error("Your troops are already out on the campaign.", 3102);
+			}
+			int cid = CityIdOf(form);
+			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			JsonObject troops = TroopData();
+			JsonArray sent = new JsonArray();
+			long count = 0;
+			long slowest = long.MaxValue;
+			for (int id = 1; troops[id.ToString()] != null; id++)
+			{
+				long n = IntField(form, "u" + id);
+				if (n > 0 && Num(units["unt" + id]) < n)
+				{
+					return Error("Not enough troops.", 104);
+				}
+				sent.Add(Math.Max(n, 0));
+				if (n > 0)
+				{
+					count += n;
+					slowest = Math.Min(slowest, Math.Max(1, Num(troops[id.ToString()]["SPEED"])));
+				}
+			}
+			if (count == 0)
+			{
+				return Error("Choose the troops to send.", 105);
+			}
+			for (int i = 0; i < sent.Count; i++)
+			{
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) - Num(sent[i]);
+			}
+			JsonObject march = new JsonObject();
+			march["marchId"] = nextMarchId++;
+			march["cityId"] = cid;
+			march["knightId"] = IntField(form, "kid");
+			march["levelId"] = Num(info["level"]);
+			march["layer"] = Num(info["layer"]);
+			march["levelIndex"] = Num(info["levelIndex"]);
+			march["marchTime"] = now;
+			march["marchEndTime"] = now + Math.Max(2, 360 / slowest);
+			march["isAllianceBoss"] = 1;
+			march["units"] = sent;
+			allianceBossMarch = march;
+			JsonObject answer = new JsonObject();
+			answer["march"] = march.DeepClone();
+			answer["stamina"] = pveData == null ? 0 : Num(pveData["total"]["stamina"]);
+			return Ok(answer);
+		}
+
+		// The march that has arrived fights the boss: its damage is the attack of the troops sent
+		// (troop ATTACK) raised by the alliance's buff (tenths of a percent); the boss (PveBoss UINT
+		// "unitId*count", times the layer's factor in percent) strikes down the share
+		// boss / (boss + march) of each troop, the rest come home. One of the alliance's attacks at
+		// the level is used. A boss brought to 0 gives the level's items (pve data) and the alliance
+		// faces the next boss (the next layer after the last of a layer), its buff 0.5% higher; with
+		// no attacks left and the boss alive the level is failed. Unless failed, the city gets the
+		// level's resources raised by the factor ((factor + 100) / 100, as the result menu shows).
+		private void ResolveAllianceBossMarch()
+		{
+			JsonObject march = allianceBossMarch;
+			if (march == null || Num(march["marchId"]) == 0 || Num(march["marchEndTime"]) > Now())
+			{
+				return;
+			}
+			JsonObject state = AllianceBossState();
+			int cid = (int)Num(march["cityId"]);
+			int layer = (int)Num(march["layer"]);
+			int index = (int)Num(march["levelIndex"]);
+			long levelId = Num(march["levelId"]);
+			long factor = Num(BossLayers()[layer]["factor"]);
+			JsonObject troops = TroopData();
+			JsonArray sent = (JsonArray)march["units"];
+			double power = 0;
+			for (int i = 0; i < sent.Count; i++)
+			{
+				power += Num(sent[i]) * Num(troops[(i + 1).ToString()]["ATTACK"]);
+			}
+			double bossPower = 0;
+			JsonNode boss = ((JsonObject)ReadData("gds/PveBoss.json"))[levelId.ToString()];
+			if (boss != null)
+			{
+				foreach (string part in ((string)boss["UINT"]).Split(','))
+				{
+					string[] pair = part.Split('*');
+					bossPower += long.Parse(pair[1]) * Num(troops[pair[0]]["ATTACK"]) * factor / 100.0;
+				}
+			}
+			long damage = (long)(power * (1000 + Num(state["buff"])) / 1000);
+			double lost = power + bossPower > 0 ? bossPower / (power + bossPower) : 0;
+			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			for (int i = 0; i < sent.Count; i++)
+			{
+				long n = Num(sent[i]);
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - (long)Math.Ceiling(n * lost);
+			}
+			march["marchId"] = 0;
+			allianceBossJoined = true;
+			JsonObject battle = new JsonObject();
+			battle["battle"] = 1;
+			JsonObject pre = new JsonObject();
+			pre["layer"] = layer;
+			pre["levelId"] = levelId;
+			pre["levelIndex"] = index;
+			pre["factor"] = factor;
+			battle["preLevel"] = pre;
+			// the boss moved on while the march was out: the march finds no boss to fight
+			if (layer != (int)Num(state["layer"]) || index != (int)Num(state["levelIndex"]) || Num(state["fail"]) != 0)
+			{
+				allianceBossBattle = battle;
+				return;
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			state["attackerName"] = (string)player["name"];
+			state["damage"] = damage;
+			state["increbuff"] = 0;
+			state["leftAttackNum"] = Num(state["leftAttackNum"]) - 1;
+			long hp = Math.Max(0, Num(state["curHp"]) - damage);
+			state["curHp"] = hp;
+			JsonObject level = AllianceBossLevel(levelId);
+			if (hp == 0)
+			{
+				JsonObject rewardItem = new JsonObject();
+				JsonObject owned = Need(seed, "items");
+				JsonArray levelItems = level == null ? null : level["items"] as JsonArray;
+				if (levelItems != null)
+				{
+					foreach (JsonNode item in levelItems)
+					{
+						owned["i" + Num(item)] = Num(owned["i" + Num(item)]) + 1;
+						rewardItem[Num(item).ToString()] = Num(rewardItem[Num(item).ToString()]) + 1;
+					}
+				}
+				battle["rewardItem"] = rewardItem;
+				state["increbuff"] = 5;
+				state["buff"] = Num(state["buff"]) + 5;
+				JsonArray layers = BossLayers();
+				JsonArray levels = layers[layer]["levels"] as JsonArray;
+				bool last = layer == layers.Count - 1 && index == levels.Count - 1;
+				if (!last)
+				{
+					index++;
+					if (index >= levels.Count)
+					{
+						layer++;
+						index = 0;
+					}
+					state["layer"] = layer;
+					state["levelIndex"] = index;
+					state["curHp"] = BossLevelHp(layer, index);
+					state["leftAttackNum"] = Num(AllianceBossData()["attackNum"]);
+				}
+			}
+			else if (Num(state["leftAttackNum"]) <= 0)
+			{
+				state["fail"] = 1;
+			}
+			if (Num(state["fail"]) == 0 && level != null)
+			{
+				JsonObject reward = new JsonObject();
+				string[] kinds = new string[] { "gold", "food", "wood", "stone", "ore" };
+				for (int i = 0; i < kinds.Length; i++)
+				{
+					reward["a" + i] = Num(level[kinds[i]]) * (factor + 100) / 100;
+				}
+				Refund(cid, reward, 1, 1);
+			}
+			allianceBossBattle = battle;
+		}
+	}
+}
