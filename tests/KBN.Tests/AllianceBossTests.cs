@@ -1,10 +1,14 @@
 using System.Net.Http;
-using UnityEngine;
+using System.Text.Json.Nodes;
 using Xunit;
 using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
+	// The alliance boss: the campaign map's alliance boss (320,615) or the event board's row (slot 33,
+	// its third row at 320,610) open the boss's layers (AllianceBossListMenu, level 8); a layer opens
+	// its boss (AllianceBossMenu); Attack sends the type-12 march (MarchMenu), whose battle
+	// (allianceBoss.php) shows in PveResultMenu.
 	[Collection("Engine")]
 	public class AllianceBossTests
 	{
@@ -15,56 +19,112 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static void Post(GameServer.Server server, string page, string form)
+		private static JsonObject Post(GameServer.Server server, string page, string form)
 		{
 			using (HttpClient http = new HttpClient())
 			{
-				http.PostAsync(server.Url + "ajax/" + page + ".php", new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				HttpResponseMessage r = http.PostAsync(server.Url + "ajax/" + page + ".php", new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+				return (JsonObject)JsonNode.Parse(r.Content.ReadAsStringAsync().Result);
 			}
 		}
 
+		private static bool Shows(string text)
+		{
+			return StartTests.Shows(text);
+		}
+
+		// From the boss menu: Attack, the troops (+ on a row of MarchMenu: a tenth of what the city
+		// holds), March; the march takes two seconds, then its battle shows.
+		private static void Attack(UnityPlayer.Player player, int pikemenSteps, int swordsmenSteps)
+		{
+			Assert.True(player.Click("Attack"));
+			player.Frames(40);
+			for (int i = 0; i < pikemenSteps; i++)
+				player.Click(555, 432);
+			for (int i = 0; i < swordsmenSteps; i++)
+				player.Click(555, 482);
+			player.Click(320, 875);
+			player.Frames(30);
+			System.Threading.Thread.Sleep(2100);
+			player.Frames(150);
+		}
+
+		// A member of Iron Wolves: the campaign map's alliance boss, its first layer, its first boss
+		// (5000 health). Twelve pikemen (attack 40 each, 480, +2.5% buff) deal 492; a hundred pikemen and
+		// twelve swordsmen (4720) deal 4838 and kill it: its item, and the second boss with the
+		// alliance's 20 attacks again and the buff at 3.0%.
 		[Fact]
-		public void Probe()
+		public void TwoAttacksOnTheAllianceBossFromTheCampaignMap()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				player.Click("More");
+				Assert.True(player.Click("More"));
 				player.Frames(20);
-				player.Click("Campaign");
+				Assert.True(player.Click("Campaign"));
 				player.Frames(200);
 				player.Click(320, 615);
 				player.Frames(200);
-				output.WriteLine(player.Screen());
-				player.Click("Layer 1");
+				Assert.Equal(KBN.SceneLev.AllianceBoss, KBN.GameMain.singleton.curSceneLev());
+				Assert.IsType<AllianceBossListMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Ends in 2d 22h"));
+				Assert.True(Shows("Layer 1"));
+				Assert.True(Shows("1/3"));
+
+				Assert.True(player.Click("Layer 1"));
 				player.Frames(100);
-				output.WriteLine("=====");
+				Assert.IsType<AllianceBossMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Attacks left: "));
+				Assert.True(Shows("20"));
+
+				Attack(player, 1, 0);
 				output.WriteLine(player.Screen());
-				player.Click("Attack");
-				player.Frames(40);
-				output.WriteLine("=====");
-				output.WriteLine(player.Screen());
-				player.Click(555, 410);
-				player.Frames(5);
-				output.WriteLine(player.Screen());
-				player.Click(320, 875);
-				player.Frames(30);
-				output.WriteLine("===== sent");
-				output.WriteLine(player.Screen());
-				System.Threading.Thread.Sleep(2100);
+				Assert.True(Shows("Victory"));
+				Assert.True(Shows("Damage: 492"));
+				// the first boss's resources, doubled by the layer's factor
+				Assert.True(Shows("6,000"));
+				Assert.True(player.Click("OK"));
 				player.Frames(100);
-				KBN.PveMarchData m = KBN.PveController.instance().GetPveMarchInfo();
-				output.WriteLine("march " + m.marchID + " ab " + m.isAllianceBoss + " end " + m.marchEndTime + " now " + KBN.GameMain.unixtime() + " reqs " + string.Join(",", server.Requests));
-				output.WriteLine("cur " + KBN.MenuMgr.instance.GetCurMenuName() + " hp " + KBN.AllianceBossController.instance().curBossHp + " dmg " + KBN.AllianceBossController.instance().curDamage + " att " + KBN.AllianceBossController.instance().attackerName);
-				output.WriteLine("===== arrived");
+				Assert.True(Shows("19"));
+
+				Attack(player, 10, 2);
 				output.WriteLine(player.Screen());
-				player.Click("OK");
+				Assert.True(Shows("Damage: 4,838"));
+				Assert.True(Shows("Speed Up 1m"));
+				Assert.True(player.Click("OK"));
+				player.Frames(150);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("+3.0%"));
+				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
+				Assert.Equal(1, (int)info["levelIndex"]);
+				Assert.Equal(8000, (long)info["curHp"]);
+				Assert.Equal(4, (int)info["joinNum"]);
+				Assert.Empty(UnityEngine.EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Without an alliance the event board's alliance boss row answers with the game's word.
+		[Fact]
+		public void EventBoardAllianceBossWithoutAllianceShowsTheGamesMessage()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click(373, 610);
 				player.Frames(100);
-				output.WriteLine("===== ok");
+				Assert.True(Shows("Alliance Boss"));
+				player.Click(320, 610);
+				player.Frames(20);
 				output.WriteLine(player.Screen());
-				foreach (string e in EngineHost.Errors) output.WriteLine(e);
+				Assert.True(Shows("Join an alliance to take part in the tournament."));
+				Assert.Equal(KBN.SceneLev.City, KBN.GameMain.singleton.curSceneLev());
 			}
 			finally
 			{
