@@ -109,6 +109,35 @@ namespace KBN.Tests
 			}
 		}
 
+		// For a member the event board's alliance boss row enters the campaign map (the loading, the
+		// campaign tables, pveInfo.php), where the alliance boss stands.
+		[Fact]
+		public void EventBoardAllianceBossRowLeadsToTheBoss()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click(373, 610);
+				player.Frames(100);
+				Assert.True(Shows("Fight the alliance boss with your alliance."));
+				player.Click(320, 610);
+				player.Frames(200);
+				Assert.Equal(KBN.SceneLev.PveCampaign, KBN.GameMain.singleton.curSceneLev());
+				player.Click(320, 615);
+				player.Frames(200);
+				output.WriteLine(player.Screen());
+				Assert.IsType<AllianceBossListMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Layer 1"));
+				Assert.Empty(UnityEngine.EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// Without an alliance the event board's alliance boss row answers with the game's word.
 		[Fact]
 		public void EventBoardAllianceBossWithoutAllianceShowsTheGamesMessage()

@@ -99,6 +99,7 @@ public override void SetRowData(object data)
                 GameMain.singleton.TouchForbidden = true;
                 GameMain.singleton.ForceTouchForbidden = true;
                 GameMain.instance().GotoCampaignScene();
+                GameMain.instance().CheckPveGds();
             });
             if (act.isActivityTurnedOn)
                 onActivityTurnOn();
