@@ -99,10 +99,10 @@ namespace KBN
 			return isFail;
 		}
 
-		// The alliance stands at the last level of the last layer.
+		// The alliance stands at the last level of the last layer (both counted from 0).
 		public bool IsLast()
 		{
-			return curLayer >= layerCount && curLevelIndex >= levelCount - 1;
+			return curLayer >= layerCount - 1 && curLevelIndex >= levelCount - 1;
 		}
 
 		// The countdown the menus show: type 1 "starts in" time, 2 "ends in" time, 3 ended, 0 no event.
@@ -360,14 +360,15 @@ namespace KBN
 			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
 				Hashtable param = new Hashtable();
-				param["alliance"] = readRewardBands(result["alliance"]);
-				param["player"] = readRewardBands(result["player"]);
+				param["alliance"] = readRewardBands(result["alliance"], true);
+				param["player"] = readRewardBands(result["player"], false);
 				MenuMgr.getInstance().PushMenu("AllianceBossRewardMenu", param, "trans_zoomComp");
 			}), new Action<string, string>(OnBossError));
 		}
 
-		// [{fromRank, toRank, items: {itemId: count}}, ...] -> index -> {fromRank, toRank, items (Hashtable)}
-		private static Dictionary<int, Hashtable> readRewardBands(HashObject bands)
+		// [{fromRank, toRank, items: {itemId: count}}, ...] -> index -> the row AllianceBossRewardItem
+		// reads: {nIndex (1 first), min, max (the places), bonus (the items), isAlliance}
+		private static Dictionary<int, Hashtable> readRewardBands(HashObject bands, bool isAlliance)
 		{
 			Dictionary<int, Hashtable> dict = new Dictionary<int, Hashtable>();
 			object[] values = _Global.GetObjectValues(bands);
@@ -377,16 +378,11 @@ namespace KBN
 				if (b == null)
 					continue;
 				Hashtable band = new Hashtable();
-				band["fromRank"] = _Global.INT32(b["fromRank"]);
-				band["toRank"] = _Global.INT32(b["toRank"]);
-				Hashtable items = new Hashtable();
-				object[] keys = _Global.GetObjectKeys(b["items"]);
-				for (int j = 0; j < keys.Length; j++)
-				{
-					string key = keys[j].ToString();
-					items[key] = _Global.INT32(b["items"][key]);
-				}
-				band["items"] = items;
+				band["nIndex"] = i + 1;
+				band["min"] = _Global.INT32(b["fromRank"]);
+				band["max"] = _Global.INT32(b["toRank"]);
+				band["bonus"] = b["items"];
+				band["isAlliance"] = isAlliance;
 				dict[i] = band;
 			}
 			return dict;

@@ -18,8 +18,11 @@ namespace GameServer
 		// that the client has not been told.
 		private JsonObject allianceBossMarch;
 		private JsonObject allianceBossBattle;
-		// The player has fought the boss (counts among the players who joined).
+		// The player has fought the boss (counts among the players who joined), the damage the
+		// player has done in the event and the buff (tenths of a percent) the player's kills added.
 		private bool allianceBossJoined;
+		private long allianceBossDamageDone;
+		private long allianceBossBuffRaised;
 
 		private JsonObject AllianceBossData()
 		{
@@ -391,6 +394,7 @@ namespace GameServer
 			state["damage"] = damage;
 			state["increbuff"] = 0;
 			state["leftAttackNum"] = Num(state["leftAttackNum"]) - 1;
+			allianceBossDamageDone += damage;
 			long hp = Math.Max(0, Num(state["curHp"]) - damage);
 			state["curHp"] = hp;
 			JsonObject level = AllianceBossLevel(levelId);
@@ -410,6 +414,7 @@ namespace GameServer
 				battle["rewardItem"] = rewardItem;
 				state["increbuff"] = 5;
 				state["buff"] = Num(state["buff"]) + 5;
+				allianceBossBuffRaised += 5;
 				JsonArray layers = BossLayers();
 				JsonArray levels = layers[layer]["levels"] as JsonArray;
 				bool last = layer == layers.Count - 1 && index == levels.Count - 1;
@@ -442,6 +447,108 @@ namespace GameServer
 				Refund(cid, reward, 1, 1);
 			}
 			allianceBossBattle = battle;
+		}
+
+		// allianceBossLeaderboard.php: type (LeaderBoardInfoBase.LEADERBOARD_TYPE: 1 this event's
+		// alliances, 2 its players, 3 the last event's alliances, 4 its players), page, pageSize ->
+		// {total, position, score, hasReward, data: [{rank, userId, displayName, allianceId,
+		// allianceName, score}], curAlReward, curPerReward, lastAlReward, lastPerReward}: the damage
+		// by alliance or player (data "ranking"), this event's with the player's own damage added
+		// to the player and the player's alliance. No event has ended here: no rewards to take.
+		private string Php_allianceBossLeaderboard(Dictionary<string, string> form)
+		{
+			int type = IntField(form, "type");
+			bool alliances = type == 1 || type == 3;
+			bool current = type == 1 || type == 2;
+			JsonObject ranking = AllianceBossData()["ranking"] as JsonObject ?? new JsonObject();
+			JsonObject player = (JsonObject)seed["player"];
+			long allianceId = Num(player["allianceId"]);
+			long me = alliances ? allianceId : Num(player["userId"]);
+			string key = alliances ? "allianceId" : "userId";
+			List<JsonObject> rows = new List<JsonObject>();
+			bool mine = false;
+			foreach (JsonNode r in ranking[alliances ? "alliances" : "players"] as JsonArray ?? new JsonArray())
+			{
+				JsonObject row = (JsonObject)r.DeepClone();
+				row["score"] = Num(r[current ? "cur" : "last"]);
+				if (current && Num(row[key]) == me && me != 0)
+				{
+					row["score"] = Num(row["score"]) + allianceBossDamageDone;
+					mine = true;
+				}
+				rows.Add(row);
+			}
+			if (current && !mine && allianceBossDamageDone > 0)
+			{
+				JsonObject row = new JsonObject();
+				row["userId"] = Num(player["userId"]);
+				row["displayName"] = (string)player["displayName"];
+				row["allianceId"] = allianceId;
+				row["allianceName"] = AllianceNameOf(allianceId);
+				row["score"] = allianceBossDamageDone;
+				rows.Add(row);
+			}
+			return Ok(BossBoardPage(rows, key, me, form));
+		}
+
+		// allianceBossBuffLeaderboard.php: page, pageSize -> the members of the player's alliance by
+		// the buff their kills added (tenths of a percent; data "ranking" "buff", and the player's).
+		private string Php_allianceBossBuffLeaderboard(Dictionary<string, string> form)
+		{
+			JsonObject ranking = AllianceBossData()["ranking"] as JsonObject ?? new JsonObject();
+			JsonObject player = (JsonObject)seed["player"];
+			long allianceId = Num(player["allianceId"]);
+			List<JsonObject> rows = new List<JsonObject>();
+			foreach (JsonNode r in ranking["buff"] as JsonArray ?? new JsonArray())
+			{
+				if (Num(r["allianceId"]) == allianceId)
+				{
+					rows.Add((JsonObject)r.DeepClone());
+				}
+			}
+			if (allianceBossBuffRaised > 0)
+			{
+				JsonObject row = new JsonObject();
+				row["userId"] = Num(player["userId"]);
+				row["displayName"] = (string)player["displayName"];
+				row["allianceId"] = allianceId;
+				row["allianceName"] = AllianceNameOf(allianceId);
+				row["score"] = allianceBossBuffRaised;
+				rows.Add(row);
+			}
+			return Ok(BossBoardPage(rows, "userId", Num(player["userId"]), form));
+		}
+
+		// A page of a board: the rows by score, highest first, ranked; the place and score of the row
+		// whose key is me.
+		private JsonObject BossBoardPage(List<JsonObject> rows, string key, long me, Dictionary<string, string> form)
+		{
+			rows.Sort(delegate(JsonObject a, JsonObject b) { return Num(b["score"]).CompareTo(Num(a["score"])); });
+			int page = Math.Max(1, IntField(form, "page"));
+			int size = Math.Max(1, IntField(form, "pageSize"));
+			JsonObject answer = new JsonObject();
+			JsonArray data = new JsonArray();
+			for (int i = 0; i < rows.Count; i++)
+			{
+				rows[i]["rank"] = i + 1;
+				if (Num(rows[i][key]) == me && me != 0)
+				{
+					answer["position"] = i + 1;
+					answer["score"] = Num(rows[i]["score"]);
+				}
+				if (i >= (page - 1) * size && i < page * size)
+				{
+					data.Add(rows[i]);
+				}
+			}
+			answer["total"] = rows.Count;
+			answer["hasReward"] = false;
+			answer["data"] = data;
+			answer["curAlReward"] = false;
+			answer["curPerReward"] = false;
+			answer["lastAlReward"] = false;
+			answer["lastPerReward"] = false;
+			return answer;
 		}
 	}
 }
