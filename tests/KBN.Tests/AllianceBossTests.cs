@@ -52,7 +52,7 @@ namespace KBN.Tests
 		// A member of Iron Wolves: the campaign map's alliance boss, its first layer, its first boss
 		// (5000 health). Twelve pikemen (attack 40 each, 480, +2.5% buff) deal 492; a hundred pikemen and
 		// twelve swordsmen (4720) deal 4838 and kill it: its item, and the second boss with the
-		// alliance's 20 attacks again and the buff at 3.0%.
+		// alliance's 20 attacks again and the buff at 3.0%; the damage and buff boards count them.
 		[Fact]
 		public void TwoAttacksOnTheAllianceBossFromTheCampaignMap()
 		{
@@ -97,6 +97,22 @@ namespace KBN.Tests
 				player.Frames(150);
 				output.WriteLine(player.Screen());
 				Assert.True(Shows("+3.0%"));
+				// the boards: Iron Wolves' damage with the player's 5,330 (3,500 + 5,330), the player
+				// second among the players; the player's kill raised the buff by 0.5%
+				player.Click(575, 210);
+				player.Frames(60);
+				Assert.True(Shows("8830"));
+				Assert.True(player.Click("Player"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Iron Wolves\nAldric"));
+				Assert.True(Shows("5330"));
+				player.Click(580, 120);
+				player.Frames(40);
+				player.Click(65, 560);
+				player.Frames(60);
+				Assert.True(Shows("Aldric"));
+				Assert.True(Shows("0.5%"));
 				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
 				Assert.Equal(1, (int)info["levelIndex"]);
 				Assert.Equal(8000, (long)info["curHp"]);
