@@ -270,7 +270,8 @@ namespace KBN
 		}
 
 		// The alliance's latest count alliance-boss battle reports (allianceBoss.php act=report);
-		// okFunc gets them as a list of Hashtables (one a report).
+		// okFunc gets them as a list of Hashtables (one a report: its header and data as the report
+		// view reads them).
 		public void viewAllianceBossReport(Action<List<Hashtable>> okFunc, int count)
 		{
 			viewAllianceBossReport((object)okFunc, count);
@@ -292,31 +293,16 @@ namespace KBN
 				object[] reports = _Global.GetObjectValues(result["reports"]);
 				for (int i = 0; i < reports.Length; i++)
 				{
-					Hashtable h = priv_toHashtable(reports[i] as HashObject);
-					if (h != null)
-						list.Add(h);
+					HashObject r = reports[i] as HashObject;
+					if (r == null)
+						continue;
+					Hashtable h = new Hashtable();
+					h["header"] = r["header"];
+					h["data"] = r["data"];
+					list.Add(h);
 				}
 				UnityNet.invoke(okFunc, new object[] { list });
 			}), null);
-		}
-
-		// A table of the answer as plain Hashtables (leaves as their values).
-		private static Hashtable priv_toHashtable(HashObject h)
-		{
-			if (h == null || !h.IsTable)
-				return null;
-			Hashtable t = new Hashtable();
-			foreach (DictionaryEntry e in h.Table)
-			{
-				HashObject child = e.Value as HashObject;
-				if (child == null)
-					t[e.Key] = e.Value;
-				else if (child.IsTable)
-					t[e.Key] = priv_toHashtable(child);
-				else
-					t[e.Key] = child.Value;
-			}
-			return t;
 		}
 
 		// A page of the alliance's march reports (listReports.php, group "a"; typeFilter 0 all, 1

@@ -23,6 +23,9 @@ namespace GameServer
 		private bool allianceBossJoined;
 		private long allianceBossDamageDone;
 		private long allianceBossBuffRaised;
+		// The battle reports of the alliance's boss fights, newest last: {header, data} as the report
+		// view reads them.
+		private readonly JsonArray allianceBossReports = new JsonArray();
 
 		private JsonObject AllianceBossData()
 		{
@@ -237,7 +240,14 @@ namespace GameServer
 			}
 			if (act == "report")
 			{
-				answer["reports"] = new JsonArray();
+				ResolveAllianceBossMarch();
+				JsonArray reports = new JsonArray();
+				int count = Math.Max(1, IntField(form, "count"));
+				for (int i = allianceBossReports.Count - 1; i >= 0 && reports.Count < count; i--)
+				{
+					reports.Add(allianceBossReports[i].DeepClone());
+				}
+				answer["reports"] = reports;
 				return Ok(answer);
 			}
 			ResolveAllianceBossMarch();
@@ -368,10 +378,16 @@ namespace GameServer
 			long damage = (long)(power * (1000 + Num(state["buff"])) / 1000);
 			double lost = power + bossPower > 0 ? bossPower / (power + bossPower) : 0;
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			JsonObject side1 = new JsonObject();
 			for (int i = 0; i < sent.Count; i++)
 			{
 				long n = Num(sent[i]);
-				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - (long)Math.Ceiling(n * lost);
+				long back = n - (long)Math.Ceiling(n * lost);
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + back;
+				if (n > 0)
+				{
+					side1["u" + (i + 1)] = new JsonArray(n, back);
+				}
 			}
 			march["marchId"] = 0;
 			allianceBossJoined = true;
@@ -390,6 +406,7 @@ namespace GameServer
 				return;
 			}
 			JsonObject player = (JsonObject)seed["player"];
+			AllianceBossReport(levelId, factor, side1, damage, damage >= Num(state["curHp"]));
 			state["attackerName"] = (string)player["name"];
 			state["damage"] = damage;
 			state["increbuff"] = 0;
@@ -447,6 +464,49 @@ namespace GameServer
 				Refund(cid, reward, 1, 1);
 			}
 			allianceBossBattle = battle;
+		}
+
+		// A battle report: the player's troops sent and come back (side 1), the boss's troops (side 0,
+		// the layer's factor applied; they stand unless the boss falls), the boss's name.
+		private void AllianceBossReport(long levelId, long factor, JsonObject side1, long damage, bool killed)
+		{
+			JsonObject side0 = new JsonObject();
+			JsonNode boss = ((JsonObject)ReadData("gds/PveBoss.json"))[levelId.ToString()];
+			if (boss != null)
+			{
+				foreach (string part in ((string)boss["UINT"]).Split(','))
+				{
+					string[] pair = part.Split('*');
+					long n = long.Parse(pair[1]) * factor / 100;
+					side0["u" + pair[0]] = new JsonArray(n, killed ? 0 : n);
+				}
+			}
+			JsonObject fght = new JsonObject();
+			fght["s1"] = side1;
+			fght["s0"] = side0;
+			JsonObject data = new JsonObject();
+			data["fght"] = fght;
+			data["winner"] = killed ? 1 : 0;
+			data["success"] = killed;
+			data["damage"] = damage;
+			JsonObject level = AllianceBossLevel(levelId);
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject header = new JsonObject();
+			header["rid"] = nextReportId++;
+			header["marchtype"] = 12;
+			header["side"] = 1;
+			header["atknm"] = (string)player["name"];
+			header["side0LevelName"] = level == null ? "" : (string)level["bossName"];
+			// the boss's name as the report's defender (the name key's text)
+			string nameKey = level == null ? "" : (string)level["bossName"];
+			string[] parts = nameKey.Split('.');
+			JsonNode names = parts.Length == 2 ? ReadData("strings.json")[parts[0]] : null;
+			header["defnm"] = names == null || names[parts[1]] == null ? nameKey : (string)names[parts[1]];
+			header["reportUnixTime"] = Now();
+			JsonObject report = new JsonObject();
+			report["header"] = header;
+			report["data"] = data;
+			allianceBossReports.Add(report);
 		}
 
 		// allianceBossLeaderboard.php: type (LeaderBoardInfoBase.LEADERBOARD_TYPE: 1 this event's

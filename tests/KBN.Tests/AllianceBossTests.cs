@@ -52,7 +52,8 @@ namespace KBN.Tests
 		// A member of Iron Wolves: the campaign map's alliance boss, its first layer, its first boss
 		// (5000 health). Twelve pikemen (attack 40 each, 480, +2.5% buff) deal 492; a hundred pikemen and
 		// twelve swordsmen (4720) deal 4838 and kill it: its item, and the second boss with the
-		// alliance's 20 attacks again and the buff at 3.0%; the damage and buff boards count them.
+		// alliance's 20 attacks again and the buff at 3.0%; the damage and buff boards count them,
+		// the battle reports show them.
 		[Fact]
 		public void TwoAttacksOnTheAllianceBossFromTheCampaignMap()
 		{
@@ -113,6 +114,14 @@ namespace KBN.Tests
 				player.Frames(60);
 				Assert.True(Shows("Aldric"));
 				Assert.True(Shows("0.5%"));
+				// the battle reports, the newest first: the kill, the boss's troops fallen
+				player.Click(580, 120);
+				player.Frames(40);
+				player.Click(575, 560);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("/2"));
+				Assert.True(Shows("Militiaman  300  /  0"));
 				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
 				Assert.Equal(1, (int)info["levelIndex"]);
 				Assert.Equal(8000, (long)info["curHp"]);
