@@ -309,7 +309,7 @@ namespace KBN
 			_Global.Log("allianceBoss info failed: " + msg + " " + errorCode);
 		}
 
-		// The chancellor starts the boss again from the first layer (allianceBoss.php act reset).
+		// A failed level is fought again for a Dungeon Retry Scroll (allianceBoss.php act reset).
 		public void ReqAllianceBossReset()
 		{
 			WWWForm form = new WWWForm();
@@ -320,7 +320,8 @@ namespace KBN
 				if (data["layer"] != null)
 					readBoss(data);
 				updateState();
-				MenuMgr.getInstance().sendNotification("alliance_boss_reset", null);
+				MyItems.singleton.subtractItem(999);
+				MenuMgr.getInstance().sendNotification("allinace_boss_reset", "first");
 			}), new Action<string, string>(OnBossError));
 		}
 

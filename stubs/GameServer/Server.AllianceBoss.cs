@@ -196,9 +196,9 @@ namespace GameServer
 
 		// allianceBoss.php (for a member of an alliance): act info (the alliance's progress, with the
 		// outcome of the player's battle once its march has arrived), march (the player's troops
-		// leave for the boss), reset (back to the first layer), reward (the rewards by alliance and
-		// player place), msg (an officer's message at a boss: msg, level, layer 1-based), report (the
-		// alliance's boss battle reports: none kept here).
+		// leave for the boss), reset (a failed level again, for a Dungeon Retry Scroll), reward (the
+		// rewards by alliance and player place), msg (an officer's message at a boss: msg, level,
+		// layer 1-based), report (the alliance's latest count boss battle reports).
 		private string Php_allianceBoss(Dictionary<string, string> form)
 		{
 			string act = Field(form, "act");
@@ -213,7 +213,22 @@ namespace GameServer
 			}
 			if (act == "reset")
 			{
-				allianceBossState = null;
+				// a failed level is fought again: a Dungeon Retry Scroll (item 999) gives the boss its
+				// health and the alliance its attacks back
+				JsonObject state = AllianceBossState();
+				JsonObject items = Need(seed, "items");
+				if (Num(state["fail"]) == 0)
+				{
+					return Error("The boss has not beaten the alliance.", 3205);
+				}
+				if (Num(items["i999"]) <= 0)
+				{
+					return Error("No Dungeon Retry Scroll.", 3206);
+				}
+				items["i999"] = Num(items["i999"]) - 1;
+				state["fail"] = 0;
+				state["curHp"] = BossLevelHp((int)Num(state["layer"]), (int)Num(state["levelIndex"]));
+				state["leftAttackNum"] = Num(AllianceBossData()["attackNum"]);
 				answer["data"] = AllianceBossInfo();
 				return Ok(answer);
 			}
