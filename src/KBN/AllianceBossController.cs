@@ -56,6 +56,10 @@ namespace KBN
 		private EVENT_TIME_STATE eventState = EVENT_TIME_STATE.NotOpen;
 		private bool requesting;
 		private bool watching;
+		// The player's march against the boss has arrived: the next answer brings its battle.
+		private bool awaitingBattle;
+		// The event of the seed the game started with is read (updateSeed.php brings it again).
+		private bool seedRead;
 		private long lastRefresh;
 
 		// Seconds between two refreshes while the scene is open.
@@ -95,10 +99,10 @@ namespace KBN
 			return isFail;
 		}
 
-		// The alliance stands at the last level of the last layer.
+		// The alliance stands at the last level of the last layer (both counted from 0).
 		public bool IsLast()
 		{
-			return curLayer >= layerCount && curLevelIndex >= levelCount - 1;
+			return curLayer >= layerCount - 1 && curLevelIndex >= levelCount - 1;
 		}
 
 		// The countdown the menus show: type 1 "starts in" time, 2 "ends in" time, 3 ended, 0 no event.
@@ -262,6 +266,12 @@ namespace KBN
 			if (result == null || !_Global.GetBoolean(result["ok"]))
 				return;
 			HashObject data = result["data"] != null ? result["data"] : result;
+			bool battle = awaitingBattle && data["battle"] != null;
+			if (battle)
+			{
+				awaitingBattle = false;
+				rewardItem = null;
+			}
 			if (data["startTime"] != null)
 			{
 				eventStartTime = _Global.INT64(data["startTime"]);
@@ -271,12 +281,22 @@ namespace KBN
 			readBoss(data);
 			updateState();
 			lastRefresh = GameMain.unixtime();
+			// the battle is not fought yet on the server's clock: asked again in two seconds
+			if (awaitingBattle && !battle)
+				lastRefresh -= REFRESH_INTERVAL - 2;
 			if (GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS)
 			{
 				MenuMgr.getInstance().sendNotification("alliance_boss_info_updated", null);
 				ComposedMenu list = MenuMgr.getInstance().getMenu("AllianceBossListMenu") as ComposedMenu;
 				if (list != null)
 					list.UpdateMenu(false);
+				if (battle)
+				{
+					// the battle's outcome (the server's push to the attacker): the result menu; a
+					// boss killed gives its items once
+					isAllianceBossDie = rewardItem != null && rewardItem.Count > 0;
+					MenuMgr.getInstance().PushMenu("PveResultMenu", "alliance_boss", "trans_down");
+				}
 				return;
 			}
 			watching = true;
@@ -289,7 +309,7 @@ namespace KBN
 			_Global.Log("allianceBoss info failed: " + msg + " " + errorCode);
 		}
 
-		// The chancellor starts the boss again from the first layer (allianceBoss.php act reset).
+		// A failed level is fought again for a Dungeon Retry Scroll (allianceBoss.php act reset).
 		public void ReqAllianceBossReset()
 		{
 			WWWForm form = new WWWForm();
@@ -300,7 +320,8 @@ namespace KBN
 				if (data["layer"] != null)
 					readBoss(data);
 				updateState();
-				MenuMgr.getInstance().sendNotification("alliance_boss_reset", null);
+				MyItems.singleton.subtractItem(999);
+				MenuMgr.getInstance().sendNotification("allinace_boss_reset", "first");
 			}), new Action<string, string>(OnBossError));
 		}
 
@@ -340,14 +361,15 @@ namespace KBN
 			UnityNet.shortRequest("allianceBoss.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
 				Hashtable param = new Hashtable();
-				param["alliance"] = readRewardBands(result["alliance"]);
-				param["player"] = readRewardBands(result["player"]);
+				param["alliance"] = readRewardBands(result["alliance"], true);
+				param["player"] = readRewardBands(result["player"], false);
 				MenuMgr.getInstance().PushMenu("AllianceBossRewardMenu", param, "trans_zoomComp");
 			}), new Action<string, string>(OnBossError));
 		}
 
-		// [{fromRank, toRank, items: {itemId: count}}, ...] -> index -> {fromRank, toRank, items (Hashtable)}
-		private static Dictionary<int, Hashtable> readRewardBands(HashObject bands)
+		// [{fromRank, toRank, items: {itemId: count}}, ...] -> index -> the row AllianceBossRewardItem
+		// reads: {nIndex (1 first), min, max (the places), bonus (the items), isAlliance}
+		private static Dictionary<int, Hashtable> readRewardBands(HashObject bands, bool isAlliance)
 		{
 			Dictionary<int, Hashtable> dict = new Dictionary<int, Hashtable>();
 			object[] values = _Global.GetObjectValues(bands);
@@ -357,16 +379,11 @@ namespace KBN
 				if (b == null)
 					continue;
 				Hashtable band = new Hashtable();
-				band["fromRank"] = _Global.INT32(b["fromRank"]);
-				band["toRank"] = _Global.INT32(b["toRank"]);
-				Hashtable items = new Hashtable();
-				object[] keys = _Global.GetObjectKeys(b["items"]);
-				for (int j = 0; j < keys.Length; j++)
-				{
-					string key = keys[j].ToString();
-					items[key] = _Global.INT32(b["items"][key]);
-				}
-				band["items"] = items;
+				band["nIndex"] = i + 1;
+				band["min"] = _Global.INT32(b["fromRank"]);
+				band["max"] = _Global.INT32(b["toRank"]);
+				band["bonus"] = b["items"];
+				band["isAlliance"] = isAlliance;
 				dict[i] = band;
 			}
 			return dict;
@@ -396,7 +413,20 @@ namespace KBN
 
 		public void Update()
 		{
+			HashObject seed = GameMain.instance().getSeed();
+			if (!seedRead && seed != null)
+			{
+				seedRead = true;
+				UpdateSeed(seed["pveAllianceBoss"]);
+			}
 			updateState();
+			PveMarchData march = PveController.instance().GetPveMarchInfo();
+			if (watching && !requesting && march.isAllianceBoss && march.marchID > 0 && GameMain.unixtime() >= march.marchEndTime)
+			{
+				awaitingBattle = true;
+				PveController.instance().OnAllianceBossMarchOver(true);
+				return;
+			}
 			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL)
 				ReqAllianceBossInfo();
 		}
