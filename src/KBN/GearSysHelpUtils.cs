@@ -7,25 +7,25 @@ namespace KBN
 	// (value and its icon) on a label, the empty-slot pictures, and the plain message dialog.
 	public class GearSysHelpUtils
 	{
-		// The empty equipment slots of a knight, in slot order (sword, greaves, helmet, shield,
-		// breastplate, treasure): their picture and prompt.
+		// The empty equipment slots of a knight, in the order of GearKnightInfoMenu's rows (categories
+		// 1, 4, 3, 5, 2, 6: sword, shield, helmet, breastplate, greaves, treasure): picture and prompt.
 		public static readonly string[] NullEquipImageNames = new string[]
 		{
 			"gear_null_sword",
-			"gear_null_greaves",
-			"gear_null_helmet",
 			"gear_null_shield",
+			"gear_null_helmet",
 			"gear_null_breastplate",
+			"gear_null_greaves",
 			"gear_null_treasure"
 		};
 
 		public static readonly string[] NullEquipPrompts = new string[]
 		{
 			"Gear.NullSwordPrompt",
-			"Gear.NullGreavesPrompt",
-			"Gear.NullHelmetPrompt",
 			"Gear.NullShieldPrompt",
+			"Gear.NullHelmetPrompt",
 			"Gear.NullBreastplatePrompt",
+			"Gear.NullGreavesPrompt",
 			"Gear.NullTreasurePrompt"
 		};
 

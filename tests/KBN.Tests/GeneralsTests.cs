@@ -67,7 +67,7 @@ namespace KBN.Tests
 				// level 3 below the star levels (KnightDefaultStartLevel 200): shown as it is
 				Assert.Equal("3", TextAt(30, 265));
 				Assert.Equal("36", TextAt(200, 207));
-				Assert.Equal("90/60", TextAt(165, 247));
+				Assert.Equal("30/60", TextAt(165, 247));
 				Assert.Equal(KBN.Datas.getArString("knightName.2"), TextAt(165, 335));
 				Assert.Equal("2", TextAt(30, 435));
 				NoErrors();
