@@ -69,6 +69,39 @@ namespace KBN.Tests
 			}
 		}
 
+		// The gem shop's offer banner opens the offer menu; the offer's page shows the seed's offer,
+		// its detail button the offer's items (PopOfferSubItemsView), whose buy ends unpaid.
+		[Fact]
+		public void TheOfferBannerShowsTheOfferAndItsItemsWhoseBuyEndsUnpaid()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("Gems 250"));
+				player.Frames(30);
+				player.Click(320, 190);
+				player.Frames(30);
+				Assert.Equal("OfferMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				player.Click(115, 238);
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Beginner's Offer"));
+				player.Click(560, 355);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Equal("PopOfferSubItemsView", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
+				player.Click(320, 692);
+				player.Frames(30);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
+				Assert.Equal(250, KBN.Payment.instance().Gems);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
 		[Fact]
 		public void TheOfferPopsUpAfterTheStartAndItsBuyEndsUnpaid()
 		{
