@@ -130,9 +130,11 @@ namespace KBN.Tests
 				player.Frames(5);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("(116,250)"));
-				// there in 5 seconds: encamped at Ashford, then recalled
+				// there in 5 seconds: encamped at Ashford (its row follows: no "Marching(00:00:00)"), then recalled
 				player.Frames(240);
 				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Defending")));
+				Assert.False(StartTests.Shows(Datas.getArString("Common.Marching") + "(00:00:00)"));
 				player.Click(540, 215);
 				player.Frames(30);
 				output.WriteLine(player.Screen());

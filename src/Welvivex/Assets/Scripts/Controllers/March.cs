@@ -403,6 +403,7 @@ using ICallable = Boo.Lang.ICallable;
 	            }
 				else {					
 					MenuMgr.getInstance().MainChrom.updateMarchProgress(qItem, qItem.id);
+					MenuMgr.getInstance().sendNotification("onMarchOK", null);
 				}
 			}
 				
