@@ -488,10 +488,11 @@ namespace KBN
 		}
 
 		// The offer to extend the beginner's protection, when the server makes it
-		// (seed["extendBeginnerProtection"]).
+		// (seed["extendBeginnerProtection"]: the Reason, Desc, ProductId and Discount that
+		// BuyPeacePopMenu shows).
 		public void OpenBuyPeacePopMenuIfNeeded()
 		{
-			if (seed == null || !_Global.GetBoolean(seed["extendBeginnerProtection"]))
+			if (seed == null || seed["extendBeginnerProtection"] == null || seed["extendBeginnerProtection"]["ProductId"] == null)
 			{
 				return;
 			}

@@ -1,7 +1,8 @@
 // Stand-in for the game server: starts Server on the loopback port given on the command line.
-//   dotnet run --project stubs/GameServer -- [--force-merge] [--new-player] PORT
+//   dotnet run --project stubs/GameServer -- [--force-merge] [--new-player] [--beginner] PORT
 // --force-merge: the seed's server merge is forced (the client opens the merge menu at the start).
 // --new-player: the player has not finished the tutorial.
+// --beginner: the player's beginner protection runs, in its last 12 hours (the offer to extend it).
 using System;
 
 namespace GameServer
@@ -13,6 +14,7 @@ namespace GameServer
 			int port = args.Length > 0 ? int.Parse(args[args.Length - 1]) : 8080;
 			Server server = new Server(port, Server.DefaultDataDir());
 			server.NewPlayer = Array.IndexOf(args, "--new-player") >= 0;
+			server.Beginner = Array.IndexOf(args, "--beginner") >= 0;
 			server.Start();
 			if (Array.IndexOf(args, "--force-merge") >= 0)
 			{

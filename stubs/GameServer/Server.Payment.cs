@@ -28,6 +28,11 @@ namespace GameServer
 					JsonObject data = new JsonObject();
 					foreach (JsonNode package in PaymentPackages())
 					{
+						// the protection's extension is for sale while the player's protection runs
+						if (Num(package["beginnerProtectionDays"]) > 0 && ProtectionLeft() <= 0)
+						{
+							continue;
+						}
 						data[Num(package["payoutId"]).ToString()] = package.DeepClone();
 					}
 					answer["data"] = data;

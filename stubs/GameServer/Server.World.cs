@@ -1,7 +1,9 @@
 // Stand-in for the game server: the world map's bookmarks (tileBookmark.php), kept for the player
 // in memory from the tiles the player bookmarked; the teleport items (relocate.php: the city moves
 // to an empty wild tile) and the peace doves (doveOut.php: a truce of the item's hours, data.json's
-// itemlist truceHours); the attacks on the player's city (data/map.json incoming: a city of the map
+// itemlist truceHours); the offer to extend the beginner's protection near its end (updateSeed.php's
+// extendBeginnerProtection, a store package of data/payments.json; the --beginner option gives the
+// player a protection in its last hours); the attacks on the player's city (data/map.json incoming: a city of the map
 // sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
 // level shows; on arrival the city's troops fight them and a report is written); the war hall's
 // rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance).
@@ -177,6 +179,56 @@ namespace GameServer
 			return Ok(answer);
 		}
 	
+		// Set before Start (--beginner): the player's beginner protection runs, its last 12 hours.
+		public bool Beginner;
+		// The offer to extend it is made once a sign-in (getSeed.php starts one).
+		private bool protectionOffered;
+
+		private void BeginnerSeed()
+		{
+			if (Beginner)
+			{
+				seed["player"]["beginnerProtectionExpireUnixTime"] = Now() + 12 * 3600;
+			}
+		}
+
+		// The seconds left of the player's beginner protection (0: over).
+		private long ProtectionLeft()
+		{
+			return Math.Max(0, Num(seed["player"]["beginnerProtectionExpireUnixTime"]) - Now());
+		}
+
+		// updateSeed.php: while the protection runs and ends within a package's offerHoursLeft (the
+		// store's package with beginnerProtectionDays), the answer offers that package once a
+		// sign-in (extendBeginnerProtection: Reason, Desc, ProductId, Discount, which BuyPeacePopMenu
+		// shows) with the protection's end.
+		private void ProtectionOffer(JsonObject answer)
+		{
+			long left = ProtectionLeft();
+			if (protectionOffered || left <= 0)
+			{
+				return;
+			}
+			foreach (JsonNode package in PaymentPackages())
+			{
+				long days = Num(package["beginnerProtectionDays"]);
+				if (days <= 0 || left > Num(package["offerHoursLeft"]) * 3600)
+				{
+					continue;
+				}
+				long hours = (left + 3599) / 3600;
+				JsonObject offer = new JsonObject();
+				offer["Reason"] = "Your beginner's protection ends in " + hours + (hours == 1 ? " hour" : " hours") + ". Extend it by " + days + " days and no one can attack your city.";
+				offer["Desc"] = (string)package["bonusDescription"];
+				offer["ProductId"] = (string)package["itunes_productid"];
+				offer["Discount"] = (string)package["discount"];
+				answer["extendBeginnerProtection"] = offer;
+				answer["beginnerProtectionExpireUnixTime"] = Num(seed["player"]["beginnerProtectionExpireUnixTime"]);
+				protectionOffered = true;
+				return;
+			}
+		}
+
 		// A seed flag: true, or a number other than 0 (the seed's data writes 0 and 1).
 		private static bool IsOn(JsonNode flag)
 		{

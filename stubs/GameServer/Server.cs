@@ -65,6 +65,7 @@ namespace GameServer
 			TournamentSeed();
 			WorldBossSeed();
 			FteSeed();
+			BeginnerSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -339,6 +340,7 @@ namespace GameServer
 					return Ok(answer);
 				case "getSeed":
 					ResolveMarches();
+					protectionOffered = false;
 					answer["restime"] = Now();
 					answer["seed"] = seed.DeepClone();
 					return Ok(answer);
@@ -652,6 +654,8 @@ namespace GameServer
 			// the attacks coming (as the watchtower sees them) and the names of their players
 			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
 			answer["players"] = Need(seed, "players").DeepClone();
+			// the offer to extend the beginner's protection as it nears its end (Server.World.cs)
+			ProtectionOffer(answer);
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{

@@ -292,6 +292,49 @@ namespace KBN.Tests
 			}
 		}
 
+		// A player whose beginner protection is in its last hours (the --beginner start): the first
+		// seed update (the event board, slot 33, asks one) offers its extension in BuyPeacePopMenu,
+		// with the chrome's protection buff running; Buy goes to the store and ends unpaid, the
+		// protection unchanged; the offer is made once a sign-in.
+		[Fact]
+		public void TheTruceOfferBeforeTheBeginnersProtectionEnds()
+		{
+			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), GameServer.Server.DefaultDataDir());
+			server.Beginner = true;
+			server.Start();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				long ends = _Global.INT64(GameMain.instance().getSeed()["player"]["beginnerProtectionExpireUnixTime"]);
+				Assert.True(ends > GameMain.unixtime() + 11 * 3600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(373, 610);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+				Assert.True(StartTests.Shows("Your beginner's protection ends in 12 hours. Extend it by 3 days and no one can attack your city."));
+				Assert.True(StartTests.Shows("Beginner's protection +3 days"));
+				Assert.True(StartTests.Shows("50%"));
+				Assert.True(StartTests.Shows(Datas.getArString("PopUpInfor.ButtonIgnore")));
+				Assert.True(player.Click("$1.99"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.False(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+				Assert.True(StartTests.Shows("The purchase was not paid."));
+				Assert.Equal(ends, _Global.INT64(GameMain.instance().getSeed()["player"]["beginnerProtectionExpireUnixTime"]));
+				// the next update makes no second offer
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(30);
+				Assert.False(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The watchtower (slot 12, level 5) lists the attack the server sends at the city: who, how
 		// many, the general's level.
 		[Fact]
