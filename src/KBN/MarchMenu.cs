@@ -17,6 +17,8 @@ namespace KBN
 	public class MarchMenu : PopMenu, IEventHandler
 	{
 		public const float ROW_HEIGHT = 50f;
+		// The rally's waiting times in minutes (MarchTypeCon's "Rally Time" rows for a rally march).
+		public static readonly int[] RALLY_MINUTES = new int[] { 5, 10, 30, 60 };
 
 		public Label targetLabel;
 		public MarchTypeCon marchTypeCon;
@@ -43,6 +45,8 @@ namespace KBN
 		[NonSerialized] private long troopMax;
 		[NonSerialized] private float contentTop;
 		[NonSerialized] private Hashtable typeParams = new Hashtable();
+		// A rally march: the minutes its rally gathers (the chosen "Rally Time" row).
+		[NonSerialized] private int rallyTime;
 
 		public int TargetX
 		{
@@ -129,8 +133,16 @@ namespace KBN
 				}
 				typeParams["types"] = new int[] { MarchType.MARCH_TYPE_ATTACK, MarchType.MARCH_TYPE_REINFORCE };
 				typeParams["defaultSelectType"] = marchType;
+				if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
+				{
+					// a rally: MarchTypeCon lists the rally times instead of the march types
+					typeParams["type"] = marchType;
+					typeParams["types"] = RALLY_MINUTES;
+					typeParams["defaultSelectType"] = RALLY_MINUTES[0];
+				}
 				marchTypeCon.show(typeParams);
 				marchType = _Global.INT32((marchTypeCon.getDefaultTypeData() as Hashtable)["type"]);
+				rallyTime = _Global.INT32((marchTypeCon.getDefaultTypeData() as Hashtable)["rallyTime"]);
 				marchTypeCon.rect.y = hasTarget ? targetLabel.rect.yMax + 5f : targetLabel.rect.y;
 				contentTop = marchTypeCon.rect.y + marchTypeCon.typeCon.rect.y + marchTypeCon.typeCon.rect.height + 10f;
 			}
@@ -153,7 +165,8 @@ namespace KBN
 			if (action != "march_type_select" || chosen == null)
 				return;
 			marchType = _Global.INT32(chosen["type"]);
-			typeParams["defaultSelectType"] = marchType;
+			rallyTime = _Global.INT32(chosen["rallyTime"]);
+			typeParams["defaultSelectType"] = marchType == MarchType.MARCH_TYPE_RALLY_ATTACK ? rallyTime : marchType;
 			marchTypeCon.show(typeParams);
 			title.txt = global::March.getMarchTypeString(marchType);
 			boostItems = new List<string>();
@@ -351,6 +364,8 @@ namespace KBN
 			req["xcoord"] = targetX.ToString();
 			req["ycoord"] = targetY.ToString();
 			req["items"] = string.Join(",", boostItems.ToArray());
+			if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
+				req["rallyTime"] = rallyTime.ToString();
 			for (int i = 0; i < troops.Count; i++)
 			{
 				if (troops[i].selectNum > 0)
@@ -371,7 +386,7 @@ namespace KBN
 			HashObject march = result["march"];
 			HashObject smObj = global::March.instance().addToSeed(_Global.GetString(result["marchId"]), _Global.INT64(result["initTS"]), _Global.INT64(result["eta"]),
 				targetX.ToString(), targetY.ToString(), marchType.ToString(), KnightId.ToString(),
-				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, 1, 0, 0) as HashObject;
+				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, _Global.INT32(march["marchStatus"]), _Global.INT32(march["rallyId"]), 0) as HashObject;
 			smObj["fromXCoord"] = march["fromXCoord"];
 			smObj["fromYCoord"] = march["fromYCoord"];
 			smObj["toPlayerId"] = march["toPlayerId"];

@@ -68,7 +68,38 @@ namespace KBN
 				}
 				for (int i = 0; i < rallies.Count; i++)
 					MenuMgr.getInstance().sendNotification("RallyDataUpdate", rallies[i]);
+				updateRallyMarches(result["marches"]);
 			}), null);
+		}
+
+		// The player's rally marches as the server has them (the rally messages): each one's state goes
+		// to its march (March.changeRallyMarchItem); a rally march no longer listed is over.
+		private void updateRallyMarches(HashObject marches)
+		{
+			if (marches == null)
+				return;
+			List<PBMsgMarchInfo.PBMsgMarchInfo> list = new List<PBMsgMarchInfo.PBMsgMarchInfo>();
+			object[] all = _Global.GetObjectValues(marches);
+			for (int i = 0; i < all.Length; i++)
+			{
+				HashObject h = all[i] as HashObject;
+				if (h == null)
+					continue;
+				PBMsgMarchInfo.PBMsgMarchInfo m = new PBMsgMarchInfo.PBMsgMarchInfo();
+				m.marchId = _Global.INT32(h["marchId"]);
+				m.marchType = _Global.INT32(h["marchType"]);
+				m.marchStatus = _Global.INT32(h["marchStatus"]);
+				m.fromX = _Global.INT32(h["fromX"]);
+				m.fromY = _Global.INT32(h["fromY"]);
+				m.toX = _Global.INT32(h["toX"]);
+				m.toY = _Global.INT32(h["toY"]);
+				m.startTimeStamp = _Global.INT64(h["startTimeStamp"]);
+				m.endTimeStamp = _Global.INT64(h["endTimeStamp"]);
+				m.rallyId = _Global.INT32(h["rallyId"]);
+				list.Add(m);
+				GameMain.instance().changeRallyMarchItem(m);
+			}
+			GameMain.instance().checkMySelfRallyMarchIsReturn(list);
 		}
 
 		public void getRallyDetailedInfo(int rallyId)

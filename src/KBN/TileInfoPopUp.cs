@@ -165,6 +165,9 @@ namespace KBN
 				bottomBtn2.rect = new Rect(210, popupRect.height - 70, 180, 56);
 			if (bookmarkBtn.rect.width <= 0f)
 				bookmarkBtn.rect = new Rect(400, popupRect.height - 70, 180, 56);
+			if (topRightBtn == null) topRightBtn = new Button();
+			if (topRightBtn.rect.width <= 0f)
+				topRightBtn.rect = new Rect(popupRect.width - 170, 80, 150, 56);
 		}
 
 		// What the player may do at a tile that is not the player's own: attack it, scout it
@@ -185,6 +188,18 @@ namespace KBN
 				bottomBtn2.OnClick = new Action<object>(onMarch);
 				bottomBtn2.SetVisible(true);
 			}
+		}
+
+		// A rally on another lord's city (the march menu's rally time, MarchType.MARCH_TYPE_RALLY_ATTACK):
+		// for a member of an alliance whose city has a war hall (building type 24).
+		private void showRallyButton()
+		{
+			if (_Global.INT32(GameMain.instance().getSeed()["player"]["allianceId"]) == 0 || Building.instance().getMaxLevelForType(24) <= 0)
+				return;
+			topRightBtn.txt = Datas.getArString("WarHall.Rally");
+			topRightBtn.clickParam = MarchType.MARCH_TYPE_RALLY_ATTACK;
+			topRightBtn.OnClick = new Action<object>(onMarch);
+			topRightBtn.SetVisible(true);
 		}
 
 		private void showBookmarkButton()
@@ -283,6 +298,8 @@ namespace KBN
 				}
 				if (tile != null && _Global.INT32(tile["tileUserId"]) != GameMain.instance().getUserId())
 					showMarchButtons();
+				if (tile != null && _Global.INT32(tile["tileType"]) == 51 && _Global.INT32(tile["tileUserId"]) != 0 && _Global.INT32(tile["tileUserId"]) != GameMain.instance().getUserId())
+					showRallyButton();
 				if (tile != null)
 					showBookmarkButton();
 			}

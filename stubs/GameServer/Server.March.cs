@@ -205,7 +205,7 @@ namespace GameServer
 			{
 				return Error("No such city.", 101);
 			}
-			if (type != 3 && type != 4 && type != 2 && type != 1)
+			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 21)
 			{
 				return Error("This kind of march is not possible here.", 102);
 			}
@@ -267,6 +267,12 @@ namespace GameServer
 			{
 				return Error("Only a city can be reinforced.", 109);
 			}
+			// a rally (Server.Rally.cs): its own conditions
+			string refused = type == 21 ? RallyRefused(cid, target, IntField(form, "rallyTime")) : null;
+			if (refused != null)
+			{
+				return Error(refused, 111);
+			}
 			foreach (KeyValuePair<string, JsonNode> s in sent)
 			{
 				units["unt" + s.Key.Substring(1)] = Num(units["unt" + s.Key.Substring(1)]) - Num(s.Value);
@@ -304,9 +310,13 @@ namespace GameServer
 				march["unit" + i + "Return"] = 0;
 			}
 			marches["m" + mid] = march;
+			if (type == 21)
+			{
+				StartRally(cid, march, IntField(form, "rallyTime"), total, Num(rally["effect"]["8"]));
+			}
 			JsonObject answer = new JsonObject();
 			answer["marchId"] = mid;
-			answer["eta"] = now + travel;
+			answer["eta"] = Num(march["destinationUnixTime"]);
 			answer["initTS"] = now;
 			answer["march"] = march.DeepClone();
 			answer["buffItems"] = "";
@@ -414,6 +424,12 @@ namespace GameServer
 				{
 					JsonObject march = (JsonObject)m.Value;
 					long status = Num(march["marchStatus"]);
+					if (status == 6 && Num(march["destinationUnixTime"]) <= now)
+					{
+						// a rally's time is up: its march leaves (Server.Rally.cs)
+						RallyLeaves(cid, march);
+						status = Num(march["marchStatus"]);
+					}
 					if (status == 1 && Num(march["destinationUnixTime"]) <= now)
 					{
 						Arrive(cid, march);
@@ -528,6 +544,7 @@ namespace GameServer
 
 		private void ComeHome(int cid, JsonObject march)
 		{
+			rallies.Remove("r" + Num(march["rallyId"]));
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
 			for (int i = 1; i < 34; i++)
 			{

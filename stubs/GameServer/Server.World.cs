@@ -6,7 +6,8 @@
 // player a protection in its last hours); the attacks on the player's city (data/map.json incoming: a city of the map
 // sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
 // level shows; on arrival the city's troops fight them and a report is written); the war hall's
-// rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance).
+// rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance; a rally
+// starts with the player's rally march, Server.Rally.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -417,6 +418,8 @@ namespace GameServer
 				}
 			}
 			answer["rallies"] = list;
+			// the player's own rally marches, as the rally messages tell their state
+			answer["marches"] = RallyMarches();
 			return Ok(answer);
 		}
 
@@ -430,7 +433,8 @@ namespace GameServer
 			}
 			JsonObject answer = new JsonObject();
 			answer["rally"] = rally.DeepClone();
-			answer["partners"] = new JsonObject();
+			answer["target"] = RallyTarget((JsonObject)rally);
+			answer["partners"] = RallyPartners((JsonObject)rally);
 			return Ok(answer);
 		}
 	}
