@@ -364,6 +364,61 @@ namespace KBN.Tests
 			}
 		}
 
+		// A member of Iron Wolves rallies on Ashford from its tile pop-up (Rally: the march menu's rally
+		// times); the war hall's Rally tab lists the rally (target, troops, marches) and its details
+		// show the initiator's march, Join closed to him. Without an alliance the server refuses one.
+		[Fact]
+		public void ARallyFromTheMapIsListedInTheWarHall()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					string refused = http.PostAsync(server.Url + "world1/ajax/march.php", new System.Net.Http.StringContent("cid=10001&type=21&xcoord=116&ycoord=250&u2=10&rallyTime=5", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+					Assert.Contains("Only a member of an alliance can start a rally.", refused);
+					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(200);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rally Time"));
+				Assert.True(player.Click("10Min"));
+				player.Frames(5);
+				More(player, "Militiaman  0 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Rallying ( 116,250)"));
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(60);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Target: Corwin"));
+				Assert.True(StartTests.Shows("Solt: 25/4000"));
+				Assert.True(StartTests.Shows("March size: 1/2"));
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("Waiting: 00:09:"); }));
+				player.Click(200, 250);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("getRallyDetail", server.Requests);
+				Assert.True(StartTests.Shows("Initator: Aldric"));
+				Assert.True(StartTests.Shows("Troop:25"));
+				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The war hall (slot 13) opens with its building details and its rallies tab.
 		[Fact]
 		public void TheWarHallOpens()
