@@ -47,6 +47,8 @@ namespace KBN
 		[NonSerialized] private Hashtable typeParams = new Hashtable();
 		// A rally march: the minutes its rally gathers (the chosen "Rally Time" row).
 		[NonSerialized] private int rallyTime;
+		// A march that joins a rally (the war hall's Join): the rally.
+		[NonSerialized] private int rallyId;
 
 		public int TargetX
 		{
@@ -113,12 +115,14 @@ namespace KBN
 			hasTarget = targetX > 0 && targetY > 0;
 			marchType = data == null || data["type"] == null ? MarchType.MARCH_TYPE_ATTACK : _Global.INT32(data["type"]);
 			cityId = GameMain.instance().getCurCityId();
+			rallyId = data == null ? 0 : _Global.INT32(data["rallyId"]);
 			sending = false;
 			title.txt = Datas.getArString("OpenRallyPoint.MarchTroops");
 			targetLabel.txt = Datas.getArString("Common.Target") + ": (" + targetX + "," + targetY + ")";
 			targetLabel.SetVisible(hasTarget);
-			// a scout goes only where the map sent it, the campaign march to the boss: no type to choose
-			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE);
+			// a scout goes only where the map sent it, the campaign march to the boss, a rally's partner
+			// to the rally: no type to choose
+			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_RALLY_JOIN);
 			if (marchTypeCon.isVisible())
 			{
 				typeParams = new Hashtable();
@@ -150,7 +154,7 @@ namespace KBN
 			{
 				contentTop = targetLabel.rect.yMax + 10f;
 			}
-			title.txt = global::March.getMarchTypeString(marchType);
+			title.txt = marchType == MarchType.MARCH_TYPE_RALLY_JOIN ? Datas.getArString("WarHall.Jion") : global::March.getMarchTypeString(marchType);
 			boostItems = new List<string>();
 			ReadKnights();
 			ReadTroops();
@@ -366,6 +370,8 @@ namespace KBN
 			req["items"] = string.Join(",", boostItems.ToArray());
 			if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
 				req["rallyTime"] = rallyTime.ToString();
+			if (marchType == MarchType.MARCH_TYPE_RALLY_JOIN)
+				req["rallyId"] = rallyId.ToString();
 			for (int i = 0; i < troops.Count; i++)
 			{
 				if (troops[i].selectNum > 0)

@@ -205,7 +205,7 @@ namespace GameServer
 			{
 				return Error("No such city.", 101);
 			}
-			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 21)
+			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 21 && type != 13)
 			{
 				return Error("This kind of march is not possible here.", 102);
 			}
@@ -269,6 +269,10 @@ namespace GameServer
 			}
 			// a rally (Server.Rally.cs): its own conditions
 			string refused = type == 21 ? RallyRefused(cid, target, IntField(form, "rallyTime")) : null;
+			if (type == 13)
+			{
+				refused = JoinRefused(IntField(form, "rallyId"), x, y, total, Math.Max(5, (long)Math.Ceiling(Distance(Num(from["x"]), Num(from["y"]), x, y) * 600.0 / slowest)));
+			}
 			if (refused != null)
 			{
 				return Error(refused, 111);
@@ -313,6 +317,10 @@ namespace GameServer
 			if (type == 21)
 			{
 				StartRally(cid, march, IntField(form, "rallyTime"), total, Num(rally["effect"]["8"]));
+			}
+			if (type == 13)
+			{
+				StartJoin(march, IntField(form, "rallyId"), total);
 			}
 			JsonObject answer = new JsonObject();
 			answer["marchId"] = mid;
@@ -415,6 +423,7 @@ namespace GameServer
 		private void ResolveMarches()
 		{
 			ResolveIncoming();
+			ResolveRallies();
 			long now = Now();
 			JsonObject all = Need(seed, "outgoing_marches");
 			foreach (KeyValuePair<string, JsonNode> c in all)
@@ -429,6 +438,12 @@ namespace GameServer
 						// a rally's time is up: its march leaves (Server.Rally.cs)
 						RallyLeaves(cid, march);
 						status = Num(march["marchStatus"]);
+					}
+					if (status == 1 && Num(march["marchType"]) == 13 && Num(march["joined"]) == 0 && Num(march["destinationUnixTime"]) <= now)
+					{
+						// at the rally's city: it waits for the rally to leave (Server.Rally.cs)
+						JoinArrives(cid, march);
+						continue;
 					}
 					if (status == 1 && Num(march["destinationUnixTime"]) <= now)
 					{
@@ -544,7 +559,11 @@ namespace GameServer
 
 		private void ComeHome(int cid, JsonObject march)
 		{
-			rallies.Remove("r" + Num(march["rallyId"]));
+			if (Num(march["marchType"]) == 21)
+			{
+				// the rally the march led is over
+				rallies.Remove("r" + Num(march["rallyId"]));
+			}
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
 			for (int i = 1; i < 34; i++)
 			{

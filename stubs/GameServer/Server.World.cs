@@ -410,11 +410,15 @@ namespace GameServer
 		{
 			JsonObject answer = new JsonObject();
 			JsonObject list = new JsonObject();
+			ResolveMarches();
 			if (Num(seed["player"]["allianceId"]) != 0)
 			{
 				foreach (KeyValuePair<string, JsonNode> r in rallies)
 				{
-					list[r.Key] = r.Value.DeepClone();
+					if (Num(r.Value["allianceId"]) == Num(seed["player"]["allianceId"]))
+					{
+						list[r.Key] = r.Value.DeepClone();
+					}
 				}
 			}
 			answer["rallies"] = list;
@@ -426,8 +430,9 @@ namespace GameServer
 		// getRallyDetail.php: rallyId -> the rally, its target and partners.
 		private string Php_getRallyDetail(Dictionary<string, string> form)
 		{
+			ResolveMarches();
 			JsonNode rally = rallies["r" + IntField(form, "rallyId")];
-			if (rally == null || Num(seed["player"]["allianceId"]) == 0)
+			if (rally == null || Num(seed["player"]["allianceId"]) == 0 || Num(rally["allianceId"]) != Num(seed["player"]["allianceId"]))
 			{
 				return Error("That rally is over.", 701);
 			}

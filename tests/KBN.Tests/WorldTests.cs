@@ -405,11 +405,63 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Solt: 25/4000"));
 				Assert.True(StartTests.Shows("March size: 1/2"));
 				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("Waiting: 00:09:"); }));
-				player.Click(200, 250);
+				// the row of the player's rally (Helga's, of the alliance, is listed too)
+				player.Click(200, EngineHost.FindControl("Target: Corwin").rect.y);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.Contains("getRallyDetail", server.Requests);
 				Assert.True(StartTests.Shows("Initator: Aldric"));
+				Assert.True(StartTests.Shows("Troop:25"));
+				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Helga's rally on Ravenmoor (data/map.json) in the war hall of a member of Iron Wolves: its
+		// details, Join (the march menu for the rally's city), and the rally counts the march.
+		[Fact]
+		public void AMemberJoinsARallyOfTheAlliance()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(60);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Target: Draven"));
+				Assert.True(StartTests.Shows("Solt: 450/12000"));
+				player.Click(200, EngineHost.FindControl("Target: Draven").rect.y);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Initator: Helga"));
+				Assert.True(StartTests.Shows("Troop:450"));
+				Assert.True(player.Click(Datas.getArString("WarHall.Jion")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Target: (131,239)"));
+				More(player, "Militiaman  0 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("ToastMsg.MarchSent")));
+				// back to the list and the rally again: the player's march is in it
+				player.Click(65, 190);
+				player.Frames(30);
+				player.Click(200, EngineHost.FindControl("Target: Draven").rect.y);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Solt: 475/12000"));
+				Assert.True(StartTests.Shows("March size: 2/4"));
 				Assert.True(StartTests.Shows("Troop:25"));
 				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
 			}
