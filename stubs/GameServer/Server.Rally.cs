@@ -214,6 +214,11 @@ namespace GameServer
 			{
 				return "A rally goes against another lord's city.";
 			}
+			JsonObject mine = MyAllianceOrNull();
+			if (mine != null && target["allianceName"] != null && (string)target["allianceName"] == (string)mine["name"])
+			{
+				return "A rally does not go against your own alliance.";
+			}
 			if (minutes < 1 || minutes > 60)
 			{
 				return "A rally gathers for 1 to 60 minutes.";
