@@ -407,6 +407,9 @@ namespace KBN
 			}
 			Barracks.instance().UpadateAllTroop();
 			global::March.instance().addSeedMarchObj2Mgr(cityId, smObj);
+			// a rally: its march follows the rally's messages from here
+			if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
+				RallyController.instance().getRallList();
 			MenuMgr.getInstance().PopMenu("MarchMenu");
 			MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.MarchSent"));
 		}

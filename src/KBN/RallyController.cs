@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,11 +7,15 @@ namespace KBN
 {
 	// The alliance rallies the war hall shows (getRallyList.php, getRallyDetail.php). MenuMgr is told
 	// "RallyDataUpdate" (per rally) when the list is in and "RallyDetailedInfo" with a rally's details.
+	// The list also brings the state of the player's rally marches (the rally messages of the game's
+	// socket server, which is not there): it is asked again when the next of them is due.
 	public class RallyController
 	{
 		private static RallyController singleton;
 
 		private List<PBMsgRallySocket.PBMsgRallySocket> rallies = new List<PBMsgRallySocket.PBMsgRallySocket>();
+		// Counts the follow-ups asked: only the last one asks the list again.
+		private int followSerial;
 
 		public static RallyController instance()
 		{
@@ -23,6 +28,7 @@ namespace KBN
 		public void Init()
 		{
 			rallies.Clear();
+			followSerial++;
 		}
 
 		public List<PBMsgRallySocket.PBMsgRallySocket> GetRallyList()
@@ -100,6 +106,29 @@ namespace KBN
 				GameMain.instance().changeRallyMarchItem(m);
 			}
 			GameMain.instance().checkMySelfRallyMarchIsReturn(list);
+			followRallyMarches(list);
+		}
+
+		// The list is asked again a second after the earliest change of the player's rally marches.
+		private void followRallyMarches(List<PBMsgMarchInfo.PBMsgMarchInfo> list)
+		{
+			long next = 0;
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (list[i].endTimeStamp > 0 && (next == 0 || list[i].endTimeStamp < next))
+					next = list[i].endTimeStamp;
+			}
+			followSerial++;
+			if (next == 0 || GameMain.singleton == null)
+				return;
+			GameMain.singleton.StartCoroutine(askAgain(followSerial, Math.Max(1L, next - GameMain.unixtime() + 1)));
+		}
+
+		private IEnumerator askAgain(int serial, long seconds)
+		{
+			yield return new WaitForSeconds(seconds);
+			if (serial == followSerial)
+				getRallList();
 		}
 
 		public void getRallyDetailedInfo(int rallyId)

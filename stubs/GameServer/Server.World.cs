@@ -180,7 +180,8 @@ namespace GameServer
 			return Ok(answer);
 		}
 	
-		// Set before Start (--beginner): the player's beginner protection runs, its last 12 hours.
+		// Set before Start (--beginner): the player's beginner protection runs, its last 12 hours; it
+		// lasts while the castle is under level 5 (the seed's castle is at level 4).
 		public bool Beginner;
 		// The offer to extend it is made once a sign-in (getSeed.php starts one).
 		private bool protectionOffered;
@@ -190,13 +191,29 @@ namespace GameServer
 			if (Beginner)
 			{
 				seed["player"]["beginnerProtectionExpireUnixTime"] = Now() + 12 * 3600;
+				JsonArray castle = Need(Need(seed, "buildings"), "city" + CityIdOf(new Dictionary<string, string>()))["pos0"] as JsonArray;
+				if (castle != null)
+				{
+					castle[1] = 4;
+				}
 			}
 		}
 
-		// The seconds left of the player's beginner protection (0: over).
+		// The seconds left of the player's beginner protection (0: over). A castle at level 5 ends it.
 		private long ProtectionLeft()
 		{
+			if (BuildingLevelOf(CityIdOf(new Dictionary<string, string>()), 0) >= 5)
+			{
+				seed["player"]["beginnerProtectionExpireUnixTime"] = 0;
+			}
 			return Math.Max(0, Num(seed["player"]["beginnerProtectionExpireUnixTime"]) - Now());
+		}
+
+		// getSeed.php: a new sign-in, which may get the offer again.
+		private void ProtectionSignIn()
+		{
+			protectionOffered = false;
+			ProtectionLeft();
 		}
 
 		// updateSeed.php: while the protection runs and ends within a package's offerHoursLeft (the

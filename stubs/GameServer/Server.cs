@@ -340,7 +340,7 @@ namespace GameServer
 					return Ok(answer);
 				case "getSeed":
 					ResolveMarches();
-					protectionOffered = false;
+					ProtectionSignIn();
 					answer["restime"] = Now();
 					answer["seed"] = seed.DeepClone();
 					return Ok(answer);

@@ -309,6 +309,21 @@ namespace KBN.Tests
 				Assert.True(ends > GameMain.unixtime() + 11 * 3600);
 				Assert.True(player.Click(Datas.getArString("Common.City")));
 				player.Frames(30);
+				// the castle (level 4): upgrading it to 5 ends the protection, which the game says first
+				player.Click(55, 160);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Common.Details")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				Assert.True(player.Click(Datas.getArString("ModalBuild.ManualUpgrade")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("A castle at level 5 ends your beginner's protection"); }));
+				Assert.True(player.Click(Datas.getArString("Common.Cancel")));
+				player.Frames(10);
+				player.Click(50, 50);
+				player.Frames(20);
+				Assert.DoesNotContain("construct", server.Requests);
 				player.Click(373, 610);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
