@@ -6,9 +6,10 @@
 // leaves (marchStatus 1; the rally attacks, rallyStatus 2) and fights on arrival like an attack;
 // the rally is over when the march is home. rally.php type 3 (rallyId, cityId) stops a gathering
 // rally: its troops are home at once. Other lords' rallies come from data/map.json (rallies, made at
-// the server's start): a member of their alliance joins one (march.php type 13 with rallyId) with
-// a march to the initiator's city that must be there before the rally leaves; it waits there
-// (marchStatus 6), leaves with the rally and fights on arrival like an attack.
+// the server's start): a member of their alliance joins one (march.php type 13 with rallyId) while
+// the Alliance vs Alliance event runs (the client ends a type 13 march outside it) with a march to
+// the initiator's city that must be there before the rally leaves; it waits there (marchStatus 6),
+// leaves with the rally and fights on arrival like an attack.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -144,6 +145,14 @@ namespace GameServer
 		// Why the player's march of total troops cannot join rally rallyId at (x, y) (null: it can).
 		private string JoinRefused(int rallyId, int x, int y, long total, long travel)
 		{
+			// the client keeps a march that joins a rally (type 13) only while the Alliance vs Alliance
+			// event runs: from its sign-up to its combat (seed ava.status 1, 2, 3 or 7)
+			JsonObject ava = seed["ava"] as JsonObject;
+			long avaStatus = ava == null ? 0 : Num(ava["status"]);
+			if (avaStatus != 1 && avaStatus != 2 && avaStatus != 3 && avaStatus != 7)
+			{
+				return "Rallies are joined during the Alliance vs Alliance event.";
+			}
 			JsonObject rally = rallies["r" + rallyId] as JsonObject;
 			if (rally == null || Num(rally["allianceId"]) != Num(seed["player"]["allianceId"]) || Num(seed["player"]["allianceId"]) == 0)
 			{

@@ -436,9 +436,11 @@ namespace KBN.Tests
 		}
 
 		// Helga's rally on Ravenmoor (data/map.json) in the war hall of a member of Iron Wolves: its
-		// details, Join (the march menu for the rally's city), and the rally counts the march.
+		// details and Join (the march menu for the rally's city); outside the Alliance vs Alliance
+		// event (the client ends a joining march then) the server refuses the march and the rally
+		// stays as it was.
 		[Fact]
-		public void AMemberJoinsARallyOfTheAlliance()
+		public void AMemberSeesARallyOfTheAllianceAndItsJoin()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -468,17 +470,17 @@ namespace KBN.Tests
 				More(player, "Militiaman  0 / 250");
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
 				player.Frames(30);
-				Assert.True(StartTests.Shows(Datas.getArString("ToastMsg.MarchSent")));
-				// back to the list and the rally again: the player's march is in it
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rallies are joined during the Alliance vs Alliance event."));
+				Assert.Equal(250, Units(2));
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				// the rally as it was
+				player.Click(550, 70);
+				player.Frames(30);
 				player.Click(65, 190);
 				player.Frames(30);
-				player.Click(200, EngineHost.FindControl("Target: Draven").rect.y);
-				player.Frames(30);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Solt: 475/12000"));
-				Assert.True(StartTests.Shows("March size: 2/4"));
-				Assert.True(StartTests.Shows("Troop:25"));
-				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+				Assert.True(StartTests.Shows("March size: 1/4"));
 			}
 			finally
 			{
