@@ -122,7 +122,7 @@ namespace KBN
 			targetLabel.SetVisible(hasTarget);
 			// a scout goes only where the map sent it, the campaign march to the boss, a rally's partner
 			// to the rally: no type to choose
-			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_RALLY_JOIN);
+			marchTypeCon.SetVisible(marchType != MarchType.MARCH_TYPE_SCOUT && marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_ALLIANCE_BOSS && marchType != MarchType.MARCH_TYPE_RALLY_JOIN);
 			if (marchTypeCon.isVisible())
 			{
 				typeParams = new Hashtable();
@@ -334,7 +334,7 @@ namespace KBN
 				return false;
 			}
 			readTarget();
-			if (marchType != MarchType.MARCH_TYPE_PVE && (targetX < 1 || targetY < 1))
+			if (marchType != MarchType.MARCH_TYPE_PVE && marchType != MarchType.MARCH_TYPE_ALLIANCE_BOSS && (targetX < 1 || targetY < 1))
 			{
 				ErrorMgr.instance().PushError(string.Empty, Datas.getArString("ModalAttack.NoTarget"));
 				return false;
@@ -347,7 +347,7 @@ namespace KBN
 			if (TotalChosen <= 0 || sending || !checkMarch())
 				return;
 			sending = true;
-			if (marchType == MarchType.MARCH_TYPE_PVE)
+			if (marchType == MarchType.MARCH_TYPE_PVE || marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
 			{
 				WWWForm form = new WWWForm();
 				form.AddField("cid", cityId);
@@ -358,7 +358,9 @@ namespace KBN
 						form.AddField("u" + troops[i].typeId, troops[i].selectNum.ToString());
 				}
 				Refresh();
-				PveController.instance().ReqPveMarch(form, new Action<bool>(onPveSent));
+				if (marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
+					form.AddField("act", "march");
+				PveController.instance().ReqPveMarch(marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS ? "allianceBoss.php" : "pveMarch.php", form, new Action<bool>(onPveSent));
 				return;
 			}
 			Hashtable req = new Hashtable();
@@ -382,7 +384,8 @@ namespace KBN
 		}
 
 		// The server took the march: it goes into the seed (March.addToSeed, with the troops it
-		// took) and the city's march list, its troops leave the city, its general is out.
+		// took and the world boss it goes against) and the city's march list, its troops leave the
+		// city, its general is out.
 		private void onSent(object param)
 		{
 			HashObject result = param as HashObject;
@@ -392,7 +395,7 @@ namespace KBN
 			HashObject march = result["march"];
 			HashObject smObj = global::March.instance().addToSeed(_Global.GetString(result["marchId"]), _Global.INT64(result["initTS"]), _Global.INT64(result["eta"]),
 				targetX.ToString(), targetY.ToString(), marchType.ToString(), KnightId.ToString(),
-				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, _Global.INT32(march["marchStatus"]), _Global.INT32(march["rallyId"]), 0) as HashObject;
+				_Global.GetString(march["toTileId"]), _Global.GetString(march["toTileType"]), _Global.GetString(march["toTileLevel"]), 0, _Global.INT32(march["marchStatus"]), _Global.INT32(march["rallyId"]), _Global.INT32(march["worldBossId"])) as HashObject;
 			smObj["fromXCoord"] = march["fromXCoord"];
 			smObj["fromYCoord"] = march["fromYCoord"];
 			smObj["toPlayerId"] = march["toPlayerId"];

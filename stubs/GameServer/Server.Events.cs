@@ -1,10 +1,7 @@
-// Stand-in for the game server: the museum's exchanges (events and artifacts), the campaign's state,
-// the alliance boss and the tournament's notice pad.
+// Stand-in for the game server: the museum's exchanges (events and artifacts), the campaign's state
+// and the tournament's notice pad (the alliance boss: Server.AllianceBoss.cs).
 // The exchanges are the seed's "museum" {artifacts, events}: each takes pieces (items) and gives an
 // item; a claim takes the pieces from the seed's items, adds the reward and counts the claim.
-// The alliance boss is game data (data/allianceBoss.json: the event's times, its layers of boss
-// levels with their health and strength factor, the rewards by place); the alliance's progress
-// against it (layer, level, damage, attacks left, the officers' messages) is kept here.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -160,161 +157,9 @@ namespace GameServer
 				total["recoverTime"] = Num(total["recoverTime"]) + interval;
 			}
 			ResolvePveMarch();
+			UpdateHiddenBosses();
 			JsonObject answer = (JsonObject)pveData.DeepClone();
-			return Ok(answer);
-		}
-
-		// ---- alliance boss ----
-
-		private JsonObject allianceBossData;
-		private JsonObject allianceBossState;
-
-		private JsonObject AllianceBossData()
-		{
-			if (allianceBossData == null)
-			{
-				allianceBossData = (JsonObject)ReadData("allianceBoss.json");
-			}
-			return allianceBossData;
-		}
-
-		// The alliance's progress: layer and level index reached, the boss's health, the player's
-		// attacks left, the damage done, the messages left at each level.
-		private JsonObject AllianceBossState()
-		{
-			if (allianceBossState == null)
-			{
-				JsonObject data = AllianceBossData();
-				allianceBossState = new JsonObject();
-				allianceBossState["layer"] = 0;
-				allianceBossState["levelIndex"] = 0;
-				allianceBossState["curHp"] = BossLevelHp(0, 0);
-				allianceBossState["damage"] = 0;
-				allianceBossState["leftAttackNum"] = Num(data["attackNum"]);
-				allianceBossState["messages"] = new JsonObject();
-			}
-			return allianceBossState;
-		}
-
-		private JsonArray BossLayers()
-		{
-			return AllianceBossData()["layers"] as JsonArray ?? new JsonArray();
-		}
-
-		private long BossLevelHp(int layer, int index)
-		{
-			JsonArray layers = BossLayers();
-			if (layer >= layers.Count)
-			{
-				return 0;
-			}
-			JsonArray hps = layers[layer]["hp"] as JsonArray;
-			return hps == null || index >= hps.Count ? 0 : Num(hps[index]);
-		}
-
-		// The event's times: relative to the server's start (data: startIn, duration, rewardDuration
-		// in seconds).
-		private long bossEventBase;
-
-		private JsonObject AllianceBossInfo()
-		{
-			JsonObject data = AllianceBossData();
-			JsonObject state = AllianceBossState();
-			if (bossEventBase == 0)
-			{
-				bossEventBase = Now();
-			}
-			long start = bossEventBase + Num(data["startIn"]);
-			long end = start + Num(data["duration"]);
-			JsonObject info = new JsonObject();
-			info["startTime"] = start;
-			info["endTime"] = end;
-			info["rewardEndTime"] = end + Num(data["rewardDuration"]);
-			int layer = (int)Num(state["layer"]);
-			int index = (int)Num(state["levelIndex"]);
-			JsonArray layers = BossLayers();
-			JsonObject messages = (JsonObject)state["messages"];
-			JsonArray opened = new JsonArray();
-			for (int l = 0; l <= layer && l < layers.Count; l++)
-			{
-				JsonArray levels = layers[l]["levels"] as JsonArray ?? new JsonArray();
-				int count = l < layer ? levels.Count : Math.Min(levels.Count, index + 1);
-				JsonObject o = new JsonObject();
-				o["layer"] = l;
-				o["factor"] = Num(layers[l]["factor"]);
-				JsonArray ids = new JsonArray();
-				JsonArray msgs = new JsonArray();
-				JsonArray avatars = new JsonArray();
-				for (int i = 0; i < count; i++)
-				{
-					long levelId = Num(levels[i]);
-					ids.Add(levelId);
-					JsonObject m = messages[l + "_" + levelId] as JsonObject;
-					msgs.Add(m == null ? "" : (string)m["msg"]);
-					avatars.Add(m == null ? "" : (string)m["avatar"]);
-				}
-				o["levels"] = ids;
-				o["leaveMsg"] = msgs;
-				o["avatar"] = avatars;
-				opened.Add(o);
-			}
-			JsonArray curLevels = layer < layers.Count ? layers[layer]["levels"] as JsonArray : null;
-			info["layer"] = layer;
-			info["levelIndex"] = index;
-			info["level"] = curLevels != null && index < curLevels.Count ? Num(curLevels[index]) : 0;
-			info["layerCount"] = layers.Count;
-			info["levelCount"] = curLevels == null ? 0 : curLevels.Count;
-			info["curHp"] = Num(state["curHp"]);
-			info["totalHp"] = BossLevelHp(layer, index);
-			info["damage"] = Num(state["damage"]);
-			info["joinNum"] = Num(data["joinNum"]);
-			info["leftAttackNum"] = Num(state["leftAttackNum"]);
-			info["disappearTime"] = end;
-			info["buff"] = Num(data["buff"]);
-			info["layers"] = opened;
-			return info;
-		}
-
-		// allianceBoss.php: act info (the alliance's progress), reset (back to the first layer),
-		// reward (the rewards by alliance and player place), msg (an officer's message at a boss:
-		// msg, level, layer 1-based), report (the alliance's boss battle reports: none fought here).
-		private string Php_allianceBoss(Dictionary<string, string> form)
-		{
-			string act = Field(form, "act");
-			JsonObject answer = new JsonObject();
-			if (act == "reset")
-			{
-				allianceBossState = null;
-				answer["data"] = AllianceBossInfo();
-				return Ok(answer);
-			}
-			if (act == "reward")
-			{
-				JsonObject rewards = AllianceBossData()["rewards"] as JsonObject ?? new JsonObject();
-				answer["alliance"] = (rewards["alliance"] ?? new JsonArray()).DeepClone();
-				answer["player"] = (rewards["player"] ?? new JsonArray()).DeepClone();
-				return Ok(answer);
-			}
-			if (act == "msg")
-			{
-				string msg = Field(form, "msg");
-				if (msg.Length == 0)
-				{
-					return Error("The message is empty.", 105);
-				}
-				JsonObject player = (JsonObject)seed["player"];
-				JsonObject m = new JsonObject();
-				m["msg"] = msg;
-				m["avatar"] = player["avatar"] == null ? "" : player["avatar"].ToString();
-				((JsonObject)AllianceBossState()["messages"])[(IntField(form, "layer") - 1) + "_" + IntField(form, "level")] = m;
-				return Ok(answer);
-			}
-			if (act == "report")
-			{
-				answer["reports"] = new JsonArray();
-				return Ok(answer);
-			}
-			answer["data"] = AllianceBossInfo();
+			AllianceBossLevels((JsonArray)answer["levels"]);
 			return Ok(answer);
 		}
 

@@ -22,21 +22,11 @@ namespace KBN.Tests
 			return StartTests.Play(server.Url, 600);
 		}
 
-		// A server whose data has the seed's offer pop up by itself.
+		// A server started as with --offer-popup: the seed's offer pops up by itself.
 		private static GameServer.Server StartServerWithPopUpOffer()
 		{
-			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kbn-offer-" + Guid.NewGuid().ToString("N"));
-			string from = GameServer.Server.DefaultDataDir();
-			foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
-			{
-				string to = System.IO.Path.Combine(dir, System.IO.Path.GetRelativePath(from, file));
-				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
-				System.IO.File.Copy(file, to);
-			}
-			string seed = System.IO.Path.Combine(dir, "seed.json");
-			System.IO.File.WriteAllText(seed, System.IO.File.ReadAllText(seed).Replace("\"popup\": false", "\"popup\": true"));
-			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), dir);
-			server.Start();
+			GameServer.Server server = StartTests.StartServer();
+			server.PopUpOffers();
 			return server;
 		}
 
@@ -79,6 +69,39 @@ namespace KBN.Tests
 			}
 		}
 
+		// The gem shop's offer banner opens the offer menu; the offer's page shows the seed's offer,
+		// its detail button the offer's items (PopOfferSubItemsView), whose buy ends unpaid.
+		[Fact]
+		public void TheOfferBannerShowsTheOfferAndItsItemsWhoseBuyEndsUnpaid()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				Assert.True(player.Click("Gems 250"));
+				player.Frames(30);
+				player.Click(320, 190);
+				player.Frames(30);
+				Assert.Equal("OfferMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				player.Click(115, 238);
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Beginner's Offer"));
+				player.Click(560, 355);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Equal("PopOfferSubItemsView", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
+				player.Click(320, 692);
+				player.Frames(30);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
+				Assert.Equal(250, KBN.Payment.instance().Gems);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
 		[Fact]
 		public void TheOfferPopsUpAfterTheStartAndItsBuyEndsUnpaid()
 		{
@@ -97,6 +120,14 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
 				Assert.Equal(250, KBN.Payment.instance().Gems);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				Assert.True(KBN.MenuMgr.instance.hasMenuByName("OfferPopMenu"));
+				// the pop-up's close button
+				player.Click(575, 105);
+				player.Frames(30);
+				Assert.False(KBN.MenuMgr.instance.hasMenuByName("OfferPopMenu"));
+				Assert.True(StartTests.Shows("Gems 250"));
 			}
 			finally
 			{
