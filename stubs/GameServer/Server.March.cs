@@ -210,7 +210,7 @@ namespace GameServer
 			{
 				return Error("No such city.", 101);
 			}
-			if (type != 3 && type != 4 && type != 2 && type != 1)
+			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 21 && type != 13)
 			{
 				return Error("This kind of march is not possible here.", 102);
 			}
@@ -272,6 +272,16 @@ namespace GameServer
 			{
 				return Error("Only a city can be reinforced.", 109);
 			}
+			// a rally (Server.Rally.cs): its own conditions
+			string refused = type == 21 ? RallyRefused(cid, target, IntField(form, "rallyTime")) : null;
+			if (type == 13)
+			{
+				refused = JoinRefused(IntField(form, "rallyId"), x, y, total, Math.Max(5, (long)Math.Ceiling(Distance(Num(from["x"]), Num(from["y"]), x, y) * 600.0 / slowest)));
+			}
+			if (refused != null)
+			{
+				return Error(refused, 111);
+			}
 			string bossError = WorldBossMarchError(type, x, y);
 			if (bossError != null)
 			{
@@ -315,9 +325,17 @@ namespace GameServer
 				march["unit" + i + "Return"] = 0;
 			}
 			marches["m" + mid] = march;
+			if (type == 21)
+			{
+				StartRally(cid, march, IntField(form, "rallyTime"), total, Num(rally["effect"]["8"]));
+			}
+			if (type == 13)
+			{
+				StartJoin(march, IntField(form, "rallyId"), total);
+			}
 			JsonObject answer = new JsonObject();
 			answer["marchId"] = mid;
-			answer["eta"] = now + travel;
+			answer["eta"] = Num(march["destinationUnixTime"]);
 			answer["initTS"] = now;
 			answer["march"] = march.DeepClone();
 			answer["buffItems"] = "";
@@ -416,6 +434,7 @@ namespace GameServer
 		private void ResolveMarches()
 		{
 			ResolveIncoming();
+			ResolveRallies();
 			long now = Now();
 			JsonObject all = Need(seed, "outgoing_marches");
 			foreach (KeyValuePair<string, JsonNode> c in all)
@@ -425,6 +444,18 @@ namespace GameServer
 				{
 					JsonObject march = (JsonObject)m.Value;
 					long status = Num(march["marchStatus"]);
+					if (status == 6 && Num(march["destinationUnixTime"]) <= now)
+					{
+						// a rally's time is up: its march leaves (Server.Rally.cs)
+						RallyLeaves(cid, march);
+						status = Num(march["marchStatus"]);
+					}
+					if (status == 1 && Num(march["marchType"]) == 13 && Num(march["joined"]) == 0 && Num(march["destinationUnixTime"]) <= now)
+					{
+						// at the rally's city: it waits for the rally to leave (Server.Rally.cs)
+						JoinArrives(cid, march);
+						continue;
+					}
 					if (status == 1 && Num(march["destinationUnixTime"]) <= now)
 					{
 						Arrive(cid, march);
@@ -540,6 +571,11 @@ namespace GameServer
 
 		private void ComeHome(int cid, JsonObject march)
 		{
+			if (Num(march["marchType"]) == 21)
+			{
+				// the rally the march led is over
+				rallies.Remove("r" + Num(march["rallyId"]));
+			}
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
 			for (int i = 1; i < 34; i++)
 			{

@@ -1,10 +1,13 @@
 // Stand-in for the game server: the world map's bookmarks (tileBookmark.php), kept for the player
 // in memory from the tiles the player bookmarked; the teleport items (relocate.php: the city moves
 // to an empty wild tile) and the peace doves (doveOut.php: a truce of the item's hours, data.json's
-// itemlist truceHours); the attacks on the player's city (data/map.json incoming: a city of the map
+// itemlist truceHours); the offer to extend the beginner's protection near its end (updateSeed.php's
+// extendBeginnerProtection, a store package of data/payments.json; the --beginner option gives the
+// player a protection in its last hours); the attacks on the player's city (data/map.json incoming: a city of the map
 // sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
 // level shows; on arrival the city's troops fight them and a report is written); the war hall's
-// rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance).
+// rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance; a rally
+// starts with the player's rally march, Server.Rally.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -177,6 +180,73 @@ namespace GameServer
 			return Ok(answer);
 		}
 	
+		// Set before Start (--beginner): the player's beginner protection runs, its last 12 hours; it
+		// lasts while the castle is under level 5 (the seed's castle is at level 4).
+		public bool Beginner;
+		// The offer to extend it is made once a sign-in (getSeed.php starts one).
+		private bool protectionOffered;
+
+		private void BeginnerSeed()
+		{
+			if (Beginner)
+			{
+				seed["player"]["beginnerProtectionExpireUnixTime"] = Now() + 12 * 3600;
+				JsonArray castle = Need(Need(seed, "buildings"), "city" + CityIdOf(new Dictionary<string, string>()))["pos0"] as JsonArray;
+				if (castle != null)
+				{
+					castle[1] = 4;
+				}
+			}
+		}
+
+		// The seconds left of the player's beginner protection (0: over). A castle at level 5 ends it.
+		private long ProtectionLeft()
+		{
+			if (BuildingLevelOf(CityIdOf(new Dictionary<string, string>()), 0) >= 5)
+			{
+				seed["player"]["beginnerProtectionExpireUnixTime"] = 0;
+			}
+			return Math.Max(0, Num(seed["player"]["beginnerProtectionExpireUnixTime"]) - Now());
+		}
+
+		// getSeed.php: a new sign-in, which may get the offer again.
+		private void ProtectionSignIn()
+		{
+			protectionOffered = false;
+			ProtectionLeft();
+		}
+
+		// updateSeed.php: while the protection runs and ends within a package's offerHoursLeft (the
+		// store's package with beginnerProtectionDays), the answer offers that package once a
+		// sign-in (extendBeginnerProtection: Reason, Desc, ProductId, Discount, which BuyPeacePopMenu
+		// shows) with the protection's end.
+		private void ProtectionOffer(JsonObject answer)
+		{
+			long left = ProtectionLeft();
+			if (protectionOffered || left <= 0)
+			{
+				return;
+			}
+			foreach (JsonNode package in PaymentPackages())
+			{
+				long days = Num(package["beginnerProtectionDays"]);
+				if (days <= 0 || left > Num(package["offerHoursLeft"]) * 3600)
+				{
+					continue;
+				}
+				long hours = (left + 3599) / 3600;
+				JsonObject offer = new JsonObject();
+				offer["Reason"] = "Your beginner's protection ends in " + hours + (hours == 1 ? " hour" : " hours") + ". Extend it by " + days + " days and no one can attack your city.";
+				offer["Desc"] = (string)package["bonusDescription"];
+				offer["ProductId"] = (string)package["itunes_productid"];
+				offer["Discount"] = (string)package["discount"];
+				answer["extendBeginnerProtection"] = offer;
+				answer["beginnerProtectionExpireUnixTime"] = Num(seed["player"]["beginnerProtectionExpireUnixTime"]);
+				protectionOffered = true;
+				return;
+			}
+		}
+
 		// A seed flag: true, or a number other than 0 (the seed's data writes 0 and 1).
 		private static bool IsOn(JsonNode flag)
 		{
@@ -357,28 +427,36 @@ namespace GameServer
 		{
 			JsonObject answer = new JsonObject();
 			JsonObject list = new JsonObject();
+			ResolveMarches();
 			if (Num(seed["player"]["allianceId"]) != 0)
 			{
 				foreach (KeyValuePair<string, JsonNode> r in rallies)
 				{
-					list[r.Key] = r.Value.DeepClone();
+					if (Num(r.Value["allianceId"]) == Num(seed["player"]["allianceId"]))
+					{
+						list[r.Key] = r.Value.DeepClone();
+					}
 				}
 			}
 			answer["rallies"] = list;
+			// the player's own rally marches, as the rally messages tell their state
+			answer["marches"] = RallyMarches();
 			return Ok(answer);
 		}
 
 		// getRallyDetail.php: rallyId -> the rally, its target and partners.
 		private string Php_getRallyDetail(Dictionary<string, string> form)
 		{
+			ResolveMarches();
 			JsonNode rally = rallies["r" + IntField(form, "rallyId")];
-			if (rally == null || Num(seed["player"]["allianceId"]) == 0)
+			if (rally == null || Num(seed["player"]["allianceId"]) == 0 || Num(rally["allianceId"]) != Num(seed["player"]["allianceId"]))
 			{
 				return Error("That rally is over.", 701);
 			}
 			JsonObject answer = new JsonObject();
 			answer["rally"] = rally.DeepClone();
-			answer["partners"] = new JsonObject();
+			answer["target"] = RallyTarget((JsonObject)rally);
+			answer["partners"] = RallyPartners((JsonObject)rally);
 			return Ok(answer);
 		}
 	}

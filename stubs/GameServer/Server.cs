@@ -66,6 +66,7 @@ namespace GameServer
 			WorldBossSeed();
 			AllianceBossSeed();
 			FteSeed();
+			BeginnerSeed();
 			listener.Start();
 			Thread thread = new Thread(Serve);
 			thread.IsBackground = true;
@@ -340,6 +341,7 @@ namespace GameServer
 					return Ok(answer);
 				case "getSeed":
 					ResolveMarches();
+					ProtectionSignIn();
 					answer["restime"] = Now();
 					answer["seed"] = seed.DeepClone();
 					return Ok(answer);
@@ -653,6 +655,8 @@ namespace GameServer
 			// the attacks coming (as the watchtower sees them) and the names of their players
 			answer["queue_atkinc"] = seed["queue_atkinc"].DeepClone();
 			answer["players"] = Need(seed, "players").DeepClone();
+			// the offer to extend the beginner's protection as it nears its end (Server.World.cs)
+			ProtectionOffer(answer);
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{

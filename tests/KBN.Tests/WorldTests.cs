@@ -130,9 +130,11 @@ namespace KBN.Tests
 				player.Frames(5);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("(116,250)"));
-				// there in 5 seconds: encamped at Ashford, then recalled
+				// there in 5 seconds: encamped at Ashford (its row follows: no "Marching(00:00:00)"), then recalled
 				player.Frames(240);
 				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Defending")));
+				Assert.False(StartTests.Shows(Datas.getArString("Common.Marching") + "(00:00:00)"));
 				player.Click(540, 215);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
@@ -290,6 +292,64 @@ namespace KBN.Tests
 			}
 		}
 
+		// A player whose beginner protection is in its last hours (the --beginner start): the first
+		// seed update (the event board, slot 33, asks one) offers its extension in BuyPeacePopMenu,
+		// with the chrome's protection buff running; Buy goes to the store and ends unpaid, the
+		// protection unchanged; the offer is made once a sign-in.
+		[Fact]
+		public void TheTruceOfferBeforeTheBeginnersProtectionEnds()
+		{
+			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), GameServer.Server.DefaultDataDir());
+			server.Beginner = true;
+			server.Start();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				long ends = _Global.INT64(GameMain.instance().getSeed()["player"]["beginnerProtectionExpireUnixTime"]);
+				Assert.True(ends > GameMain.unixtime() + 11 * 3600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				// the castle (level 4): upgrading it to 5 ends the protection, which the game says first
+				player.Click(55, 160);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Common.Details")));
+				player.Frames(10);
+				output.WriteLine(player.Screen());
+				Assert.True(player.Click(Datas.getArString("ModalBuild.ManualUpgrade")));
+				player.Frames(20);
+				output.WriteLine(player.Screen());
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("A castle at level 5 ends your beginner's protection"); }));
+				Assert.True(player.Click(Datas.getArString("Common.Cancel")));
+				player.Frames(10);
+				player.Click(50, 50);
+				player.Frames(20);
+				Assert.DoesNotContain("construct", server.Requests);
+				player.Click(373, 610);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+				Assert.True(StartTests.Shows("Your beginner's protection ends in 12 hours. Extend it by 3 days and no one can attack your city."));
+				Assert.True(StartTests.Shows("Beginner's protection +3 days"));
+				Assert.True(StartTests.Shows("50%"));
+				Assert.True(StartTests.Shows(Datas.getArString("PopUpInfor.ButtonIgnore")));
+				Assert.True(player.Click("$1.99"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.False(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+				Assert.True(StartTests.Shows("The purchase was not paid."));
+				Assert.Equal(ends, _Global.INT64(GameMain.instance().getSeed()["player"]["beginnerProtectionExpireUnixTime"]));
+				// the next update makes no second offer
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(30);
+				Assert.False(MenuMgr.getInstance().hasMenuByName("BuyPeacePopMenu"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The watchtower (slot 12, level 5) lists the attack the server sends at the city: who, how
 		// many, the general's level.
 		[Fact]
@@ -312,6 +372,115 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("100"));
 				Assert.True(StartTests.Shows("4"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A member of Iron Wolves rallies on Ashford from its tile pop-up (Rally: the march menu's rally
+		// times); the war hall's Rally tab lists the rally (target, troops, marches) and its details
+		// show the initiator's march, Join closed to him. Without an alliance the server refuses one.
+		[Fact]
+		public void ARallyFromTheMapIsListedInTheWarHall()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					string refused = http.PostAsync(server.Url + "world1/ajax/march.php", new System.Net.Http.StringContent("cid=10001&type=21&xcoord=116&ycoord=250&u2=10&rallyTime=5", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+					Assert.Contains("Only a member of an alliance can start a rally.", refused);
+					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(200);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rally Time"));
+				Assert.True(player.Click("10Min"));
+				player.Frames(5);
+				More(player, "Militiaman  0 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Rallying ( 116,250)"));
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(60);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Target: Corwin"));
+				Assert.True(StartTests.Shows("Solt: 25/4000"));
+				Assert.True(StartTests.Shows("March size: 1/2"));
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("Waiting: 00:09:"); }));
+				// the row of the player's rally (Helga's, of the alliance, is listed too)
+				player.Click(200, EngineHost.FindControl("Target: Corwin").rect.y);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.Contains("getRallyDetail", server.Requests);
+				Assert.True(StartTests.Shows("Initator: Aldric"));
+				Assert.True(StartTests.Shows("Troop:25"));
+				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Helga's rally on Ravenmoor (data/map.json) in the war hall of a member of Iron Wolves: its
+		// details and Join (the march menu for the rally's city); outside the Alliance vs Alliance
+		// event (the client ends a joining march then) the server refuses the march and the rally
+		// stays as it was.
+		[Fact]
+		public void AMemberSeesARallyOfTheAllianceAndItsJoin()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(161, 340);
+				player.Frames(60);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Target: Draven"));
+				Assert.True(StartTests.Shows("Solt: 450/12000"));
+				player.Click(200, EngineHost.FindControl("Target: Draven").rect.y);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Initator: Helga"));
+				Assert.True(StartTests.Shows("Troop:450"));
+				Assert.True(player.Click(Datas.getArString("WarHall.Jion")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Target: (131,239)"));
+				More(player, "Militiaman  0 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rallies are joined during the Alliance vs Alliance event."));
+				Assert.Equal(250, Units(2));
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				// the rally as it was
+				player.Click(550, 70);
+				player.Frames(30);
+				player.Click(65, 190);
+				player.Frames(30);
+				Assert.True(StartTests.Shows("March size: 1/4"));
 			}
 			finally
 			{
