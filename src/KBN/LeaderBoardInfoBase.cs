@@ -24,7 +24,8 @@ namespace KBN
 		public List<LeaderBoardItemInfo> leaderBoardList = new List<LeaderBoardItemInfo>();
 
 		// Reads a JSON answer { total, position, score, hasReward, data: [ { rank, userId, displayName,
-		// allianceId, allianceName, score } ] }; a row without rank takes its place on the page.
+		// allianceId, allianceName, score, reward { itemId: count } } ] }; a row without rank takes its
+		// place on the page.
 		public void ParseJson(HashObject result)
 		{
 			total = _Global.INT32(result["total"]);
@@ -45,6 +46,7 @@ namespace KBN
 				item.allianceId = _Global.INT32(row["allianceId"]);
 				item.allianceName = _Global.GetString(row["allianceName"]);
 				item.score = _Global.INT64(row["score"]);
+				item.reward = row["reward"];
 				leaderBoardList.Add(item);
 			}
 		}

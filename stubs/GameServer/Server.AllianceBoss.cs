@@ -527,9 +527,10 @@ namespace GameServer
 		// allianceBossLeaderboard.php: type (LeaderBoardInfoBase.LEADERBOARD_TYPE: 1 this event's
 		// alliances, 2 its players, 3 the last event's alliances, 4 its players), page, pageSize ->
 		// {total, position, score, hasReward, data: [{rank, userId, displayName, allianceId,
-		// allianceName, score}], curAlReward, curPerReward, lastAlReward, lastPerReward}: the damage
-		// by alliance or player (data "ranking"), this event's with the player's own damage added
-		// to the player and the player's alliance. No event has ended here: no rewards to take.
+		// allianceName, score, reward}], curAlReward, curPerReward, lastAlReward, lastPerReward}: the
+		// damage by alliance or player (data "ranking"), this event's with the player's own damage
+		// added to the player and the player's alliance; reward the items of the place's band (data
+		// "rewards"). No event has ended here: no rewards to take.
 		private string Php_allianceBossLeaderboard(Dictionary<string, string> form)
 		{
 			int type = IntField(form, "type");
@@ -563,7 +564,8 @@ namespace GameServer
 				row["score"] = allianceBossDamageDone;
 				rows.Add(row);
 			}
-			return Ok(BossBoardPage(rows, key, me, form));
+			JsonObject rewards = AllianceBossData()["rewards"] as JsonObject ?? new JsonObject();
+			return Ok(BossBoardPage(rows, key, me, form, rewards[alliances ? "alliance" : "player"] as JsonArray));
 		}
 
 		// allianceBossBuffLeaderboard.php: page, pageSize -> the members of the player's alliance by
@@ -591,12 +593,12 @@ namespace GameServer
 				row["score"] = allianceBossBuffRaised;
 				rows.Add(row);
 			}
-			return Ok(BossBoardPage(rows, "userId", Num(player["userId"]), form));
+			return Ok(BossBoardPage(rows, "userId", Num(player["userId"]), form, null));
 		}
 
-		// A page of a board: the rows by score, highest first, ranked; the place and score of the row
-		// whose key is me.
-		private JsonObject BossBoardPage(List<JsonObject> rows, string key, long me, Dictionary<string, string> form)
+		// A page of a board: the rows by score, highest first, ranked, each with the items of the
+		// band (fromRank-toRank) holding its place; the place and score of the row whose key is me.
+		private JsonObject BossBoardPage(List<JsonObject> rows, string key, long me, Dictionary<string, string> form, JsonArray bands)
 		{
 			rows.Sort(delegate(JsonObject a, JsonObject b) { return Num(b["score"]).CompareTo(Num(a["score"])); });
 			int page = Math.Max(1, IntField(form, "page"));
@@ -606,6 +608,13 @@ namespace GameServer
 			for (int i = 0; i < rows.Count; i++)
 			{
 				rows[i]["rank"] = i + 1;
+				foreach (JsonNode b in bands ?? new JsonArray())
+				{
+					if (i + 1 >= Num(b["fromRank"]) && i + 1 <= Num(b["toRank"]))
+					{
+						rows[i]["reward"] = b["items"].DeepClone();
+					}
+				}
 				if (Num(rows[i][key]) == me && me != 0)
 				{
 					answer["position"] = i + 1;

@@ -134,6 +134,44 @@ namespace KBN.Tests
 			}
 		}
 
+		// The alliance boss's rewards by place (the round button at 490,765): a place's View lists the
+		// band's items (data "rewards": the first alliance place, 3 Jackpot Keys and 2 one-hour
+		// Speed Ups); its close button returns to the rewards.
+		[Fact]
+		public void ARewardPlacesViewListsItsItems()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(320, 615);
+				player.Frames(200);
+				player.Click(540, 805);
+				player.Frames(60);
+				Assert.True(Shows("Rank 1-1"));
+				player.Click(500, 375);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<ChestDetail4IndividualProps>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.True(Shows("Alliance Rewards"));
+				Assert.True(Shows("Jackpot Key x3"));
+				Assert.True(Shows("Speed Up 1h x2"));
+				player.Click(557, 192);
+				player.Frames(30);
+				Assert.IsType<AllianceBossRewardMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Empty(UnityEngine.EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// For a member the event board's alliance boss row enters the campaign map (the loading, the
 		// campaign tables, pveInfo.php), where the alliance boss stands.
 		[Fact]
