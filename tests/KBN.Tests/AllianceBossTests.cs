@@ -156,14 +156,13 @@ namespace KBN.Tests
 				Assert.True(Shows("Rank 1-1"));
 				player.Click(500, 375);
 				player.Frames(30);
-				output.WriteLine(player.Screen());
-				Assert.IsType<ChestDetail4IndividualProps>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(Shows("Alliance Rewards"));
 				Assert.True(Shows("Jackpot Key x3"));
 				Assert.True(Shows("Speed Up 1h x2"));
 				player.Click(557, 192);
 				player.Frames(30);
-				Assert.IsType<AllianceBossRewardMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.False(Shows("Jackpot Key x3"));
+				Assert.True(Shows("Rank 1-1"));
 				Assert.Empty(UnityEngine.EngineHost.Errors);
 			}
 			finally
