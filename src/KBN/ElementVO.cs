@@ -37,16 +37,15 @@ namespace KBN
 			belowMask = object.Equals(getValue("belowMask"), true);
 			if (getValue("rect") != null)
 			{
-				rect = new Rect(getFloat("rect.x"), getFloat("rect.y"), getFloat("rect.width"), getFloat("rect.height"));
+				// a rect at a menu's control or a game object's place on screen, followed while
+				// "track" is set (FTERectLoader)
+				UnityScript.Lang.Array info = FTERectLoader.GetRectInfo(new HashObject(getValue("rect")));
+				genRect = info[1] as Func<Rect>;
+				rect = genRect != null ? genRect() : (Rect)info[0];
 			}
 			else
 			{
 				rect = new Rect(getFloat("x"), getFloat("y"), getFloat("w"), getFloat("h"));
-			}
-			if (object.Equals(getValue("rect.track"), true))
-			{
-				Rect fixedRect = rect;
-				genRect = delegate() { return fixedRect; };
 			}
 			resetTextAlign();
 		}

@@ -210,27 +210,49 @@ namespace KBN
 			return next;
 		}
 
-		// The player did what the step asks: go on to the next one.
+		// The player did what the step asks: the tutorial goes on to that step when it is the one
+		// after the current step (its nextStep or one of its nextSteps).
 		public void checkNextFTE(int step)
 		{
-			if (!running || curStep != step)
+			if (!running || !isNextOf(curStep, step))
 			{
 				return;
 			}
-			nextFTE();
+			goToStep(step);
 		}
 
-		// Any of the steps: the one the player is at goes on.
+		// Any of the steps: the one that follows the current step.
 		public void checkNextFTE(int[] steps)
 		{
 			for (int i = 0; steps != null && i < steps.Length; i++)
 			{
-				if (steps[i] == curStep)
+				if (running && isNextOf(curStep, steps[i]))
 				{
 					checkNextFTE(steps[i]);
 					return;
 				}
 			}
+		}
+
+		private bool isNextOf(int step, int next)
+		{
+			if (getNextStepBy(step) == next)
+			{
+				return true;
+			}
+			Hashtable data = FTEConstant.FTE_Steps()["step" + step] as Hashtable;
+			IEnumerable others = data != null ? data["nextSteps"] as IEnumerable : null;
+			if (others != null)
+			{
+				foreach (object other in others)
+				{
+					if (_Global.INT32(other) == next)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
 		}
 
 		public void showFTENext(int step)
@@ -277,6 +299,12 @@ namespace KBN
 			}
 			curStep = step;
 			PlayerPrefs.SetInt(StepKey(), curStep);
+			if (FTEConstant.FTE_Steps()["step" + step] is Hashtable && (FTEConstant.FTE_Steps()["step" + step] as Hashtable)["uiElements"] == null)
+			{
+				// a virtual step: straight on to its next one
+				goToStep(getNextStepBy(step));
+				return;
+			}
 			global::FTELocalServer server = global::FTELocalServer.getInstance();
 			server.fillSeedByStep(step);
 			if (step / 100 != module)
@@ -288,7 +316,10 @@ namespace KBN
 
 		private void showStep(int step)
 		{
-			stepVisible = true;
+			// a step whose controls wait for the game (showNext false) leaves the menus free until
+			// the game shows them (showFTENext)
+			Hashtable data = FTEConstant.FTE_Steps()["step" + step] as Hashtable;
+			stepVisible = data == null || !object.Equals(data["showNext"], false);
 			if (dialog.loadStep(step) == null)
 			{
 				finish();
@@ -305,7 +336,9 @@ namespace KBN
 			}
 			if (action == FTEConstant.Action.Next)
 			{
+				int step = curStep;
 				nextFTE();
+				pressStepControl(step);
 			}
 			else if (action == FTEConstant.Action.ShowNext)
 			{
@@ -323,6 +356,98 @@ namespace KBN
 			{
 				finish();
 			}
+		}
+
+		// The controls under the steps' buttons that stand at a fixed place: step -> menu and the
+		// control's path in it (fields, properties and calls with a number, as the steps' own
+		// refMenuItem paths).
+		private static readonly string[][] STEP_CONTROLS = new string[][]
+		{
+			new string[] { "303", "CreatBuilding", "buildingList.GetItem(0).btnDefault" },
+			new string[] { "304", "CreatBuilding", "st2_btn_build" },
+		};
+
+		// The step's button (action next) stands over what the player is to press: the city's or
+		// the field's slot (refGameItem City|Field/<slot>/...), a menu's control (refMenuItem) or
+		// the control at that place in the menu shown (STEP_CONTROLS). The press goes to it, as
+		// the player's touch would.
+		private void pressStepControl(int step)
+		{
+			Hashtable data = FTEConstant.FTE_Steps()["step" + step] as Hashtable;
+			IEnumerable elements = data != null ? data["uiElements"] as IEnumerable : null;
+			if (elements == null)
+			{
+				return;
+			}
+			foreach (object item in elements)
+			{
+				Hashtable element = item as Hashtable;
+				if (element == null || !FTEConstant.ElementType.ET_Button.Equals(element["type"]) || !FTEConstant.Action.Next.Equals(element["action"]))
+				{
+					continue;
+				}
+				Hashtable rect = element["rect"] as Hashtable;
+				Hashtable refGame = rect != null ? rect["refGameItem"] as Hashtable : null;
+				Hashtable refMenu = rect != null ? rect["refMenuItem"] as Hashtable : null;
+				if (refGame != null)
+				{
+					string[] names = (refGame["objNodeName"] as string).Split('/');
+					GameMain.instance().onHitSlot(_Global.INT32(names[2]));
+				}
+				else if (refMenu != null)
+				{
+					pressControl(refMenu["menuName"] as string, refMenu["uiName"] as string);
+				}
+				else
+				{
+					for (int i = 0; i < STEP_CONTROLS.Length; i++)
+					{
+						if (STEP_CONTROLS[i][0] == "" + step)
+						{
+							pressControl(STEP_CONTROLS[i][1], STEP_CONTROLS[i][2]);
+						}
+					}
+				}
+				return;
+			}
+		}
+
+		private void pressControl(string menuName, string path)
+		{
+			object ui = MenuMgr.getInstance().getMenu(menuName);
+			string[] names = path.Split('.');
+			for (int i = 0; i < names.Length && ui != null; i++)
+			{
+				ui = memberOf(ui, names[i]);
+			}
+			Button button = ui as Button;
+			if (button != null)
+			{
+				button.Click();
+			}
+			else
+			{
+				Debug.LogWarning("FTE: no control " + menuName + "." + path);
+			}
+		}
+
+		private static object memberOf(object ui, string name)
+		{
+			System.Type type = ui.GetType();
+			int open = name.IndexOf("(");
+			if (open >= 0)
+			{
+				string arg = name.Substring(open + 1, name.IndexOf(")") - open - 1);
+				System.Reflection.MethodInfo method = type.GetMethod(name.Substring(0, open), new System.Type[] { typeof(int) });
+				return method != null ? method.Invoke(ui, new object[] { _Global.INT32(arg) }) : null;
+			}
+			System.Reflection.FieldInfo field = type.GetField(name);
+			if (field != null)
+			{
+				return field.GetValue(ui);
+			}
+			System.Reflection.PropertyInfo property = type.GetProperty(name);
+			return property != null ? property.GetValue(ui, null) : null;
 		}
 
 		// The tutorial is over: the server is told (fte.php), the seed gets what the server

@@ -22,6 +22,53 @@ namespace GameServer
 			{
 				me["fteFinishTime"] = 0;
 			}
+			// a new player's city: the castle, the academy (slot 2) and the first farm at level 1,
+			// nothing else built; the player at level 1 with no research and no quest claimed
+			JsonObject buildings = (JsonObject)seed["buildings"];
+			foreach (KeyValuePair<string, JsonNode> city in buildings)
+			{
+				JsonObject slots = (JsonObject)city.Value;
+				List<string> built = new List<string>();
+				foreach (KeyValuePair<string, JsonNode> slot in slots)
+				{
+					built.Add(slot.Key);
+				}
+				JsonNode academy = null;
+				foreach (string pos in built)
+				{
+					if (Num(slots[pos][0]) == 11 && academy == null)
+					{
+						academy = slots[pos].DeepClone();
+					}
+					if (pos == "pos0" || pos == "pos100")
+					{
+						slots[pos][1] = 1;
+					}
+					else
+					{
+						slots.Remove(pos);
+					}
+				}
+				if (academy != null)
+				{
+					academy[1] = 1;
+					academy[2] = 2;
+					slots["pos2"] = academy;
+				}
+			}
+			seed["quests"] = new JsonObject();
+			seed["xp"]["lvl"] = 1;
+			seed["player"]["title"] = 1;
+			JsonObject tech = (JsonObject)seed["tech"];
+			List<string> techs = new List<string>();
+			foreach (KeyValuePair<string, JsonNode> t in tech)
+			{
+				techs.Add(t.Key);
+			}
+			foreach (string t in techs)
+			{
+				tech[t] = 0;
+			}
 		}
 
 		private JsonObject PlayerOfSeed()

@@ -35,6 +35,34 @@ namespace UnityPlayer
 			return index < count ? first + index : HeroHouse;
 		}
 
+		// The city scene's ground and its slot marks (PosSlot<n>, where CityController builds the
+		// building of slot n): the camera looks down on the city from above (the ground is the x-z
+		// plane, the game's buildings stand at a height y of about 4, below the slots' touch
+		// boxes), and each mark lies on the ground under slot n's place on the screen.
+		public static void PlaceGround(Transform city, Camera cam)
+		{
+			float ground = Depth + 6f;
+			cam.transform.position = new Vector3(0f, ground + 4f, 0f);
+			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			// the game scene's main camera (GameMain.CurrentCamera) sees the city as its camera does
+			Camera main = KBN.GameMain.singleton != null ? KBN.GameMain.singleton.CurrentCamera : null;
+			if (main != null)
+			{
+				main.transform.position = cam.transform.position;
+				main.transform.rotation = cam.transform.rotation;
+			}
+			float halfH = ground * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfW = halfH * cam.aspect;
+			for (int n = 0; n <= Count; n++)
+			{
+				int id = n < Count ? n : HeroHouse;
+				Vector2 s = ScreenOf(id);
+				GameObject mark = new GameObject("PosSlot" + id);
+				mark.transform.parent = city;
+				mark.transform.position = cam.transform.TransformPoint(new Vector3((s.x / 640f * 2f - 1f) * halfW, ((960f - s.y) / 960f * 2f - 1f) * halfH, ground));
+			}
+		}
+
 		// Start, not Awake: the level sets first and count after adding the component.
 		public void Start()
 		{
@@ -42,10 +70,10 @@ namespace UnityPlayer
 			for (int n = 0; n < slots.Length; n++)
 			{
 				GameObject slot = new GameObject(IdOf(n).ToString());
-				slot.transform.parent = transform;
+				// the slots face the camera
+				slot.transform.SetParent(transform, false);
 				GameObject hit = new GameObject("hit");
-				hit.transform.parent = slot.transform;
-				hit.transform.localPosition = Vector3.zero;
+				hit.transform.SetParent(slot.transform, false);
 				hit.AddComponent<BoxCollider>();
 				slots[n] = slot;
 			}

@@ -24,7 +24,7 @@ namespace UnityPlayer
 		private static readonly object[][] Levels =
 		{
 			new object[] { 0, "Loading", new string[][] { new string[] { "Loading", "Loading" } } },
-			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" }, new string[] { "InstanceHolder", "InstanceHolder" } } },
+			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" }, new string[] { "InstanceHolder", "InstanceHolder" }, new string[] { "Main Camera", "UnityEngine.Camera" } } },
 			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
 			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Fields", "FieldsController" } } },
 			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
@@ -58,9 +58,15 @@ namespace UnityPlayer
 				EngineHost.RegisterLevel(index, (string)level[1], delegate
 				{
 					List<GameObject> made = CreateRoots(roots);
+					if (index == 1)
+					{
+						// the game scene's camera, GameMain's CurrentCamera in the scene
+						made[0].GetComponent<GameMain>().CurrentCamera = made[3].GetComponent<Camera>();
+					}
 					if (index == 2)
 					{
 						made[0].AddComponent<CitySlots>();
+						CitySlots.PlaceGround(made[1].transform, made[0].GetComponent<Camera>());
 					}
 					if (index == 3)
 					{

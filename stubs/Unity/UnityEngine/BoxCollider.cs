@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.BoxCollider (Unity engine): a box in the GameObject's local space,
-// whose world bounds Physics.Raycast tests.
+// whose world bounds (the box around it as turned) Physics.Raycast tests.
 namespace UnityEngine
 {
 	public class BoxCollider : Collider
@@ -12,10 +12,17 @@ namespace UnityEngine
 			get
 			{
 				Vector3 worldCenter = transform.TransformPoint(center);
-				Vector3 worldSize = Vector3.Scale(size, transform.lossyScale);
-				worldSize = new Vector3(Mathf.Abs(worldSize.x), Mathf.Abs(worldSize.y), Mathf.Abs(worldSize.z));
+				Vector3 s = Vector3.Scale(size, transform.lossyScale);
+				Quaternion r = transform.rotation;
+				// the world box around the turned box
+				Vector3 worldSize = Abs(r * new Vector3(s.x, 0f, 0f)) + Abs(r * new Vector3(0f, s.y, 0f)) + Abs(r * new Vector3(0f, 0f, s.z));
 				return new Bounds(worldCenter, worldSize);
 			}
+		}
+
+		static Vector3 Abs(Vector3 v)
+		{
+			return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
 		}
 	}
 }

@@ -301,6 +301,15 @@ namespace UnityEngine
 				if (match && (!name.StartsWith("/") || t.parent == null))
 					return go;
 			}
+			// a path into a placeholder (a prefab never written) finds the children asked of it
+			foreach (GameObject go in EngineHost.SceneObjects())
+			{
+				if (path.Length > 1 && go.activeInHierarchy && go.transform.parent == null && go.name == path[0])
+				{
+					Transform t = go.transform.Find(name.Trim('/').Substring(path[0].Length + 1));
+					return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+				}
+			}
 			return null;
 		}
 
