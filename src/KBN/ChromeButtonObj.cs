@@ -133,6 +133,7 @@ namespace KBN
 				clicked = GUI.Button(rect, txt, style);
 			}
 			GUI.color = old;
+			prot_calcScreenRect();
 			if (count > 0)
 			{
 				GUIStyle badge = new GUIStyle();

@@ -365,6 +365,9 @@ namespace KBN
 		{
 			new string[] { "303", "CreatBuilding", "buildingList.GetItem(0).btnDefault" },
 			new string[] { "304", "CreatBuilding", "st2_btn_build" },
+			new string[] { "405", "Mission", "menuHead.btn_back" },
+			new string[] { "602", "StandardBuilding", "ClickBuildUpgrade()" },
+			new string[] { "704", "Mission", "menuHead.btn_back" },
 		};
 
 		// The step's button (action next) stands over what the player is to press: the city's or
@@ -418,12 +421,23 @@ namespace KBN
 			string[] names = path.Split('.');
 			for (int i = 0; i < names.Length && ui != null; i++)
 			{
+				if (i == names.Length - 1 && names[i].EndsWith("()"))
+				{
+					// the menu's own handler of that control
+					ui.GetType().GetMethod(names[i].Substring(0, names[i].Length - 2), System.Type.EmptyTypes).Invoke(ui, null);
+					return;
+				}
 				ui = memberOf(ui, names[i]);
 			}
 			Button button = ui as Button;
+			ChromeButtonObj chrome = ui as ChromeButtonObj;
 			if (button != null)
 			{
 				button.Click();
+			}
+			else if (chrome != null && !chrome.disabled && chrome.OnClick != null)
+			{
+				chrome.OnClick();
 			}
 			else
 			{
@@ -492,6 +506,13 @@ namespace KBN
 			if (running && dialog != null)
 			{
 				dialog.Update();
+			}
+			// While a step shows, the menus take no touch (MenuMgr updates only the main chrome and
+			// the speed-up menu then), but the menu the step works in goes on moving under it.
+			Menu top = isForbiddenMenuMgrEvent ? MenuMgr.getInstance().GetCurMenu() : null;
+			if (top != null && top != MenuMgr.getInstance().MainChrom && !(top is global::SpeedUpMenu))
+			{
+				top.Update();
 			}
 		}
 

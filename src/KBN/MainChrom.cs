@@ -301,6 +301,16 @@ namespace KBN
 			AddTrainProgress();
 		}
 
+		// The button that switches between the city and its fields: Fields in the city, City
+		// elsewhere (the tutorial points at it by this name).
+		public Button btnSwitchView
+		{
+			get
+			{
+				return curView == SceneLev.City ? btnField : btnCity;
+			}
+		}
+
 		// The scene on show (SceneLev): the world map shows the coordinate bar instead of the resources.
 		public void SetView(int level)
 		{

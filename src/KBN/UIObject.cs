@@ -24,8 +24,8 @@ namespace KBN
 		protected MulticastDelegate m_onClick;
 		public Color m_color = Color.white;
 
-		[NonSerialized]
-		public Rect ScreenRect;
+		// read by name as a property (FTERectLoader)
+		public Rect ScreenRect { get; set; }
 		[NonSerialized]
 		public bool NeedScreenRect;
 		protected bool needScreenRectOnce;

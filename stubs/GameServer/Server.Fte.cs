@@ -82,6 +82,29 @@ namespace GameServer
 			return players["u" + player["userId"]] as JsonObject;
 		}
 
+		// The tutorial's building time (the client's FTEConstant.Data.Build_Time).
+		private const long FteBuildSeconds = 5;
+
+		// Whether the player is still in the tutorial (has not finished it).
+		private bool InTutorial()
+		{
+			JsonObject me = PlayerOfSeed();
+			return me != null && me["fteFinishTime"] != null && Num(me["fteFinishTime"]) == 0;
+		}
+
+		// claimQuest.php while the tutorial runs: the tutorial claims its quests as its steps pass,
+		// some of them a second time after the player claimed them; a quest already claimed
+		// answers done again without a second reward.
+		private string FteClaimQuest(Dictionary<string, string> form)
+		{
+			string key = "q" + IntField(form, "qid");
+			if (InTutorial() && Num(Need(seed, "quests")[key]) == 1)
+			{
+				return Ok(new JsonObject());
+			}
+			return ClaimQuest(form);
+		}
+
 		// fte.php: cid, step, act. The tutorial's last step (9999) finishes it: the player's
 		// fteFinishTime becomes now. Answers the step and the finish time.
 		private string Php_fte(Dictionary<string, string> form)

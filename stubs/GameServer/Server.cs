@@ -376,7 +376,7 @@ namespace GameServer
 				case "levyGold":
 					return LevyGold(form);
 				case "claimQuest":
-					return ClaimQuest(form);
+					return FteClaimQuest(form);
 				case "showShop":
 					return ShowShop();
 				case "buyItemBatch":

@@ -39,7 +39,7 @@ namespace UnityPlayer
 		// building of slot n): the camera looks down on the city from above (the ground is the x-z
 		// plane, the game's buildings stand at a height y of about 4, below the slots' touch
 		// boxes), and each mark lies on the ground under slot n's place on the screen.
-		public static void PlaceGround(Transform city, Camera cam)
+		public static void PlaceGround(Transform city, Camera cam, int first, int count)
 		{
 			float ground = Depth + 6f;
 			cam.transform.position = new Vector3(0f, ground + 4f, 0f);
@@ -53,9 +53,13 @@ namespace UnityPlayer
 			}
 			float halfH = ground * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float halfW = halfH * cam.aspect;
-			for (int n = 0; n <= Count; n++)
+			for (int n = 0; n <= count; n++)
 			{
-				int id = n < Count ? n : HeroHouse;
+				int id = n < count ? first + n : (first == 0 ? HeroHouse : -1);
+				if (id < 0)
+				{
+					break;
+				}
 				Vector2 s = ScreenOf(id);
 				GameObject mark = new GameObject("PosSlot" + id);
 				mark.transform.parent = city;

@@ -26,7 +26,7 @@ namespace UnityPlayer
 			new object[] { 0, "Loading", new string[][] { new string[] { "Loading", "Loading" } } },
 			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" }, new string[] { "InstanceHolder", "InstanceHolder" }, new string[] { "Main Camera", "UnityEngine.Camera" } } },
 			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
-			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Fields", "FieldsController" } } },
+			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Field", "FieldsController" } } },
 			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
 			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera", "UnityEngine.Camera" }, new string[] { "CampaignMap", "UnityPlayer.CampaignSlots", "CampaignMapController" } } },
 			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera", "UnityEngine.Camera" }, new string[] { "ChapterMap", "UnityPlayer.ChapterSlots", "ChapterMapController" } } },
@@ -66,13 +66,14 @@ namespace UnityPlayer
 					if (index == 2)
 					{
 						made[0].AddComponent<CitySlots>();
-						CitySlots.PlaceGround(made[1].transform, made[0].GetComponent<Camera>());
+						CitySlots.PlaceGround(made[1].transform, made[0].GetComponent<Camera>(), 0, CitySlots.Count);
 					}
 					if (index == 3)
 					{
 						CitySlots fields = made[0].AddComponent<CitySlots>();
 						fields.first = 100;
 						fields.count = 40;
+						CitySlots.PlaceGround(made[1].transform, made[0].GetComponent<Camera>(), 100, 40);
 					}
 					if (index == 0)
 					{
