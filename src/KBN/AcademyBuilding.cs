@@ -33,6 +33,14 @@ namespace KBN
 			technologyContent.f_click_callBack = new Boo.Lang.Runtime.DelegateCallable(new Action(delegate { nc.pop(); refreshList(); }));
 			nc = new NavigatorController();
 			nc.push(technologyList);
+			// a technology's page has arrived: the tutorial's research step shows its controls
+			nc.pushedFunc = delegate(NavigatorController n, UIObject prev)
+			{
+				if (n.topUI == technologyContent)
+				{
+					FTEMgr.getInstance().showFTENext(FTEConstant.Step.UP_TECH_CLICK_RESEARCH);
+				}
+			};
 		}
 
 		public override void OnPush(object param)

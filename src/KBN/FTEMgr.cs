@@ -367,6 +367,8 @@ namespace KBN
 			new string[] { "304", "CreatBuilding", "st2_btn_build" },
 			new string[] { "405", "Mission", "menuHead.btn_back" },
 			new string[] { "602", "StandardBuilding", "ClickBuildUpgrade()" },
+			new string[] { "902", "AcademyBuilding", "toolBar.SelectTab(1)" },
+			new string[] { "903", "AcademyBuilding", "technologyList.scroll.GetItem(0).btnDefault" },
 			new string[] { "704", "Mission", "menuHead.btn_back" },
 		};
 
@@ -425,6 +427,12 @@ namespace KBN
 				{
 					// the menu's own handler of that control
 					ui.GetType().GetMethod(names[i].Substring(0, names[i].Length - 2), System.Type.EmptyTypes).Invoke(ui, null);
+					return;
+				}
+				if (i == names.Length - 1 && names[i].EndsWith(")"))
+				{
+					// the control's own handler, with its number (a tab)
+					memberOf(ui, names[i]);
 					return;
 				}
 				ui = memberOf(ui, names[i]);

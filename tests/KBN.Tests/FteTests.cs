@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -14,10 +15,35 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		// A player who has not finished the tutorial, on a fresh device: the story card, then
-		// Arthur's words with Next, then the first step of building a cottage.
+		// Clicks a point and runs frames until the tutorial is at the step (the server's clock and
+		// the game's keep step: the stand-in builds in the tutorial's 5 s).
+		private void ClickTo(UnityPlayer.Player player, float x, float y, int step)
+		{
+			player.Click(x, y);
+			for (int i = 0; i < 40 && FTEMgr.getInstance().curStep != step; i++)
+			{
+				player.Frames(10);
+			}
+			player.Frames(10);
+			output.WriteLine("---- " + step);
+			output.WriteLine(player.Screen());
+			Assert.Equal(step, FTEMgr.getInstance().curStep);
+		}
+
+		// The guide's words typed out, a click on the guide shows the step's control.
+		private void Talk(UnityPlayer.Player player, float x, float y)
+		{
+			player.Frames(40);
+			player.Click(x, y);
+			player.Frames(10);
+		}
+
+		// A player who has not finished the tutorial, on a fresh device, goes through it by clicks
+		// from the start: the story card and Arthur's words, the cottage built on the empty plot
+		// the step points at, its quest's reward, the fields and the farm's upgrade, the second
+		// quest, back to the castle, and the academy's first research.
 		[Fact]
-		public void NewPlayerGoesThroughTheFirstSteps()
+		public void NewPlayerGoesThroughTheTutorialByClicks()
 		{
 			GameServer.Server server = new GameServer.Server(StartTests.FreePort(), GameServer.Server.DefaultDataDir());
 			server.NewPlayer = true;
@@ -25,16 +51,74 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				output.WriteLine(player.Screen());
+				long ahead = GameMain.unixtime() - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				// the game's clock catches up with the server's, then keeps step with it
+				if (ahead > 0)
+				{
+					System.Threading.Thread.Sleep((int)ahead * 1000 + 500);
+				}
+				else
+				{
+					player.Frames((int)(-ahead * 30));
+				}
+				player.RealTime = true;
 				Assert.True(FTEMgr.isFTERuning());
 				Assert.Equal(FTEConstant.Step.MAP_1, FTEMgr.getInstance().curStep);
 				Assert.True(StartTests.Shows("Welcome, my lord! I am Arthur. This land is yours to rule. Let us build your city together."));
 				Assert.True(player.Click("Next"));
 				player.Frames(30);
-				output.WriteLine(player.Screen());
-				Assert.Equal(FTEConstant.Step.BUILD_HOUSE_BEGIN, FTEMgr.getInstance().curStep);
-				Assert.True(StartTests.Shows("Your people need homes. Tap the empty plot to build a cottage."));
-				Assert.False(StartTests.Shows("Welcome, my lord! I am Arthur. This land is yours to rule. Let us build your city together."));
+				Assert.True(player.Click("Next"));
+				player.Frames(60);
+				Assert.Equal(FTEConstant.Step.BUILD_HOUSE_CLICK_SLOT, FTEMgr.getInstance().curStep);
+				Assert.True(StartTests.Shows("Tap the empty plot, then choose the cottage and build it."));
+				// Morgause's words, then the plot of slot 10 (the city's own building object)
+				Talk(player, 440, 538);
+				ClickTo(player, 477, 252, FTEConstant.Step.BUILD_HOUSE_CLICK_NEXT);
+				Assert.IsType<global::CreatBuilding>(MenuMgr.instance.GetCurMenu());
+				Assert.True(StartTests.Shows("Cottage"));
+				ClickTo(player, 320, 175, FTEConstant.Step.BUILD_HOUSE_CLICK_BUILD);
+				ClickTo(player, 240, 332, FTEConstant.Step.TASK_1_CLICK_QUESTS);
+				// the cottage stands on slot 10
+				Assert.Equal(5, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos10"]["a0"]));
+				player.Frames(40);
+				ClickTo(player, 53, 905, FTEConstant.Step.TASK_1_CLICK_NEXT);
+				ClickTo(player, 320, 275, FTEConstant.Step.TASK_1_CLICK_REWARD);
+				Assert.True(StartTests.Shows("Build a Cottage."));
+				Talk(player, 440, 360);
+				ClickTo(player, 370, 810, FTEConstant.Step.TASK_1_CLICK_HOME);
+				Assert.Null(EngineHost.FindControl("OK"));
+				ClickTo(player, 47, 42, FTEConstant.Step.VIEW_CHANGE);
+				Talk(player, 440, 538);
+				ClickTo(player, 200, 820, FTEConstant.Step.UP_BUILD_CLICK_FARM);
+				Talk(player, 440, 538);
+				ClickTo(player, 60, 166, FTEConstant.Step.UP_BUILD_CLICK_UPGRADE);
+				Assert.True(StartTests.Shows("Farm Lv1 Prestige 1"));
+				ClickTo(player, 247, 367, FTEConstant.Step.UP_BUILD_WAIT);
+				for (int i = 0; i < 40 && FTEMgr.getInstance().curStep != FTEConstant.Step.TASK_2_CLICK_QUEST; i++)
+				{
+					player.Frames(15);
+				}
+				Assert.Equal(FTEConstant.Step.TASK_2_CLICK_QUEST, FTEMgr.getInstance().curStep);
+				Talk(player, 440, 538);
+				ClickTo(player, 53, 905, FTEConstant.Step.TASK_2_CLICK_REWARD);
+				Assert.True(StartTests.Shows("Richer Harvests"));
+				ClickTo(player, 545, 288, FTEConstant.Step.TASK_2_CLICK_HOME);
+				ClickTo(player, 47, 42, FTEConstant.Step.TASK_2_CLICK_SWITCH);
+				Talk(player, 440, 538);
+				ClickTo(player, 320, 480, FTEConstant.Step.UP_TECH_CLICK_ACADEMY);
+				Talk(player, 440, 538);
+				ClickTo(player, 268, 165, FTEConstant.Step.UP_TECH_CLICK_TAB);
+				Assert.IsType<AcademyBuilding>(MenuMgr.instance.GetCurMenu());
+				Talk(player, 440, 518);
+				ClickTo(player, 470, 127, FTEConstant.Step.UP_TECH_CLICK_NEXT);
+				ClickTo(player, 320, 240, FTEConstant.Step.UP_TECH_CLICK_RESEARCH);
+				Assert.True(StartTests.Shows("Agriculture (Lv0)"));
+				ClickTo(player, 215, 355, FTEConstant.Step.SPEED_UP_OPEN);
+				Assert.True(StartTests.Shows("Speed Up"));
+				// the farm was upgraded to level 2 and the research runs on the server
+				Assert.Equal(2, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos100"]["a1"]));
+				Assert.Contains("research", server.Requests);
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{
