@@ -4,7 +4,8 @@
 // "click X Y" at a slot's place hits it. The level sets its slot ids: first and count (the City
 // level: 0 and 42 with the hero house, slot 99, at 585,790; the Fields level: 100 and 40, the field
 // slots FieldsController fills). Slot first + i's centre: x = 55 + (i % 6) * 106, y = 160 + (i / 6) * 90
-// (screen, top-left origin).
+// (screen, top-left origin). PlaceGround lays the scene's slot marks (PosSlot<n>, where the game
+// builds) on the ground under those places, the camera looking down on them.
 using UnityEngine;
 
 namespace UnityPlayer
