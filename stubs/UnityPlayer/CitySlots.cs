@@ -4,7 +4,8 @@
 // "click X Y" at a slot's place hits it. The level sets its slot ids: first and count (the City
 // level: 0 and 42 with the hero house, slot 99, at 585,790; the Fields level: 100 and 40, the field
 // slots FieldsController fills). Slot first + i's centre: x = 55 + (i % 6) * 106, y = 160 + (i / 6) * 90
-// (screen, top-left origin).
+// (screen, top-left origin). PlaceGround lays the scene's slot marks (PosSlot<n>, where the game
+// builds) on the ground under those places, the camera looking down on them.
 using UnityEngine;
 
 namespace UnityPlayer
@@ -35,6 +36,38 @@ namespace UnityPlayer
 			return index < count ? first + index : HeroHouse;
 		}
 
+		// The city scene's ground and its slot marks (PosSlot<n>, where CityController builds the
+		// building of slot n): the camera looks down on the city from above (the ground is the x-z
+		// plane, the game's buildings stand at a height y of about 4, below the slots' touch
+		// boxes), and each mark lies on the ground under slot n's place on the screen.
+		public static void PlaceGround(Transform city, Camera cam, int first, int count)
+		{
+			float ground = Depth + 6f;
+			cam.transform.position = new Vector3(0f, ground + 4f, 0f);
+			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			// the game scene's main camera (GameMain.CurrentCamera) sees the city as its camera does
+			Camera main = KBN.GameMain.singleton != null ? KBN.GameMain.singleton.CurrentCamera : null;
+			if (main != null)
+			{
+				main.transform.position = cam.transform.position;
+				main.transform.rotation = cam.transform.rotation;
+			}
+			float halfH = ground * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfW = halfH * cam.aspect;
+			for (int n = 0; n <= count; n++)
+			{
+				int id = n < count ? first + n : (first == 0 ? HeroHouse : -1);
+				if (id < 0)
+				{
+					break;
+				}
+				Vector2 s = ScreenOf(id);
+				GameObject mark = new GameObject("PosSlot" + id);
+				mark.transform.parent = city;
+				mark.transform.position = cam.transform.TransformPoint(new Vector3((s.x / 640f * 2f - 1f) * halfW, ((960f - s.y) / 960f * 2f - 1f) * halfH, ground));
+			}
+		}
+
 		// Start, not Awake: the level sets first and count after adding the component.
 		public void Start()
 		{
@@ -42,10 +75,10 @@ namespace UnityPlayer
 			for (int n = 0; n < slots.Length; n++)
 			{
 				GameObject slot = new GameObject(IdOf(n).ToString());
-				slot.transform.parent = transform;
+				// the slots face the camera
+				slot.transform.SetParent(transform, false);
 				GameObject hit = new GameObject("hit");
-				hit.transform.parent = slot.transform;
-				hit.transform.localPosition = Vector3.zero;
+				hit.transform.SetParent(slot.transform, false);
 				hit.AddComponent<BoxCollider>();
 				slots[n] = slot;
 			}
