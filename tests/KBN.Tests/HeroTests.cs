@@ -368,8 +368,8 @@ namespace KBN.Tests
 			}
 		}
 
-		// Items -> Chests: Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the HeroUnlock
-		// screen, then Corvin waits for a post; the chest is used up.
+		// Items -> General (last page): Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the
+		// HeroUnlock screen, then Corvin waits for a post; the chest is used up.
 		[Fact]
 		public void AHeroChestMeetsItsHero()
 		{
@@ -381,7 +381,8 @@ namespace KBN.Tests
 				Assert.Equal(KBN.HeroStatus.Hero_Status_Locked, KBN.HeroManager.Instance.GetHero(3).Status);
 				Assert.True(player.Click("Items"));
 				player.Frames(60);
-				Assert.True(player.Click("Chests"));
+				Assert.True(player.Click(">"));
+				Assert.True(player.Click(">"));
 				player.Frames(30);
 				Assert.True(StartTests.Shows("Corvin's Hero Chest"));
 				ClickInRow(player, "Use", "Corvin's Hero Chest");
