@@ -255,7 +255,8 @@ namespace KBN
 				rowDesc.rect = new Rect(descRect.x, y + descRect.y, descRect.width, descRect.height);
 				rowAction.rect = new Rect(actionRect.x, y + actionRect.y, actionRect.width, actionRect.height);
 				rowName.txt = MyItems.GetItemName(itemId);
-				rowDesc.txt = Datas.getArString("itemDesc.i" + itemId);
+				// as MyItems.generateItemDesc: an item's list text ("_1") where the game has one
+				rowDesc.txt = Datas.getArString(Datas.IsExistString("itemDesc.i" + itemId + "_1") ? "itemDesc.i" + itemId + "_1" : "itemDesc.i" + itemId);
 				if (myItems)
 				{
 					rowCount.txt = Datas.getArString("Common.Owned") + ": " + rowNumbers[i];

@@ -56,8 +56,8 @@ namespace KBN.Tests
 				Assert.Contains("dailyQuest", server.Requests);
 				// the seed's daily quests: one done (claim), two under way (their progress, Go)
 				Assert.True(StartTests.Shows("Train 50 troops"));
-				Assert.True(StartTests.Shows("Send 3 marches <color=#fff2a8ff>(1/3)</color>"));
-				Assert.True(StartTests.Shows("Upgrade buildings 2 times <color=#fff2a8ff>(0/2)</color>"));
+				Assert.True(StartTests.Shows("Send 3 marches (1/3)"));
+				Assert.True(StartTests.Shows("Upgrade buildings 2 times (0/2)"));
 				int speedUps = KBN.MyItems.instance().GetItemCount(1);
 				int boosts = KBN.MyItems.instance().GetItemCount(111);
 				Assert.True(player.Click(KBN.Datas.getArString("EventCenter.ClaimBtn")));
@@ -67,7 +67,7 @@ namespace KBN.Tests
 				Assert.Equal(speedUps + 2, KBN.MyItems.instance().GetItemCount(1));
 				Assert.Equal(boosts + 1, KBN.MyItems.instance().GetItemCount(111));
 				Assert.False(StartTests.Shows("Train 50 troops"));
-				Assert.True(StartTests.Shows("Send 3 marches <color=#fff2a8ff>(1/3)</color>"));
+				Assert.True(StartTests.Shows("Send 3 marches (1/3)"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
