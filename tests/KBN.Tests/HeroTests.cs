@@ -369,7 +369,7 @@ namespace KBN.Tests
 		}
 
 		// Items -> Chests: Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the HeroUnlock
-		// screen, then Corvin waits for a post; the chest is used up.
+		// screen, then Corvin waits for a post; the chest is used up. Dagny's chest (20502) meets Dagny.
 		[Fact]
 		public void AHeroChestMeetsItsHero()
 		{
@@ -394,6 +394,18 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
 				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(3).Status);
+				// a second chest (item 20502) meets its own hero, Dagny
+				Assert.Equal(KBN.HeroStatus.Hero_Status_Locked, KBN.HeroManager.Instance.GetHero(4).Status);
+				ClickInRow(player, "Use", "Dagny's Hero Chest");
+				for (int i = 0; i < 100 && server.Requests.FindAll(delegate(string r) { return r == "heroAdd"; }).Count < 2; i++)
+					player.Frames(5);
+				player.Frames(30);
+				Assert.Equal("HeroUnlock", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.Equal("Dagny", TextAt(100, 270));
+				Assert.Equal(0, KBN.MyItems.instance().countForItem(20502));
+				Assert.True(player.Click("OK"));
+				player.Frames(30);
+				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(4).Status);
 				NoErrors();
 			}
 			finally
