@@ -109,7 +109,6 @@ namespace KBN.Tests
 				Assert.Contains("mystryChest", server.Requests);
 				Assert.True(StartTests.Shows("Wooden Chest"));
 				Assert.True(StartTests.Shows("Knight's Chest"));
-				Assert.True(StartTests.Shows("Lord's Coffer"));
 				// the detail lists what the chest holds (the game data's chestlist)
 				DrawnControl wooden = EngineHost.FindControl("Wooden Chest");
 				player.Click(540, wooden.rect.y + 96);
@@ -126,7 +125,10 @@ namespace KBN.Tests
 				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(10001));
 				Assert.Equal(10, KBN.MyItems.instance().GetItemCount(1));
 				Assert.Equal(4, KBN.MyItems.instance().GetItemCount(111));
-				// a chest of level 10 at level 5: the game's message, the chest kept
+				// a chest of level 10 at level 5 (page 2): the game's message, the chest kept
+				Assert.True(player.Click(">"));
+				player.Frames(10);
+				Assert.True(StartTests.Shows("Lord's Coffer"));
 				UseChest(player, "Lord's Coffer");
 				player.Frames(10);
 				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("MessagesModal.LevelUpChests"), 10)));
