@@ -61,6 +61,9 @@ namespace KBN
 		// The event of the seed the game started with is read (updateSeed.php brings it again).
 		private bool seedRead;
 		private long lastRefresh;
+		// When the battle not fought yet is asked again (real time: the game's clock moves to the
+		// server's on each seed update).
+		private float battleAskTime;
 
 		// Seconds between two refreshes while the scene is open.
 		private const int REFRESH_INTERVAL = 30;
@@ -283,7 +286,7 @@ namespace KBN
 			lastRefresh = GameMain.unixtime();
 			// the battle is not fought yet on the server's clock: asked again in two seconds
 			if (awaitingBattle && !battle)
-				lastRefresh -= REFRESH_INTERVAL - 2;
+				battleAskTime = Time.realtimeSinceStartup + 2;
 			if (GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS)
 			{
 				MenuMgr.getInstance().sendNotification("alliance_boss_info_updated", null);
@@ -427,7 +430,7 @@ namespace KBN
 				PveController.instance().OnAllianceBossMarchOver(true);
 				return;
 			}
-			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL)
+			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && (GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL || awaitingBattle && Time.realtimeSinceStartup >= battleAskTime))
 				ReqAllianceBossInfo();
 		}
 	}

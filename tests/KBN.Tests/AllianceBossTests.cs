@@ -46,7 +46,7 @@ namespace KBN.Tests
 			player.Click(320, 875);
 			player.Frames(30);
 			System.Threading.Thread.Sleep(2100);
-			player.Frames(900);
+			player.Frames(150);
 		}
 
 		// A member of Iron Wolves: the campaign map's alliance boss, its first layer, its first boss
