@@ -271,6 +271,35 @@ namespace KBN.Tests
 			}
 		}
 
+		// The campaign map's buff widget (459,271) opens the campaign luck buff's info
+		// (SimpleBuffInfo): its description; the buff does not run (the seed's bT3501 is 0), so no
+		// time left.
+		[Fact]
+		public void CampaignBuffWidgetShowsTheLuckBuff()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(459, 271);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				SimpleBuffInfo info = KBN.MenuMgr.instance.getMenu("SimpleBuffInfo") as SimpleBuffInfo;
+				Assert.NotNull(info);
+				Assert.Equal("Better luck in the campaign.", info.desc.txt);
+				Assert.True(StartTests.Shows("Better luck in the campaign."));
+				Assert.False(info.leftTime.isVisible());
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The Hollow King wants 6 stars: three-star wins of the chapter's two open levels (108
 		// pikemen, 4320 against 2000; then pikemen, swordsmen and archers against 4000) bring the
 		// player's 2 stars to 6, and back on the campaign map the Hollow King stands at a boss slot.
