@@ -605,10 +605,10 @@ namespace KBN
 			return string.Format(Datas.getArString("Dungeon.Countdown2"), _Global.timeFormatShortStrEx(_Global.INT64(e["endTime"]) - now));
 		}
 
-		// How long ago the boss ranking was made.
+		// How long ago the boss ranking was made, after "Counted" (as LeaderboardMenu says it).
 		public string GetWorldBossRankLastUpdateTime(long timestamp)
 		{
-			return _Global.timeFormatStrAbout(unixtime() - timestamp);
+			return " " + _Global.timeFormatStrAbout(unixtime() - timestamp) + " " + Datas.getArString("Leaderboard.ago");
 		}
 
 		// ---- map search (seed["mapSearchTimes"], serverSetting switches) ----
