@@ -300,6 +300,36 @@ namespace KBN.Tests
 			}
 		}
 
+		// A level's boss menu: its info button (570,320) opens the level's records (ReportMenu): the
+		// best score from pve data, the last battle's score (none yet this session).
+		[Fact]
+		public void BossInfoShowsTheLevelsRecords()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.Click("More");
+				player.Frames(20);
+				player.Click("Campaign");
+				player.Frames(200);
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(100, 330);
+				player.Frames(60);
+				player.Click(570, 320);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Records"));
+				Assert.True(StartTests.Shows("Best score: 1200"));
+				Assert.True(StartTests.Shows("Last battle"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The Hollow King wants 6 stars: three-star wins of the chapter's two open levels (108
 		// pikemen, 4320 against 2000; then pikemen, swordsmen and archers against 4000) bring the
 		// player's 2 stars to 6, and back on the campaign map the Hollow King stands at a boss slot.
