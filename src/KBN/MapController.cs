@@ -432,10 +432,10 @@ namespace KBN
 						hitTile(x, y, new Vector2(r.center.x, r.center.y));
 				}
 			}
-			GUI.Label(new Rect(tileArea.x + 10, tileArea.y, 200, 30), "(" + centerX + "," + centerY + ")");
-			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.y, 60, 30), "^"))
+			GUI.Label(new Rect(tileArea.xMax - 140, tileArea.y + 160, 130, 30), "(" + centerX + "," + centerY + ")");
+			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.y + 160, 60, 30), "^"))
 				moveView(0, -BLOCK_SIZE);
-			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.yMax - 30, 60, 30), "v"))
+			if (GUI.Button(new Rect(tileArea.x + tileArea.width / 2 - 30, tileArea.yMax - 88, 60, 30), "v"))
 				moveView(0, BLOCK_SIZE);
 			if (GUI.Button(new Rect(tileArea.x, tileArea.y + tileArea.height / 2 - 30, 30, 60), "<"))
 				moveView(-BLOCK_SIZE, 0);
