@@ -149,6 +149,8 @@ namespace KBN
 				rallyTime = _Global.INT32((marchTypeCon.getDefaultTypeData() as Hashtable)["rallyTime"]);
 				marchTypeCon.rect.y = hasTarget ? targetLabel.rect.yMax + 5f : targetLabel.rect.y;
 				contentTop = marchTypeCon.rect.y + marchTypeCon.typeCon.rect.y + marchTypeCon.typeCon.rect.height + 10f;
+				// the whole type list inside the con's group (its clicks are clipped to the con's rect)
+				marchTypeCon.rect.height = marchTypeCon.typeCon.rect.yMax;
 			}
 			else
 			{
