@@ -320,10 +320,34 @@ namespace KBN
 			// the game shows them (showFTENext)
 			Hashtable data = FTEConstant.FTE_Steps()["step" + step] as Hashtable;
 			stepVisible = data == null || !object.Equals(data["showNext"], false);
+			if (isMainChromStep(data) && MenuMgr.getInstance().GetCurMenu() != MenuMgr.getInstance().MainChrom)
+			{
+				// the step's control is a row of the main screen's progress list: the menus over it close
+				MenuMgr.getInstance().pop2Menu("MainChrom");
+			}
 			if (dialog.loadStep(step) == null)
 			{
 				finish();
 			}
+		}
+
+		private static bool isMainChromStep(Hashtable data)
+		{
+			IEnumerable elements = data != null ? data["uiElements"] as IEnumerable : null;
+			if (elements == null)
+			{
+				return false;
+			}
+			foreach (object item in elements)
+			{
+				Hashtable rect = item is Hashtable ? (item as Hashtable)["rect"] as Hashtable : null;
+				Hashtable refMenu = rect != null ? rect["refMenuItem"] as Hashtable : null;
+				if (refMenu != null && "MainChrom".Equals(refMenu["menuName"]) && (refMenu["uiName"] as string).StartsWith("myCurProgressList."))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		// The step views' actions: next, show the waiting controls, the global mask of the story

@@ -86,7 +86,7 @@ namespace KBN
 		private long lastChatUpdate;
 
 		// The queue items on show in the progress list (QueueItem).
-		public UnityScript.Lang.Array myCurProgressList;
+		public ProgressList myCurProgressList = new ProgressList();
 
 		// Which offer the chrome advertises (Payment notice type; 8: no offer).
 		public int topOfferType;
@@ -124,7 +124,7 @@ namespace KBN
 			base.Init();
 			if (myCurProgressList == null)
 			{
-				myCurProgressList = new UnityScript.Lang.Array();
+				myCurProgressList = new ProgressList();
 			}
 			playerNameLabel = MakeLabel(playerNameLabel);
 			playerLevelLabel = MakeLabel(playerLevelLabel);
@@ -294,7 +294,7 @@ namespace KBN
 		// The progress list from the queues of the current city (as the seed started them).
 		private void FillProgressList()
 		{
-			myCurProgressList = new UnityScript.Lang.Array();
+			myCurProgressList = new ProgressList();
 			int cityId = GameMain.instance().getCurCityId();
 			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
 			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
@@ -419,7 +419,7 @@ namespace KBN
 
 		public void HideAllList()
 		{
-			myCurProgressList = new UnityScript.Lang.Array();
+			myCurProgressList = new ProgressList();
 		}
 
 		// Called once a second by GameMain: counts down the queues and drops the finished ones.
@@ -889,6 +889,11 @@ namespace KBN
 				string time = item.showTime ? _Global.timeFormatShortStr(item.timeRemaining > 0 ? item.timeRemaining : 0, true) : string.Empty;
 				GUI.Label(new Rect(10, y, 330, PROGRESS_ROW_HEIGHT), title);
 				GUI.Label(new Rect(340, y, 140, PROGRESS_ROW_HEIGHT), time);
+				// the row's speed-up button (its ProgressSlot's)
+				Button btnSelect = myCurProgressList.getItem(i).btnSelect;
+				btnSelect.SetVisible(item.showSpeedUp);
+				btnSelect.rect = new Rect(490, y, 110, PROGRESS_ROW_HEIGHT);
+				btnSelect.Draw();
 				y += PROGRESS_ROW_HEIGHT;
 			}
 		}
