@@ -394,6 +394,8 @@ namespace KBN
 			new string[] { "902", "AcademyBuilding", "toolBar.SelectTab(1)" },
 			new string[] { "903", "AcademyBuilding", "technologyList.scroll.GetItem(0).btnDefault" },
 			new string[] { "704", "Mission", "menuHead.btn_back" },
+			new string[] { "1202", "InventoryMenu", "mainTab.SelectTab(1)" },
+			new string[] { "1203", "InventoryMenu", "listTab.SelectTab(4)" },
 		};
 
 		// The step's button (action next) stands over what the player is to press: the city's or

@@ -57,6 +57,8 @@ namespace GameServer
 				}
 			}
 			seed["quests"] = new JsonObject();
+			// the chest the tutorial's items step opens (FTEConstant.Data.Used_ItemId)
+			seed["items"]["i10020"] = 1;
 			seed["xp"]["lvl"] = 1;
 			seed["player"]["title"] = 1;
 			JsonObject tech = (JsonObject)seed["tech"];
@@ -101,6 +103,15 @@ namespace GameServer
 			if (InTutorial() && Num(Need(seed, "quests")[key]) == 1)
 			{
 				return Ok(new JsonObject());
+			}
+			// the tutorial's level-up (its quest of player level, 11002): the player reaches the
+			// level the quest's objective [999, 0, level] names, as the client's tutorial seed has it
+			JsonObject quest = Obj(GameData("questlist"), key);
+			JsonArray objective = quest != null ? quest["objective"] as JsonArray : null;
+			if (InTutorial() && objective != null && objective.Count > 2 && Num(objective[0]) == 999 && Num(seed["player"]["title"]) < Num(objective[2]))
+			{
+				seed["player"]["title"] = Num(objective[2]);
+				seed["xp"]["lvl"] = Num(objective[2]);
 			}
 			return ClaimQuest(form);
 		}

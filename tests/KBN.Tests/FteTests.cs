@@ -41,7 +41,8 @@ namespace KBN.Tests
 		// A player who has not finished the tutorial, on a fresh device, goes through it by clicks
 		// from the start: the story card and Arthur's words, the cottage built on the empty plot
 		// the step points at, its quest's reward, the fields and the farm's upgrade, the second
-		// quest, back to the castle, and the academy's first research.
+		// quest, back to the castle, the academy's first research, its speed-up from the main
+		// screen's progress list, the level-up, the items' chests, Arthur's last words and Play.
 		[Fact]
 		public void NewPlayerGoesThroughTheTutorialByClicks()
 		{
@@ -114,7 +115,51 @@ namespace KBN.Tests
 				ClickTo(player, 320, 240, FTEConstant.Step.UP_TECH_CLICK_RESEARCH);
 				Assert.True(StartTests.Shows("Agriculture (Lv0)"));
 				ClickTo(player, 215, 355, FTEConstant.Step.SPEED_UP_OPEN);
-				Assert.True(StartTests.Shows("Speed Up"));
+				// the academy closes to the main screen: the research's row and its Speed Up button
+				Assert.True(StartTests.Shows("Agriculture"));
+				Assert.Equal(new Rect(490, 110, 110, 30), EngineHost.FindControl("Speed Up").rect);
+				Talk(player, 440, 538);
+				ClickTo(player, 545, 125, FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
+				Assert.True(StartTests.Shows("Speed Up 1m"));
+				// Use on Speed Up 1m finishes the research: the tutorial's level-up
+				player.Click(515, 375);
+				for (int i = 0; i < 40 && FTEMgr.getInstance().curStep != FTEConstant.Step.LEVEL_UP_CLAIM; i++)
+				{
+					player.Frames(15);
+				}
+				Assert.Equal(FTEConstant.Step.LEVEL_UP_CLAIM, FTEMgr.getInstance().curStep);
+				Assert.Equal(4, MyItems.instance().GetItemCount(1));
+				player.Frames(60);
+				Assert.True(StartTests.Shows("You reached a new level! Claim your reward."));
+				Talk(player, 440, 760);
+				// Claim: the tutorial's level quest (11002), the server raises the player to level 2
+				ClickTo(player, 330, 527, FTEConstant.Step.LEVEL_UP_OK);
+				Assert.False(StartTests.Shows("The quest is not finished yet."));
+				ClickTo(player, 330, 864, FTEConstant.Step.ITEMS_CLICK_ITEMS);
+				Assert.True(StartTests.Shows("Items help you in many ways. Tap Items."));
+				Talk(player, 440, 538);
+				ClickTo(player, 373, 905, FTEConstant.Step.ITEMS_CLICK_TAB_1);
+				Assert.IsType<InventoryMenu>(MenuMgr.instance.GetCurMenu());
+				Talk(player, 440, 538);
+				ClickTo(player, 473, 115, FTEConstant.Step.ITEMS_CLICK_TAB_2);
+				// the chests tab
+				ClickTo(player, 555, 202, FTEConstant.Step.ITEMS_CLICK_USE);
+				Assert.True(StartTests.Shows("Wooden Chest"));
+				Assert.True(StartTests.Shows("Use the chest to see what is inside."));
+				Talk(player, 440, 538);
+				ClickTo(player, 540, 310, FTEConstant.Step.END_NPC_1);
+				Assert.True(StartTests.Shows("You have learned the ways of a lord."));
+				Talk(player, 440, 600);
+				Assert.Equal(FTEConstant.Step.END_NPC_2, FTEMgr.getInstance().curStep);
+				Talk(player, 440, 600);
+				Assert.Equal(FTEConstant.Step.END_NPC_3, FTEMgr.getInstance().curStep);
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				// Play ends the tutorial (fte.php)
+				Assert.True(player.Click("Play"));
+				player.Frames(100);
+				Assert.False(FTEMgr.isFTERuning());
+				Assert.Contains("fte", server.Requests);
 				// the farm was upgraded to level 2 and the research runs on the server
 				Assert.Equal(2, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos100"]["a1"]));
 				Assert.Contains("research", server.Requests);
