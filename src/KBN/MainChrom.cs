@@ -887,12 +887,12 @@ namespace KBN
 				QueueItem item = myCurProgressList[i] as QueueItem;
 				string title = item.titleStr != null && item.titleStr.Length > 0 ? item.titleStr : item.itemName;
 				string time = item.showTime ? _Global.timeFormatShortStr(item.timeRemaining > 0 ? item.timeRemaining : 0, true) : string.Empty;
-				GUI.Label(new Rect(10, y, 330, PROGRESS_ROW_HEIGHT), title);
-				GUI.Label(new Rect(340, y, 140, PROGRESS_ROW_HEIGHT), time);
-				// the row's speed-up button (its ProgressSlot's)
+				GUI.Label(new Rect(10, y, 230, PROGRESS_ROW_HEIGHT), title);
+				GUI.Label(new Rect(240, y, 140, PROGRESS_ROW_HEIGHT), time);
+				// the row's speed-up button (its ProgressSlot's), left of the side buttons
 				Button btnSelect = myCurProgressList.getItem(i).btnSelect;
 				btnSelect.SetVisible(item.showSpeedUp);
-				btnSelect.rect = new Rect(490, y, 110, PROGRESS_ROW_HEIGHT);
+				btnSelect.rect = new Rect(384, y, 90, PROGRESS_ROW_HEIGHT);
 				btnSelect.Draw();
 				y += PROGRESS_ROW_HEIGHT;
 			}

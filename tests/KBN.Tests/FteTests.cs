@@ -117,9 +117,9 @@ namespace KBN.Tests
 				ClickTo(player, 215, 355, FTEConstant.Step.SPEED_UP_OPEN);
 				// the academy closes to the main screen: the research's row and its Speed Up button
 				Assert.True(StartTests.Shows("Agriculture"));
-				Assert.Equal(new Rect(490, 110, 110, 30), EngineHost.FindControl("Speed Up").rect);
+				Assert.Equal(new Rect(384, 110, 90, 30), EngineHost.FindControl("Speed Up").rect);
 				Talk(player, 440, 538);
-				ClickTo(player, 545, 125, FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
+				ClickTo(player, 429, 125, FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
 				Assert.True(StartTests.Shows("Speed Up 1m"));
 				// Use on Speed Up 1m finishes the research: the tutorial's level-up
 				player.Click(515, 375);
