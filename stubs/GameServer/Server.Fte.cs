@@ -96,17 +96,19 @@ namespace GameServer
 
 		// claimQuest.php while the tutorial runs: the tutorial claims its quests as its steps pass,
 		// some of them a second time after the player claimed them; a quest already claimed
-		// answers done again without a second reward.
+		// answers done again without a second reward; so does a guide quest of the tutorial that
+		// the quest list does not hold (FTEConstant's Quest_UseChestId, Quest_ResearchId), as the
+		// game's FTELocalServer answers quest.php.
 		private string FteClaimQuest(Dictionary<string, string> form)
 		{
 			string key = "q" + IntField(form, "qid");
-			if (InTutorial() && Num(Need(seed, "quests")[key]) == 1)
+			JsonObject quest = Obj(GameData("questlist"), key);
+			if (InTutorial() && (Num(Need(seed, "quests")[key]) == 1 || quest == null))
 			{
 				return Ok(new JsonObject());
 			}
 			// the tutorial's level-up (its quest of player level, 11002): the player reaches the
 			// level the quest's objective [999, 0, level] names, as the client's tutorial seed has it
-			JsonObject quest = Obj(GameData("questlist"), key);
 			JsonArray objective = quest != null ? quest["objective"] as JsonArray : null;
 			if (InTutorial() && objective != null && objective.Count > 2 && Num(objective[0]) == 999 && Num(seed["player"]["title"]) < Num(objective[2]))
 			{

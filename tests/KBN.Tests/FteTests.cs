@@ -160,6 +160,8 @@ namespace KBN.Tests
 				player.Frames(100);
 				Assert.False(FTEMgr.isFTERuning());
 				Assert.Contains("fte", server.Requests);
+				// the guide quests the tutorial claims on its way (a chest's use, a research) are answered
+				Assert.False(StartTests.Shows("No such quest to claim."));
 				// the farm was upgraded to level 2 and the research runs on the server
 				Assert.Equal(2, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos100"]["a1"]));
 				Assert.Contains("research", server.Requests);
