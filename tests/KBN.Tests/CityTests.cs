@@ -401,8 +401,12 @@ namespace KBN.Tests
 				Shown(KBN.Datas.getArString("Common.Own") + ": " + (count - 1));
 				q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
 				Assert.Equal(before - 60, q.endTime);
-				// gems finish it: the technology's level goes up
-				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)q.timeRemaining).ToString() + " "), 120);
+				// gems finish it: the technology's level goes up. The menu prices the time left again only
+				// when it is a minute under the last priced (onMinAgo), and the game's clock, ahead in
+				// fast frames, goes back to the server's on a chat or seed answer: the price shown is
+				// that of the time left when the menu priced it, not of the time left now.
+				long priced = (long)typeof(global::SpeedUpMenu).GetField("onMinAgo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<global::SpeedUpMenu>(KBN.MenuMgr.instance.GetCurMenu()));
+				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)priced).ToString() + " "), 120);
 				output.WriteLine(player.Screen());
 				Assert.Contains("speedupUseGems", server.Requests);
 				ShownStart(KBN.Datas.getArString("techName.t5") + " (" + KBN.Datas.getArString("Common.Lv") + "1)");
