@@ -405,7 +405,7 @@ namespace KBN.Tests
 				// when it is a minute under the last priced (onMinAgo), and the game's clock, ahead in
 				// fast frames, goes back to the server's on a chat or seed answer: the price shown is
 				// that of the time left when the menu priced it, not of the time left now.
-				long priced = (long)typeof(global::SpeedUpMenu).GetField("onMinAgo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<global::SpeedUpMenu>(KBN.MenuMgr.instance.GetCurMenu()));
+				long priced = (long)typeof(global::SpeedUpMenu).GetField("onMinAgo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<global::SpeedUpMenu>(KBN.MenuMgr.instance.getMenu("SpeedUpMenu")));
 				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)priced).ToString() + " "), 120);
 				output.WriteLine(player.Screen());
 				Assert.Contains("speedupUseGems", server.Requests);
