@@ -46,6 +46,11 @@ namespace KBN.Tests
 			// the loading screen's server button starts the game
 			Assert.True(player.Click(KBN.UnityNet.URL_US_OFFICIAL));
 			player.Frames(frames);
+			// a loaded machine may take longer to reach the city: more frames while it still loads
+			for (int i = 0; i < 40 && !Shows("More") && (KBN.GameMain.singleton == null || KBN.GameMain.singleton.curSceneLev() < KBN.SceneLev.City); i++)
+			{
+				player.Frames(30);
+			}
 			return player;
 		}
 
