@@ -31,20 +31,10 @@ namespace KBN
 		private bool bossSelected;
 		private bool requesting;
 
-		public bool BossSelected
-		{
-			get { return bossSelected; }
-		}
-
 		// The boss the player has selected on the map (as the server last described it).
 		public PBMsgWorldBossSocket.PBMsgWorldBossSocket GetCurBoss()
 		{
 			return curBoss;
-		}
-
-		public List<PBMsgWorldBossSocket.PBMsgWorldBossSocket> GetBossList()
-		{
-			return worldBosses;
 		}
 
 		// The boss standing on the tile (x, y), null where none stands.
