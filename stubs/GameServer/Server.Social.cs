@@ -82,6 +82,14 @@ namespace GameServer
 				JsonObject mine = MyAllianceOrNull();
 				info = ProfileOf(uid, player, mine);
 				info["portraitname"] = player["portraitname"] == null ? "" : (string)player["portraitname"];
+				// the player's best knight: the highest level of its knights in the seed
+				foreach (KeyValuePair<string, JsonNode> city in (JsonObject)seed["knights"])
+				{
+					foreach (KeyValuePair<string, JsonNode> knight in (JsonObject)city.Value)
+					{
+						info["maxkinghtlevel"] = Math.Max(Num(info["maxkinghtlevel"]), Num(knight.Value["knightLevel"]));
+					}
+				}
 			}
 			foreach (JsonNode a in Alliances())
 			{

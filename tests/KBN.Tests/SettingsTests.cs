@@ -384,6 +384,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(60);
 				Assert.Equal(1, Datas.instance().getGameLanguage());
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard. The one
 // opened last is active until done; text typed by the Player (EngineHost.Type) goes to it, and a
-// typed line ending in a newline finishes it (done).
+// typed line ending in a newline finishes it (done); "\b" deletes a character.
 namespace UnityEngine
 {
 	public class TouchScreenKeyboard
@@ -98,14 +98,29 @@ namespace UnityEngine
 				return false;
 			if (typed.EndsWith("\n"))
 			{
-				k.content += typed.Substring(0, typed.Length - 1);
+				k.Add(typed.Substring(0, typed.Length - 1));
 				k.isDone = true;
 				k.isActive = false;
 				current = null;
 			}
 			else
-				k.content += typed;
+				k.Add(typed);
 			return true;
+		}
+
+		// Typed text; "\b" deletes the character before it, as the phone's backspace.
+		void Add(string typed)
+		{
+			foreach (char c in typed)
+			{
+				if (c == '\b')
+				{
+					if (content.Length > 0)
+						content = content.Substring(0, content.Length - 1);
+				}
+				else
+					content += c;
+			}
 		}
 	}
 }
