@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace KBN
 {
-	// The player's profile menu: tab 0 the player (name, level, might, title), tab 1 the
+	// The player's profile menu: tab 0 the player (name, level, might), tab 1 the
 	// cities with their state. ViewCity opens the cities tab on one city. Param: null, or a table
 	// with "avatar_selector" (an avatar change: the avatar picker opens over it).
 	[Serializable]
@@ -158,11 +158,6 @@ namespace KBN
 			GUI.Label(new Rect(40, y, 560, 40), gameMain.getUserName());
 			GUI.Label(new Rect(40, y + 45, 560, 40), KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel());
 			GUI.Label(new Rect(40, y + 90, 560, 40), KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight()));
-			HashObject seed = gameMain.getSeed();
-			if (seed != null && seed["player"] != null)
-			{
-				GUI.Label(new Rect(40, y + 135, 560, 40), KBN.Datas.getArString("Common.Title") + " " + _Global.GetString(seed["player"]["title"]));
-			}
 			nameInput.rect = new Rect(40, 360, 380, 56);
 			btnRename.rect = new Rect(440, 360, 160, 56);
 			nameInput.Draw();
