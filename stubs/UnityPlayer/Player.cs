@@ -3,7 +3,7 @@
 // level is the list of named objects and the game components on them), loads level 0 and runs
 // frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold 0.6
 // s, move, release: EngineHost.Drag), type TEXT (the phone's keyboard, or the focused text
-// field), quit.
+// field; \b deletes a character), quit.
 // RealTime (the Player program sets it): frames run at 30 a second of real time, each advancing
 // the game's time by the real time since the last (as Unity's Time.deltaTime on a device, capped
 // at Time.maximumDeltaTime), and frames go on while the Player waits for a command, so the
@@ -274,7 +274,8 @@ namespace UnityPlayer
 						Frames(EngineHost.DragFrames(EngineHost.DragHold, 10) + 2);
 						break;
 					case "type":
-						Type(rest);
+						// "\b" typed is the keyboard's backspace
+						Type(rest.Replace("\\b", "\b"));
 						Frames(1);
 						break;
 					case "quit":
