@@ -2,7 +2,8 @@
 // channels of getChat.php carry the lines of the player's own alliance only, with its officers'
 // ranks (allianceOfficer {"<userId>": officerType}) and its MVPs (mvp {dat: [userIds]}), as the
 // chat reads them; getUserInformation.php answers a player's profile (PlayerProfile) from the
-// players the server knows: the player, the alliances' members and mail.json's players.
+// players the server knows: the player, the alliances' members, mail.json's players and the
+// leaderboards' lords (leaderboard.json).
 // privatechat.php holds the one-to-one conversations: the lines other players sent the player
 // (data/chat.json "private", by sender) and the player's own, a conversation deleted up to its
 // newest line. allianceRequest.php keeps the player's requests to its alliance (resources,
@@ -108,6 +109,15 @@ namespace GameServer
 					info = ProfileOf(uid, p, null);
 					info["allianceId"] = Num(p["allianceId"]);
 					info["allianceName"] = (string)p["allianceName"];
+				}
+			}
+			foreach (JsonNode l in (JsonArray)((JsonObject)ReadData("leaderboard.json"))["players"])
+			{
+				if (info == null && Num(l["userId"]) == uid)
+				{
+					info = ProfileOf(uid, l, null);
+					info["allianceId"] = Num(l["allianceId"]);
+					info["allianceName"] = (string)l["allianceName"];
 				}
 			}
 			if (info == null)

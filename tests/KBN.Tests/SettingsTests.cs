@@ -84,6 +84,37 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void ALeaderboardRowOpensThatLordsProfile()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenFromMore(server, "Rank");
+				player.Click(300, 300);
+				player.Frames(40);
+				// a lord of an alliance, then one without: each its own profile (getUserInformation)
+				Assert.True(player.Click("Bertrand"));
+				player.Frames(40);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("Common.PlayerProfile_Tilte")));
+				Assert.True(StartTests.Shows(Datas.getArString("MainChrome.MightInfo_Title") + ": 48,200"));
+				Assert.True(StartTests.Shows("Iron Wolves"));
+				player.Click(580, 147);
+				player.Frames(30);
+				Assert.True(player.Click("Wulfric"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(Datas.getArString("MainChrome.LevelInfo_Title") + ": 9"));
+				Assert.True(StartTests.Shows(Datas.getArString("MainChrome.MightInfo_Title") + ": 22,100"));
+				Assert.Contains("getUserInformation", server.Requests);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		[Fact]
 		public void LeaderboardTabsAndSearchRankByTheirScore()
 		{
 			GameServer.Server server = StartTests.StartServer();
