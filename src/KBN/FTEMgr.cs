@@ -289,25 +289,30 @@ namespace KBN
 			goToStep(getNextStepBy(curStep));
 		}
 
+		// The local server fills the seed for the step the player leaves (what it did), the step
+		// to go to being the current one, as firstInitSeed fills the steps up to the current one.
 		private void goToStep(int step)
 		{
-			int module = curStep / 100;
+			int left = curStep;
+			global::FTELocalServer server = global::FTELocalServer.getInstance();
 			if (step >= FTEConstant.Step.COMPLETE_STEP || FTEConstant.FTE_Steps()["step" + step] == null)
 			{
+				server.fillSeedByStep(left);
 				finish();
 				return;
 			}
 			curStep = step;
 			PlayerPrefs.SetInt(StepKey(), curStep);
+			server.fillSeedByStep(left);
+			// the main screen shows what the step left in the seed (the player's level)
+			MenuMgr.getInstance().MainChrom.UpdateData();
 			if (FTEConstant.FTE_Steps()["step" + step] is Hashtable && (FTEConstant.FTE_Steps()["step" + step] as Hashtable)["uiElements"] == null)
 			{
 				// a virtual step: straight on to its next one
 				goToStep(getNextStepBy(step));
 				return;
 			}
-			global::FTELocalServer server = global::FTELocalServer.getInstance();
-			server.fillSeedByStep(step);
-			if (step / 100 != module)
+			if (step / 100 != left / 100)
 			{
 				server.readyForNextFTEModule(step / 100);
 			}

@@ -429,6 +429,8 @@ namespace KBN
 			{
 				return;
 			}
+			// the research queue read again from the seed (the tutorial's Research.init) holds a new item
+			AddProgress(Research.instance().getItemAtQueue(0, GameMain.instance().getCurCityId()) as QueueItem);
 			for (int i = myCurProgressList.length - 1; i >= 0; i--)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;

@@ -241,8 +241,10 @@ namespace KBN
 		}
 
 		// The first open quest is recommended (a finished one first); the others go by category.
+		// The quests are checked first (the quest menu opens with what the seed holds now).
 		public void createDisplayInfor()
 		{
+			checkAll();
 			recommandQuest = null;
 			for (int i = 0; i < openQuests.Count && recommandQuest == null; i++)
 			{
@@ -388,14 +390,13 @@ namespace KBN
 			claim(questId, fromRecommend, callback);
 		}
 
-		// Claims a finished quest at the server; callback (a delegate or an ICallable) gets the answer.
+		// Claims a finished quest at the server (quest.php: city, the city that takes the reward,
+		// quest, whether from the main screen's recommended quest); callback (a delegate or an
+		// ICallable) gets the answer.
 		private void claim(int questId, bool fromRecommend, object callback)
 		{
-			WWWForm form = new WWWForm();
-			form.AddField("cid", GameMain.instance().getCurCityId());
-			form.AddField("qid", questId);
-			form.AddField("recommend", fromRecommend ? 1 : 0);
-			UnityNet.shortRequest("claimQuest.php", form, new Action<HashObject>(delegate(HashObject result)
+			int cityId = GameMain.instance().getCurCityId();
+			UnityNet.reqQuestRewards(new UnityScript.Lang.Array(cityId, cityId, questId, fromRecommend ? 1 : 0), new Action<HashObject>(delegate(HashObject result)
 			{
 				HashObject s = Seed;
 				if (s != null)

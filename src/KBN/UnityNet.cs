@@ -297,6 +297,18 @@ namespace KBN
 			monoBehaviour.StartCoroutine(routine);
 		}
 
+		// While the tutorial runs, its local server answers the requests of the game's world that it
+		// knows (FTELocalServer.doRequest, from the step's seed); the others go to the server.
+		private static HashObject fteAnswer(string url, WWWForm form)
+		{
+			if (!FTEMgr.isFTERuning() || FTELocalServer._instance == null || !url.StartsWith(baseUrl))
+			{
+				return null;
+			}
+			int query = url.IndexOf('?');
+			return FTELocalServer._instance.doRequest(query < 0 ? url : url.Substring(0, query), form) as HashObject;
+		}
+
 		private static IEnumerator request(string url, WWWForm form, object okFunc, object errorFunc, bool download)
 		{
 			return request(url, form, okFunc, errorFunc, download, false);
@@ -305,10 +317,19 @@ namespace KBN
 		private static IEnumerator request(string url, WWWForm form, object okFunc, object errorFunc, bool download, bool noConnectMenu)
 		{
 			pendingRequests++;
-			WWW www = form == null ? new WWW(url) : new WWW(url, form);
-			yield return www;
+			HashObject local = fteAnswer(url, form);
+			WWW www = null;
+			if (local == null)
+			{
+				www = form == null ? new WWW(url) : new WWW(url, form);
+				yield return www;
+			}
+			else
+			{
+				yield return null;
+			}
 			pendingRequests--;
-			if (!string.IsNullOrEmpty(www.error))
+			if (www != null && !string.IsNullOrEmpty(www.error))
 			{
 				failedRequests++;
 				_Global.LogWarning("UnityNet " + url + " : " + www.error);
@@ -325,10 +346,10 @@ namespace KBN
 				invoke(okFunc, new object[] { www.bytes, www.text });
 				yield break;
 			}
-			HashObject result = null;
+			HashObject result = local;
 			try
 			{
-				result = new JSONParse().Parse(www.text);
+				result = result ?? new JSONParse().Parse(www.text);
 			}
 			catch (FormatException e)
 			{

@@ -1,6 +1,8 @@
 // Stand-in for the game server: the first-time experience (tutorial). A server started with
-// --new-player serves its player as not having finished it (players.u<id>.fteFinishTime 0); the
-// client's FTEMgr reports the end (fte.php), which the server keeps.
+// --new-player serves its player as not having finished it (players.u<id>.fteFinishTime 0). While
+// it runs, the client's FTELocalServer answers the tutorial's requests; the client's FTEMgr reports
+// the end (fte.php), and the server keeps what the tutorial did.
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -84,42 +86,76 @@ namespace GameServer
 			return players["u" + player["userId"]] as JsonObject;
 		}
 
-		// The tutorial's building time (the client's FTEConstant.Data.Build_Time).
-		private const long FteBuildSeconds = 5;
-
-		// Whether the player is still in the tutorial (has not finished it).
-		private bool InTutorial()
+		// A quest the tutorial claimed (its requests answered on the client): one already claimed
+		// or one that the quest list does not hold (FTEConstant's Quest_UseChestId, Quest_ResearchId)
+		// gives nothing; its level quest (11002, objective [999, 0, level]) raises the player to that
+		// level, as the client's tutorial seed has it.
+		private void FteClaimQuest(int cid, int qid)
 		{
-			JsonObject me = PlayerOfSeed();
-			return me != null && me["fteFinishTime"] != null && Num(me["fteFinishTime"]) == 0;
-		}
-
-		// claimQuest.php while the tutorial runs: the tutorial claims its quests as its steps pass,
-		// some of them a second time after the player claimed them; a quest already claimed
-		// answers done again without a second reward; so does a guide quest of the tutorial that
-		// the quest list does not hold (FTEConstant's Quest_UseChestId, Quest_ResearchId), as the
-		// game's FTELocalServer answers quest.php.
-		private string FteClaimQuest(Dictionary<string, string> form)
-		{
-			string key = "q" + IntField(form, "qid");
+			string key = "q" + qid;
 			JsonObject quest = Obj(GameData("questlist"), key);
-			if (InTutorial() && (Num(Need(seed, "quests")[key]) == 1 || quest == null))
+			if (Num(Need(seed, "quests")[key]) == 1 || quest == null)
 			{
-				return Ok(new JsonObject());
+				return;
 			}
-			// the tutorial's level-up (its quest of player level, 11002): the player reaches the
-			// level the quest's objective [999, 0, level] names, as the client's tutorial seed has it
-			JsonArray objective = quest != null ? quest["objective"] as JsonArray : null;
-			if (InTutorial() && objective != null && objective.Count > 2 && Num(objective[0]) == 999 && Num(seed["player"]["title"]) < Num(objective[2]))
+			JsonArray objective = quest["objective"] as JsonArray;
+			if (objective != null && objective.Count > 2 && Num(objective[0]) == 999 && Num(seed["player"]["title"]) < Num(objective[2]))
 			{
 				seed["player"]["title"] = Num(objective[2]);
 				seed["xp"]["lvl"] = Num(objective[2]);
 			}
-			return ClaimQuest(form);
+			ClaimQuest(new Dictionary<string, string> { { "cid", cid.ToString() }, { "qid", qid.ToString() } });
+		}
+
+		// The city the tutorial leaves: {slot, building type, level} as the client's FTELocalServer
+		// builds it step by step (FTEConstant.Data's slots), its requests answered on the client:
+		// a cottage on slot 10, the first farm at level 2, the academy on slot 2.
+		private static readonly int[][] FteBuildings = { new int[] { 10, 5, 1 }, new int[] { 100, 1, 2 }, new int[] { 2, 11, 1 } };
+
+		// The quests the tutorial claims (FTEConstant.Data's), in its order.
+		private static readonly int[] FteQuests = { 1111, 1051, 6010, 11002, 999020, 2011 };
+
+		// The tutorial is over: its buildings, its research (Agriculture, tch1), its quests and the
+		// beginner's chest it opened (10020) are kept here. Answers buildings {slot: building id}
+		// and the map place of the city (xCoord, yCoord, provinceId), as
+		// FTELocalServer.fillFTEEndData reads them.
+		private void FteEnd(int cid, JsonObject answer)
+		{
+			JsonObject slots = (JsonObject)seed["buildings"]["city" + cid];
+			JsonObject built = new JsonObject();
+			foreach (int[] building in FteBuildings)
+			{
+				JsonArray slot = slots["pos" + building[0]] as JsonArray;
+				if (slot == null)
+				{
+					slot = new JsonArray(building[1], 0, building[0], nextId++);
+					slots["pos" + building[0]] = slot;
+				}
+				slot[1] = Math.Max(Num(slot[1]), building[2]);
+				built[building[0].ToString()] = Num(slot[3]);
+			}
+			answer["buildings"] = built;
+			seed["tech"]["tch1"] = Math.Max(1, Num(seed["tech"]["tch1"]));
+			foreach (int qid in FteQuests)
+			{
+				FteClaimQuest(cid, qid);
+			}
+			if (Num(seed["items"]["i10020"]) > 0)
+			{
+				Php_itemChest(new Dictionary<string, string> { { "iid", "10020" } });
+			}
+			foreach (JsonNode city in (JsonArray)seed["cities"])
+			{
+				if (Num(city[0]) == cid)
+				{
+					answer["map"] = new JsonObject { ["xCoord"] = Num(city[2]), ["yCoord"] = Num(city[3]), ["provinceId"] = Num(city[4]) };
+				}
+			}
 		}
 
 		// fte.php: cid, step, act. The tutorial's last step (9999) finishes it: the player's
-		// fteFinishTime becomes now. Answers the step and the finish time.
+		// fteFinishTime becomes now, the city gets what the tutorial did (FteEnd). Answers the step
+		// and the finish time.
 		private string Php_fte(Dictionary<string, string> form)
 		{
 			int step = IntField(form, "step");
@@ -134,8 +170,9 @@ namespace GameServer
 			}
 			JsonObject answer = new JsonObject();
 			answer["step"] = step;
-			if (step >= 9999)
+			if (step >= 9999 && Num(me["fteFinishTime"]) == 0)
 			{
+				FteEnd(CityIdOf(form), answer);
 				me["fteFinishTime"] = Now();
 			}
 			answer["fteFinishTime"] = me["fteFinishTime"].DeepClone();

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the level-up rewards (quest.php) and the daily quests
+// Stand-in for the game server: the quests' and level-up rewards (quest.php) and the daily quests
 // (dailyQuest.php). The level-up rewards are the quests of the game data's questlist whose objective
 // is the player's level (type 999); the daily quests are the seed's "dailyQuests" (id, type, count
 // asked, done, claimed, rewards [{itemId, count}]). Claimed rewards go into the seed.
@@ -10,9 +10,10 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		// quest.php: cid, qid: the reward of a level the player reached (LevelUp.claim): its
-		// resources to the city, its items; the quest marked done. A level not reached, a quest of
-		// another kind or one already claimed is refused with error 1701, as the client expects.
+		// quest.php: cid, rcid, qid, chrome: a finished quest's reward (Quests.claim, ClaimQuest), or
+		// the reward of a level the player reached (LevelUp.claim): its resources to the city, its
+		// items; the quest marked done. A level not reached or one already claimed is refused with
+		// error 1701, as the client expects.
 		private string Php_quest(Dictionary<string, string> form)
 		{
 			int cid = CityIdOf(form);
@@ -21,7 +22,7 @@ namespace GameServer
 			JsonArray objective = quest != null ? quest["objective"] as JsonArray : null;
 			if (objective == null || objective.Count < 3 || Num(objective[0]) != 999)
 			{
-				return Error("No such level reward.", 1701);
+				return ClaimQuest(form);
 			}
 			JsonObject quests = Need(seed, "quests");
 			if (Num(quests[key]) == 1)

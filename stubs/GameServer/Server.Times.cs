@@ -41,10 +41,6 @@ namespace GameServer
 
 		private long BuildTime(int cid, long baseTime)
 		{
-			if (InTutorial())
-			{
-				return FteBuildSeconds;
-			}
 			float delta = LeaderLevel(cid, "politicsKnightId") * 0.005f + Num(Need(seed, "tech")["tch16"]) * 0.1f + 0.01f * VipPercent("CONSTRUCT");
 			return (long)(int)(baseTime / (1 + delta));
 		}

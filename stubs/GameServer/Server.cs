@@ -378,8 +378,6 @@ namespace GameServer
 					return ChangeTax(form);
 				case "levyGold":
 					return LevyGold(form);
-				case "claimQuest":
-					return FteClaimQuest(form);
 				case "showShop":
 					return ShowShop();
 				case "buyItemBatch":
@@ -1183,7 +1181,7 @@ namespace GameServer
 			return true;
 		}
 
-		// claimQuest.php: cid, qid. Marks the quest claimed and gives its rewards (resources of
+		// A quest's claim (quest.php): cid, qid. Marks the quest claimed and gives its rewards (resources of
 		// reward[0], items [id, count] of reward[2]), as the client does on its side.
 		private string ClaimQuest(Dictionary<string, string> form)
 		{

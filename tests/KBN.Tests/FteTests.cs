@@ -162,9 +162,13 @@ namespace KBN.Tests
 				Assert.Contains("fte", server.Requests);
 				// the guide quests the tutorial claims on its way (a chest's use, a research) are answered
 				Assert.False(StartTests.Shows("No such quest to claim."));
-				// the farm was upgraded to level 2 and the research runs on the server
+				// the tutorial's requests were answered on the client (FTELocalServer); the server keeps
+				// what it did: the farm at level 2, the research, the player's level
+				Assert.DoesNotContain("research", server.Requests);
+				Assert.DoesNotContain("construct", server.Requests);
 				Assert.Equal(2, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos100"]["a1"]));
-				Assert.Contains("research", server.Requests);
+				Assert.Equal(1, _Global.INT32(GameMain.instance().getSeed()["tech"]["tch1"]));
+				Assert.Equal(2, GameMain.instance().getPlayerLevel());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
