@@ -155,6 +155,11 @@ namespace KBN
 				{
 					return _Global.INT32(table["qty"]);
 				}
+				// one building upgrade (its type and levels)
+				if (table.Contains("buildingId"))
+				{
+					return 1;
+				}
 				int sum = 0;
 				foreach (DictionaryEntry entry in table)
 				{

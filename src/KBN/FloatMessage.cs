@@ -105,8 +105,14 @@ namespace KBN
 			Enqueue(msg, position, position, 2.0f, TextureMgr.instance().ElseIconSpt().GetTile("icon_quest_reward"), true, true);
 		}
 
+		// A daily quest's reward: the message, then each reward item and its count.
 		public void StartShowForDailyQuestReward(string msg, Rect position, object quest)
 		{
+			DailyQuestDataAbstract daily = quest as DailyQuestDataAbstract;
+			for (int i = 0; daily != null && i < daily.Rewards.Length; i++)
+			{
+				msg += "\n" + Datas.getArString("itemName.i" + daily.Rewards[i].ItemId) + ": " + daily.Rewards[i].ItemCount;
+			}
 			Enqueue(msg, position, position, 2.0f, TextureMgr.instance().ElseIconSpt().GetTile("icon_quest_reward"), true, true);
 		}
 

@@ -325,6 +325,7 @@ namespace GameServer
 				march["unit" + i + "Return"] = 0;
 			}
 			marches["m" + mid] = march;
+			CountDailyQuest(4, 1);
 			if (type == 21)
 			{
 				StartRally(cid, march, IntField(form, "rallyTime"), total, Num(rally["effect"]["8"]));

@@ -35,8 +35,8 @@ namespace GameServer
 			return ClaimQuest(form);
 		}
 
-		// The player did amount of what daily quests of type ask (2: troops trained, as the client's
-		// DailyQuestType counts them).
+		// The player did amount of what daily quests of type ask (1: buildings upgraded, 2: troops
+		// trained, 4: marches sent, as the client's DailyQuestType counts them).
 		private void CountDailyQuest(int type, long amount)
 		{
 			JsonArray dailyQuests = seed["dailyQuests"] as JsonArray;

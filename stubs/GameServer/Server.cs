@@ -1365,6 +1365,10 @@ namespace GameServer
 		// resource an hour; level L of a cottage houses 100*L more people.
 		private void BuildingLevelChanged(int cid, long type, long from, long to)
 		{
+			if (to > from)
+			{
+				CountDailyQuest(1, 1);
+			}
 			JsonObject stat = Obj(Obj(seed, "citystats"), "city" + cid);
 			JsonObject recs = Obj(Obj(seed, "resources"), "city" + cid);
 			if (stat == null || recs == null)

@@ -68,6 +68,12 @@ namespace KBN.Tests
 				Assert.Equal(boosts + 1, KBN.MyItems.instance().GetItemCount(111));
 				Assert.False(StartTests.Shows("Train 50 troops"));
 				Assert.True(StartTests.Shows("Send 3 marches (1/3)"));
+				// the menu opened again on its daily tab lists them again
+				player.Click(50, 50);
+				player.Frames(20);
+				Assert.True(player.Click(KBN.Datas.getArString("MainChrome.Quests")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows("Send 3 marches (1/3)"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
