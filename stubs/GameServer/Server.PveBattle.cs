@@ -112,6 +112,12 @@ namespace GameServer
 		// items to the city, the best stars and score kept. A hidden boss loses the share of its
 		// health the troops match (all when beaten, and it leaves). The troops lose the share the boss
 		// strikes down (all when lost) and the rest come home.
+		// The battle's records (ReportMenu): efficiency ("tactics") the boss troops defeated for the
+		// troops lost, defeated / (defeated + lost) in percent (lost, the share of the boss troops
+		// matched); vitality the troops sent that come home, in percent; time ("speed") the seconds
+		// the battle took: the march's way there and a second a round, the troops striking the boss
+		// troops' life with their attack each round (lost, the boss striking theirs). Kept as the
+		// level's last battle, and as its best record with a new best score.
 		private void ResolvePveMarch()
 		{
 			JsonObject march = pveData["march"] as JsonObject;
@@ -125,16 +131,24 @@ namespace GameServer
 			JsonObject troops = TroopData();
 			JsonArray sent = (JsonArray)march["units"];
 			double power = 0;
+			double life = 0;
+			long sentCount = 0;
 			for (int i = 0; i < sent.Count; i++)
 			{
 				power += Num(sent[i]) * Num(troops[(i + 1).ToString()]["ATTACK"]);
+				life += Num(sent[i]) * Num(troops[(i + 1).ToString()]["LIFE"]);
+				sentCount += Num(sent[i]);
 			}
 			double bossPower = 0;
+			double bossLife = 0;
+			long bossCount = 0;
 			JsonNode boss = ((JsonObject)ReadData("gds/PveBoss.json"))[levelId.ToString()];
 			foreach (string part in ((string)boss["UINT"]).Split(','))
 			{
 				string[] pair = part.Split('*');
 				bossPower += long.Parse(pair[1]) * Num(troops[pair[0]]["ATTACK"]);
+				bossLife += long.Parse(pair[1]) * Num(troops[pair[0]]["LIFE"]);
+				bossCount += long.Parse(pair[1]);
 			}
 			double ratio = bossPower > 0 ? power / bossPower : 3;
 			bool won = ratio >= 1;
@@ -142,11 +156,19 @@ namespace GameServer
 			long score = won ? (long)(Math.Min(ratio, 3) * 1000) : 0;
 			double lost = won ? bossPower / power / 2 : 1;
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
+			long fallen = 0;
 			for (int i = 0; i < sent.Count; i++)
 			{
 				long n = Num(sent[i]);
-				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - (long)Math.Ceiling(n * lost);
+				long fell = (long)Math.Ceiling(n * lost);
+				fallen += fell;
+				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - fell;
 			}
+			long defeated = won ? bossCount : (long)Math.Round(bossCount * ratio);
+			long tactics = defeated + fallen > 0 ? (long)Math.Round(100.0 * defeated / (defeated + fallen)) : 0;
+			long vitality = sentCount > 0 ? (long)Math.Round(100.0 * (sentCount - fallen) / sentCount) : 0;
+			double rounds = won ? bossLife / Math.Max(power, 1) : life / Math.Max(bossPower, 1);
+			long speed = Num(march["marchEndTime"]) - Num(march["marchTime"]) + (long)Math.Ceiling(rounds);
 			JsonObject result = new JsonObject();
 			result["levelId"] = levelId;
 			result["type"] = Num(level["type"]);
@@ -184,6 +206,12 @@ namespace GameServer
 						}
 					}
 				}
+				if (score > Num(level["highestScore"]))
+				{
+					level["highestSpeed"] = speed;
+					level["highestTactics"] = tactics;
+					level["highestVitality"] = vitality;
+				}
 				level["highestScore"] = Math.Max(score, Num(level["highestScore"]));
 			}
 			result["items"] = items;
@@ -198,6 +226,9 @@ namespace GameServer
 				}
 			}
 			level["lastScore"] = score;
+			level["lastSpeed"] = speed;
+			level["lastTactics"] = tactics;
+			level["lastVitality"] = vitality;
 			pveData["result"] = result;
 			march["marchId"] = 0;
 		}

@@ -301,7 +301,10 @@ namespace KBN.Tests
 		}
 
 		// A level's boss menu: its info button (570,320) opens the level's records (ReportMenu): the
-		// best score from pve data, the last battle's score (none yet this session).
+		// best score from pve data with its battle's efficiency, vitality and time, the last battle's
+		// score (none yet this session). A win with 120 pikemen (4800 against the bandit chief's 2000,
+		// 16000 life) is the new best and the last battle: 25 fall (efficiency 300 / 325 = 92), 95 of
+		// 120 come home (vitality 79), the two seconds' march and four rounds (time 6).
 		[Fact]
 		public void BossInfoShowsTheLevelsRecords()
 		{
@@ -323,11 +326,68 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Records"));
 				Assert.True(StartTests.Shows("Best score: 1200"));
 				Assert.True(StartTests.Shows("Last battle"));
+				Assert.Equal("92 58 9", BestRecord());
+
+				player.Click(577, 152);
+				player.Frames(30);
+				player.Click("Attack");
+				player.Frames(30);
+				for (int i = 0; i < 10; i++)
+					player.Click(555, 410);
+				player.Click(320, 875);
+				player.Frames(30);
+				System.Threading.Thread.Sleep(2100);
+				player.Frames(300);
+				Assert.True(StartTests.Shows("Victory"));
+				player.Click("OK");
+				player.Frames(60);
+				player.Click(100, 330);
+				player.Frames(60);
+				player.Click(570, 320);
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Best score: 2400"));
+				Assert.Equal("92 79 6", BestRecord());
+				Assert.Equal("2400", Beside(EngineHost.FindControl("Score")).text);
+				Assert.Equal("92", Beside(EngineHost.FindControl("Efficiency")).text);
+				Assert.Equal("79", Beside(EngineHost.FindControl("Vitality")).text);
+				Assert.Equal("6", Beside(EngineHost.FindControl("Time")).text);
 			}
 			finally
 			{
 				server.Stop();
 			}
+		}
+
+		// The records' best row: the numbers of ReportMenu's efficienceNum, vitalityNum and timeNum
+		// (beside the row's icons), each drawn.
+		private static string BestRecord()
+		{
+			ReportMenu menu = Assert.IsType<ReportMenu>(KBN.MenuMgr.instance.GetCurMenu().GetPopMenu());
+			string[] names = new string[] { "efficienceNum", "vitalityNum", "timeNum" };
+			string row = "";
+			for (int i = 0; i < names.Length; i++)
+			{
+				KBN.Label num = (KBN.Label)typeof(ReportMenu).GetField(names[i], System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu);
+				Assert.True(StartTests.Shows(num.txt), "not drawn: " + names[i]);
+				row += (i > 0 ? " " : "") + num.txt;
+			}
+			return row;
+		}
+
+		// The nearest control with text to the right of c on its row.
+		private static DrawnControl Beside(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.y == c.rect.y && d.rect.x > c.rect.x && (next == null || d.rect.x < next.rect.x))
+					next = d;
+			}
+			Assert.True(next != null, "nothing beside: " + c.text);
+			Assert.True(next.rect.width > 0 && next.rect.height > 0);
+			return next;
 		}
 
 		// The Hollow King wants 6 stars: three-star wins of the chapter's two open levels (108
