@@ -378,8 +378,6 @@ namespace GameServer
 					return ChangeTax(form);
 				case "levyGold":
 					return LevyGold(form);
-				case "claimQuest":
-					return FteClaimQuest(form);
 				case "showShop":
 					return ShowShop();
 				case "buyItemBatch":
@@ -1183,7 +1181,7 @@ namespace GameServer
 			return true;
 		}
 
-		// claimQuest.php: cid, qid. Marks the quest claimed and gives its rewards (resources of
+		// A quest's claim (quest.php): cid, qid. Marks the quest claimed and gives its rewards (resources of
 		// reward[0], items [id, count] of reward[2]), as the client does on its side.
 		private string ClaimQuest(Dictionary<string, string> form)
 		{
@@ -1365,6 +1363,10 @@ namespace GameServer
 		// resource an hour; level L of a cottage houses 100*L more people.
 		private void BuildingLevelChanged(int cid, long type, long from, long to)
 		{
+			if (to > from)
+			{
+				CountDailyQuest(1, 1);
+			}
 			JsonObject stat = Obj(Obj(seed, "citystats"), "city" + cid);
 			JsonObject recs = Obj(Obj(seed, "resources"), "city" + cid);
 			if (stat == null || recs == null)
