@@ -47,7 +47,7 @@ namespace KBN.Tests
 			Assert.True(player.Click(KBN.UnityNet.URL_US_OFFICIAL));
 			player.Frames(frames);
 			// a loaded machine may take longer to reach the city: more frames while it still loads
-			for (int i = 0; i < 40 && !Shows("More") && (KBN.GameMain.singleton == null || KBN.GameMain.singleton.curSceneLev() < KBN.SceneLev.City); i++)
+			for (int i = 0; i < 40 && (!Shows("More") || KBN.GameMain.singleton == null || KBN.GameMain.singleton.curSceneLev() < KBN.SceneLev.City); i++)
 			{
 				player.Frames(30);
 			}
