@@ -5,7 +5,7 @@ using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The Quests menu: a quest's detail and the daily quests.
+	// The Quests menu: a quest's detail and claim, and the daily quests.
 	[Collection("Engine")]
 	public class QuestsTests
 	{
@@ -33,6 +33,44 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("questDesc.q1001_1")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("QuestsModal.QuestRewards") + ":"));
 				Assert.True(StartTests.Shows("Gold 500"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A quest whose objective the player meets (Strong Barracks: the barracks raised to level 4
+		// with Build now) is the recommended one, and its Claim gives its reward (quest.php).
+		[Fact]
+		public void AFinishedQuestIsClaimedForItsReward()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				int cityId = GameMain.instance().getCurCityId();
+				Vector2 at = UnityPlayer.CitySlots.ScreenOf(Building.instance().getPositionForType(13));
+				player.Click(at.x, at.y);
+				player.Frames(60);
+				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.InstantBuild")));
+				player.Frames(90);
+				MenuMgr.getInstance().pop2Menu("MainChrom");
+				player.Frames(10);
+				Assert.True(player.Click(KBN.Datas.getArString("MainChrome.Quests")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("questName.q1002")));
+				float gold = _Global.FLOAT(GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a0"]);
+				Assert.True(player.Click("Claim"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Contains("quest", server.Requests);
+				Assert.Equal(1, _Global.INT32(GameMain.instance().getSeed()["quests"]["q1002"]));
+				// the game's message names the reward
+				Assert.Contains(EngineHost.DrawList, c => c.text != null && c.text.StartsWith(KBN.Datas.getArString("QuestsModal.ClaimReward") + "\n" + KBN.Datas.getArString("ResourceName.a0") + ": 800"));
+				Assert.InRange(_Global.FLOAT(GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a0"]), gold + 800, gold + 900);
+				Assert.False(StartTests.Shows(KBN.Datas.getArString("questName.q1002")));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
