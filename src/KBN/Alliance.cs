@@ -499,7 +499,10 @@ namespace KBN
 				myAlliance = null;
 				hasGetAllianceInfo = false;
 				if (result["gold"] != null)
+				{
 					Resource.instance().addToSeed(0, -_Global.INT32(result["gold"]), cityId);
+					Resource.instance().UpdateRecInfo();
+				}
 				if (okFunc != null)
 					okFunc();
 				reqAllianceInfo();

@@ -625,6 +625,7 @@ namespace KBN
 				if (amounts[i] > 0)
 					Resource.instance().addToSeed(i, amounts[i], cityId);
 			}
+			Resource.instance().UpdateRecInfo();
 			for (int i = 0; i < r.itemList.Count; i++)
 				MyItems.instance().AddItem(r.itemList[i]);
 		}

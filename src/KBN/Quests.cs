@@ -378,6 +378,7 @@ namespace KBN
 					MyItems.instance().AddItem(r.id, r.count);
 				}
 			}
+			Resource.instance().UpdateRecInfo();
 		}
 
 		public void getReward(int questId, object callback)

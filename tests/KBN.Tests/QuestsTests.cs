@@ -61,7 +61,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("MainChrome.Quests")));
 				player.Frames(30);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("questName.q1002")));
-				float gold = _Global.FLOAT(GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a0"]);
+				double gold = Resource.instance().getCountForType(0, cityId);
 				Assert.True(player.Click("Claim"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
@@ -69,7 +69,7 @@ namespace KBN.Tests
 				Assert.Equal(1, _Global.INT32(GameMain.instance().getSeed()["quests"]["q1002"]));
 				// the game's message names the reward
 				Assert.Contains(EngineHost.DrawList, c => c.text != null && c.text.StartsWith(KBN.Datas.getArString("QuestsModal.ClaimReward") + "\n" + KBN.Datas.getArString("ResourceName.a0") + ": 800"));
-				Assert.InRange(_Global.FLOAT(GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a0"]), gold + 800, gold + 900);
+				Assert.InRange(Resource.instance().getCountForType(0, cityId), gold + 800, gold + 900);
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("questName.q1002")));
 				Assert.Empty(EngineHost.Errors);
 			}
