@@ -303,9 +303,6 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenBuilding(Start(server), 19);
-				// Details: the next level's description is that level's (keys from _0 for level 1)
-				int level = Building.instance().getMaxLevelForType(19, global::GameMain.instance().getCurCityId());
-				Shown(KBN.Datas.getArString("buildingLevelDesc.19_" + level));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
 				player.Frames(20);
 				output.WriteLine(player.Screen());

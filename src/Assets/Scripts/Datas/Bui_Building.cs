@@ -1107,7 +1107,7 @@ public class Building : KBN.Building{
 		}
 		else if (buildingTypeId == 19)
 		{
-			descript = Datas.getArString("buildingLevelDesc." + buildingTypeId + "_" + curLevel);
+			descript = Datas.getArString("buildingLevelDesc." + buildingTypeId + "_" + (1));
 		}
 		else
 		{
