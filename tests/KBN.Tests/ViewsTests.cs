@@ -214,6 +214,9 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.IsType<global::StandardBuilding>(KBN.MenuMgr.instance.GetCurMenu());
 				Shown(Building.instance().buildingInfo(100, type).description);
+				// the next level: the production it adds (the server's 100 an hour a level)
+				int level = Building.instance().buildingInfo(100, type).curLevel;
+				Shown(KBN.Datas.getArString("buildingLevelDesc." + type + "_Prestige").Replace("{0}", (100 * (level + 1)).ToString()));
 				Shown(KBN.Datas.getArString("ModalBuild.ManualUpgrade"));
 				Assert.Empty(EngineHost.Errors);
 			}
