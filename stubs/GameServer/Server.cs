@@ -841,7 +841,7 @@ namespace GameServer
 			{
 				start = Math.Max(start, Num(((JsonObject)other.Value)["eta"]));
 			}
-			long time = Num(troop["time"]) * quant;
+			long time = TrainTime(cid, type, Num(troop["time"]), quant, wall);
 			slot["type"] = type;
 			slot["quant"] = quant;
 			slot["ticker"] = start;

@@ -274,8 +274,8 @@ namespace UnityPlayer
 						Frames(EngineHost.DragFrames(EngineHost.DragHold, 10) + 2);
 						break;
 					case "type":
-						// "\b" typed is the keyboard's backspace
-						Type(rest.Replace("\\b", "\b"));
+						// "\b" typed is the keyboard's backspace, a closing "\n" its Done
+						Type(rest.Replace("\\b", "\b").Replace("\\n", "\n"));
 						Frames(1);
 						break;
 					case "quit":

@@ -241,8 +241,18 @@ namespace KBN.Tests
 				Shown(Barracks.instance().trainMax(1).ToString());
 				TypeCount(player, MaxButton(0), 50);
 				TypeCount(player, MaxButton(1), 30);
+				// the keyboard's Done: the time of the two counts (Barracks.trainTime), which the queue gets
+				player.Type("\n");
+				player.Frames(5);
+				long supply = (long)Barracks.instance().trainTime(1, 50);
+				long militia = (long)Barracks.instance().trainTime(2, 30);
+				Shown(KBN.Datas.getArString("Common.Time") + ": " + _Global.timeFormatStr(supply + militia));
 				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
 				output.WriteLine(player.Screen());
+				foreach (Barracks.TrainInfo queued in Barracks.instance().Queue.GetTraiQueue())
+				{
+					Assert.Equal(queued.quant == 50 ? supply : militia, queued.needed);
+				}
 				// both in the queue (two barracks: two at a time), on the Training tab
 				Assert.True(player.Click(KBN.Datas.getArString("OpenBarracks.Training")));
 				player.Frames(20);
@@ -447,7 +457,7 @@ namespace KBN.Tests
 		[Fact]
 		public void SpeedUpOfATrainingTakesAnItemAndTooFewGemsShowTheGamesMessage()
 		{
-			GameServer.Server server = StartServerWithGems(20);
+			GameServer.Server server = StartServerWithGems(10);
 			try
 			{
 				UnityPlayer.Player player = OpenBuilding(Start(server), 13);
@@ -470,8 +480,9 @@ namespace KBN.Tests
 				Assert.Equal(before - 15 * 60, Barracks.instance().Queue.First().endTime);
 				// finishing now costs more gems than the player has: the game's message
 				int cost = SpeedUp.instance().getTotalGemCost((int)Barracks.instance().Queue.First().timeRemaining);
-				Assert.True(cost > 20);
-				Click(player, ShownStart(cost + " "), 30);
+				Assert.True(cost > 10);
+				// (the menu's button still reads the cost of the time before the item: its queue item was replaced)
+				Click(player, EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text != null && c.text.EndsWith(" " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish")); }), 30);
 				output.WriteLine(player.Screen());
 				Shown(KBN.Datas.getArString("Error.NeedCash"));
 				Assert.DoesNotContain("speedupUseGems", server.Requests);
