@@ -134,6 +134,72 @@ namespace KBN.Tests
 			}
 		}
 
+		// A level failed: the alliance's 20 attacks, each of a tenth of the militia (the second row's
+		// +, 240 damage at most), leave the first boss (5000 health) standing; the last battle reads
+		// Defeat and the layer offers Retry (its round button at 110,245), which shows the seed's
+		// Dungeon Retry Scroll (item 999); Use (allianceBoss.php act reset) spends it and gives the
+		// boss its health and the alliance its 20 attacks again.
+		[Fact]
+		public void AFailedLevelIsFoughtAgainWithADungeonRetryScroll()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(320, 615);
+				player.Frames(200);
+				Assert.True(player.Click("Layer 1"));
+				player.Frames(100);
+				for (int i = 0; i < 20; i++)
+				{
+					Assert.True(player.Click("Attack"));
+					player.Frames(40);
+					player.Click(555, 332);
+					player.Click(320, 875);
+					player.Frames(30);
+					System.Threading.Thread.Sleep(2100);
+					player.Frames(150);
+					Assert.True(Shows(i < 19 ? "Victory" : "Defeat"));
+					Assert.True(player.Click("OK"));
+					player.Frames(100);
+				}
+				Assert.True(Shows("Attacks left: "));
+				Assert.True(Shows("0"));
+				player.Click(45, 35);
+				player.Frames(100);
+				Assert.True(Shows("Current level"));
+				player.Click(110, 245);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(Shows("Retry"));
+				Assert.True(Shows("Owned: 1"));
+				Assert.True(player.Click("Use"));
+				player.Frames(90);
+				Assert.Contains("allianceBoss", server.Requests);
+				Assert.True(Shows("Layer 1"));
+				Assert.Equal(0, KBN.MyItems.singleton.countForItem(999));
+				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
+				Assert.Equal(0, (int)info["fail"]);
+				Assert.Equal(5000, (long)info["curHp"]);
+				Assert.True(player.Click("Layer 1"));
+				player.Frames(100);
+				Assert.True(Shows("20"));
+				Assert.True(player.Click("Attack"));
+				player.Frames(40);
+				Assert.True(Shows("March (0)"));
+				Assert.Empty(UnityEngine.EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		// The alliance boss's rewards by place (the round button at 490,765): a place's View lists the
 		// band's items (data "rewards": the first alliance place, 3 Jackpot Keys and 2 one-hour
 		// Speed Ups); its close button returns to the rewards.
