@@ -611,6 +611,16 @@ namespace KBN
 			{
 				return true;
 			}
+			// the buttons of the progress rows (as DrawProgressList lays them)
+			int rows = myCurProgressList == null || iconHider.IsHidden ? 0 : Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
+			for (int i = 0; i < rows; i++)
+			{
+				ProgressSlot slot = myCurProgressList.getItem(i);
+				if (slot.btnSelect.isVisible() && slot.btnSelect.rect.Contains(p) || slot.btnExtra.isVisible() && slot.btnExtra.rect.Contains(p))
+				{
+					return true;
+				}
+			}
 			return false;
 		}
 
@@ -889,10 +899,18 @@ namespace KBN
 				QueueItem item = myCurProgressList[i] as QueueItem;
 				string title = item.titleStr != null && item.titleStr.Length > 0 ? item.titleStr : item.itemName;
 				string time = item.showTime ? _Global.timeFormatShortStr(item.timeRemaining > 0 ? item.timeRemaining : 0, true) : string.Empty;
+				ProgressSlot slot = myCurProgressList.getItem(i);
 				GUI.Label(new Rect(10, y, 230, PROGRESS_ROW_HEIGHT), title);
-				GUI.Label(new Rect(240, y, 140, PROGRESS_ROW_HEIGHT), time);
+				GUI.Label(new Rect(240, y, item.showExtraButton ? 78 : 140, PROGRESS_ROW_HEIGHT), time);
+				// the row's extra button (its ProgressSlot's: a rally's or a survey's Stop, Survey),
+				// beside its speed-up button
+				Button btnExtra = slot.btnExtra;
+				btnExtra.SetVisible(item.showExtraButton);
+				btnExtra.txt = item.extraBtnStr;
+				btnExtra.rect = new Rect(320, y, 60, PROGRESS_ROW_HEIGHT);
+				btnExtra.Draw();
 				// the row's speed-up button (its ProgressSlot's), left of the side buttons
-				Button btnSelect = myCurProgressList.getItem(i).btnSelect;
+				Button btnSelect = slot.btnSelect;
 				btnSelect.SetVisible(item.showSpeedUp);
 				btnSelect.rect = new Rect(384, y, 90, PROGRESS_ROW_HEIGHT);
 				btnSelect.Draw();

@@ -16,6 +16,8 @@ namespace KBN
 		private List<PBMsgRallySocket.PBMsgRallySocket> rallies = new List<PBMsgRallySocket.PBMsgRallySocket>();
 		// Counts the follow-ups asked: only the last one asks the list again.
 		private int followSerial;
+		// Seconds between the asks while a rally of the player's gathers.
+		private const long GATHERING_FOLLOW = 3;
 
 		public static RallyController instance()
 		{
@@ -109,7 +111,9 @@ namespace KBN
 			followRallyMarches(list);
 		}
 
-		// The list is asked again a second after the earliest change of the player's rally marches.
+		// The list is asked again a second after the earliest change of the player's rally marches. A
+		// gathering rally may also be stopped (its row's Stop) at any time, which the socket tells at
+		// once: while one gathers, the list is asked again every few seconds.
 		private void followRallyMarches(List<PBMsgMarchInfo.PBMsgMarchInfo> list)
 		{
 			long next = 0;
@@ -117,6 +121,8 @@ namespace KBN
 			{
 				if (list[i].endTimeStamp > 0 && (next == 0 || list[i].endTimeStamp < next))
 					next = list[i].endTimeStamp;
+				if (list[i].marchStatus == MarchStatus.Rallying && (next == 0 || GameMain.unixtime() + GATHERING_FOLLOW < next))
+					next = GameMain.unixtime() + GATHERING_FOLLOW;
 			}
 			followSerial++;
 			if (next == 0 || GameMain.singleton == null)

@@ -558,7 +558,11 @@ namespace GameServer
 			march["reportId"] = rid;
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 8;
-			update["returnUnixTime"] = Num(march["returnUnixTime"]);
+			if (type != 21)
+			{
+				// a rally march's times come with the rally messages (Server.Rally.cs)
+				update["returnUnixTime"] = Num(march["returnUnixTime"]);
+			}
 			for (int i = 1; i < 34; i++)
 			{
 				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);

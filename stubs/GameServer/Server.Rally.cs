@@ -291,11 +291,10 @@ namespace GameServer
 				rally["startTimeStamp"] = start;
 				rally["endTimeStamp"] = start + travel;
 			}
+			// the client takes a rally march's times from the rally messages (getRallyList.php): the
+			// seed update tells its state only (times would make it merge the seed's older state)
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 1;
-			update["marchUnixTime"] = start;
-			update["destinationUnixTime"] = start + travel;
-			update["returnUnixTime"] = start + 2 * travel;
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
 		}
 

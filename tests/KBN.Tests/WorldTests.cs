@@ -428,6 +428,25 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Initator: Aldric"));
 				Assert.True(StartTests.Shows("Troop:25"));
 				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+				// back on the main screen, the rally's row offers Stop (its ProgressSlot's button): it
+				// ends the rally (rally.php), the row goes and the troops are home
+				while (MenuMgr.getInstance().hasMenuByName("WarHallBuilding"))
+				{
+					player.Click(50, 50);
+					player.Frames(10);
+				}
+				Assert.Equal(225, Units(2));
+				Assert.True(player.Click(Datas.getArString("Common.Stop")));
+				player.Frames(150);
+				output.WriteLine(player.Screen());
+				Assert.Contains("rally", server.Requests);
+				Assert.False(StartTests.Shows("Rallying ( 116,250)"));
+				Assert.False(StartTests.Shows(Datas.getArString("Common.Stop")));
+				// the click stayed on the row: the cottage under it did not open
+				Assert.False(MenuMgr.getInstance().hasMenuByName("StandardBuilding"));
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(10);
+				Assert.Equal(250, Units(2));
 			}
 			finally
 			{
