@@ -430,7 +430,7 @@ namespace KBN.Tests
 				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
 				// back on the main screen, the rally's row offers Stop (its ProgressSlot's button): it
 				// ends the rally (rally.php), the row goes and the troops are home
-				while (MenuMgr.getInstance().hasMenuByName("WarHallBuilding"))
+				for (int i = 0; i < 4 && MenuMgr.getInstance().hasMenuByName("WarHallBuilding"); i++)
 				{
 					player.Click(50, 50);
 					player.Frames(10);
