@@ -140,7 +140,6 @@ namespace KBN
 			}
 			trainList.SetData(trainChoices.ToArray());
 			troopList.SetData(troopChoices.ToArray());
-			barracks.Queue.SynDataWithSeed();
 			queueList.SetData(barracks.Queue.GetTraiQueue());
 			UpdateTrainTime();
 			UpdateTip();

@@ -481,8 +481,8 @@ namespace KBN.Tests
 				// finishing now costs more gems than the player has: the game's message
 				int cost = SpeedUp.instance().getTotalGemCost((int)Barracks.instance().Queue.First().timeRemaining);
 				Assert.True(cost > 10);
-				// (the menu's button still reads the cost of the time before the item: its queue item was replaced)
-				Click(player, EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text != null && c.text.EndsWith(" " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish")); }), 30);
+				// the menu's button reads the cost of the time left after the item (its queue item is the queue's)
+				Click(player, Shown(cost + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish")), 30);
 				output.WriteLine(player.Screen());
 				Shown(KBN.Datas.getArString("Error.NeedCash"));
 				Assert.DoesNotContain("speedupUseGems", server.Requests);
