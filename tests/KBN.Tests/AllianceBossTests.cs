@@ -33,6 +33,20 @@ namespace KBN.Tests
 			return StartTests.Shows(text);
 		}
 
+		// A member of Iron Wolves from the start: More, Campaign, the campaign map's alliance boss.
+		private static UnityPlayer.Player OpenBoss(GameServer.Server server)
+		{
+			Post(server, "allianceJoinRequest", "allianceId=101");
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click("More"));
+			player.Frames(20);
+			Assert.True(player.Click("Campaign"));
+			player.Frames(200);
+			player.Click(320, 615);
+			player.Frames(200);
+			return player;
+		}
+
 		// From the boss menu: Attack, the troops (+ on a row of MarchMenu: a tenth of what the city
 		// holds), March; the march takes two seconds, then its battle shows.
 		private static void Attack(UnityPlayer.Player player, int pikemenSteps, int swordsmenSteps)
@@ -60,14 +74,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				Post(server, "allianceJoinRequest", "allianceId=101");
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("More"));
-				player.Frames(20);
-				Assert.True(player.Click("Campaign"));
-				player.Frames(200);
-				player.Click(320, 615);
-				player.Frames(200);
+				UnityPlayer.Player player = OpenBoss(server);
 				Assert.Equal(KBN.SceneLev.AllianceBoss, KBN.GameMain.singleton.curSceneLev());
 				Assert.IsType<AllianceBossListMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(Shows("Ends in 2d 22h"));
@@ -145,14 +152,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				Post(server, "allianceJoinRequest", "allianceId=101");
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("More"));
-				player.Frames(20);
-				Assert.True(player.Click("Campaign"));
-				player.Frames(200);
-				player.Click(320, 615);
-				player.Frames(200);
+				UnityPlayer.Player player = OpenBoss(server);
 				Assert.True(player.Click("Layer 1"));
 				player.Frames(100);
 				for (int i = 0; i < 20; i++)
@@ -209,14 +209,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				Post(server, "allianceJoinRequest", "allianceId=101");
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click("More"));
-				player.Frames(20);
-				Assert.True(player.Click("Campaign"));
-				player.Frames(200);
-				player.Click(320, 615);
-				player.Frames(200);
+				UnityPlayer.Player player = OpenBoss(server);
 				player.Click(540, 805);
 				player.Frames(60);
 				Assert.True(Shows("Rank 1-1"));
