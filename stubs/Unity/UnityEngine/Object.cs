@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Object (Unity engine): the base of everything the engine owns.
 // A destroyed Object compares equal to null and converts to false, as in Unity. Instantiate
-// clones (see EngineHost.Clone), Destroy is done at the end of the frame, DestroyImmediate at once.
+// clones (see EngineHost.Clone), Destroy is done at the end of the frame, DestroyImmediate at once;
+// an asset that Resources.Load gave is not destroyed (Unity's error is logged).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,6 +15,7 @@ namespace UnityEngine
 
 		internal bool destroyed;
 		internal bool destroyPending;
+		internal bool loadedAsset;
 		string objectName = "";
 		readonly int instanceID;
 
@@ -118,21 +120,52 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t)
 		{
-			if (IsNull(obj))
+			if (IsNull(obj) || RefusedAsAsset(obj))
 				return;
 			EngineHost.QueueDestroy(obj, t);
 		}
 
 		public static void DestroyImmediate(Object obj)
 		{
-			if (IsNull(obj))
-				return;
-			EngineHost.DestroyNow(obj);
+			DestroyImmediate(obj, false);
 		}
 
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
-			DestroyImmediate(obj);
+			if (IsNull(obj) || (!allowDestroyingAssets && RefusedAsAsset(obj)))
+				return;
+			EngineHost.DestroyNow(obj);
+		}
+
+		// As Unity: an asset that Resources.Load gave (a texture, a prefab with the objects and
+		// components it holds) is not destroyed but logged as an error; the same asset is handed out
+		// again. A script added to a loaded prefab at run time (it woke up, see
+		// EngineHost.AddComponent) is not the asset's.
+		static bool RefusedAsAsset(Object obj)
+		{
+			GameObject go = obj as GameObject;
+			Component c = obj as Component;
+			if (c != null)
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && mb.awoken)
+					return false;
+				go = c.gameObject;
+			}
+			if (go != null ? !IsLoadedPrefab(go) : !obj.loadedAsset)
+				return false;
+			Debug.LogError("Destroying assets is not permitted to avoid data loss.\nIf you really want to remove an asset use DestroyImmediate (theObject, true);");
+			return true;
+		}
+
+		static bool IsLoadedPrefab(GameObject go)
+		{
+			if (!go.isAsset)
+				return false;
+			Transform root = go.transform;
+			while (root.parent != null)
+				root = root.parent;
+			return root.gameObject.loadedAsset;
 		}
 
 		public static void DestroyObject(Object obj)

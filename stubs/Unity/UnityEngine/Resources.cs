@@ -5,7 +5,7 @@
 // from a Resources folder; a TextAsset with no file is null, as a missing asset is in Unity;
 // anything else is a blank placeholder named after the path's last part
 // (see EngineHost.CreateAsset). The same path and type give the same asset until
-// UnloadUnusedAssets.
+// UnloadUnusedAssets; Destroy leaves them and what a prefab holds (see Object.Destroy).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,8 +44,14 @@ namespace UnityEngine
 			asset = FromFile(path, systemTypeInstance, name);
 			if (asset == null && systemTypeInstance != typeof(TextAsset))
 				asset = EngineHost.CreateAsset(systemTypeInstance, name);
-			if (asset != null)
-				loaded[key] = asset;
+			if (asset == null)
+				return null;
+			Component component = asset as Component;
+			if (component != null)
+				component.gameObject.loadedAsset = true;
+			else
+				asset.loadedAsset = true;
+			loaded[key] = asset;
 			return asset;
 		}
 
