@@ -7,6 +7,7 @@
 // avaLeaderboard.php: type ("ava" or "league"), page (from 1) -> {ok, total, page, pageSize, position,
 // list: [{rank, allianceId, allianceName, league, score}]}: the alliances by their AVA points ("avaScore" of
 // data/alliances.json) or by league (then might), highest first; position is the player's alliance's.
+// A profile (getUserInformation.php) reads its kills, might rank and best knight from the same data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -105,6 +106,48 @@ namespace GameServer
 			answer["position"] = position;
 			answer["list"] = list;
 			return Ok(answer);
+		}
+
+		// A profile's numbers as the boards hold them (getUserInformation.php), for a lord of
+		// data/leaderboard.json or the player: mightKilled the all-time score of the troops-killed
+		// board, rankKilled the place on the might board (getLeaderboard.php's order: higher might
+		// first, of two equal the earlier in the file, the player last) and a lord's best knight.
+		private void BoardProfile(long uid, JsonObject info)
+		{
+			JsonObject player = (JsonObject)seed["player"];
+			List<long> might = new List<long>();
+			int at = -1;
+			JsonObject killed = null;
+			foreach (JsonNode node in (JsonArray)((JsonObject)ReadData("leaderboard.json"))["players"])
+			{
+				if (Num(node["userId"]) == uid)
+				{
+					at = might.Count;
+					killed = Obj(node, "killed");
+					info["maxkinghtlevel"] = Num(node["maxKnightLevel"]);
+				}
+				might.Add(Num(node["might"]));
+			}
+			if (uid == PlayerId())
+			{
+				at = might.Count;
+				killed = Obj(Obj(seed, "leaderboard"), "killed");
+			}
+			if (at < 0)
+			{
+				return;
+			}
+			might.Add(Num(player["might"]));
+			int rank = 1;
+			for (int i = 0; i < might.Count; i++)
+			{
+				if (might[i] > might[at] || (might[i] == might[at] && i < at))
+				{
+					rank++;
+				}
+			}
+			info["mightKilled"] = killed == null ? 0 : Num(killed["all"]);
+			info["rankKilled"] = rank;
 		}
 
 		// The indexes of the positive scores, highest first; the earlier of two equal scores first.

@@ -124,6 +124,7 @@ namespace GameServer
 			{
 				return Error("There is no such player.", 414);
 			}
+			BoardProfile(uid, info);
 			JsonObject answer = new JsonObject();
 			answer["userInfo"] = new JsonObject { ["a0"] = info };
 			answer["userOfficerType"] = Num(player["officerType"]);
