@@ -1,5 +1,5 @@
-// Stand-in for the game server: the museum's exchanges (events and artifacts), the campaign's state
-// and the tournament's notice pad (the alliance boss: Server.AllianceBoss.cs).
+// Stand-in for the game server: the museum's exchanges (events and artifacts), the campaign's state,
+// the wheel game's end and the tournament's notice pad (the alliance boss: Server.AllianceBoss.cs).
 // The exchanges are the seed's "museum" {artifacts, events}: each takes pieces (items) and gives an
 // item; a claim takes the pieces from the seed's items, adds the reward and counts the claim.
 using System;
@@ -10,6 +10,19 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		// ---- wheel game ----
+
+		// seed["wheelgame"]'s endTime, relative to the server's start (data/wheelgame.json endsIn,
+		// in seconds).
+		private void WheelGameSeed()
+		{
+			JsonObject wheel = seed["wheelgame"] as JsonObject;
+			if (wheel != null)
+			{
+				wheel["endTime"] = Now() + Num(((JsonObject)ReadData("wheelgame.json"))["endsIn"]);
+			}
+		}
+
 		// ---- museum ----
 
 		private JsonArray MuseumList(string type)

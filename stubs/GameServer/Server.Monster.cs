@@ -1,5 +1,6 @@
-// Stand-in for the game server: the monster event (the labyrinth). The event's times and level
-// limit are the seed's "monsterEvent"; its bosses (common 1, elite 2), what an attack costs in
+// Stand-in for the game server: the monster event (the labyrinth). The event's level limit is the
+// seed's "monsterEvent", its times set there from the server's clock at the start (data: startIn,
+// duration in seconds); its bosses (common 1, elite 2), what an attack costs in
 // the event's token item, the rewards and the token packs of the monster shop are game data
 // (data/monster.json). The player's state (free attacks, each boss's blood in percent, the gem
 // pools that attacks fill) is the seed's "monster".
@@ -20,6 +21,29 @@ namespace GameServer
 				monsterData = (JsonObject)ReadData("monster.json");
 			}
 			return monsterData;
+		}
+
+		// seed["monsterEvent"]'s startTime, startUnixTime, endTime, endUnixTime and openTime, relative
+		// to the server's start.
+		private void MonsterSeed()
+		{
+			JsonObject e = Obj(seed, "monsterEvent");
+			if (e == null)
+			{
+				return;
+			}
+			long start = Now() + Num(Monster()["startIn"]);
+			long end = start + Num(Monster()["duration"]);
+			e["startTime"] = MonsterTimeText(start);
+			e["startUnixTime"] = start;
+			e["endTime"] = MonsterTimeText(end);
+			e["endUnixTime"] = end;
+			e["openTime"] = MonsterTimeText(start);
+		}
+
+		private static string MonsterTimeText(long unixTime)
+		{
+			return DateTimeOffset.FromUnixTimeSeconds(unixTime).UtcDateTime.ToString("yyyy-MM-dd HH:mm");
 		}
 
 		// The player's state of the event, begun when first asked: the daily free attack, and the

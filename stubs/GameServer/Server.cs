@@ -65,6 +65,8 @@ namespace GameServer
 			TournamentSeed();
 			WorldBossSeed();
 			AllianceBossSeed();
+			MonsterSeed();
+			WheelGameSeed();
 			FteSeed();
 			BeginnerSeed();
 			listener.Start();
