@@ -126,8 +126,9 @@ namespace KBN
 			currentNoticeType = type;
 		}
 
-		// The price the offer would cost without its bonus: price * (100 + worthBonus) / 100,
-		// keeping the price's currency sign.
+		// The price the offer would cost without its bonus: price * (1 + worthBonus), worthBonus the
+		// bonus in times the price (OfferItem shows it times 100 as a percent), keeping the price's
+		// currency sign.
 		public static string getOriginalPrice(string price, int worthBonus)
 		{
 			if (string.IsNullOrEmpty(price))
@@ -150,7 +151,7 @@ namespace KBN
 			double value;
 			if (!double.TryParse(price.Substring(start, end - start + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
 				return price;
-			double original = Math.Round(value * (100 + worthBonus) / 100.0, 2);
+			double original = Math.Round(value * (1 + worthBonus), 2);
 			return price.Substring(0, start) + original.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + price.Substring(end + 1);
 		}
 
