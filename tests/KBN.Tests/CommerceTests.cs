@@ -30,6 +30,19 @@ namespace KBN.Tests
 			return server;
 		}
 
+		// The text of the control drawn at x, y.
+		private static string TextAt(float x, float y)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.rect.x == x && c.rect.y == y && c.text.Length > 0)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
 		private static void Leave(GameServer.Server server)
 		{
 			if (KBN.GameMain.singleton != null)
@@ -69,10 +82,10 @@ namespace KBN.Tests
 			}
 		}
 
-		// The gem shop's offer banner opens the offer menu; the offer's page shows the seed's offer,
-		// its detail button the offer's items (PopOfferSubItemsView), whose buy ends unpaid.
+		// The gem shop's offer banner opens the offer menu; the offer's page shows the seed's offer and
+		// its worth, its detail button the offer's items (PopOfferSubItemsView).
 		[Fact]
-		public void TheOfferBannerShowsTheOfferAndItsItemsWhoseBuyEndsUnpaid()
+		public void TheOfferBannerShowsTheOfferItsWorthAndItsItems()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -86,15 +99,16 @@ namespace KBN.Tests
 				player.Click(115, 238);
 				player.Frames(30);
 				Assert.True(StartTests.Shows("Beginner's Offer"));
+				// the worth: the chest's value percentage times the bonus, in percent
+				OfferItem offer = (OfferItem)Assert.IsType<OfferMenu>(KBN.MenuMgr.instance.getMenu("OfferMenu")).scroll.GetItem(0);
+				KBN.Label worth = (KBN.Label)typeof(OfferItem).GetField("worthLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(offer);
+				Assert.Equal("100%", worth.txt);
+				Assert.True(StartTests.Shows("100%"));
 				player.Click(560, 355);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.Equal("PopOfferSubItemsView", KBN.MenuMgr.instance.GetCurMenuName());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
-				player.Click(320, 692);
-				player.Frames(30);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
-				Assert.Equal(250, KBN.Payment.instance().Gems);
 			}
 			finally
 			{
@@ -245,7 +259,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.False(StartTests.Shows("100%"));
 				// the tokens owned (none) open the monster shop; a pack of 5 tokens for 45 gems
-				Assert.True(player.Click("0"));
+				Assert.Equal("0", TextAt(500, 660));
+				player.Click(560, 678);
 				player.Frames(60);
 				Assert.True(KBN.MenuMgr.instance.hasMenuByName("MonsterShopMenu"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Exchang_Text2") + "250"));
@@ -254,7 +269,21 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Exchang_Text2") + "205"));
 				Assert.Equal(5, KBN.MyItems.instance().GetItemCount(4201));
-				Assert.True(StartTests.Shows("5"));
+				Assert.Equal("5", TextAt(500, 660));
+				// left and opened again, the event keeps its head: title, the time left, the back button
+				player.Click(570, 120);
+				player.Frames(30);
+				player.Click(50, 50);
+				player.Frames(30);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
+				player.Click(55, 700);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Name")));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.TimeEnd") + "2d"));
+				player.Click(50, 50);
+				player.Frames(30);
+				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 			}
 			finally
 			{

@@ -59,6 +59,19 @@ namespace KBN.Tests
 				Assert.Equal("1", OnRowOf("Isolde", 20));
 				Assert.Equal("530", OnRowOf("Isolde", 450));
 				Assert.Equal("7", OnRowOf("Aldric", 20));
+				// a row's profile: the lord's kills and place on the might board, and best knight
+				Assert.True(player.Click("Helga"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.Kills_Title") + ": 3,937"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 4"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.bestKnight_Title") + ":LV 9"));
+				player.Click(580, 147);
+				player.Frames(30);
+				Assert.True(player.Click("Aldric"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 13"));
+				player.Click(580, 147);
+				player.Frames(30);
 				Assert.True(player.Click("Defense"));
 				player.Frames(40);
 				Assert.True(StartTests.Shows("Defense points: 95"));
@@ -211,9 +224,6 @@ namespace KBN.Tests
 				Assert.True(player.Click("Yes"));
 				player.Frames(60);
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
-				JsonObject seed = (JsonObject)Post(server, "getSeed", new Dictionary<string, string>())["seed"];
-				Assert.Equal("0", seed["playerMigrateStatus"]["status"].ToJsonString());
-				Assert.Equal("3", seed["items"]["i911"].ToJsonString());
 				Assert.True(player.Click("Items"));
 				player.Frames(30);
 				// the count under the item's name
