@@ -15,5 +15,21 @@ namespace GameServer
 			answer["wilderness"] = wilds.DeepClone();
 			return Ok(answer);
 		}
+
+		// abandonWilderness.php: tid, x, y, cid. The city lets go of its wild: the tile leaves the
+		// seed's wilderness.city<cid>.
+		private string Php_abandonWilderness(Dictionary<string, string> form)
+		{
+			JsonObject wilds = Need(Need(seed, "wilderness"), "city" + CityIdOf(form));
+			string key = "t" + IntField(form, "tid");
+			if (wilds[key] == null)
+			{
+				return Error("The city does not hold that wild.", 100);
+			}
+			wilds.Remove(key);
+			JsonObject answer = new JsonObject();
+			answer["updateSeed"] = Production();
+			return Ok(answer);
+		}
 	}
 }
