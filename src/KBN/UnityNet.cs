@@ -101,14 +101,15 @@ namespace KBN
 			reportNormalError = b;
 		}
 
-		// 0: no request on the way; >0: requests waiting for an answer; <0: the last request failed.
+		// The device's network as the callers test it (MyItems sends a crate's use only when > 0):
+		// <0 the last request failed, 0 no network, >0 the network is reachable.
 		public static int GetNetState()
 		{
-			if (pendingRequests > 0)
+			if (failedRequests > 0)
 			{
-				return pendingRequests;
+				return -1;
 			}
-			return failedRequests > 0 ? -1 : 0;
+			return (int)Application.internetReachability;
 		}
 
 		public static void free()

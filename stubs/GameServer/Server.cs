@@ -1295,6 +1295,41 @@ namespace GameServer
 			return Ok(answer);
 		}
 
+		// resourceCrate.php: iid, cid, cnt. A resource crate (the game data's item with "gives", e.g.
+		// 1015-1017 food) adds what it holds, cnt times, to the city; answers rtype and amt (the whole
+		// amount), as MyItems.UseResource adds it.
+		private string Php_resourceCrate(Dictionary<string, string> form)
+		{
+			int cid = CityIdOf(form);
+			int itemId = IntField(form, "iid");
+			int count = Math.Max(1, IntField(form, "cnt"));
+			JsonObject item = Obj(GameData("itemlist"), "i" + itemId);
+			JsonObject gives = item == null ? null : Obj(item, "gives");
+			JsonObject items = Need(seed, "items");
+			if (gives == null || gives.Count == 0)
+			{
+				return Error("That item holds no resources.", 100);
+			}
+			if (Num(items["i" + itemId]) < count)
+			{
+				return Error("You do not have that many.", 100);
+			}
+			items["i" + itemId] = Num(items["i" + itemId]) - count;
+			int rtype = 0;
+			long amount = 0;
+			foreach (KeyValuePair<string, JsonNode> part in gives)
+			{
+				rtype = (int)Num(part.Key.Substring(1));
+				amount = Num(part.Value) * count;
+			}
+			Refund(cid, gives, count, 1);
+			JsonObject answer = new JsonObject();
+			answer["rtype"] = rtype;
+			answer["amt"] = amount;
+			answer["updateSeed"] = Production();
+			return Ok(answer);
+		}
+
 		// Whether the production boost of a resource (0 gold, 1..4) lasts at that time.
 		private bool Boosted(int resource, long time)
 		{
