@@ -808,7 +808,8 @@ namespace GameServer
 		}
 
 		// train.php: cid, type (unit type), quant, items, tid (the training slot); fortify.php the same
-		// for wall defences with fid (the slot). Slots train one after another. Answers initTS,
+		// for wall defences with fid (the slot). Slots train one after another: the city has one queue
+		// (Barracks.Queue: the current training, the others waiting after it). Answers initTS,
 		// timeNeeded, ticksNeeded, status, canCancel, trainingId / fortifyId.
 		private string Train(Dictionary<string, string> form, bool wall)
 		{
