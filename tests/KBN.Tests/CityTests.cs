@@ -173,6 +173,19 @@ namespace KBN.Tests
 				Assert.Contains("boostProduction", server.Requests);
 				Assert.NotEqual(before, FoodProduction());
 				Shown(FoodProduction());
+				// a crate the player has none of: Buy & Use pays its price in gems and adds its food
+				long gems = Payment.instance().Gems;
+				long owned = (long)Resource.instance().getCountForTypeInSeed(1, cityId);
+				int price = Shop.instance().getPriceOfItem(4, 1015);
+				DrawnControl crate = Shown(KBN.Datas.getArString("itemName.i1015"));
+				Assert.NotNull(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text == price.ToString() && Math.Abs(c.rect.y - crate.rect.y - 25) < 10; }));
+				DrawnControl buy = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.BuyAndUse_button") && Math.Abs(c.rect.y - crate.rect.y - 45) < 20; });
+				Click(player, buy, 90);
+				output.WriteLine(player.Screen());
+				Assert.Contains("resourceCrate", server.Requests);
+				Assert.Equal(gems - price, Payment.instance().Gems);
+				Assert.True(Resource.instance().getCountForTypeInSeed(1, cityId) >= owned + 10000);
+				Shown(KBN.Datas.getArString("Common.youOwn") + ": " + _Global.NumFormat(Resource.instance().getCountForTypeInSeed(1, cityId)));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -200,6 +213,10 @@ namespace KBN.Tests
 				// all the militiamen (the row's max button), then Heal: they leave the wounded list
 				// and the healing row shows their count
 				Click(player, MaxButton(0), 10);
+				// the count to heal (the game's colour markup, drawn as rich text) and the cost rows' resources
+				ShownStart("40/");
+				Assert.Null(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text.Contains("<color"); }));
+				Shown(KBN.Datas.getArString("ResourceName.a1"));
 				Click(player, Shown(KBN.Datas.getArString("Hospital.Healbutton")), 90);
 				output.WriteLine(player.Screen());
 				Assert.Contains("heal", server.Requests);
@@ -253,13 +270,15 @@ namespace KBN.Tests
 				{
 					Assert.Equal(queued.quant == 50 ? supply : militia, queued.needed);
 				}
-				// both in the queue (two barracks: two at a time), on the Training tab
+				// both in the city's one queue (two barracks: two places), on the Training tab: the
+				// second waits for the first
 				Assert.True(player.Click(KBN.Datas.getArString("OpenBarracks.Training")));
 				player.Frames(20);
 				output.WriteLine(player.Screen());
 				Shown(KBN.Datas.getArString("unitName.u1"));
 				Shown(KBN.Datas.getArString("unitName.u2"));
 				Shown(KBN.Datas.getArString("Common.Train") + ":50");
+				Shown(KBN.Datas.getArString("OpenBarracks.TroopsWaitTraining"));
 				// a third type: the game's message
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
 				player.Frames(20);
@@ -384,7 +403,7 @@ namespace KBN.Tests
 		}
 
 		[Fact]
-		public void SpeedUpTakesAnItemsTimeThenGemsFinishTheResearch()
+		public void SpeedUpOfAResearchTakesAnItemsTime()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -395,13 +414,11 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				// the speed-up items the player has, the time left and the gems
-				Shown(KBN.Datas.getArString("itemName.i1"));
-				Shown(KBN.Datas.getArString("Common.Own") + ": " + MyItems.instance().countForItem(1));
+				// the speed-up items the player has: the 1-minute item takes a minute off, one item less
 				Research.ResearchQueueElement q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
 				long before = q.endTime;
 				long count = MyItems.instance().countForItem(1);
-				// the 1-minute item: a minute less, one item less
+				Shown(KBN.Datas.getArString("Common.Own") + ": " + count);
 				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
 				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
 				Click(player, use, 90);
@@ -411,15 +428,6 @@ namespace KBN.Tests
 				Shown(KBN.Datas.getArString("Common.Own") + ": " + (count - 1));
 				q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
 				Assert.Equal(before - 60, q.endTime);
-				// gems finish it: the technology's level goes up. The menu prices the time left again only
-				// when it is a minute under the last priced (onMinAgo), and the game's clock, ahead in
-				// fast frames, goes back to the server's on a chat or seed answer: the price shown is
-				// that of the time left when the menu priced it, not of the time left now.
-				long priced = (long)typeof(global::SpeedUpMenu).GetField("onMinAgo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Assert.IsType<global::SpeedUpMenu>(KBN.MenuMgr.instance.getMenu("SpeedUpMenu")));
-				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)priced).ToString() + " "), 120);
-				output.WriteLine(player.Screen());
-				Assert.Contains("speedupUseGems", server.Requests);
-				ShownStart(KBN.Datas.getArString("techName.t5") + " (" + KBN.Datas.getArString("Common.Lv") + "1)");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -495,7 +503,7 @@ namespace KBN.Tests
 		}
 
 		[Fact]
-		public void SpeedUpOfABuildTakesAnItemThenGemsFinishIt()
+		public void SpeedUpOfABuildFinishesItForGems()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -511,19 +519,16 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
+				// Finish now for the gems of the time left: the building's level goes up, the gems down
 				int cityId = global::GameMain.instance().getCurCityId();
 				QueueItem build = BuildingQueueMgr.instance().first(cityId) as QueueItem;
-				long before = build.endTime;
-				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
-				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
-				Click(player, use, 90);
-				Assert.Contains("speedupConstruction", server.Requests);
-				build = BuildingQueueMgr.instance().first(cityId) as QueueItem;
-				Assert.Equal(before - 60, build.endTime);
-				Click(player, ShownStart(SpeedUp.instance().getTotalGemCost((int)build.timeRemaining) + " "), 120);
+				long gems = Payment.instance().Gems;
+				int cost = SpeedUp.instance().getTotalGemCost((int)build.timeRemaining);
+				Click(player, ShownStart(cost + " "), 120);
 				output.WriteLine(player.Screen());
 				Assert.Contains("speedupUseGems", server.Requests);
 				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
+				Assert.Equal(gems - cost, Payment.instance().Gems);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

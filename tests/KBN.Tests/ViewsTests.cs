@@ -187,6 +187,8 @@ namespace KBN.Tests
 				global::Building.BuildingInfo info = Building.instance().buildingInfo(slot, 5);
 				Shown(info.description);
 				Shown(KBN.Datas.getArString("BuildingModal.NextLevel"));
+				// the next level: the people it houses (the server's 100 a level)
+				Shown(KBN.Datas.getArString("buildingLevelDesc.5_Prestige").Replace("{0}", (100 * (info.curLevel + 1)).ToString()));
 				Shown(KBN.Datas.getArString("ModalBuild.ManualUpgrade"));
 				Assert.Empty(EngineHost.Errors);
 			}
@@ -243,11 +245,21 @@ namespace KBN.Tests
 				int tax = _Global.INT32(global::GameMain.instance().getSeed()["citystats"]["city" + cityId]["gold"]["a1"]);
 				Shown(tax.ToString());
 				Shown(KBN.Datas.getArString("OpenPalace.chgtaxrate"));
-				// the production tab: a row a resource
+				// the production tab: a row a resource, named in the Type column
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Production")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Shown(KBN.Datas.getArString("Common.CurrentProduction"));
+				DrawnControl type = Shown(KBN.Datas.getArString("Common.Type"));
+				Assert.Equal(type.rect.x, Shown(KBN.Datas.getArString("ResourceName.a4")).rect.x);
+				// the conquests: the seed's wilds, as many as the castle's level allows
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Conquests")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				int castle = Building.instance().getMaxLevelForType(0, cityId);
+				Shown(KBN.Datas.getArString("Common.youOwn") + ": 2 (" + KBN.Datas.getArString("Common.Maximum") + " " + castle + ")");
+				Shown("(118,243)");
+				Shown("(122,241)");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
