@@ -139,9 +139,11 @@ namespace KBN
 			{
 				MyItems items = MyItems.instance();
 				List<InventoryInfo> list = new List<InventoryInfo>(items.GetList((MyItems.Category)category));
-				if (category == (int)MyItems.Category.Item_Chest)
+				if (category == (int)MyItems.Category.Chest)
 				{
-					// the chests of the chest configuration are filed apart: mystery, level, exchange
+					// the chests of the chest configuration are filed apart: mystery, level, exchange;
+					// and the treasure chests
+					list.AddRange(items.GetList(MyItems.Category.Item_Chest));
 					list.AddRange(items.GetList(MyItems.Category.Item_MysticalChest));
 					list.AddRange(items.GetList(MyItems.Category.Item_LevelChest));
 					list.AddRange(items.GetList(MyItems.Category.Item_ExchangeChest));
@@ -181,8 +183,9 @@ namespace KBN
 			int category = LIST_CATEGORIES[listTab.selectedIndex];
 			if (mainTab.selectedIndex == TAB_MYITEMS)
 			{
-				InventoryInfo info = MyItems.instance().GetInventoryInfo(itemId, MyItems.Category.Item_Chest);
-				if (info != null && info.mayDropGear)
+				// a chest that may hold gear is one of the seed's gearItems (MyItems' mayDropGear)
+				HashObject gearItems = GameMain.singleton.getSeed()["gearItems"];
+				if (gearItems != null && gearItems["i" + itemId] != null)
 				{
 					// a chest that may hold gear: open it or sell it
 					MenuMgr.getInstance().PushMenu("ChestSellAndUseDialog", itemId, "trans_zoomComp");
@@ -274,7 +277,7 @@ namespace KBN
 				rowCount.Draw();
 				rowDesc.Draw();
 				rowAction.Draw();
-				if (LIST_CATEGORIES[listTab.selectedIndex] == (int)MyItems.Category.Item_Chest)
+				if (LIST_CATEGORIES[listTab.selectedIndex] == (int)MyItems.Category.Chest)
 				{
 					rowDetail.rect = new Rect(detailRect.x, y + detailRect.y, detailRect.width, detailRect.height);
 					rowDetail.clickParam = itemId;

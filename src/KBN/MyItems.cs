@@ -11,19 +11,22 @@ namespace KBN
 	public abstract class MyItems
 	{
 		// Item categories, the "category" field of Datas.itemlist()["i<id>"] plus the client's own chest kinds.
+		// Chest: the chests of the Items menu; Item_Chest: the treasure chests (TREASURE), which the
+		// storehouse's Treasure tab opens with a stake (updateTreasureChest, TreasureItem).
 		public enum Category
 		{
 			ITEM = 1,
 			Speed = 2,
 			Attack = 3,
 			Product = 4,
-			Item_Chest = 5,
+			Chest = 5,
 			MATERIAL = 6,
 			GEAR_ATTACH = 7,
 			Pieces = 8,
 			GEAR_PARTS = 9,
 			GEAR_ADVANCED_METAL = 10,
 			TREASURE = 11,
+			Item_Chest = 11,
 			TREASURE_II = 12,
 			GEAR_RARE_METAL = 13,
 			Stone = 14,
@@ -162,7 +165,7 @@ namespace KBN
 				return attackList;
 			case Category.Product:
 				return productList;
-			case Category.Item_Chest:
+			case Category.Chest:
 			case Category.Item_MysticalChest:
 			case Category.Item_LevelChest:
 			case Category.Item_Unknown:

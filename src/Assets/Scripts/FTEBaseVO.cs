@@ -84,7 +84,6 @@ public class FTEBaseVO
     public virtual UnityScript.Lang.Array getList(string key)
     {
         var arr=rawData[key] as UnityScript.Lang.Array;
-        if (arr == null && rawData[key] is System.Array) arr = new UnityScript.Lang.Array((System.Collections.IEnumerable)rawData[key]);
         UnityScript.Lang.Array list = null;
         if (arr!=null)
         {

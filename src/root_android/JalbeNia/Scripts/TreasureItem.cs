@@ -42,7 +42,7 @@ public class TreasureItem : ListItem {
 	{
 		data = _data as InventoryInfo;
 		//宝箱
-		if(data.category == (int)KBN.MyItems.Category.Item_Chest) {
+		if(data.category == 11) {
 			btnSelect.SetVisible(true);
 			description.txt = KBN.Datas.getArString("Common.OpenTreasureChest");
 		}
