@@ -179,13 +179,36 @@ namespace KBN
 			}
 			PlayerPrefs.SetInt(START_KEY + Datas.instance().tvuid() + "_" + Datas.instance().worldid(), 1);
 			running = true;
+			prepareSteps();
 			global::FTELocalServer server = global::FTELocalServer.getInstance();
 			server.setMgr(this);
 			server.firstInitSeed();
 			GameMain.instance().preInit(server.getSeed());
+			// the city slots read the tutorial's seed (its city, filled by the local server)
+			CityQueue.instance().SyncWithSeed();
 			dialog = new FTEDialog();
 			dialog.Init(this);
 			showStep(curStep);
+		}
+
+		// The steps' element lists as the game's step reader takes them: FTEBaseVO.getList reads a
+		// UnityScript.Lang.Array, the stage tables write a step's "uiElements" as Hash[].
+		private static void prepareSteps()
+		{
+			Hashtable steps = FTEConstant.FTE_Steps();
+			if (steps == null)
+			{
+				return;
+			}
+			foreach (DictionaryEntry entry in steps)
+			{
+				Hashtable data = entry.Value as Hashtable;
+				System.Array list = data != null ? data["uiElements"] as System.Array : null;
+				if (list != null)
+				{
+					data["uiElements"] = new UnityScript.Lang.Array((IEnumerable)list);
+				}
+			}
 		}
 
 		// The step after the given one: the step's "nextStep", else the next number of its module

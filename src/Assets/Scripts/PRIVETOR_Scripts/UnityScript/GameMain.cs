@@ -281,10 +281,6 @@ public partial class GameMain : KBN.GameMain {
     }
 
     public override void preInit(object fteSeed) {
-        HashObject s = fteSeed as HashObject;
-        if (s == null) return;
-        seed = s;
-        CityQueue.instance().SyncWithSeed();
     }
 
     public override IEnumerator init() {
