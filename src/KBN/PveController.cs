@@ -37,6 +37,7 @@ namespace KBN
 		private bool gdsReady;
 		private bool requesting;
 		private bool awaitingResult;
+		private bool entering;
 		private long lastStaminaTick;
 
 		public static PveController instance()
@@ -608,6 +609,7 @@ namespace KBN
 			int lev = GameMain.instance().curSceneLev();
 			if (lev == SceneLev.PveCampaign || lev == SceneLev.PveChapter || lev == SceneLev.AllianceBoss)
 				return;
+			entering = true;
 			GameMain.instance().loadLevel(SceneLev.PveCampaign);
 			if (MenuMgr.getInstance().getMenu("PveMainChromMenu") == null)
 				MenuMgr.getInstance().PushMenu("PveMainChromMenu", null, "trans_immediate");
@@ -683,6 +685,19 @@ namespace KBN
 		// Runs every frame: stamina comes back one point each recover interval.
 		public void Update()
 		{
+			// GameMain.GotoCampaignScene shows the campaign's loading screen (from the chrome's
+			// Campaign, the event board's row): its tables load, then pveInfo.php enters the campaign
+			// (GameMain.Update); once per loading screen.
+			Camera loading = GameMain.singleton.campaignLoadingCam;
+			if (loading == null || !loading.gameObject.activeSelf)
+			{
+				entering = false;
+			}
+			else if (!entering && !requesting && !GameMain.singleton.m_bCanEnterCampaignScene)
+			{
+				entering = true;
+				GameMain.instance().CheckPveGds();
+			}
 			if (marchData.marchID > 0 && !marchData.isAllianceBoss && !requesting && GameMain.unixtime() >= marchData.marchEndTime)
 			{
 				awaitingResult = true;

@@ -99,7 +99,6 @@ public override void SetRowData(object data)
                 GameMain.singleton.TouchForbidden = true;
                 GameMain.singleton.ForceTouchForbidden = true;
                 GameMain.instance().GotoCampaignScene();
-                GameMain.instance().CheckPveGds();
             });
             if (act.isActivityTurnedOn)
                 onActivityTurnOn();
