@@ -375,19 +375,26 @@ namespace KBN
 			AddProgress(qItem);
 		}
 
+		// A march changed (the seed's or the server's new state of it): its progress row, and the
+		// menus that list the marches (the rally point's Troop Movement) read it anew.
 		public void updateMarchProgress(QueueItem qItem, int id)
 		{
-			for (int i = 0; i < myCurProgressList.length; i++)
+			bool found = false;
+			for (int i = 0; i < myCurProgressList.length && !found; i++)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;
 				if (item.id == id && item.classType == qItem.classType)
 				{
 					myCurProgressList[i] = qItem;
 					needResort = true;
-					return;
+					found = true;
 				}
 			}
-			AddProgress(qItem);
+			if (!found)
+			{
+				AddProgress(qItem);
+			}
+			MenuMgr.getInstance().sendNotification("onMarchOK", null);
 		}
 
 		// A training queue of the current city changed (troops, wall defences, the wounded): show

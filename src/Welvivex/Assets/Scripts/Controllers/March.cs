@@ -403,7 +403,6 @@ using ICallable = Boo.Lang.ICallable;
 	            }
 				else {					
 					MenuMgr.getInstance().MainChrom.updateMarchProgress(qItem, qItem.id);
-					MenuMgr.getInstance().sendNotification("onMarchOK", null);
 				}
 			}
 				
