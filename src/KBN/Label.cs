@@ -98,11 +98,11 @@ namespace KBN
 			}
 		}
 
-		// A label shown with the text given (a result screen's title).
+		// A label shown with the text given (a result screen's title): a counting label's head
+		// with no number (endNum -1), which a counting label (TransNumLabel) starts as its own.
 		public virtual void Init(string text)
 		{
-			Init();
-			txt = text;
+			Init(text, 0, -1, string.Empty, 0);
 		}
 
 		// A frame-animated label: frames aniName0 .. aniName(aniNum-1); the base shows the first.
@@ -119,7 +119,7 @@ namespace KBN
 		public virtual void Init(string _strHead, long _beginNum, long _endNum, string _aniName, int _aniNum)
 		{
 			Init(_aniName, _aniNum);
-			txt = _strHead + _endNum;
+			txt = _endNum >= 0 ? _strHead + _endNum : _strHead;
 		}
 
 		public virtual void SetOriginMatrix()

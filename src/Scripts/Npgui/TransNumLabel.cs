@@ -82,11 +82,6 @@ public class TransNumLabel : Label, PveMenuState
 		aniIntervalTime = 0.1f;
 	}
 
-	public override void Init(string _strHead)
-	{
-		Init(_strHead, 0, -1, string.Empty, 0);
-	}
-
 	public override void Init(string _strHead,long _beginNum,long _endNum, string _aniName,int _aniNum)
 	{
 		base.Init();
