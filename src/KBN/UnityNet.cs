@@ -730,17 +730,24 @@ namespace KBN
 			return new System.Collections.Generic.List<object>();
 		}
 
-		// The monster event's requests: only MonsterController has the event and sends them (an
-		// overrider of one part: ShowSkiiController has none of them, MonsterController no show
-		// skills, so they cannot be abstract).
+		// The monster event's requests (MonsterController reads their answers; ShowSkiiController,
+		// the other overrider, has none of them, so they are not abstract): the attack
+		// (monsterEvent.php: requestType, eventType).
 		public virtual void AttackMonster(int requestType, int bossType)
 		{
-			throw new NotSupportedException(GetType().Name + " has no monster event");
+			WWWForm form = new WWWForm();
+			form.AddField("requestType", requestType);
+			form.AddField("eventType", bossType);
+			shortRequest("monsterEvent.php", form, null, null);
 		}
 
+		// The event's reward pool (getMonsterPool.php: eventId, the seed's monster event).
 		public virtual void GetMonsterPool()
 		{
-			throw new NotSupportedException(GetType().Name + " has no monster event");
+			HashObject seed = GameMain.singleton.getSeed();
+			WWWForm form = new WWWForm();
+			form.AddField("eventId", seed != null && seed["monsterEvent"] != null ? _Global.INT32(seed["monsterEvent"]["eventId"]) : 0);
+			shortRequest("getMonsterPool.php", form, null, null);
 		}
 
 		// A seed update's monster part; a plain UnityNet has no monster event to update.
@@ -752,10 +759,10 @@ namespace KBN
 			}
 		}
 
-		// The skills shown on the show-skill screen (ShowSkiiController answers it).
+		// The city's stats for the show-skill screen (showSkill.php: cityId), as ShowSkiiController sends it.
 		public virtual void GetShowSkills()
 		{
-			throw new NotSupportedException(GetType().Name + " has no show skills");
+			global::UnityNet.GetShowSkills((ICallable)null, (ICallable)null);
 		}
 
 		// ---- requests that callers send with delegates: the global UnityNet builds the form ----
