@@ -160,13 +160,8 @@ namespace KBN
 
 		// ---- store ----
 
-		// The store's products: GameMain.valideProducts hands the list over.
-		public static void SetProduct(string productId, double cents, string name)
-		{
-			productCents[productId] = cents;
-			productNames[productId] = name;
-		}
-
+		// A product's price and name as the phone's store gives them; the store's product list
+		// (GameMain.valideProducts) carries the ids only, so none is known here.
 		public static double GetCents(string productId)
 		{
 			object cents = productId == null ? null : productCents[productId];
