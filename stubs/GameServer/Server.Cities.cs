@@ -1,8 +1,7 @@
 // Part of the game-server stand-in: the Cities menu's requests (see Server.cs). showSkill.php
-// answers the player's stats as Cities.okFunction reads them, from the seed: the player's might,
-// the troops at home in the city asked, the marches its rally point allows; no boost is active in
-// the seed, so every bonus percentage is 0. buildCity.php founds a new city on one of the player's
-// plains (data/cities.json: what a new city starts with).
+// answers the player's stats as Cities.okFunction reads them, computed from the seed, the game data
+// and data/cityStats.json (see Php_showSkill). buildCity.php founds a new city on one of the
+// player's plains (data/cities.json: what a new city starts with).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -21,10 +20,108 @@ namespace GameServer
 			return o;
 		}
 
+		// The percent the seed's research gives (cityStats.json researchBonus a level).
+		private long ResearchPercent(JsonObject rules, string tch)
+		{
+			return Num(Need(seed, "tech")[tch]) * Num(Obj(rules, "researchBonus")[tch]);
+		}
+
+		// The might of troops { u<id>|unt<id>|fort<id>: count } (troop.json MIGHT).
+		private static long TroopMight(JsonObject units, JsonObject troops, string prefix)
+		{
+			long might = 0;
+			foreach (KeyValuePair<string, JsonNode> unit in units)
+			{
+				JsonObject t = Obj(troops, unit.Key.Substring(prefix.Length));
+				might += Num(unit.Value) * (t == null ? 0 : Num(t["MIGHT"]));
+			}
+			return might;
+		}
+
+		// showSkill.php: cityId. From the seed and the tables:
+		// - totalMight the player's might; might the troops' (home in every city and out on marches),
+		//   the walls' defences apart (the client counts their might itself); gearMight the pieces'
+		//   (gear.json might of each star reached, gearLevelUp.json Might of the strengthen level);
+		//   technologyMight the research levels' (cityStats.json researchMight a level); stableMight
+		//   the rest of the player's might (buildings and the like, which no battle takes away);
+		// - kills: the troops the player's battles defeated, from the battle reports the server
+		//   holds (the defender's losses where the player attacked, the attacker's where the player
+		//   defended);
+		// - the percents as the client's formulas count them: production (research 1-4 and the VIP
+		//   level), construction (research 16, the knight leading politics 0.5% a level, VIP),
+		//   research speed (the knight leading intelligence, VIP), training (research 5, the knight
+		//   leading combat), fortifying (research 16, the politics knight); the gear worn by the
+		//   city's knights (the best knight for each figure): each skill opened by the piece's stars
+		//   at its skill level (gearSkill.json), on the troops its target icon names (life, attack,
+		//   speed, load, enemy life, enemy attack);
+		// - the city's hospitals (type 22: their count and effect 19, the wounded they hold), the
+		//   troops at home (defense units) and the marches its rally point allows (type 12, effect 15).
+		// Healing, technology tree, campaign and picture boosts, training costs, upkeep and the
+		// defence capacity have nothing in the seed that raises them: 0.
 		private string Php_showSkill(Dictionary<string, string> form)
 		{
 			int cid = CityIdOf(form);
-			long might = Num(Obj(seed, "player")["might"]);
+			JsonObject rules = (JsonObject)ReadData("cityStats.json");
+			JsonObject troops = TroopData();
+			long totalMight = Num(Obj(seed, "player")["might"]);
+			long troopMight = 0;
+			foreach (KeyValuePair<string, JsonNode> city in Need(seed, "units"))
+			{
+				troopMight += TroopMight((JsonObject)city.Value, troops, "unt");
+			}
+			foreach (KeyValuePair<string, JsonNode> city in Need(seed, "outgoing_marches"))
+			{
+				foreach (KeyValuePair<string, JsonNode> m in (JsonObject)city.Value)
+				{
+					JsonObject march = m.Value as JsonObject;
+					for (int i = 1; march != null && i < 34; i++)
+					{
+						JsonObject t = Obj(troops, i.ToString());
+						long count = Num(march["marchStatus"]) == 8 || Num(march["marchStatus"]) == 2 ? Num(march["unit" + i + "Return"]) : Num(march["unit" + i + "Count"]);
+						troopMight += count * (t == null ? 0 : Num(t["MIGHT"]));
+					}
+				}
+			}
+			long wallMight = 0;
+			foreach (KeyValuePair<string, JsonNode> city in Need(seed, "fortifications"))
+			{
+				wallMight += TroopMight((JsonObject)city.Value, troops, "fort");
+			}
+			long gearMight = 0;
+			if (gearLevelUpData == null)
+			{
+				gearLevelUpData = (JsonObject)ReadData(System.IO.Path.Combine("gds", "gearLevelUp.json"));
+			}
+			foreach (KeyValuePair<string, JsonNode> a in GearArms())
+			{
+				JsonObject arm = (JsonObject)a.Value;
+				JsonObject type = GearType(Num(arm["gearId"]));
+				for (long star = 1; type != null && star <= Num(arm["starLevel"]); star++)
+				{
+					gearMight += Num(Obj(type, "might")["s" + star]);
+				}
+				JsonObject levels = Obj(Obj(gearLevelUpData, Num(arm["gearId"]).ToString()), "levels");
+				gearMight += Num(Obj(levels, "l" + Num(arm["skillLevel"]))?["Might"]);
+			}
+			long researchMight = 0;
+			foreach (KeyValuePair<string, JsonNode> tch in Need(seed, "tech"))
+			{
+				researchMight += Num(tch.Value) * Num(rules["researchMight"]);
+			}
+
+			long kills = 0;
+			LoadMail();
+			foreach (JsonNode r in reports)
+			{
+				JsonObject fght = Obj(r["detail"], "fght");
+				JsonObject foe = Obj(fght, Num(r["header"]["side"]) == 1 ? "s0" : "s1");
+				foreach (KeyValuePair<string, JsonNode> u in foe ?? new JsonObject())
+				{
+					JsonArray pair = u.Value as JsonArray;
+					kills += pair == null ? 0 : Num(pair[0]) - Num(pair[1]);
+				}
+			}
+
 			long units = 0;
 			JsonObject cityUnits = Obj(Obj(seed, "units"), "city" + cid);
 			if (cityUnits != null)
@@ -34,49 +131,124 @@ namespace GameServer
 					units += Num(unit.Value);
 				}
 			}
-			// the marches the city may send at once: its rally point's (type 12) effect 15 at its level,
-			// as Building.getMaxMarchCount counts it (the seed's technology holds no march skill)
-			long rallyLevel = 0;
-			JsonObject buildings = Obj(Obj(seed, "buildings"), "city" + cid);
-			if (buildings != null)
-			{
-				foreach (KeyValuePair<string, JsonNode> pos in buildings)
-				{
-					JsonArray b = (JsonArray)pos.Value;
-					if (Num(b[0]) == 12 && Num(b[1]) > rallyLevel)
-					{
-						rallyLevel = Num(b[1]);
-					}
-				}
-			}
+			// the city's rally point (type 12) and hospitals (type 22), by the building table's effects
+			long rallyLevel = BuildingLevels(cid, 12)[0];
 			JsonObject rallyEffect = Obj(Obj(Obj(Table("building"), "b12"), "l" + rallyLevel), "effect");
 			long marchLimit = rallyEffect == null ? 0 : Num(rallyEffect["15"]);
+			long hospitals = 0;
+			long hospitalCap = 0;
+			foreach (KeyValuePair<string, JsonNode> pos in Need(Need(seed, "buildings"), "city" + cid))
+			{
+				JsonArray b = (JsonArray)pos.Value;
+				if (Num(b[0]) == 22)
+				{
+					hospitals++;
+					hospitalCap += Num(Obj(Obj(Obj(Table("building"), "b22"), "l" + Num(b[1])), "effect")?["19"]);
+				}
+			}
+
 			JsonObject skill = new JsonObject();
-			skill["stableMight"] = 0;
-			skill["kills"] = 0;
-			skill["gearMight"] = 0;
-			skill["technologyMight"] = 0;
-			skill["might"] = might;
-			skill["totalMight"] = might;
-			skill["hospital"] = Percents("cureSpeed", "cureCost", "hospitalCap", "hospitalCount", "hospitalCapFactor");
-			skill["economy"] = Percents("foodProductivity", "woodProductivity", "stoneProductivity", "oreProductivity",
-				"campaignResource", "pictResource", "technologySpeedup", "techSpeedup", "constructSpeedup");
+			skill["totalMight"] = totalMight;
+			skill["might"] = troopMight;
+			skill["gearMight"] = gearMight;
+			skill["technologyMight"] = researchMight;
+			skill["stableMight"] = Math.Max(0, totalMight - troopMight - wallMight - gearMight - researchMight);
+			skill["kills"] = kills;
+			JsonObject hospital = Percents("cureSpeed", "cureCost", "hospitalCapFactor");
+			hospital["hospitalCap"] = hospitalCap;
+			hospital["hospitalCount"] = hospitals;
+			skill["hospital"] = hospital;
+			JsonObject economy = Percents("campaignResource", "pictResource", "technologySpeedup");
+			economy["foodProductivity"] = ResearchPercent(rules, "tch1") + VipPercent("FOOD");
+			economy["woodProductivity"] = ResearchPercent(rules, "tch2") + VipPercent("WOOD");
+			economy["stoneProductivity"] = ResearchPercent(rules, "tch3") + VipPercent("STONE");
+			economy["oreProductivity"] = ResearchPercent(rules, "tch4") + VipPercent("ORE");
+			economy["constructSpeedup"] = (long)Math.Round(LeaderLevel(cid, "politicsKnightId") * 0.5 + ResearchPercent(rules, "tch16") + VipPercent("CONSTRUCT"));
+			economy["techSpeedup"] = (long)Math.Round(LeaderLevel(cid, "intelligenceKnightId") * 0.5 + VipPercent("TECH"));
+			skill["economy"] = economy;
 			JsonObject defense = Percents("knightName", "mashalName", "defenseCapacity");
 			defense["units"] = units;
 			skill["defense"] = defense;
-			JsonObject train = Percents("trainTroopNumber", "trainCostDecrease", "fortifySpeedUp", "troopLoadPercent",
-				"troopLoadNumber", "troopCostFood", "pictBoost", "campaignAttack");
-			train["trainSpeedUp"] = Percents("supply", "cavalry", "infantry", "archer");
-			skill["train"] = train;
-			JsonObject attack = Percents("marchSpeedup");
+			JsonObject train = Percents("trainTroopNumber", "trainCostDecrease", "troopLoadNumber", "troopCostFood", "pictBoost", "campaignAttack");
+			long trainSpeed = (long)Math.Round(LeaderLevel(cid, "combatKnightId") * 0.5 + ResearchPercent(rules, "tch5"));
+			JsonObject trainSpeedUp = new JsonObject();
+			foreach (string kind in new string[] { "supply", "cavalry", "infantry", "archer" })
+			{
+				trainSpeedUp[kind] = trainSpeed;
+			}
+			train["trainSpeedUp"] = trainSpeedUp;
+			train["fortifySpeedUp"] = (long)Math.Round(LeaderLevel(cid, "politicsKnightId") * 0.5 + ResearchPercent(rules, "tch16"));
+			JsonObject attack = new JsonObject();
 			attack["marchLimit"] = marchLimit;
-			attack["infantry"] = Percents("attack", "life", "foeEnemyAttack", "foeEnemyLife");
-			attack["cavalry"] = Percents("attack", "life", "foeEnemyAttack", "foeEnemyLife");
-			attack["archer"] = Percents("attack", "life", "foeEnemyAttack", "foeEnemyLife");
+			string[] kinds = new string[] { "infantry", "cavalry", "archer" };
+			foreach (string kind in kinds)
+			{
+				attack[kind] = Percents("attack", "life", "foeEnemyAttack", "foeEnemyLife");
+			}
+			long speed = 0;
+			long load = 0;
+			foreach (KeyValuePair<string, JsonNode> k in Obj(Obj(seed, "knights"), "city" + cid) ?? new JsonObject())
+			{
+				long knightId = Num(((JsonObject)k.Value)["knightId"]);
+				Dictionary<string, long> worn = GearSkillPercents(knightId);
+				foreach (KeyValuePair<string, long> figure in worn)
+				{
+					string[] parts = figure.Key.Split('.');
+					if (parts[1] == "speed")
+					{
+						speed = Math.Max(speed, figure.Value);
+					}
+					else if (parts[1] == "load")
+					{
+						load = Math.Max(load, figure.Value);
+					}
+					else if (Array.IndexOf(kinds, parts[0]) >= 0)
+					{
+						JsonObject target = (JsonObject)attack[parts[0]];
+						target[parts[1]] = Math.Max(Num(target[parts[1]]), figure.Value);
+					}
+				}
+			}
+			attack["marchSpeedup"] = speed;
+			train["troopLoadPercent"] = load;
+			skill["train"] = train;
 			skill["attack"] = attack;
 			JsonObject answer = new JsonObject();
 			answer["showSkill"] = skill;
 			return Ok(answer);
+		}
+
+		// The percents the gear a knight wears adds: "<troops>.<column>" (the skill's target icon
+		// gear_target_<troops>; column life, attack, speed, load, foeEnemyLife, foeEnemyAttack by its
+		// type 1-6), each skill slot opened by the piece's stars, at the piece's skill level.
+		private Dictionary<string, long> GearSkillPercents(long knightId)
+		{
+			string[] columns = new string[] { "", "life", "attack", "speed", "load", "foeEnemyLife", "foeEnemyAttack" };
+			JsonObject skillData = (JsonObject)ReadData(System.IO.Path.Combine("gds", "gearSkill.json"));
+			Dictionary<string, long> sums = new Dictionary<string, long>();
+			foreach (KeyValuePair<string, JsonNode> a in GearArms())
+			{
+				JsonObject arm = (JsonObject)a.Value;
+				JsonObject skills = arm["skills"] as JsonObject;
+				if (Num(arm["knightId"]) != knightId || knightId == 0 || skills == null)
+				{
+					continue;
+				}
+				for (int i = 0; i < Num(arm["starLevel"]) && skills["a" + i] != null; i++)
+				{
+					JsonObject s = Obj(skillData, Num(skills["a" + i]["id"]).ToString());
+					long type = s == null ? 0 : Num(s["type"]);
+					if (type < 1 || type >= columns.Length)
+					{
+						continue;
+					}
+					string troops = ((string)s["iconTarget"]).Replace("gear_target_", "");
+					string key = troops + "." + columns[type];
+					long value = Num(Obj(s, "levels")["l" + Math.Max(1, Num(arm["skillLevel"]))]);
+					sums[key] = (sums.ContainsKey(key) ? sums[key] : 0) + value;
+				}
+			}
+			return sums;
 		}
 
 		// buildCity.php: cid (the city the player is in), tid (one of the player's plains), cname,

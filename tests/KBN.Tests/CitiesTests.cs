@@ -33,9 +33,15 @@ namespace KBN.Tests
 				Assert.Contains("showSkill", server.Requests);
 				Assert.True(StartTests.Shows("Add a City"));
 				Assert.True(StartTests.Shows("City Stats"));
-				// the player's might of the seed (1520), and the seed's troops' count in the row below
-				Assert.True(StartTests.Shows("Total might"));
-				Assert.True(StartTests.Shows("1.52K"));
+				// the player's might of the seed (1520); the seed's battle report's 60 + 30 defeated; its
+				// troops' might (troop.json MIGHT), its two research levels (20 each), the rest; the
+				// gear knight 101 wears: two opened infantry attack skills of 3%
+				Assert.Equal("1.52K", RowValue("Total might"));
+				Assert.Equal("90", RowValue("Kills"));
+				Assert.Equal("690", RowValue("Troop might"));
+				Assert.Equal("40", RowValue("Research might"));
+				Assert.Equal("380", RowValue("Building might"));
+				Assert.Equal("+6%", RowValue("Infantry attack"));
 				// the marches the city may send: its rally point's (level 2) two
 				Assert.Equal("2", RowValue("Marches"));
 				Assert.Empty(EngineHost.Errors);
@@ -58,19 +64,21 @@ namespace KBN.Tests
 			return string.Empty;
 		}
 
-		// The value on the row of the stat named name (the Cities menu's stats).
+		// The value on the row of the stat named name (the Cities menu's stats): the control next to
+		// its right.
 		private static string RowValue(string name)
 		{
 			DrawnControl row = EngineHost.FindControl(name);
 			Assert.NotNull(row);
+			DrawnControl value = null;
 			foreach (DrawnControl c in EngineHost.DrawList)
 			{
-				if (c.rect.y == row.rect.y && c.rect.x > row.rect.x + row.rect.width)
+				if (c.rect.y == row.rect.y && c.rect.x > row.rect.x + row.rect.width && (value == null || c.rect.x < value.rect.x))
 				{
-					return c.text;
+					value = c;
 				}
 			}
-			return null;
+			return value == null ? null : value.text;
 		}
 
 				// Items -> Cities (page 2 of General): the Cities menu of the city slots and the city's stats.
