@@ -39,8 +39,31 @@ namespace KBN
 			return name == null ? "" : name;
 		}
 
+		// A knight's name as shown, from its base name and its city's order: the name it was given
+		// (knightRemark) when it has one, as getKnightName shows it, else its localized base name.
 		public string getKnightShowName(string name, int cityOrder)
 		{
+			if (seed != null && seed["cities"] != null && seed["knights"] != null)
+			{
+				HashObject cities = seed["cities"];
+				for (int i = 0; i < cities.Table.Count; i++)
+				{
+					HashObject city = cities["a" + i];
+					if (city == null || _Global.INT32(city["a6"]) != cityOrder || seed["knights"]["city" + _Global.GetString(city["a0"])] == null)
+					{
+						continue;
+					}
+					foreach (DictionaryEntry kn in seed["knights"]["city" + _Global.GetString(city["a0"])].Table)
+					{
+						HashObject knight = kn.Value as HashObject;
+						string remark = knight == null ? null : _Global.GetString(knight["knightRemark"]);
+						if (knight != null && _Global.GetString(knight["knightName"]) == name && !string.IsNullOrEmpty(remark))
+						{
+							return remark;
+						}
+					}
+				}
+			}
 			return getKnightNameByCityOrderAndName(name, cityOrder);
 		}
 

@@ -150,7 +150,7 @@ namespace KBN.Tests
 		}
 
 		// The pen beside a knight's name renames it (changeKnightRemark.php); the field takes at most
-		// maxPlayerNameCharactor (16) letters.
+		// maxPlayerNameCharactor (16) letters. Out of its post, the Assign pop-up names it so too.
 		[Fact]
 		public void RenameGivesTheKnightANewName()
 		{
@@ -158,7 +158,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenKnightsHall(server, "Common.Generals");
-				player.Click(492, 183);
+				player.Click(492, 353);
 				player.Frames(60);
 				Assert.Equal("RenameKnightMenu", KBN.MenuMgr.instance.GetCurMenuName());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("RenameKnight.Title")));
@@ -170,8 +170,16 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Submit")));
 				Wait(player, server, "changeKnightRemark");
 				output.WriteLine(player.Screen());
-				Assert.Equal("Sir Lancelot of", TextAt(165, 165));
-				Assert.Equal("Sir Lancelot of", KBN.General.singleton.getKnightName(101));
+				Assert.Equal("Sir Lancelot of", TextAt(165, 335));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Position")));
+				player.Frames(30);
+				Assert.True(player.Click("Unassign"));
+				Wait(player, server, "unassignKnight");
+				player.Click(510, 320);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal("AssignGeneralMenu", KBN.MenuMgr.instance.GetCurMenuName());
+				Assert.Equal("Sir Lancelot of", TextAt(195, 255));
 				NoErrors();
 			}
 			finally
