@@ -370,7 +370,8 @@ namespace KBN.Tests
 
 		// Items -> General (last page): Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the
 		// HeroUnlock screen, then Corvin waits for a post; the chest is used up. Dagny's chest (20502)
-		// meets Dagny.
+		// meets Dagny; in a place of the house she has the attack, life and troops of her level 1
+		// (gds HeroLevel type 4).
 		[Fact]
 		public void AHeroChestMeetsItsHero()
 		{
@@ -408,6 +409,20 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
 				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(4).Status);
+				// the Items menu's close button, the hero house, Dagny to the empty place
+				player.Click(595, 40);
+				player.Frames(30);
+				player.Click(585, 790);
+				player.Frames(60);
+				Assert.True(player.Click("Assign"));
+				player.Frames(30);
+				ClickInRow(player, "Assign", "Dagny");
+				Wait(player, server, "heroAssign");
+				output.WriteLine(player.Screen());
+				Assert.Equal("Dagny", TextAt(190, 495));
+				Assert.Equal("25", TextAt(190, 540));
+				Assert.Equal("60", TextAt(325, 540));
+				Assert.Equal("110", TextAt(460, 540));
 				NoErrors();
 			}
 			finally
@@ -417,14 +432,16 @@ namespace KBN.Tests
 		}
 
 		// Brenna has used her three explorations of the day: in a place of the house she shows the
-		// game's "none left" and her Explore does not start one.
+		// game's "none left" and a grey Explore; her exploration's start is refused by the server
+		// (heroExplore.php init), whose message the game's error dialog shows over the house.
 		[Fact]
-		public void WithNoExplorationsLeftExploreDoesNotStart()
+		public void WithNoExplorationsLeftTheServersRefusalShows()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
 				UnityPlayer.Player player = OpenHeroHouse(server);
+				PlayerPrefs.SetInt("HERO_EXPLORE_OPENED", 1);
 				Assert.True(player.Click("Assign"));
 				player.Frames(30);
 				ClickInRow(player, "Assign", "Brenna");
@@ -433,8 +450,14 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("HeroHouse.ExploreNoTime")));
 				ClickInRow(player, "Explore", "Brenna");
 				player.Frames(30);
+				player.Click(320, 600);
+				Wait(player, server, "heroExplore");
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("The hero has no explorations left today."));
+				Assert.True(player.Click("OK"));
+				player.Frames(30);
 				Assert.IsType<HeroMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.DoesNotContain("heroExplore", server.Requests);
+				Assert.Equal(SceneLev.City, KBN.GameMain.singleton.curSceneLev());
 				NoErrors();
 			}
 			finally

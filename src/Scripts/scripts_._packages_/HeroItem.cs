@@ -474,7 +474,7 @@ public class HeroItem : ListItem
 	
 	private void OnExploreClick(object param)
 	{
-		if (heroSlot.Status != HeroSlotStatus.Occupied || RuntimeServices.EqualityOperator(heroSlot.AssignedHero, null) || heroSlot.AssignedHero.Status != HeroStatus.FREE || heroSlot.AssignedHero.Explored >= heroSlot.AssignedHero.MaxExplore)
+		if (heroSlot.Status != HeroSlotStatus.Occupied || RuntimeServices.EqualityOperator(heroSlot.AssignedHero, null) || heroSlot.AssignedHero.Status != HeroStatus.FREE)
 		{
 			return;
 		}
