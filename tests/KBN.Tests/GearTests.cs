@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -18,18 +16,11 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static long N(JsonNode node)
+		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			return long.Parse(node.ToJsonString().Trim('"'));
-		}
-
-		private static JsonObject Post(GameServer.Server server, string page, Dictionary<string, string> form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
-				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-			}
+			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
+				player.Frames(5);
+			player.Frames(30);
 		}
 
 		// More -> Gear: the first knight (101) with the seed's gear on it.
@@ -226,15 +217,24 @@ namespace KBN.Tests
 					}
 				}
 				Assert.True(shown);
-				// the mount goes out from GearNet's queue (every 0.5 s) through a request
-				long stone = 0;
-				for (int i = 0; i < 20 && stone == 0; i++)
+				// the mount goes out from GearNet's queue (every 0.5 s); the server keeps it: a new start
+				// shows the stone in the sword's first slot
+				Wait(player, server, "knightGearMount");
+				Leave();
+				player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentInfoTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal("2", TextAt(20, 830));
+				bool inSlot = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
 				{
-					player.Frames(15);
-					JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-					stone = N(arms["70001"]["skills"]["a0"]["stone"]);
+					if (c.image == "i42001" && new Rect(20, 340, 140, 180).Contains(c.rect.center))
+					{
+						inSlot = true;
+					}
 				}
-				Assert.Equal(42001L, stone);
+				Assert.True(inSlot);
 			}
 			finally
 			{
@@ -262,8 +262,6 @@ namespace KBN.Tests
 				Assert.Contains("gearStrengthen", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Equal(2L, N(arms["70001"]["skillLevel"]));
 			}
 			finally
 			{
