@@ -4,11 +4,13 @@ using UnityEngine;
 namespace KBN
 {
 	// A row of choices laid out on an arc (the gear screens' stone-kind and gear-kind selectors):
-	// touching one turns the arc until it sits in the middle and reports its index.
+	// touching one turns the arc until it sits in the middle and reports its index. The view gives
+	// each choice its picture (tileNames, a tile of SPT when UseTile) and its name (textKeys, string keys).
 	public class ArcSelectControl : UIObject, ITouchable
 	{
 		public int itemCount = 5;
 		public string[] tileNames = new string[0];
+		public string[] textKeys = new string[0];
 		public float radius = 260;
 		public float arcDegrees = 120;
 		public float itemSize = 80;
@@ -103,7 +105,8 @@ namespace KBN
 				{
 					tile.Draw(r);
 				}
-				bool pressed = tile != null ? GUI.Button(r, "", itemStyle) : GUI.Button(r, name == "" ? (i + 1).ToString() : name, itemStyle);
+				string text = i < textKeys.Length && !string.IsNullOrEmpty(textKeys[i]) ? Datas.getArString(textKeys[i]) : "";
+				bool pressed = GUI.Button(r, text, itemStyle);
 				if (pressed && !DisableInput)
 				{
 					SetCurrentItem(i);

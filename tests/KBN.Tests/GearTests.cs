@@ -106,6 +106,14 @@ namespace KBN.Tests
 				Assert.Equal("52", TextAt(60, 365));
 				Assert.Equal("480", TextAt(60, 445));
 				Assert.Contains("knightGearSave", server.Requests);
+				// the kind arc's Greaves lists greaves 70002 (gear 1002, star 0: life 8, troops 80)
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
+				player.Frames(60);
+				DoubleClick(player, 70, 810);
+				player.Frames(300);
+				output.WriteLine(player.Screen());
+				Assert.Equal("38", TextAt(60, 405));
+				Assert.Equal("560", TextAt(60, 445));
 				// the knight info tab lists the pieces worn
 				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
 				player.Frames(30);
@@ -253,8 +261,10 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
-				// the first skill's rise to the next level, a coloured rich text without its markup
-				Assert.Equal("+0.03 %", TextAt(100, 290));
+				// the first skill's rise to the next level, a coloured rich text without its markup; its
+				// name and value within the screen
+				Assert.Equal("+0.03 %", TextAt(130, 290));
+				Assert.True(EngineHost.FindControl(KBN.Datas.getArString("GearSkill.Name_101") + " +3").rect.x >= 0);
 				// the second hammer (5102: sure from level 1 to 2, gearLevelUp l2 itemRates)
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
