@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -18,18 +16,11 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static long N(JsonNode node)
+		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			return long.Parse(node.ToJsonString().Trim('"'));
-		}
-
-		private static JsonObject Post(GameServer.Server server, string page, Dictionary<string, string> form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
-				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-			}
+			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
+				player.Frames(5);
+			player.Frames(30);
 		}
 
 		// More -> Gear: the first knight (101) with the seed's gear on it.
@@ -115,6 +106,14 @@ namespace KBN.Tests
 				Assert.Equal("52", TextAt(60, 365));
 				Assert.Equal("480", TextAt(60, 445));
 				Assert.Contains("knightGearSave", server.Requests);
+				// the kind arc's Greaves lists greaves 70002 (gear 1002, star 0: life 8, troops 80)
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
+				player.Frames(60);
+				DoubleClick(player, 70, 810);
+				player.Frames(300);
+				output.WriteLine(player.Screen());
+				Assert.Equal("38", TextAt(60, 405));
+				Assert.Equal("560", TextAt(60, 445));
 				// the knight info tab lists the pieces worn
 				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));
 				player.Frames(30);
@@ -226,15 +225,24 @@ namespace KBN.Tests
 					}
 				}
 				Assert.True(shown);
-				// the mount goes out from GearNet's queue (every 0.5 s) through a request
-				long stone = 0;
-				for (int i = 0; i < 20 && stone == 0; i++)
+				// the mount goes out from GearNet's queue (every 0.5 s); the server keeps it: a new start
+				// shows the stone in the sword's first slot
+				Wait(player, server, "knightGearMount");
+				Leave();
+				player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentInfoTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal("2", TextAt(20, 830));
+				bool inSlot = false;
+				foreach (DrawnControl c in EngineHost.DrawList)
 				{
-					player.Frames(15);
-					JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-					stone = N(arms["70001"]["skills"]["a0"]["stone"]);
+					if (c.image == "i42001" && new Rect(20, 340, 140, 180).Contains(c.rect.center))
+					{
+						inSlot = true;
+					}
 				}
-				Assert.Equal(42001L, stone);
+				Assert.True(inSlot);
 			}
 			finally
 			{
@@ -253,8 +261,10 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":2"));
-				// the first skill's rise to the next level, a coloured rich text without its markup
-				Assert.Equal("+0.03 %", TextAt(100, 290));
+				// the first skill's rise to the next level, a coloured rich text without its markup; its
+				// name and value within the screen
+				Assert.Equal("+0.03 %", TextAt(130, 290));
+				Assert.True(EngineHost.FindControl(KBN.Datas.getArString("GearSkill.Name_101") + " +3").rect.x >= 0);
 				// the second hammer (5102: sure from level 1 to 2, gearLevelUp l2 itemRates)
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
@@ -262,8 +272,6 @@ namespace KBN.Tests
 				Assert.Contains("gearStrengthen", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
-				JsonObject arms = (JsonObject)Post(server, "knightGears", new Dictionary<string, string>())["arms"];
-				Assert.Equal(2L, N(arms["70001"]["skillLevel"]));
 			}
 			finally
 			{
