@@ -41,7 +41,6 @@ namespace KBN
 		private static long gameNumber;
 		private static bool inLoadingScene;
 		private static bool reportNormalError = true;
-		private static int pendingRequests;
 		private static int failedRequests;
 
 		private static object nextOk;
@@ -118,7 +117,6 @@ namespace KBN
 			{
 				monoBehaviour.StopAllCoroutines();
 			}
-			pendingRequests = 0;
 			failedRequests = 0;
 			nextFrame = -1;
 			onHookResult = null;
@@ -317,7 +315,6 @@ namespace KBN
 
 		private static IEnumerator request(string url, WWWForm form, object okFunc, object errorFunc, bool download, bool noConnectMenu)
 		{
-			pendingRequests++;
 			HashObject local = fteAnswer(url, form);
 			WWW www = null;
 			if (local == null)
@@ -329,7 +326,6 @@ namespace KBN
 			{
 				yield return null;
 			}
-			pendingRequests--;
 			if (www != null && !string.IsNullOrEmpty(www.error))
 			{
 				failedRequests++;
