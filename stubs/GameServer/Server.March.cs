@@ -1065,10 +1065,12 @@ namespace GameServer
 		}
 
 		// getChat.php: curNewest1/2/3/5 (the newest chat id the client has of each channel) ->
-		// data { newChats { "<ch>": [lines newer] }, nextNewests { "<ch>": newest id } }.
+		// data { newChats { "<ch>": [lines newer] }, nextNewests { "<ch>": newest id } }. The
+		// asker's own lines (a4 its tvuid) are left out: the client added them as it sent them.
 		private string Php_getChat(Dictionary<string, string> form)
 		{
 			LoadChat();
+			string asker = Field(form, "tvuid");
 			JsonObject newChats = new JsonObject();
 			JsonObject next = new JsonObject();
 			for (int ch = 1; ch <= 5; ch++)
@@ -1081,7 +1083,10 @@ namespace GameServer
 					long id = Num(line[6]);
 					if (id > have)
 					{
-						list.Add(line.DeepClone());
+						if ((string)line[4] != asker)
+						{
+							list.Add(line.DeepClone());
+						}
 						newest = Math.Max(newest, id);
 					}
 				}
