@@ -7,7 +7,9 @@
 // privatechat.php holds the one-to-one conversations: the lines other players sent the player
 // (data/chat.json "private", by sender) and the player's own, a conversation deleted up to its
 // newest line. allianceRequest.php keeps the player's requests to its alliance (resources,
-// reinforcements).
+// reinforcements). ignore.php keeps the players whose chat lines the player ignores,
+// blockUser.php and emailBlock.php the senders whose mail the player blocks, and
+// changeUserSettings.php the user settings (the seed's ignoreList and playerSettings).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -282,6 +284,87 @@ namespace GameServer
 			answer["players"] = players;
 			answer["data"] = data;
 			return Ok(answer);
+		}
+
+		// ignore.php: act list -> list {a<i>: {ignoredUserId, displayName}}, the players whose chat
+		// lines the player ignores; else ignoreId, set (1 ignore, 0 no more). The seed's ignoreList
+		// {"<uid>": {ignoreUserId, displayName}} keeps them for the next start
+		// (UserSetting.initIgnoredUsers).
+		private string Php_ignore(Dictionary<string, string> form)
+		{
+			JsonObject ignored = Need(seed, "ignoreList");
+			JsonObject answer = new JsonObject();
+			if (Field(form, "act") == "list")
+			{
+				JsonObject list = new JsonObject();
+				foreach (KeyValuePair<string, JsonNode> i in ignored)
+				{
+					list["a" + list.Count] = new JsonObject { ["ignoredUserId"] = Num(i.Value["ignoreUserId"]), ["displayName"] = (string)i.Value["displayName"] };
+				}
+				answer["list"] = list;
+				return Ok(answer);
+			}
+			long uid = IntField(form, "ignoreId");
+			if (IntField(form, "set") == 0)
+			{
+				ignored.Remove(uid.ToString());
+				return Ok(answer);
+			}
+			JsonObject card = uid == PlayerId() ? null : PlayerCard(uid);
+			if (card == null)
+			{
+				return Error("There is no such player.", 414);
+			}
+			ignored[uid.ToString()] = new JsonObject { ["ignoreUserId"] = uid, ["displayName"] = (string)card["playerName"] };
+			return Ok(answer);
+		}
+
+		// the senders whose mail the player blocks: user id -> name
+		private JsonObject blockedUsers = new JsonObject();
+
+		// blockUser.php: selectedAction blockUser, selectedMessageIds (a mail of boxType): its
+		// sender is blocked.
+		private string Php_blockUser(Dictionary<string, string> form)
+		{
+			LoadMail();
+			List<int> ids = Ids(Field(form, "selectedMessageIds"));
+			foreach (JsonNode m in Box(Field(form, "boxType")))
+			{
+				long from = Num(m["fromUserId"]);
+				if (ids.Contains((int)Num(m["messageId"])) && from != 0 && from != PlayerId())
+				{
+					blockedUsers[from.ToString()] = (string)m["displayName"];
+					return Ok(new JsonObject());
+				}
+			}
+			return Error("The message is gone.", 301);
+		}
+
+		// emailBlock.php: act list -> list {a<i>: {blockedUserId, displayName}}; act delete,
+		// targetId: that sender is no more blocked.
+		private string Php_emailBlock(Dictionary<string, string> form)
+		{
+			JsonObject answer = new JsonObject();
+			if (Field(form, "act") == "delete")
+			{
+				blockedUsers.Remove(IntField(form, "targetId").ToString());
+				return Ok(answer);
+			}
+			JsonObject list = new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> b in blockedUsers)
+			{
+				list["a" + list.Count] = new JsonObject { ["blockedUserId"] = long.Parse(b.Key), ["displayName"] = (string)b.Value };
+			}
+			answer["list"] = list;
+			return Ok(answer);
+		}
+
+		// changeUserSettings.php: settingid, settingvalue -> the seed's playerSettings["s<id>"]
+		// (s2: 1 when the player takes no alliance invitations, UserSettingMenu's switch).
+		private string Php_changeUserSettings(Dictionary<string, string> form)
+		{
+			Need(seed, "playerSettings")["s" + IntField(form, "settingid")] = IntField(form, "settingvalue");
+			return Ok(new JsonObject());
 		}
 
 		// The players who ask to join an alliance the player creates (alliances.json
