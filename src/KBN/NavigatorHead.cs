@@ -34,6 +34,7 @@ namespace KBN
 			base.Init();
 			if (btn_back != null)
 			{
+				btn_back.txt = Datas.getArString("Common.Back");
 				btn_back.OnClick = new OnClickHandle(priv_onBack);
 			}
 			updateBackButton();

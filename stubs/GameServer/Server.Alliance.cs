@@ -516,7 +516,7 @@ namespace GameServer
 						applicants.RemoveAt(i);
 						if (Field(form, "op") == "approve")
 						{
-							members.Add(new JsonObject { ["userId"] = uid, ["name"] = a["name"].ToString(), ["title"] = Num(a["title"]), ["might"] = Num(a["might"]), ["officerType"] = 4, ["lastLoginTime"] = Now() });
+							members.Add(new JsonObject { ["userId"] = uid, ["name"] = a["name"].ToString(), ["title"] = Num(a["title"]), ["might"] = Num(a["might"]), ["officerType"] = 4, ["lastLoginTime"] = Now(), ["cities"] = a["cities"] == null ? new JsonArray() : a["cities"].DeepClone() });
 						}
 					}
 				}
@@ -701,7 +701,8 @@ namespace GameServer
 		}
 
 		// getUserGeneralInfo.php: uid -> {userInfo: {userId, name, might, allianceName, officerType,
-		// isMVP, lastLogin: when last seen}} for the player and the alliances' members.
+		// isMVP, lastLogin: when last seen, cities {a<i>: {xCoord, yCoord}}}} for the player and the
+		// alliances' members.
 		private string Php_getUserGeneralInfo(Dictionary<string, string> form)
 		{
 			long uid = IntField(form, "uid");
@@ -721,6 +722,7 @@ namespace GameServer
 				info["officerType"] = Num(m["officerType"]);
 				info["isMVP"] = Num(m["isMVP"]);
 				info["lastLogin"] = Num(m["lastLoginTime"]);
+				info["cities"] = MemberCities(uid, m);
 				JsonObject answer = new JsonObject();
 				answer["userInfo"] = info;
 				return Ok(answer);
@@ -729,10 +731,32 @@ namespace GameServer
 			{
 				JsonObject player = (JsonObject)seed["player"];
 				JsonObject answer = new JsonObject();
-				answer["userInfo"] = new JsonObject { ["userId"] = uid, ["name"] = player["name"].ToString(), ["might"] = Num(player["might"]), ["allianceName"] = "", ["officerType"] = 0 };
+				answer["userInfo"] = new JsonObject { ["userId"] = uid, ["name"] = player["name"].ToString(), ["might"] = Num(player["might"]), ["allianceName"] = "", ["officerType"] = 0, ["cities"] = MemberCities(uid, null) };
 				return Ok(answer);
 			}
 			return Error("There is no such player.", 414);
+		}
+
+		// A player's cities as the profile reads them, {a<i>: {xCoord, yCoord}}: the player's own
+		// from the seed, a member's from the alliance data (alliances.json "cities" [{x, y}]).
+		private JsonObject MemberCities(long uid, JsonNode member)
+		{
+			JsonObject cities = new JsonObject();
+			if (uid == PlayerId())
+			{
+				foreach (JsonNode c in (JsonArray)seed["cities"])
+				{
+					cities["a" + cities.Count] = new JsonObject { ["xCoord"] = Num(c[2]), ["yCoord"] = Num(c[3]) };
+				}
+			}
+			else if (member != null && member["cities"] is JsonArray)
+			{
+				foreach (JsonNode c in (JsonArray)member["cities"])
+				{
+					cities["a" + cities.Count] = new JsonObject { ["xCoord"] = Num(c["x"]), ["yCoord"] = Num(c["y"]) };
+				}
+			}
+			return cities;
 		}
 
 		// allianceMessage.php: toIds (a member, 0: all), subject, message, type -> {sent: the
