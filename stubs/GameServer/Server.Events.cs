@@ -169,8 +169,9 @@ namespace GameServer
 		private long tournamentBase;
 
 		// data/tournament.json: startIn/duration (seconds from the server's start), introduction, items
-		// (the reward list's rows), event / finishedEvent (rewards by place), sharedTiles, rank
-		// {alliance, player} (rows by score) and the player's own places.
+		// and playerItems (the reward list's rows for the alliances and for the players, as
+		// event.rewards and event.playerRewards give them), event / finishedEvent (rewards by place),
+		// sharedTiles, rank {alliance, player} (rows by score) and the player's own places.
 		private JsonObject TournamentData()
 		{
 			if (tournamentData == null)
@@ -181,13 +182,14 @@ namespace GameServer
 			return tournamentData;
 		}
 
-		// tournamentInfo.php: the reward list, the text, the times and the rewards by place.
+		// tournamentInfo.php: tab (0 the alliances' rewards, 1 the players') -> the reward list, the
+		// text, the times and the rewards by place.
 		private string Php_tournamentInfo(Dictionary<string, string> form)
 		{
 			JsonObject data = TournamentData();
 			long start = tournamentBase + Num(data["startIn"]);
 			JsonObject answer = new JsonObject();
-			answer["items"] = (data["items"] ?? new JsonArray()).DeepClone();
+			answer["items"] = (data[IntField(form, "tab") == 1 ? "playerItems" : "items"] ?? new JsonArray()).DeepClone();
 			answer["introduction"] = (string)data["introduction"];
 			answer["startTime"] = start;
 			answer["endTime"] = start + Num(data["duration"]);
