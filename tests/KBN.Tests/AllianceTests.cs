@@ -216,7 +216,7 @@ namespace KBN.Tests
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click(S("ModalTitle.Alliance")));
 			Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
-			ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+			ClickOnRow(player, S("AllianceInfo.CreateAlliance"), "Create");
 			Assert.True(WaitFor(player, S("Alliance.Language")));
 			// the name field (the keyboard opens on a click; the line typed ends with a return)
 			player.Click(320, 253);
@@ -225,6 +225,9 @@ namespace KBN.Tests
 			player.Frames(2);
 			Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
 			Assert.True(WaitFor(player, S("Common.Done")));
+			// the join conditions: "Anyone may join" and its switch, on
+			Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
+			Assert.True(StartTests.Shows(S("Settings.On")));
 			Assert.True(player.Click(S("Common.Done")));
 			Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
 			Assert.True(player.Click(S("AllianceInfo.ViewRequests")));
@@ -245,11 +248,24 @@ namespace KBN.Tests
 				UnityPlayer.Player player = FoundAllianceWithMembers(server);
 				Assert.True(player.Click(S("Alliance.Members")));
 				Assert.True(WaitFor(player, "Wulfric"));
-				// Tamsin's profile: her might and rank, then Position: Officer
+				// each member's position under the name
+				DrawnControl tamsin = Find("Tamsin");
+				DrawnControl position = null;
+				foreach (DrawnControl c in EngineHost.DrawList)
+				{
+					if (c.text == S("Alliance.Officer_4") && c.rect.y > tamsin.rect.y && c.rect.y < tamsin.rect.yMax + 10)
+					{
+						position = c;
+					}
+				}
+				Assert.NotNull(position);
+				// Tamsin's profile: her might and rank, her city, then Position: Officer
 				Assert.True(player.Click("Tamsin"));
 				Assert.True(WaitFor(player, S("Common.Might") + ": 5,200"));
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(S("Profile.AlliancePosition") + " " + S("Alliance.Officer_4")));
+				Assert.True(StartTests.Shows(S("Common.Cities") + ": 1"));
+				Assert.True(StartTests.Shows("(118,256)"));
 				Assert.True(player.Click(S("Alliance.PositionLabel")));
 				Assert.True(WaitFor(player, S("Alliance.PermissionListLabel")));
 				Assert.True(player.Click(S("Alliance.Officer_3")));
@@ -313,7 +329,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("AllianceInfo.NoAlliance")));
-				ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+				ClickOnRow(player, S("AllianceInfo.CreateAlliance"), "Create");
 				Assert.True(WaitFor(player, S("Alliance.CreateAlliance_button")));
 				player.Click(320, 253);
 				player.Frames(2);

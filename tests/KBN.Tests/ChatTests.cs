@@ -120,13 +120,50 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Iron Oaks"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Whisper")));
 				Assert.Contains("getUserInformation", server.Requests);
-				// Whisper goes back to the chat
+				// Whisper goes back to the chat, its bar holding the whisper's start
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
 				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				Assert.True(StartTests.Shows("/Brenna "));
 				DrawnControl corwin = AllianceTests.Find("Corwin");
 				player.Click(40, corwin.rect.y + 28);
 				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("MainChrome.MightInfo_Title") + ": 860"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.LevelInfo_Title") + ": 3"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void IgnoredPlayerIsListedInUserSettingsUntilRemoved()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				// Brenna's profile, Ignore, OK
+				DrawnControl brenna = AllianceTests.Find("Brenna");
+				player.Click(40, brenna.rect.y + 28);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.Ignore")));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Ignore")));
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.OK_Button")));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(60);
+				// the chat's user settings (the icon beside the title): the ignored players
+				player.Click(440, 34);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Settings.UserRemove")));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Settings.UserSettings")));
+				DrawnControl row = AllianceTests.Find("Brenna");
+				Assert.True(row != null && row.rect.y > 140);
+				// Remove: the list is empty
+				Assert.True(player.Click(KBN.Datas.getArString("Settings.UserRemove")));
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Settings.UserBlockNone")));
+				Assert.False(StartTests.Shows("Brenna"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -240,18 +277,23 @@ namespace KBN.Tests
 				player.Frames(400);
 				output.WriteLine(player.Screen());
 				Assert.Contains("sendChat", server.Requests);
-				// the line sent comes back from the server: a balloon under the player's name below
-				// the two lines of the other players
-				bool mine = false;
+				// the line sent: one balloon under the player's name below the two lines of the other
+				// players (the server's next lines leave out the player's own)
+				int mine = 0;
 				foreach (DrawnControl c in EngineHost.DrawList)
 				{
 					if (c.text == "Stone for sale at the lake" && c.rect.y > 400)
 					{
-						mine = true;
+						mine++;
 					}
 				}
-				Assert.True(mine);
+				Assert.Equal(1, mine);
 				Assert.True(StartTests.Shows("Aldric"));
+				// the main screen's two chat lines: Corwin's, then the player's once
+				player.Click(40, 40);
+				player.Frames(60);
+				Assert.True(ShowsPart("Corwin:Anyone trading stone for food?"));
+				Assert.True(ShowsPart("Aldric:Stone for sale at the lake"));
 			}
 			finally
 			{

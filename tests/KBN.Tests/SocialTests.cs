@@ -180,7 +180,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(S("Embassy.NotInAlliance")));
 				Assert.True(player.Click(S("Embassy.ViewAlliance")));
 				Assert.True(AllianceTests.WaitFor(player, S("AllianceInfo.CreateAlliance")));
-				AllianceTests.ClickOnRow(player, S("AllianceInfo.CreateAlliance"), null);
+				AllianceTests.ClickOnRow(player, S("AllianceInfo.CreateAlliance"), "Create");
 				Assert.True(AllianceTests.WaitFor(player, S("Alliance.CreateAlliance_button")));
 				player.Click(320, 253);
 				player.Frames(2);
@@ -270,6 +270,11 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Alliances fight over the tournament tiles of the world map: each tile held gives points every hour."));
 				Assert.True(StartTests.Shows("2nd - 3rd place"));
 				Assert.True(AllianceTests.Find(S("PVP.Event_Detail_Title")) != null);
+				// the players' rewards
+				Assert.True(player.Click(S("Event.IndividualRewards")));
+				Assert.True(AllianceTests.WaitFor(player, "4th - 20th place"));
+				Assert.True(StartTests.Shows("1st - 3rd place"));
+				Assert.False(StartTests.Shows("2nd - 3rd place"));
 				if (StartTests.Shows(S("Common.OK_Button")))
 				{
 					player.Click(S("Common.OK_Button"));
