@@ -505,13 +505,30 @@ namespace GameServer
 			JsonObject detail = new JsonObject();
 			if (type == 3)
 			{
-				// scouts are not fought: they come back with what they saw
-				won = true;
+				// scouts are not fought: the target's own scouts (u3) each stop one of them, and the
+				// scouting's score (what the report shows, report.cs scoutReport) is the Eagle Eyes
+				// research's level and one when a scout gets through, none when all are stopped
+				long stopped = Num(defenders["u3"]);
+				long through = 0;
 				JsonObject s1 = new JsonObject();
-				foreach (KeyValuePair<string, JsonNode> u in atk) s1[u.Key] = new JsonArray(Num(u.Value), Num(u.Value));
+				foreach (KeyValuePair<string, JsonNode> u in atk)
+				{
+					long left = Num(u.Value);
+					if (u.Key == "u3")
+					{
+						left = Math.Max(0, left - stopped);
+						through = left;
+					}
+					s1[u.Key] = new JsonArray(Num(u.Value), left);
+				}
+				won = through > 0;
 				fght["s1"] = s1;
 				fght["s0"] = new JsonObject();
-				detail["unts"] = defenders.DeepClone();
+				detail["score"] = won ? Num(seed["tech"]["tch6"]) + 1 : 0;
+				if (won)
+				{
+					detail["unts"] = defenders.DeepClone();
+				}
 			}
 			else
 			{

@@ -93,6 +93,15 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Scout report (116,250)"));
+				// the report lists the troops seen at Ashford (its 60 militiamen and 20 swordsmen) under its
+				// title
+				Assert.True(player.Click("Scout report (116,250)"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				DrawnControl seen = EngineHost.FindControl(Datas.getArString("ScoutReport.AvaTroop"));
+				Assert.NotNull(seen);
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "60" && c.rect.y > seen.rect.y && c.rect.y < seen.rect.y + 200; }));
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "20" && c.rect.y > seen.rect.y && c.rect.y < seen.rect.y + 200; }));
 			}
 			finally
 			{
