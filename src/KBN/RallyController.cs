@@ -62,10 +62,19 @@ namespace KBN
 
 		public void getRallList()
 		{
+			askRallyList(false);
+		}
+
+		// The list as asked by the game tells every rally; asked again to follow the player's rally
+		// marches (in place of the socket, which tells a rally when it changes) it tells the rallies
+		// that are new or changed, and those gone (a rally's details shown are asked again on each).
+		private void askRallyList(bool changedOnly)
+		{
 			WWWForm form = new WWWForm();
 			form.AddField("cid", GameMain.instance().getCurCityId());
 			UnityNet.shortRequest("getRallyList.php", form, new Action<HashObject>(delegate(HashObject result)
 			{
+				List<PBMsgRallySocket.PBMsgRallySocket> before = new List<PBMsgRallySocket.PBMsgRallySocket>(rallies);
 				rallies.Clear();
 				object[] list = _Global.GetObjectValues(result["rallies"]);
 				for (int i = 0; i < list.Length; i++)
@@ -74,10 +83,49 @@ namespace KBN
 					if (h != null)
 						rallies.Add(readRally(h));
 				}
+				List<PBMsgRallySocket.PBMsgRallySocket> told = new List<PBMsgRallySocket.PBMsgRallySocket>();
 				for (int i = 0; i < rallies.Count; i++)
-					MenuMgr.getInstance().sendNotification("RallyDataUpdate", rallies[i]);
+				{
+					if (!changedOnly || !sameRally(findRally(before, rallies[i].rallyId), rallies[i]))
+						told.Add(rallies[i]);
+				}
+				for (int i = 0; i < before.Count; i++)
+				{
+					if (findRally(rallies, before[i].rallyId) == null)
+						MenuMgr.getInstance().sendNotification("RallyDataRemove", before[i].rallyId);
+				}
+				if (told.Count > 0 && GameMain.singleton != null)
+					GameMain.singleton.StartCoroutine(tellRallies(told));
 				updateRallyMarches(result["marches"]);
 			}), null);
+		}
+
+		// One rally a frame, as the socket's messages come: the war hall rebuilds its list on each,
+		// and the rows it leaves go at the frame's end.
+		private IEnumerator tellRallies(List<PBMsgRallySocket.PBMsgRallySocket> told)
+		{
+			for (int i = 0; i < told.Count; i++)
+			{
+				if (i > 0)
+					yield return null;
+				MenuMgr.getInstance().sendNotification("RallyDataUpdate", told[i]);
+			}
+		}
+
+		private static PBMsgRallySocket.PBMsgRallySocket findRally(List<PBMsgRallySocket.PBMsgRallySocket> list, int rallyId)
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (list[i].rallyId == rallyId)
+					return list[i];
+			}
+			return null;
+		}
+
+		private static bool sameRally(PBMsgRallySocket.PBMsgRallySocket a, PBMsgRallySocket.PBMsgRallySocket b)
+		{
+			return a != null && a.rallyStatus == b.rallyStatus && a.curCount == b.curCount && a.maxCount == b.maxCount
+				&& a.curSize == b.curSize && a.maxSize == b.maxSize && a.startTimeStamp == b.startTimeStamp && a.endTimeStamp == b.endTimeStamp;
 		}
 
 		// The player's rally marches as the server has them (the rally messages): each one's state goes
@@ -134,7 +182,7 @@ namespace KBN
 		{
 			yield return new WaitForSeconds(seconds);
 			if (serial == followSerial)
-				getRallList();
+				askRallyList(true);
 		}
 
 		public void getRallyDetailedInfo(int rallyId)

@@ -70,6 +70,9 @@ namespace KBN
 			m_nOffSet = 0;
 			m_state = Panel_State.IDLE;
 			moved = false;
+			// the list begins anew: the items added before go (the game destroys them, then calls
+			// Init and adds the new ones, e.g. RallyPanel.updateRallyList)
+			clearUIObject();
 		}
 
 		public override void clearUIObject()

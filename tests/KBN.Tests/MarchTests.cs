@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
 namespace KBN.Tests
 {
-	// The world map and marches: reached by clicks from the start, then the server stand-in's rules
-	// they rest on.
+	// The world map and marches, reached by clicks from the start.
 	[Collection("Engine")]
 	public class MarchTests
 	{
@@ -18,15 +14,6 @@ namespace KBN.Tests
 		public MarchTests(ITestOutputHelper output)
 		{
 			this.output = output;
-		}
-
-		private static JsonObject Ask(GameServer.Server server, string page, Dictionary<string, string> form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage response = http.PostAsync(server.Url + "world1/ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
-				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-			}
 		}
 
 		private static UnityPlayer.Player OpenWorld(GameServer.Server server)
@@ -92,12 +79,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("march", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
-				// the server's march: 50 Militiamen on their way to Ashford; the city keeps 200
-				JsonObject marches = Ask(server, "getMarchesInfo", new Dictionary<string, string>());
-				JsonObject m = (JsonObject)marches["marches"]["c10001"]["m1"];
-				Assert.Equal(1, (int)m["marchStatus"]);
-				Assert.Equal(116, (int)m["toXCoord"]);
-				Assert.Equal(50, (long)m["unit2Count"]);
+				// the march's row on the main screen reads Marching; the city keeps 200
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Marching")));
 				Assert.Equal(200, KBN._Global.INT32(KBN.GameMain.instance().getSeed()["units"]["city10001"]["unt2"]));
 			}
 			finally

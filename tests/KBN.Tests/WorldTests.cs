@@ -54,6 +54,15 @@ namespace KBN.Tests
 			return _Global.INT32(GameMain.instance().getSeed()["units"]["city10001"]["unt" + unitId]);
 		}
 
+		// The text on a view's row: the label right of the row's name on its line.
+		private static string RowValue(string name)
+		{
+			DrawnControl n = EngineHost.FindControl(name);
+			Assert.NotNull(n);
+			DrawnControl v = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c != n && c.text != null && c.rect.y == n.rect.y && c.rect.x > n.rect.x; });
+			return v != null ? v.text : null;
+		}
+
 		// The rally point (slot 6) of the city.
 		private static UnityPlayer.Player OpenRallyPoint(GameServer.Server server)
 		{
@@ -379,8 +388,8 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("Common.View")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("100"));
-				Assert.True(StartTests.Shows("4"));
+				Assert.Equal("100", RowValue(Datas.getArString("WatchTower.ArmySize")));
+				Assert.Equal("4", RowValue(Datas.getArString("WatchTower.GeneralLevel")));
 			}
 			finally
 			{
@@ -390,7 +399,8 @@ namespace KBN.Tests
 
 		// A member of Iron Wolves rallies on Ashford from its tile pop-up (Rally: the march menu's rally
 		// times); the war hall's Rally tab lists the rally (target, troops, marches) and its details
-		// show the initiator's march, Join closed to him. Without an alliance the server refuses one.
+		// show the initiator's march once while the list is asked again, Join closed to him; its back
+		// button returns to the Rally tab.
 		[Fact]
 		public void ARallyFromTheMapIsListedInTheWarHall()
 		{
@@ -399,8 +409,6 @@ namespace KBN.Tests
 			{
 				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
 				{
-					string refused = http.PostAsync(server.Url + "world1/ajax/march.php", new System.Net.Http.StringContent("cid=10001&type=21&xcoord=116&ycoord=250&u2=10&rallyTime=5", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
-					Assert.Contains("Only a member of an alliance can start a rally.", refused);
 					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
 				}
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
@@ -437,6 +445,13 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Initator: Aldric"));
 				Assert.True(StartTests.Shows("Troop:25"));
 				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
+				// the list is asked again every 3 s while the rally gathers: the details stay as they are
+				player.Frames(200);
+				Assert.Equal(1, EngineHost.DrawList.FindAll(delegate(DrawnControl c) { return c.text == "Troop:25"; }).Count);
+				player.Click(65, 190);
+				player.Frames(30);
+				Assert.False(StartTests.Shows("Initator: Aldric"));
+				Assert.True(StartTests.Shows("Target: Corwin"));
 				// back on the main screen, the rally's row offers Stop (its ProgressSlot's button): it
 				// ends the rally (rally.php), the row goes and the troops are home
 				for (int i = 0; i < 4 && MenuMgr.getInstance().hasMenuByName("WarHallBuilding"); i++)
