@@ -59,6 +59,11 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenWorld(server);
+				// the march runs on the server's clock: frames in real time, the game's clock the
+				// server's (a seed update)
+				player.RealTime = true;
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(10);
 				Assert.True(player.Click("Ashford"));
 				player.Frames(5);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Attack")));
@@ -79,8 +84,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Contains("march", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
-				// the march's row on the main screen reads Marching; the city keeps 200
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Marching")));
+				// the march's row on the main screen: attacking Ashford; the city keeps 200
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("March.AttackStatus", new object[] { 116, 250 })));
 				Assert.Equal(200, KBN._Global.INT32(KBN.GameMain.instance().getSeed()["units"]["city10001"]["unt2"]));
 			}
 			finally
