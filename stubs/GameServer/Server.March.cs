@@ -535,6 +535,15 @@ namespace GameServer
 				won = Fight(atk, defenders, TroopData(), fght, rounds);
 			}
 			detail["fght"] = fght;
+			if (type == 21)
+			{
+				// a rally's report (report.cs renderRallyBattleReport): the rally's troops (s1) and the
+				// player's own among them (s2, the rally's march is the player's alone) with his name
+				fght["s2"] = fght["s1"].DeepClone();
+				JsonObject names = new JsonObject();
+				names["s2"] = (string)seed["player"]["name"];
+				detail["playerName"] = names;
+			}
 			detail["winner"] = won ? 1 : 0;
 			detail["success"] = won;
 			JsonObject player = (JsonObject)seed["player"];
