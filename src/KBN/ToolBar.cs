@@ -4,7 +4,9 @@ using UnityEngine;
 namespace KBN
 {
 	// A row of tabs (toolbarStrings) laid out across its rect; a click selects a tab and calls
-	// indexChangedFunc (with the new index when it takes one). Draw returns the selected index.
+	// indexChangedFunc (with the new index when it takes one), and so does a selectedIndex the
+	// menu's code set since the last Draw (a menu opened on another tab). Draw returns the
+	// selected index.
 	[Serializable]
 	public class ToolBar : UIObject
 	{
@@ -23,6 +25,9 @@ namespace KBN
 		[NonSerialized]
 		public new MulticastDelegate indexChangedFunc;
 
+		// The index the last Draw left selected.
+		protected int drawnIndex;
+
 		protected FontColor defaultNormalTxtColor = FontColor.White;
 		protected FontColor defaultOnNormalTxtColor = FontColor.White;
 
@@ -39,6 +44,8 @@ namespace KBN
 		{
 			base.Init();
 			flashIndex = -1;
+			// a bar set up anew shows its first tab
+			drawnIndex = 0;
 			// a style a tab, and at least two (screens set styles[0] and styles[1] after Init)
 			priv_ensureStyles(Mathf.Max(2, m_toolbarStrings != null ? m_toolbarStrings.Length : 0));
 		}
@@ -96,6 +103,7 @@ namespace KBN
 			{
 				InvokeClick(indexChangedFunc, index);
 			}
+			drawnIndex = selectedIndex;
 		}
 
 		public override void SetNormalTxtColor(FontColor color)
@@ -228,7 +236,12 @@ namespace KBN
 		{
 			if (!visible || toolbarStrings == null || toolbarStrings.Length == 0)
 			{
+				drawnIndex = selectedIndex;
 				return selectedIndex;
+			}
+			if (selectedIndex != drawnIndex)
+			{
+				SelectTab(selectedIndex);
 			}
 			int count = toolbarStrings.Length;
 			float width = rect.width / count;
@@ -241,6 +254,7 @@ namespace KBN
 					SelectTab(i);
 				}
 			}
+			drawnIndex = selectedIndex;
 			return selectedIndex;
 		}
 	}
