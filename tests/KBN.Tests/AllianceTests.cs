@@ -162,6 +162,11 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				// the info's War Hall opens on its Rally tab, listing the alliance's rallies
+				Assert.True(player.Click(S("AllianceInfo.WarHall")));
+				Assert.True(WaitFor(player, "Target: Draven"));
+				player.Click(50, 50);
+				player.Frames(60);
 				// the wall: the alliance's post, then the player's
 				Assert.True(player.Click(S("Common.AllianceWall")));
 				Assert.True(WaitFor(player, "Welcome, wolves. Send help requests when you build."));
