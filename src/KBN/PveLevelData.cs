@@ -1,7 +1,7 @@
 namespace KBN
 {
 	// The player's best and last results on one campaign level: the score and the battle's
-	// records (ReportMenu): tactics its efficiency, vitality, speed its time.
+	// records as ReportMenu reads them: speed its efficiency, vitality, tactics its time.
 	public class PveLevelData
 	{
 		public int levelID;

@@ -513,10 +513,7 @@ namespace GameServer
 			header["atknm"] = (string)player["name"];
 			header["side0LevelName"] = level == null ? "" : (string)level["bossName"];
 			// the boss's name as the report's defender (the name key's text)
-			string nameKey = level == null ? "" : (string)level["bossName"];
-			string[] parts = nameKey.Split('.');
-			JsonNode names = parts.Length == 2 ? ReadData("strings.json")[parts[0]] : null;
-			header["defnm"] = names == null || names[parts[1]] == null ? nameKey : (string)names[parts[1]];
+			header["defnm"] = TextOf(level == null ? "" : (string)level["bossName"]);
 			header["reportUnixTime"] = Now();
 			JsonObject report = new JsonObject();
 			report["header"] = header;

@@ -112,10 +112,10 @@ namespace GameServer
 		// items to the city, the best stars and score kept. A hidden boss loses the share of its
 		// health the troops match (all when beaten, and it leaves). The troops lose the share the boss
 		// strikes down (all when lost) and the rest come home.
-		// The battle's records (ReportMenu): efficiency ("tactics") the boss troops defeated for the
-		// troops lost, defeated / (defeated + lost) in percent (lost, the share of the boss troops
-		// matched); vitality the troops sent that come home, in percent; time ("speed") the seconds
-		// the battle took: the march's way there and a second a round, the troops striking the boss
+		// The battle's records as ReportMenu reads them: efficiency ("speed") the boss troops defeated
+		// for the troops lost, defeated / (defeated + lost) in percent (lost, the share of the boss
+		// troops matched); vitality the troops sent that come home, in percent; time ("tactics") the
+		// seconds the battle took: the march's way there and a second a round, the troops striking the boss
 		// troops' life with their attack each round (lost, the boss striking theirs). Kept as the
 		// level's last battle, and as its best record with a new best score.
 		private void ResolvePveMarch()
@@ -157,18 +157,30 @@ namespace GameServer
 			double lost = won ? bossPower / power / 2 : 1;
 			JsonObject units = Need(Need(seed, "units"), "city" + cid);
 			long fallen = 0;
+			JsonObject s1 = new JsonObject();
 			for (int i = 0; i < sent.Count; i++)
 			{
 				long n = Num(sent[i]);
 				long fell = (long)Math.Ceiling(n * lost);
 				fallen += fell;
 				units["unt" + (i + 1)] = Num(units["unt" + (i + 1)]) + n - fell;
+				if (n > 0)
+				{
+					s1["u" + (i + 1)] = new JsonArray(n, n - fell);
+				}
+			}
+			JsonObject s0 = new JsonObject();
+			foreach (string part in ((string)boss["UINT"]).Split(','))
+			{
+				string[] pair = part.Split('*');
+				long n = long.Parse(pair[1]);
+				s0["u" + pair[0]] = new JsonArray(n, won ? 0 : n - (long)Math.Round(n * ratio));
 			}
 			long defeated = won ? bossCount : (long)Math.Round(bossCount * ratio);
-			long tactics = defeated + fallen > 0 ? (long)Math.Round(100.0 * defeated / (defeated + fallen)) : 0;
+			long efficiency = defeated + fallen > 0 ? (long)Math.Round(100.0 * defeated / (defeated + fallen)) : 0;
 			long vitality = sentCount > 0 ? (long)Math.Round(100.0 * (sentCount - fallen) / sentCount) : 0;
 			double rounds = won ? bossLife / Math.Max(power, 1) : life / Math.Max(bossPower, 1);
-			long speed = Num(march["marchEndTime"]) - Num(march["marchTime"]) + (long)Math.Ceiling(rounds);
+			long time = Num(march["marchEndTime"]) - Num(march["marchTime"]) + (long)Math.Ceiling(rounds);
 			JsonObject result = new JsonObject();
 			result["levelId"] = levelId;
 			result["type"] = Num(level["type"]);
@@ -208,8 +220,8 @@ namespace GameServer
 				}
 				if (score > Num(level["highestScore"]))
 				{
-					level["highestSpeed"] = speed;
-					level["highestTactics"] = tactics;
+					level["highestSpeed"] = efficiency;
+					level["highestTactics"] = time;
 					level["highestVitality"] = vitality;
 				}
 				level["highestScore"] = Math.Max(score, Num(level["highestScore"]));
@@ -226,11 +238,78 @@ namespace GameServer
 				}
 			}
 			level["lastScore"] = score;
-			level["lastSpeed"] = speed;
-			level["lastTactics"] = tactics;
+			level["lastSpeed"] = efficiency;
+			level["lastTactics"] = time;
 			level["lastVitality"] = vitality;
 			pveData["result"] = result;
 			march["marchId"] = 0;
+			PveReport(march, level, s1, s0, (long)Math.Ceiling(rounds), won);
+		}
+
+		// The campaign battle's report (Server.March.cs AddReport) in the player's reports, which the
+		// campaign map's mail icon opens: march type 10, the player's troops sent and come home (s1),
+		// the boss's troops and those left standing (s0), the boss's name as the defender and the
+		// level's boss name key (side0LevelName, the report's title); the log spreads each side's
+		// losses over the battle's rounds.
+		private void PveReport(JsonObject march, JsonObject level, JsonObject s1, JsonObject s0, long roundCount, bool won)
+		{
+			int cid = (int)Num(march["cityId"]);
+			JsonObject from = CityOf(cid);
+			JsonObject player = (JsonObject)seed["player"];
+			string bossName = TextOf((string)level["bossName"]);
+			JsonObject header = new JsonObject();
+			header["marchtype"] = 10;
+			header["side"] = 1;
+			header["atknm"] = (string)player["name"];
+			header["atkxcoord"] = Num(from["x"]);
+			header["atkycoord"] = Num(from["y"]);
+			header["atkCityId"] = cid;
+			// no tile is fought: the report reads the defender's place as none (0,0)
+			header["xcoord"] = 0;
+			header["ycoord"] = 0;
+			header["defnm"] = bossName;
+			header["defCityId"] = 0;
+			header["side0LevelName"] = (string)level["bossName"];
+			header["subject"] = TextOf("ModalMessagesViewReports.BattleAt") + " " + bossName;
+			JsonObject fght = new JsonObject();
+			fght["s1"] = s1;
+			fght["s0"] = s0;
+			JsonObject detail = new JsonObject();
+			detail["fght"] = fght;
+			detail["winner"] = won ? 1 : 0;
+			detail["success"] = won;
+			JsonArray rounds = new JsonArray();
+			long count = Math.Max(1, roundCount);
+			for (long r = 1; r <= count; r++)
+			{
+				JsonObject round = new JsonObject();
+				round["rnd"] = r;
+				round["s1"] = RoundLosses(s1, r, count);
+				round["s0"] = RoundLosses(s0, r, count);
+				rounds.Add(round);
+			}
+			AddReport(header, detail, rounds, Num(march["marchEndTime"]));
+			seed["hasNewReport"] = true;
+		}
+
+		// A side's losses in round r of count: its troops that fell, spread evenly over the rounds.
+		private static JsonObject RoundLosses(JsonObject side, long r, long count)
+		{
+			JsonObject lost = new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> u in side)
+			{
+				long fell = Num(((JsonArray)u.Value)[0]) - Num(((JsonArray)u.Value)[1]);
+				lost[u.Key] = fell * r / count - fell * (r - 1) / count;
+			}
+			return lost;
+		}
+
+		// The text of a string key ("Part.Name") from the strings the client reads.
+		private string TextOf(string key)
+		{
+			string[] parts = key.Split('.');
+			JsonNode texts = parts.Length == 2 ? ReadData("strings.json")[parts[0]] : null;
+			return texts == null || texts[parts[1]] == null ? key : (string)texts[parts[1]];
 		}
 	}
 }

@@ -255,15 +255,15 @@ public class ReportMenu : PopMenu
         if (data != null)
         {
             score.txt = string.Format(Datas.getArString("Campaign.Level_Record_Subtitle2"), data.highestScore);
-            efficienceNum.txt = data.highestTactics + "";
+            efficienceNum.txt = data.highestSpeed + "";
             vitalityNum.txt = data.highestVitality + "";
-            timeNum.txt = data.highestSpeed + "";
+            timeNum.txt = data.highestTactics + "";
 
             lastScore.txt = Datas.getArString("Campaign.Level_Record_Text1");
             this.lastScoreTxt.txt = data.lastScore + "";
-            this.efficienceScore.txt = data.lastTactics + "";
+            this.efficienceScore.txt = data.lastSpeed + "";
             this.vitalityScore.txt = data.lastVitality + "";
-            this.timeScore.txt = data.lastSpeed+"";
+            this.timeScore.txt = data.lastTactics+"";
             star1.useTile = true;
             star2.useTile = true;
             star3.useTile = true;
