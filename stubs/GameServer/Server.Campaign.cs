@@ -9,28 +9,44 @@ namespace GameServer
 	public partial class Server
 	{
 		// pveLeaderboard.php: type (0 score, 1 stars; 2 and 3 the same in a chapter's map), chapterId,
-		// page (from 1), pageSize. The lords' campaign score or stars ("pve" of data/leaderboard.json)
-		// and the player's (the best scores of its levels and its stars in the campaign data)
+		// page (from 1), pageSize. The lords' campaign score or stars ("pve" of data/leaderboard.json;
+		// a chapter's, its "chapters" row) and the player's (the best scores of its levels and its
+		// stars in the campaign data; in a chapter, of the chapter's levels and the chapter's stars)
 		// ranked highest first: data [{ rank, userId, displayName, allianceId, allianceName, score }]
 		// of the page, total, the player's position and score.
 		private string Php_pveLeaderboard(Dictionary<string, string> form)
 		{
 			JsonObject board = (JsonObject)ReadData("leaderboard.json");
-			string key = IntField(form, "type") % 2 == 0 ? "score" : "stars";
+			int type = IntField(form, "type");
+			string key = type % 2 == 0 ? "score" : "stars";
+			long chapter = type >= 2 ? IntField(form, "chapterId") : 0;
 			if (pveData == null)
 			{
 				Php_pveInfo(form);
 			}
 			long selfScore = 0;
-			if (key == "stars")
+			if (key == "stars" && chapter == 0)
 			{
 				selfScore = Num(pveData["total"]["totalStar"]);
+			}
+			else if (key == "stars")
+			{
+				foreach (JsonNode c in (JsonArray)pveData["chapters"])
+				{
+					if (Num(c["chapterId"]) == chapter)
+					{
+						selfScore = Num(c["curStar"]);
+					}
+				}
 			}
 			else
 			{
 				foreach (JsonNode level in (JsonArray)pveData["levels"])
 				{
-					selfScore += Num(level["highestScore"]);
+					if (chapter == 0 || Num(level["levelId"]) / 1000000 == chapter)
+					{
+						selfScore += Num(level["highestScore"]);
+					}
 				}
 			}
 			List<JsonObject> lords = new List<JsonObject>();
@@ -38,8 +54,13 @@ namespace GameServer
 			foreach (JsonNode node in (JsonArray)board["players"])
 			{
 				JsonObject lord = (JsonObject)node;
+				JsonObject pve = Obj(lord, "pve");
+				if (chapter != 0)
+				{
+					pve = Obj(Obj(pve, "chapters"), chapter.ToString());
+				}
 				lords.Add(lord);
-				scores.Add(Obj(lord, "pve") == null ? 0 : Num(Obj(lord, "pve")[key]));
+				scores.Add(pve == null ? 0 : Num(pve[key]));
 			}
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject self = new JsonObject();
