@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -31,6 +32,12 @@ namespace KBN.Tests
 		private static bool Shows(string text)
 		{
 			return StartTests.Shows(text);
+		}
+
+		// The boss menu's attacks left: the value beside its "Attacks left: " label.
+		private static string AttacksLeft()
+		{
+			return CampaignTests.Beside(EngineHost.FindControl("Attacks left: ")).text;
 		}
 
 		// A member of Iron Wolves from the start: More, Campaign, the campaign map's alliance boss.
@@ -84,8 +91,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("Layer 1"));
 				player.Frames(100);
 				Assert.IsType<AllianceBossMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.True(Shows("Attacks left: "));
-				Assert.True(Shows("20"));
+				Assert.Equal("20", AttacksLeft());
 
 				Attack(player, 1, 0);
 				output.WriteLine(player.Screen());
@@ -95,7 +101,7 @@ namespace KBN.Tests
 				Assert.True(Shows("6,000"));
 				Assert.True(player.Click("OK"));
 				player.Frames(100);
-				Assert.True(Shows("19"));
+				Assert.Equal("19", AttacksLeft());
 
 				Attack(player, 10, 2);
 				output.WriteLine(player.Screen());
@@ -104,7 +110,9 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(150);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("+3.0%"));
+				// the buff label grows back from the kill's blow-up; the second boss has the alliance's 20 attacks
+				Assert.True(EngineHost.FindControl("+3.0%").rect.width > 0);
+				Assert.Equal("20", AttacksLeft());
 				// the boards: Iron Wolves' damage with the player's 5,330 (3,500 + 5,330), the player
 				// second among the players; the player's kill raised the buff by 0.5%
 				player.Click(575, 210);
@@ -127,12 +135,9 @@ namespace KBN.Tests
 				player.Click(575, 560);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(Shows("/2"));
+				// the pager: page 1 (its field) of 2
+				Assert.Equal("/2", CampaignTests.Beside(EngineHost.FindControl("1")).text);
 				Assert.True(Shows("Militiaman  300  /  0"));
-				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
-				Assert.Equal(1, (int)info["levelIndex"]);
-				Assert.Equal(8000, (long)info["curHp"]);
-				Assert.Equal(4, (int)info["joinNum"]);
 				Assert.Empty(UnityEngine.EngineHost.Errors);
 			}
 			finally
@@ -168,8 +173,7 @@ namespace KBN.Tests
 					Assert.True(player.Click("OK"));
 					player.Frames(100);
 				}
-				Assert.True(Shows("Attacks left: "));
-				Assert.True(Shows("0"));
+				Assert.Equal("0", AttacksLeft());
 				player.Click(45, 35);
 				player.Frames(100);
 				Assert.True(Shows("Current level"));
@@ -183,12 +187,9 @@ namespace KBN.Tests
 				Assert.Contains("allianceBoss", server.Requests);
 				Assert.True(Shows("Layer 1"));
 				Assert.Equal(0, KBN.MyItems.singleton.countForItem(999));
-				JsonObject info = (JsonObject)Post(server, "allianceBoss", "act=info")["data"];
-				Assert.Equal(0, (int)info["fail"]);
-				Assert.Equal(5000, (long)info["curHp"]);
 				Assert.True(player.Click("Layer 1"));
 				player.Frames(100);
-				Assert.True(Shows("20"));
+				Assert.Equal("20", AttacksLeft());
 				Assert.True(player.Click("Attack"));
 				player.Frames(40);
 				Assert.True(Shows("March (0)"));

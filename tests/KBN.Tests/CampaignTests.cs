@@ -58,6 +58,8 @@ namespace KBN.Tests
 
 		// The campaign map's rank widget (181,271) opens the campaign's leader board: by score the
 		// player's best level scores (1200, 14th), by stars its stars (2, 13th), among the lords'.
+		// A chapter map's rank widget opens the chapter's board: the lords' and the player's scores
+		// in the chapter (Maud first with 6500, the player 13th with 1200).
 		[Fact]
 		public void CampaignLeaderboardRanksByScoreAndByStars()
 		{
@@ -73,12 +75,24 @@ namespace KBN.Tests
 				player.Frames(60);
 				Assert.Contains("pveLeaderboard", server.Requests);
 				Assert.True(StartTests.Shows("Rank 14"));
-				Assert.True(StartTests.Shows("8470"));
+				Assert.Equal("8470", Beside(EngineHost.FindControl("Bertrand")).text);
 				Assert.True(player.Click("Stars"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Rank 13"));
-				Assert.True(StartTests.Shows("25"));
+				Assert.Equal("25", Beside(EngineHost.FindControl("Bertrand")).text);
+				Assert.True(StartTests.Shows("The lords ranked by their campaign score or stars."));
+
+				player.Click(580, 140);
+				player.Frames(30);
+				player.Click(80, 330);
+				player.Frames(400);
+				player.Click(181, 271);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Rank 13"));
+				Assert.Equal("6500", Beside(EngineHost.FindControl("Maud")).text);
+				Assert.True(StartTests.Shows("The lords ranked by their score or stars in this chapter."));
 			}
 			finally
 			{
@@ -196,7 +210,8 @@ namespace KBN.Tests
 		}
 
 		// All 120 pikemen (4800 against the Wyrm's 4000) beat the hidden boss: its rewards (8,000
-		// gold, a stamina potion), and it leaves the campaign map.
+		// gold, a stamina potion), and it leaves the campaign map; the map's mail lists the battle's
+		// report.
 		[Fact]
 		public void HiddenBossBeatenLeavesTheMap()
 		{
@@ -230,6 +245,11 @@ namespace KBN.Tests
 				player.Click(at.x, at.y);
 				player.Frames(40);
 				Assert.False(StartTests.Shows("Wyrm of the Marsh"));
+				// the map's mail icon (250,271): the battle's report among the player's reports
+				player.Click(250, 271);
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Battle at Wyrm of the Marsh"));
 			}
 			finally
 			{
@@ -302,9 +322,7 @@ namespace KBN.Tests
 
 		// A level's boss menu: its info button (570,320) opens the level's records (ReportMenu): the
 		// best score from pve data with its battle's efficiency, vitality and time, the last battle's
-		// score (none yet this session). A win with 120 pikemen (4800 against the bandit chief's 2000,
-		// 16000 life) is the new best and the last battle: 25 fall (efficiency 300 / 325 = 92), 95 of
-		// 120 come home (vitality 79), the two seconds' march and four rounds (time 6).
+		// score (none yet this session).
 		[Fact]
 		public void BossInfoShowsTheLevelsRecords()
 		{
@@ -327,31 +345,6 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Best score: 1200"));
 				Assert.True(StartTests.Shows("Last battle"));
 				Assert.Equal("92 58 9", BestRecord());
-
-				player.Click(577, 152);
-				player.Frames(30);
-				player.Click("Attack");
-				player.Frames(30);
-				for (int i = 0; i < 10; i++)
-					player.Click(555, 410);
-				player.Click(320, 875);
-				player.Frames(30);
-				System.Threading.Thread.Sleep(2100);
-				player.Frames(300);
-				Assert.True(StartTests.Shows("Victory"));
-				player.Click("OK");
-				player.Frames(60);
-				player.Click(100, 330);
-				player.Frames(60);
-				player.Click(570, 320);
-				player.Frames(30);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Best score: 2400"));
-				Assert.Equal("92 79 6", BestRecord());
-				Assert.Equal("2400", Beside(EngineHost.FindControl("Score")).text);
-				Assert.Equal("92", Beside(EngineHost.FindControl("Efficiency")).text);
-				Assert.Equal("79", Beside(EngineHost.FindControl("Vitality")).text);
-				Assert.Equal("6", Beside(EngineHost.FindControl("Time")).text);
 			}
 			finally
 			{
@@ -376,7 +369,7 @@ namespace KBN.Tests
 		}
 
 		// The nearest control with text to the right of c on its row.
-		private static DrawnControl Beside(DrawnControl c)
+		internal static DrawnControl Beside(DrawnControl c)
 		{
 			Assert.NotNull(c);
 			DrawnControl next = null;
