@@ -47,7 +47,8 @@ namespace KBN.Tests
 				Assert.Contains("worldBossEventDetail", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("WorldBoss.Desc_Text1")));
 				// the damage steps of the event's score rewards
-				Assert.Equal("50K", TextAt(146, 735));
+				Assert.Equal("50K", TextAt(130, 735));
+				Assert.True(EngineHost.FindControl("200K").rect.xMax <= Screen.width);
 				Assert.True(player.Click(KBN.Datas.getArString("WorldBoss.Title_Text2")));
 				player.Frames(20);
 				output.WriteLine(player.Screen());
