@@ -123,6 +123,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(Shows("Iron Wolves\nAldric"));
 				Assert.True(Shows("5330"));
+				Assert.True(Shows("Iron Wolves\nHelga"));
 				player.Click(580, 120);
 				player.Frames(40);
 				player.Click(65, 560);
