@@ -1,6 +1,7 @@
 // Stand-in for the game server: renaming the player (changename.php, with a Name Change, item 922)
 // and a city (changeCityName.php, with a City Rename, item 923). A name is 3 to 15 characters and
-// differs from the one it replaces; the item is taken and the seed keeps the new name.
+// differs from the one it replaces; the item is taken and the seed keeps the new name (also as the
+// displayName the leaderboards list).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -28,6 +29,8 @@ namespace GameServer
 				return error;
 			}
 			player["name"] = name;
+			// the name the boards and the other lords see
+			player["displayName"] = name;
 			JsonObject players = Obj(seed, "players");
 			if (players != null && players["u" + Num(player["userId"])] is JsonObject)
 			{
