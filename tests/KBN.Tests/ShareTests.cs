@@ -75,6 +75,15 @@ namespace KBN.Tests
 				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
 				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));
+				// a second login of the same session: the menu does not ask share.php again (its login
+				// was sent), nothing more is given
+				int shares = server.Requests.FindAll(delegate(string r) { return r == "share"; }).Count;
+				KBN.MenuMgr.getInstance().sendNotification("ShareLogInOK", KBN.NativeCaller.SHARE_FB + ":{\"uid\":\"42\"}");
+				player.Frames(60);
+				Assert.Equal(shares, server.Requests.FindAll(delegate(string r) { return r == "share"; }).Count);
+				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
+				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));
 			}
 			finally
 			{
