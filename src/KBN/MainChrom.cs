@@ -19,7 +19,6 @@ namespace KBN
 		private const float TOP_BAR_HEIGHT = 60;
 		private const float RES_BAR_HEIGHT = 40;
 		private const float BOTTOM_BAR_HEIGHT = 110;
-		private const float PROGRESS_ROW_HEIGHT = 30;
 		private const int MAX_PROGRESS_ROWS = 5;
 
 		// Hides the side icons of the chrome while the player drags the map to its edge.
@@ -611,12 +610,13 @@ namespace KBN
 			{
 				return true;
 			}
-			// the buttons of the progress rows (as DrawProgressList lays them)
+			// the buttons of the progress rows (inside their slots, as DrawProgressList places them)
 			int rows = myCurProgressList == null || iconHider.IsHidden ? 0 : Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
 			for (int i = 0; i < rows; i++)
 			{
 				ProgressSlot slot = myCurProgressList.getItem(i);
-				if (slot.btnSelect.isVisible() && slot.btnSelect.rect.Contains(p) || slot.btnExtra.isVisible() && slot.btnExtra.rect.Contains(p))
+				Vector2 inSlot = p - slot.rect.position;
+				if (slot.btnSelect.isVisible() && slot.btnSelect.rect.Contains(inSlot) || slot.btnExtra.isVisible() && slot.btnExtra.rect.Contains(inSlot))
 				{
 					return true;
 				}
@@ -814,6 +814,12 @@ namespace KBN
 				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
 				UpdateResText();
 			}
+			// the progress rows follow their queue items (title and time left, bar, buttons)
+			int rows = myCurProgressList == null ? 0 : Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
+			for (int i = 0; i < rows; i++)
+			{
+				myCurProgressList.getItem(i).UpdateData();
+			}
 			// The chat is fetched while the chrome is on top (the chat menu fetches its own).
 			ChatMenu chat = MenuMgr.getInstance().getChatMenu();
 			if (chat == null)
@@ -886,6 +892,9 @@ namespace KBN
 			moveMapLoadingLabel.Draw();
 		}
 
+		// The rows of the progress list (the game's ProgressSlot of each queue item, laid out by its
+		// view: bar, title with the time left, Speed Up and a march's extra button) one under the
+		// other below the resources.
 		private void DrawProgressList()
 		{
 			if (myCurProgressList == null || iconHider.IsHidden)
@@ -896,26 +905,13 @@ namespace KBN
 			int rows = Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
 			for (int i = 0; i < rows; i++)
 			{
-				QueueItem item = myCurProgressList[i] as QueueItem;
-				string title = item.titleStr != null && item.titleStr.Length > 0 ? item.titleStr : item.itemName;
-				string time = item.showTime ? _Global.timeFormatShortStr(item.timeRemaining > 0 ? item.timeRemaining : 0, true) : string.Empty;
 				ProgressSlot slot = myCurProgressList.getItem(i);
-				GUI.Label(new Rect(10, y, 230, PROGRESS_ROW_HEIGHT), title);
-				GUI.Label(new Rect(240, y, item.showExtraButton ? 78 : 140, PROGRESS_ROW_HEIGHT), time);
-				// the row's extra button (its ProgressSlot's: a rally's or a survey's Stop, Survey),
-				// beside its speed-up button
-				Button btnExtra = slot.btnExtra;
-				btnExtra.SetVisible(item.showExtraButton);
-				btnExtra.txt = item.extraBtnStr;
-				btnExtra.rect = new Rect(320, y, 60, PROGRESS_ROW_HEIGHT);
-				btnExtra.Draw();
-				// the row's speed-up button (its ProgressSlot's), left of the side buttons
-				Button btnSelect = slot.btnSelect;
-				btnSelect.SetVisible(item.showSpeedUp);
-				btnSelect.rect = new Rect(384, y, 90, PROGRESS_ROW_HEIGHT);
-				btnSelect.Draw();
-				y += PROGRESS_ROW_HEIGHT;
+				slot.rect.x = 0;
+				slot.rect.y = y;
+				slot.Draw();
+				y += slot.rect.height;
 			}
 		}
+
 	}
 }

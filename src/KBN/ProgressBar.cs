@@ -4,7 +4,7 @@ using UnityEngine;
 namespace KBN
 {
 	// A bar of a value between min and max (a time in progress, an experience): its thumb is
-	// the part done, its text the value or the time remaining.
+	// the part done (the owner writes the time left beside it, e.g. ProgressSlot's title).
 	[Serializable]
 	public class ProgressBar : UIObject
 	{
@@ -15,7 +15,6 @@ namespace KBN
 		protected float minValue;
 		protected float maxValue = 1.0f;
 		protected float curValue;
-		protected float remaining = -1;
 
 		public override void Init()
 		{
@@ -37,7 +36,6 @@ namespace KBN
 			minValue = min;
 			maxValue = max;
 			curValue = min;
-			remaining = -1;
 			Init();
 		}
 
@@ -68,10 +66,10 @@ namespace KBN
 			Layout();
 		}
 
-		// Time left, shown as the bar's text.
+		// Time left: the bar shows the part of the range done.
 		public void SetRemainingValue(float v)
 		{
-			remaining = v;
+			curValue = maxValue - v;
 			Layout();
 		}
 
@@ -87,7 +85,6 @@ namespace KBN
 			if (lblText != null)
 			{
 				lblText.rect = new Rect(0, 0, rect.width, rect.height);
-				lblText.txt = remaining >= 0 ? _Global.timeFormatStr((long)remaining) : string.Empty;
 			}
 		}
 

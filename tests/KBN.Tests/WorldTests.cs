@@ -379,6 +379,12 @@ namespace KBN.Tests
 			}
 		}
 
+		// The title of the rally's row in the main screen's progress list (null when none).
+		private static DrawnControl RallyRow()
+		{
+			return EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text.StartsWith("Rallying ( 116,250) 00:") && c.rect.y >= 110; });
+		}
+
 		// A member of Iron Wolves rallies on Ashford from its tile pop-up (Rally: the march menu's rally
 		// times); the war hall's Rally tab lists the rally (target, troops, marches) and its details
 		// show the initiator's march, Join closed to him. Without an alliance the server refuses one.
@@ -408,7 +414,8 @@ namespace KBN.Tests
 				More(player, "Militiaman  0 / 250");
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
 				player.Frames(30);
-				Assert.True(StartTests.Shows("Rallying ( 116,250)"));
+				// the rally's row under the resources: its title with the time left
+				Assert.NotNull(RallyRow());
 				Assert.True(player.Click(Datas.getArString("Common.City")));
 				player.Frames(30);
 				player.Click(161, 340);
@@ -436,12 +443,13 @@ namespace KBN.Tests
 					player.Frames(10);
 				}
 				Assert.Equal(225, Units(2));
-				Assert.True(player.Click(Datas.getArString("Common.Stop")));
+				// the row's Stop: the March_Stop button at the row's left
+				Rect row = RallyRow().rect;
+				player.Click(28, row.y + 28);
 				player.Frames(150);
 				output.WriteLine(player.Screen());
 				Assert.Contains("rally", server.Requests);
-				Assert.False(StartTests.Shows("Rallying ( 116,250)"));
-				Assert.False(StartTests.Shows(Datas.getArString("Common.Stop")));
+				Assert.Null(RallyRow());
 				// the click stayed on the row: the cottage under it did not open
 				Assert.False(MenuMgr.getInstance().hasMenuByName("StandardBuilding"));
 				UpdateSeed.instance().update_seed_ajax_Force();
