@@ -12,44 +12,36 @@ namespace KBN
 	public class PlayerInfo : Menu
 	{
 		public ToolBar titleTab;
-		public Label titleLabel;
-		// a new name for the player (tab 0) or the city (tab 1), and the button that asks for it
+		// the player's tab: name, level, might
+		public Label playerName;
+		public Label playerLevel;
+		public Label playerMight;
+		// the cities tab: a row a city (its rect the first row's), rowHeight apart
+		public Label cityRow;
+		public float rowHeight;
+		// a new name for the player (tab 0) or the city (tab 1), and the button that asks for it;
+		// on the cities tab they stand renameGap under the last row
 		public InputText nameInput;
 		public Button btnRename;
+		public float renameGap;
 
 		protected int selectedCitySequence = -1;
+		private Rect nameInputRect;
+		private Rect btnRenameRect;
 
 		public override void Init()
 		{
 			base.Init();
-			if (titleTab == null)
-			{
-				titleTab = new ToolBar();
-			}
-			if (titleLabel == null)
-			{
-				titleLabel = new Label();
-			}
-			if (rect.width <= 0)
-			{
-				rect = new Rect(0, 0, 640, 960);
-			}
 			titleTab.Init();
 			titleTab.toolbarStrings = new string[] { KBN.Datas.getArString("Common.Player"), KBN.Datas.getArString("Common.City") };
-			titleTab.rect = new Rect(20, 90, 600, 50);
 			titleTab.selectedIndex = 0;
-			titleLabel.rect = new Rect(0, 20, 640, 50);
-			titleLabel.txt = KBN.Datas.getArString("Common.PlayerInfo");
-			btnClose = btnClose != null ? btnClose : new Button();
-			btnClose.rect = new Rect(560, 20, 60, 50);
-			btnClose.txt = "X";
-			btnClose.OnClick = new Action(delegate { MenuMgr.getInstance().PopMenu(menuName); });
-			nameInput = nameInput != null ? nameInput : new InputText();
+			title.txt = KBN.Datas.getArString("Common.PlayerInfo");
+			btnClose.mystyle.normal.background = TextureMgr.instance().LoadTexture("button_popup1_close_normal", TextureType.BUTTON);
+			btnClose.mystyle.active.background = TextureMgr.instance().LoadTexture("button_popup1_close_down", TextureType.BUTTON);
 			nameInput.Init();
-			nameInput.rect = new Rect(40, 360, 380, 56);
 			nameInput.maxChar = 15;
-			btnRename = btnRename != null ? btnRename : new Button();
-			btnRename.rect = new Rect(440, 360, 160, 56);
+			nameInputRect = nameInput.rect;
+			btnRenameRect = btnRename.rect;
 			btnRename.OnClick = new Action(priv_rename);
 			titleTab.indexChangedFunc = new Action<int>(delegate(int index) { priv_fillName(); });
 		}
@@ -138,7 +130,7 @@ namespace KBN
 
 		public override void DrawItem()
 		{
-			titleLabel.Draw();
+			title.Draw();
 			btnClose.Draw();
 			titleTab.Draw();
 			if (titleTab.selectedIndex == 0)
@@ -154,12 +146,14 @@ namespace KBN
 		private void DrawPlayer()
 		{
 			GameMain gameMain = GameMain.instance();
-			float y = 160;
-			GUI.Label(new Rect(40, y, 560, 40), gameMain.getUserName());
-			GUI.Label(new Rect(40, y + 45, 560, 40), KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel());
-			GUI.Label(new Rect(40, y + 90, 560, 40), KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight()));
-			nameInput.rect = new Rect(40, 360, 380, 56);
-			btnRename.rect = new Rect(440, 360, 160, 56);
+			playerName.txt = gameMain.getUserName();
+			playerLevel.txt = KBN.Datas.getArString("Common.Level") + " " + gameMain.getPlayerLevel();
+			playerMight.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(gameMain.getPlayerMight());
+			playerName.Draw();
+			playerLevel.Draw();
+			playerMight.Draw();
+			nameInput.rect = nameInputRect;
+			btnRename.rect = btnRenameRect;
 			nameInput.Draw();
 			btnRename.Draw();
 		}
@@ -167,20 +161,24 @@ namespace KBN
 		private void DrawCities()
 		{
 			List<KBN.City> cities = CityQueue.instance().Cities;
-			float y = 160;
+			Rect first = cityRow.rect;
+			float y = first.y;
 			for (int i = 0; cities != null && i < cities.Count; i++)
 			{
 				KBN.City city = cities[i];
 				string state = city.state == KBN.City.STATE_VALID ? city.cityName : KBN.Datas.getArString(city.state == KBN.City.STATE_LOCKED ? "PlayerInfo.CityLocked" : "PlayerInfo.AddCityButton");
 				string mark = city.citySequence == selectedCitySequence ? "> " : string.Empty;
-				GUI.Label(new Rect(40, y, 560, 40), mark + state + (city.state == KBN.City.STATE_VALID ? " (" + city.x + "," + city.y + ")" : string.Empty));
-				y += 50;
+				cityRow.txt = mark + state + (city.state == KBN.City.STATE_VALID ? " (" + city.x + "," + city.y + ")" : string.Empty);
+				cityRow.rect = new Rect(first.x, y, first.width, first.height);
+				cityRow.Draw();
+				y += rowHeight;
 			}
+			cityRow.rect = first;
 			// a City Rename renames the city viewed
 			if (MyItems.instance().countForItem(923) > 0 && priv_renamedCity() != null)
 			{
-				nameInput.rect = new Rect(40, y + 20, 380, 56);
-				btnRename.rect = new Rect(440, y + 20, 160, 56);
+				nameInput.rect = new Rect(nameInputRect.x, y + renameGap, nameInputRect.width, nameInputRect.height);
+				btnRename.rect = new Rect(btnRenameRect.x, y + renameGap, btnRenameRect.width, btnRenameRect.height);
 				nameInput.Draw();
 				btnRename.Draw();
 			}
