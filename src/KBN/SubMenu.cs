@@ -12,6 +12,10 @@ namespace KBN
 		public Button btnBack;
 		public Tile bgBottomBodyPic;
 		public List<UIObject> componetList = new List<UIObject>();
+		// The page's title (the text the page sets in title) drawn by the base, over the frame's top,
+		// for the pages whose own DrawItem leaves it out (their view sets it; the others draw it
+		// themselves).
+		public bool baseDrawsTitle;
 
 		[NonSerialized]
 		public ComposedMenu m_parent;
@@ -43,6 +47,15 @@ namespace KBN
 		public override void close()
 		{
 			DefaultBack(null);
+		}
+
+		public override void DrawTitle()
+		{
+			base.DrawTitle();
+			if (baseDrawsTitle && title != null)
+			{
+				title.Draw();
+			}
 		}
 
 		public override void DrawItem()
