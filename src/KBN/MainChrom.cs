@@ -894,14 +894,14 @@ namespace KBN
 
 		// The rows of the progress list (the game's ProgressSlot of each queue item, laid out by its
 		// view: bar, title with the time left, Speed Up and a march's extra button) one under the
-		// other below the resources.
+		// other right under the resources (the first row ends above the city's first row of slots).
 		private void DrawProgressList()
 		{
 			if (myCurProgressList == null || iconHider.IsHidden)
 			{
 				return;
 			}
-			float y = TOP_BAR_HEIGHT + RES_BAR_HEIGHT + 10;
+			float y = TOP_BAR_HEIGHT + RES_BAR_HEIGHT;
 			int rows = Mathf.Min(myCurProgressList.length, MAX_PROGRESS_ROWS);
 			for (int i = 0; i < rows; i++)
 			{

@@ -17,6 +17,15 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
+		// The title of a row of the main screen's progress list: the name, "(" its level or count,
+		// the time left.
+		private static DrawnControl RowShown(string name)
+		{
+			DrawnControl c = EngineHost.DrawList.Find(delegate(DrawnControl d) { return d.text.StartsWith(name + " (") && d.rect.y >= 100 && d.rect.y < 400; });
+			Assert.True(c != null, "no progress row: " + name);
+			return c;
+		}
+
 		private static DrawnControl Shown(string text)
 		{
 			DrawnControl c = EngineHost.FindControl(text);
@@ -270,7 +279,7 @@ namespace KBN.Tests
 				// the next start reaches the main screen; its progress list shows the training
 				player = Start(server);
 				output.WriteLine(player.Screen());
-				Shown(KBN.Datas.getArString("unitName.u1"));
+				RowShown(KBN.Datas.getArString("unitName.u1"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -506,7 +515,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				// the upgrade runs in the chrome's progress list; the building's page speeds it up
 				output.WriteLine(player.Screen());
-				Shown(info.buildName);
+				RowShown(info.buildName);
 				OpenBuilding(player, 13);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Speedup")));
 				player.Frames(60);

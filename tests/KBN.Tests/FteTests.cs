@@ -116,8 +116,8 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Agriculture (Lv0)"));
 				ClickTo(player, 215, 355, FTEConstant.Step.SPEED_UP_OPEN);
 				// the academy closes to the main screen: the research's row and its Speed Up button
-				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text.StartsWith("Agriculture (Lv1) 00:") && c.rect.y == 110; }));
-				Assert.Equal(new Rect(380, 110, 110, 57), EngineHost.FindControl("Speed Up").rect);
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text.StartsWith("Agriculture (Lv1) 00:") && c.rect.y == 100; }));
+				Assert.Equal(new Rect(380, 100, 110, 57), EngineHost.FindControl("Speed Up").rect);
 				Talk(player, 440, 538);
 				ClickTo(player, 429, 125, FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
 				Assert.True(StartTests.Shows("Speed Up 1m"));

@@ -382,7 +382,7 @@ namespace KBN.Tests
 		// The title of the rally's row in the main screen's progress list (null when none).
 		private static DrawnControl RallyRow()
 		{
-			return EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text.StartsWith("Rallying ( 116,250) 00:") && c.rect.y >= 110; });
+			return EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text.StartsWith("Rallying ( 116,250) 00:") && c.rect.y >= 100; });
 		}
 
 		// A member of Iron Wolves rallies on Ashford from its tile pop-up (Rally: the march menu's rally
