@@ -17,6 +17,12 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
+		// The title of a progress row of the main screen: the name, "(" its level, the time left.
+		private static DrawnControl Row(string name)
+		{
+			return EngineHost.DrawList.Find(delegate(DrawnControl d) { return d.text.StartsWith(name + " (") && d.rect.y >= 100 && d.rect.y < 400; });
+		}
+
 		private static DrawnControl Shown(string text)
 		{
 			DrawnControl c = EngineHost.FindControl(text);
@@ -285,13 +291,13 @@ namespace KBN.Tests
 				Shown(first.description);
 				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.ManualBuild")));
 				// the building goes up: back on the main screen, its progress row shows it
-				for (int i = 0; i < 30 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom && EngineHost.FindControl(first.buildName) != null); i++)
+				for (int i = 0; i < 30 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom && Row(first.buildName) != null); i++)
 				{
 					player.Frames(10);
 				}
 				output.WriteLine(player.Screen());
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
-				Shown(first.buildName);
+				Assert.NotNull(Row(first.buildName));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
