@@ -65,9 +65,11 @@ namespace KBN
 			Init();
 		}
 
+		// An object already held stays where it is (AllianceDetail adds its description again on
+		// each alliance it shows).
 		public override void addUIObject(UIObject obj)
 		{
-			if (obj == null)
+			if (obj == null || newComponent.Contains(obj))
 			{
 				return;
 			}

@@ -557,6 +557,8 @@ namespace KBN
 					global::FTELocalServer.getInstance().fillFTEEndData(result);
 				}
 				Datas.instance().setFteEndTime(GameMain.unixtime());
+				// the menus the tutorial opened (the last steps' Items) close over the main screen
+				MenuMgr.getInstance().pop2Menu("MainChrom");
 				// The tutorial's local seed gives way to the server's.
 				GameMain.instance().seedUpdate(true);
 				GameMain.instance().OpenDailyLoginRewardIfNeeded();

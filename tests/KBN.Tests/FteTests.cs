@@ -160,6 +160,8 @@ namespace KBN.Tests
 				player.Frames(100);
 				Assert.False(FTEMgr.isFTERuning());
 				Assert.Contains("fte", server.Requests);
+				// the Items menu of the last steps is closed: the main screen is on top
+				Assert.Same(MenuMgr.getInstance().MainChrom, MenuMgr.getInstance().GetCurMenu());
 				// the guide quests the tutorial claims on its way (a chest's use, a research) are answered
 				Assert.False(StartTests.Shows("No such quest to claim."));
 				// the tutorial's requests were answered on the client (FTELocalServer); the server keeps
