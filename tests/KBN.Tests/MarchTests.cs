@@ -85,7 +85,8 @@ namespace KBN.Tests
 				Assert.Contains("march", server.Requests);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
 				// the march's row on the main screen: attacking Ashford; the city keeps 200
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("March.AttackStatus", new object[] { 116, 250 })));
+				string row = KBN.Datas.getArString("March.AttackStatus", new object[] { 116, 250 }) + " 00:";
+				Assert.NotNull(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(row); }));
 				Assert.Equal(200, KBN._Global.INT32(KBN.GameMain.instance().getSeed()["units"]["city10001"]["unt2"]));
 			}
 			finally
