@@ -89,7 +89,8 @@ namespace KBN
 			arm.KnightID = 0;
 		}
 
-		// How many more troops the knight leads with the gear it wears.
+		// How many more troops the knight leads with the gear it wears (GeneralItem.SetRowData shows 0
+		// for a knight without a gear record: the level adds none).
 		public int GetKnightTroop(Knight knight)
 		{
 			int total = 0;
@@ -107,14 +108,15 @@ namespace KBN
 			return total;
 		}
 
-		// The attack the knight's gear adds, as the knight panels show it.
+		// The knight's attack as the knight panels show it: its level (GeneralItem.SetRowData shows the
+		// level as attack for a knight without a gear record) and what its gear adds.
 		public double GetShowKnightAttack(Knight knight)
 		{
-			double total = 0;
 			if (knight == null)
 			{
 				return 0;
 			}
+			double total = knight.Level;
 			for (int i = 0; i < knight.Arms.Length; i++)
 			{
 				if (knight.Arms[i] != null)
@@ -125,14 +127,15 @@ namespace KBN
 			return total;
 		}
 
-		// The health the knight's gear adds, as the knight panels show it.
+		// The knight's health as the knight panels show it: its level (GeneralItem.SetRowData shows the
+		// level as health for a knight without a gear record) and what its gear adds.
 		public double GetShowKnightLife(Knight knight)
 		{
-			double total = 0;
 			if (knight == null)
 			{
 				return 0;
 			}
+			double total = knight.Level;
 			for (int i = 0; i < knight.Arms.Length; i++)
 			{
 				if (knight.Arms[i] != null)

@@ -94,16 +94,16 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				// knight 101 wears sword 70001 (star 1: attack 24, troops 200) and helmet 70003 (star 2:
 				// attack 12, life 30, troops 180)
-				// the knight panel's level, attack, life and troops
+				// the knight panel's level, attack, life and troops (attack and life: the level 3 and the gear's)
 				Assert.Equal("3", TextAt(60, 325));
-				Assert.Equal("36", TextAt(60, 365));
-				Assert.Equal("30", TextAt(60, 405));
+				Assert.Equal("39", TextAt(60, 365));
+				Assert.Equal("33", TextAt(60, 405));
 				Assert.Equal("380", TextAt(60, 445));
 				// the depot's swords: 70004 (gear 1011, star 1: attack 40, troops 300) first
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.Equal("52", TextAt(60, 365));
+				Assert.Equal("55", TextAt(60, 365));
 				Assert.Equal("480", TextAt(60, 445));
 				Assert.Contains("knightGearSave", server.Requests);
 				// the kind arc's Greaves lists greaves 70002 (gear 1002, star 0: life 8, troops 80)
@@ -112,7 +112,7 @@ namespace KBN.Tests
 				DoubleClick(player, 70, 810);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.Equal("38", TextAt(60, 405));
+				Assert.Equal("41", TextAt(60, 405));
 				Assert.Equal("560", TextAt(60, 445));
 				// the knight info tab lists the pieces worn
 				Assert.True(player.Click(KBN.Datas.getArString("Common.KnightEquipInfoTab")));

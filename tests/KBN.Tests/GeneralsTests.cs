@@ -66,7 +66,7 @@ namespace KBN.Tests
 				Assert.Equal(KBN.Datas.getArString("knightName.1"), TextAt(165, 165));
 				// level 3 below the star levels (KnightDefaultStartLevel 200): shown as it is
 				Assert.Equal("3", TextAt(30, 265));
-				Assert.Equal("36", TextAt(200, 207));
+				Assert.Equal("39", TextAt(200, 207));
 				Assert.Equal("30/60", TextAt(165, 247));
 				Assert.Equal(KBN.Datas.getArString("knightName.2"), TextAt(165, 335));
 				Assert.Equal("2", TextAt(30, 435));
@@ -78,7 +78,8 @@ namespace KBN.Tests
 			}
 		}
 
-		// +EXP of knight 102 opens the experience items; a Knight's Lesson (100) takes it from 60 to 160.
+		// +EXP of knight 102 opens the experience items; a Knight's Lesson (100) takes it from 60 to 160,
+		// level 2 to 4: its attack, the level and its gear's 2, follows.
 		[Fact]
 		public void PlusExpUsesAnExperienceItemOnTheKnight()
 		{
@@ -86,6 +87,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenKnightsHall(server, "Common.Generals");
+				Assert.Equal("4", TextAt(200, 377));
 				player.Click(265, 469);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
@@ -101,6 +103,9 @@ namespace KBN.Tests
 				player.Click(use.center.x, use.center.y);
 				Wait(player, server, "experienceKnight");
 				Assert.Equal(160, KBN._Global.INT32(KBN.GameMain.singleton.getSeed()["knights"]["city10001"]["knt102"]["experience"]));
+				// the list puts the knight of the higher level first: its row found by its name
+				DrawnControl title = EngineHost.FindControl(KBN.Datas.getArString("knightName.2"));
+				Assert.Equal("6", TextAt(200, title.rect.y + 42));
 				Assert.Equal(1, KBN.MyItems.instance().countForItem(361));
 				NoErrors();
 			}
