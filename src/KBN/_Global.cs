@@ -239,7 +239,8 @@ namespace KBN
 
 		// ---- collections ----
 
-		// Keys of a HashObject table (or of a Hashtable), in the order "a0".."aN" when the table is an array.
+		// Keys of a HashObject table, in the order "a0".."aN" when the table is an array; of a plain
+		// Hashtable of string keys, in the order the game's engine enumerated it.
 		public static string[] GetObjectKeys(object obj)
 		{
 			Hashtable table = TableOf(obj);
@@ -248,12 +249,79 @@ namespace KBN
 				return new string[0];
 			}
 			List<string> keys = new List<string>();
+			bool strings = !(obj is HashObject);
 			foreach (object k in table.Keys)
 			{
 				keys.Add(k.ToString());
+				strings = strings && k is string;
+			}
+			if (strings)
+			{
+				return MonoOrder(keys);
 			}
 			keys.Sort(CompareKeys);
 			return keys.ToArray();
+		}
+
+		private static readonly int[] MonoPrimes = { 11, 19, 37, 73, 109, 163, 251, 367, 557, 823, 1237, 1861, 2777, 4177, 6247, 9371, 14057, 21089, 31627, 47431, 71143, 106721, 160073, 240101, 360163, 540217, 810343, 1215497 };
+
+		// The order the game's engine (Unity's Mono) enumerated a Hashtable in, which the game's rows read
+		// (a Cities stats row {name, des, index}: index, des, name): Mono's string hash, a new table's 11
+		// slots growing at 3/4 full to the first prime of its list from twice its size + 1, its probing, its
+		// slots walked upward. Where keys collide the insertion order (lost in .NET's table) decides: the
+		// keys go in in descending ordinal order, as the game's rows put "name" (slot 7) before "index".
+		private static string[] MonoOrder(List<string> keys)
+		{
+			keys.Sort(string.CompareOrdinal);
+			keys.Reverse();
+			string[] slots = new string[MonoPrimes[0]];
+			for (int i = 0; i < keys.Count; i++)
+			{
+				if (i >= (int)(slots.Length * 0.75f))
+				{
+					string[] old = slots;
+					int p = 0;
+					while (MonoPrimes[p] < old.Length * 2 + 1)
+					{
+						p++;
+					}
+					slots = new string[MonoPrimes[p]];
+					foreach (string o in old)
+					{
+						if (o != null)
+						{
+							MonoPlace(slots, o);
+						}
+					}
+				}
+				MonoPlace(slots, keys[i]);
+			}
+			keys.Clear();
+			foreach (string s in slots)
+			{
+				if (s != null)
+				{
+					keys.Add(s);
+				}
+			}
+			return keys.ToArray();
+		}
+
+		private static void MonoPlace(string[] slots, string key)
+		{
+			int h = 0;
+			foreach (char c in key)
+			{
+				h = unchecked(h * 31 + c);
+			}
+			uint size = (uint)slots.Length;
+			uint spot = (uint)(h & 0x7fffffff);
+			uint step = ((spot >> 5) + 1) % (size - 1) + 1;
+			while (slots[spot % size] != null)
+			{
+				spot = unchecked(spot + step);
+			}
+			slots[spot % size] = key;
 		}
 
 		// Values of a HashObject table, in key order.

@@ -32,9 +32,7 @@ public class ShowSkillItem : ListItem {
     public override void SetRowData(object data)
     {
         try{
-            // a row's values in the order the game's engine enumerated them (index, des, name)
-            System.Collections.Hashtable row = data as System.Collections.Hashtable;
-            UnityScript.Lang.Array d = row != null ? new UnityScript.Lang.Array(new object[] { row["index"], row["des"], row["name"] }) : new UnityScript.Lang.Array(_Global.GetObjectValues(data));
+            UnityScript.Lang.Array d = new UnityScript.Lang.Array(_Global.GetObjectValues(data));
             HashObject hashd = data as HashObject;
             l_name.txt = d[2].ToString() == string.Empty ? hashd["name"].Value.ToString() : d[2].ToString(); 
             l_des.txt = d[1].ToString() == string.Empty ? hashd["des"].Value.ToString() : d[1].ToString();
