@@ -266,34 +266,22 @@ namespace KBN
 		private static readonly int[] MonoPrimes = { 11, 19, 37, 73, 109, 163, 251, 367, 557, 823, 1237, 1861, 2777, 4177, 6247, 9371, 14057, 21089, 31627, 47431, 71143, 106721, 160073, 240101, 360163, 540217, 810343, 1215497 };
 
 		// The order the game's engine (Unity's Mono) enumerated a Hashtable in, which the game's rows read
-		// (a Cities stats row {name, des, index}: index, des, name): Mono's string hash, a new table's 11
-		// slots growing at 3/4 full to the first prime of its list from twice its size + 1, its probing, its
-		// slots walked upward. Where keys collide the insertion order (lost in .NET's table) decides: the
-		// keys go in in descending ordinal order, as the game's rows put "name" (slot 7) before "index".
+		// (a Cities stats row {name, des, index}: index, des, name): Mono's string hash, a table of the
+		// first prime of its list with room for the keys at 3/4 full, its probing, its slots walked
+		// upward. Where keys collide the insertion order (lost in .NET's table) decides: the keys go in
+		// in descending ordinal order, as the game's rows put "name" (slot 7) before "index".
 		private static string[] MonoOrder(List<string> keys)
 		{
 			keys.Sort(string.CompareOrdinal);
 			keys.Reverse();
-			string[] slots = new string[MonoPrimes[0]];
+			int p = 0;
+			while (keys.Count > (int)(MonoPrimes[p] * 0.75f))
+			{
+				p++;
+			}
+			string[] slots = new string[MonoPrimes[p]];
 			for (int i = 0; i < keys.Count; i++)
 			{
-				if (i >= (int)(slots.Length * 0.75f))
-				{
-					string[] old = slots;
-					int p = 0;
-					while (MonoPrimes[p] < old.Length * 2 + 1)
-					{
-						p++;
-					}
-					slots = new string[MonoPrimes[p]];
-					foreach (string o in old)
-					{
-						if (o != null)
-						{
-							MonoPlace(slots, o);
-						}
-					}
-				}
 				MonoPlace(slots, keys[i]);
 			}
 			keys.Clear();
