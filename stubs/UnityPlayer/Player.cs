@@ -164,9 +164,12 @@ namespace UnityPlayer
 		public string Screen()
 		{
 			StringWriter text = new StringWriter();
+			// A control drawn again in the same frame at the same place (the same line) shows once
+			// on a screen, so it is listed once.
+			HashSet<string> listed = new HashSet<string>();
 			foreach (DrawnControl control in EngineHost.DrawList)
 			{
-				if (control.visible && (control.text.Length > 0 || control.interactive))
+				if (control.visible && (control.text.Length > 0 || control.interactive) && listed.Add(control.ToString()))
 				{
 					text.WriteLine(control.ToString());
 				}
