@@ -230,9 +230,17 @@ namespace KBN.Tests
 			player.Frames(2);
 			Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
 			Assert.True(WaitFor(player, S("Common.Done")));
-			// the join conditions: "Anyone may join" and its switch, on
+			// the join conditions: "Anyone may join" and its switch, on; off shows the conditions
+			// (no level asked: at least 1), on again the note
 			Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
-			Assert.True(StartTests.Shows(S("Settings.On")));
+			DrawnControl on = Find(S("Settings.On"));
+			Assert.NotNull(on);
+			player.Click(on.rect.center.x, on.rect.center.y);
+			Assert.True(WaitFor(player, S("Alliance.InfoReqDesc")));
+			Assert.True(StartTests.Shows(S("Settings.Off")));
+			Assert.Equal("1", CampaignTests.Beside(Find(S("Common.Level"))).text);
+			player.Click(on.rect.center.x, on.rect.center.y);
+			Assert.True(WaitFor(player, S("AllianceRecruitingMode.Tips")));
 			Assert.True(player.Click(S("Common.Done")));
 			Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
 			Assert.True(player.Click(S("AllianceInfo.ViewRequests")));
