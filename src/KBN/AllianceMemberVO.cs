@@ -20,6 +20,7 @@ namespace KBN
 		public int positionType;
 		public string positionStr = string.Empty;
 		public bool isMVP;
+		// when last seen: lastLoginTS seconds ago, lastLogin its date as the profile shows it
 		public string lastLogin = string.Empty;
 		public int lastLoginTS;
 
@@ -33,7 +34,7 @@ namespace KBN
 			vo.positionStr = Datas.getArString("Alliance.Officer_" + vo.positionType);
 			vo.isMVP = _Global.INT32(h["isMVP"]) != 0;
 			vo.lastLoginTS = _Global.INT32(h["lastLogin"]);
-			vo.lastLogin = vo.lastLoginTS.ToString();
+			vo.lastLogin = _Global.DateTime(GameMain.unixtime() - vo.lastLoginTS);
 			return vo;
 		}
 	}

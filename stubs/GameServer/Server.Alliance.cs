@@ -326,7 +326,7 @@ namespace GameServer
 			alliance["league"] = 0;
 			alliance["languageId"] = IntField(form, "language") > 0 ? IntField(form, "language") : 1;
 			alliance["joinCheckMode"] = false;
-			alliance["minLevelCanJoin"] = 0;
+			alliance["minLevelCanJoin"] = 1;
 			alliance["minMightCanJoin"] = 0;
 			alliance["members"] = new JsonArray(new JsonObject { ["userId"] = PlayerId(), ["name"] = player["name"].ToString(), ["might"] = Num(player["might"]), ["officerType"] = 1, ["lastLoginTime"] = Now() });
 			alliance["applicants"] = NewAllianceApplicants();
