@@ -118,6 +118,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.PlayerProfile_Tilte")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.LevelInfo_Title") + ": 7"));
 				Assert.True(StartTests.Shows("Iron Oaks"));
+				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Whisper")));
 				Assert.Contains("getUserInformation", server.Requests);
 				// Whisper goes back to the chat, its bar holding the whisper's start
