@@ -283,7 +283,7 @@ namespace KBN.Tests
 				// the tiles the alliance shares
 				Assert.True(player.Click(S("PVP.Event_Share_Title")));
 				Assert.True(AllianceTests.WaitFor(player, "(130,352)"));
-				Assert.True(StartTests.Shows("Brenna"));
+				Assert.True(StartTests.Shows("Helga"));
 				Assert.True(StartTests.Shows("(120,340)"));
 				Assert.Contains("tournamentShared", server.Requests);
 			}
