@@ -3,7 +3,8 @@
 // level is the list of named objects and the game components on them), loads level 0 and runs
 // frames. Commands: frames N, screen, click TEXT, click X Y, drag X1 Y1 X2 Y2 (press, hold 0.6
 // s, move, release: EngineHost.Drag), type TEXT (the phone's keyboard, or the focused text
-// field; \b deletes a character), quit.
+// field; \b deletes a character), quit. The Player ends, as the app on a device does, once the
+// game calls Application.Quit.
 // RealTime (the Player program sets it): frames run at 30 a second of real time, each advancing
 // the game's time by the real time since the last (as Unity's Time.deltaTime on a device, capped
 // at Time.maximumDeltaTime), and frames go on while the Player waits for a command, so the
@@ -215,7 +216,7 @@ namespace UnityPlayer
 			string line;
 			while (!lines.TryTake(out line))
 			{
-				if (lines.IsCompleted)
+				if (lines.IsCompleted || EngineHost.QuitRequested)
 				{
 					return null;
 				}
@@ -232,7 +233,7 @@ namespace UnityPlayer
 		public void Run(TextReader input, TextWriter output)
 		{
 			string line;
-			while ((line = NextLine(input)) != null)
+			while (!EngineHost.QuitRequested && (line = NextLine(input)) != null)
 			{
 				line = line.Trim();
 				int space = line.IndexOf(' ');
