@@ -59,12 +59,13 @@ namespace KBN.Tests
 				Assert.Equal("1", OnRowOf("Isolde", 20));
 				Assert.Equal("530", OnRowOf("Isolde", 450));
 				Assert.Equal("7", OnRowOf("Aldric", 20));
-				// a row's profile: the lord's kills and place on the might board, and best knight
+				// a row's profile: the lord's kills and place on the might board, best knight and diplomacy
 				Assert.True(player.Click("Helga"));
 				player.Frames(40);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.Kills_Title") + ": 3,937"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 4"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.bestKnight_Title") + ":LV 9"));
+				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
 				player.Click(580, 147);
 				player.Frames(30);
 				Assert.True(player.Click("Aldric"));
@@ -186,7 +187,12 @@ namespace KBN.Tests
 				server.StartMigration();
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				long arrives = KBN._Global.INT64(KBN.GameMain.singleton.getSeed()["playerMigrateStatus"]["migrateTime"]);
-				Assert.True(StartTests.Shows("Your city is migrating to another world. It arrives at " + KBN._Global.DateTimeChatFormat2(arrives) + "."));
+				DrawnControl message = EngineHost.FindControl("Your city is migrating to another world. It arrives at " + KBN._Global.DateTimeChatFormat2(arrives) + ".");
+				Assert.NotNull(message);
+				// the message's lines, from the top of its rect, end above Quit (whose rect the game lays over the message's)
+				Label messageLabel = ((MigrateDialog)KBN.MenuMgr.instance.getMenu("MigrateDialog")).m_message;
+				Assert.Equal(TextAnchor.UpperLeft, messageLabel.mystyle.alignment);
+				Assert.True(message.rect.y + messageLabel.mystyle.CalcHeight(new GUIContent(messageLabel.txt), message.rect.width) < EngineHost.FindControl("Quit").rect.y);
 				Assert.True(StartTests.Shows("Cancel"));
 				Assert.False(StartTests.Shows("Items"));
 				Assert.True(player.Click("Quit"));
