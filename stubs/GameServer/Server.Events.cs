@@ -1,5 +1,5 @@
 // Stand-in for the game server: the museum's exchanges (events and artifacts), the campaign's state,
-// the wheel game's end and the tournament's notice pad (the alliance boss: Server.AllianceBoss.cs).
+// the wheel game's and the exchanges' ends and the tournament's notice pad (the alliance boss: Server.AllianceBoss.cs).
 // The exchanges are the seed's "museum" {artifacts, events}: each takes pieces (items) and gives an
 // item; a claim takes the pieces from the seed's items, adds the reward and counts the claim.
 using System;
@@ -24,6 +24,18 @@ namespace GameServer
 		}
 
 		// ---- museum ----
+
+		// The museum's exchange events end endsIn seconds (the seed's) after the server's start.
+		private void MuseumSeed()
+		{
+			foreach (JsonNode e in MuseumList("events"))
+			{
+				if (e["endsIn"] != null)
+				{
+					e["endTime"] = Now() + Num(e["endsIn"]);
+				}
+			}
+		}
 
 		private JsonArray MuseumList(string type)
 		{

@@ -67,6 +67,7 @@ namespace GameServer
 			AllianceBossSeed();
 			MonsterSeed();
 			WheelGameSeed();
+			MuseumSeed();
 			FteSeed();
 			BeginnerSeed();
 			listener.Start();
