@@ -236,6 +236,7 @@ namespace KBN
 			DrawTitle();
 			DrawItem();
 			DrawLastItem();
+			DrawCloseButton();
 			GUI.EndGroup();
 			DrawIphoneXFrame();
 			GUI.color = oldColor;
@@ -269,6 +270,12 @@ namespace KBN
 
 		// Drawn over everything else of the menu.
 		public virtual void DrawLastItem()
+		{
+		}
+
+		// What the base draws over the menu's own items: a pop-up's close button (a full-screen
+		// menu draws its own).
+		protected virtual void DrawCloseButton()
 		{
 		}
 

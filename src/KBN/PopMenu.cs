@@ -116,6 +116,12 @@ namespace KBN
 			{
 				title.Draw();
 			}
+		}
+
+		// The close button, drawn after the pop-up's own items whatever they draw (a pop-up that
+		// draws it itself draws it twice at one place, as the game does).
+		protected override void DrawCloseButton()
+		{
 			if (btnClose != null)
 			{
 				btnClose.Draw();

@@ -343,7 +343,6 @@ public class PaymentMenu : PopMenu, IEventHandler
         title.Draw();
 		l_gems.Draw();
 		gemsInfoButton.Draw();
-		btnClose.Draw();
     }
     
     public override void DrawItem() {

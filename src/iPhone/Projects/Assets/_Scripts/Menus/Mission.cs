@@ -413,8 +413,6 @@ public class Mission : Menu {
             else if (target == "daily")
                 this.toolBar.selectedIndex = 1;
         }
-        if (this.toolBar.selectedIndex == 1)
-            this.OnTabIndexChanged(1);
     }
 
     public override void OnPushOver()
