@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 namespace KBN
 {
@@ -9,6 +8,13 @@ namespace KBN
 	[Serializable]
 	public abstract class ChatRotator : PopMenu
 	{
+		// the notice's title and text, the arrows and View (laid out by its view)
+		public Label noticeTitle;
+		public Label noticeDetail;
+		public Button btnLeft;
+		public Button btnRight;
+		public Button btnView;
+
 		[NonSerialized] protected Notice curNotice;
 		[NonSerialized] protected int curIndex;
 
@@ -17,6 +23,17 @@ namespace KBN
 		public Notice CurNotice
 		{
 			get { return curNotice; }
+		}
+
+		public override void Init()
+		{
+			base.Init();
+			btnLeft.txt = "<";
+			btnLeft.OnClick = new Action(delegate() { turn(-1); });
+			btnRight.txt = ">";
+			btnRight.OnClick = new Action(delegate() { turn(1); });
+			btnView.txt = Datas.getArString("Common.View");
+			btnView.OnClick = new Action(delegate() { View(curNotice); });
 		}
 
 		public override void OnPush(object param)
@@ -41,14 +58,13 @@ namespace KBN
 		{
 			if (curNotice == null)
 				return;
-			GUI.Label(new Rect(40, 100, 520, 50), curNotice.Title);
-			GUI.Label(new Rect(40, 160, 520, 300), curNotice.Detail);
-			if (GUI.Button(new Rect(40, 480, 80, 60), "<"))
-				turn(-1);
-			if (GUI.Button(new Rect(480, 480, 80, 60), ">"))
-				turn(1);
-			if (GUI.Button(new Rect(200, 480, 200, 60), Datas.getArString("Common.View")))
-				View(curNotice);
+			noticeTitle.txt = curNotice.Title;
+			noticeTitle.Draw();
+			noticeDetail.txt = curNotice.Detail;
+			noticeDetail.Draw();
+			btnLeft.Draw();
+			btnRight.Draw();
+			btnView.Draw();
 		}
 	}
 }

@@ -9,6 +9,11 @@ namespace KBN
 	[Serializable]
 	public class MaintainanceChatMenu : Menu
 	{
+		// the notice's title, its message and the time the server comes back (laid out by its view)
+		public Label noticeTitle;
+		public Label noticeMessage;
+		public Label timeLeft;
+
 		protected PopupInfor notice;
 
 		public override void Init()
@@ -44,12 +49,15 @@ namespace KBN
 		{
 			string title = notice != null && !string.IsNullOrEmpty(notice.title) ? notice.title : KBN.Datas.getArString("Common.Maintenance");
 			string message = notice != null ? notice.message : string.Empty;
-			GUI.Label(new Rect(40, 300, 560, 60), title);
-			GUI.Label(new Rect(40, 370, 560, 300), message);
+			noticeTitle.txt = title;
+			noticeTitle.Draw();
+			noticeMessage.txt = message;
+			noticeMessage.Draw();
 			if (notice != null && notice.endTime > 0)
 			{
 				long left = notice.endTime - GameMain.unixtime();
-				GUI.Label(new Rect(40, 680, 560, 40), _Global.timeFormatShortStr(left > 0 ? left : 0, true));
+				timeLeft.txt = _Global.timeFormatShortStr(left > 0 ? left : 0, true);
+				timeLeft.Draw();
 			}
 		}
 	}

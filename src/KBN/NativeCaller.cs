@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 namespace KBN
@@ -19,8 +20,6 @@ namespace KBN
 		private static Rect inputBoxRect;
 		private static TouchScreenKeyboard keyboard;
 		private static Hashtable shareLogins = new Hashtable();
-		private static Hashtable productCents = new Hashtable();
-		private static Hashtable productNames = new Hashtable();
 
 		private static bool IsDevice
 		{
@@ -160,18 +159,24 @@ namespace KBN
 
 		// ---- store ----
 
-		// A product's price and name as the phone's store gives them; the store's product list
-		// (GameMain.valideProducts) carries the ids only, so none is known here.
+		// A product's price and name as the store lists them. The store's product list
+		// (GameMain.valideProducts) carries the ids only: the game's package of that product
+		// (payments.php) gives its price and its description.
 		public static double GetCents(string productId)
 		{
-			object cents = productId == null ? null : productCents[productId];
-			return cents == null ? 0 : (double)cents;
+			Payment.PaymentElement item = Payment.instance().GetPaymentItem(productId);
+			double cents;
+			if (item == null || !double.TryParse(item.cents, NumberStyles.Float, CultureInfo.InvariantCulture, out cents))
+			{
+				return 0;
+			}
+			return cents;
 		}
 
 		public static string GetNames(string productId)
 		{
-			object name = productId == null ? null : productNames[productId];
-			return name == null ? string.Empty : (string)name;
+			Payment.PaymentElement item = Payment.instance().GetPaymentItem(productId);
+			return item == null ? string.Empty : item.bonusDescription;
 		}
 
 		public static void GetPurchase()
