@@ -42,6 +42,12 @@ namespace KBN
 			btnSelect.SetVisible(known && hero.CityId == 0 && handlerDelegate is HeroAssign);
 		}
 
+		// The hero's level and state again, after a gift, an elevation or an assignment changed them.
+		public override void UpdateData()
+		{
+			SetRowData(hero);
+		}
+
 		private static string StatusText(HeroInfo hero)
 		{
 			switch (hero.Status)
