@@ -113,8 +113,9 @@ namespace KBN
 				{
 					continue;
 				}
-				// the piece being raised is not among the pieces to feed it
-				if (ArmsType == ArmsState.CurrentArms && GearData.singleton != null && GearData.singleton.CurrentArm == arm)
+				// the piece being raised is not among the pieces to feed it, nor a piece a knight wears or
+				// one locked (a feed cannot take them)
+				if (ArmsType == ArmsState.CurrentArms && (arm.IsArmed || arm.Locked || GearData.singleton != null && GearData.singleton.CurrentArm == arm))
 				{
 					continue;
 				}
