@@ -6,7 +6,8 @@ namespace KBN
 	// A vertical list of widgets clipped to its rect. AutoLayout stacks the added items (with
 	// IntervalSize between them); the player drags the list up and down; it slides on after a
 	// drag and stops at the ends. m_nOffSet is the scroll offset (0 at the top, down to
-	// -m_nMaxOffset at the bottom).
+	// -m_nMaxOffset at the bottom). A horizontal strip (the view sets horizontal) lays its items in
+	// a row from the left and is dragged left and right.
 	[Serializable]
 	public class ScrollView : ComposedUIObj
 	{
@@ -33,6 +34,8 @@ namespace KBN
 		// The list's rect on screen as last drawn: where it takes drags.
 		public Rect actRect;
 		public ScrollBar scrollBar;
+		// The items stand in a row (a strip, e.g. the gear's hammers), not in a column.
+		public bool horizontal;
 		// Called when the player pulls the list up past its bottom.
 		[NonSerialized]
 		public Action OnDropDown;
@@ -85,6 +88,11 @@ namespace KBN
 
 		public override void AutoLayout()
 		{
+			if (horizontal)
+			{
+				priv_layoutRow();
+				return;
+			}
 			float y = 0;
 			int count = priv_count();
 			for (int i = 0; i < count; i++)
@@ -104,6 +112,31 @@ namespace KBN
 			contentHeight = y;
 			windowRect = new Rect(0, 0, rect.width, contentHeight);
 			m_nMaxOffset = (int)Mathf.Max(0, contentHeight - rect.height);
+			priv_clamp();
+		}
+
+		// A strip: the items from the left, IntervalSize apart; contentHeight is the row's length.
+		private void priv_layoutRow()
+		{
+			float x = 0;
+			int count = priv_count();
+			for (int i = 0; i < count; i++)
+			{
+				UIObject obj = priv_item(i);
+				if (obj == null || !obj.visible)
+				{
+					continue;
+				}
+				obj.rect.x = x;
+				x += obj.rect.width + IntervalSize;
+			}
+			if (x > 0 && IntervalSize > 0)
+			{
+				x -= IntervalSize;
+			}
+			contentHeight = x;
+			windowRect = new Rect(0, 0, contentHeight, rect.height);
+			m_nMaxOffset = (int)Mathf.Max(0, contentHeight - rect.width);
 			priv_clamp();
 		}
 
@@ -296,9 +329,9 @@ namespace KBN
 				}
 				return;
 			}
-			float dy = pos.y - lastTouch.y;
+			float dy = horizontal ? pos.x - lastTouch.x : pos.y - lastTouch.y;
 			lastTouch = pos;
-			dragDistance = Mathf.Abs(pos.y - touchStart.y);
+			dragDistance = horizontal ? Mathf.Abs(pos.x - touchStart.x) : Mathf.Abs(pos.y - touchStart.y);
 			if (dragDistance > DRAG_THRESHOLD)
 			{
 				moved = true;
@@ -346,7 +379,14 @@ namespace KBN
 			}
 			Color oldColor = prot_beginAlpha();
 			GUI.BeginGroup(rect);
-			GUI.BeginGroup(new Rect(0, m_nOffSet, rect.width, Mathf.Max(contentHeight, rect.height) - m_nOffSet));
+			if (horizontal)
+			{
+				GUI.BeginGroup(new Rect(m_nOffSet, 0, Mathf.Max(contentHeight, rect.width) - m_nOffSet, rect.height));
+			}
+			else
+			{
+				GUI.BeginGroup(new Rect(0, m_nOffSet, rect.width, Mathf.Max(contentHeight, rect.height) - m_nOffSet));
+			}
 			int count = priv_count();
 			for (int i = 0; i < count; i++)
 			{
@@ -356,14 +396,14 @@ namespace KBN
 					continue;
 				}
 				// only what shows in the window
-				if (obj.rect.yMax + m_nOffSet < 0 || obj.rect.y + m_nOffSet > rect.height)
+				if (horizontal ? obj.rect.xMax + m_nOffSet < 0 || obj.rect.x + m_nOffSet > rect.width : obj.rect.yMax + m_nOffSet < 0 || obj.rect.y + m_nOffSet > rect.height)
 				{
 					continue;
 				}
 				obj.Draw();
 			}
 			GUI.EndGroup();
-			if (scrollBar != null && m_nMaxOffset > 0)
+			if (scrollBar != null && m_nMaxOffset > 0 && !horizontal)
 			{
 				scrollBar.SetLength(Mathf.Max(20, rect.height * rect.height / (contentHeight + 1)));
 				scrollBar.MoveTo(rect.width - scrollBar.width, (rect.height - scrollBar.GetLength()) * (-m_nOffSet) / m_nMaxOffset);
