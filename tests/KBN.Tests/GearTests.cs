@@ -84,6 +84,46 @@ namespace KBN.Tests
 			player.Click(x, y);
 		}
 
+		// Waits until a click stands on its own: the game's gesture manager takes two clicks within
+		// 1.5 s of real time on Android as a double click, and the tests' frames run faster than that.
+		private static void Apart()
+		{
+			System.Threading.Thread.Sleep(1600);
+		}
+
+		// The icon of the item (image "i<id>") drawn in the Level Up tab's hammer strip (y 760 on).
+		private static DrawnControl Hammer(int itemId)
+		{
+			return Icon(itemId, 760);
+		}
+
+		private static DrawnControl Icon(int itemId, float minY)
+		{
+			DrawnControl icon = null;
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.image == "i" + itemId && c.rect.y >= minY)
+				{
+					icon = c;
+				}
+			}
+			Assert.NotNull(icon);
+			return icon;
+		}
+
+		// The text drawn just under an icon, within its width (a hammer's count, the material's).
+		private static string TextUnder(DrawnControl icon)
+		{
+			foreach (DrawnControl c in EngineHost.DrawList)
+			{
+				if (c.visible && c.text.Length > 0 && c.rect.y >= icon.rect.yMax && c.rect.y < icon.rect.yMax + 40 && c.rect.center.x > icon.rect.x && c.rect.center.x < icon.rect.xMax)
+				{
+					return c.text;
+				}
+			}
+			return null;
+		}
+
 		[Fact]
 		public void GearMenuShowsTheKnightsGearAndADoubleClickEquipsAPiece()
 		{
@@ -266,7 +306,7 @@ namespace KBN.Tests
 				Assert.Equal("+0.03 %", TextAt(130, 290));
 				Assert.True(EngineHost.FindControl(KBN.Datas.getArString("GearSkill.Name_101") + " +3").rect.x >= 0);
 				// the second hammer (5102: sure from level 1 to 2, gearLevelUp l2 itemRates)
-				DoubleClick(player, 75, 950);
+				DoubleClick(player, Hammer(5102).center.x, Hammer(5102).center.y);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
 				Assert.Contains("gearStrengthen", server.Requests);
@@ -290,13 +330,14 @@ namespace KBN.Tests
 				UnityPlayer.Player player = OpenSwordArmMenu(server);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
 				player.Frames(60);
+				Vector2 steel = Hammer(5102).center;
 				for (int i = 0; i < 2; i++)
 				{
-					DoubleClick(player, 75, 950);
+					DoubleClick(player, steel.x, steel.y);
 					player.Frames(300);
 				}
 				Assert.Equal(0L, KBN.MyItems.instance().countForItem(5102));
-				DoubleClick(player, 75, 950);
+				DoubleClick(player, steel.x, steel.y);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.TipsOfNoHammer")));
@@ -472,6 +513,134 @@ namespace KBN.Tests
 				string renamed = KBN.Datas.getArString("gearName.g1011") + "X";
 				Assert.Equal(renamed, TextAt(140, 214));
 				Assert.Equal(renamed, GearManager.Instance().GearWeaponry.GetArm(70004).RemarkName);
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// The Level Up tab's strip: the seed's hammers in a row within the strip, each with its count,
+		// and the material slot (Forge Accelerant 5111, gearLevelUp's BaseItem: 4 held, 1 asked). A
+		// strengthening with each hammer spends one and a material; a new start shows the same.
+		[Fact]
+		public void TheHammerStripShowsEachHammersCountAndTheMaterial()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				DrawnControl iron = Hammer(5101);
+				DrawnControl steel = Hammer(5102);
+				Assert.Equal(iron.rect.y, steel.rect.y);
+				Assert.True(steel.rect.x >= iron.rect.xMax);
+				Assert.True(steel.rect.yMax <= 960);
+				Assert.Equal("x5", TextUnder(iron));
+				Assert.Equal("x2", TextUnder(steel));
+				Assert.Equal("4/1", TextUnder(Icon(5111, 0)));
+				DoubleClick(player, steel.center.x, steel.center.y);
+				for (int i = 0; i < 100 && TextUnder(steel) != "x1"; i++)
+				{
+					player.Frames(5);
+				}
+				Assert.Equal("x1", TextUnder(steel));
+				Assert.Equal("3/1", TextUnder(Icon(5111, 0)));
+				player.Frames(200);
+				DoubleClick(player, iron.center.x, iron.center.y);
+				for (int i = 0; i < 100 && TextUnder(iron) != "x4"; i++)
+				{
+					player.Frames(5);
+				}
+				output.WriteLine(player.Screen());
+				Assert.Equal("x4", TextUnder(iron));
+				// the iron hammer's chance decides the next level, which asks 1 or 2
+				Assert.StartsWith("2/", TextUnder(Icon(5111, 0)));
+				player.Frames(200);
+				Leave();
+				player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.Equal("x4", TextUnder(Hammer(5101)));
+				Assert.Equal("x1", TextUnder(Hammer(5102)));
+				Assert.StartsWith("2/", TextUnder(Icon(5111, 0)));
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
+		// The feed list offers only what a feed can take: the breastplate kind lists none (the one
+		// piece is Knight 2's); the free shield and greaves feed the sword (60 EXP each); a new start
+		// shows the sword's EXP, and the greaves kind empty.
+		[Fact]
+		public void TheFeedListOffersOnlyThePiecesAFeedCanTake()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				string exp = KBN.Datas.getArString("Gear.EquipmentEXP") + "   ";
+				Assert.True(StartTests.Shows(exp + "120/250"));
+				string[] kinds = { "EquipmentType2", "EquipmentType3", "EquipmentType4", "EquipmentType5" };
+				for (int i = 0; i < kinds.Length; i++)
+				{
+					Assert.True(player.Click(KBN.Datas.getArString("Gear." + kinds[i])));
+					player.Frames(100);
+				}
+				// a click on the list's first place shows its piece's tip: there is none
+				Apart();
+				player.Click(70, 810);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.False(StartTests.Shows(KBN.Datas.getArString("gearName.g1005")));
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType4")));
+				player.Frames(100);
+				Apart();
+				DoubleClick(player, 70, 810);
+				for (int i = 0; i < 100 && !StartTests.Shows(exp + "180/250"); i++)
+				{
+					player.Frames(5);
+				}
+				Assert.True(StartTests.Shows(exp + "180/250"));
+				player.Frames(100);
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType3")));
+				player.Frames(100);
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
+				player.Frames(100);
+				Apart();
+				DoubleClick(player, 70, 810);
+				for (int i = 0; i < 100 && !StartTests.Shows(exp + "240/250"); i++)
+				{
+					player.Frames(5);
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(exp + "240/250"));
+				player.Frames(100);
+				Leave();
+				player = OpenSwordArmMenu(server);
+				Assert.True(StartTests.Shows(exp + "240/250"));
+				// the sword kind's free blade shows its tip; the greaves kind has none left
+				Apart();
+				player.Click(70, 810);
+				player.Frames(60);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("gearName.g1011")));
+				Apart();
+				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
+				player.Frames(100);
+				Apart();
+				player.Click(70, 810);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.False(StartTests.Shows(KBN.Datas.getArString("gearName.g1002")));
 				NoErrors(output);
 			}
 			finally
