@@ -209,7 +209,8 @@ namespace GameServer
 
 		// gearStrengthen.php: uniqId, hammerItemId, costHammerCnt, costItemId, costItemCnt, gems. Raises
 		// the piece's skill level by one with the level's chance (gearLevelUp ShowRate, or the hammer's
-		// rate, in 1/10000), paying the hammers, the items and the gems whether or not it takes.
+		// rate, in 1/10000), paying the hammers, the level's material (BaseItem) and the gems whether or
+		// not it takes.
 		// Answers currentLevel and what was paid.
 		private string Php_gearStrengthen(Dictionary<string, string> form)
 		{
@@ -243,6 +244,12 @@ namespace GameServer
 			if (costItem > 0 && costCount > 0 && Num(items["i" + costItem]) < costCount)
 			{
 				return Error("Not enough items.", 3131);
+			}
+			// the level's material (BaseItem, BaseItemCount): brought, or its shortage paid in gems
+			long material = Num(next["BaseItem"]);
+			if (material > 0 && gems <= 0 && (costItem != material || costCount < Num(next["BaseItemCount"])))
+			{
+				return Error("Not enough materials.", 3131);
 			}
 			JsonObject player = (JsonObject)seed["player"];
 			if (gems > 0 && Num(player["gems"]) < gems)
