@@ -167,13 +167,17 @@ namespace KBN
 			return m;
 		}
 
-		// Newest first; a header already held (same id) is replaced.
+		// Newest first; a header already held (same id) is replaced. The mail menu's rows hold
+		// their header's index: while they are shown (the cache not empty), a new header goes last
+		// and the menu is told to add its row; the cache is sorted again as the rows go
+		// (clearMessageHeader).
 		private void mergeHeaders(MessageCacheType t, HashObject list, string idKey)
 		{
 			if (list == null)
 				return;
 			object[] values = _Global.GetObjectValues(list);
 			List<HashObject> cache = headers[t];
+			int held = cache.Count;
 			for (int i = 0; i < values.Length; i++)
 			{
 				HashObject h = values[i] as HashObject;
@@ -194,11 +198,19 @@ namespace KBN
 				else
 					cache.Add(h);
 			}
-			cache.Sort(delegate(HashObject a, HashObject b)
+			if (held == 0)
+				sortHeaders(t, idKey);
+			else if (cache.Count > held && global::EmailMenu.getInstance() != null)
+				global::EmailMenu.getInstance().resetPageInfor();
+			updateStatistics();
+		}
+
+		private void sortHeaders(MessageCacheType t, string idKey)
+		{
+			headers[t].Sort(delegate(HashObject a, HashObject b)
 			{
 				return _Global.INT32(b[idKey]).CompareTo(_Global.INT32(a[idKey]));
 			});
-			updateStatistics();
 		}
 
 		private static void call(object callback, params object[] args)
@@ -360,6 +372,8 @@ namespace KBN
 		{
 			bodies.Clear();
 			reportDetails.Clear();
+			foreach (MessageCacheType t in headers.Keys)
+				sortHeaders(t, t == MessageCacheType.report || t == MessageCacheType.avaReport ? "rid" : "messageId");
 		}
 
 		// The mail cache was cleared (Settings' clear cache): forget every header, body, prize

@@ -47,6 +47,9 @@ namespace KBN
 		public bool m_bTouch;
 
 		protected float contentHeight;
+		// The max offset as the list was at its last Update: the bottom the player saw before
+		// items added since were laid out.
+		protected int seenMaxOffset;
 		protected float slideSpeed;
 		protected float moveTarget;
 		protected Vector2 touchStart;
@@ -80,6 +83,7 @@ namespace KBN
 			base.clearUIObject();
 			contentHeight = 0;
 			m_nMaxOffset = 0;
+			seenMaxOffset = 0;
 			m_nOffSet = 0;
 		}
 
@@ -198,10 +202,12 @@ namespace KBN
 			return m_bTouch && moved;
 		}
 
-		// True when the list is not at its bottom (the player scrolled up).
+		// True when the player scrolled the list up from its bottom: the bottom as the list was at
+		// its last Update, so a list at its bottom still counts as there once new items grew it.
 		public bool IsOutScorllView()
 		{
-			return m_nMaxOffset > 0 && m_nOffSet > -m_nMaxOffset + 2;
+			int bottom = Mathf.Min(m_nMaxOffset, seenMaxOffset);
+			return m_nMaxOffset > 0 && m_nOffSet > -bottom + 2;
 		}
 
 		// Acts as if the player had pulled the list once: puts it back in bounds and asks
@@ -236,6 +242,7 @@ namespace KBN
 		public override void Update()
 		{
 			base.Update();
+			seenMaxOffset = m_nMaxOffset;
 			if (scrollBar != null)
 			{
 				scrollBar.UpdateData();

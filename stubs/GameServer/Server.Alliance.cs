@@ -463,6 +463,42 @@ namespace GameServer
 			return Ok(answer);
 		}
 
+		// allianceMemberPerformance.php: allianceId, page -> members (each as allianceMembers.php
+		// gives it) ranked by might, page, totalPages.
+		private string Php_allianceMemberPerformance(Dictionary<string, string> form)
+		{
+			Dictionary<string, string> all = new Dictionary<string, string>(form);
+			all["all"] = "1";
+			string text = Php_allianceMembers(all);
+			JsonObject members = (JsonObject)JsonNode.Parse(text);
+			if (!(bool)members["ok"])
+			{
+				return text;
+			}
+			List<JsonNode> sorted = new List<JsonNode>();
+			foreach (JsonNode m in (JsonArray)members["members"])
+			{
+				sorted.Add(m.DeepClone());
+			}
+			sorted.Sort(delegate(JsonNode x, JsonNode y)
+			{
+				return Num(y["might"]).CompareTo(Num(x["might"]));
+			});
+			int size = AlliancePageSize();
+			int pages = Math.Max(1, (sorted.Count + size - 1) / size);
+			int page = Math.Min(Math.Max(1, IntField(form, "page")), pages);
+			JsonArray list = new JsonArray();
+			for (int i = (page - 1) * size; i < sorted.Count && i < page * size; i++)
+			{
+				list.Add(sorted[i]);
+			}
+			JsonObject answer = new JsonObject();
+			answer["members"] = list;
+			answer["page"] = page;
+			answer["totalPages"] = pages;
+			return Ok(answer);
+		}
+
 		// allianceManage.php: action leave | pending (userIds "1,2", op approve/reject) |
 		// setPosition (userId, officerType) | setMVP (userId) | removeMember (userId) |
 		// newChancellor (userId, type: the player's rank after).

@@ -1069,6 +1069,8 @@ namespace GameServer
 			{
 				AddChat(2, Num(c["userId"]), (string)c["name"], (string)c["message"], Num(c["allianceId"]), (string)c["allianceName"], now - Num(c["secondsAgo"]));
 			}
+			// the seed's private lines take their ids with the others, before any line sent
+			PrivateLines();
 		}
 
 		// A chat line as the client reads it: a0 name, a3 text, a4 user id, a6 chat id, a7 time,
@@ -1092,7 +1094,9 @@ namespace GameServer
 
 		// getChat.php: curNewest1/2/3/5 (the newest chat id the client has of each channel) ->
 		// data { newChats { "<ch>": [lines newer] }, nextNewests { "<ch>": newest id } }. The
-		// asker's own lines (a4 its tvuid) are left out: the client added them as it sent them.
+		// asker's own lines (a4 its tvuid) newer than an answer it had are left out: the client
+		// added them as it sent them. A channel it asks with -1 (a new start, a new alliance) it
+		// shows none of, so its own lines come too.
 		private string Php_getChat(Dictionary<string, string> form)
 		{
 			LoadChat();
@@ -1109,7 +1113,7 @@ namespace GameServer
 					long id = Num(line[6]);
 					if (id > have)
 					{
-						if ((string)line[4] != asker)
+						if (have < 0 || (string)line[4] != asker)
 						{
 							list.Add(line.DeepClone());
 						}
