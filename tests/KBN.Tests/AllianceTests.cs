@@ -359,5 +359,39 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// An Iron Wolves member's Members, Performance: the alliance's members ranked by might,
+		// each with its position and might.
+		[Fact]
+		public void PerformanceTabRanksTheMembers()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				Assert.True(player.Click(S("Alliance.Members")));
+				Assert.True(WaitFor(player, "Helga"));
+				Assert.True(player.Click(S("Alliance.members_performancetab")));
+				player.Frames(10);
+				bool seen = WaitFor(player, "Maud");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.Contains("allianceMemberPerformance", server.Requests);
+				DrawnControl bertrand = Find("Bertrand");
+				DrawnControl maud = Find("Maud");
+				Assert.True(bertrand.rect.y < maud.rect.y);
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "48.2K" && Math.Abs(c.rect.y - bertrand.rect.y) < 10; }));
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "6,400" && Math.Abs(c.rect.y - maud.rect.y) < 10; }));
+				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == S("Alliance.Officer_1") && c.rect.y > bertrand.rect.y && c.rect.y < maud.rect.y; }));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }

@@ -301,5 +301,86 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// Sends a line from the phone's chat bar.
+		private static void SendLine(UnityPlayer.Player player, string line)
+		{
+			player.Click(200, 920);
+			player.Frames(2);
+			player.Type(line);
+			player.Frames(2);
+			Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
+			player.Frames(30);
+		}
+
+		// Two lines sent: the list follows the second, below the view's three lines, and nothing
+		// covers the screen (the title's icon opens the settings at once); after a new start the
+		// server's lines hold both.
+		[Fact]
+		public void SentLinesAreFollowedAndComeBackAfterANewStart()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				SendLine(player, "Stone for sale at the lake");
+				SendLine(player, "Iron wanted for food");
+				bool seen = AllianceTests.WaitFor(player, "Iron wanted for food");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.True(StartTests.Shows("Stone for sale at the lake"));
+				Assert.False(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.visible && c.rect.width >= 640 && c.rect.height >= 960; }));
+				player.Click(440, 34);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Settings.UserChat")));
+				player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				seen = AllianceTests.WaitFor(player, "Iron wanted for food");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.True(StartTests.Shows("Stone for sale at the lake"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Whispers to Brenna and Corwin from their profiles before Private is opened: each is its
+		// conversation's newest line (the lords' older lines came before it).
+		[Fact]
+		public void WhispersSentBeforePrivateIsOpenedAreTheConversationsNewest()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
+				foreach (string name in new string[] { "Brenna", "Corwin" })
+				{
+					DrawnControl lord = AllianceTests.Find(name);
+					player.Click(40, lord.rect.y + 28);
+					Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.Whisper")));
+					Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
+					Assert.True(AllianceTests.WaitFor(player, "/" + name + " "));
+					SendLine(player, "Hello " + name);
+				}
+				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
+				bool seen = AllianceTests.WaitFor(player, "Hello Corwin");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.True(StartTests.Shows("Hello Brenna"));
+				Assert.False(StartTests.Shows("Aldric, do you still need stone? I can send some."));
+				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }

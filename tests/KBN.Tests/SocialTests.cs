@@ -292,5 +292,86 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A scout sent to Ashford comes home while the Report tab is open: its report joins the
+		// list's rows, and each row, the new and an older one, opens its own report.
+		[Fact]
+		public void ReportArrivingInTheOpenListIsDrawnAsItIsClicked()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				// marches run on the server's clock (WorldTests.InStep)
+				player.RealTime = true;
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(10);
+				Assert.True(player.Click(S("Common.World")));
+				player.Frames(30);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(S("Common.Scout")));
+				player.Frames(30);
+				DrawnControl scouts = EngineHost.FindControl("Scout  0 / 40");
+				Assert.NotNull(scouts);
+				player.Click(555, scouts.rect.y + 20);
+				player.Frames(2);
+				Assert.True(player.Click(S("Common.March") + " (4)"));
+				player.Frames(10);
+				OpenReports(player);
+				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
+				bool seen = false;
+				for (int i = 0; i < 60 && !seen; i++)
+				{
+					player.Frames(10);
+					seen = StartTests.Shows("Scout report (116,250)");
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.True(player.Click("Scout report (116,250)"));
+				Assert.True(AllianceTests.WaitFor(player, " (116,250)"));
+				Assert.False(StartTests.Shows(" (125,243)"));
+				player.Click(47, 42);
+				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
+				Assert.True(player.Click("Scouting at (125,243)"));
+				Assert.True(AllianceTests.WaitFor(player, " (125,243)"));
+				Assert.False(StartTests.Shows(" (116,250)"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Block on Corwin's mail asks first, in the game's words.
+		[Fact]
+		public void BlockOnAMailAsksToBlockItsSender()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				player.Frames(60);
+				DrawnControl inbox = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.kind == "Toggle" && c.text != null && c.text.StartsWith(S("Common.Inbox")); });
+				Assert.NotNull(inbox);
+				player.Click(inbox.rect.center.x, inbox.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, "Trade?"));
+				Assert.True(player.Click("Trade?"));
+				Assert.True(AllianceTests.WaitFor(player, S("Common.Block")));
+				Assert.True(player.Click(S("Common.Block")));
+				bool seen = AllianceTests.WaitFor(player, "Block this player? You will no longer get mail from them.");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				Assert.True(player.Click(S("Common.OK_Button")));
+				Assert.True(AllianceTests.WaitFor(player, S("ToastMsg.BlockSuccess")));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
