@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace KBN
@@ -31,6 +32,14 @@ namespace KBN
 			if (singleton == null)
 			{
 				singleton = new Flags();
+				// a restarted game waits for its strings and data again, as at the app's start
+				if (GameMain.instance() != null)
+				{
+					GameMain.instance().resgisterRestartFunc(new Action(delegate
+					{
+						singleton = null;
+					}));
+				}
 			}
 			return singleton;
 		}
