@@ -46,12 +46,33 @@ namespace KBN.Tests
 			// the loading screen's server button starts the game
 			Assert.True(player.Click(KBN.UnityNet.URL_US_OFFICIAL));
 			player.Frames(frames);
-			// a loaded machine may take longer to reach the city: more frames while it still loads
-			for (int i = 0; i < 40 && (!Shows("More") || KBN.GameMain.singleton == null || KBN.GameMain.singleton.curSceneLev() < KBN.SceneLev.City); i++)
+			// the answers come in real time: a loaded machine takes longer to reach the city, so
+			// more frames while it still loads, up to a minute
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (!AtTheCity() && !StoppedAtADialog() && waited.Elapsed.TotalSeconds < 60)
 			{
-				player.Frames(30);
+				player.Frames(5);
+			}
+			if (!AtTheCity())
+			{
+				// a start that stops before the city waits for the player at a dialog: its slide-in
+				Assert.True(StoppedAtADialog(), "the start never reached the city\n" + string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				player.Frames(60);
 			}
 			return player;
+		}
+
+		// The city is loaded and the main screen shows.
+		private static bool AtTheCity()
+		{
+			return KBN.GameMain.singleton != null && KBN.GameMain.singleton.curSceneLev() >= KBN.SceneLev.City && Shows("More");
+		}
+
+		// The start waits for the player before the city: the game's error dialog (no answer from
+		// the server) or a menu of its own (a waiting migration's dialog).
+		private static bool StoppedAtADialog()
+		{
+			return (KBN.ErrorMgr.instance() != null && KBN.ErrorMgr.instance().IsShow()) || (KBN.MenuMgr.instance != null && KBN.MenuMgr.instance.GetCurMenu() != null && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom));
 		}
 
 		// Whether a visible control of the frame reads text.
