@@ -185,7 +185,7 @@ namespace KBN.Tests
 				Assert.True(Shows("Owned: 1"));
 				Assert.True(player.Click("Use"));
 				player.Frames(90);
-				Assert.Contains("allianceBoss", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceBoss");
 				Assert.True(Shows("Layer 1"));
 				Assert.Equal(0, KBN.MyItems.singleton.countForItem(999));
 				Assert.True(player.Click("Layer 1"));

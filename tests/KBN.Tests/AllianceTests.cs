@@ -113,7 +113,7 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenAllianceList(server);
 				output.WriteLine(player.Screen());
-				Assert.Contains("allianceList", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceList");
 				// the world's alliances (data/alliances.json), ranked
 				Assert.True(StartTests.Shows("Iron Wolves"));
 				Assert.True(StartTests.Shows("Silver Crown"));
@@ -123,7 +123,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(S("Alliance.AllianceInfo")));
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
-				Assert.Contains("allianceJoinRequest", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceJoinRequest");
 				// the game's word after joining
 				Assert.True(StartTests.Shows(string.Format(S("AllianceJoin.toaster"), "Iron Wolves")));
 				// the menu again: the alliance's info (the server's: the player is in it now), the
@@ -324,7 +324,7 @@ namespace KBN.Tests
 				player.Frames(5);
 				Assert.True(player.Click(S("paymentLabel.ok")));
 				Assert.True(WaitFor(player, S("Alliance.Language") + ": " + S("Alliance.Language_German")));
-				Assert.Contains("allianceSetLanguage", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceSetLanguage");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

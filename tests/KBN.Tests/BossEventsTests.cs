@@ -55,7 +55,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("Artifacts"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("museumList", server.Requests);
+				StartTests.WaitForRequest(player, server, "museumList");
 				Assert.True(StartTests.Shows("Relics"));
 				Assert.True(StartTests.Shows("Speed Up 8h  x1"));
 				Assert.True(StartTests.Shows("6/5"));
@@ -78,7 +78,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("Claim"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("claimEventReward", server.Requests);
+				StartTests.WaitForRequest(player, server, "claimEventReward");
 				Assert.True(StartTests.Shows("Claim:1/3"));
 				Assert.Equal("4/2", TextAt(150, 332));
 				Assert.Equal("2/1", TextAt(265, 332));
@@ -114,7 +114,7 @@ namespace KBN.Tests
 				// the menu's own Prestige button (the details' one lies under it)
 				player.Click(460, 827);
 				player.Frames(30);
-				Assert.Contains("construct", server.Requests);
+				StartTests.WaitForRequest(player, server, "construct");
 				OpenMuseum(player);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Upgrading"));
@@ -123,7 +123,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				player.Click(450, 178);
 				player.Frames(60);
-				Assert.Contains("speedupUseGems", server.Requests);
+				StartTests.WaitForRequest(player, server, "speedupUseGems");
 				OpenMuseum(player);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Museum Lv1 Prestige 2"));
@@ -147,7 +147,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.IsType<ActivityEventListMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.Contains("tournamentInfo", server.Requests);
+				StartTests.WaitForRequest(player, server, "tournamentInfo");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Board.Title")));
 				Assert.True(StartTests.Shows("Alliance Boss"));
 				Assert.True(StartTests.Shows("Fight the alliance boss with your alliance."));

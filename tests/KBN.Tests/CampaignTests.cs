@@ -29,7 +29,7 @@ namespace KBN.Tests
 				player.Frames(20);
 				Assert.True(player.Click("Campaign"));
 				player.Frames(200);
-				Assert.Contains("pveInfo", server.Requests);
+				StartTests.WaitForRequest(player, server, "pveInfo");
 				Assert.Equal(KBN.SceneLev.PveCampaign, KBN.GameMain.singleton.curSceneLev());
 				Assert.True(StartTests.Shows("Normal"));
 				Assert.True(StartTests.Shows("Elite"));
@@ -73,7 +73,7 @@ namespace KBN.Tests
 				player.Frames(200);
 				player.Click(181, 271);
 				player.Frames(60);
-				Assert.Contains("pveLeaderboard", server.Requests);
+				StartTests.WaitForRequest(player, server, "pveLeaderboard");
 				Assert.True(StartTests.Shows("Rank 14"));
 				Assert.Equal("8470", Beside(EngineHost.FindControl("Bertrand")).text);
 				Assert.True(player.Click("Stars"));
@@ -120,7 +120,7 @@ namespace KBN.Tests
 				long gems = KBN.Payment.instance().DisplayGems;
 				Assert.True(player.Click("Buy & Use"));
 				player.Frames(60);
-				Assert.Contains("pveRecoverStamina", server.Requests);
+				StartTests.WaitForRequest(player, server, "pveRecoverStamina");
 				Assert.Equal(gems - 20, KBN.Payment.instance().DisplayGems);
 				Assert.Equal(50, KBN.PveController.instance().GetSimina());
 				player.Click(390, 271);

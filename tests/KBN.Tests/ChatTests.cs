@@ -56,7 +56,7 @@ namespace KBN.Tests
 				player.Frames(2);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(60);
-				Assert.Contains("sendeEmail", server.Requests);
+				StartTests.WaitForRequest(player, server, "sendeEmail");
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Sent")));
 				Assert.True(AllianceTests.WaitFor(player, "Stone for food"));
 				output.WriteLine(player.Screen());
@@ -120,7 +120,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Iron Oaks"));
 				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Common.Whisper")));
-				Assert.Contains("getUserInformation", server.Requests);
+				StartTests.WaitForRequest(player, server, "getUserInformation");
 				// Whisper goes back to the chat, its bar holding the whisper's start
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
 				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
@@ -233,7 +233,7 @@ namespace KBN.Tests
 				player.Frames(2);
 				player.Click(submit.rect.center.x, submit.rect.center.y);
 				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.actionSucess")));
-				Assert.Contains("allianceRequest", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceRequest");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -268,7 +268,7 @@ namespace KBN.Tests
 				// an empty line: the game's own check sends nothing
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(30);
-				Assert.DoesNotContain("sendChat", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "sendChat"));
 				// the phone's chat bar: a tap on its field brings up the keyboard, the line is typed
 				Assert.True(player.Click(KBN.Datas.getArString("Common.MaxCharacters")));
 				player.Frames(2);
@@ -277,7 +277,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(400);
 				output.WriteLine(player.Screen());
-				Assert.Contains("sendChat", server.Requests);
+				StartTests.WaitForRequest(player, server, "sendChat");
 				// the line sent: one balloon under the player's name below the two lines of the other
 				// players (the server's next lines leave out the player's own)
 				int mine = 0;

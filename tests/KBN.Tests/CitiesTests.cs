@@ -30,7 +30,7 @@ namespace KBN.Tests
 				player.Click(540, 600);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("showSkill", server.Requests);
+				StartTests.WaitForRequest(player, server, "showSkill");
 				Assert.True(StartTests.Shows("Add a City"));
 				Assert.True(StartTests.Shows("City Stats"));
 				// the player's might of the seed (1520); the seed's battle report's 60 + 30 defeated; its
@@ -119,7 +119,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Create")));
 				player.Frames(10);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.NameNotAllowed")));
-				Assert.DoesNotContain("buildCity", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "buildCity"));
 				Assert.True(player.Click("OK"));
 				player.Frames(10);
 				player.Click(300, 595);
@@ -129,7 +129,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Create")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("buildCity", server.Requests);
+				StartTests.WaitForRequest(player, server, "buildCity");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("AdditionalCity.RestartNotif")));
 				// the game restarts itself; the server's seed has the city on the plain
 				player.Frames(250);
@@ -192,7 +192,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				// buildCity.php's refusal in the game's error dialog; no restart, one city
-				Assert.Contains("buildCity", server.Requests);
+				StartTests.WaitForRequest(player, server, "buildCity");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.err_405")));
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("AdditionalCity.RestartNotif")));
 				Assert.Equal(1, GameMain.instance().getCitiesNumber());

@@ -179,7 +179,7 @@ namespace KBN.Tests
 				DrawnControl use = Shown(KBN.Datas.getArString("Common.Use_button"));
 				Click(player, Shown(KBN.Datas.getArString("Common.Use_button")), 90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("boostProduction", server.Requests);
+				StartTests.WaitForRequest(player, server, "boostProduction");
 				Assert.NotEqual(before, FoodProduction());
 				Shown(FoodProduction());
 				// a crate the player has none of: Buy & Use pays its price in gems and adds its food
@@ -191,7 +191,7 @@ namespace KBN.Tests
 				DrawnControl buy = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.BuyAndUse_button") && Math.Abs(c.rect.y - crate.rect.y - 45) < 20; });
 				Click(player, buy, 90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("resourceCrate", server.Requests);
+				StartTests.WaitForRequest(player, server, "resourceCrate");
 				Assert.Equal(gems - price, Payment.instance().Gems);
 				Assert.True(Resource.instance().getCountForTypeInSeed(1, cityId) >= owned + 10000);
 				Shown(KBN.Datas.getArString("Common.youOwn") + ": " + _Global.NumFormat(Resource.instance().getCountForTypeInSeed(1, cityId)));
@@ -228,7 +228,7 @@ namespace KBN.Tests
 				Shown(KBN.Datas.getArString("ResourceName.a1"));
 				Click(player, Shown(KBN.Datas.getArString("Hospital.Healbutton")), 90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("heal", server.Requests);
+				StartTests.WaitForRequest(player, server, "heal");
 				Assert.IsType<global::HospitalMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Shown(KBN.Datas.getArString("Hospital.Subtitle_1"));
 				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("unitName.u2")));
@@ -242,7 +242,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("dismissWounded", server.Requests);
+				StartTests.WaitForRequest(player, server, "dismissWounded");
 				Assert.Null(EngineHost.FindControl(KBN.Datas.getArString("unitName.u4")));
 				Assert.Empty(EngineHost.Errors);
 			}
@@ -323,7 +323,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Dismiss")));
 				player.Frames(90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("dismissUnits", server.Requests);
+				StartTests.WaitForRequest(player, server, "dismissUnits");
 				Assert.Equal(owned - 10, Units(server, 1));
 				Shown((owned - 10).ToString());
 				Assert.Empty(EngineHost.Errors);
@@ -354,7 +354,7 @@ namespace KBN.Tests
 				Shown(crossbows.ToString());
 				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("fortify", server.Requests);
+				StartTests.WaitForRequest(player, server, "fortify");
 				ShownStart(KBN.Datas.getArString("Wall.Space") + ": " + _Global.NumFormat(room) + "/" + _Global.NumFormat(room));
 				Assert.Equal(0, (int)global::Walls.instance().trainMax(53));
 				Assert.Empty(EngineHost.Errors);
@@ -432,7 +432,7 @@ namespace KBN.Tests
 				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
 				Click(player, use, 90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("speedupResearch", server.Requests);
+				StartTests.WaitForRequest(player, server, "speedupResearch");
 				Assert.Equal(count - 1, MyItems.instance().countForItem(1));
 				Shown(KBN.Datas.getArString("Common.Own") + ": " + (count - 1));
 				q = (Research.ResearchQueueElement)Research.instance().getItemAtQueue(0, global::GameMain.instance().getCurCityId());
@@ -460,7 +460,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("ModalBuild.InstantBuild")));
 				player.Frames(90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("construct", server.Requests);
+				StartTests.WaitForRequest(player, server, "construct");
 				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
 				Assert.True(Payment.instance().Gems < gems);
 				Assert.Empty(EngineHost.Errors);
@@ -493,7 +493,7 @@ namespace KBN.Tests
 				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i2"));
 				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
 				Click(player, use, 90);
-				Assert.Contains("speedupTraining", server.Requests);
+				StartTests.WaitForRequest(player, server, "speedupTraining");
 				Assert.Equal(before - 15 * 60, Barracks.instance().Queue.First().endTime);
 				// finishing now costs more gems than the player has: the game's message
 				int cost = SpeedUp.instance().getTotalGemCost((int)Barracks.instance().Queue.First().timeRemaining);
@@ -502,7 +502,7 @@ namespace KBN.Tests
 				Click(player, Shown(cost + " " + KBN.Datas.getArString("SpeedUp.BuyInstantFinish")), 30);
 				output.WriteLine(player.Screen());
 				Shown(KBN.Datas.getArString("Error.NeedCash"));
-				Assert.DoesNotContain("speedupUseGems", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "speedupUseGems"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -535,7 +535,7 @@ namespace KBN.Tests
 				int cost = SpeedUp.instance().getTotalGemCost((int)build.timeRemaining);
 				Click(player, ShownStart(cost + " "), 120);
 				output.WriteLine(player.Screen());
-				Assert.Contains("speedupUseGems", server.Requests);
+				StartTests.WaitForRequest(player, server, "speedupUseGems");
 				ShownStart(info.buildName + " " + KBN.Datas.getArString("Common.Lv") + (info.curLevel + 1));
 				Assert.Equal(gems - cost, Payment.instance().Gems);
 				Assert.Empty(EngineHost.Errors);

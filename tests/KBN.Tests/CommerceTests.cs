@@ -170,10 +170,10 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(20);
 				// 70 gems: the game's gems check refuses nine plays before they are asked of the server
-				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
+				StartTests.WaitForRequest(player, server, "magicalboxPick", 2);
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
 				player.Frames(30);
-				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
+				Assert.Equal(2, StartTests.RequestCount(server, "magicalboxPick"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.NeedCash")));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(10);
@@ -229,7 +229,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i599") + " x1"));
 				Assert.True(player.Click(KBN.Datas.getArString("Monthlypack.Collect")));
 				player.Frames(60);
-				Assert.Contains("getMonthlyCardReward", server.Requests);
+				StartTests.WaitForRequest(player, server, "getMonthlyCardReward");
 				Assert.Equal(keys + 1, KBN.MyItems.instance().GetItemCount(599));
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("Monthlypack.Collect")));
 			}
@@ -249,7 +249,7 @@ namespace KBN.Tests
 				player.Click(55, 700);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("monsterEvent", server.Requests);
+				StartTests.WaitForRequest(player, server, "monsterEvent");
 				Assert.IsType<MonsterMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Boss_Goblin")));
 				Assert.True(StartTests.Shows("100%"));

@@ -56,7 +56,7 @@ namespace KBN.Tests
 				player.Frames(400);
 				output.WriteLine(player.Screen());
 				// the exploration runs: strength 3 (no fire lit), the rewards, one exploration used
-				Assert.Contains("heroExplore", server.Requests);
+				StartTests.WaitForRequest(player, server, "heroExplore");
 				Assert.True(StartTests.Shows("x 3"));
 				Assert.True(StartTests.Shows("Aldwyn"));
 				HeroExplore menu = (HeroExplore)KBN.MenuMgr.instance.GetCurMenu();

@@ -150,7 +150,7 @@ namespace KBN.Tests
 				long before = MyItems.instance().countForItem(1);
 				DailyLoginRewardMgr.Instance.ClaimReward(1);
 				player.Frames(30);
-				Assert.Contains("dailyLoginReward", server.Requests);
+				StartTests.WaitForRequest(player, server, "dailyLoginReward");
 				Assert.True(DailyLoginRewardMgr.Instance.HasClaimedOnDay(1));
 				Assert.Equal(before + 3, MyItems.instance().countForItem(1));
 				Assert.True(DailyLoginRewardMgr.Instance.AllClaimed);

@@ -159,15 +159,15 @@ namespace KBN.Tests
 				Assert.True(player.Click("Play"));
 				player.Frames(100);
 				Assert.False(FTEMgr.isFTERuning());
-				Assert.Contains("fte", server.Requests);
+				StartTests.WaitForRequest(player, server, "fte");
 				// the Items menu of the last steps is closed: the main screen is on top
 				Assert.Same(MenuMgr.getInstance().MainChrom, MenuMgr.getInstance().GetCurMenu());
 				// the guide quests the tutorial claims on its way (a chest's use, a research) are answered
 				Assert.False(StartTests.Shows("No such quest to claim."));
 				// the tutorial's requests were answered on the client (FTELocalServer); the server keeps
 				// what it did: the farm at level 2, the research, the player's level
-				Assert.DoesNotContain("research", server.Requests);
-				Assert.DoesNotContain("construct", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "research"));
+				Assert.Equal(0, StartTests.RequestCount(server, "construct"));
 				Assert.Equal(2, _Global.INT32(GameMain.instance().getSeed()["buildings"]["city" + GameMain.instance().getCurCityId()]["pos100"]["a1"]));
 				Assert.Equal(1, _Global.INT32(GameMain.instance().getSeed()["tech"]["tch1"]));
 				Assert.Equal(2, GameMain.instance().getPlayerLevel());

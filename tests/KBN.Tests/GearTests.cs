@@ -18,8 +18,7 @@ namespace KBN.Tests
 
 		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
-				player.Frames(5);
+			StartTests.WaitForRequest(player, server, request);
 			player.Frames(30);
 		}
 
@@ -105,7 +104,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.Equal("55", TextAt(60, 365));
 				Assert.Equal("480", TextAt(60, 445));
-				Assert.Contains("knightGearSave", server.Requests);
+				StartTests.WaitForRequest(player, server, "knightGearSave");
 				// the kind arc's Greaves lists greaves 70002 (gear 1002, star 0: life 8, troops 80)
 				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
 				player.Frames(60);
@@ -146,7 +145,7 @@ namespace KBN.Tests
 				player.Frames(300);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentEXP") + "   240/250"));
-				Assert.Contains("knightGearUnlockSkill", server.Requests);
+				StartTests.WaitForRequest(player, server, "knightGearUnlockSkill");
 			}
 			finally
 			{
@@ -269,7 +268,7 @@ namespace KBN.Tests
 				DoubleClick(player, 75, 950);
 				player.Frames(300);
 				output.WriteLine(player.Screen());
-				Assert.Contains("gearStrengthen", server.Requests);
+				StartTests.WaitForRequest(player, server, "gearStrengthen");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Gear.EquipmentNextLvDesc") + ":3"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("GearSkill.Name_101") + " +6"));
 			}
@@ -468,7 +467,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Submit")));
 				player.Frames(90);
 				output.WriteLine(player.Screen());
-				Assert.Contains("changeGearRemark", server.Requests);
+				StartTests.WaitForRequest(player, server, "changeGearRemark");
 				string renamed = KBN.Datas.getArString("gearName.g1011") + "X";
 				Assert.Equal(renamed, TextAt(140, 214));
 				Assert.Equal(renamed, GearManager.Instance().GearWeaponry.GetArm(70004).RemarkName);

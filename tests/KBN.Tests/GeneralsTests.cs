@@ -38,8 +38,7 @@ namespace KBN.Tests
 
 		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
-				player.Frames(5);
+			StartTests.WaitForRequest(player, server, request);
 			player.Frames(30);
 		}
 

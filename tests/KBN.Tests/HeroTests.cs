@@ -92,8 +92,7 @@ namespace KBN.Tests
 
 		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
-				player.Frames(5);
+			StartTests.WaitForRequest(player, server, request);
 			player.Frames(30);
 		}
 
@@ -104,7 +103,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenHeroHouse(server);
-				Assert.Contains("heroHouse", server.Requests);
+				StartTests.WaitForRequest(player, server, "heroHouse");
 				Assert.True(StartTests.Shows("Hero House"));
 				// place 0: Aldwyn (level 3, attack/life/troops of HeroLevel level 3, his skills)
 				Assert.Equal("Aldwyn", TextAt(190, 235));
@@ -400,8 +399,7 @@ namespace KBN.Tests
 				// a second chest (item 20502) meets its own hero, Dagny
 				Assert.Equal(KBN.HeroStatus.Hero_Status_Locked, KBN.HeroManager.Instance.GetHero(4).Status);
 				ClickInRow(player, "Use", "Dagny's Hero Chest");
-				for (int i = 0; i < 100 && server.Requests.FindAll(delegate(string r) { return r == "heroAdd"; }).Count < 2; i++)
-					player.Frames(5);
+				StartTests.WaitForRequest(player, server, "heroAdd", 2);
 				player.Frames(30);
 				Assert.Equal("HeroUnlock", KBN.MenuMgr.instance.GetCurMenuName());
 				Assert.Equal("Dagny", TextAt(100, 270));

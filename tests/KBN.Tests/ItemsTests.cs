@@ -52,7 +52,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Use_button")));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("boostProduction", server.Requests);
+				StartTests.WaitForRequest(player, server, "boostProduction");
 				Assert.True(StartTests.Shows("Owned: 2"));
 				Assert.Equal(2, KBN.MyItems.instance().GetItemCount(111));
 				Assert.Empty(EngineHost.Errors);
@@ -106,7 +106,7 @@ namespace KBN.Tests
 				player.Frames(10);
 				output.WriteLine(player.Screen());
 				// the seed's item chests, mystery chest and level chests (mystryChest.php's configuration)
-				Assert.Contains("mystryChest", server.Requests);
+				StartTests.WaitForRequest(player, server, "mystryChest");
 				Assert.True(StartTests.Shows("Wooden Chest"));
 				Assert.True(StartTests.Shows("Knight's Chest"));
 				Assert.True(StartTests.Shows("Lord's Coffer"));
@@ -122,7 +122,7 @@ namespace KBN.Tests
 				// opening it gives them: 5 + 5 speed-ups, 3 + 1 boosts
 				UseChest(player, "Wooden Chest");
 				player.Frames(40);
-				Assert.Contains("itemChest", server.Requests);
+				StartTests.WaitForRequest(player, server, "itemChest");
 				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(10001));
 				Assert.Equal(10, KBN.MyItems.instance().GetItemCount(1));
 				Assert.Equal(4, KBN.MyItems.instance().GetItemCount(111));
@@ -206,7 +206,7 @@ namespace KBN.Tests
 				player.Frames(40);
 				output.WriteLine(player.Screen());
 				// two Knight's Chests at 2000 gold each (chests.json's sellGold)
-				Assert.Contains("sellItem", server.Requests);
+				StartTests.WaitForRequest(player, server, "sellItem");
 				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Sellitem.SellSuccess"), 2, "Knight's Chest", 4000)));
 				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(10101));
 				Assert.InRange(Resource.instance().getCountForType(0, cityId), gold + 4000, gold + 4100);
@@ -259,7 +259,7 @@ namespace KBN.Tests
 				player.Click(320, 790);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("changeportrait", server.Requests);
+				StartTests.WaitForRequest(player, server, "changeportrait");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Avatar.SelectSucceed")));
 				Assert.NotEqual("1_1001", AvatarMgr.instance().PlayerAvatar);
 				Assert.True(AvatarMgr.instance().AvatarAvailable(AvatarMgr.instance().PlayerAvatar));
@@ -301,7 +301,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("itemName.i922")));
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("changename", server.Requests);
+				StartTests.WaitForRequest(player, server, "changename");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.ChangeNameSuccess")));
 				Assert.Equal("Aldricthe", GameMain.instance().getUserName());
 				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(922));
@@ -316,7 +316,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("itemName.i923")));
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("changeCityName", server.Requests);
+				StartTests.WaitForRequest(player, server, "changeCityName");
 				Assert.True(StartTests.Shows("Stonehavenia (120,245)"));
 				Assert.Equal(0, KBN.MyItems.instance().GetItemCount(923));
 				Assert.Empty(EngineHost.Errors);
@@ -345,7 +345,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.Play")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("magicalboxPick", server.Requests);
+				StartTests.WaitForRequest(player, server, "magicalboxPick");
 				Assert.True(StartTests.Shows("Jackpot Keys: 2"));
 				string won = null;
 				foreach (DrawnControl c in EngineHost.DrawList)
@@ -379,7 +379,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.IsType<WheelGameMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.Contains("wheelGameInfo", server.Requests);
+				StartTests.WaitForRequest(player, server, "wheelGameInfo");
 				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("WheelGame.LabelTokenAmount"), 2)));
 				Assert.True(player.Click(KBN.Datas.getArString("WheelGame.button_1darw")));
 				// the wheel turns for a few seconds of real time before it stops on the server's prize
@@ -397,8 +397,8 @@ namespace KBN.Tests
 				}
 				output.WriteLine(player.Screen());
 				Assert.NotNull(won);
-				Assert.Contains("wheelGameStart", server.Requests);
-				Assert.Contains("wheelGameReward", server.Requests);
+				StartTests.WaitForRequest(player, server, "wheelGameStart");
+				StartTests.WaitForRequest(player, server, "wheelGameReward");
 				Assert.Equal(1, KBN.MyItems.instance().GetItemCount(600));
 				Assert.Empty(EngineHost.Errors);
 			}

@@ -32,7 +32,7 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenWorld(server);
 				output.WriteLine(player.Screen());
-				Assert.Contains("fetchMapTilesForPlayer", server.Requests);
+				StartTests.WaitForRequest(player, server, "fetchMapTilesForPlayer");
 				// the view is centred on the player's city (seed: Stonehaven at 120,245); Corwin's
 				// city Ashford (map.json, 116,250) is in sight
 				Assert.True(StartTests.Shows("[Stonehaven]"));
@@ -82,7 +82,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.March") + " (50)"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("march", server.Requests);
+				StartTests.WaitForRequest(player, server, "march");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("ToastMsg.MarchSent")));
 				// the march's row on the main screen: attacking Ashford; the city keeps 200
 				string row = KBN.Datas.getArString("March.AttackStatus", new object[] { 116, 250 }) + " 00:";

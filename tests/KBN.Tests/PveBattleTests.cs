@@ -50,7 +50,7 @@ namespace KBN.Tests
 				// the march takes two seconds of real time
 				System.Threading.Thread.Sleep(2100);
 				player.Frames(300);
-				Assert.Contains("pveMarch", server.Requests);
+				StartTests.WaitForRequest(player, server, "pveMarch");
 				Assert.True(StartTests.Shows("Defeat"));
 				Assert.True(StartTests.Shows("You lost. No rewards."));
 				// the level's defeat story (PveStory 201) once the result closes

@@ -65,7 +65,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("Claim"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("quest", server.Requests);
+				StartTests.WaitForRequest(player, server, "quest");
 				Assert.Equal(1, _Global.INT32(GameMain.instance().getSeed()["quests"]["q1002"]));
 				// the game's message names the reward
 				Assert.Contains(EngineHost.DrawList, c => c.text != null && c.text.StartsWith(KBN.Datas.getArString("QuestsModal.ClaimReward") + "\n" + KBN.Datas.getArString("ResourceName.a0") + ": 800"));
@@ -91,7 +91,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("DailyQuest.Title")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("dailyQuest", server.Requests);
+				StartTests.WaitForRequest(player, server, "dailyQuest");
 				// the seed's daily quests: one done (claim), two under way (their progress, Go)
 				Assert.True(StartTests.Shows("Train 50 troops"));
 				Assert.True(StartTests.Shows("Send 3 marches (1/3)"));

@@ -65,7 +65,7 @@ namespace KBN.Tests
 				player.Click(300, 300);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("getLeaderboard", server.Requests);
+				StartTests.WaitForRequest(player, server, "getLeaderboard");
 				Assert.IsType<LeaderboardMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				// the mightiest lord of the data first, with the alliance; ten a page of 15
 				Assert.Equal("1", OnRowOf("Isolde", 20));
@@ -105,7 +105,7 @@ namespace KBN.Tests
 				player.Frames(40);
 				Assert.True(StartTests.Shows(Datas.getArString("MainChrome.LevelInfo_Title") + ": 9"));
 				Assert.True(StartTests.Shows(Datas.getArString("MainChrome.MightInfo_Title") + ": 22,100"));
-				Assert.Contains("getUserInformation", server.Requests);
+				StartTests.WaitForRequest(player, server, "getUserInformation");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -161,7 +161,7 @@ namespace KBN.Tests
 				// the fourth row of the rank list: the campaign board
 				player.Click(300, 750);
 				player.Frames(40);
-				Assert.Contains("pveTroopKillLeaderboard", server.Requests);
+				StartTests.WaitForRequest(player, server, "pveTroopKillLeaderboard");
 				Assert.IsType<LeaderBoardPveMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows("Isolde"));
 				Assert.True(StartTests.Shows("18.1K"));
@@ -237,7 +237,7 @@ namespace KBN.Tests
 				player.Click(320, 500);
 				player.Frames(30);
 				// signed in: the account is the device's, and the game starts again on it
-				Assert.Contains("privetorId", server.Requests);
+				StartTests.WaitForRequest(player, server, "privetorId");
 				Assert.Equal(501001L, Datas.instance().getPrivetorId());
 				Assert.Equal("lord@example.com", Datas.instance().getEmail());
 				Assert.Null(KBN.GameMain.singleton);
@@ -308,7 +308,7 @@ namespace KBN.Tests
 				player.Click(320, 420);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("inviteCode", server.Requests);
+				StartTests.WaitForRequest(player, server, "inviteCode");
 				Assert.True(StartTests.Shows(string.Format(Datas.getArString("Settings.InviteCodeAlreadyUsed"), "Isolde")));
 			}
 			finally
@@ -351,7 +351,7 @@ namespace KBN.Tests
 				// back: the settings go to the server, which keeps them
 				Assert.True(player.Click("Back"));
 				player.Frames(30);
-				Assert.Contains("pushNotification", server.Requests);
+				StartTests.WaitForRequest(player, server, "pushNotification");
 				Assert.Equal(0, KBN._Global.INT32(GameMain.instance().getSeed()["push"]["city_set"]));
 				Assert.True(player.Click(Datas.getArString("Settings.Notification")));
 				player.Frames(40);
@@ -468,7 +468,7 @@ namespace KBN.Tests
 				Assert.True(player.Click("Create"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("privetorId", server.Requests);
+				StartTests.WaitForRequest(player, server, "privetorId");
 				// the account is the player's, with the server's sign-up gems
 				Assert.Equal(501001L, Datas.instance().getPrivetorId());
 				Assert.Equal("lord@example.com", Datas.instance().getEmail());

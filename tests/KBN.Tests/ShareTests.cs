@@ -44,7 +44,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = OpenShare(server);
 				output.WriteLine(player.Screen());
 				Assert.IsType<NewShareMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.Contains("inviteCode", server.Requests);
+				StartTests.WaitForRequest(player, server, "inviteCode");
 				// the seed's invite code, in the menu's description of it
 				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Share.InviteCodeDesc"), "KBN1001")));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Btn_Connect")));
@@ -70,17 +70,17 @@ namespace KBN.Tests
 				KBN.MenuMgr.getInstance().sendNotification("ShareLogInOK", KBN.NativeCaller.SHARE_FB + ":{\"uid\":\"42\"}");
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("share", server.Requests);
+				StartTests.WaitForRequest(player, server, "share");
 				// data/share.json loginReward: 10 gems and one item 1
 				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
 				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));
 				// a second login of the same session: the menu does not ask share.php again (its login
 				// was sent), nothing more is given
-				int shares = server.Requests.FindAll(delegate(string r) { return r == "share"; }).Count;
+				int shares = StartTests.RequestCount(server, "share");
 				KBN.MenuMgr.getInstance().sendNotification("ShareLogInOK", KBN.NativeCaller.SHARE_FB + ":{\"uid\":\"42\"}");
 				player.Frames(60);
-				Assert.Equal(shares, server.Requests.FindAll(delegate(string r) { return r == "share"; }).Count);
+				Assert.Equal(shares, StartTests.RequestCount(server, "share"));
 				Assert.Equal(gems + 10, KBN.Payment.instance().Gems);
 				Assert.Equal(items + 1, KBN.MyItems.instance().GetItemCount(1));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Share.Logged_Title")));

@@ -91,7 +91,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("BattleReport.Log")));
 				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.BattleLog_Abscissa")));
 				output.WriteLine(player.Screen());
-				Assert.Contains("getReportLog", server.Requests);
+				StartTests.WaitForRequest(player, server, "getReportLog");
 				// the rounds' losses, and the troops standing: 160 at the start, 2 rounds
 				Assert.True(StartTests.Shows(string.Format(S("BattleReport.Round"), 2)));
 				Assert.True(StartTests.Shows(S("Common.Attackers") + ": -6 " + S("unitName.u2") + ", -1 " + S("unitName.u4") + "\n" + S("Common.Defenders") + ": -25 " + S("unitName.u1") + ", -18 " + S("unitName.u2")));
@@ -123,7 +123,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.False(StartTests.Shows("Attack on (122,247)"));
 				Assert.True(StartTests.Shows("Scouting at (125,243)"));
-				Assert.Contains("deleteCheckedReports", server.Requests);
+				StartTests.WaitForRequest(player, server, "deleteCheckedReports");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -285,7 +285,7 @@ namespace KBN.Tests
 				Assert.True(AllianceTests.WaitFor(player, "(130,352)"));
 				Assert.True(StartTests.Shows("Helga"));
 				Assert.True(StartTests.Shows("(120,340)"));
-				Assert.Contains("tournamentShared", server.Requests);
+				StartTests.WaitForRequest(player, server, "tournamentShared");
 			}
 			finally
 			{

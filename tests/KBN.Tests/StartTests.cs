@@ -81,6 +81,42 @@ namespace KBN.Tests
 			return EngineHost.FindControl(text) != null;
 		}
 
+		// Runs frames until the server has been asked for the page times times (a request goes out
+		// on a thread of its own: a busy machine takes a while), up to half a minute of real time;
+		// a request that never comes fails the test with EngineHost.Errors and the screen.
+		public static void WaitForRequest(UnityPlayer.Player player, GameServer.Server server, string page, int times)
+		{
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (RequestCount(server, page) < times && waited.Elapsed.TotalSeconds < 30)
+			{
+				player.Frames(1);
+				System.Threading.Thread.Sleep(5);
+			}
+			Assert.True(RequestCount(server, page) >= times, "no " + page + " request\n" + string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+		}
+
+		public static void WaitForRequest(UnityPlayer.Player player, GameServer.Server server, string page)
+		{
+			WaitForRequest(player, server, page, 1);
+		}
+
+		// How many times the server has been asked for the page (its list grows on its threads).
+		public static int RequestCount(GameServer.Server server, string page)
+		{
+			int count = 0;
+			lock (server.Requests)
+			{
+				foreach (string r in server.Requests)
+				{
+					if (r == page)
+					{
+						count++;
+					}
+				}
+			}
+			return count;
+		}
+
 		public static GameServer.Server StartServer()
 		{
 			GameServer.Server server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataDir());
@@ -97,7 +133,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = Play(server.Url, 600);
 				string screen = player.Screen();
 				output.WriteLine(screen);
-				Assert.Contains("getSeed", server.Requests);
+				StartTests.WaitForRequest(player, server, "getSeed");
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 				// the player's name, might, gems and resources come from the seed
 				Assert.Contains("\"Aldric\"", screen);
@@ -158,7 +194,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				// the sign-up passes no error callback: the game's error dialog shows the refusal
-				Assert.Contains("privetorId", server.Requests);
+				StartTests.WaitForRequest(player, server, "privetorId");
 				Assert.True(KBN.ErrorMgr.instance().IsShow());
 				Assert.True(Shows("The password needs at least 6 characters."));
 				Assert.Equal(0L, KBN.Datas.instance().getPrivetorId());
@@ -181,7 +217,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(player.Click("Upgrade"));
 				player.Frames(60);
-				Assert.Contains("construct", server.Requests);
+				StartTests.WaitForRequest(player, server, "construct");
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 				// the other cottage (slot 2) while the queue builds: the game's dialog, with the
 				// gems that would finish the first now
@@ -227,7 +263,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(Shows(KBN.Datas.getArString("Error.NeedCash")));
 				Assert.True(KBN.ErrorMgr.instance().IsShow());
-				Assert.DoesNotContain("buyItemBatch", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "buyItemBatch"));
 				Assert.Equal(250L, KBN.Payment.instance().Gems);
 			}
 			finally

@@ -108,7 +108,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = Open(server, "Messages");
-				Assert.Contains("getEmail", server.Requests);
+				StartTests.WaitForRequest(player, server, "getEmail");
 				ShownTab(KBN.Datas.getArString("Common.Inbox"));
 				ShownTab(KBN.Datas.getArString("Common.Report"));
 				ShownTab(KBN.Datas.getArString("Common.Sent"));

@@ -44,7 +44,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.IsType<WorldBossEventMenu>(KBN.MenuMgr.instance.GetCurMenu());
-				Assert.Contains("worldBossEventDetail", server.Requests);
+				StartTests.WaitForRequest(player, server, "worldBossEventDetail");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("WorldBoss.Desc_Text1")));
 				// the damage steps of the event's score rewards
 				Assert.Equal("50K", TextAt(130, 735));
@@ -105,7 +105,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.World")));
 				player.Frames(30);
-				Assert.Contains("getWorldBossList", server.Requests);
+				StartTests.WaitForRequest(player, server, "getWorldBossList");
 				// no boss chosen yet: no World Boss button
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("WorldBoss.Title")));
 				OpenBoss(player, "Gorrath the Frost Troll 100%");

@@ -156,7 +156,7 @@ namespace KBN.Tests
 				player.Click(540, 215);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("fetchMarch", server.Requests);
+				StartTests.WaitForRequest(player, server, "fetchMarch");
 				// the march's general (the server keeps its knightName) and its state: encamped
 				Assert.True(StartTests.Shows(Datas.getArString("Common.General") + ": " + General.singleton.getKnightShowNameById(101)));
 				Assert.True(StartTests.Shows(Datas.getArString("Common.Type") + ": " + Datas.getArString("Common.Reinforce")));
@@ -164,7 +164,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("Common.Recall")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("undefend", server.Requests);
+				StartTests.WaitForRequest(player, server, "undefend");
 				// on the way home (the server's march), back in 5 seconds with its 4 scouts
 				Assert.Equal("8", _Global.GetString(GameMain.instance().getSeed()["outgoing_marches"]["c10001"]["m1"]["marchStatus"]));
 				player.Frames(330);
@@ -205,13 +205,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(Datas.getArString("ModalAttack.OverMarch")));
 				Assert.Equal(203, Units(2));
-				int sent = 0;
-				foreach (string r in server.Requests)
-				{
-					if (r == "march")
-						sent++;
-				}
-				Assert.Equal(2, sent);
+				StartTests.WaitForRequest(player, server, "march", 2);
+				Assert.Equal(2, StartTests.RequestCount(server, "march"));
 			}
 			finally
 			{
@@ -244,7 +239,7 @@ namespace KBN.Tests
 				// the pop-up's Bookmark (the bar has one too)
 				player.Click(510, 688);
 				player.Frames(30);
-				Assert.Contains("tileBookmark", server.Requests);
+				StartTests.WaitForRequest(player, server, "tileBookmark");
 				Assert.True(StartTests.Shows(Datas.getArString("bookmark.BookmarkSaved")));
 				Assert.True(player.Click(Datas.getArString("Common.MyCity")));
 				player.Frames(60);
@@ -278,7 +273,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Peace Dove (12h)"));
 				player.Click(540, 600);
 				player.Frames(30);
-				Assert.Contains("doveOut", server.Requests);
+				StartTests.WaitForRequest(player, server, "doveOut");
 				Assert.True(StartTests.Shows(Datas.getArString("ToastMsg.UseItem")));
 				Assert.True(_Global.INT64(GameMain.instance().getSeed()["player"]["truceExpireUnixTime"]) > GameMain.unixtime());
 				// the Advanced Teleport's Use: the new coordinates (the fields start at 1: typed on)
@@ -298,7 +293,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
 				player.Frames(200);
 				output.WriteLine(player.Screen());
-				Assert.Contains("relocate", server.Requests);
+				StartTests.WaitForRequest(player, server, "relocate");
 				Assert.True(StartTests.Shows("[Stonehaven]"));
 				Assert.True(StartTests.Shows("118"));
 				Assert.True(StartTests.Shows("150"));
@@ -341,7 +336,7 @@ namespace KBN.Tests
 				player.Frames(10);
 				player.Click(50, 50);
 				player.Frames(20);
-				Assert.DoesNotContain("construct", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "construct"));
 				player.Click(373, 610);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
@@ -448,7 +443,7 @@ namespace KBN.Tests
 				player.Click(200, EngineHost.FindControl("Target: Corwin").rect.y);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("getRallyDetail", server.Requests);
+				StartTests.WaitForRequest(player, server, "getRallyDetail");
 				Assert.True(StartTests.Shows("Initator: Aldric"));
 				Assert.True(StartTests.Shows("Troop:25"));
 				Assert.False(EngineHost.FindControl(Datas.getArString("WarHall.Jion")).enabled);
@@ -472,7 +467,7 @@ namespace KBN.Tests
 				player.Click(28, row.y + 28);
 				player.Frames(150);
 				output.WriteLine(player.Screen());
-				Assert.Contains("rally", server.Requests);
+				StartTests.WaitForRequest(player, server, "rally");
 				Assert.Null(RallyRow());
 				// the click stayed on the row: the cottage under it did not open
 				Assert.False(MenuMgr.getInstance().hasMenuByName("StandardBuilding"));
@@ -554,7 +549,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("War Hall Lv1 Prestige 1"));
 				Assert.True(StartTests.Shows(Datas.getArString("WarHall.Rally")));
-				Assert.Contains("getRallyList", server.Requests);
+				StartTests.WaitForRequest(player, server, "getRallyList");
 			}
 			finally
 			{
