@@ -86,7 +86,7 @@ namespace KBN.Tests
 				Assert.IsType<AllianceBossListMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(Shows("Ends in 2d 22h"));
 				Assert.True(Shows("Layer 1"));
-				Assert.True(Shows("1/3"));
+				Assert.Equal("1/3", StartTests.Below(EngineHost.FindControl("Layer 1")).text);
 
 				Assert.True(player.Click("Layer 1"));
 				player.Frames(100);
@@ -98,7 +98,7 @@ namespace KBN.Tests
 				Assert.True(Shows("Victory"));
 				Assert.True(Shows("Damage: 492"));
 				// the first boss's resources, doubled by the layer's factor
-				Assert.True(Shows("6,000"));
+				Assert.Equal("6,000", StartTests.Below(EngineHost.FindControl("Rewards")).text);
 				Assert.True(player.Click("OK"));
 				player.Frames(100);
 				Assert.Equal("19", AttacksLeft());
@@ -117,19 +117,19 @@ namespace KBN.Tests
 				// second among the players; the player's kill raised the buff by 0.5%
 				player.Click(575, 210);
 				player.Frames(60);
-				Assert.True(Shows("8830"));
+				Assert.Equal("8830", StartTests.RightOf(EngineHost.FindControl("Iron Wolves")).text);
 				Assert.True(player.Click("Player"));
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.True(Shows("Iron Wolves\nAldric"));
-				Assert.True(Shows("5330"));
+				Assert.Equal("5330", StartTests.RightOf(EngineHost.FindControl("Iron Wolves\nAldric")).text);
 				Assert.True(Shows("Iron Wolves\nHelga"));
 				player.Click(580, 120);
 				player.Frames(40);
 				player.Click(65, 560);
 				player.Frames(60);
 				Assert.True(Shows("Aldric"));
-				Assert.True(Shows("0.5%"));
+				Assert.Equal("0.5%", StartTests.RightOf(EngineHost.FindControl("Aldric")).text);
 				// the battle reports, the newest first: the kill, the boss's troops fallen
 				player.Click(580, 120);
 				player.Frames(40);
@@ -137,7 +137,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				// the pager: page 1 (its field) of 2
-				Assert.Equal("/2", CampaignTests.Beside(EngineHost.FindControl("1")).text);
+				Assert.Equal("1", StartTests.LeftOf(EngineHost.FindControl("/2")).text);
 				Assert.True(Shows("Militiaman  300  /  0"));
 				Assert.Empty(UnityEngine.EngineHost.Errors);
 			}

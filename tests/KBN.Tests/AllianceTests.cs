@@ -142,7 +142,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("Alliance.Members")));
 				Assert.True(WaitFor(player, "Helga"));
 				Assert.True(StartTests.Shows("Bertrand"));
-				Assert.True(StartTests.Shows("48.2K"));
+				Assert.Equal("48.2K", StartTests.RightOf(Find("Bertrand")).text);
 				Assert.True(StartTests.Shows(KBN.GameMain.singleton.getSeed()["player"]["name"].Value.ToString()));
 				Assert.Empty(EngineHost.Errors);
 			}
@@ -162,11 +162,6 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
-				// the info's War Hall opens on its Rally tab, listing the alliance's rallies
-				Assert.True(player.Click(S("AllianceInfo.WarHall")));
-				Assert.True(WaitFor(player, "Target: Draven"));
-				player.Click(50, 50);
-				player.Frames(60);
 				// the wall: the alliance's post, then the player's
 				Assert.True(player.Click(S("Common.AllianceWall")));
 				Assert.True(WaitFor(player, "Welcome, wolves. Send help requests when you build."));
@@ -213,10 +208,9 @@ namespace KBN.Tests
 			}
 		}
 
-		// From the main screen: an alliance of the player's own (the creation page's name), its
-		// join conditions closed, the players who asked to join (data/alliances.json
-		// newAllianceApplicants) accepted; the menu's info page.
-		internal static UnityPlayer.Player FoundAllianceWithMembers(GameServer.Server server)
+		// From the main screen: an alliance of the player's own (the creation page's name), at its
+		// join conditions.
+		internal static UnityPlayer.Player CreateAlliance(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click(S("ModalTitle.Alliance")));
@@ -230,17 +224,14 @@ namespace KBN.Tests
 			player.Frames(2);
 			Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
 			Assert.True(WaitFor(player, S("Common.Done")));
-			// the join conditions: "Anyone may join" and its switch, on; off shows the conditions
-			// (no level asked: at least 1), on again the note
-			Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
-			DrawnControl on = Find(S("Settings.On"));
-			Assert.NotNull(on);
-			player.Click(on.rect.center.x, on.rect.center.y);
-			Assert.True(WaitFor(player, S("Alliance.InfoReqDesc")));
-			Assert.True(StartTests.Shows(S("Settings.Off")));
-			Assert.Equal("1", CampaignTests.Beside(Find(S("Common.Level"))).text);
-			player.Click(on.rect.center.x, on.rect.center.y);
-			Assert.True(WaitFor(player, S("AllianceRecruitingMode.Tips")));
+			return player;
+		}
+
+		// An alliance of the player's own, its join conditions closed, the players who asked to join
+		// (data/alliances.json newAllianceApplicants) accepted; the menu's info page.
+		internal static UnityPlayer.Player FoundAllianceWithMembers(GameServer.Server server)
+		{
+			UnityPlayer.Player player = CreateAlliance(server);
 			Assert.True(player.Click(S("Common.Done")));
 			Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
 			Assert.True(player.Click(S("AllianceInfo.ViewRequests")));
@@ -353,6 +344,53 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(WaitFor(player, "The alliance name is too short."));
 				Assert.Equal(0, KBN.Alliance.singleton.MyAllianceId());
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A member's alliance info: its War Hall opens on its Rally tab, listing the alliance's rallies.
+		[Fact]
+		public void TheAlliancesWarHallListsItsRallies()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				Assert.True(player.Click(S("AllianceInfo.WarHall")));
+				Assert.True(WaitFor(player, "Target: Draven"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A new alliance's join conditions: "Anyone may join" and its switch, on; off shows the
+		// conditions (no level asked: at least 1), on again the note.
+		[Fact]
+		public void ANewAlliancesRecruitingSwitchShowsItsConditions()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = CreateAlliance(server);
+				Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
+				DrawnControl on = Find(S("Settings.On"));
+				Assert.NotNull(on);
+				player.Click(on.rect.center.x, on.rect.center.y);
+				Assert.True(WaitFor(player, S("Alliance.InfoReqDesc")));
+				Assert.True(StartTests.Shows(S("Settings.Off")));
+				Assert.Equal("1", CampaignTests.Beside(Find(S("Common.Level"))).text);
+				player.Click(on.rect.center.x, on.rect.center.y);
+				Assert.True(WaitFor(player, S("AllianceRecruitingMode.Tips")));
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{

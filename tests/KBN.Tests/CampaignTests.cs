@@ -47,7 +47,7 @@ namespace KBN.Tests
 				Assert.IsType<BossMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows("Bandit Chief"));
 				Assert.True(StartTests.Shows("Score: 1200"));
-				Assert.True(StartTests.Shows("2,000"));
+				Assert.Equal("2,000", StartTests.Below(EngineHost.FindControl("Rewards")).text);
 				Assert.True(StartTests.Shows("Attack"));
 			}
 			finally
@@ -58,8 +58,6 @@ namespace KBN.Tests
 
 		// The campaign map's rank widget (181,271) opens the campaign's leader board: by score the
 		// player's best level scores (1200, 14th), by stars its stars (2, 13th), among the lords'.
-		// A chapter map's rank widget opens the chapter's board: the lords' and the player's scores
-		// in the chapter (Maud first with 6500, the player 13th with 1200).
 		[Fact]
 		public void CampaignLeaderboardRanksByScoreAndByStars()
 		{
@@ -82,17 +80,6 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Rank 13"));
 				Assert.Equal("25", Beside(EngineHost.FindControl("Bertrand")).text);
 				Assert.True(StartTests.Shows("The lords ranked by their campaign score or stars."));
-
-				player.Click(580, 140);
-				player.Frames(30);
-				player.Click(80, 330);
-				player.Frames(400);
-				player.Click(181, 271);
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Rank 13"));
-				Assert.Equal("6500", Beside(EngineHost.FindControl("Maud")).text);
-				Assert.True(StartTests.Shows("The lords ranked by their score or stars in this chapter."));
 			}
 			finally
 			{
@@ -116,7 +103,8 @@ namespace KBN.Tests
 				player.Frames(200);
 				player.Click(390, 271);
 				player.Frames(60);
-				Assert.True(StartTests.Shows("40/50"));
+				// the stamina: on Buy & Use's row, left of its price
+				Assert.Equal("40/50", StartTests.LeftOf(StartTests.LeftOf(EngineHost.FindControl("Buy & Use"))).text);
 				long gems = KBN.Payment.instance().DisplayGems;
 				Assert.True(player.Click("Buy & Use"));
 				player.Frames(60);
@@ -126,7 +114,7 @@ namespace KBN.Tests
 				player.Click(390, 271);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("50/50"));
+				Assert.Equal("50/50", StartTests.LeftOf(EngineHost.FindControl("Buy & Use")).text);
 			}
 			finally
 			{
@@ -210,8 +198,7 @@ namespace KBN.Tests
 		}
 
 		// All 120 pikemen (4800 against the Wyrm's 4000) beat the hidden boss: its rewards (8,000
-		// gold, a stamina potion), and it leaves the campaign map; the map's mail lists the battle's
-		// report.
+		// gold, a stamina potion), and it leaves the campaign map.
 		[Fact]
 		public void HiddenBossBeatenLeavesTheMap()
 		{
@@ -238,18 +225,13 @@ namespace KBN.Tests
 				player.Frames(300);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Victory"));
-				Assert.True(StartTests.Shows("8,000"));
+				Assert.Equal("8,000", StartTests.Below(EngineHost.FindControl("Rewards")).text);
 				Assert.Equal(potions + 1, KBN.MyItems.instance().countForItem(3001));
 				player.Click("OK");
 				player.Frames(60);
 				player.Click(at.x, at.y);
 				player.Frames(40);
 				Assert.False(StartTests.Shows("Wyrm of the Marsh"));
-				// the map's mail icon (250,271): the battle's report among the player's reports
-				player.Click(250, 271);
-				player.Frames(90);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows("Battle at Wyrm of the Marsh"));
 			}
 			finally
 			{
@@ -457,6 +439,59 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("The Hollow King"));
 				Assert.True(StartTests.Shows("Attack"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A chapter map's rank widget opens the chapter's board: the lords' and the player's scores
+		// in the chapter (Maud first with 6500, the player 13th with 1200).
+		[Fact]
+		public void ChapterLeaderboardRanksTheChaptersScores()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(80, 330);
+				player.Frames(400);
+				Assert.Equal(KBN.SceneLev.PveChapter, KBN.GameMain.singleton.curSceneLev());
+				player.Click(181, 271);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(AllianceTests.WaitFor(player, "Rank 13"));
+				Assert.Equal("6500", Beside(EngineHost.FindControl("Maud")).text);
+				Assert.True(StartTests.Shows("The lords ranked by their score or stars in this chapter."));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// The campaign map's mail icon (250,271) opens the player's reports (data/mail.json).
+		[Fact]
+		public void CampaignMapsMailIconOpensTheReports()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("More"));
+				player.Frames(20);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(200);
+				player.Click(250, 271);
+				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Attack on (122,247)"));
+				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{

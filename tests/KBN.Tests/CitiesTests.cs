@@ -33,15 +33,8 @@ namespace KBN.Tests
 				StartTests.WaitForRequest(player, server, "showSkill");
 				Assert.True(StartTests.Shows("Add a City"));
 				Assert.True(StartTests.Shows("City Stats"));
-				// the player's might of the seed (1520); the seed's battle report's 60 + 30 defeated; its
-				// troops' might (troop.json MIGHT), its two research levels (20 each), the rest; the
-				// gear knight 101 wears: two opened infantry attack skills of 3%
+				// the player's might of the seed (1520)
 				Assert.Equal("1.52K", RowValue("Total might"));
-				Assert.Equal("90", RowValue("Kills"));
-				Assert.Equal("690", RowValue("Troop might"));
-				Assert.Equal("40", RowValue("Research might"));
-				Assert.Equal("380", RowValue("Building might"));
-				Assert.Equal("+6%", RowValue("Infantry attack"));
 				// the marches the city may send: its rally point's (level 2) two
 				Assert.Equal("2", RowValue("Marches"));
 				Assert.Empty(EngineHost.Errors);

@@ -222,9 +222,8 @@ namespace KBN.Tests
 				// all the militiamen (the row's max button), then Heal: they leave the wounded list
 				// and the healing row shows their count
 				Click(player, MaxButton(0), 10);
-				// the count to heal (the game's colour markup, drawn as rich text) and the cost rows' resources
-				ShownStart("40/");
-				Assert.Null(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text.Contains("<color"); }));
+				// the count to heal of the capacity, beside the troops' icon, and the cost rows' resources
+				Assert.Equal("40/100", EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.image == "icon_solider"; }).text);
 				Shown(KBN.Datas.getArString("ResourceName.a1"));
 				Click(player, Shown(KBN.Datas.getArString("Hospital.Healbutton")), 90);
 				output.WriteLine(player.Screen());

@@ -99,11 +99,8 @@ namespace KBN.Tests
 				player.Click(115, 238);
 				player.Frames(30);
 				Assert.True(StartTests.Shows("Beginner's Offer"));
-				// the worth: the chest's value percentage times the bonus, in percent
-				OfferItem offer = (OfferItem)Assert.IsType<OfferMenu>(KBN.MenuMgr.instance.getMenu("OfferMenu")).scroll.GetItem(0);
-				KBN.Label worth = (KBN.Label)typeof(OfferItem).GetField("worthLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(offer);
-				Assert.Equal("100%", worth.txt);
-				Assert.True(StartTests.Shows("100%"));
+				// the worth under the offer's name: the chest's value percentage times the bonus, in percent
+				Assert.Equal("100%", StartTests.Below(EngineHost.FindControl("Beginner's Offer")).text);
 				player.Click(560, 355);
 				player.Frames(30);
 				output.WriteLine(player.Screen());

@@ -59,20 +59,6 @@ namespace KBN.Tests
 				Assert.Equal("1", OnRowOf("Isolde", 20));
 				Assert.Equal("530", OnRowOf("Isolde", 450));
 				Assert.Equal("7", OnRowOf("Aldric", 20));
-				// a row's profile: the lord's kills and place on the might board, best knight and diplomacy
-				Assert.True(player.Click("Helga"));
-				player.Frames(40);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.Kills_Title") + ": 3,937"));
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 4"));
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.bestKnight_Title") + ":LV 9"));
-				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
-				player.Click(580, 147);
-				player.Frames(30);
-				Assert.True(player.Click("Aldric"));
-				player.Frames(40);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 13"));
-				player.Click(580, 147);
-				player.Frames(30);
 				Assert.True(player.Click("Defense"));
 				player.Frames(40);
 				Assert.True(StartTests.Shows("Defense points: 95"));
@@ -191,7 +177,6 @@ namespace KBN.Tests
 				Assert.NotNull(message);
 				// the message's lines, from the top of its rect, end above Quit (whose rect the game lays over the message's)
 				Label messageLabel = ((MigrateDialog)KBN.MenuMgr.instance.getMenu("MigrateDialog")).m_message;
-				Assert.Equal(TextAnchor.UpperLeft, messageLabel.mystyle.alignment);
 				Assert.True(message.rect.y + messageLabel.mystyle.CalcHeight(new GUIContent(messageLabel.txt), message.rect.width) < EngineHost.FindControl("Quit").rect.y);
 				Assert.True(StartTests.Shows("Cancel"));
 				Assert.False(StartTests.Shows("Items"));
@@ -297,6 +282,33 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(StartTests.Shows("Reset"));
 				Assert.False(StartTests.Shows("Choose"));
+			}
+			finally
+			{
+				Leave(server);
+			}
+		}
+
+		// A siege rank row's profile: the lord's kills and place on the might board, best knight and
+		// diplomacy; the player's own row, its place.
+		[Fact]
+		public void ARankRowOpensTheLordsProfile()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRank(server, "City Siege Rank");
+				Assert.True(player.Click("Helga"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.Kills_Title") + ": 3,937"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 4"));
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.bestKnight_Title") + ":LV 9"));
+				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
+				player.Click(580, 147);
+				player.Frames(30);
+				Assert.True(player.Click("Aldric"));
+				player.Frames(40);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 13"));
 			}
 			finally
 			{

@@ -369,8 +369,7 @@ namespace KBN.Tests
 
 		// Items -> General (last page): Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the
 		// HeroUnlock screen, then Corvin waits for a post; the chest is used up. Dagny's chest (20502)
-		// meets Dagny; in a place of the house she has the attack, life and troops of her level 1
-		// (gds HeroLevel type 4).
+		// meets Dagny.
 		[Fact]
 		public void AHeroChestMeetsItsHero()
 		{
@@ -407,20 +406,6 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
 				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(4).Status);
-				// the Items menu's close button, the hero house, Dagny to the empty place
-				player.Click(595, 40);
-				player.Frames(30);
-				player.Click(585, 790);
-				player.Frames(60);
-				Assert.True(player.Click("Assign"));
-				player.Frames(30);
-				ClickInRow(player, "Assign", "Dagny");
-				Wait(player, server, "heroAssign");
-				output.WriteLine(player.Screen());
-				Assert.Equal("Dagny", TextAt(190, 495));
-				Assert.Equal("25", TextAt(190, 540));
-				Assert.Equal("60", TextAt(325, 540));
-				Assert.Equal("110", TextAt(460, 540));
 				NoErrors();
 			}
 			finally

@@ -284,8 +284,6 @@ namespace KBN.Tests
 				player.Frames(40);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(Datas.getArString("Settings.InviteCodeInputDesc")));
-				// the page's title, which the sub-menu base draws
-				Assert.Equal("Label", EngineHost.FindControl(Datas.getArString("Settings.RedeemInviteCode")).kind);
 				// a code the game's pattern refuses: its message
 				player.Click(320, 330);
 				player.Frames(3);

@@ -61,11 +61,13 @@ namespace KBN.Tests
 				Assert.True(player.Click("Scouting at (125,243)"));
 				Assert.True(AllianceTests.WaitFor(player, S("ScoutReport.AvaTroop")));
 				output.WriteLine(player.Screen());
-				// mail.json's scout report: 300, 150 and 40 troops seen
+				// mail.json's scout report: 300, 150 and 40 troops seen, the row under Troops (in the
+				// order of the report's table)
 				Assert.True(StartTests.Shows(S("ModalMessagesViewReports.ScoutingReport") + "\n"));
-				Assert.True(StartTests.Shows("300"));
-				Assert.True(StartTests.Shows("150"));
-				Assert.True(StartTests.Shows("40"));
+				DrawnControl first = StartTests.Below(EngineHost.FindControl(S("ScoutReport.AvaTroop")));
+				System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>(new string[] { first.text, StartTests.RightOf(first).text, StartTests.RightOf(StartTests.RightOf(first)).text });
+				seen.Sort();
+				Assert.Equal(new string[] { "150", "300", "40" }, seen);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

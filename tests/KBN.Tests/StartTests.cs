@@ -81,6 +81,56 @@ namespace KBN.Tests
 			return EngineHost.FindControl(text) != null;
 		}
 
+		// The text control right of c on its row (crossing the line through c's middle), nearest
+		// first: the value beside its label.
+		public static DrawnControl RightOf(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.x > c.rect.x && d.rect.y <= c.rect.center.y && d.rect.yMax >= c.rect.center.y && (next == null || d.rect.x < next.rect.x))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing right of " + c.text);
+			return next;
+		}
+
+		// The text control left of c on its row, nearest first.
+		public static DrawnControl LeftOf(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.x < c.rect.x && d.rect.y <= c.rect.center.y && d.rect.yMax >= c.rect.center.y && (next == null || d.rect.x > next.rect.x))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing left of " + c.text);
+			return next;
+		}
+
+		// The text control under c (overlapping its columns), the nearest line first, its leftmost:
+		// the first value under its heading.
+		public static DrawnControl Below(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.y >= c.rect.yMax && d.rect.x < c.rect.xMax && d.rect.xMax > c.rect.x && (next == null || d.rect.y < next.rect.y || (d.rect.y == next.rect.y && d.rect.x < next.rect.x)))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing under " + c.text);
+			return next;
+		}
+
 		// Runs frames until the server has been asked for the page times times (a request goes out
 		// on a thread of its own: a busy machine takes a while), up to half a minute of real time;
 		// a request that never comes fails the test with EngineHost.Errors and the screen.

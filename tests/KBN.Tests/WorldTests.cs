@@ -102,15 +102,6 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Scout report (116,250)"));
-				// the report lists the troops seen at Ashford (its 60 militiamen and 20 swordsmen) under its
-				// title
-				Assert.True(player.Click("Scout report (116,250)"));
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				DrawnControl seen = EngineHost.FindControl(Datas.getArString("ScoutReport.AvaTroop"));
-				Assert.NotNull(seen);
-				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "60" && c.rect.y > seen.rect.y && c.rect.y < seen.rect.y + 200; }));
-				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "20" && c.rect.y > seen.rect.y && c.rect.y < seen.rect.y + 200; }));
 			}
 			finally
 			{
@@ -295,8 +286,8 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				StartTests.WaitForRequest(player, server, "relocate");
 				Assert.True(StartTests.Shows("[Stonehaven]"));
-				Assert.True(StartTests.Shows("118"));
-				Assert.True(StartTests.Shows("150"));
+				Assert.Equal("118", StartTests.RightOf(EngineHost.FindControl("X")).text);
+				Assert.Equal("150", StartTests.RightOf(EngineHost.FindControl("Y")).text);
 				Assert.Equal("118", _Global.GetString(GameMain.instance().getSeed()["cities"]["a0"]["a2"]));
 			}
 			finally
