@@ -18,11 +18,13 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		// Runs frames until the screen shows text (server answers come in over the network), then
-		// lets the page's slide-in finish (clicks wait for it).
+		// Runs frames until the screen shows text (server answers come in over the network: up to
+		// half a minute of real time on a busy machine), then lets the page's slide-in finish
+		// (clicks wait for it).
 		internal static bool WaitFor(UnityPlayer.Player player, string text)
 		{
-			for (int i = 0; i < 300; i++)
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (waited.Elapsed.TotalSeconds < 30)
 			{
 				if (StartTests.Shows(text))
 				{
@@ -38,7 +40,8 @@ namespace KBN.Tests
 		// Runs frames until the top menu is the main screen (the alliance menu closed).
 		internal static void WaitForMainScreen(UnityPlayer.Player player)
 		{
-			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (!(KBN.MenuMgr.instance.GetCurMenu() is MainChrom) && waited.Elapsed.TotalSeconds < 30)
 			{
 				player.Frames(2);
 				System.Threading.Thread.Sleep(10);

@@ -126,7 +126,7 @@ namespace KBN.Tests
 				// the offer's items, and the package of its price point at its price
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i3") + " x5"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
-				Assert.True(StartTests.Shows("$19.98"));
+				Assert.True(AllianceTests.WaitFor(player, "$19.98"));
 				Assert.True(player.Click("$9.99"));
 				player.Frames(30);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
