@@ -9,7 +9,8 @@
 // the game's time by the real time since the last (as Unity's Time.deltaTime on a device, capped
 // at Time.maximumDeltaTime), and frames go on while the Player waits for a command, so the
 // game's clock (its one-second timer) keeps step with the server's. Off (tests): frames run as
-// fast as they can at 1/30 s of game time each, waiting a little only while a request is pending.
+// fast as they can at 1/30 s of game time each, waiting only while a request is pending (for its
+// answer, up to a second a frame).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -122,8 +123,9 @@ namespace UnityPlayer
 		}
 
 		// Runs n frames. Off real time, while a request or a level load is pending, a frame also
-		// waits a little real time, so that the server's answers arrive within the frames they are
-		// awaited in.
+		// waits a little real time, and for a pending request's answer (up to a second), so that
+		// the server's answers arrive within the frames they are awaited in however busy the
+		// machine is.
 		public void Frames(int n)
 		{
 			for (int i = 0; i < n; i++)
@@ -136,6 +138,11 @@ namespace UnityPlayer
 				if (!RealTime && EngineHost.Busy)
 				{
 					Thread.Sleep(5);
+					System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+					while (EngineHost.RequestsPending && waited.ElapsedMilliseconds < 1000)
+					{
+						Thread.Sleep(1);
+					}
 				}
 			}
 		}

@@ -27,6 +27,7 @@
 //                               real time sets it to the real time each frame took): Time.time
 //                               and Time.deltaTime advance by it (scaled by Time.timeScale).
 //     EngineHost.Busy           true while a WWW request or an async level load is pending.
+//     EngineHost.RequestsPending  true while a WWW request is pending.
 //   Draw list
 //     EngineHost.DrawList       List<DrawnControl> of the last Repaint pass (kind, text, image,
 //                               rect on screen, visibleRect, enabled, interactive, on).
@@ -153,6 +154,11 @@ namespace UnityEngine
 		public static bool Busy
 		{
 			get { return WWW.Running > 0 || pendingLoads.Count > 0; }
+		}
+
+		public static bool RequestsPending
+		{
+			get { return WWW.Running > 0; }
 		}
 
 		internal static bool LevelLoadPending
