@@ -18,11 +18,13 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		// Runs frames until the screen shows text (server answers come in over the network), then
-		// lets the page's slide-in finish (clicks wait for it).
+		// Runs frames until the screen shows text (server answers come in over the network: up to
+		// half a minute of real time on a busy machine), then lets the page's slide-in finish
+		// (clicks wait for it).
 		internal static bool WaitFor(UnityPlayer.Player player, string text)
 		{
-			for (int i = 0; i < 300; i++)
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (waited.Elapsed.TotalSeconds < 30)
 			{
 				if (StartTests.Shows(text))
 				{
@@ -38,7 +40,8 @@ namespace KBN.Tests
 		// Runs frames until the top menu is the main screen (the alliance menu closed).
 		internal static void WaitForMainScreen(UnityPlayer.Player player)
 		{
-			for (int i = 0; i < 300 && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom); i++)
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (!(KBN.MenuMgr.instance.GetCurMenu() is MainChrom) && waited.Elapsed.TotalSeconds < 30)
 			{
 				player.Frames(2);
 				System.Threading.Thread.Sleep(10);
@@ -113,7 +116,7 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenAllianceList(server);
 				output.WriteLine(player.Screen());
-				Assert.Contains("allianceList", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceList");
 				// the world's alliances (data/alliances.json), ranked
 				Assert.True(StartTests.Shows("Iron Wolves"));
 				Assert.True(StartTests.Shows("Silver Crown"));
@@ -123,7 +126,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(S("Alliance.AllianceInfo")));
 				Assert.True(player.Click(S("AllianceInfo.JoinAlliance")));
 				WaitForMainScreen(player);
-				Assert.Contains("allianceJoinRequest", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceJoinRequest");
 				// the game's word after joining
 				Assert.True(StartTests.Shows(string.Format(S("AllianceJoin.toaster"), "Iron Wolves")));
 				// the menu again: the alliance's info (the server's: the player is in it now), the
@@ -142,7 +145,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(S("Alliance.Members")));
 				Assert.True(WaitFor(player, "Helga"));
 				Assert.True(StartTests.Shows("Bertrand"));
-				Assert.True(StartTests.Shows("48.2K"));
+				Assert.Equal("48.2K", StartTests.RightOf(Find("Bertrand")).text);
 				Assert.True(StartTests.Shows(KBN.GameMain.singleton.getSeed()["player"]["name"].Value.ToString()));
 				Assert.Empty(EngineHost.Errors);
 			}
@@ -162,11 +165,6 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(S("ModalTitle.Alliance")));
 				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
-				// the info's War Hall opens on its Rally tab, listing the alliance's rallies
-				Assert.True(player.Click(S("AllianceInfo.WarHall")));
-				Assert.True(WaitFor(player, "Target: Draven"));
-				player.Click(50, 50);
-				player.Frames(60);
 				// the wall: the alliance's post, then the player's
 				Assert.True(player.Click(S("Common.AllianceWall")));
 				Assert.True(WaitFor(player, "Welcome, wolves. Send help requests when you build."));
@@ -213,10 +211,9 @@ namespace KBN.Tests
 			}
 		}
 
-		// From the main screen: an alliance of the player's own (the creation page's name), its
-		// join conditions closed, the players who asked to join (data/alliances.json
-		// newAllianceApplicants) accepted; the menu's info page.
-		internal static UnityPlayer.Player FoundAllianceWithMembers(GameServer.Server server)
+		// From the main screen: an alliance of the player's own (the creation page's name), at its
+		// join conditions.
+		internal static UnityPlayer.Player CreateAlliance(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click(S("ModalTitle.Alliance")));
@@ -230,17 +227,14 @@ namespace KBN.Tests
 			player.Frames(2);
 			Assert.True(player.Click(S("Alliance.CreateAlliance_button")));
 			Assert.True(WaitFor(player, S("Common.Done")));
-			// the join conditions: "Anyone may join" and its switch, on; off shows the conditions
-			// (no level asked: at least 1), on again the note
-			Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
-			DrawnControl on = Find(S("Settings.On"));
-			Assert.NotNull(on);
-			player.Click(on.rect.center.x, on.rect.center.y);
-			Assert.True(WaitFor(player, S("Alliance.InfoReqDesc")));
-			Assert.True(StartTests.Shows(S("Settings.Off")));
-			Assert.Equal("1", CampaignTests.Beside(Find(S("Common.Level"))).text);
-			player.Click(on.rect.center.x, on.rect.center.y);
-			Assert.True(WaitFor(player, S("AllianceRecruitingMode.Tips")));
+			return player;
+		}
+
+		// An alliance of the player's own, its join conditions closed, the players who asked to join
+		// (data/alliances.json newAllianceApplicants) accepted; the menu's info page.
+		internal static UnityPlayer.Player FoundAllianceWithMembers(GameServer.Server server)
+		{
+			UnityPlayer.Player player = CreateAlliance(server);
 			Assert.True(player.Click(S("Common.Done")));
 			Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
 			Assert.True(player.Click(S("AllianceInfo.ViewRequests")));
@@ -324,7 +318,7 @@ namespace KBN.Tests
 				player.Frames(5);
 				Assert.True(player.Click(S("paymentLabel.ok")));
 				Assert.True(WaitFor(player, S("Alliance.Language") + ": " + S("Alliance.Language_German")));
-				Assert.Contains("allianceSetLanguage", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceSetLanguage");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -379,13 +373,60 @@ namespace KBN.Tests
 				bool seen = WaitFor(player, "Maud");
 				output.WriteLine(player.Screen());
 				Assert.True(seen, string.Join("\n", EngineHost.Errors));
-				Assert.Contains("allianceMemberPerformance", server.Requests);
+				StartTests.WaitForRequest(player, server, "allianceMemberPerformance");
 				DrawnControl bertrand = Find("Bertrand");
 				DrawnControl maud = Find("Maud");
 				Assert.True(bertrand.rect.y < maud.rect.y);
 				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "48.2K" && Math.Abs(c.rect.y - bertrand.rect.y) < 10; }));
 				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == "6,400" && Math.Abs(c.rect.y - maud.rect.y) < 10; }));
 				Assert.True(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text == S("Alliance.Officer_1") && c.rect.y > bertrand.rect.y && c.rect.y < maud.rect.y; }));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A member's alliance info: its War Hall opens on its Rally tab, listing the alliance's rallies.
+		[Fact]
+		public void TheAlliancesWarHallListsItsRallies()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(S("ModalTitle.Alliance")));
+				Assert.True(WaitFor(player, S("Common.Name") + ": Iron Wolves"));
+				Assert.True(player.Click(S("AllianceInfo.WarHall")));
+				Assert.True(WaitFor(player, "Target: Draven"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A new alliance's join conditions: "Anyone may join" and its switch, on; off shows the
+		// conditions (no level asked: at least 1), on again the note.
+		[Fact]
+		public void ANewAlliancesRecruitingSwitchShowsItsConditions()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = CreateAlliance(server);
+				Assert.True(StartTests.Shows(S("AllianceRecruitingMode.text")));
+				DrawnControl on = Find(S("Settings.On"));
+				Assert.NotNull(on);
+				player.Click(on.rect.center.x, on.rect.center.y);
+				Assert.True(WaitFor(player, S("Alliance.InfoReqDesc")));
+				Assert.True(StartTests.Shows(S("Settings.Off")));
+				Assert.Equal("1", CampaignTests.Beside(Find(S("Common.Level"))).text);
+				player.Click(on.rect.center.x, on.rect.center.y);
+				Assert.True(WaitFor(player, S("AllianceRecruitingMode.Tips")));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

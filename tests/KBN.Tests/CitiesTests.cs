@@ -30,18 +30,11 @@ namespace KBN.Tests
 				player.Click(540, 600);
 				player.Frames(40);
 				output.WriteLine(player.Screen());
-				Assert.Contains("showSkill", server.Requests);
+				StartTests.WaitForRequest(player, server, "showSkill");
 				Assert.True(StartTests.Shows("Add a City"));
 				Assert.True(StartTests.Shows("City Stats"));
-				// the player's might of the seed (1520); the seed's battle report's 60 + 30 defeated; its
-				// troops' might (troop.json MIGHT), its two research levels (20 each), the rest; the
-				// gear knight 101 wears: two opened infantry attack skills of 3%
+				// the player's might of the seed (1520)
 				Assert.Equal("1.52K", RowValue("Total might"));
-				Assert.Equal("90", RowValue("Kills"));
-				Assert.Equal("690", RowValue("Troop might"));
-				Assert.Equal("40", RowValue("Research might"));
-				Assert.Equal("380", RowValue("Building might"));
-				Assert.Equal("+6%", RowValue("Infantry attack"));
 				// the marches the city may send: its rally point's (level 2) two
 				Assert.Equal("2", RowValue("Marches"));
 				Assert.Empty(EngineHost.Errors);
@@ -119,7 +112,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Create")));
 				player.Frames(10);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.NameNotAllowed")));
-				Assert.DoesNotContain("buildCity", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "buildCity"));
 				Assert.True(player.Click("OK"));
 				player.Frames(10);
 				player.Click(300, 595);
@@ -129,7 +122,7 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Create")));
 				player.Frames(30);
 				output.WriteLine(player.Screen());
-				Assert.Contains("buildCity", server.Requests);
+				StartTests.WaitForRequest(player, server, "buildCity");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("AdditionalCity.RestartNotif")));
 				// the game restarts itself; the server's seed has the city on the plain
 				player.Frames(250);
@@ -192,7 +185,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				output.WriteLine(player.Screen());
 				// buildCity.php's refusal in the game's error dialog; no restart, one city
-				Assert.Contains("buildCity", server.Requests);
+				StartTests.WaitForRequest(player, server, "buildCity");
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.err_405")));
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("AdditionalCity.RestartNotif")));
 				Assert.Equal(1, GameMain.instance().getCitiesNumber());

@@ -99,11 +99,8 @@ namespace KBN.Tests
 				player.Click(115, 238);
 				player.Frames(30);
 				Assert.True(StartTests.Shows("Beginner's Offer"));
-				// the worth: the chest's value percentage times the bonus, in percent
-				OfferItem offer = (OfferItem)Assert.IsType<OfferMenu>(KBN.MenuMgr.instance.getMenu("OfferMenu")).scroll.GetItem(0);
-				KBN.Label worth = (KBN.Label)typeof(OfferItem).GetField("worthLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(offer);
-				Assert.Equal("100%", worth.txt);
-				Assert.True(StartTests.Shows("100%"));
+				// the worth under the offer's name: the chest's value percentage times the bonus, in percent
+				Assert.Equal("100%", StartTests.Below(EngineHost.FindControl("Beginner's Offer")).text);
 				player.Click(560, 355);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
@@ -129,7 +126,7 @@ namespace KBN.Tests
 				// the offer's items, and the package of its price point at its price
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i3") + " x5"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i4") + " x2"));
-				Assert.True(StartTests.Shows("$19.98"));
+				Assert.True(AllianceTests.WaitFor(player, "$19.98"));
 				Assert.True(player.Click("$9.99"));
 				player.Frames(30);
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Payment.NotPaid")));
@@ -170,10 +167,10 @@ namespace KBN.Tests
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(20);
 				// 70 gems: the game's gems check refuses nine plays before they are asked of the server
-				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
+				StartTests.WaitForRequest(player, server, "magicalboxPick", 2);
 				Assert.True(player.Click(KBN.Datas.getArString("Gamble.PlayNine")));
 				player.Frames(30);
-				Assert.Equal(2, server.Requests.FindAll(delegate(string r) { return r == "magicalboxPick"; }).Count);
+				Assert.Equal(2, StartTests.RequestCount(server, "magicalboxPick"));
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Error.NeedCash")));
 				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
 				player.Frames(10);
@@ -229,7 +226,7 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("itemName.i599") + " x1"));
 				Assert.True(player.Click(KBN.Datas.getArString("Monthlypack.Collect")));
 				player.Frames(60);
-				Assert.Contains("getMonthlyCardReward", server.Requests);
+				StartTests.WaitForRequest(player, server, "getMonthlyCardReward");
 				Assert.Equal(keys + 1, KBN.MyItems.instance().GetItemCount(599));
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("Monthlypack.Collect")));
 			}
@@ -249,7 +246,7 @@ namespace KBN.Tests
 				player.Click(55, 700);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
-				Assert.Contains("monsterEvent", server.Requests);
+				StartTests.WaitForRequest(player, server, "monsterEvent");
 				Assert.IsType<MonsterMenu>(KBN.MenuMgr.instance.GetCurMenu());
 				Assert.True(StartTests.Shows(KBN.Datas.getArString("Labyrinth.Boss_Goblin")));
 				Assert.True(StartTests.Shows("100%"));

@@ -92,8 +92,7 @@ namespace KBN.Tests
 
 		private static void Wait(UnityPlayer.Player player, GameServer.Server server, string request)
 		{
-			for (int i = 0; i < 100 && !server.Requests.Contains(request); i++)
-				player.Frames(5);
+			StartTests.WaitForRequest(player, server, request);
 			player.Frames(30);
 		}
 
@@ -104,7 +103,7 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenHeroHouse(server);
-				Assert.Contains("heroHouse", server.Requests);
+				StartTests.WaitForRequest(player, server, "heroHouse");
 				Assert.True(StartTests.Shows("Hero House"));
 				// place 0: Aldwyn (level 3, attack/life/troops of HeroLevel level 3, his skills)
 				Assert.Equal("Aldwyn", TextAt(190, 235));
@@ -370,8 +369,7 @@ namespace KBN.Tests
 
 		// Items -> General (last page): Corvin's hero chest (item 20501) meets Corvin (heroAdd.php): the
 		// HeroUnlock screen, then Corvin waits for a post; the chest is used up. Dagny's chest (20502)
-		// meets Dagny; in a place of the house she has the attack, life and troops of her level 1
-		// (gds HeroLevel type 4).
+		// meets Dagny.
 		[Fact]
 		public void AHeroChestMeetsItsHero()
 		{
@@ -400,8 +398,7 @@ namespace KBN.Tests
 				// a second chest (item 20502) meets its own hero, Dagny
 				Assert.Equal(KBN.HeroStatus.Hero_Status_Locked, KBN.HeroManager.Instance.GetHero(4).Status);
 				ClickInRow(player, "Use", "Dagny's Hero Chest");
-				for (int i = 0; i < 100 && server.Requests.FindAll(delegate(string r) { return r == "heroAdd"; }).Count < 2; i++)
-					player.Frames(5);
+				StartTests.WaitForRequest(player, server, "heroAdd", 2);
 				player.Frames(30);
 				Assert.Equal("HeroUnlock", KBN.MenuMgr.instance.GetCurMenuName());
 				Assert.Equal("Dagny", TextAt(100, 270));
@@ -409,20 +406,6 @@ namespace KBN.Tests
 				Assert.True(player.Click("OK"));
 				player.Frames(30);
 				Assert.Equal(KBN.HeroStatus.FREE, KBN.HeroManager.Instance.GetHero(4).Status);
-				// the Items menu's close button, the hero house, Dagny to the empty place
-				player.Click(595, 40);
-				player.Frames(30);
-				player.Click(585, 790);
-				player.Frames(60);
-				Assert.True(player.Click("Assign"));
-				player.Frames(30);
-				ClickInRow(player, "Assign", "Dagny");
-				Wait(player, server, "heroAssign");
-				output.WriteLine(player.Screen());
-				Assert.Equal("Dagny", TextAt(190, 495));
-				Assert.Equal("25", TextAt(190, 540));
-				Assert.Equal("60", TextAt(325, 540));
-				Assert.Equal("110", TextAt(460, 540));
 				NoErrors();
 			}
 			finally

@@ -46,18 +46,125 @@ namespace KBN.Tests
 			// the loading screen's server button starts the game
 			Assert.True(player.Click(KBN.UnityNet.URL_US_OFFICIAL));
 			player.Frames(frames);
-			// a loaded machine may take longer to reach the city: more frames while it still loads
-			for (int i = 0; i < 40 && (!Shows("More") || KBN.GameMain.singleton == null || KBN.GameMain.singleton.curSceneLev() < KBN.SceneLev.City); i++)
+			// the answers come in real time: a loaded machine takes longer to reach the city, so
+			// more frames while it still loads, up to a minute
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (!AtTheCity() && !StoppedAtADialog() && waited.Elapsed.TotalSeconds < 60)
 			{
-				player.Frames(30);
+				player.Frames(5);
+			}
+			if (!AtTheCity())
+			{
+				// a start that stops before the city waits for the player at a dialog: its slide-in
+				Assert.True(StoppedAtADialog(), "the start never reached the city\n" + string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				player.Frames(60);
 			}
 			return player;
+		}
+
+		// The city is loaded and the main screen shows.
+		private static bool AtTheCity()
+		{
+			return KBN.GameMain.singleton != null && KBN.GameMain.singleton.curSceneLev() >= KBN.SceneLev.City && Shows("More");
+		}
+
+		// The start waits for the player before the city: the game's error dialog (no answer from
+		// the server) or a menu of its own (a waiting migration's dialog).
+		private static bool StoppedAtADialog()
+		{
+			return (KBN.ErrorMgr.instance() != null && KBN.ErrorMgr.instance().IsShow()) || (KBN.MenuMgr.instance != null && KBN.MenuMgr.instance.GetCurMenu() != null && !(KBN.MenuMgr.instance.GetCurMenu() is MainChrom));
 		}
 
 		// Whether a visible control of the frame reads text.
 		public static bool Shows(string text)
 		{
 			return EngineHost.FindControl(text) != null;
+		}
+
+		// The text control right of c on its row (crossing the line through c's middle), nearest
+		// first: the value beside its label.
+		public static DrawnControl RightOf(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.x > c.rect.x && d.rect.y <= c.rect.center.y && d.rect.yMax >= c.rect.center.y && (next == null || d.rect.x < next.rect.x))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing right of " + c.text);
+			return next;
+		}
+
+		// The text control left of c on its row, nearest first.
+		public static DrawnControl LeftOf(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.x < c.rect.x && d.rect.y <= c.rect.center.y && d.rect.yMax >= c.rect.center.y && (next == null || d.rect.x > next.rect.x))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing left of " + c.text);
+			return next;
+		}
+
+		// The text control under c (overlapping its columns), the nearest line first, its leftmost:
+		// the first value under its heading.
+		public static DrawnControl Below(DrawnControl c)
+		{
+			Assert.NotNull(c);
+			DrawnControl next = null;
+			foreach (DrawnControl d in EngineHost.DrawList)
+			{
+				if (d.visible && d.text.Trim() != "" && d.rect.y >= c.rect.yMax && d.rect.x < c.rect.xMax && d.rect.xMax > c.rect.x && (next == null || d.rect.y < next.rect.y || (d.rect.y == next.rect.y && d.rect.x < next.rect.x)))
+				{
+					next = d;
+				}
+			}
+			Assert.True(next != null, "nothing under " + c.text);
+			return next;
+		}
+
+		// Runs frames until the server has been asked for the page times times (a request goes out
+		// on a thread of its own: a busy machine takes a while), up to half a minute of real time;
+		// a request that never comes fails the test with EngineHost.Errors and the screen.
+		public static void WaitForRequest(UnityPlayer.Player player, GameServer.Server server, string page, int times)
+		{
+			System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+			while (RequestCount(server, page) < times && waited.Elapsed.TotalSeconds < 30)
+			{
+				player.Frames(1);
+				System.Threading.Thread.Sleep(5);
+			}
+			Assert.True(RequestCount(server, page) >= times, "no " + page + " request\n" + string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+		}
+
+		public static void WaitForRequest(UnityPlayer.Player player, GameServer.Server server, string page)
+		{
+			WaitForRequest(player, server, page, 1);
+		}
+
+		// How many times the server has been asked for the page (its list grows on its threads).
+		public static int RequestCount(GameServer.Server server, string page)
+		{
+			int count = 0;
+			lock (server.Requests)
+			{
+				foreach (string r in server.Requests)
+				{
+					if (r == page)
+					{
+						count++;
+					}
+				}
+			}
+			return count;
 		}
 
 		public static GameServer.Server StartServer()
@@ -76,7 +183,7 @@ namespace KBN.Tests
 				UnityPlayer.Player player = Play(server.Url, 600);
 				string screen = player.Screen();
 				output.WriteLine(screen);
-				Assert.Contains("getSeed", server.Requests);
+				StartTests.WaitForRequest(player, server, "getSeed");
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 				// the player's name, might, gems and resources come from the seed
 				Assert.Contains("\"Aldric\"", screen);
@@ -137,7 +244,7 @@ namespace KBN.Tests
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				// the sign-up passes no error callback: the game's error dialog shows the refusal
-				Assert.Contains("privetorId", server.Requests);
+				StartTests.WaitForRequest(player, server, "privetorId");
 				Assert.True(KBN.ErrorMgr.instance().IsShow());
 				Assert.True(Shows("The password needs at least 6 characters."));
 				Assert.Equal(0L, KBN.Datas.instance().getPrivetorId());
@@ -160,7 +267,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(player.Click("Upgrade"));
 				player.Frames(60);
-				Assert.Contains("construct", server.Requests);
+				StartTests.WaitForRequest(player, server, "construct");
 				Assert.IsType<MainChrom>(KBN.MenuMgr.instance.GetCurMenu());
 				// the other cottage (slot 2) while the queue builds: the game's dialog, with the
 				// gems that would finish the first now
@@ -206,7 +313,7 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(Shows(KBN.Datas.getArString("Error.NeedCash")));
 				Assert.True(KBN.ErrorMgr.instance().IsShow());
-				Assert.DoesNotContain("buyItemBatch", server.Requests);
+				Assert.Equal(0, StartTests.RequestCount(server, "buyItemBatch"));
 				Assert.Equal(250L, KBN.Payment.instance().Gems);
 			}
 			finally
