@@ -38,32 +38,18 @@ namespace GameServer
 			return might;
 		}
 
-		// showSkill.php: cityId. From the seed and the tables:
-		// - totalMight the player's might; might the troops' (home in every city and out on marches),
-		//   the walls' defences apart (the client counts their might itself); gearMight the pieces'
-		//   (gear.json might of each star reached, gearLevelUp.json Might of the strengthen level);
-		//   technologyMight the research levels' (cityStats.json researchMight a level); stableMight
-		//   the rest of the player's might (buildings and the like, which no battle takes away);
-		// - kills: the troops the player's battles defeated, from the battle reports the server
-		//   holds (the defender's losses where the player attacked, the attacker's where the player
-		//   defended);
-		// - the percents as the client's formulas count them: production (research 1-4 and the VIP
-		//   level), construction (research 16, the knight leading politics 0.5% a level, VIP),
-		//   research speed (the knight leading intelligence, VIP), training (research 5, the knight
-		//   leading combat), fortifying (research 16, the politics knight); the gear worn by the
-		//   city's knights (the best knight for each figure): each skill opened by the piece's stars
-		//   at its skill level (gearSkill.json), on the troops its target icon names (life, attack,
-		//   speed, load, enemy life, enemy attack);
-		// - the city's hospitals (type 22: their count and effect 19, the wounded they hold), the
-		//   troops at home (defense units) and the marches its rally point allows (type 12, effect 15).
-		// Healing, technology tree, campaign and picture boosts, training costs, upkeep and the
-		// defence capacity have nothing in the seed that raises them: 0.
-		private string Php_showSkill(Dictionary<string, string> form)
+		// The player's might by its sources: the troops' (home in every city and out on marches),
+		// the walls' defences, the gear pieces' (gear.json might of each star reached,
+		// gearLevelUp.json Might of the strengthen level), the research levels' (cityStats.json
+		// researchMight a level) and the buildings'. The seed gives no might of its own a building
+		// level (building.json has none): the buildings' might is what the seed's might holds
+		// beyond the other sources, counted once at the server's first request. The player's
+		// might is their sum, counted again as troops train, die or come home and research ends.
+		private long buildingMight = -1;
+
+		private long[] MightBySource()
 		{
-			int cid = CityIdOf(form);
-			JsonObject rules = (JsonObject)ReadData("cityStats.json");
-			JsonObject troops = TroopData();
-			long totalMight = Num(Obj(seed, "player")["might"]);
+			JsonObject troops = Table("troop");
 			long troopMight = 0;
 			foreach (KeyValuePair<string, JsonNode> city in Need(seed, "units"))
 			{
@@ -104,11 +90,29 @@ namespace GameServer
 				gearMight += Num(Obj(levels, "l" + Num(arm["skillLevel"]))?["Might"]);
 			}
 			long researchMight = 0;
+			JsonObject rules = (JsonObject)ReadData("cityStats.json");
 			foreach (KeyValuePair<string, JsonNode> tch in Need(seed, "tech"))
 			{
 				researchMight += Num(tch.Value) * Num(rules["researchMight"]);
 			}
+			if (buildingMight < 0)
+			{
+				buildingMight = Math.Max(0, Num(Obj(seed, "player")["might"]) - troopMight - wallMight - gearMight - researchMight);
+			}
+			return new long[] { troopMight, wallMight, gearMight, researchMight, buildingMight };
+		}
 
+		// Sets the player's might to the sum of its sources.
+		private void CountMight()
+		{
+			long[] might = MightBySource();
+			Obj(seed, "player")["might"] = might[0] + might[1] + might[2] + might[3] + might[4];
+		}
+
+		// The troops the player's battles defeated, from the battle reports the server holds (the
+		// defender's losses where the player attacked, the attacker's where the player defended).
+		private long PlayerKills()
+		{
 			long kills = 0;
 			LoadMail();
 			foreach (JsonNode r in reports)
@@ -121,6 +125,30 @@ namespace GameServer
 					kills += pair == null ? 0 : Num(pair[0]) - Num(pair[1]);
 				}
 			}
+			return kills;
+		}
+
+		// showSkill.php: cityId. From the seed and the tables:
+		// - might by its sources (MightBySource): totalMight their sum; might the troops', the
+		//   walls' defences apart (the client counts their might itself); gearMight the gear's,
+		//   technologyMight the research's, stableMight the buildings';
+		// - kills (PlayerKills);
+		// - the percents as the client's formulas count them: production (research 1-4 and the VIP
+		//   level), construction (research 16, the knight leading politics 0.5% a level, VIP),
+		//   research speed (the knight leading intelligence, VIP), training (research 5, the knight
+		//   leading combat), fortifying (research 16, the politics knight); the gear worn by the
+		//   city's knights (the best knight for each figure): each skill opened by the piece's stars
+		//   at its skill level (gearSkill.json), on the troops its target icon names (life, attack,
+		//   speed, load, enemy life, enemy attack);
+		// - the city's hospitals (type 22: their count and effect 19, the wounded they hold), the
+		//   troops at home (defense units) and the marches its rally point allows (type 12, effect 15).
+		// Healing, technology tree, campaign and picture boosts, training costs, upkeep and the
+		// defence capacity have nothing in the seed that raises them: 0.
+		private string Php_showSkill(Dictionary<string, string> form)
+		{
+			int cid = CityIdOf(form);
+			JsonObject rules = (JsonObject)ReadData("cityStats.json");
+			long[] might = MightBySource();
 
 			long units = 0;
 			JsonObject cityUnits = Obj(Obj(seed, "units"), "city" + cid);
@@ -148,12 +176,12 @@ namespace GameServer
 			}
 
 			JsonObject skill = new JsonObject();
-			skill["totalMight"] = totalMight;
-			skill["might"] = troopMight;
-			skill["gearMight"] = gearMight;
-			skill["technologyMight"] = researchMight;
-			skill["stableMight"] = Math.Max(0, totalMight - troopMight - wallMight - gearMight - researchMight);
-			skill["kills"] = kills;
+			skill["totalMight"] = might[0] + might[1] + might[2] + might[3] + might[4];
+			skill["might"] = might[0];
+			skill["gearMight"] = might[2];
+			skill["technologyMight"] = might[3];
+			skill["stableMight"] = might[4];
+			skill["kills"] = PlayerKills();
 			JsonObject hospital = Percents("cureSpeed", "cureCost", "hospitalCapFactor");
 			hospital["hospitalCap"] = hospitalCap;
 			hospital["hospitalCount"] = hospitals;

@@ -131,7 +131,8 @@ namespace GameServer
 			if (uid == PlayerId())
 			{
 				at = might.Count;
-				killed = Obj(Obj(seed, "leaderboard"), "killed");
+				// the player's kills: those of the battle reports, as the Cities stats count them
+				killed = new JsonObject { ["all"] = PlayerKills() };
 			}
 			if (at < 0)
 			{

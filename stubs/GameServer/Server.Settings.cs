@@ -43,6 +43,8 @@ namespace GameServer
 			JsonObject selfStats = Obj(seed, "leaderboard");
 			self["gained"] = selfStats == null || selfStats["gained"] == null ? new JsonObject() : selfStats["gained"].DeepClone();
 			self["killed"] = selfStats == null || selfStats["killed"] == null ? new JsonObject() : selfStats["killed"].DeepClone();
+			// all time: the kills of the battle reports, as the Cities stats and the profile count them
+			((JsonObject)self["killed"])["all"] = PlayerKills();
 			lords.Add(self);
 
 			List<long> scores = new List<long>();

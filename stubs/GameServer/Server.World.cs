@@ -393,6 +393,8 @@ namespace GameServer
 			{
 				units["unt" + u.Key.Substring(1)] = Num(((JsonArray)u.Value)[1]);
 			}
+			// the troops lost take their might from the player's
+			CountMight();
 			JsonObject player = (JsonObject)seed["player"];
 			JsonObject header = new JsonObject();
 			header["marchtype"] = 4;

@@ -490,6 +490,7 @@ namespace GameServer
 			FinishTraining(now);
 			FinishResearch(now);
 			FinishHealing(now);
+			CountMight();
 		}
 
 		private void FinishBuildings(long now)
@@ -637,6 +638,9 @@ namespace GameServer
 			}
 			answer["city_unit_count"] = unitCount;
 			answer["training_queue"] = seed["training_queue"].DeepClone();
+			// the wall's defences and slots: a finished fortifying reaches the wall's counts
+			answer["fortifications"] = seed["fortifications"].DeepClone();
+			answer["fortify_queue"] = seed["fortify_queue"].DeepClone();
 			// autoUpdateResult replaces the seed's upgrade sale times with the answer's (or null)
 			if (seed["upgradeRate"] != null)
 			{
