@@ -545,5 +545,94 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A wall training finished by a speed-up: the seed update's fortifications reach the wall's
+		// Train tab (the owned count and the room).
+		[Fact]
+		public void AWallTrainingFinishedByASpeedUpReachesTheTrainCounts()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 19);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				string owned = KBN.Datas.getArString("Common.Owned") + ": " + KBN.Datas.getArString("fortName.f53") + " ";
+				ShownStart(owned + "20,");
+				TypeCount(player, MaxButton(0), 1);
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
+				Assert.Contains("fortify", server.Requests);
+				// the main screen's row of the training, its Speed Up, the 1-minute item
+				player.Click(50, 50);
+				player.Frames(30);
+				player.Click(429, 125);
+				player.Frames(60);
+				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
+				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
+				Click(player, use, 90);
+				Assert.Contains("speedupFortifying", server.Requests);
+				// the wall again: its Train tab reads the new count once the seed update has come
+				bool shown = false;
+				for (int i = 0; i < 20 && !shown; i++)
+				{
+					OpenBuilding(player, 19);
+					Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+					player.Frames(20);
+					shown = EngineHost.FindControl(KBN.Datas.getArString("Common.Owned") + ": " + KBN.Datas.getArString("fortName.f53") + " 21, " + KBN.Datas.getArString("fortName.f60") + " 0") != null;
+					if (!shown)
+					{
+						player.Click(50, 50);
+						player.Frames(10);
+						System.Threading.Thread.Sleep(500);
+					}
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(shown, string.Join("\n", EngineHost.Errors));
+				ShownStart(KBN.Datas.getArString("Wall.Space") + ": 21/");
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A Food Boost used from the resource line: the campaign chrome's buffs list tells it in words.
+		[Fact]
+		public void AFoodBoostShowsInTheBuffsWithItsText()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				player.Click(40, 80);
+				player.Frames(60);
+				DrawnControl food = Shown(FoodProduction());
+				DrawnControl boost = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text == KBN.Datas.getArString("Common.Boost") && c.rect.y >= food.rect.y - 10; });
+				Click(player, boost, 60);
+				Click(player, Shown(KBN.Datas.getArString("Common.Use_button")), 90);
+				Assert.Contains("boostProduction", server.Requests);
+				// the boost list's close, the resources' back, then the campaign's chrome and its buffs
+				player.Click(577, 142);
+				player.Frames(20);
+				player.Click(50, 50);
+				player.Frames(20);
+				Assert.True(player.Click("More"));
+				player.Frames(30);
+				Assert.True(player.Click("Campaign"));
+				player.Frames(300);
+				player.Click(30, 162);
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Shown(KBN.Datas.getArString("BuffDescription.Title"));
+				Shown(KBN.Datas.getArString("BuffDescription.Resource1"));
+				Assert.Null(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("BuffDescription."); }));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
