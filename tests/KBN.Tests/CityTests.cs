@@ -578,7 +578,10 @@ namespace KBN.Tests
 					OpenBuilding(player, 19);
 					Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
 					player.Frames(20);
-					shown = EngineHost.FindControl(KBN.Datas.getArString("Common.Owned") + ": " + KBN.Datas.getArString("fortName.f53") + " 21, " + KBN.Datas.getArString("fortName.f60") + " 0") != null;
+					// the room counts the slot too while its end is ahead of the client's clock (set to
+					// the server's by each answer)
+					shown = EngineHost.FindControl(KBN.Datas.getArString("Common.Owned") + ": " + KBN.Datas.getArString("fortName.f53") + " 21, " + KBN.Datas.getArString("fortName.f60") + " 0") != null
+						&& EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(KBN.Datas.getArString("Wall.Space") + ": 21/"); }) != null;
 					if (!shown)
 					{
 						player.Click(50, 50);
@@ -588,7 +591,6 @@ namespace KBN.Tests
 				}
 				output.WriteLine(player.Screen());
 				Assert.True(shown, string.Join("\n", EngineHost.Errors));
-				ShownStart(KBN.Datas.getArString("Wall.Space") + ": 21/");
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
