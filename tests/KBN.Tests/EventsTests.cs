@@ -42,7 +42,7 @@ namespace KBN.Tests
 			Assert.True(player.Click("More"));
 			player.Frames(20);
 			Assert.True(player.Click("Rank"));
-			player.Frames(20);
+			player.Frames(30);
 			Assert.True(player.Click(board));
 			player.Frames(40);
 			return player;

@@ -44,13 +44,15 @@ namespace KBN.Tests
 			return player;
 		}
 
-		// The gear screens' touchables live in the gesture manager, which outlives the engine's reset
-		// between tests: they leave it as the gear menu's OnPopOver has them leave.
+		// The gear screens' touchables and the last tap's time live in the gesture manager, which
+		// outlives the engine's reset between tests: the next start gets a fresh one, as a fresh
+		// start of the app does.
 		private static void Leave()
 		{
 			if (KBN.GestureManager.singleton != null)
 			{
 				KBN.GestureManager.singleton.Clear();
+				KBN.GestureManager.singleton = null;
 			}
 		}
 

@@ -464,7 +464,7 @@ namespace KBN.Tests
 				for (int i = 0; i < 4 && MenuMgr.getInstance().hasMenuByName("WarHallBuilding"); i++)
 				{
 					player.Click(50, 50);
-					player.Frames(10);
+					player.Frames(20);
 				}
 				Assert.Equal(225, Units(2));
 				// the row's Stop: the March_Stop button at the row's left

@@ -34,10 +34,12 @@
 //                               the topmost visible control whose text equals text (trimmed,
 //                               case-insensitive), preferring clickable ones; null if none.
 //   Input (coordinates: GUI screen pixels, origin top-left, 640x960, as in DrawList)
-//     EngineHost.Click(x, y)    queues a click: in the next frame the GUI control hit gets
-//                               MouseDown/MouseUp (a Button returns true); Input reports the
-//                               press (GetMouseButtonDown, touch Began) in that frame and the
-//                               release (GetMouseButtonUp, touch Ended) in the frame after.
+//     EngineHost.Click(x, y)    queues a tap, as a phone gives it: in the next frame Input
+//                               reports the press (GetMouseButtonDown, touch Began) and then
+//                               the GUI control hit gets MouseDown; in the frame after, Input
+//                               reports the release (GetMouseButtonUp, touch Ended) to the
+//                               scripts' Update and then the GUI gets MouseUp (a Button returns
+//                               true, a Toggle flips).
 //     EngineHost.ClickText(string text) -> bool   Click at the centre of FindControl(text).
 //     EngineHost.Drag(x1, y1, x2, y2[, holdFrames, moveFrames])
 //                               queues a drag (after queued clicks): in its first frame the
@@ -110,6 +112,8 @@ namespace UnityEngine
 		static bool escapePending;
 		static float scrollPending;
 		static bool releasePending;
+		static Vector2 releaseAt;
+		static EventType tapEvent;
 		static readonly Queue<DragMove> drags = new Queue<DragMove>();
 		static DragMove dragging;
 		static EventType dragEvent;
@@ -347,10 +351,12 @@ namespace UnityEngine
 			return new Vector2(guiPoint.x, Screen.height - guiPoint.y);
 		}
 
-		// Sets Input for this frame; returns the click to hand to the GUI, if any.
+		// Sets Input for this frame; returns the tap's press or release to hand to the GUI (tapEvent
+		// MouseDown or MouseUp), if any.
 		static bool BeginInput(out Vector2 click)
 		{
 			click = Vector2.zero;
+			tapEvent = EventType.Ignore;
 			Input.buttonDown = false;
 			Input.buttonUp = false;
 			Input.typed = "";
@@ -367,7 +373,9 @@ namespace UnityEngine
 				Input.buttonUp = true;
 				Input.phase = TouchPhase.Ended;
 				Input.touching = true;
-				return false;
+				click = releaseAt;
+				tapEvent = EventType.MouseUp;
+				return true;
 			}
 			Input.touching = false;
 			dragEvent = EventType.Ignore;
@@ -392,6 +400,8 @@ namespace UnityEngine
 			Input.phase = TouchPhase.Began;
 			Input.touching = true;
 			releasePending = true;
+			releaseAt = click;
+			tapEvent = EventType.MouseDown;
 			return true;
 		}
 
@@ -494,11 +504,14 @@ namespace UnityEngine
 				ordered.Insert(at, mb);
 			}
 			Vector2 pointer = new Vector2(Input.pointer.x, Screen.height - Input.pointer.y);
-			if (clicked)
+			if (clicked && tapEvent == EventType.MouseDown)
 			{
 				List<DrawnControl> layout = GUIPass(ordered, EventType.Layout, click);
 				GUI.SetTarget(layout, click);
 				GUIPass(ordered, EventType.MouseDown, click);
+			}
+			else if (clicked)
+			{
 				GUIPass(ordered, EventType.Layout, click);
 				GUIPass(ordered, EventType.MouseUp, click);
 				GUI.ClearTarget();

@@ -4,8 +4,9 @@
 // draw list (EngineHost.DrawList). Input comes from the Player through EngineHost: for a click,
 // the control hit is the topmost one (lowest GUI.depth, then first drawn in the pass, as Unity gives
 // the event to the first control that uses it) whose visible rect holds
-// the point in the Layout pass; it becomes the hot control on MouseDown, and on MouseUp a Button
-// returns true and a Toggle flips. A clicked text field takes the keyboard focus; typed text
+// the point in the Layout pass; it becomes the hot control on MouseDown, and on MouseUp (a frame
+// later for a tap, as on a phone) a Button returns true and a Toggle flips if the point is still
+// on it. A clicked text field takes the keyboard focus; typed text
 // reaches it in a KeyDown pass.
 using System.Collections.Generic;
 
@@ -154,14 +155,19 @@ namespace UnityEngine
 
 		static DrawnControl Record(string kind, Rect position, GUIContent content, bool interactive, bool on)
 		{
-			counter++;
+			// a control id as Unity's GUIUtility.GetControlID gives: only to the controls that take
+			// one (labels, textures and styles drawn take none), so that a label coming or going
+			// between a tap's press and its release leaves the pressed button its id
+			int id = 0;
+			if (interactive || kind == "Box" || kind == "Group" || kind == "ScrollView")
+				id = ++counter;
 			Vector2 off = Offset;
 			Rect inGui = new Rect(position.x + off.x, position.y + off.y, position.width, position.height);
 			Rect screen = ToScreen(inGui);
 			Rect visible = Intersect(ToScreen(Intersect(inGui, Clip)), new Rect(0f, 0f, Screen.width, Screen.height));
 			string text = content == null ? "" : content.text;
 			string image = content == null || content.image == null ? "" : content.image.name;
-			DrawnControl d = new DrawnControl(kind, text, image, screen, visible, enabled, interactive, depth, on, owner, counter);
+			DrawnControl d = new DrawnControl(kind, text, image, screen, visible, enabled, interactive, depth, on, owner, id);
 			passList.Add(d);
 			return d;
 		}
@@ -344,7 +350,7 @@ namespace UnityEngine
 			{
 				hot = null;
 				e.Use();
-				if (kind == "Button")
+				if (kind == "Button" && d.visibleRect.Contains(e.screenPosition))
 				{
 					changed = true;
 					return true;
@@ -374,6 +380,8 @@ namespace UnityEngine
 			{
 				hot = null;
 				e.Use();
+				if (!d.visibleRect.Contains(e.screenPosition))
+					return value;
 				changed = true;
 				return !value;
 			}
