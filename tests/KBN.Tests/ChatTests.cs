@@ -47,9 +47,11 @@ namespace KBN.Tests
 				player.Click(350, 180);
 				player.Frames(2);
 				player.Type("Corwin\n");
+				player.Frames(2);
 				player.Click(380, 240);
 				player.Frames(2);
 				player.Type("Stone for food\n");
+				player.Frames(2);
 				player.Click(320, 500);
 				player.Frames(2);
 				player.Type("I can spare 5000 stone.\n");
