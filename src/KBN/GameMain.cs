@@ -283,6 +283,8 @@ namespace KBN
 				yield return null;
 			}
 			yield return StartCoroutine(init());
+			// the seed update every 30 s (UpdateSeed re-arms it after each), armed as LoginSucess arms it
+			invokeUpdateSeedInTime(30);
 		}
 
 		// A level's controller is ready: the global GameMain's level_load_complete takes it over.

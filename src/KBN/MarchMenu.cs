@@ -7,7 +7,9 @@ namespace KBN
 {
 	// The march menu (pushed with { "x", "y", "type" } by the world map's tile pop-up, or with no
 	// target by the rally point's March button): the game's MarchTypeCon for the target (the X/Y
-	// fields and the bookmarks when no target was given) and the march type, one line a troop type
+	// fields and the bookmarks when no target was given) and the march type (the game's list:
+	// Transport, Reinforce, Attack, Reassign, as the target allows), for a Transport the gold and
+	// resources it carries (the fields the view lays out), one line a troop type
 	// the city holds with -/+ buttons for how many go (at most March.getTroopMax), the general who
 	// leads (a button cycles the city's free generals), the combat boosts the march can take
 	// (MarchBoostCon), and March, which sends the march (march.php through March.executeMarch)
@@ -16,7 +18,9 @@ namespace KBN
 	[Serializable]
 	public class MarchMenu : PopMenu, IEventHandler
 	{
-		public const float ROW_HEIGHT = 50f;
+		public const float ROW_HEIGHT = 36f;
+		// The resources a Transport carries: gold, food, wood, stone, ore (ResourceName.a0..a4).
+		public const int RESOURCE_TYPES = 5;
 		// The rally's waiting times in minutes (MarchTypeCon's "Rally Time" rows for a rally march).
 		public static readonly int[] RALLY_MINUTES = new int[] { 5, 10, 30, 60 };
 
@@ -28,6 +32,9 @@ namespace KBN
 		public MarchBoostCon boosts;
 		// Style of the troop lines (prefab data); the lines are made for the troops shown.
 		public Label rowTemplate;
+		// A Transport's load: a name and a field a resource (view rects, y below the general's row).
+		public Label[] resourceLabels;
+		public InputText[] resourceFields;
 
 		[NonSerialized] private int targetX;
 		[NonSerialized] private int targetY;
@@ -49,6 +56,9 @@ namespace KBN
 		[NonSerialized] private int rallyTime;
 		// A march that joins a rally (the war hall's Join): the rally.
 		[NonSerialized] private int rallyId;
+		[NonSerialized] private float[] resourceLabelY;
+		[NonSerialized] private float[] resourceFieldY;
+		[NonSerialized] private float resourceHeight;
 
 		public int TargetX
 		{
@@ -90,9 +100,9 @@ namespace KBN
 			if (marchTypeCon.rect.width <= 0f)
 				marchTypeCon.rect = new Rect(30f, 85f, 540f, 260f);
 			if (knightButton.rect.width <= 0f)
-				knightButton.rect = new Rect(30f, 0f, 540f, 50f);
+				knightButton.rect = new Rect(30f, 0f, 300f, 50f);
 			if (troopMaxLabel.rect.width <= 0f)
-				troopMaxLabel.rect = new Rect(30f, 0f, 540f, 36f);
+				troopMaxLabel.rect = new Rect(340f, 0f, 230f, 50f);
 			if (marchButton.rect.width <= 0f)
 				marchButton.rect = new Rect(170f, 815f, 260f, 60f);
 			if (boosts.rect.width <= 0f)
@@ -104,6 +114,59 @@ namespace KBN
 			boosts.SetBuffCallback(new Action<string>(onBoost));
 			knightButton.OnClick = new Action(nextKnight);
 			marchButton.OnClick = new Action(send);
+			resourceLabelY = new float[RESOURCE_TYPES];
+			resourceFieldY = new float[RESOURCE_TYPES];
+			resourceHeight = 0f;
+			for (int i = 0; i < RESOURCE_TYPES; i++)
+			{
+				resourceLabelY[i] = resourceLabels[i].rect.y;
+				resourceFieldY[i] = resourceFields[i].rect.y;
+				resourceHeight = Math.Max(resourceHeight, resourceFields[i].rect.yMax);
+				resourceLabels[i].txt = Datas.getArString("ResourceName.a" + i);
+				resourceFields[i].Init();
+				resourceFields[i].filterInputFunc = new Func<string, string, string>(filterLoad);
+				resourceFields[i].inputDoneFunc = new Func<string, string>(loadDone);
+				if (RuntimePlatform.Android == Application.platform)
+				{
+					resourceFields[i].hidInput = false;
+					resourceFields[i].type = TouchScreenKeyboardType.NumberPad;
+				}
+			}
+		}
+
+		// A resource field takes digits only.
+		private string filterLoad(string oldStr, string newStr)
+		{
+			return _Global.FilterStringToNumberStr(newStr);
+		}
+
+		private string loadDone(string newStr)
+		{
+			long n = _Global.INT64(_Global.FilterStringToNumberStr(newStr));
+			return n > 0 ? n.ToString() : string.Empty;
+		}
+
+		// What the Transport carries of a resource (0 gold, 1..4 food, wood, stone, ore).
+		private long load(int resource)
+		{
+			return marchType == MarchType.MARCH_TYPE_TRANSPORT ? _Global.INT64(resourceFields[resource].txt) : 0L;
+		}
+
+		// The march types the target allows, in the game's order: another of the player's cities takes
+		// its troops (Reassign) but no attack; without a target all four are offered.
+		private int[] typesForTarget()
+		{
+			if (!hasTarget)
+				return new int[] { MarchType.MARCH_TYPE_TRANSPORT, MarchType.MARCH_TYPE_REINFORCE, MarchType.MARCH_TYPE_ATTACK, MarchType.MARCH_TYPE_REASSIGN };
+			HashObject cities = GameMain.instance().getSeed()["cities"];
+			object[] all = _Global.GetObjectValues(cities);
+			for (int i = 0; i < all.Length; i++)
+			{
+				HashObject c = all[i] as HashObject;
+				if (c != null && _Global.INT32(c["a0"]) != cityId && _Global.INT32(c["a2"]) == targetX && _Global.INT32(c["a3"]) == targetY)
+					return new int[] { MarchType.MARCH_TYPE_TRANSPORT, MarchType.MARCH_TYPE_REINFORCE, MarchType.MARCH_TYPE_REASSIGN };
+			}
+			return new int[] { MarchType.MARCH_TYPE_TRANSPORT, MarchType.MARCH_TYPE_REINFORCE, MarchType.MARCH_TYPE_ATTACK };
 		}
 
 		public override void OnPush(object param)
@@ -135,7 +198,7 @@ namespace KBN
 				{
 					marchTypeCon.setXY(string.Empty, string.Empty);
 				}
-				typeParams["types"] = new int[] { MarchType.MARCH_TYPE_ATTACK, MarchType.MARCH_TYPE_REINFORCE };
+				typeParams["types"] = typesForTarget();
 				typeParams["defaultSelectType"] = marchType;
 				if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
 				{
@@ -158,6 +221,8 @@ namespace KBN
 			}
 			title.txt = marchType == MarchType.MARCH_TYPE_RALLY_JOIN ? Datas.getArString("WarHall.Jion") : global::March.getMarchTypeString(marchType);
 			boostItems = new List<string>();
+			for (int i = 0; i < RESOURCE_TYPES; i++)
+				resourceFields[i].txt = string.Empty;
 			ReadKnights();
 			ReadTroops();
 			Refresh();
@@ -219,21 +284,32 @@ namespace KBN
 				if (t == null)
 					continue;
 				t.selectNum = 0;
-				float y = contentTop + 95f + troops.Count * ROW_HEIGHT;
+				float y = troopsTop() + troops.Count * ROW_HEIGHT;
 				Label l = new Label();
 				if (rowTemplate != null)
 					l.mystyle = rowTemplate.mystyle;
 				l.rect = new Rect(30f, y, 380f, ROW_HEIGHT);
 				names.Add(l);
-				minusButtons.Add(MakeButton(new Rect(420f, y, 70f, ROW_HEIGHT - 6f), "-", troops.Count, false));
-				plusButtons.Add(MakeButton(new Rect(500f, y, 70f, ROW_HEIGHT - 6f), "+", troops.Count, true));
+				minusButtons.Add(MakeButton(new Rect(420f, y, 70f, ROW_HEIGHT - 4f), "-", troops.Count, false));
+				plusButtons.Add(MakeButton(new Rect(500f, y, 70f, ROW_HEIGHT - 4f), "+", troops.Count, true));
 				troops.Add(t);
 			}
 			knightButton.rect.y = contentTop;
-			troopMaxLabel.rect.y = contentTop + 55f;
+			troopMaxLabel.rect.y = contentTop;
+			for (int i = 0; i < RESOURCE_TYPES; i++)
+			{
+				resourceLabels[i].rect.y = contentTop + 55f + resourceLabelY[i];
+				resourceFields[i].rect.y = contentTop + 55f + resourceFieldY[i];
+			}
 			boosts.updateData(marchType);
-			boosts.rect.y = contentTop + 100f + troops.Count * ROW_HEIGHT;
+			boosts.rect.y = troopsTop() + troops.Count * ROW_HEIGHT + 5f;
 			troopMax = global::March.instance().getTroopMax(cityId, GearManager.Instance().GetKnight(KnightId), false);
+		}
+
+		// The troop lines start under the general's row, and under the resources for a Transport.
+		private float troopsTop()
+		{
+			return contentTop + 55f + (marchType == MarchType.MARCH_TYPE_TRANSPORT ? resourceHeight + 5f : 0f);
 		}
 
 		private Button MakeButton(Rect r, string text, int index, bool more)
@@ -376,6 +452,12 @@ namespace KBN
 				req["rallyTime"] = rallyTime.ToString();
 			if (marchType == MarchType.MARCH_TYPE_RALLY_JOIN)
 				req["rallyId"] = rallyId.ToString();
+			if (marchType == MarchType.MARCH_TYPE_TRANSPORT)
+			{
+				req["gold"] = load(0).ToString();
+				for (int i = 1; i < RESOURCE_TYPES; i++)
+					req["r" + i] = load(i).ToString();
+			}
 			for (int i = 0; i < troops.Count; i++)
 			{
 				if (troops[i].selectNum > 0)
@@ -411,6 +493,16 @@ namespace KBN
 				}
 			}
 			Barracks.instance().UpadateAllTroop();
+			// a Transport's load leaves the city with it
+			if (marchType == MarchType.MARCH_TYPE_TRANSPORT)
+			{
+				for (int i = 0; i < RESOURCE_TYPES; i++)
+				{
+					if (load(i) > 0)
+						Resource.instance().addToSeed(i, -load(i), cityId);
+				}
+				Resource.instance().UpdateRecInfo();
+			}
 			global::March.instance().addSeedMarchObj2Mgr(cityId, smObj);
 			// a rally: its march follows the rally's messages from here
 			if (marchType == MarchType.MARCH_TYPE_RALLY_ATTACK)
@@ -445,6 +537,14 @@ namespace KBN
 				marchTypeCon.Draw();
 			knightButton.Draw();
 			troopMaxLabel.Draw();
+			if (marchType == MarchType.MARCH_TYPE_TRANSPORT)
+			{
+				for (int i = 0; i < RESOURCE_TYPES; i++)
+				{
+					resourceLabels[i].Draw();
+					resourceFields[i].Draw();
+				}
+			}
 			for (int i = 0; i < troops.Count; i++)
 			{
 				names[i].Draw();

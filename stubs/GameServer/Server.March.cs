@@ -196,8 +196,9 @@ namespace GameServer
 			return Math.Sqrt(dx * dx + dy * dy);
 		}
 
-		// march.php: cid, type (3 scout, 4 attack), kid, xcoord, ycoord, u<id> = count (the troops
-		// sent). The troops leave the city; the march's travel time follows the distance and the
+		// march.php: cid, type (1 transport, 2 reinforce, 3 scout, 4 attack, 5 reassign, 21/13 rally),
+		// kid, xcoord, ycoord, u<id> = count (the troops sent), for a transport gold and r1..r4 (the
+		// resources carried). The troops leave the city; the march's travel time follows the distance and the
 		// slowest troop's speed. Answer: marchId, eta, initTS and the march as the seed holds it.
 		private string Php_march(Dictionary<string, string> form)
 		{
@@ -210,7 +211,7 @@ namespace GameServer
 			{
 				return Error("No such city.", 101);
 			}
-			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 21 && type != 13)
+			if (type != 3 && type != 4 && type != 2 && type != 1 && type != 5 && type != 21 && type != 13)
 			{
 				return Error("This kind of march is not possible here.", 102);
 			}
@@ -272,6 +273,31 @@ namespace GameServer
 			{
 				return Error("Only a city can be reinforced.", 109);
 			}
+			if (type == 1 && Num(target["tileType"]) != 51)
+			{
+				return Error("Resources are transported only to a city.", 112);
+			}
+			if (type == 5 && (target["cityId"] == null || Num(target["tileUserId"]) != Num(seed["player"]["userId"]) || Num(target["cityId"]) == cid))
+			{
+				return Error("Troops are reassigned only to another of your cities.", 113);
+			}
+			// a transport's load: gold and the four resources, no more than the city holds
+			JsonObject load = new JsonObject();
+			long carried = 0;
+			if (type == 1)
+			{
+				load["a0"] = Math.Max(0, IntField(form, "gold"));
+				carried += Num(load["a0"]);
+				for (int i = 1; i <= 4; i++)
+				{
+					load["a" + i] = Math.Max(0, IntField(form, "r" + i));
+					carried += Num(load["a" + i]);
+				}
+				if (carried == 0)
+				{
+					return Error("Enter the resources to transport.", 114);
+				}
+			}
 			// a rally (Server.Rally.cs): its own conditions
 			string refused = type == 21 ? RallyRefused(cid, target, IntField(form, "rallyTime")) : null;
 			if (type == 13)
@@ -286,6 +312,10 @@ namespace GameServer
 			if (bossError != null)
 			{
 				return bossError;
+			}
+			if (type == 1 && !PayLoad(cid, load))
+			{
+				return Error("Not enough resources.", 115);
 			}
 			foreach (KeyValuePair<string, JsonNode> s in sent)
 			{
@@ -323,6 +353,14 @@ namespace GameServer
 			{
 				march["unit" + i + "Count"] = sent["u" + i] != null ? Num(sent["u" + i]) : 0;
 				march["unit" + i + "Return"] = 0;
+			}
+			if (type == 1)
+			{
+				march["gold"] = Num(load["a0"]);
+				for (int i = 1; i <= 4; i++)
+				{
+					march["resource" + i] = Num(load["a" + i]);
+				}
 			}
 			marches["m" + mid] = march;
 			CountDailyQuest(4, 1);
@@ -498,6 +536,11 @@ namespace GameServer
 				Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = camp;
 				return;
 			}
+			if (type == 1 || type == 5)
+			{
+				Deliver(cid, march, tile);
+				return;
+			}
 			JsonObject defenders = DefendersAt(x, y);
 			JsonObject fght = new JsonObject();
 			JsonArray rounds = new JsonArray();
@@ -600,6 +643,110 @@ namespace GameServer
 			seed["hasNewReport"] = true;
 		}
 
+		// The city's gold and resources (load a0 gold, a1..a4 food, wood, stone, ore, whole units) go
+		// with a transport; false, and nothing taken, when the city has too little.
+		private bool PayLoad(int cid, JsonObject load)
+		{
+			JsonArray gold = (JsonArray)Obj(Obj(seed, "citystats"), "city" + cid)["gold"];
+			JsonObject recs = Obj(Obj(seed, "resources"), "city" + cid);
+			if (Num(gold[0]) < Num(load["a0"]))
+			{
+				return false;
+			}
+			for (int i = 1; i <= 4; i++)
+			{
+				JsonArray r = recs["rec" + i] as JsonArray;
+				if (Num(load["a" + i]) > 0 && (r == null || Num(r[0]) < Num(load["a" + i]) * 3600))
+				{
+					return false;
+				}
+			}
+			gold[0] = Num(gold[0]) - Num(load["a0"]);
+			for (int i = 1; i <= 4; i++)
+			{
+				JsonArray r = recs["rec" + i] as JsonArray;
+				if (r != null)
+				{
+					r[0] = Num(r[0]) - Num(load["a" + i]) * 3600;
+				}
+			}
+			return true;
+		}
+
+		// A transport (1) leaves its load at the city it reached and turns home; a reassignment (5)
+		// hands its troops to the player's city it reached and is over. Each writes the report that
+		// report.cs reads (transportReport, reassignReport: the load, a reassignment's troops).
+		private void Deliver(int cid, JsonObject march, JsonObject tile)
+		{
+			int type = (int)Num(march["marchType"]);
+			int x = (int)Num(march["toXCoord"]);
+			int y = (int)Num(march["toYCoord"]);
+			JsonObject detail = new JsonObject();
+			if (type == 1)
+			{
+				detail["gold"] = Num(march["gold"]);
+				for (int i = 1; i <= 4; i++)
+				{
+					detail["resource" + i] = Num(march["resource" + i]);
+				}
+			}
+			JsonObject moved = new JsonObject();
+			JsonObject update = new JsonObject();
+			if (type == 5)
+			{
+				JsonObject to = Need(Need(seed, "units"), "city" + Num(tile["cityId"]));
+				for (int i = 1; i < 34; i++)
+				{
+					long n = Num(march["unit" + i + "Count"]);
+					if (n > 0)
+					{
+						to["unt" + i] = Num(to["unt" + i]) + n;
+						moved["u" + i] = n;
+					}
+					march["unit" + i + "Return"] = 0;
+				}
+				detail["unit"] = moved;
+				march["marchStatus"] = 0;
+				update["marchStatus"] = 0;
+			}
+			else
+			{
+				long travel = Num(march["destinationUnixTime"]) - Num(march["marchUnixTime"]);
+				march["marchStatus"] = 8;
+				march["returnUnixTime"] = Num(march["destinationUnixTime"]) + travel;
+				update["marchStatus"] = 8;
+				update["returnUnixTime"] = Num(march["returnUnixTime"]);
+				for (int i = 1; i < 34; i++)
+				{
+					march["unit" + i + "Return"] = Num(march["unit" + i + "Count"]);
+				}
+			}
+			for (int i = 1; i < 34; i++)
+			{
+				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
+			}
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject header = new JsonObject();
+			header["marchtype"] = type;
+			header["side"] = 1;
+			header["xcoord"] = x;
+			header["ycoord"] = y;
+			header["tiletype"] = Num(tile["tileType"]);
+			header["tilelv"] = Num(tile["tileLevel"]);
+			header["atknm"] = (string)player["name"];
+			header["atkxcoord"] = Num(march["fromXCoord"]);
+			header["atkycoord"] = Num(march["fromYCoord"]);
+			header["atkCityId"] = cid;
+			header["side0PlayerId"] = Num(tile["tileUserId"]);
+			header["defid"] = Num(tile["tileUserId"]);
+			header["defnm"] = tile["userName"] != null ? (string)tile["userName"] : "(" + x + "," + y + ")";
+			header["defCityId"] = tile["cityId"] != null ? Num(tile["cityId"]) : 0;
+			header["subject"] = (type == 1 ? "Transport report " : "Reassign report ") + "(" + x + "," + y + ")";
+			march["reportId"] = AddReport(header, detail, new JsonArray(), Now());
+			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
+			seed["hasNewReport"] = true;
+		}
+
 		private void ComeHome(int cid, JsonObject march)
 		{
 			if (Num(march["marchType"]) == 21)
@@ -645,12 +792,14 @@ namespace GameServer
 			long now = Now();
 			long travel = Num(march["destinationUnixTime"]) - Num(march["marchUnixTime"]);
 			march["marchStatus"] = 8;
+			march["marchUnixTime"] = now - travel;
 			march["destinationUnixTime"] = now;
 			march["returnUnixTime"] = now + travel;
+			// the client turns its march home from returningTime and the way it knows (its return
+			// less its arrival, UpdateSeed.updateMarchWithElse): the update gives no other times
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 8;
 			update["returningTime"] = now;
-			update["returnUnixTime"] = now + travel;
 			for (int i = 1; i < 34; i++)
 			{
 				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
