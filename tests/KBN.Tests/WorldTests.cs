@@ -561,5 +561,81 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// Frames until the screen shows what is looked for (at most the frames given); on failure the
+		// errors and the screen go to the output.
+		private bool Until(UnityPlayer.Player player, Func<bool> seen, int frames)
+		{
+			for (int i = 0; i < frames && !seen(); i += 10)
+				player.Frames(10);
+			if (seen())
+				return true;
+			output.WriteLine(string.Join("\n", EngineHost.Errors));
+			output.WriteLine(player.Screen());
+			return false;
+		}
+
+		// The rally point's March lists the game's march types; a Transport carries the resources
+		// typed in its fields to Helga's Wolfden: the city's gold goes with it, its row reads
+		// Transport, and its report reads the load.
+		[Fact]
+		public void ATransportCarriesTheTypedResourcesAndItsReportReadsThem()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Reassign")));
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("131");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("239");
+				Assert.True(player.Click(Datas.getArString("Common.Transport")));
+				player.Frames(5);
+				DrawnControl gold = EngineHost.FindControl(Datas.getArString("ResourceName.a0"));
+				player.Click(gold.rect.x + 50, gold.rect.y + 45);
+				player.Frames(2);
+				player.Type("1000\n");
+				DrawnControl food = EngineHost.FindControl(Datas.getArString("ResourceName.a1"));
+				player.Click(food.rect.x + 50, food.rect.y + 45);
+				player.Frames(2);
+				player.Type("5000\n");
+				player.Frames(2);
+				More(player, "Scout  0 / 40");
+				output.WriteLine(player.Screen());
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("ToastMsg.MarchSent")); }, 60));
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				player.Frames(5);
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Transport")));
+				Assert.True(StartTests.Shows("(131,239)"));
+				// there in 5 s, home in 5 more with its 4 scouts; the report comes with it
+				Assert.True(Until(player, delegate() { return Units(3) == 40; }, 600));
+				// the 1000 gold left with it (12,500 and the tax since the start)
+				Assert.InRange(Resource.instance().getCountForType(0, 10001), 11500, 11600);
+				player.Click(50, 50);
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
+				player.Frames(60);
+				Assert.True(player.Click("Report(2)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows("Transport report (131,239)"); }, 60));
+				Assert.True(player.Click("Transport report (131,239)"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				output.WriteLine(string.Join("\n", EngineHost.Errors));
+				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportTo")));
+				Assert.True(StartTests.Shows(" (131,239)"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
