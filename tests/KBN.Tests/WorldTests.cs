@@ -637,5 +637,82 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A reinforcement recalled after it has waited at Ashford turns home: its row counts down the
+		// way back (5 s), not the time since it left.
+		[Fact]
+		public void ARecalledMarchCountsDownItsWayHome()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("116");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("250");
+				Assert.True(player.Click(Datas.getArString("Common.Reinforce")));
+				player.Frames(5);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("Common.Defending")); }, 600));
+				// encamped for a while (15 s), then recalled
+				player.Frames(450);
+				player.Click(540, 215);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("Common.Recall")));
+				string back = Datas.getArString("Common.Returning") + "(00:00:0";
+				Assert.True(Until(player, delegate() { return EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(back); }); }, 90));
+				output.WriteLine(player.Screen());
+				Assert.True(Until(player, delegate() { return Units(3) == 40; }, 300));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A player who does nothing sees Draven's attack land: the watchtower's count goes to 0 with
+		// the seed update that runs every 30 s, and the defence report is in Messages.
+		[Fact]
+		public void AnIdlePlayerSeesAnIncomingAttackLandAndItsReport()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				player.RealTime = true;
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				player.Click(55, 340);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("WatchTower.IncomingAttacks")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 1"));
+				// about 80 s on the way, then the next seed update (at most 30 s)
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 0"); }, 4500));
+				KBN.MenuMgr.instance.PopMenu(string.Empty);
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
+				player.Frames(60);
+				DrawnControl tab = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith("Report("); });
+				Assert.NotNull(tab);
+				Assert.True(player.Click(tab.text));
+				Assert.True(Until(player, delegate() { return StartTests.Shows("Defence report (120,245)"); }, 90));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
