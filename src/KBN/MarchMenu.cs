@@ -56,9 +56,6 @@ namespace KBN
 		[NonSerialized] private int rallyTime;
 		// A march that joins a rally (the war hall's Join): the rally.
 		[NonSerialized] private int rallyId;
-		[NonSerialized] private float[] resourceLabelY;
-		[NonSerialized] private float[] resourceFieldY;
-		[NonSerialized] private float resourceHeight;
 
 		public int TargetX
 		{
@@ -114,14 +111,8 @@ namespace KBN
 			boosts.SetBuffCallback(new Action<string>(onBoost));
 			knightButton.OnClick = new Action(nextKnight);
 			marchButton.OnClick = new Action(send);
-			resourceLabelY = new float[RESOURCE_TYPES];
-			resourceFieldY = new float[RESOURCE_TYPES];
-			resourceHeight = 0f;
 			for (int i = 0; i < RESOURCE_TYPES; i++)
 			{
-				resourceLabelY[i] = resourceLabels[i].rect.y;
-				resourceFieldY[i] = resourceFields[i].rect.y;
-				resourceHeight = Math.Max(resourceHeight, resourceFields[i].rect.yMax);
 				resourceLabels[i].txt = Datas.getArString("ResourceName.a" + i);
 				resourceFields[i].Init();
 				resourceFields[i].filterInputFunc = new Func<string, string, string>(filterLoad);
@@ -296,11 +287,6 @@ namespace KBN
 			}
 			knightButton.rect.y = contentTop;
 			troopMaxLabel.rect.y = contentTop;
-			for (int i = 0; i < RESOURCE_TYPES; i++)
-			{
-				resourceLabels[i].rect.y = contentTop + 55f + resourceLabelY[i];
-				resourceFields[i].rect.y = contentTop + 55f + resourceFieldY[i];
-			}
 			boosts.updateData(marchType);
 			boosts.rect.y = troopsTop() + troops.Count * ROW_HEIGHT + 5f;
 			troopMax = global::March.instance().getTroopMax(cityId, GearManager.Instance().GetKnight(KnightId), false);
@@ -309,7 +295,16 @@ namespace KBN
 		// The troop lines start under the general's row, and under the resources for a Transport.
 		private float troopsTop()
 		{
-			return contentTop + 55f + (marchType == MarchType.MARCH_TYPE_TRANSPORT ? resourceHeight + 5f : 0f);
+			return contentTop + 55f + (marchType == MarchType.MARCH_TYPE_TRANSPORT ? resourceHeight() + 5f : 0f);
+		}
+
+		// The height of the resources' names and fields as the view lays them out.
+		private float resourceHeight()
+		{
+			float h = 0f;
+			for (int i = 0; i < RESOURCE_TYPES; i++)
+				h = Math.Max(h, resourceFields[i].rect.yMax);
+			return h;
 		}
 
 		private Button MakeButton(Rect r, string text, int index, bool more)
@@ -539,11 +534,14 @@ namespace KBN
 			troopMaxLabel.Draw();
 			if (marchType == MarchType.MARCH_TYPE_TRANSPORT)
 			{
+				// the view's rects are below the general's row
+				GUI.BeginGroup(new Rect(0f, contentTop + 55f, 640f, resourceHeight()));
 				for (int i = 0; i < RESOURCE_TYPES; i++)
 				{
 					resourceLabels[i].Draw();
 					resourceFields[i].Draw();
 				}
+				GUI.EndGroup();
 			}
 			for (int i = 0; i < troops.Count; i++)
 			{
