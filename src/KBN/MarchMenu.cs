@@ -18,7 +18,10 @@ namespace KBN
 	[Serializable]
 	public class MarchMenu : PopMenu, IEventHandler
 	{
-		public const float ROW_HEIGHT = 36f;
+		public const float ROW_HEIGHT = 50f;
+		// Under the march types (four of them) the general's row holds the troops' count and the troop
+		// lines are closer.
+		public const float COMPACT_ROW_HEIGHT = 36f;
 		// The resources a Transport carries: gold, food, wood, stone, ore (ResourceName.a0..a4).
 		public const int RESOURCE_TYPES = 5;
 		// The rally's waiting times in minutes (MarchTypeCon's "Rally Time" rows for a rally march).
@@ -97,9 +100,9 @@ namespace KBN
 			if (marchTypeCon.rect.width <= 0f)
 				marchTypeCon.rect = new Rect(30f, 85f, 540f, 260f);
 			if (knightButton.rect.width <= 0f)
-				knightButton.rect = new Rect(30f, 0f, 300f, 50f);
+				knightButton.rect = new Rect(30f, 0f, 540f, 50f);
 			if (troopMaxLabel.rect.width <= 0f)
-				troopMaxLabel.rect = new Rect(340f, 0f, 230f, 50f);
+				troopMaxLabel.rect = new Rect(30f, 0f, 540f, 36f);
 			if (marchButton.rect.width <= 0f)
 				marchButton.rect = new Rect(170f, 815f, 260f, 60f);
 			if (boosts.rect.width <= 0f)
@@ -275,27 +278,35 @@ namespace KBN
 				if (t == null)
 					continue;
 				t.selectNum = 0;
-				float y = troopsTop() + troops.Count * ROW_HEIGHT;
+				float y = troopsTop() + troops.Count * rowHeight();
 				Label l = new Label();
 				if (rowTemplate != null)
 					l.mystyle = rowTemplate.mystyle;
-				l.rect = new Rect(30f, y, 380f, ROW_HEIGHT);
+				l.rect = new Rect(30f, y, 380f, rowHeight());
 				names.Add(l);
-				minusButtons.Add(MakeButton(new Rect(420f, y, 70f, ROW_HEIGHT - 4f), "-", troops.Count, false));
-				plusButtons.Add(MakeButton(new Rect(500f, y, 70f, ROW_HEIGHT - 4f), "+", troops.Count, true));
+				minusButtons.Add(MakeButton(new Rect(420f, y, 70f, rowHeight() - 6f), "-", troops.Count, false));
+				plusButtons.Add(MakeButton(new Rect(500f, y, 70f, rowHeight() - 6f), "+", troops.Count, true));
 				troops.Add(t);
 			}
 			knightButton.rect.y = contentTop;
-			troopMaxLabel.rect.y = contentTop;
+			knightButton.rect.width = marchTypeCon.isVisible() ? 300f : 540f;
+			troopMaxLabel.rect = marchTypeCon.isVisible() ? new Rect(340f, contentTop, 230f, 50f) : new Rect(30f, contentTop + 55f, 540f, 36f);
 			boosts.updateData(marchType);
-			boosts.rect.y = troopsTop() + troops.Count * ROW_HEIGHT + 5f;
+			boosts.rect.y = troopsTop() + troops.Count * rowHeight() + 5f;
 			troopMax = global::March.instance().getTroopMax(cityId, GearManager.Instance().GetKnight(KnightId), false);
 		}
 
 		// The troop lines start under the general's row, and under the resources for a Transport.
 		private float troopsTop()
 		{
+			if (!marchTypeCon.isVisible())
+				return contentTop + 95f;
 			return contentTop + 55f + (marchType == MarchType.MARCH_TYPE_TRANSPORT ? resourceHeight() + 5f : 0f);
+		}
+
+		private float rowHeight()
+		{
+			return marchTypeCon.isVisible() ? COMPACT_ROW_HEIGHT : ROW_HEIGHT;
 		}
 
 		// The height of the resources' names and fields as the view lays them out.
