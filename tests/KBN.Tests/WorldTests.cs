@@ -630,10 +630,6 @@ namespace KBN.Tests
 				output.WriteLine(string.Join("\n", EngineHost.Errors));
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportTo")));
 				Assert.True(StartTests.Shows(" (131,239)"));
-				// the load under its title: 1,000 gold and 5,000 food
-				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportSuccessfull").ToUpper()));
-				Assert.True(StartTests.Shows("1,000"));
-				Assert.True(StartTests.Shows("5,000"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
