@@ -560,7 +560,7 @@ namespace KBN.Tests
 				ShownStart(owned + "20,");
 				TypeCount(player, MaxButton(0), 1);
 				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 90);
-				Assert.Contains("fortify", server.Requests);
+				StartTests.WaitForRequest(player, server, "fortify");
 				// the main screen's row of the training, its Speed Up, the 1-minute item
 				player.Click(50, 50);
 				player.Frames(30);
@@ -569,7 +569,7 @@ namespace KBN.Tests
 				DrawnControl name = Shown(KBN.Datas.getArString("itemName.i1"));
 				DrawnControl use = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.interactive && c.text == KBN.Datas.getArString("Common.Use_button") && Math.Abs(c.rect.y - name.rect.y - 45) < 20; });
 				Click(player, use, 90);
-				Assert.Contains("speedupFortifying", server.Requests);
+				StartTests.WaitForRequest(player, server, "speedupFortifying");
 				// the wall again: its Train tab reads the new count once the seed update has come
 				bool shown = false;
 				for (int i = 0; i < 20 && !shown; i++)
@@ -612,7 +612,7 @@ namespace KBN.Tests
 				DrawnControl boost = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text == KBN.Datas.getArString("Common.Boost") && c.rect.y >= food.rect.y - 10; });
 				Click(player, boost, 60);
 				Click(player, Shown(KBN.Datas.getArString("Common.Use_button")), 90);
-				Assert.Contains("boostProduction", server.Requests);
+				StartTests.WaitForRequest(player, server, "boostProduction");
 				// the boost list's close, the resources' back, then the campaign's chrome and its buffs
 				player.Click(577, 142);
 				player.Frames(20);
