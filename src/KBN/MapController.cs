@@ -62,6 +62,10 @@ namespace KBN
 			if (GameMain.instance().getSeed() != null && GameMain.instance().getSeed()["mapSize"] != null)
 				mapSize = _Global.INT32(GameMain.instance().getSeed()["mapSize"]);
 			StartCoroutine(GameMain.instance().onLevelLoaded(sceneLevel, this));
+			// the scene's march animations (the troops on the map; a rally's fight lets its way home show)
+			MapMoveAnimMgr moves = (MapMoveAnimMgr)FindObjectOfType(typeof(MapMoveAnimMgr));
+			if (moves != null && GameMain.instance().getSeed() != null)
+				moves.init();
 		}
 
 		public int CenterX

@@ -495,6 +495,19 @@ namespace GameServer
 						JoinArrives(cid, march);
 						continue;
 					}
+					if (status == 1 && Num(march["marchType"]) == 21 && Num(march["destinationUnixTime"]) <= now)
+					{
+						// a rally at its target fights for a while (the client's fight animation)
+						march["marchStatus"] = 2;
+						status = 2;
+						JsonObject at = new JsonObject();
+						at["marchStatus"] = 2;
+						Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = at;
+					}
+					if (status == 2 && Num(march["marchType"]) == 21 && Num(march["destinationUnixTime"]) + RallyFight <= now)
+					{
+						Arrive(cid, march);
+					}
 					if (status == 1 && Num(march["destinationUnixTime"]) <= now)
 					{
 						Arrive(cid, march);
@@ -623,7 +636,7 @@ namespace GameServer
 			}
 			long travel = Num(march["destinationUnixTime"]) - Num(march["marchUnixTime"]);
 			march["marchStatus"] = 8;
-			march["returnUnixTime"] = Num(march["destinationUnixTime"]) + travel;
+			march["returnUnixTime"] = Num(march["destinationUnixTime"]) + (type == 21 ? RallyFight : 0) + travel;
 			march["reportId"] = rid;
 			JsonObject update = new JsonObject();
 			update["marchStatus"] = 8;

@@ -19,6 +19,8 @@ namespace GameServer
 	public partial class Server
 	{
 		private int nextRallyId = 1;
+		// seconds a rally fights at its target before its survivors turn home
+		private const long RallyFight = 6;
 		private bool ralliesMade;
 
 		// The rallies of data/map.json, once: gathering since startedMinutesAgo, leaving in minutesLeft.
@@ -379,8 +381,9 @@ namespace GameServer
 				m["fromY"] = Num(march["fromYCoord"]);
 				m["toX"] = Num(march["toXCoord"]);
 				m["toY"] = Num(march["toYCoord"]);
-				m["startTimeStamp"] = Num(march["marchUnixTime"]);
-				m["endTimeStamp"] = Num(march["marchStatus"]) == 8 ? Num(march["returnUnixTime"]) : Num(march["destinationUnixTime"]);
+				long status = Num(march["marchStatus"]);
+				m["startTimeStamp"] = status == 8 ? Num(march["returnUnixTime"]) - Num(march["rallyTravel"]) : status == 2 ? Num(march["destinationUnixTime"]) : Num(march["marchUnixTime"]);
+				m["endTimeStamp"] = status == 8 ? Num(march["returnUnixTime"]) : status == 2 ? Num(march["destinationUnixTime"]) + RallyFight : Num(march["destinationUnixTime"]);
 				m["rallyId"] = Num(march["rallyId"]);
 				list.Add(m);
 			}

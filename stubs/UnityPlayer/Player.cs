@@ -29,7 +29,7 @@ namespace UnityPlayer
 			new object[] { 1, "GameMain", new string[][] { new string[] { "GameMain", "GameMain" }, new string[] { "MenuMgr", "MenuMgr" }, new string[] { "InstanceHolder", "InstanceHolder" }, new string[] { "Main Camera", "UnityEngine.Camera" } } },
 			new object[] { 2, "City", new string[][] { new string[] { "cityCamera", "UnityEngine.Camera" }, new string[] { "City", "UnityEngine.Renderer", "CityController" } } },
 			new object[] { 3, "Fields", new string[][] { new string[] { "fieldCamera", "UnityEngine.Camera" }, new string[] { "Field", "FieldsController" } } },
-			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" } } },
+			new object[] { 4, "Map", new string[][] { new string[] { "mapCamera", "UnityEngine.Camera" }, new string[] { "InfoTipsBar", "KBN.InfoTipsBar" }, new string[] { "Map", "KBN.MapController" }, new string[] { "MapMoveAnimMgr", "MapMoveAnimMgr" } } },
 			new object[] { 5, "CampaignMap", new string[][] { new string[] { "CampaignMapCamera", "UnityEngine.Camera" }, new string[] { "CampaignMap", "UnityPlayer.CampaignSlots", "CampaignMapController" } } },
 			new object[] { 6, "ChapterMap", new string[][] { new string[] { "ChapterMapCamera", "UnityEngine.Camera" }, new string[] { "ChapterMap", "UnityPlayer.ChapterSlots", "ChapterMapController" } } },
 			new object[] { 7, "HeroExplore", new string[][] { new string[] { "HeroExplore", "HeroExploreController" } } },
@@ -76,6 +76,13 @@ namespace UnityPlayer
 						fields.first = 100;
 						fields.count = 40;
 						CitySlots.PlaceGround(made[1].transform, made[0].GetComponent<Camera>(), 100, 40);
+					}
+					if (index == 4)
+					{
+						// the map scene's march animations: their troop prefab
+						GameObject troop = new GameObject("Troop");
+						troop.AddComponent<KBN.MapMoveAnim>();
+						made[3].GetComponent<MapMoveAnimMgr>().troopObjPrefab = troop;
 					}
 					if (index == 0)
 					{

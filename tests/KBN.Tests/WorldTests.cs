@@ -700,5 +700,53 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A 5-minute rally on Ashford leaves, fights (its troops on the world map) and turns home: its
+		// row on the main screen reads the way home, counting down, until the militiamen are in.
+		[Fact]
+		public void ARallysWayHomeIsShownUntilTheTroopsAreIn()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(Datas.getArString("Common.World")));
+				player.Frames(200);
+				Assert.True(player.Click("Ashford"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				Assert.True(player.Click("5Min"));
+				player.Frames(5);
+				More(player, "Militiaman  0 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				player.Frames(30);
+				Assert.NotNull(RallyRow());
+				Assert.True(player.Click(Datas.getArString("Common.City")));
+				player.Frames(30);
+				InStep(player);
+				string back = Datas.getArString("Common.Returning");
+				Predicate<DrawnControl> home = delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(back) && c.text.Contains("00:") && c.rect.y >= 100; };
+				Assert.True(Until(player, delegate() { return EngineHost.DrawList.Exists(home); }, 30 * 420));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				DrawnControl row = EngineHost.DrawList.Find(home);
+				Assert.NotNull(row);
+				string first = row.text;
+				player.Frames(90);
+				DrawnControl later = EngineHost.DrawList.Find(home);
+				Assert.True(later == null || string.CompareOrdinal(later.text, first) < 0, first + " / " + (later != null ? later.text : ""));
+				Assert.True(Until(player, delegate() { return Units(2) > 225; }, 30 * 120));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
