@@ -587,6 +587,8 @@ namespace KBN.Tests
 				player.Click(gold.rect.x + 50, gold.rect.y + 45);
 				player.Frames(2);
 				player.Type("1000\n");
+				// the food field tapped a moment after the keyboard's Done
+				player.Frames(5);
 				DrawnControl food = EngineHost.FindControl(Datas.getArString("ResourceName.a1"));
 				player.Click(food.rect.x + 50, food.rect.y + 45);
 				player.Frames(2);
@@ -616,6 +618,10 @@ namespace KBN.Tests
 				output.WriteLine(string.Join("\n", EngineHost.Errors));
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportTo")));
 				Assert.True(StartTests.Shows(" (131,239)"));
+				// the load under its title: 1,000 gold and 5,000 food
+				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportSuccessfull").ToUpper()));
+				Assert.True(StartTests.Shows("1,000"));
+				Assert.True(StartTests.Shows("5,000"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
