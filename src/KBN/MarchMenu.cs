@@ -52,6 +52,8 @@ namespace KBN
 		[NonSerialized] private List<string> boostItems = new List<string>();
 		[NonSerialized] private bool sending;
 		[NonSerialized] private bool hasTarget;
+		// The types the opener hands (the tile pop-up for a wild tile, a member's profile), if any.
+		[NonSerialized] private int[] givenTypes;
 		[NonSerialized] private long troopMax;
 		[NonSerialized] private float contentTop;
 		[NonSerialized] private Hashtable typeParams = new Hashtable();
@@ -146,10 +148,12 @@ namespace KBN
 			return marchType == MarchType.MARCH_TYPE_TRANSPORT ? _Global.INT64(resourceFields[resource].txt) : 0L;
 		}
 
-		// The march types the target allows, in the game's order: another of the player's cities takes
-		// its troops (Reassign) but no attack; without a target all four are offered.
+		// The march types the target allows, in the game's order: those the opener hands, else another
+		// of the player's cities takes its troops (Reassign) but no attack; without a target all four.
 		private int[] typesForTarget()
 		{
+			if (givenTypes != null)
+				return givenTypes;
 			if (!hasTarget)
 				return new int[] { MarchType.MARCH_TYPE_TRANSPORT, MarchType.MARCH_TYPE_REINFORCE, MarchType.MARCH_TYPE_ATTACK, MarchType.MARCH_TYPE_REASSIGN };
 			HashObject cities = GameMain.instance().getSeed()["cities"];
@@ -170,6 +174,7 @@ namespace KBN
 			targetX = data == null ? 0 : _Global.INT32(data["x"]);
 			targetY = data == null ? 0 : _Global.INT32(data["y"]);
 			hasTarget = targetX > 0 && targetY > 0;
+			givenTypes = data == null ? null : data["types"] as int[];
 			marchType = data == null || data["type"] == null ? MarchType.MARCH_TYPE_ATTACK : _Global.INT32(data["type"]);
 			cityId = GameMain.instance().getCurCityId();
 			rallyId = data == null ? 0 : _Global.INT32(data["rallyId"]);

@@ -232,11 +232,15 @@ namespace KBN
 		{
 			int x = tileX;
 			int y = tileY;
+			bool city = tileData == null || _Global.INT32(tileData["tileType"]) == 51;
 			dismiss();
 			System.Collections.Hashtable param = new System.Collections.Hashtable();
 			param["x"] = x;
 			param["y"] = y;
 			param["type"] = marchType;
+			// a wild tile takes only an attack (a transport and a reinforcement go to a city)
+			if (!city)
+				param["types"] = new int[] { MarchType.MARCH_TYPE_ATTACK };
 			MenuMgr.getInstance().PushMenu("MarchMenu", param, "trans_zoomComp");
 		}
 

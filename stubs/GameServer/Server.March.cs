@@ -277,6 +277,11 @@ namespace GameServer
 			{
 				return Error("Resources are transported only to a city.", 112);
 			}
+			// a transport goes to one of the player's cities or to a city of the player's alliance
+			if (type == 1 && Num(target["tileUserId"]) != Num(seed["player"]["userId"]) && (target["allianceName"] == null || (string)target["allianceName"] == "" || (string)target["allianceName"] != AllianceNameOf(Num(seed["player"]["allianceId"]))))
+			{
+				return Error("Resources are transported only to your own cities and your alliance members' cities.", 116);
+			}
 			if (type == 5 && (target["cityId"] == null || Num(target["tileUserId"]) != Num(seed["player"]["userId"]) || Num(target["cityId"]) == cid))
 			{
 				return Error("Troops are reassigned only to another of your cities.", 113);
@@ -296,6 +301,17 @@ namespace GameServer
 				if (carried == 0)
 				{
 					return Error("Enter the resources to transport.", 114);
+				}
+				// what the troops can carry: each troop its LOAD (gds/troop.json)
+				long capacity = 0;
+				foreach (KeyValuePair<string, JsonNode> s in sent)
+				{
+					JsonNode t = troops[s.Key.Substring(1)];
+					capacity += (t != null ? Num(t["LOAD"]) : 0) * Num(s.Value);
+				}
+				if (carried > capacity)
+				{
+					return Error("These troops can carry " + capacity + " at most: send more troops or less.", 117);
 				}
 			}
 			// a rally (Server.Rally.cs): its own conditions

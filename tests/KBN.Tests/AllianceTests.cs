@@ -99,7 +99,7 @@ namespace KBN.Tests
 			return player;
 		}
 
-		private static string Post(GameServer.Server server, string page, string form)
+		internal static string Post(GameServer.Server server, string page, string form)
 		{
 			using (HttpClient http = new HttpClient())
 			{

@@ -562,14 +562,16 @@ namespace KBN.Tests
 		}
 
 		// The rally point's March lists the game's march types; a Transport carries the resources
-		// typed in its fields to Helga's Wolfden: the city's gold goes with it, its row reads
-		// Transport, and its report reads the load.
+		// typed in its fields (no more than its troops' load: 8 scouts carry 40) to Helga's Wolfden,
+		// the player in her Iron Wolves: the city's gold goes with it, its row reads Transport, and
+		// its report reads the load.
 		[Fact]
 		public void ATransportCarriesTheTypedResourcesAndItsReportReadsThem()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
 				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
@@ -586,26 +588,27 @@ namespace KBN.Tests
 				DrawnControl gold = EngineHost.FindControl(Datas.getArString("ResourceName.a0"));
 				player.Click(gold.rect.x + 50, gold.rect.y + 45);
 				player.Frames(2);
-				player.Type("1000\n");
+				player.Type("25\n");
 				// the food field tapped a moment after the keyboard's Done
 				player.Frames(5);
 				DrawnControl food = EngineHost.FindControl(Datas.getArString("ResourceName.a1"));
 				player.Click(food.rect.x + 50, food.rect.y + 45);
 				player.Frames(2);
-				player.Type("5000\n");
+				player.Type("15\n");
 				player.Frames(2);
 				More(player, "Scout  0 / 40");
+				More(player, "Scout  4 / 40");
 				output.WriteLine(player.Screen());
-				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (8)"));
 				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("ToastMsg.MarchSent")); }, 60));
 				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
 				player.Frames(5);
 				Assert.True(StartTests.Shows(Datas.getArString("Common.Transport")));
 				Assert.True(StartTests.Shows("(131,239)"));
-				// there in 5 s, home in 5 more with its 4 scouts; the report comes with it
+				// there in 5 s, home in 5 more with its 8 scouts; the report comes with it
 				Assert.True(Until(player, delegate() { return Units(3) == 40; }, 600));
-				// the 1000 gold left with it (12,500 and the tax since the start)
-				Assert.InRange(Resource.instance().getCountForType(0, 10001), 11500, 11600);
+				// the 25 gold left with it (12,500 and the tax since the start)
+				Assert.InRange(Resource.instance().getCountForType(0, 10001), 12475, 12575);
 				player.Click(50, 50);
 				player.Frames(10);
 				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
@@ -618,10 +621,10 @@ namespace KBN.Tests
 				output.WriteLine(string.Join("\n", EngineHost.Errors));
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportTo")));
 				Assert.True(StartTests.Shows(" (131,239)"));
-				// the load under its title: 1,000 gold and 5,000 food
+				// the load under its title: 25 gold and 15 food
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportSuccessfull").ToUpper()));
-				Assert.True(StartTests.Shows("1,000"));
-				Assert.True(StartTests.Shows("5,000"));
+				Assert.True(StartTests.Shows("25"));
+				Assert.True(StartTests.Shows("15"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -700,6 +703,44 @@ namespace KBN.Tests
 				Assert.True(player.Click(tab.text));
 				Assert.True(Until(player, delegate() { return StartTests.Shows("Defence report (120,245)"); }, 90));
 				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A Transport goes to the player's own or its alliance's cities: one to Brenna's Oakhold (Iron
+		// Oaks) from a member of Iron Wolves is refused, with the stand-in's reason on the screen.
+		[Fact]
+		public void ATransportToACityOutsideThePlayersAllianceIsRefused()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("125");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("243");
+				Assert.True(player.Click(Datas.getArString("Common.Transport")));
+				player.Frames(5);
+				DrawnControl gold = EngineHost.FindControl(Datas.getArString("ResourceName.a0"));
+				player.Click(gold.rect.x + 50, gold.rect.y + 45);
+				player.Frames(2);
+				player.Type("10\n");
+				player.Frames(5);
+				More(player, "Scout  0 / 40");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows("Resources are transported only to your own cities and your alliance members' cities."); }, 60));
+				Assert.Equal(40, Units(3));
+				Assert.Equal(1, StartTests.RequestCount(server, "march"));
 			}
 			finally
 			{
