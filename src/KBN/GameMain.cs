@@ -59,7 +59,9 @@ namespace KBN
 		public bool isFirstSession = true;
 		public long sessionTime;
 		public long backgroundTime;
-		public float deltaTime;
+		// the real time the seed came (the game adds the time since to its clock: a float holds a
+		// unix time only to 128 s)
+		public double deltaTime;
 		public int warmStartRetryCnt;
 		public long applicationInitTime;
 
@@ -194,6 +196,12 @@ namespace KBN
 			if (serverTime > 0)
 			{
 				gameTime = (long)serverTime;
+				// the game's seconds (secondUpdate) count on from the time just read, so that its
+				// clock turns a second after the server's, not before it
+				if (singleton != null && singleton.IsInvoking("secondUpdate"))
+				{
+					singleton.resetSecondUpdate();
+				}
 			}
 		}
 
