@@ -524,11 +524,15 @@ namespace GameServer
 			}
 		}
 
-		// Troops of finished training slots join the city's units, wall defences its fortifications.
+		// Troops of finished training slots join the city's units, wall defences its fortifications. A
+		// slot that ends within the running second is finished: the game's clock holds whole seconds
+		// and turns up to a second after the server's, and Barracks/Walls.current move a slot that
+		// starts ahead of it back to it, so their timers end (and ask for the update) up to a second
+		// before the slot's end time.
 		private void FinishTraining(long now)
 		{
-			FinishTraining(now, "training_queue", "units", "unt");
-			FinishTraining(now, "fortify_queue", "fortifications", "fort");
+			FinishTraining(now + 1, "training_queue", "units", "unt");
+			FinishTraining(now + 1, "fortify_queue", "fortifications", "fort");
 		}
 
 		private void FinishTraining(long now, string queueKey, string ownedKey, string prefix)

@@ -635,5 +635,60 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A wall training finished by time: once its row leaves the main screen, the wall's Train tab
+		// reads the new owned count and room (the seed update that the wall's timer asks for).
+		[Fact]
+		public void AWallTrainingFinishedByTimeReachesTheTrainCounts()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = Start(server);
+				// the training runs on the server's clock: frames in real time, the game's clock the
+				// server's (a seed update)
+				player.RealTime = true;
+				UpdateSeed.instance().update_seed_ajax_Force();
+				player.Frames(10);
+				OpenBuilding(player, 19);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				string owned = KBN.Datas.getArString("Common.Owned") + ": " + KBN.Datas.getArString("fortName.f53") + " 20, " + KBN.Datas.getArString("fortName.f60") + " ";
+				Shown(owned + "0");
+				TypeCount(player, MaxButton(1), 1);
+				Click(player, LastShown(KBN.Datas.getArString("Common.Train")), 30);
+				StartTests.WaitForRequest(player, server, "fortify");
+				// the main screen's row of the training, until its time is up (1 Trap: 30 s)
+				player.Click(50, 50);
+				player.Frames(30);
+				string row = KBN.Datas.getArString("fortName.f60") + " (1) ";
+				Assert.True(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(row); }) != null, player.Screen());
+				System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+				while (EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(row); }) != null && waited.Elapsed.TotalSeconds < 60)
+				{
+					player.Frames(5);
+				}
+				Assert.True(waited.Elapsed.TotalSeconds < 60, player.Screen());
+				// the wall at once: the count and the room come with the game's own update, not the
+				// one 30 s later
+				OpenBuilding(player, 19);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Train")));
+				player.Frames(20);
+				waited = System.Diagnostics.Stopwatch.StartNew();
+				while (EngineHost.FindControl(owned + "1") == null && waited.Elapsed.TotalSeconds < 5)
+				{
+					player.Frames(5);
+				}
+				output.WriteLine(player.Screen());
+				Assert.True(EngineHost.FindControl(owned + "1") != null, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				ShownStart(KBN.Datas.getArString("Wall.Space") + ": 20/");
+				Assert.NotNull(EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(KBN.Datas.getArString("Wall.Space") + ": 20/") && c.text.Contains("  2/"); }));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
