@@ -618,22 +618,7 @@ namespace GameServer
 			}
 			detail["winner"] = won ? 1 : 0;
 			detail["success"] = won;
-			JsonObject player = (JsonObject)seed["player"];
-			JsonObject header = new JsonObject();
-			header["marchtype"] = type;
-			header["side"] = 1;
-			header["xcoord"] = x;
-			header["ycoord"] = y;
-			header["tiletype"] = Num(tile["tileType"]);
-			header["tilelv"] = Num(tile["tileLevel"]);
-			header["atknm"] = (string)player["name"];
-			header["atkxcoord"] = Num(march["fromXCoord"]);
-			header["atkycoord"] = Num(march["fromYCoord"]);
-			header["atkCityId"] = cid;
-			header["side0PlayerId"] = Num(tile["tileUserId"]);
-			header["defid"] = Num(tile["tileUserId"]);
-			header["defnm"] = tile["userName"] != null ? (string)tile["userName"] : "(" + x + "," + y + ")";
-			header["defCityId"] = tile["cityId"] != null ? Num(tile["cityId"]) : 0;
+			JsonObject header = ReportHeader(type, x, y, tile, march, cid);
 			header["subject"] = (type == 3 ? "Scout report " : "Battle report ") + "(" + x + "," + y + ")";
 			WorldBossHit(march, atk, rounds, header, detail);
 			int rid = AddReport(header, detail, rounds, Now());
@@ -702,6 +687,29 @@ namespace GameServer
 			return true;
 		}
 
+		// A report's header as report.cs reads it: the march's type, its target tile and the player's
+		// city it left.
+		private JsonObject ReportHeader(int type, int x, int y, JsonObject tile, JsonObject march, int cid)
+		{
+			JsonObject player = (JsonObject)seed["player"];
+			JsonObject header = new JsonObject();
+			header["marchtype"] = type;
+			header["side"] = 1;
+			header["xcoord"] = x;
+			header["ycoord"] = y;
+			header["tiletype"] = Num(tile["tileType"]);
+			header["tilelv"] = Num(tile["tileLevel"]);
+			header["atknm"] = (string)player["name"];
+			header["atkxcoord"] = Num(march["fromXCoord"]);
+			header["atkycoord"] = Num(march["fromYCoord"]);
+			header["atkCityId"] = cid;
+			header["side0PlayerId"] = Num(tile["tileUserId"]);
+			header["defid"] = Num(tile["tileUserId"]);
+			header["defnm"] = tile["userName"] != null ? (string)tile["userName"] : "(" + x + "," + y + ")";
+			header["defCityId"] = tile["cityId"] != null ? Num(tile["cityId"]) : 0;
+			return header;
+		}
+
 		// A transport (1) leaves its load at the city it reached and turns home; a reassignment (5)
 		// hands its troops to the player's city it reached and is over. Each writes the report that
 		// report.cs reads (transportReport, reassignReport: the load, a reassignment's troops).
@@ -754,22 +762,7 @@ namespace GameServer
 			{
 				update["unit" + i + "Return"] = Num(march["unit" + i + "Return"]);
 			}
-			JsonObject player = (JsonObject)seed["player"];
-			JsonObject header = new JsonObject();
-			header["marchtype"] = type;
-			header["side"] = 1;
-			header["xcoord"] = x;
-			header["ycoord"] = y;
-			header["tiletype"] = Num(tile["tileType"]);
-			header["tilelv"] = Num(tile["tileLevel"]);
-			header["atknm"] = (string)player["name"];
-			header["atkxcoord"] = Num(march["fromXCoord"]);
-			header["atkycoord"] = Num(march["fromYCoord"]);
-			header["atkCityId"] = cid;
-			header["side0PlayerId"] = Num(tile["tileUserId"]);
-			header["defid"] = Num(tile["tileUserId"]);
-			header["defnm"] = tile["userName"] != null ? (string)tile["userName"] : "(" + x + "," + y + ")";
-			header["defCityId"] = tile["cityId"] != null ? Num(tile["cityId"]) : 0;
+			JsonObject header = ReportHeader(type, x, y, tile, march, cid);
 			header["subject"] = (type == 1 ? "Transport report " : "Reassign report ") + "(" + x + "," + y + ")";
 			march["reportId"] = AddReport(header, detail, new JsonArray(), Now());
 			Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = update;
