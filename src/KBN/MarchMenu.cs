@@ -543,6 +543,13 @@ namespace KBN
 
 		public override void DrawItem()
 		{
+			// a march the server refused: its message is up (the game's error dialog, which holds the
+			// menus' updates), the menu may send again
+			if (sending && ErrorMgr.instance().IsShow())
+			{
+				sending = false;
+				Refresh();
+			}
 			targetLabel.Draw();
 			if (marchTypeCon.isVisible())
 				marchTypeCon.Draw();

@@ -789,6 +789,10 @@ namespace KBN.Tests
 				Assert.True(Until(player, delegate() { return StartTests.Shows("Resources are transported only to your own cities and your alliance members' cities."); }, 60));
 				Assert.Equal(40, Units(3));
 				Assert.Equal(1, StartTests.RequestCount(server, "march"));
+				// the refusal's OK: the march menu may send again
+				Assert.True(player.Click(Datas.getArString("Common.OK_Button")));
+				player.Frames(10);
+				Assert.True(EngineHost.FindControl(Datas.getArString("Common.March") + " (4)").enabled, player.Screen());
 			}
 			finally
 			{
