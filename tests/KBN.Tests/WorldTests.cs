@@ -749,7 +749,14 @@ namespace KBN.Tests
 				player.Frames(90);
 				DrawnControl later = EngineHost.DrawList.Find(home);
 				Assert.True(later == null || string.CompareOrdinal(later.text, first) < 0, first + " / " + (later != null ? later.text : ""));
-				Assert.True(Until(player, delegate() { return Units(2) > 225; }, 30 * 120));
+				// the militiamen are home on the server's clock: up to a minute and a half of real time
+				System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+				while (Units(2) <= 225 && waited.Elapsed.TotalSeconds < 90)
+				{
+					player.Frames(10);
+					System.Threading.Thread.Sleep(100);
+				}
+				Assert.True(Units(2) > 225, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
