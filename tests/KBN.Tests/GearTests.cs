@@ -579,6 +579,49 @@ namespace KBN.Tests
 			}
 		}
 
+		// The material slot opens the material's menu (StrengthenMatMenu): the Forge Accelerant, its
+		// text and count above the chests that hold it (gearItemChest); the pack's Buy & Use buys it
+		// for gems and opens it, and the count and the slot read the 2 more.
+		[Fact]
+		public void TheMaterialSlotOpensTheChestsThatHoldTheMaterial()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenSwordArmMenu(server);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
+				player.Frames(60);
+				player.Click(Icon(5111, 0).center.x, Icon(5111, 0).center.y);
+				// the menu zooms in: its rows at their place once the pack's name is its full width
+				for (int i = 0; i < 100 && (!StartTests.Shows("Forge Accelerant Pack") || EngineHost.FindControl("Forge Accelerant Pack").rect.width < 290); i++)
+				{
+					player.Frames(5);
+				}
+				output.WriteLine(player.Screen());
+				DrawnControl owned = EngineHost.FindControl("Owned: 4");
+				DrawnControl pack = EngineHost.FindControl("Forge Accelerant Pack");
+				Assert.True(EngineHost.FindControl("Forge Accelerant").rect.yMax <= owned.rect.y);
+				Assert.True(owned.rect.yMax <= pack.rect.y);
+				Assert.True(EngineHost.FindControl("Forge Accelerant Crate").rect.y >= pack.rect.yMax);
+				player.Click(pack.rect.x + 380, pack.rect.y + 70);
+				StartTests.WaitForRequest(player, server, "itemChest");
+				for (int i = 0; i < 100 && !StartTests.Shows("Owned: 6"); i++)
+				{
+					player.Frames(5);
+				}
+				Assert.True(StartTests.Shows("Owned: 6"), string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				player.Click(577, 142);
+				player.Frames(60);
+				Assert.Equal("6/1", TextUnder(Icon(5111, 0)));
+				NoErrors(output);
+			}
+			finally
+			{
+				Leave();
+				server.Stop();
+			}
+		}
+
 		// The feed list offers only what a feed can take: the breastplate kind lists none (the one
 		// piece is Knight 2's); the free shield and greaves feed the sword (60 EXP each); a new start
 		// shows the sword's EXP, and the greaves kind empty.
