@@ -28,12 +28,17 @@ namespace KBN
 		public string newestDateTime = string.Empty;
 		public int lastestReadedChatId;
 
-		// Adds a message; one from the other player tells who that player is.
+		// Adds a message in its place by chat id (one the server gives later may be older than a
+		// line the player sent; a sent line without its id yet stays last); one from the other
+		// player tells who that player is.
 		public new void Add(ChatItemData data)
 		{
 			if (data == null)
 				return;
-			base.Add(data);
+			int at = Count;
+			while (data.chatId > 0 && at > 0 && this[at - 1] != null && this[at - 1].chatId > data.chatId)
+				at--;
+			Insert(at, data);
 			if (data.chatId > newestChatId)
 				newestChatId = data.chatId;
 			if (!string.IsNullOrEmpty(data.msgDateTime) && string.Compare(data.msgDateTime, newestDateTime) > 0)

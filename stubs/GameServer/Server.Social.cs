@@ -155,6 +155,8 @@ namespace GameServer
 		private JsonArray privateLines;
 		// the other player's id -> the newest of the player's lines deleted with the conversation
 		private Dictionary<long, long> deletedUpTo = new Dictionary<long, long>();
+		// the other player's id -> the newest of its lines handed to the client (each older one was too)
+		private Dictionary<long, long> givenUpTo = new Dictionary<long, long>();
 
 		private JsonArray PrivateLines()
 		{
@@ -192,18 +194,23 @@ namespace GameServer
 			return new JsonObject { ["playerName"] = (string)info["name"], ["allianceName"] = (string)info["allianceName"] };
 		}
 
-		// The lines uid sent the player after chatId (and after the conversation was deleted).
+		// The lines uid sent the player after chatId (and after the conversation was deleted), and
+		// those not handed yet: the client's chatId is its conversation's newest line, also one it
+		// sent itself (a whisper from the chat bar) before it had asked for uid's older lines.
 		private JsonObject LinesFrom(long uid, long chatId)
 		{
 			long deleted;
 			deletedUpTo.TryGetValue(uid, out deleted);
+			long given;
+			givenUpTo.TryGetValue(uid, out given);
 			JsonObject lines = new JsonObject();
 			foreach (JsonNode l in PrivateLines())
 			{
 				long id = Num(l["chatId"]);
-				if (Num(l["fromUserId"]) == uid && Num(l["toUserId"]) == PlayerId() && id > chatId && id > deleted)
+				if (Num(l["fromUserId"]) == uid && Num(l["toUserId"]) == PlayerId() && id > Math.Min(chatId, given) && id > deleted)
 				{
 					lines[id.ToString()] = new JsonObject { ["a0"] = (string)l["message"], ["a1"] = Num(l["time"]), ["a2"] = "", ["a3"] = "" };
+					givenUpTo[uid] = Math.Max(given, id);
 				}
 			}
 			return lines;

@@ -351,7 +351,8 @@ namespace KBN.Tests
 		}
 
 		// Whispers to Brenna and Corwin from their profiles before Private is opened: each is its
-		// conversation's newest line (the lords' older lines came before it).
+		// conversation's newest line (the lords' older lines came before it); Brenna's conversation
+		// shows her older line above the whisper.
 		[Fact]
 		public void WhispersSentBeforePrivateIsOpenedAreTheConversationsNewest()
 		{
@@ -377,6 +378,12 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("Hello Brenna"));
 				Assert.False(StartTests.Shows("Aldric, do you still need stone? I can send some."));
 				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
+				DrawnControl hello = AllianceTests.Find("Hello Brenna");
+				player.Click(hello.rect.center.x, hello.rect.center.y);
+				seen = AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some.");
+				output.WriteLine(player.Screen());
+				Assert.True(seen, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				Assert.True(AllianceTests.Find("Aldric, do you still need stone? I can send some.").rect.yMax <= AllianceTests.Find("Hello Brenna").rect.y);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
