@@ -298,6 +298,12 @@ namespace KBN
 			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
 			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
 			AddTrainProgress();
+			// the city's marches: March.init queues the seed's without telling the chrome (_eg)
+			UnityScript.Lang.Array marches = RallyPoint.instance().getMoveMentList(cityId);
+			for (int i = 0; i < marches.length; i++)
+			{
+				AddProgress(marches[i] as QueueItem);
+			}
 		}
 
 		// The button that switches between the city and its fields: Fields in the city, City

@@ -634,7 +634,8 @@ namespace KBN.Tests
 		}
 
 		// A reinforcement recalled after it has waited at Ashford turns home: its row counts down the
-		// way back (5 s), not the time since it left.
+		// way back (5 s), not the time since it left. A new start while it waits shows its row on the
+		// main screen (the seed's marches), whose Recall turns it home.
 		[Fact]
 		public void ARecalledMarchCountsDownItsWayHome()
 		{
@@ -658,12 +659,14 @@ namespace KBN.Tests
 				player.Frames(10);
 				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
 				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("Common.Defending")); }, 600));
-				// encamped for a while (15 s), then recalled
+				// encamped for a while (15 s), then a new start and the main screen's row recalls it
 				player.Frames(450);
-				player.Click(540, 215);
-				player.Frames(30);
+				player = StartTests.Play(server.Url, 600);
+				InStep(player);
+				string camp = Datas.getArString("March.EncampStatus", new object[] { 116, 250, "4" });
+				Assert.True(Until(player, delegate() { return StartTests.Shows(camp); }, 90));
 				Assert.True(player.Click(Datas.getArString("Common.Recall")));
-				string back = Datas.getArString("Common.Returning") + "(00:00:0";
+				string back = Datas.getArString("Common.Returning") + " 00:00:0";
 				Assert.True(Until(player, delegate() { return EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(back); }); }, 90));
 				output.WriteLine(player.Screen());
 				Assert.True(Until(player, delegate() { return Units(3) == 40; }, 300));
