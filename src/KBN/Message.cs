@@ -577,18 +577,21 @@ namespace KBN
 			return _Global.INT32(header["success"]) != 0;
 		}
 
-		// "attack", "defend", "scout" or "transport", as the report's march type and side say.
+		// The battle's kind and outcome as report.cs names them (its title, renderAttackResult, and
+		// its win or defeat picture): the player's attack on a wild tile (wilderness_), on a city
+		// without a lord (barbarian_) or on a lord's city (attack_), or the player's city defended.
 		public string GetAttackReportType(HashObject header, HashObject data)
 		{
 			if (header == null)
 				return string.Empty;
-			int marchType = _Global.INT32(header["marchtype"]);
-			int side = _Global.INT32(header["side"]);
-			if (marchType == 3)
-				return "scout";
-			if (marchType == 1 || marchType == 2)
-				return "transport";
-			return side == 1 ? "attack" : "defend";
+			bool won = IsSuccessReport(header, data);
+			if (_Global.INT32(header["side"]) != 1)
+				return won ? "defend_victory" : "defend_defeat";
+			if (_Global.INT32(header["tiletype"]) != 51)
+				return won ? "wilderness_win" : "wilderness_lose";
+			if (_Global.INT32(header["defid"]) == 0)
+				return won ? "barbarian_win" : "barbarian_lose";
+			return won ? "attack_win" : "attack_defeat";
 		}
 
 		public void GoToMapFromReport(int x, int y)
