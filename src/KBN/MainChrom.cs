@@ -813,12 +813,14 @@ namespace KBN
 			{
 				coordinateBar.Update();
 			}
-			// the gems and the resources (which grow) once a game second, as the seed holds them
+			// the gems, the might (the seed update's updateMight, e.g. troops lost in a defence) and
+			// the resources (which grow) once a game second, as the seed holds them
 			long second = GameMain.unixtime();
 			if (second != lastStatsUpdate)
 			{
 				lastStatsUpdate = second;
 				btnGems.txt = KBN.Datas.getArString("Common.Gems") + " " + _Global.NumFormat(Payment.instance().Gems);
+				playerMightLabel.txt = KBN.Datas.getArString("Common.Might") + " " + _Global.NumFormat(GameMain.instance().getPlayerMight());
 				UpdateResText();
 			}
 			// the progress rows follow their queue items (title and time left, bar, buttons)
