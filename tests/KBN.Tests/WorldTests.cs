@@ -675,8 +675,9 @@ namespace KBN.Tests
 			}
 		}
 
-		// A player who does nothing sees Draven's attack land: the watchtower's count goes to 0 with
-		// the seed update that runs every 30 s, and the defence report is in Messages.
+		// A player who does nothing sees Draven's attack land: with the seed update that runs every
+		// 30 s the chrome's might follows the troops lost, the watchtower's count goes to 0, and the
+		// defence report in Messages reads the defence won.
 		[Fact]
 		public void AnIdlePlayerSeesAnIncomingAttackLandAndItsReport()
 		{
@@ -685,6 +686,8 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				player.RealTime = true;
+				string might = MightShown();
+				Assert.NotNull(might);
 				Assert.True(player.Click(Datas.getArString("Common.City")));
 				player.Frames(30);
 				player.Click(55, 340);
@@ -692,8 +695,14 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("WatchTower.IncomingAttacks")));
 				player.Frames(30);
 				Assert.True(StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 1"));
+				KBN.MenuMgr.instance.PopMenu(string.Empty);
 				// about 80 s on the way, then the next seed update (at most 30 s)
-				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 0"); }, 4500));
+				Assert.True(Until(player, delegate() { return MightShown() != null && MightShown() != might; }, 4500));
+				player.Click(55, 340);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("WatchTower.IncomingAttacks")));
+				player.Frames(30);
+				Assert.True(StartTests.Shows(Datas.getArString("WatchTower.IncomingAttacks") + ": 0"), player.Screen());
 				KBN.MenuMgr.instance.PopMenu(string.Empty);
 				player.Frames(10);
 				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
@@ -702,12 +711,21 @@ namespace KBN.Tests
 				Assert.NotNull(tab);
 				Assert.True(player.Click(tab.text));
 				Assert.True(Until(player, delegate() { return StartTests.Shows("Defence report (120,245)"); }, 90));
+				Assert.True(player.Click("Defence report (120,245)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("ModalMessagesViewReportsAtkRslt.ByEnemyWin").ToUpper()); }, 150));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
 			{
 				server.Stop();
 			}
+		}
+
+		// The chrome's "Might ..." as drawn (null when the chrome is not on screen).
+		private static string MightShown()
+		{
+			DrawnControl c = EngineHost.DrawList.Find(delegate(DrawnControl d) { return d.text != null && d.text.StartsWith(Datas.getArString("Common.Might") + " "); });
+			return c == null ? null : c.text;
 		}
 
 		// A 5-minute rally on Ashford leaves, fights (its troops on the world map) and turns home: its
