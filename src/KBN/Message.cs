@@ -579,7 +579,8 @@ namespace KBN
 
 		// The battle's kind and outcome as report.cs names them (its title, renderAttackResult, and
 		// its win or defeat picture): the player's attack on a wild tile (wilderness_), on a city
-		// without a lord (barbarian_) or on a lord's city (attack_), or the player's city defended.
+		// without a lord (barbarian_) or on a lord's city or a boss (attack_: no tile in the report),
+		// or the player's city defended.
 		public string GetAttackReportType(HashObject header, HashObject data)
 		{
 			if (header == null)
@@ -587,7 +588,7 @@ namespace KBN
 			bool won = IsSuccessReport(header, data);
 			if (_Global.INT32(header["side"]) != 1)
 				return won ? "defend_victory" : "defend_defeat";
-			if (_Global.INT32(header["tiletype"]) != 51)
+			if (header["tiletype"] != null && _Global.INT32(header["tiletype"]) != 51)
 				return won ? "wilderness_win" : "wilderness_lose";
 			if (_Global.INT32(header["defid"]) == 0)
 				return won ? "barbarian_win" : "barbarian_lose";
