@@ -47,6 +47,22 @@ namespace KBN
 			}
 		}
 
+		// Its list fills it: the game sizes the container (to the chat bar, a notice) and then
+		// lays the list out and moves it to its bottom (ChatMenu.SetGlobalHeight,
+		// PrivateChatDetail.AdjustRectByInputbox), so the list's window is the container's.
+		public override void Init()
+		{
+			base.Init();
+			for (int i = 0; i < component.Length; i++)
+			{
+				ScrollView list = component[i] as ScrollView;
+				if (list != null)
+				{
+					list.container = this;
+				}
+			}
+		}
+
 		// Where the group that holds this container starts on screen.
 		public void SetGroupPos(float x, float y)
 		{

@@ -40,6 +40,9 @@ namespace KBN
 		[NonSerialized]
 		public Action OnDropDown;
 
+		// The container the list fills (AspectContainer.Init), or null.
+		[NonSerialized]
+		public UIObject container;
 		[NonSerialized]
 		public float m_nOffSet;
 		[NonSerialized]
@@ -96,6 +99,10 @@ namespace KBN
 			{
 				priv_layoutRow();
 				return;
+			}
+			if (container != null)
+			{
+				rect = new Rect(0, 0, container.rect.width, container.rect.height);
 			}
 			float y = 0;
 			int count = priv_count();

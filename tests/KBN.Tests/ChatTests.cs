@@ -267,6 +267,8 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows("[Iron Oaks]"));
 				Assert.True(StartTests.Shows("Barbarians sighted near the lake, careful out there."));
 				Assert.True(StartTests.Shows("Anyone trading stone for food?"));
+				// a row's name line above its balloon's text (MessageBalloon.layout)
+				Assert.True(AllianceTests.Find("Brenna").rect.yMax <= AllianceTests.Find("Barbarians sighted near the lake, careful out there.").rect.y, player.Screen());
 				// an empty line: the game's own check sends nothing
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Send_button")));
 				player.Frames(30);
@@ -384,6 +386,11 @@ namespace KBN.Tests
 				output.WriteLine(player.Screen());
 				Assert.True(seen, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
 				Assert.True(AllianceTests.Find("Aldric, do you still need stone? I can send some.").rect.yMax <= AllianceTests.Find("Hello Brenna").rect.y);
+				// a reply typed there (the bar's "/Corwin " of the last whisper deleted first) comes
+				// under them, in the list's view above the chat bar
+				SendLine(player, "\b\b\b\b\b\b\b\bYes, 5000 please");
+				seen = AllianceTests.WaitFor(player, "Yes, 5000 please");
+				Assert.True(seen && AllianceTests.Find("Yes, 5000 please").rect.yMax <= AllianceTests.Find(KBN.Datas.getArString("Common.MaxCharacters")).rect.y, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

@@ -148,15 +148,15 @@ namespace KBN.Tests
 				// Brenna's conversation: chat.json's line from her, in the message list
 				Assert.True(player.Click("Brenna"));
 				DrawnControl line = null;
-				for (int i = 0; i < 100 && (line == null || line.rect.y < 400); i++)
+				for (int i = 0; i < 100 && line == null; i++)
 				{
 					player.Frames(2);
 					System.Threading.Thread.Sleep(10);
 					line = AllianceTests.Find("Aldric, do you still need stone? I can send some.");
 				}
 				output.WriteLine(player.Screen());
-				// below the header, in the list above the input bar
-				Assert.True(line.rect.y > 400 && line.rect.yMax < 890);
+				// below the header (her name), in the list above the input bar
+				Assert.True(line != null && line.rect.y > AllianceTests.Find("Brenna").rect.yMax && line.rect.yMax < 890, player.Screen());
 				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
 				Assert.Empty(EngineHost.Errors);
 			}
