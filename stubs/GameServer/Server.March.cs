@@ -311,7 +311,7 @@ namespace GameServer
 				}
 				if (carried > capacity)
 				{
-					return Error("These troops can carry " + capacity + " at most: send more troops or less.", 117);
+					return Error("These troops can carry " + capacity + " at most: send more troops or a smaller load.", 117);
 				}
 			}
 			// a rally (Server.Rally.cs): its own conditions

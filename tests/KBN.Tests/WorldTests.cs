@@ -806,5 +806,61 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A Reassign moves troops to another of the player's cities (Ashgard, built on the plain at
+		// (122,241)): its row reads Reassign, its troops stay there, and its report names both cities
+		// in a header row that stays on the screen, and the troops.
+		[Fact]
+		public void AReassignMovesTroopsToThePlayersOtherCityAndItsReportReadsThem()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				AllianceTests.Post(server, "buildCity", "cid=10001&tid=192122&cname=Ashgard&cityType=2");
+				UnityPlayer.Player player = OpenRallyPoint(server);
+				InStep(player);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("122");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("241");
+				Assert.True(player.Click(Datas.getArString("Common.Reassign")));
+				player.Frames(5);
+				More(player, "Scout  0 / 40");
+				More(player, "Swordsman  0 / 60");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (10)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("ToastMsg.MarchSent")); }, 60));
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				player.Frames(5);
+				Assert.True(StartTests.Shows(Datas.getArString("Common.Reassign")));
+				Assert.True(StartTests.Shows("(122,241)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows(Datas.getArString("March.NO_MoveMent")); }, 600));
+				Assert.Equal(36, Units(3));
+				player.Click(50, 50);
+				player.Frames(10);
+				Assert.True(player.Click(Datas.getArString("MainChrome.MessagesTab_Title")));
+				player.Frames(60);
+				Assert.True(player.Click("Report(2)"));
+				Assert.True(Until(player, delegate() { return StartTests.Shows("Reassign report (122,241)"); }, 60));
+				Assert.True(player.Click("Reassign report (122,241)"));
+				player.Frames(60);
+				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.ReassignFrom") + " Stonehaven"));
+				Assert.True(StartTests.Shows(" " + Datas.getArString("Common.To") + " Ashgard"));
+				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.ReassignSuccessfull").ToUpper()));
+				// the header row's last part, the target's coordinates, ends on the screen
+				Assert.True(EngineHost.FindControl(" (122,241)").rect.xMax <= 640f, player.Screen());
+				Assert.True(StartTests.Shows("4"));
+				Assert.True(StartTests.Shows("6"));
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
