@@ -726,6 +726,21 @@ namespace GameServer
 				{
 					detail["resource" + i] = Num(march["resource" + i]);
 				}
+				// to another of the player's cities: the load is that city's now (seed update's production)
+				JsonObject recs = tile["cityId"] != null ? Obj(Obj(seed, "resources"), "city" + Num(tile["cityId"])) : null;
+				if (recs != null && Num(tile["tileUserId"]) == Num(seed["player"]["userId"]))
+				{
+					JsonArray gold = (JsonArray)Obj(Obj(seed, "citystats"), "city" + Num(tile["cityId"]))["gold"];
+					gold[0] = Num(gold[0]) + Num(march["gold"]);
+					for (int i = 1; i <= 4; i++)
+					{
+						JsonArray r = recs["rec" + i] as JsonArray;
+						if (r != null)
+						{
+							r[0] = Num(r[0]) + Num(march["resource" + i]) * 3600;
+						}
+					}
+				}
 			}
 			JsonObject moved = new JsonObject();
 			JsonObject update = new JsonObject();

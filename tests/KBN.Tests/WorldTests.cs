@@ -809,7 +809,7 @@ namespace KBN.Tests
 
 		// A Reassign moves troops to another of the player's cities (Ashgard, built on the plain at
 		// (122,241)): its row reads Reassign, its troops stay there, and its report names both cities
-		// in a header row that stays on the screen, and the troops.
+		// in a header row that stays on the screen, and the troops; a Transport there leaves its load.
 		[Fact]
 		public void AReassignMovesTroopsToThePlayersOtherCityAndItsReportReadsThem()
 		{
@@ -855,6 +855,29 @@ namespace KBN.Tests
 				Assert.True(EngineHost.FindControl(" (122,241)").rect.xMax <= 640f, player.Screen());
 				Assert.True(StartTests.Shows("4"));
 				Assert.True(StartTests.Shows("6"));
+				// a Transport to Ashgard leaves its load there: its 1,000 wood and the 500 brought
+				KBN.MenuMgr.instance.PopMenu(string.Empty);
+				player.Frames(10);
+				player.Click(55, 250);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+				player.Frames(30);
+				player.Click(170, 185);
+				player.Frames(2);
+				player.Type("122");
+				player.Click(380, 185);
+				player.Frames(2);
+				player.Type("241");
+				Assert.True(player.Click(Datas.getArString("Common.Transport")));
+				player.Frames(5);
+				DrawnControl wood = EngineHost.FindControl(Datas.getArString("ResourceName.a2"));
+				player.Click(wood.rect.x + 50, wood.rect.y + 45);
+				player.Frames(2);
+				player.Type("500\n");
+				player.Frames(5);
+				More(player, "Supply Troop  0 / 100");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (10)"));
+				Assert.True(Until(player, delegate() { return Resource.instance().getCountForType(2, 10002) >= 1500; }, 900));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
