@@ -167,10 +167,11 @@ namespace KBN
 			return m;
 		}
 
-		// Newest first; a header already held (same id) is replaced. The mail menu's rows hold
-		// their header's index: while they are shown (the cache not empty), a new header goes last
-		// and the menu is told to add its row; the cache is sorted again as the rows go
-		// (clearMessageHeader).
+		// Newest first, by id (the server numbers them as they come and sends those above the
+		// highest held); a header already held (same id) is replaced. The mail menu's rows hold
+		// their header's index (EmailItem.resetData, clickReport, setEmailItemRead) and stand at
+		// it (EmailMenu.resultGetReportList: rect.y = i * height): a new header moves the ones
+		// below it, so its box's rows go and the menu lists the box again, each row at its index.
 		private void mergeHeaders(MessageCacheType t, HashObject list, string idKey)
 		{
 			if (list == null)
@@ -198,19 +199,31 @@ namespace KBN
 				else
 					cache.Add(h);
 			}
-			if (held == 0)
-				sortHeaders(t, idKey);
-			else if (cache.Count > held && global::EmailMenu.getInstance() != null)
-				global::EmailMenu.getInstance().resetPageInfor();
-			updateStatistics();
-		}
-
-		private void sortHeaders(MessageCacheType t, string idKey)
-		{
-			headers[t].Sort(delegate(HashObject a, HashObject b)
+			cache.Sort(delegate(HashObject a, HashObject b)
 			{
 				return _Global.INT32(b[idKey]).CompareTo(_Global.INT32(a[idKey]));
 			});
+			updateStatistics();
+			if (cache.Count > held)
+				listAgain(t);
+		}
+
+		// The box's rows in the mail menu go (the scroll views EmailMenu lists them in: tab 0 the
+		// system inbox, 1 the inbox, 2 the reports, 3 the sent mail) and the menu fills its tab again.
+		private static void listAgain(MessageCacheType t)
+		{
+			global::EmailMenu menu = global::EmailMenu.getInstance();
+			if (menu == null)
+				return;
+			if (t == MessageCacheType.sysInbox)
+				menu.scrollInbox.clearUIObject();
+			else if (t == MessageCacheType.inbox)
+				menu.scrollInbox2.clearUIObject();
+			else if (t == MessageCacheType.report)
+				menu.scrollReport.clearUIObject();
+			else if (t == MessageCacheType.outbox)
+				menu.scrollSent.clearUIObject();
+			menu.resetPageInfor();
 		}
 
 		private static void call(object callback, params object[] args)
@@ -372,8 +385,6 @@ namespace KBN
 		{
 			bodies.Clear();
 			reportDetails.Clear();
-			foreach (MessageCacheType t in headers.Keys)
-				sortHeaders(t, t == MessageCacheType.report || t == MessageCacheType.avaReport ? "rid" : "messageId");
 		}
 
 		// The mail cache was cleared (Settings' clear cache): forget every header, body, prize

@@ -296,7 +296,8 @@ namespace KBN.Tests
 		}
 
 		// A scout sent to Ashford comes home while the Report tab is open: its report joins the
-		// list's rows, and each row, the new and an older one, opens its own report.
+		// list's rows on top (newest first), the counts follow, and each row, the new and an older
+		// one, opens its own report.
 		[Fact]
 		public void ReportArrivingInTheOpenListIsDrawnAsItIsClicked()
 		{
@@ -330,6 +331,9 @@ namespace KBN.Tests
 				}
 				output.WriteLine(player.Screen());
 				Assert.True(seen, string.Join("\n", EngineHost.Errors));
+				string screen = player.Screen();
+				Assert.True(EngineHost.FindControl("Scout report (116,250)").rect.y < EngineHost.FindControl("Attack on (122,247)").rect.y, screen);
+				Assert.True(StartTests.Shows("3 total"), screen);
 				Assert.True(player.Click("Scout report (116,250)"));
 				Assert.True(AllianceTests.WaitFor(player, " (116,250)"));
 				Assert.False(StartTests.Shows(" (125,243)"));
