@@ -659,11 +659,16 @@ namespace KBN
 			return sb.ToString();
 		}
 
+		// The headers below a deleted one move up, while the menu's rows keep the index they were
+		// given (EmailItem.resetData; the Edit's Delete lists the box again only under 10 rows,
+		// EmailMenu.changePageWhenDelMessageNew): the box's rows go and are listed again, each at
+		// its header's index, so a row's click opens its own.
 		private void removeIds(MessageCacheType t, string idKey, int[] ids)
 		{
 			if (ids == null)
 				return;
 			List<HashObject> list = headers[t];
+			int held = list.Count;
 			for (int i = list.Count - 1; i >= 0; i--)
 			{
 				int id = _Global.INT32(list[i][idKey]);
@@ -671,6 +676,8 @@ namespace KBN
 					list.RemoveAt(i);
 			}
 			updateStatistics();
+			if (list.Count < held)
+				listAgain(t);
 		}
 
 		private void markIds(MessageCacheType t, string idKey, int[] ids)

@@ -22,11 +22,11 @@ namespace KBN.Tests
 		}
 
 		// The mail menu's report tab (its label counts the unread reports: "Report(1)").
-		private static DrawnControl ReportTab()
+		private static DrawnControl ReportTab(string name = null)
 		{
 			foreach (DrawnControl c in EngineHost.DrawList)
 			{
-				if (c.visible && c.kind == "Toggle" && c.text != null && c.text.StartsWith(S("Common.Report")))
+				if (c.visible && c.kind == "Toggle" && c.text != null && c.text.StartsWith(name ?? S("Common.Report")))
 				{
 					return c;
 				}
@@ -112,6 +112,12 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
+				// ten mails to the player himself: 12 inbox rows, above the 10 under which the
+				// menu lists a box again after a delete (EmailMenu.changePageWhenDelMessageNew)
+				for (int i = 1; i <= 10; i++)
+				{
+					AllianceTests.Post(server, "sendeEmail", "emailTo=Aldric&subject=Mail+" + i + "&message=Body+of+mail+" + i + ".");
+				}
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				OpenReports(player);
 				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
@@ -126,6 +132,21 @@ namespace KBN.Tests
 				Assert.False(StartTests.Shows("Attack on (122,247)"));
 				Assert.True(StartTests.Shows("Scouting at (125,243)"));
 				StartTests.WaitForRequest(player, server, "deleteCheckedReports");
+				// the inbox: Mail 9 (the second row) deleted, the row below it opens its own mail
+				DrawnControl inbox = ReportTab(S("Common.Inbox"));
+				player.Click(inbox.rect.center.x, inbox.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, "Mail 9"), player.Screen());
+				Assert.True(player.Click(S("Common.Edit")));
+				player.Frames(20);
+				AllianceTests.ClickOnRow(player, "Mail 9", null);
+				player.Frames(5);
+				Assert.True(player.Click(S("MessagesModal.Delete_button")));
+				player.Frames(30);
+				Assert.False(StartTests.Shows("Mail 9"), player.Screen());
+				Assert.True(StartTests.Shows("11 " + S("Common.NoMessages")), player.Screen());
+				DrawnControl row = AllianceTests.Find("Mail 8");
+				player.Click(row.rect.center.x, row.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, "Body of mail 8."), string.Join("; ", EngineHost.Errors) + player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
