@@ -168,7 +168,7 @@ public class MapMoveAnimMgr : KBN.MapMoveAnimMgr
                         else{
                             deactiveObj(mvo.marchId);
                         }
-                        if (!obj.activeSelf)   return;
+                        if (!obj.activeSelf)   continue;
 
                         //queue attack cell attack house time be wrong
                         if ((mvo.marchType == (int)MARCH_TYPE.ATTACK || mvo.marchType == (int)MARCH_TYPE.TUJUAN)
