@@ -14,6 +14,8 @@ namespace KBN
 		private static RallyController singleton;
 
 		private List<PBMsgRallySocket.PBMsgRallySocket> rallies = new List<PBMsgRallySocket.PBMsgRallySocket>();
+		// The player's rally marches as the list told them last.
+		private List<PBMsgMarchInfo.PBMsgMarchInfo> marches = new List<PBMsgMarchInfo.PBMsgMarchInfo>();
 		// Counts the follow-ups asked: only the last one asks the list again.
 		private int followSerial;
 		// Seconds between the asks while a rally of the player's gathers.
@@ -30,6 +32,7 @@ namespace KBN
 		public void Init()
 		{
 			rallies.Clear();
+			marches.Clear();
 			followSerial++;
 		}
 
@@ -128,14 +131,16 @@ namespace KBN
 				&& a.curSize == b.curSize && a.maxSize == b.maxSize && a.startTimeStamp == b.startTimeStamp && a.endTimeStamp == b.endTimeStamp;
 		}
 
-		// The player's rally marches as the server has them (the rally messages): each one's state goes
-		// to its march (March.changeRallyMarchItem); a rally march no longer listed is over.
-		private void updateRallyMarches(HashObject marches)
+		// The player's rally marches as the server has them (the rally messages): the state of each one
+		// new or changed goes to its march (March.changeRallyMarchItem, which sets the row's time as
+		// the whole way: told again unchanged, the row would read it until the next second); a rally
+		// march no longer listed is over.
+		private void updateRallyMarches(HashObject rallyMarches)
 		{
-			if (marches == null)
+			if (rallyMarches == null)
 				return;
 			List<PBMsgMarchInfo.PBMsgMarchInfo> list = new List<PBMsgMarchInfo.PBMsgMarchInfo>();
-			object[] all = _Global.GetObjectValues(marches);
+			object[] all = _Global.GetObjectValues(rallyMarches);
 			for (int i = 0; i < all.Length; i++)
 			{
 				HashObject h = all[i] as HashObject;
@@ -153,13 +158,36 @@ namespace KBN
 				m.endTimeStamp = _Global.INT64(h["endTimeStamp"]);
 				m.rallyId = _Global.INT32(h["rallyId"]);
 				list.Add(m);
-				GameMain.instance().changeRallyMarchItem(m);
+				PBMsgMarchInfo.PBMsgMarchInfo before = findMarch(marches, m.marchId);
+				if (before == null || before.marchStatus != m.marchStatus || before.startTimeStamp != m.startTimeStamp || before.endTimeStamp != m.endTimeStamp)
+					GameMain.instance().changeRallyMarchItem(m);
 			}
 			GameMain.instance().checkMySelfRallyMarchIsReturn(list);
+			// a march no longer listed is over on the server: the socket's job_completed has the game
+			// update its seed, which brings the troops home (a march ended so leaves March without them)
+			bool over = false;
+			for (int i = 0; i < marches.Count; i++)
+				over = over || findMarch(list, marches[i].marchId) == null;
+			marches = list;
+			if (over)
+				GameMain.instance().seedUpdateSocket(true);
 			followRallyMarches(list);
 		}
 
-		// The list is asked again a second after the earliest change of the player's rally marches. A
+		private static PBMsgMarchInfo.PBMsgMarchInfo findMarch(List<PBMsgMarchInfo.PBMsgMarchInfo> list, int marchId)
+		{
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (list[i].marchId == marchId)
+					return list[i];
+			}
+			return null;
+		}
+
+		// The list is asked again when the game's clock reaches the earliest change of the player's
+		// rally marches, as the socket tells a change when the server makes it: a march home is then
+		// no longer listed while it is still in the game's queue (which drops a march the second after
+		// its end), so checkMySelfRallyMarchIsReturn ends it and it leaves the marches. A
 		// gathering rally may also be stopped (its row's Stop) at any time, which the socket tells at
 		// once: while one gathers, the list is asked again every few seconds.
 		private void followRallyMarches(List<PBMsgMarchInfo.PBMsgMarchInfo> list)
@@ -175,12 +203,13 @@ namespace KBN
 			followSerial++;
 			if (next == 0 || GameMain.singleton == null)
 				return;
-			GameMain.singleton.StartCoroutine(askAgain(followSerial, Math.Max(1L, next - GameMain.unixtime() + 1)));
+			GameMain.singleton.StartCoroutine(askAgain(followSerial, Math.Max(next, GameMain.unixtime() + 1)));
 		}
 
-		private IEnumerator askAgain(int serial, long seconds)
+		private IEnumerator askAgain(int serial, long at)
 		{
-			yield return new WaitForSeconds(seconds);
+			while (serial == followSerial && GameMain.unixtime() < at)
+				yield return null;
 			if (serial == followSerial)
 				askRallyList(true);
 		}

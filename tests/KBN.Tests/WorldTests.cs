@@ -711,7 +711,8 @@ namespace KBN.Tests
 		}
 
 		// A 5-minute rally on Ashford leaves, fights (its troops on the world map) and turns home: its
-		// row on the main screen reads the way home, counting down, until the militiamen are in.
+		// row on the main screen reads the way home, counting down, until the militiamen are in; then
+		// the row and its Troop Movement entry are gone and the survivors are counted once.
 		[Fact]
 		public void ARallysWayHomeIsShownUntilTheTroopsAreIn()
 		{
@@ -732,7 +733,8 @@ namespace KBN.Tests
 				Assert.True(player.Click("5Min"));
 				player.Frames(5);
 				More(player, "Militiaman  0 / 250");
-				Assert.True(player.Click(Datas.getArString("Common.March") + " (25)"));
+				More(player, "Militiaman  25 / 250");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (50)"));
 				player.Frames(30);
 				Assert.NotNull(RallyRow());
 				Assert.True(player.Click(Datas.getArString("Common.City")));
@@ -749,14 +751,31 @@ namespace KBN.Tests
 				player.Frames(90);
 				DrawnControl later = EngineHost.DrawList.Find(home);
 				Assert.True(later == null || string.CompareOrdinal(later.text, first) < 0, first + " / " + (later != null ? later.text : ""));
-				// the militiamen are home on the server's clock: up to a minute and a half of real time
+				// the survivors are home on the server's clock: up to a minute and a half of real time
+				int away = Units(2);
 				System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
-				while (Units(2) <= 225 && waited.Elapsed.TotalSeconds < 90)
+				while (Units(2) <= away && waited.Elapsed.TotalSeconds < 90)
 				{
 					player.Frames(10);
 					System.Threading.Thread.Sleep(100);
 				}
-				Assert.True(Units(2) > 225, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				Assert.True(Units(2) > away, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				// once: the server's count as the next seed update tells it; the row and the rally
+				// point's Troop Movement entry are gone
+				int counted = Units(2);
+				int updates = StartTests.RequestCount(server, "updateSeed");
+				UpdateSeed.instance().update_seed_ajax_Force();
+				StartTests.WaitForRequest(player, server, "updateSeed", updates + 1);
+				player.Frames(10);
+				Assert.Equal(counted, Units(2));
+				Assert.True(Until(player, delegate() { return !EngineHost.DrawList.Exists(home); }, 60));
+				// (the game's queue lets the march go the second after its end)
+				player.Frames(60);
+				player.Click(55, 250);
+				player.Frames(30);
+				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
+				player.Frames(10);
+				Assert.False(StartTests.Shows("(116,250)"), player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
