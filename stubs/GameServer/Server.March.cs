@@ -511,19 +511,6 @@ namespace GameServer
 						JoinArrives(cid, march);
 						continue;
 					}
-					if (status == 1 && Num(march["marchType"]) == 21 && Num(march["destinationUnixTime"]) <= now)
-					{
-						// a rally at its target fights for a while (the client's fight animation)
-						march["marchStatus"] = 2;
-						status = 2;
-						JsonObject at = new JsonObject();
-						at["marchStatus"] = 2;
-						Need(marchUpdates, "c" + cid)["m" + Num(march["marchId"])] = at;
-					}
-					if (status == 2 && Num(march["marchType"]) == 21 && Num(march["destinationUnixTime"]) + RallyFight <= now)
-					{
-						Arrive(cid, march);
-					}
 					if (status == 1 && Num(march["destinationUnixTime"]) <= now)
 					{
 						Arrive(cid, march);
@@ -636,6 +623,11 @@ namespace GameServer
 				back[u.Key] = pair;
 			}
 			long travel = Num(march["destinationUnixTime"]) - Num(march["marchUnixTime"]);
+			if (type == 21 && Survivors(march) == 0)
+			{
+				// a rally none of whose troops survived has no way home (Server.Rally.cs RallyMarches)
+				travel = 0;
+			}
 			march["marchStatus"] = 8;
 			march["returnUnixTime"] = Num(march["destinationUnixTime"]) + (type == 21 ? RallyFight : 0) + travel;
 			march["reportId"] = rid;

@@ -376,18 +376,46 @@ namespace GameServer
 				JsonObject m = new JsonObject();
 				m["marchId"] = Num(march["marchId"]);
 				m["marchType"] = Num(march["marchType"]);
-				m["marchStatus"] = Num(march["marchStatus"]);
 				m["fromX"] = Num(march["fromXCoord"]);
 				m["fromY"] = Num(march["fromYCoord"]);
 				m["toX"] = Num(march["toXCoord"]);
 				m["toY"] = Num(march["toYCoord"]);
 				long status = Num(march["marchStatus"]);
-				m["startTimeStamp"] = status == 8 ? Num(march["returnUnixTime"]) - Num(march["rallyTravel"]) : status == 2 ? Num(march["destinationUnixTime"]) : Num(march["marchUnixTime"]);
-				m["endTimeStamp"] = status == 8 ? Num(march["returnUnixTime"]) : status == 2 ? Num(march["destinationUnixTime"]) + RallyFight : Num(march["destinationUnixTime"]);
+				long start = Num(march["marchUnixTime"]);
+				long end = Num(march["destinationUnixTime"]);
+				if (status == 8)
+				{
+					// it fought on arrival (Server.March.cs Arrive): its survivors fight on the map for
+					// RallyFight seconds (status 2, the client's fight animation, which March waits for
+					// before it shows the way home), then turn home; one none of whose troops survived
+					// is over at once (status 8 starting at its end, March.changeRallyMarchItem)
+					start = Num(march["returnUnixTime"]) - (Survivors(march) > 0 ? Num(march["rallyTravel"]) : 0);
+					end = Num(march["returnUnixTime"]);
+					if (Survivors(march) > 0 && Now() < start)
+					{
+						status = 2;
+						end = start;
+						start = Num(march["destinationUnixTime"]);
+					}
+				}
+				m["marchStatus"] = status;
+				m["startTimeStamp"] = start;
+				m["endTimeStamp"] = end;
 				m["rallyId"] = Num(march["rallyId"]);
 				list.Add(m);
 			}
 			return list;
+		}
+
+		// The troops of a march that turn home.
+		private static long Survivors(JsonObject march)
+		{
+			long n = 0;
+			for (int i = 1; i < 34; i++)
+			{
+				n += Num(march["unit" + i + "Return"]);
+			}
+			return n;
 		}
 
 		// rally.php: type 3 (rallyId, cityId) stops the player's gathering rally: the rally is over,

@@ -758,10 +758,34 @@ namespace KBN.Tests
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (50)"));
 				player.Frames(30);
 				Assert.NotNull(RallyRow());
+				// a second rally, of 20 militiamen on Oakhold, where none of them survive
+				player.Click(75, 80);
+				player.Frames(2);
+				player.Type("125");
+				player.Click(195, 80);
+				player.Frames(2);
+				player.Type("243");
+				Assert.True(player.Click(Datas.getArString("Common.Search")));
+				player.Frames(60);
+				Assert.True(player.Click("[Oakhold]"));
+				player.Frames(5);
+				Assert.True(player.Click(Datas.getArString("WarHall.Rally")));
+				player.Frames(30);
+				Assert.True(player.Click("5Min"));
+				player.Frames(5);
+				More(player, "Militiaman  0 / 200");
+				Assert.True(player.Click(Datas.getArString("Common.March") + " (20)"));
+				player.Frames(30);
 				Assert.True(player.Click(Datas.getArString("Common.City")));
 				player.Frames(30);
 				InStep(player);
 				string back = Datas.getArString("Common.Returning");
+				// the dead rally's row is over without an encampment or a way home
+				Predicate<DrawnControl> dead = delegate(DrawnControl c) { return c.text != null && c.rect.y >= 100 && (c.text.Contains("(125,243)") || c.text.Contains("( 125,243)")); };
+				string camp = Datas.getArString("March.EncampStatus", new object[] { 125, 243, "" }).Split(' ')[0];
+				bool camped = false;
+				Assert.True(Until(player, delegate() { camped = camped || EngineHost.DrawList.Exists(delegate(DrawnControl c) { return dead(c) && (c.text.StartsWith(camp) || c.text.StartsWith(back)); }); return !EngineHost.DrawList.Exists(dead); }, 30 * 420), player.Screen());
+				Assert.False(camped, player.Screen());
 				Predicate<DrawnControl> home = delegate(DrawnControl c) { return c.text != null && c.text.StartsWith(back) && c.text.Contains("00:") && c.rect.y >= 100; };
 				Assert.True(Until(player, delegate() { return EngineHost.DrawList.Exists(home); }, 30 * 420));
 				player.Frames(60);
@@ -796,7 +820,7 @@ namespace KBN.Tests
 				player.Frames(30);
 				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.TroopMovement")));
 				player.Frames(10);
-				Assert.False(StartTests.Shows("(116,250)"), player.Screen());
+				Assert.False(StartTests.Shows("(116,250)") || StartTests.Shows("(125,243)"), player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
