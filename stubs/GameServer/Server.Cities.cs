@@ -63,7 +63,9 @@ namespace GameServer
 					for (int i = 1; march != null && i < 34; i++)
 					{
 						JsonObject t = Obj(troops, i.ToString());
-						long count = Num(march["marchStatus"]) == 8 || Num(march["marchStatus"]) == 2 ? Num(march["unit" + i + "Return"]) : Num(march["unit" + i + "Count"]);
+						// a march that is over (status 0) has its troops home, counted in the city
+						long status = Num(march["marchStatus"]);
+						long count = status == 0 ? 0 : status == 8 || status == 2 ? Num(march["unit" + i + "Return"]) : Num(march["unit" + i + "Count"]);
 						troopMight += count * (t == null ? 0 : Num(t["MIGHT"]));
 					}
 				}

@@ -1274,7 +1274,10 @@ namespace GameServer
 		// data { newChats { "<ch>": [lines newer] }, nextNewests { "<ch>": newest id } }. The
 		// asker's own lines (a4 its tvuid) newer than an answer it had are left out: the client
 		// added them as it sent them. A channel it asks with -1 (a new start, a new alliance) it
-		// shows none of, so its own lines come too.
+		// shows none of, so its own lines come too; not its private lines, which the client reads
+		// each as one it received (ChatMenu.getChat: "to" You). A channel with no line answers 0
+		// as its newest (ids start at 1), so the next ask is no new start's and leaves out the
+		// asker's first line there.
 		private string Php_getChat(Dictionary<string, string> form)
 		{
 			LoadChat();
@@ -1285,13 +1288,13 @@ namespace GameServer
 			{
 				int have = IntField(form, "curNewest" + ch);
 				JsonArray list = new JsonArray();
-				long newest = have;
+				long newest = Math.Max(have, 0);
 				foreach (JsonNode line in chats[ch])
 				{
 					long id = Num(line[6]);
 					if (id > have)
 					{
-						if (have < 0 || (string)line[4] != asker)
+						if ((have < 0 && ch != 3) || (string)line[4] != asker)
 						{
 							list.Add(line.DeepClone());
 						}

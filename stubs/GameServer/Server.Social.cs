@@ -20,7 +20,8 @@ namespace GameServer
 	{
 		// The alliance channels (2 alliance, 4 help, 5 officers) of getChat.php's newChats keep the
 		// lines of the player's alliance (their newest id the client's next curNewest, so that lines
-		// of an alliance joined later still come); data gets the alliance's officers and MVPs.
+		// of an alliance joined later still come; 0 if it has none, as getChat.php's empty
+		// channel); data gets the alliance's officers and MVPs.
 		private void AllianceChatData(JsonObject data, Dictionary<string, string> form)
 		{
 			JsonObject newChats = (JsonObject)data["newChats"];
@@ -29,7 +30,7 @@ namespace GameServer
 			foreach (string ch in new string[] { "2", "4", "5" })
 			{
 				JsonArray kept = new JsonArray();
-				long newest = IntField(form, "curNewest" + ch);
+				long newest = Math.Max(IntField(form, "curNewest" + ch), 0);
 				foreach (JsonNode line in (JsonArray)newChats[ch])
 				{
 					if (Num(line[8]) == allianceId)
