@@ -141,6 +141,9 @@ namespace KBN
 				created.backgroundButton = backgroundButton;
 				created.star = star;
 			}
+			// the template may be a list's row template, which its list hides: a copy, as the list's own
+			// rows, is shown
+			created.SetVisible(true);
 			created.lblIcon = weaponImage == null ? null : UnityEngine.Object.Instantiate(weaponImage) as Label;
 			created.SetTag(type);
 			created.Init();
