@@ -129,6 +129,12 @@ namespace GameServer
 			return Ok(new JsonObject());
 		}
 
+		// The city's heal queue entry qid (speedupHeal.php, speedupUseGems.php act 14); null when none.
+		private JsonObject HealEntry(int cid, string qid)
+		{
+			return Obj(Obj(Need(seed, "hospital_queue"), "c" + cid), "q" + qid);
+		}
+
 		// Healings whose time is up: the troops go back to the city.
 		private void FinishHealing(long now)
 		{

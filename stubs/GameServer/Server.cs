@@ -372,6 +372,7 @@ namespace GameServer
 				case "speedupResearch":
 				case "speedupTraining":
 				case "speedupFortifying":
+				case "speedupHeal":
 					return SpeedUpWithItem(name, form);
 				case "speedupUseGems":
 					return SpeedUpWithGems(form);
@@ -1037,8 +1038,9 @@ namespace GameServer
 		}
 
 		// speedupConstruction.php (cid, iid, bid), speedupResearch.php (cid, iid, tid), speedupTraining.php
-		// (cid, iid, tid = the training slot), speedupFortifying.php (cid, iid, fid = the wall slot): an
-		// hourglass item brings the end time nearer.
+		// (cid, iid, tid = the training slot), speedupFortifying.php (cid, iid, fid = the wall slot),
+		// speedupHeal.php (cid, iid, qid = the heal queue; answers its neweta): an hourglass item brings
+		// the end time nearer.
 		private string SpeedUpWithItem(string name, Dictionary<string, string> form)
 		{
 			int cid = CityIdOf(form);
@@ -1048,7 +1050,18 @@ namespace GameServer
 			{
 				return Error("No such speed-up item.", 100);
 			}
-			if (name == "speedupTraining" || name == "speedupFortifying")
+			JsonObject answer = new JsonObject();
+			if (name == "speedupHeal")
+			{
+				JsonObject heal = HealEntry(cid, Field(form, "qid"));
+				if (heal == null)
+				{
+					return Error("Nothing is being healed there.", 100);
+				}
+				heal["endTime"] = Math.Max(Now(), Num(heal["endTime"]) - seconds);
+				answer["neweta"] = Num(heal["endTime"]);
+			}
+			else if (name == "speedupTraining" || name == "speedupFortifying")
 			{
 				JsonObject slot = name == "speedupTraining"
 					? Obj(Obj(Need(seed, "training_queue"), "c" + cid), "t" + Field(form, "tid"))
@@ -1077,12 +1090,11 @@ namespace GameServer
 			}
 			UseItem(itemId);
 			Advance();
-			JsonObject answer = new JsonObject();
 			answer["updateSeed"] = Production();
 			return Ok(answer);
 		}
 
-		// speedupUseGems.php: cid, act (1 construction, 3 research, 4 training, 9 wall), gems, mid (the target):
+		// speedupUseGems.php: cid, act (1 construction, 3 research, 4 training, 9 wall, 14 heal), gems, mid (the target):
 		// finishes the queue at once for the gems.
 		private string SpeedUpWithGems(Dictionary<string, string> form)
 		{
@@ -1114,6 +1126,15 @@ namespace GameServer
 					return Error("Nothing is being trained there.", 100);
 				}
 				slot["eta"] = now;
+			}
+			else if (act == 14)
+			{
+				JsonObject heal = HealEntry(cid, Field(form, "mid"));
+				if (heal == null)
+				{
+					return Error("Nothing is being healed there.", 100);
+				}
+				heal["endTime"] = now;
 			}
 			else
 			{
