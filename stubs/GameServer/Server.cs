@@ -670,10 +670,7 @@ namespace GameServer
 			// new reports or mail: the client fetches them
 			foreach (string flag in new string[] { "hasNewReport", "hasNewReceiveMail", "hasNewSentMail" })
 			{
-				if (IsOn(seed[flag]))
-				{
-					answer[flag] = true;
-				}
+				answer[flag] = IsOn(seed[flag]);
 			}
 			return answer;
 		}
