@@ -268,6 +268,9 @@ namespace GameServer
 			header["xcoord"] = 0;
 			header["ycoord"] = 0;
 			header["defnm"] = bossName;
+			// the defender is the level's boss (PveBoss ID, the level's id): the report reads as an
+			// attack on it (Message.GetAttackReportType), not on barbarians (defid 0)
+			header["defid"] = Num(level["levelId"]);
 			header["defCityId"] = 0;
 			header["side0LevelName"] = (string)level["bossName"];
 			header["subject"] = TextOf("ModalMessagesViewReports.BattleAt") + " " + bossName;
@@ -278,6 +281,17 @@ namespace GameServer
 			detail["fght"] = fght;
 			detail["winner"] = won ? 1 : 0;
 			detail["success"] = won;
+			if (won)
+			{
+				// the level's resources the win brought the city: the report's loot row (a0 gold .. a4 ore)
+				JsonObject loot = new JsonObject();
+				string[] kinds = new string[] { "gold", "food", "wood", "stone", "ore" };
+				for (int i = 0; i < kinds.Length; i++)
+				{
+					loot["a" + i] = Num(level[kinds[i]]);
+				}
+				detail["loot"] = loot;
+			}
 			JsonArray rounds = new JsonArray();
 			long count = Math.Max(1, roundCount);
 			for (long r = 1; r <= count; r++)
