@@ -5,7 +5,8 @@
 // extendBeginnerProtection, a store package of data/payments.json; the --beginner option gives the
 // player a protection in its last hours); the attacks on the player's city (data/map.json incoming: a city of the map
 // sends its troops at the server's start; queue_atkinc tells the player as much as the watchtower's
-// level shows; on arrival the city's troops fight them and a report is written); the war hall's
+// level shows; on arrival, at the city's tile then, the city's troops fight them and a report is
+// written; one that arrives during a truce does not land and turns home); the war hall's
 // rallies (getRallyList.php, getRallyDetail.php: the rallies of the player's alliance; a rally
 // starts with the player's rally march, Server.Rally.cs).
 using System;
@@ -139,6 +140,9 @@ namespace GameServer
 			{
 				return Error("You have no such item.", 604);
 			}
+			// an attack that has arrived lands before the city moves; one still coming finds it at
+			// its new tile
+			ResolveIncoming();
 			foreach (JsonNode c in (JsonArray)seed["cities"])
 			{
 				JsonArray city = (JsonArray)c;
@@ -146,6 +150,14 @@ namespace GameServer
 				{
 					city[2] = x;
 					city[3] = y;
+				}
+			}
+			foreach (KeyValuePair<string, JsonNode> m in Need(seed, "queue_atkinc"))
+			{
+				if (m.Value["incoming"] != null && Num(m.Value["toCityId"]) == cid)
+				{
+					m.Value["toTileX"] = x;
+					m.Value["toTileY"] = y;
 				}
 			}
 			JsonObject answer = new JsonObject();
@@ -170,6 +182,8 @@ namespace GameServer
 			{
 				return Error("You have no such item.", 604);
 			}
+			// an attack that has arrived lands before the truce starts
+			ResolveIncoming();
 			JsonObject player = (JsonObject)seed["player"];
 			long from = Math.Max(Now(), Num(player["truceExpireUnixTime"]));
 			player["truceExpireUnixTime"] = from + hours * 3600;
@@ -367,7 +381,11 @@ namespace GameServer
 			}
 			foreach (string key in arrived)
 			{
-				Defend(cid, (JsonObject)atkinc[key]);
+				// during a truce no one can attack the city: the attack does not land, it turns home
+				if (Num(seed["player"]["truceExpireUnixTime"]) <= Num(atkinc[key]["arrivalTime"]))
+				{
+					Defend(cid, (JsonObject)atkinc[key]);
+				}
 				atkinc.Remove(key);
 			}
 		}
