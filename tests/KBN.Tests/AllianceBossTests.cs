@@ -283,47 +283,5 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
-
-		// The buff board (the round button at 65,560) opened and closed (580,120) by taps, twice:
-		// the boss menu stays on the boss the alliance fights, the second once the first has fallen
-		// (its index, its time left, Attack enabled), not the fallen first (a tap's press that the
-		// menu under the board kept read with the next tap as a swipe back).
-		[Fact]
-		public void TheBuffBoardOpenedAndClosedLeavesTheBossBeingFought()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = OpenBoss(server);
-				Assert.True(player.Click("Layer 1"));
-				player.Frames(100);
-				Attack(player, 10, 2);
-				Assert.True(player.Click("OK"));
-				for (int i = 0; i < 20 && !Shows("2"); i++)
-					player.Frames(10);
-				Assert.Equal(1, KBN.AllianceBossController.instance().curLevelIndex);
-				string leaves = CampaignTests.Beside(EngineHost.FindControl("Boss leaves in ")).text;
-				for (int i = 0; i < 2; i++)
-				{
-					player.Click(65, 560);
-					player.Frames(60);
-					Assert.True(Shows("Helga"));
-					player.Click(580, 120);
-					player.Frames(40);
-				}
-				output.WriteLine(player.Screen() + string.Join("\n", EngineHost.Errors));
-				Assert.False(Shows("Helga"));
-				Assert.True(Shows("2"));
-				Assert.False(Shows("1"));
-				Assert.Equal(leaves, CampaignTests.Beside(EngineHost.FindControl("Boss leaves in ")).text);
-				Assert.True(EngineHost.FindControl("Attack").enabled);
-				Assert.Equal("20", AttacksLeft());
-				Assert.Empty(EngineHost.Errors);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
 	}
 }

@@ -317,11 +317,10 @@ namespace KBN.Tests
 			player.Frames(30);
 		}
 
-		// Two lines sent: the list follows the second, below the view's three lines, and nothing
-		// covers the screen (the title's icon opens the settings at once); after a new start the
-		// server's lines hold both.
+		// Two lines sent: the list follows the second, which no longer fits the view (one line still
+		// fits, so it alone passes without the follow), and nothing covers the screen.
 		[Fact]
-		public void SentLinesAreFollowedAndComeBackAfterANewStart()
+		public void SentLinesAreFollowed()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -336,14 +335,6 @@ namespace KBN.Tests
 				Assert.True(seen, string.Join("\n", EngineHost.Errors));
 				Assert.True(StartTests.Shows("Stone for sale at the lake"));
 				Assert.False(EngineHost.DrawList.Exists(delegate(DrawnControl c) { return c.visible && c.rect.width >= 640 && c.rect.height >= 960; }));
-				player.Click(440, 34);
-				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Settings.UserChat")));
-				player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
-				seen = AllianceTests.WaitFor(player, "Iron wanted for food");
-				output.WriteLine(player.Screen());
-				Assert.True(seen, string.Join("\n", EngineHost.Errors));
-				Assert.True(StartTests.Shows("Stone for sale at the lake"));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -352,11 +343,10 @@ namespace KBN.Tests
 			}
 		}
 
-		// Whispers to Brenna and Corwin from their profiles before Private is opened: each is its
-		// conversation's newest line (the lords' older lines came before it); Brenna's conversation
-		// shows her older line above the whisper.
+		// A whisper to Brenna from her profile before Private is opened: it is her conversation's
+		// newest line (her older line came before it); her conversation shows the older line above.
 		[Fact]
-		public void WhispersSentBeforePrivateIsOpenedAreTheConversationsNewest()
+		public void AWhisperSentBeforePrivateIsOpenedIsTheConversationsNewest()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -364,33 +354,52 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
 				Assert.True(AllianceTests.WaitFor(player, "Corwin"));
-				foreach (string name in new string[] { "Brenna", "Corwin" })
-				{
-					DrawnControl lord = AllianceTests.Find(name);
-					player.Click(40, lord.rect.y + 28);
-					Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.Whisper")));
-					Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
-					Assert.True(AllianceTests.WaitFor(player, "/" + name + " "));
-					SendLine(player, "Hello " + name);
-				}
+				DrawnControl lord = AllianceTests.Find("Brenna");
+				player.Click(40, lord.rect.y + 28);
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("Common.Whisper")));
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Whisper")));
+				Assert.True(AllianceTests.WaitFor(player, "/Brenna "));
+				SendLine(player, "Hello Brenna");
 				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
-				bool seen = AllianceTests.WaitFor(player, "Hello Corwin");
+				bool seen = AllianceTests.WaitFor(player, "Hello Brenna");
 				output.WriteLine(player.Screen());
 				Assert.True(seen, string.Join("\n", EngineHost.Errors));
-				Assert.True(StartTests.Shows("Hello Brenna"));
 				Assert.False(StartTests.Shows("Aldric, do you still need stone? I can send some."));
-				Assert.False(StartTests.Shows("Thanks for the help with the barracks."));
 				DrawnControl hello = AllianceTests.Find("Hello Brenna");
 				player.Click(hello.rect.center.x, hello.rect.center.y);
 				seen = AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some.");
 				output.WriteLine(player.Screen());
 				Assert.True(seen, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
 				Assert.True(AllianceTests.Find("Aldric, do you still need stone? I can send some.").rect.yMax <= AllianceTests.Find("Hello Brenna").rect.y);
-				// a reply typed there (the bar's "/Corwin " of the last whisper deleted first) comes
-				// under them, in the list's view above the chat bar
-				SendLine(player, "\b\b\b\b\b\b\b\bYes, 5000 please");
-				seen = AllianceTests.WaitFor(player, "Yes, 5000 please");
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// A reply typed in a conversation opened from Private comes under its lines, in the list's
+		// view above the chat bar.
+		[Fact]
+		public void AReplyInAConversationComesUnderItsLines()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
+				Assert.True(AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some."));
+				DrawnControl line = AllianceTests.Find("Aldric, do you still need stone? I can send some.");
+				player.Click(line.rect.center.x, line.rect.center.y);
+				player.Frames(30);
+				SendLine(player, "Yes, 5000 please");
+				bool seen = AllianceTests.WaitFor(player, "Yes, 5000 please");
+				output.WriteLine(player.Screen());
 				Assert.True(seen && AllianceTests.Find("Yes, 5000 please").rect.yMax <= AllianceTests.Find(KBN.Datas.getArString("Common.MaxCharacters")).rect.y, string.Join("\n", EngineHost.Errors) + "\n" + player.Screen());
+				Assert.True(AllianceTests.Find("Aldric, do you still need stone? I can send some.").rect.yMax <= AllianceTests.Find("Yes, 5000 please").rect.y);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

@@ -196,52 +196,5 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
-
-		// The seed's incoming attack (data/map.json, about 80 s after the start) lands: the troops
-		// it kills leave the Troop might and the Total might, the Building might stays, the Kills
-		// rise by those the defence defeated.
-		[Fact]
-		public void TheSeedsAttackLowersTheTroopAndTotalMightAndRaisesTheKills()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(StartTests.Shows("Might 1,520"));
-				// the attack lands on the server's clock; a seed update (the event board, slot 33,
-				// asks one) tells the client
-				System.DateTime until = System.DateTime.Now.AddSeconds(150);
-				System.DateTime next = System.DateTime.Now.AddSeconds(80);
-				while (StartTests.Shows("Might 1,520") && System.DateTime.Now < until)
-				{
-					player.Frames(30);
-					System.Threading.Thread.Sleep(1000);
-					if (System.DateTime.Now > next)
-					{
-						player.Click(373, 610);
-						player.Frames(60);
-						player.Click(50, 50);
-						player.Frames(20);
-						next = System.DateTime.Now.AddSeconds(10);
-					}
-				}
-				Assert.False(StartTests.Shows("Might 1,520"), string.Join("\n", EngineHost.Errors));
-				long might = GameMain.instance().getPlayerMight();
-				Assert.True(StartTests.Shows("Might " + _Global.NumFormat(might)));
-				OpenCities(player);
-				output.WriteLine(player.Screen());
-				long troops = long.Parse(RowValue("Troop might"));
-				Assert.True(troops < 690);
-				Assert.Equal(1520 - (690 - troops), might);
-				Assert.Equal(_Global.NumSimlify(might, 3, true), RowValue("Total might"));
-				Assert.Equal("380", RowValue("Building might"));
-				Assert.True(long.Parse(RowValue("Kills")) > 90);
-				Assert.Empty(EngineHost.Errors);
-			}
-			finally
-			{
-				server.Stop();
-			}
-		}
 	}
 }

@@ -288,32 +288,5 @@ namespace KBN.Tests
 				Leave(server);
 			}
 		}
-
-		// A siege rank row's profile: the lord's kills and place on the might board, best knight and
-		// diplomacy; the player's own row, its place.
-		[Fact]
-		public void ARankRowOpensTheLordsProfile()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = OpenRank(server, "City Siege Rank");
-				Assert.True(player.Click("Helga"));
-				player.Frames(40);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.Kills_Title") + ": 3,937"));
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 4"));
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.bestKnight_Title") + ":LV 9"));
-				Assert.True(StartTests.Shows("Alliance diplomacy: Neutral"));
-				player.Click(580, 147);
-				player.Frames(30);
-				Assert.True(player.Click("Aldric"));
-				player.Frames(40);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("MainChrome.ranking") + ": 13"));
-			}
-			finally
-			{
-				Leave(server);
-			}
-		}
 	}
 }

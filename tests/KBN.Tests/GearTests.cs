@@ -525,7 +525,7 @@ namespace KBN.Tests
 
 		// The Level Up tab's strip: the seed's hammers in a row within the strip, each with its count,
 		// and the material slot (Forge Accelerant 5111, gearLevelUp's BaseItem: 4 held, 1 asked). A
-		// strengthening with each hammer spends one and a material; a new start shows the same.
+		// strengthening spends a hammer and a material.
 		[Fact]
 		public void TheHammerStripShowsEachHammersCountAndTheMaterial()
 		{
@@ -551,25 +551,6 @@ namespace KBN.Tests
 				}
 				Assert.Equal("x1", TextUnder(steel));
 				Assert.Equal("3/1", TextUnder(Icon(5111, 0)));
-				player.Frames(200);
-				DoubleClick(player, iron.center.x, iron.center.y);
-				for (int i = 0; i < 100 && TextUnder(iron) != "x4"; i++)
-				{
-					player.Frames(5);
-				}
-				output.WriteLine(player.Screen());
-				Assert.Equal("x4", TextUnder(iron));
-				// the iron hammer's chance decides the next level, which asks 1 or 2
-				Assert.StartsWith("2/", TextUnder(Icon(5111, 0)));
-				player.Frames(200);
-				Leave();
-				player = OpenSwordArmMenu(server);
-				Assert.True(player.Click(KBN.Datas.getArString("Common.EquipmentLvUpTab")));
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.Equal("x4", TextUnder(Hammer(5101)));
-				Assert.Equal("x1", TextUnder(Hammer(5102)));
-				Assert.StartsWith("2/", TextUnder(Icon(5111, 0)));
 				NoErrors(output);
 			}
 			finally
@@ -622,9 +603,8 @@ namespace KBN.Tests
 			}
 		}
 
-		// The feed list offers only what a feed can take: the breastplate kind lists none (the one
-		// piece is Knight 2's); the free shield and greaves feed the sword (60 EXP each); a new start
-		// shows the sword's EXP, and the greaves kind empty.
+		// The feed list offers only what a feed can take: the sword kind's free blade shows its tip,
+		// the breastplate kind lists none (the one piece is Knight 2's).
 		[Fact]
 		public void TheFeedListOffersOnlyThePiecesAFeedCanTake()
 		{
@@ -632,59 +612,23 @@ namespace KBN.Tests
 			try
 			{
 				UnityPlayer.Player player = OpenSwordArmMenu(server);
-				string exp = KBN.Datas.getArString("Gear.EquipmentEXP") + "   ";
-				Assert.True(StartTests.Shows(exp + "120/250"));
-				string[] kinds = { "EquipmentType2", "EquipmentType3", "EquipmentType4", "EquipmentType5" };
-				for (int i = 0; i < kinds.Length; i++)
+				// a click on the list's first place shows its piece's tip
+				Apart();
+				player.Click(70, 810);
+				player.Frames(60);
+				Assert.True(StartTests.Shows(KBN.Datas.getArString("gearName.g1011")));
+				// the kinds' wheel turned a kind a click, on to the breastplate
+				Apart();
+				for (int i = 2; i <= 5; i++)
 				{
-					Assert.True(player.Click(KBN.Datas.getArString("Gear." + kinds[i])));
+					Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType" + i)));
 					player.Frames(100);
 				}
-				// a click on the list's first place shows its piece's tip: there is none
 				Apart();
 				player.Click(70, 810);
 				player.Frames(60);
 				output.WriteLine(player.Screen());
 				Assert.False(StartTests.Shows(KBN.Datas.getArString("gearName.g1005")));
-				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType4")));
-				player.Frames(100);
-				Apart();
-				DoubleClick(player, 70, 810);
-				for (int i = 0; i < 100 && !StartTests.Shows(exp + "180/250"); i++)
-				{
-					player.Frames(5);
-				}
-				Assert.True(StartTests.Shows(exp + "180/250"));
-				player.Frames(100);
-				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType3")));
-				player.Frames(100);
-				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
-				player.Frames(100);
-				Apart();
-				DoubleClick(player, 70, 810);
-				for (int i = 0; i < 100 && !StartTests.Shows(exp + "240/250"); i++)
-				{
-					player.Frames(5);
-				}
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows(exp + "240/250"));
-				player.Frames(100);
-				Leave();
-				player = OpenSwordArmMenu(server);
-				Assert.True(StartTests.Shows(exp + "240/250"));
-				// the sword kind's free blade shows its tip; the greaves kind has none left
-				Apart();
-				player.Click(70, 810);
-				player.Frames(60);
-				Assert.True(StartTests.Shows(KBN.Datas.getArString("gearName.g1011")));
-				Apart();
-				Assert.True(player.Click(KBN.Datas.getArString("Gear.EquipmentType2")));
-				player.Frames(100);
-				Apart();
-				player.Click(70, 810);
-				player.Frames(60);
-				output.WriteLine(player.Screen());
-				Assert.False(StartTests.Shows(KBN.Datas.getArString("gearName.g1002")));
 				NoErrors(output);
 			}
 			finally

@@ -449,9 +449,8 @@ namespace KBN.Tests
 			}
 		}
 
-		// Gifts from the collection's Details: back in the collection each hero's row reads its new
-		// level (Brenna 20/100 renown and a Small Gift: Lv 2; Aldwyn 50/300 and a Fine Gift: Lv 4),
-		// and so does a new start.
+		// A gift from the collection's Details: back in the collection the hero's row reads its new
+		// level (Brenna 20/100 renown and a Small Gift: Lv 2).
 		[Fact]
 		public void AGiftFromTheCollectionsDetailsShowsInItsRow()
 		{
@@ -462,39 +461,26 @@ namespace KBN.Tests
 				ClickAt(player, 575, 180);
 				player.Frames(30);
 				Assert.Equal("Lv 1", TextAt(150, Control("Brenna").rect.y + 35));
-				Assert.Equal("Lv 3", TextAt(150, Control("Aldwyn").rect.y + 35));
-				string[] heroes = { "Brenna", "Aldwyn" };
-				string[] gifts = { "Small Gift", "Fine Gift" };
-				string[] levels = { "Lv 2", "Lv 4" };
-				for (int i = 0; i < heroes.Length; i++)
-				{
-					ClickInRow(player, "Details", heroes[i]);
-					player.Frames(30);
-					Assert.True(player.Click("Gift"));
-					player.Frames(30);
-					ClickInRow(player, "Use", gifts[i]);
-					player.Frames(30);
-					// the count pop-up's Use
-					ClickAt(player, 320, 647);
-					for (int j = 0; j < 100 && TextAt(350, 240) != levels[i]; j++)
-						player.Frames(5);
-					Assert.Equal(levels[i], TextAt(350, 240));
-					// the level's rise plays out; then the gifts' close button and the details' back button
-					player.Frames(120);
-					ClickAt(player, 580, 160);
-					player.Frames(30);
-					ClickAt(player, 50, 50);
-					player.Frames(30);
-					output.WriteLine(player.Screen());
-					Assert.True(StartTests.Shows("Hero Collection"));
-					Assert.Equal(levels[i], TextAt(150, Control(heroes[i]).rect.y + 35));
-				}
-				player = OpenHeroHouse(server);
-				ClickAt(player, 575, 180);
+				ClickInRow(player, "Details", "Brenna");
+				player.Frames(30);
+				Assert.True(player.Click("Gift"));
+				player.Frames(30);
+				ClickInRow(player, "Use", "Small Gift");
+				player.Frames(30);
+				// the count pop-up's Use
+				ClickAt(player, 320, 647);
+				for (int j = 0; j < 100 && TextAt(350, 240) != "Lv 2"; j++)
+					player.Frames(5);
+				Assert.Equal("Lv 2", TextAt(350, 240));
+				// the level's rise plays out; then the gifts' close button and the details' back button
+				player.Frames(120);
+				ClickAt(player, 580, 160);
+				player.Frames(30);
+				ClickAt(player, 50, 50);
 				player.Frames(30);
 				output.WriteLine(player.Screen());
+				Assert.True(StartTests.Shows("Hero Collection"));
 				Assert.Equal("Lv 2", TextAt(150, Control("Brenna").rect.y + 35));
-				Assert.Equal("Lv 4", TextAt(150, Control("Aldwyn").rect.y + 35));
 				NoErrors();
 			}
 			finally

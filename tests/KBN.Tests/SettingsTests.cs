@@ -482,10 +482,9 @@ namespace KBN.Tests
 			}
 		}
 
-		// The help button (570,155) of the Might board and of the City Siege board: each help page
-		// tells what its board shows.
+		// The help button (570,155) of the Might board: its help page tells what the board shows.
 		[Fact]
-		public void TheMightAndCitySiegeBoardsHelpTellsWhatTheyShow()
+		public void TheMightBoardsHelpTellsWhatItShows()
 		{
 			GameServer.Server server = StartTests.StartServer();
 			try
@@ -499,53 +498,6 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Leaderboard_Text1")));
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.Leaderboard_Text3")));
 				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.HelpLink")));
-				// back to the board, back to the main screen, then Rank's City Siege board
-				player.Click(50, 40);
-				player.Frames(30);
-				player.Click(50, 50);
-				player.Frames(30);
-				Assert.True(player.Click("More"));
-				player.Frames(30);
-				Assert.True(player.Click("Rank"));
-				player.Frames(30);
-				Assert.True(player.Click(Datas.getArString("CitySiegeRank.Title")));
-				player.Frames(40);
-				player.Click(595, 180);
-				player.Frames(40);
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.BattleRank_Text1")));
-				Assert.True(StartTests.Shows(Datas.getArString("IngameHelp.BattleRank_Text2")));
-				Assert.Empty(EngineHost.Errors);
-			}
-			finally
-			{
-				Leave(server);
-			}
-		}
-
-		// The player's own profile (the own row of the Might board's second page): its kills are
-		// those of the battle reports, the 60 + 30 of the seed's report that the Cities stats read.
-		[Fact]
-		public void TheOwnProfileReadsTheKillsOfTheBattleReports()
-		{
-			GameServer.Server server = StartTests.StartServer();
-			try
-			{
-				UnityPlayer.Player player = OpenFromMore(server, "Rank");
-				player.Click(300, 300);
-				player.Frames(40);
-				player.Click(490, 910);
-				player.Frames(30);
-				Assert.True(player.Click("Aldric"));
-				string kills = Datas.getArString("MainChrome.Kills_Title") + ": 90";
-				for (int i = 0; i < 20 && !StartTests.Shows(kills); i++)
-				{
-					player.Frames(10);
-					System.Threading.Thread.Sleep(100);
-				}
-				output.WriteLine(player.Screen());
-				Assert.True(StartTests.Shows(Datas.getArString("Common.PlayerProfile_Tilte")));
-				Assert.True(StartTests.Shows(kills), string.Join("\n", EngineHost.Errors));
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally

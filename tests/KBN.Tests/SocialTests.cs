@@ -87,9 +87,10 @@ namespace KBN.Tests
 				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
 				Assert.True(player.Click("Attack on (122,247)"));
 				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.Boost")));
-				// mail.json's battle: 160 fought, 142 came through
-				Assert.True(StartTests.Shows(S("BattleReport.Survived")));
-				Assert.True(StartTests.Shows("142"));
+				// mail.json's battle: 160 fought, 142 came through (the attack's Survived row, drawn
+				// before the defence's)
+				DrawnControl survived = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.text == S("BattleReport.Survived"); });
+				Assert.Equal("142", StartTests.RightOf(survived).text);
 				Assert.True(player.Click(S("BattleReport.Log")));
 				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.BattleLog_Abscissa")));
 				output.WriteLine(player.Screen());
@@ -97,7 +98,11 @@ namespace KBN.Tests
 				// the rounds' losses, and the troops standing: 160 at the start, 2 rounds
 				Assert.True(StartTests.Shows(string.Format(S("BattleReport.Round"), 2)));
 				Assert.True(StartTests.Shows(S("Common.Attackers") + ": -6 " + S("unitName.u2") + ", -1 " + S("unitName.u4") + "\n" + S("Common.Defenders") + ": -25 " + S("unitName.u1") + ", -18 " + S("unitName.u2")));
-				Assert.True(StartTests.Shows("160"));
+				// the graph's title (drawn after the menu's title of the same words), the y-axis's top
+				// under it at its left edge
+				DrawnControl graph = EngineHost.DrawList.FindLast(delegate(DrawnControl c) { return c.visible && c.text == S("BattleReport.BattleLog_GraphTitle"); });
+				DrawnControl top = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.rect.x == graph.rect.x && c.rect.y >= graph.rect.yMax; });
+				Assert.Equal("160", top.text);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -112,12 +117,6 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				// ten mails to the player himself: 12 inbox rows, above the 10 under which the
-				// menu lists a box again after a delete (EmailMenu.changePageWhenDelMessageNew)
-				for (int i = 1; i <= 10; i++)
-				{
-					AllianceTests.Post(server, "sendeEmail", "emailTo=Aldric&subject=Mail+" + i + "&message=Body+of+mail+" + i + ".");
-				}
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				OpenReports(player);
 				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
@@ -132,7 +131,30 @@ namespace KBN.Tests
 				Assert.False(StartTests.Shows("Attack on (122,247)"));
 				Assert.True(StartTests.Shows("Scouting at (125,243)"));
 				StartTests.WaitForRequest(player, server, "deleteCheckedReports");
-				// the inbox: Mail 9 (the second row) deleted, the row below it opens its own mail
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		// Ten mails to the player himself: 12 inbox rows, above the 10 under which the menu lists a
+		// box again after a delete (EmailMenu.changePageWhenDelMessageNew). Mail 9 (the second row)
+		// deleted, the row below it opens its own mail.
+		[Fact]
+		public void AnInboxOfTenRowsOrMoreDeletesAMailAndOpensTheRowBelow()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				for (int i = 1; i <= 10; i++)
+				{
+					AllianceTests.Post(server, "sendeEmail", "emailTo=Aldric&subject=Mail+" + i + "&message=Body+of+mail+" + i + ".");
+				}
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				player.Frames(60);
 				DrawnControl inbox = ReportTab(S("Common.Inbox"));
 				player.Click(inbox.rect.center.x, inbox.rect.center.y);
 				Assert.True(AllianceTests.WaitFor(player, "Mail 9"), player.Screen());

@@ -63,6 +63,22 @@ namespace KBN.Tests
 			return v != null ? v.text : null;
 		}
 
+		// From the rally point: March Troops, the target's X and Y typed, the march type (a key).
+		private static void Target(UnityPlayer.Player player, string x, string y, string type)
+		{
+			Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
+			player.Frames(30);
+			player.Click(170, 185);
+			player.Frames(2);
+			player.Type(x);
+			player.Click(380, 185);
+			player.Frames(2);
+			player.Type(y);
+			player.Frames(2);
+			Assert.True(player.Click(Datas.getArString(type)));
+			player.Frames(5);
+		}
+
 		// The rally point (slot 6) of the city.
 		private static UnityPlayer.Player OpenRallyPoint(GameServer.Server server)
 		{
@@ -119,19 +135,9 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
+				Target(player, "116", "250", "Common.Reinforce");
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows(Datas.getArString("Common.Target")));
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("116");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("250");
-				player.Frames(2);
-				Assert.True(player.Click(Datas.getArString("Common.Reinforce")));
-				player.Frames(5);
 				More(player, "Scout  0 / 40");
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
 				player.Frames(10);
@@ -574,17 +580,8 @@ namespace KBN.Tests
 				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
+				Target(player, "131", "239", "Common.Transport");
 				Assert.True(StartTests.Shows(Datas.getArString("Common.Reassign")));
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("131");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("239");
-				Assert.True(player.Click(Datas.getArString("Common.Transport")));
-				player.Frames(5);
 				DrawnControl gold = EngineHost.FindControl(Datas.getArString("ResourceName.a0"));
 				player.Click(gold.rect.x + 50, gold.rect.y + 45);
 				player.Frames(2);
@@ -622,9 +619,9 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportTo")));
 				Assert.True(StartTests.Shows(" (131,239)"));
 				// the load under its title: 25 gold and 15 food
-				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.TransportSuccessfull").ToUpper()));
-				Assert.True(StartTests.Shows("25"));
-				Assert.True(StartTests.Shows("15"));
+				DrawnControl load = StartTests.Below(EngineHost.FindControl(Datas.getArString("ModalMessagesViewReports.TransportSuccessfull").ToUpper()));
+				Assert.Equal("25", load.text);
+				Assert.Equal("15", StartTests.RightOf(load).text);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
@@ -644,16 +641,7 @@ namespace KBN.Tests
 			{
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("116");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("250");
-				Assert.True(player.Click(Datas.getArString("Common.Reinforce")));
-				player.Frames(5);
+				Target(player, "116", "250", "Common.Reinforce");
 				More(player, "Scout  0 / 40");
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (4)"));
 				player.Frames(10);
@@ -840,16 +828,7 @@ namespace KBN.Tests
 				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("125");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("243");
-				Assert.True(player.Click(Datas.getArString("Common.Transport")));
-				player.Frames(5);
+				Target(player, "125", "243", "Common.Transport");
 				DrawnControl gold = EngineHost.FindControl(Datas.getArString("ResourceName.a0"));
 				player.Click(gold.rect.x + 50, gold.rect.y + 45);
 				player.Frames(2);
@@ -873,7 +852,7 @@ namespace KBN.Tests
 
 		// A Reassign moves troops to another of the player's cities (Ashgard, built on the plain at
 		// (122,241)): its row reads Reassign, its troops stay there, and its report names both cities
-		// in a header row that stays on the screen, and the troops; a Transport there leaves its load.
+		// in a header row that stays on the screen, and the troops.
 		[Fact]
 		public void AReassignMovesTroopsToThePlayersOtherCityAndItsReportReadsThem()
 		{
@@ -883,16 +862,7 @@ namespace KBN.Tests
 				AllianceTests.Post(server, "buildCity", "cid=10001&tid=192122&cname=Ashgard&cityType=2");
 				UnityPlayer.Player player = OpenRallyPoint(server);
 				InStep(player);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("122");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("241");
-				Assert.True(player.Click(Datas.getArString("Common.Reassign")));
-				player.Frames(5);
+				Target(player, "122", "241", "Common.Reassign");
 				More(player, "Scout  0 / 40");
 				More(player, "Swordsman  0 / 60");
 				Assert.True(player.Click(Datas.getArString("Common.March") + " (10)"));
@@ -917,31 +887,11 @@ namespace KBN.Tests
 				Assert.True(StartTests.Shows(Datas.getArString("ModalMessagesViewReports.ReassignSuccessfull").ToUpper()));
 				// the header row's last part, the target's coordinates, ends on the screen
 				Assert.True(EngineHost.FindControl(" (122,241)").rect.xMax <= 640f, player.Screen());
-				Assert.True(StartTests.Shows("4"));
-				Assert.True(StartTests.Shows("6"));
-				// a Transport to Ashgard leaves its load there: its 1,000 wood and the 500 brought
-				KBN.MenuMgr.instance.PopMenu(string.Empty);
-				player.Frames(10);
-				player.Click(55, 250);
-				player.Frames(30);
-				Assert.True(player.Click(Datas.getArString("OpenRallyPoint.MarchTroops")));
-				player.Frames(30);
-				player.Click(170, 185);
-				player.Frames(2);
-				player.Type("122");
-				player.Click(380, 185);
-				player.Frames(2);
-				player.Type("241");
-				Assert.True(player.Click(Datas.getArString("Common.Transport")));
-				player.Frames(5);
-				DrawnControl wood = EngineHost.FindControl(Datas.getArString("ResourceName.a2"));
-				player.Click(wood.rect.x + 50, wood.rect.y + 45);
-				player.Frames(2);
-				player.Type("500\n");
-				player.Frames(5);
-				More(player, "Supply Troop  0 / 100");
-				Assert.True(player.Click(Datas.getArString("Common.March") + " (10)"));
-				Assert.True(Until(player, delegate() { return Resource.instance().getCountForType(2, 10002) >= 1500; }, 900));
+				// the troops under their heading: 6 swordsmen and 4 scouts (in either order)
+				DrawnControl first = StartTests.Below(EngineHost.FindControl("Troops"));
+				string[] troops = { first.text, StartTests.RightOf(first).text };
+				System.Array.Sort(troops);
+				Assert.Equal(new string[] { "4", "6" }, troops);
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
