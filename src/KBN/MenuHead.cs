@@ -85,7 +85,8 @@ namespace KBN
 			}
 			if (backMotif == BACK_BUTTON_MOTIF_HOME)
 			{
-				menuMgr.SwitchMenu("MainChrom", null);
+				// home is the chrome of the scene: the campaign's over the main chrome while a campaign level is loaded
+				menuMgr.SwitchMenu(menuMgr.hasMenuByName("PveMainChromMenu") ? "PveMainChromMenu" : "MainChrom", null);
 			}
 			else
 			{

@@ -475,7 +475,8 @@ namespace KBN.Tests
 			}
 		}
 
-		// The campaign map's mail icon (250,271) opens the player's reports (data/mail.json).
+		// The campaign map's mail icon (250,271) opens the player's reports (data/mail.json); back
+		// returns to the campaign map.
 		[Fact]
 		public void CampaignMapsMailIconOpensTheReports()
 		{
@@ -491,6 +492,10 @@ namespace KBN.Tests
 				Assert.True(AllianceTests.WaitFor(player, "Scouting at (125,243)"));
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Attack on (122,247)"));
+				// its back button goes back to the campaign's chrome, not the main chrome
+				player.Click(50, 50);
+				player.Frames(60);
+				Assert.Equal("PveMainChromMenu", KBN.MenuMgr.getInstance().GetCurMenuName());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
