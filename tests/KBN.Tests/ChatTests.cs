@@ -76,12 +76,8 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
-				player.Frames(30);
-				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
 				// chat.json's private lines: Brenna's and Corwin's conversations
-				Assert.True(AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some."));
+				UnityPlayer.Player player = OpenPrivate(server);
 				output.WriteLine(player.Screen());
 				Assert.True(StartTests.Shows("Thanks for the help with the barracks."));
 				Assert.True(StartTests.Shows(string.Format(KBN.Datas.getArString("Chat.ConversationNumber"), 2, 20)));
@@ -307,6 +303,17 @@ namespace KBN.Tests
 		}
 
 		// Sends a line from the phone's chat bar.
+		// Chat's Private tab, once Brenna's conversation (chat.json) is listed.
+		private static UnityPlayer.Player OpenPrivate(GameServer.Server server)
+		{
+			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+			Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
+			player.Frames(30);
+			Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
+			Assert.True(AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some."));
+			return player;
+		}
+
 		private static void SendLine(UnityPlayer.Player player, string line)
 		{
 			player.Click(200, 920);
@@ -387,11 +394,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));
-				player.Frames(30);
-				Assert.True(player.Click(KBN.Datas.getArString("Chat.PrivateTab")));
-				Assert.True(AllianceTests.WaitFor(player, "Aldric, do you still need stone? I can send some."));
+				UnityPlayer.Player player = OpenPrivate(server);
 				DrawnControl line = AllianceTests.Find("Aldric, do you still need stone? I can send some.");
 				player.Click(line.rect.center.x, line.rect.center.y);
 				player.Frames(30);
