@@ -532,7 +532,9 @@ namespace KBN
 		{
 			string key = rid + "_" + side;
 			HashObject detail;
-			if (reportDetails.TryGetValue(key, out detail))
+			HashObject header = GetMessageByRid(rid);
+			// a report drawn before without setRead is read from the server when it is opened unread
+			if (reportDetails.TryGetValue(key, out detail) && !(setRead && header != null && _Global.INT32(header["unread"]) != 0))
 			{
 				if (setRead)
 					markReportRead(rid);

@@ -189,9 +189,10 @@ namespace GameServer
 			result["firstWin"] = won && Num(level["highestStar"]) == 0 ? 1 : 0;
 			result["newRecord"] = score > Num(level["highestScore"]) ? 1 : 0;
 			JsonArray items = new JsonArray();
+			JsonObject reward = null;
 			if (won)
 			{
-				JsonObject reward = new JsonObject();
+				reward = new JsonObject();
 				string[] kinds = new string[] { "gold", "food", "wood", "stone", "ore" };
 				for (int i = 0; i < kinds.Length; i++)
 				{
@@ -243,7 +244,7 @@ namespace GameServer
 			level["lastVitality"] = vitality;
 			pveData["result"] = result;
 			march["marchId"] = 0;
-			PveReport(march, level, s1, s0, (long)Math.Ceiling(rounds), won);
+			PveReport(march, level, s1, s0, (long)Math.Ceiling(rounds), won, reward);
 		}
 
 		// The campaign battle's report (Server.March.cs AddReport) in the player's reports, which the
@@ -251,7 +252,7 @@ namespace GameServer
 		// the boss's troops and those left standing (s0), the boss's name as the defender and the
 		// level's boss name key (side0LevelName, the report's title); the log spreads each side's
 		// losses over the battle's rounds.
-		private void PveReport(JsonObject march, JsonObject level, JsonObject s1, JsonObject s0, long roundCount, bool won)
+		private void PveReport(JsonObject march, JsonObject level, JsonObject s1, JsonObject s0, long roundCount, bool won, JsonObject loot)
 		{
 			int cid = (int)Num(march["cityId"]);
 			JsonObject from = CityOf(cid);
@@ -284,12 +285,6 @@ namespace GameServer
 			if (won)
 			{
 				// the level's resources the win brought the city: the report's loot row (a0 gold .. a4 ore)
-				JsonObject loot = new JsonObject();
-				string[] kinds = new string[] { "gold", "food", "wood", "stone", "ore" };
-				for (int i = 0; i < kinds.Length; i++)
-				{
-					loot["a" + i] = Num(level[kinds[i]]);
-				}
 				detail["loot"] = loot;
 			}
 			JsonArray rounds = new JsonArray();
