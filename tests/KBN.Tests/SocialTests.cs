@@ -85,6 +85,8 @@ namespace KBN.Tests
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				OpenReports(player);
 				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				// the attack's report is the one New (mail.json's scout report is read)
+				Assert.Equal(S("Common.Report") + "(1)", ReportTab().text);
 				Assert.True(player.Click("Attack on (122,247)"));
 				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.Boost")));
 				// mail.json's battle: 160 fought, 142 came through (the attack's Survived row, drawn
@@ -103,6 +105,12 @@ namespace KBN.Tests
 				DrawnControl graph = EngineHost.DrawList.FindLast(delegate(DrawnControl c) { return c.visible && c.text == S("BattleReport.BattleLog_GraphTitle"); });
 				DrawnControl top = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.rect.x == graph.rect.x && c.rect.y >= graph.rect.yMax; });
 				Assert.Equal("160", top.text);
+				// opened, it stays read on a new start: the tab counts no New report
+				player = StartTests.Play(server.Url, 600);
+				OpenReports(player);
+				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				Assert.Equal(S("Common.Report"), ReportTab().text);
+				Assert.True(StartTests.Shows("0 " + S("Common.New")), player.Screen());
 				Assert.Empty(EngineHost.Errors);
 			}
 			finally
