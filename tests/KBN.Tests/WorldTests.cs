@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using KBN;
 using UnityEngine;
 using Xunit;
@@ -405,10 +404,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-				{
-					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
-				}
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(Datas.getArString("Common.World")));
 				player.Frames(200);
@@ -488,10 +484,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-				{
-					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
-				}
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(Datas.getArString("Common.City")));
 				player.Frames(30);
@@ -728,10 +721,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-				{
-					http.PostAsync(server.Url + "world1/ajax/allianceJoinRequest.php", new System.Net.Http.StringContent("allianceId=101", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
-				}
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				Assert.True(player.Click(Datas.getArString("Common.World")));
 				player.Frames(200);
@@ -888,7 +878,7 @@ namespace KBN.Tests
 				// the header row's last part, the target's coordinates, ends on the screen
 				Assert.True(EngineHost.FindControl(" (122,241)").rect.xMax <= 640f, player.Screen());
 				// the troops under their heading: 6 swordsmen and 4 scouts (in either order)
-				DrawnControl first = StartTests.Below(EngineHost.FindControl("Troops"));
+				DrawnControl first = StartTests.Below(EngineHost.FindControl(Datas.getArString("ScoutReport.AvaTroop")));
 				string[] troops = { first.text, StartTests.RightOf(first).text };
 				System.Array.Sort(troops);
 				Assert.Equal(new string[] { "4", "6" }, troops);
