@@ -1,5 +1,3 @@
-using System.Net.Http;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -20,15 +18,6 @@ namespace KBN.Tests
 			this.output = output;
 		}
 
-		private static JsonObject Post(GameServer.Server server, string page, string form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage r = http.PostAsync(server.Url + "ajax/" + page + ".php", new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
-				return (JsonObject)JsonNode.Parse(r.Content.ReadAsStringAsync().Result);
-			}
-		}
-
 		private static bool Shows(string text)
 		{
 			return StartTests.Shows(text);
@@ -43,7 +32,7 @@ namespace KBN.Tests
 		// A member of Iron Wolves from the start: More, Campaign, the campaign map's alliance boss.
 		private static UnityPlayer.Player OpenBoss(GameServer.Server server)
 		{
-			Post(server, "allianceJoinRequest", "allianceId=101");
+			AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click("More"));
 			player.Frames(20);
@@ -240,7 +229,7 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				Post(server, "allianceJoinRequest", "allianceId=101");
+				AllianceTests.Post(server, "allianceJoinRequest", "allianceId=101");
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				player.Click(373, 610);
 				player.Frames(100);

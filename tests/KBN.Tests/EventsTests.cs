@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -190,16 +188,6 @@ namespace KBN.Tests
 			}
 		}
 
-		// A request to the stand-in as another device of the player would send it.
-		private static JsonObject Post(GameServer.Server server, string page, Dictionary<string, string> form)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage response = http.PostAsync(server.Url + "ajax/" + page + ".php", new FormUrlEncodedContent(form)).Result;
-				return (JsonObject)JsonNode.Parse(response.Content.ReadAsStringAsync().Result);
-			}
-		}
-
 		[Fact]
 		public void CancellingAWaitingMigrationGivesItsItemsBackAndGoesOnToTheCity()
 		{
@@ -245,9 +233,8 @@ namespace KBN.Tests
 				server.StartMigration();
 				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 				// another device of the player takes the migration back first
-				Dictionary<string, string> form = new Dictionary<string, string>();
-				form["type"] = "CancelMigrate";
-				Assert.Equal("true", Post(server, "migrateCancel", form)["ok"].ToJsonString());
+				JsonObject answer = JsonNode.Parse(AllianceTests.Post(server, "migrateCancel", "type=CancelMigrate")) as JsonObject;
+				Assert.Equal("true", answer["ok"].ToJsonString());
 				Assert.True(player.Click("Cancel"));
 				player.Frames(30);
 				Assert.True(StartTests.Shows("No migration is waiting."));
