@@ -302,7 +302,6 @@ namespace KBN.Tests
 			}
 		}
 
-		// Sends a line from the phone's chat bar.
 		// Chat's Private tab, once Brenna's conversation (chat.json) is listed.
 		private static UnityPlayer.Player OpenPrivate(GameServer.Server server)
 		{
@@ -314,6 +313,7 @@ namespace KBN.Tests
 			return player;
 		}
 
+		// Sends a line from the phone's chat bar.
 		private static void SendLine(UnityPlayer.Player player, string line)
 		{
 			player.Click(200, 920);
