@@ -303,7 +303,7 @@ namespace KBN.Tests
 		}
 
 		// Chat's Private tab, once Brenna's conversation (chat.json) is listed.
-		private static UnityPlayer.Player OpenPrivate(GameServer.Server server)
+		internal static UnityPlayer.Player OpenPrivate(GameServer.Server server)
 		{
 			UnityPlayer.Player player = StartTests.Play(server.Url, 600);
 			Assert.True(player.Click(KBN.Datas.getArString("Common.Chat")));

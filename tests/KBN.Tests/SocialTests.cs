@@ -191,15 +191,12 @@ namespace KBN.Tests
 			GameServer.Server server = StartTests.StartServer();
 			try
 			{
-				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
-				Assert.True(player.Click(S("Common.Chat")));
-				player.Frames(30);
-				Assert.True(player.Click(S("Chat.PrivateTab")));
-				Assert.True(AllianceTests.WaitFor(player, "Brenna"));
-				// Brenna's conversation: chat.json's line from her, in the message list
+				UnityPlayer.Player player = ChatTests.OpenPrivate(server);
+				// Brenna's conversation: chat.json's line from her, in the message list (the list of
+				// conversations, Corwin's with it, gone)
 				Assert.True(player.Click("Brenna"));
 				DrawnControl line = null;
-				for (int i = 0; i < 100 && line == null; i++)
+				for (int i = 0; i < 100 && (line == null || StartTests.Shows("Thanks for the help with the barracks.")); i++)
 				{
 					player.Frames(2);
 					System.Threading.Thread.Sleep(10);
