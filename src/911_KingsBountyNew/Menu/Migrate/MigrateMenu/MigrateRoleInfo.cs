@@ -74,7 +74,7 @@ public class MigrateRoleInfo : SubMenu{
 		icon1.useTile = true;
 		icon1.tile = TextureMgr.instance().ElseIconSpt().GetTile(AvatarMgr.instance().GetAvatarTextureName(AvatarMgr.instance().PlayerAvatar));
 
-		lv1.txt = string.Format(GameMain.instance().getPlayerName() + " (" + KBN.Datas.getArString("HeroHouse.Collection_Level") +")", GameMain.instance().getPlayerLevel());
+		lv1.txt = GameMain.instance().getPlayerName() + " (" + string.Format(KBN.Datas.getArString("HeroHouse.Collection_Level"), GameMain.instance().getPlayerLevel()) + ")";
 		might1.txt = string.Format(KBN.Datas.getArString("MergeServer.ServerData_Might"),GameMain.instance().getPlayerMight());
 		gems1.txt = string.Format(KBN.Datas.getArString("Migrate.Role_World_Gem") +" :{0}",GameMain.instance().getPlayerShadowGems());
 		city1.txt = string.Format(KBN.Datas.getArString("MergeServer.ServerData_City"),GameMain.instance().getPlayerCityCount());
@@ -154,6 +154,8 @@ public class MigrateRoleInfo : SubMenu{
 		if(Boo.Lang.Runtime.RuntimeServices.ToBool(result["ok"].Value))
 		{
 			
+			list = new UnityScript.Lang.Array();
+			resList = new UnityScript.Lang.Array();
 			parseResource(result["migrateResource"]);
 			
 			
