@@ -82,6 +82,7 @@ public class MigrateTroopLimit : SubMenu{
 		HashObject data = result["data"] as HashObject;
 
 
+		list = new UnityScript.Lang.Array ();
 		UnityScript.Lang.Array keys = (UnityScript.Lang.Array)KBN._Global.GetObjectKeys(data);
 		for(int i =0 ;i < keys.length ; i++){
 			long total = KBN._Global.INT64( data[(string)keys[i]]["total"]);
