@@ -191,6 +191,7 @@ public class MenuMgr : global::KBN.MenuMgr
 			}
 			menu.OnPopOver();
 			menu.Init();
+			callback.Call(new object[] { null });
 		}
 		else
 		{
@@ -1760,6 +1761,7 @@ public class MenuMgr : global::KBN.MenuMgr
 			curTransition.StartTrans(popMenu, curMenu);
 			popMenu.SetDisabled(true);
 			curMenu.SetVisible(true);
+			curMenu.SetDisabled(false);
 			state = MENUSTATE.FADEOUT;
 			curTransition.FadeoutUpdate();
 		}
