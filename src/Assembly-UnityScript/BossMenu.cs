@@ -671,8 +671,11 @@ public class BossMenu:Menu
         } else {
           if(leftTime <= 0)
         		MenuMgr.getInstance().PopMenu ("BossMenu");
-	        attackBtn.SetDisabled(false);
-	        attackBtn.changeToBlueNew();
+	        if(menuType != Menu_Type.MENU_TYPE_ANOTHER && menuType != Menu_Type.MENU_TYPE_ALLIANCEBOSS
+	           && !(bossData.maxAttackTimes > 0 && bossData.curAttackTimes >= bossData.maxAttackTimes)) {
+	          attackBtn.SetDisabled(false);
+	          attackBtn.changeToBlueNew();
+	        }
 	        bossLeftTime.txt = string.Format(KBN.Datas.getArString("Campaign.Level_CountDownTime"), KBN._Global.timeFormatShortStrEx(leftTime, false));
         }
     }
