@@ -174,7 +174,7 @@ public class AllianceConditionPopup : PopMenu
 			m_isSendRequest = true;
 			m_btnEdit.changeToGreyNew();
 
-			int joinCheckMode = (m_switchForRecruiting.on == true) ? 1 : 0;
+			int joinCheckMode = (m_switchForRecruiting.on == true) ? 0 : 1;
 
 			KBN.UnityNet.UpdateAllianceJoinLimit(
 				this.MinMight,
