@@ -184,17 +184,12 @@ public class NewFteFakeDatasMgr
 			if( null != itemInfo && itemInfo.belongFteId == fteId )
 			{
 				itemInfo.belongFteId = -1;
-				if( itemInfo.id == 42000 )
-				{
-					MyItems.instance().subtractItem( itemInfo.id, itemInfo.fteFakeCount );
-					itemInfo.quant -= itemInfo.fteFakeCount;
-					if( itemInfo.quant <= 0 )
-						delItems.Add( itemInfo );
-				}
+				if( itemInfo.fteFakeCount > 0 )
+					delItems.Add( itemInfo );
 			}
 		}
 		for( idx = 0; idx < delItems.Count; idx++ )
-			infolist.Remove( (InventoryInfo)delItems[idx] );
+			MyItems.instance().subtractItem( ((InventoryInfo)delItems[idx]).id, ((InventoryInfo)delItems[idx]).fteFakeCount );
 		delItems.Clear();
 	}
 	
