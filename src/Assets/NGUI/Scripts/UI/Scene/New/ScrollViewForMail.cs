@@ -234,7 +234,7 @@ public class ScrollViewForMail : ScrollView
 					UIObject tempBtn = newComponent[newComponent.Count - 1];
 					newComponent.RemoveAt(newComponent.Count - 1);
 					for (i=0; i<itemsArr.length; i++){
-						(itemsArr[i] as EmailItem).rect.y = (newComponent[newComponent.Count - 1] as EmailItem).rect.y + (newComponent[newComponent.Count - 1] as EmailItem).rect.height;
+						(itemsArr[i] as EmailItem).rect.y = newComponent.Count > 0 ? (newComponent[newComponent.Count - 1] as EmailItem).rect.y + (newComponent[newComponent.Count - 1] as EmailItem).rect.height : tempBtn.rect.y;
 						newComponent.Add((UIObject)itemsArr[i]);
 					}
 					newComponent.Add(tempBtn);
