@@ -19,6 +19,10 @@ public class SimpleListItem : UIElement
 	public new SimpleListItem Instantiate()
 	{
 		var res = new SimpleListItem();
+		res.title = new SimpleLabel();
+		res.icon = new SimpleLabel();
+		res.btnSelect = new SimpleButton();
+		res.description = new SimpleLabel();
 		res.Copy(this);
 		return res;
 	}
