@@ -48,7 +48,7 @@ public class ReportBezierLineObj:UIObject
         var countMax = list.Count-1;
         
         var tempHeight = _Global.DOULBE64(height / _Global.DOULBE64(max));
-        var tempWidth = _Global.DOULBE64(width / _Global.DOULBE64(countMax));
+        var tempWidth = countMax > 0 ? _Global.DOULBE64(width / _Global.DOULBE64(countMax)) : 0;
         
         for(int i = 0; i <= countMax; i++)
         {
