@@ -90,6 +90,7 @@ public class FlashAnimation{
             data = GetFromFreeList(obj);
             if(data != null){
                 freeList.Remove(data);
+                flashList.Add(data);
             }
         }
         if(data == null){
