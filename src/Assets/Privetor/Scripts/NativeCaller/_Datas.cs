@@ -501,6 +501,8 @@ public class Datas : KBN.Datas
             }
             catch (Exception e)
             {
+                textAsset = TextureMgr.instance().LoadText(KBN.Datas.DATA_FILE_NAME, TextureType.DATA);
+                result = textAsset.text;
                 instance = new JSONParse().Parse(result);
             }
         }
