@@ -68,7 +68,7 @@ public class EventAllRewardPage : ComposedUIObj
 		for (int i=0; i<indexToType.Count;i++)
 		{
 			string keyType = indexToType[i];
-			string strTemp = KBN.Datas.getArString(typeToTitleKey[keyType]);
+			string strTemp = typeToTitleKey[keyType];
 			strList.Add(strTemp);
 		}
 		toolBarTypes.toolbarStrings = strList.ToArray();
