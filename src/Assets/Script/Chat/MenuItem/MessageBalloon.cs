@@ -278,7 +278,7 @@ public class MessageBalloon : ListItem
 		isReportShare = data ["shareReport"] != null && !string.Empty.Equals (data ["shareReport"]);
 		isAvaReportShare = data ["AVAshareReport"] != null; 
 		//生成分享留言战报的UI
-		if (isReportShare || isAvaReportShare) {
+		if ((isReportShare || isAvaReportShare) && reportShareItem == null) {
 			reportShareItem = (ReportShareItem)((ReportShareItem)(GameObject.Instantiate (rSPrefab))).GetComponent ("ReportShareItem");
 		}
 		//-----------------------------------------------------
@@ -767,7 +767,7 @@ public class MessageBalloon : ListItem
 	    }
 	    else
 	    {
-	        rect.height = localScaleY * (balloonFrameHeight + bottomMargin);
+	        rect.height = balloonFrameHeight + bottomMargin;
 	    }
 	    
 
