@@ -235,6 +235,7 @@ public class AttackComing : BaseQueue {
 		}
 		else{
 			info = ParseMarch(march, seed);
+			info.marchKey = marchKey;
 			addItem(info);
 			attackHash[key] = info;
 		}
@@ -257,7 +258,7 @@ public class AttackComing : BaseQueue {
 		qItem.cityName = Watchtower.instance().cityIdToName(qItem.cityId);
 		qItem.generalLevel = march["knt"] != null && march["knt"]["cbt"] != null ? KBN._Global.INT32(march["knt"]["cbt"]) : -1;
 		
-		if(qItem.marchScore >= 4 && march["aid"] != null && seed["allianceNames"]["a" + march["aid"].Value] != null) qItem.allianceName = (string)seed["allianceNames"]["a" + march["aid"].Value].Value;
+		if(qItem.marchScore >= 4 && march["aid"] != null && seed["allianceNames"] != null && seed["allianceNames"]["a" + march["aid"].Value] != null) qItem.allianceName = (string)seed["allianceNames"]["a" + march["aid"].Value].Value;
 		else qItem.allianceName = KBN.Datas.getArString("Common.None");
 				
 		qItem.attackerName = march["pid"] == null ? attackComingMsg : (string)seed["players"]["u" + march["pid"].Value]["n"].Value;
