@@ -262,6 +262,7 @@ public class AllianceUserProfile : PopMenu
 		
 		btn_remove.txt = KBN.Datas.getArString("Common.Remove");
 		
+		btn_remove.clickParam = "REMOVE";
 		lb_mvp.SetVisible(gvo.isMVP);
 		l_impeachNotice.SetVisible(false);
 		
