@@ -213,7 +213,7 @@ public class Building : KBN.Building{
 		//  FILLING STATUS
 		bInfo.typeId 		 = ( curBLevel == null ? newBuildingTypeId : _Global.INT32(curBLevel["a0"])); 		// 现在建筑是什么类型
 		bInfo.curLevel 		 = ( curBLevel == null ? 0 : _Global.INT32(curBLevel["a1"])); 						// 现在level是什么
-		bInfo.buildingRank   = (int) Mathf.Max( UnityEngine.Mathf.Ceil(bInfo.curLevel / 3) , 1 ); 				// 星级level
+		bInfo.buildingRank   = (int) Mathf.Max( UnityEngine.Mathf.Ceil(bInfo.curLevel / 3f) , 1 ); 				// 星级level
 		bInfo.slotId  		 = slotId; 																			// 放在那个位置
 
 
