@@ -129,6 +129,7 @@ public class GeneralItem : GeneralReincarnationInfo
         if (code.Trim() != "236") return;
 
         Knight knight = GearManager.Instance().GearKnights.GetKnight(knightID);
+        if (knight == null) return;
         string knightName = KBN.General.singleton.getKnightShowName(knight.Name, GameMain.instance().getCityOrderWithCityId(knight.CityID));
 
         string itemName = Datas.getArString("itemName.i" + message);
@@ -236,6 +237,8 @@ public class GeneralItem : GeneralReincarnationInfo
                 }
                 if (needDatas.Count != 4)
                     _Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+                while (needDatas.Count < 4)
+                    needDatas.Add(string.Empty);
                 String descStr = String.Format(Datas.getArString("Gear.BlacksmithUnlockDesc"), new object[] { needDatas[0], needDatas[1], needDatas[2], needDatas[3] });
                 GearSysHelpUtils.PopupDefaultDialog(string.Empty, descStr, false);
             };
