@@ -322,7 +322,7 @@ public class KnightPanel : UIObject {
 		{
 			for(int i=0; i<transitItems.Length; i++)
 				if(transitItems[i] == fteNullItem)
-					return items[i];
+					return items[drawSequence[i]];
 		}
 		return null;
 	}
