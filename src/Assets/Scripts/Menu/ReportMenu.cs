@@ -255,15 +255,15 @@ public class ReportMenu : PopMenu
         if (data != null)
         {
             score.txt = string.Format(Datas.getArString("Campaign.Level_Record_Subtitle2"), data.highestScore);
-            efficienceNum.txt = data.highestSpeed + "";
+            efficienceNum.txt = data.highestTactics + "";
             vitalityNum.txt = data.highestVitality + "";
-            timeNum.txt = data.highestTactics + "";
+            timeNum.txt = data.highestSpeed + "";
 
             lastScore.txt = Datas.getArString("Campaign.Level_Record_Text1");
             this.lastScoreTxt.txt = data.lastScore + "";
-            this.efficienceScore.txt = data.lastSpeed + "";
+            this.efficienceScore.txt = data.lastTactics + "";
             this.vitalityScore.txt = data.lastVitality + "";
-            this.timeScore.txt = data.lastTactics+"";
+            this.timeScore.txt = data.lastSpeed+"";
             star1.useTile = true;
             star2.useTile = true;
             star3.useTile = true;
