@@ -146,6 +146,9 @@ public class NewFte {
             }
             ++currStepIndex;
         }
+        if (fteSteps.Count > 0 && currStepIndex >= fteSteps.Count) {
+            currStepIndex = fteSteps.Count - 1;
+        }
         if (currStepIndex == fteSteps.Count - 1) {
             OnFteDone();
         }
@@ -163,8 +166,10 @@ public class NewFte {
 		for (int i=0;i<fteSteps.Count;i++) {
 			if (i < index) 
 				fteSteps[i].ForceComplete();
-			else if(i==index)
+			else if(i==index) {
+				currStepIndex = i;
 				this.BeginStep(i);
+			}
 		}
 	}
 
