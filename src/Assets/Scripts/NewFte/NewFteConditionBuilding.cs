@@ -21,6 +21,6 @@ public class NewFteConditionBuilding : NewFteCondition {
 			if(value >= buildingLevel)
 			    return true;
 		}
-		return true;
+		return false;
 	}
 }
