@@ -54,6 +54,7 @@ public class AssignGeneralMenu : PopMenu
 			}
 
 			if (avaList.length > 0) {
+				listView.SetVisible(true);
 				listView.SetData(avaList);
 				listView.ResetPos();
 				noGeneralLabel.SetVisible(false);
