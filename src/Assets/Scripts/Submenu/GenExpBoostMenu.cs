@@ -58,10 +58,19 @@ public class GenExpBoostMenu : PopMenu
 			generalLevelCompareMinus = _Global.INT32(toLevelSetting["compareMinus"]);
 		}
 
-		generalLevelUp270Start = _Global.INT32(serverSetting["generalLevelUpItems"]["over270OneLevel"]["baseMin"]);
-		generalLevelUp270End = _Global.INT32(serverSetting["generalLevelUpItems"]["over270OneLevel"]["baseMax"]);
-		generalLevel270ItemMinId = _Global.INT32(serverSetting["generalLevelUpItems"]["over270ToLevel"]["baseMin"]);
-		generalLevel270ItemMaxId = _Global.INT32(serverSetting["generalLevelUpItems"]["over270ToLevel"]["baseMax"]);
+		HashObject over270OneLevelSetting = generalLevelUpItems["over270OneLevel"];
+		if (over270OneLevelSetting != null && over270OneLevelSetting["baseMin"] != null && over270OneLevelSetting["baseMax"] != null)
+		{
+			generalLevelUp270Start = _Global.INT32(over270OneLevelSetting["baseMin"]);
+			generalLevelUp270End = _Global.INT32(over270OneLevelSetting["baseMax"]);
+		}
+
+		HashObject over270ToLevelSetting = generalLevelUpItems["over270ToLevel"];
+		if (over270ToLevelSetting != null && over270ToLevelSetting["baseMin"] != null && over270ToLevelSetting["baseMax"] != null)
+		{
+			generalLevel270ItemMinId = _Global.INT32(over270ToLevelSetting["baseMin"]);
+			generalLevel270ItemMaxId = _Global.INT32(over270ToLevelSetting["baseMax"]);
+		}
 	}
 
 	public override void DrawItem ()
