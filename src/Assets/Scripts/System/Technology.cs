@@ -521,8 +521,8 @@ public class Technology : KBN.Technology
 		Action<HashObject> action = (result) => {
 			for (i = 0; i <= 7; i++) {
 				if (i != 6) {
-					int cost = GameMain.GdsManager.GetGds<GDS_Technology> ().getCostResource (techTypeId, r, i);
-					resource.addToSeed (i, (long)(cost * multiplier * -1), cityId);
+					int cost = GameMain.GdsManager.GetGds<GDS_Technology> ().getCostResource (techTypeId, techLevel, i);
+					resource.addToSeed (i, (long)cost * -1, cityId);
 				}
 			}
 			// 扣除道具
