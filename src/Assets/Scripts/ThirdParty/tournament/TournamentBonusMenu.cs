@@ -142,8 +142,8 @@ public class TournamentBonusMenu : Menu
 			string data = (param as string);
 			string[] tokens = data.Split(splitKey[0]);
 			
-			int occupationType = KBN._Global.INT32(tokens[5] as string);
-			int bonusCount = KBN._Global.INT32(tokens[6] as string);
+			int occupationType = tokens.Length > 5 ? KBN._Global.INT32(tokens[5] as string) : 0;
+			int bonusCount = tokens.Length > 6 ? KBN._Global.INT32(tokens[6] as string) : 0;
 
 			if( occupationType == 1 )
 			{
