@@ -448,7 +448,7 @@ public class HospitalMenu : Menu
 	
 	public static List<WoundedInfo> GetWoundedInHospital(int cityId)
 	{
-		return priv_getHealInHospital(cityId);
+		return priv_getWoundedInHospital(cityId);
 	}
 	
 	private static List<WoundedInfo> priv_getWoundedInHospital(int cityId)
@@ -559,7 +559,7 @@ public class HospitalMenu : Menu
 		GameMain gm = GameMain.instance();
 		HashObject seed = gm.getSeed();
 		HashObject hospitalParent = seed["hospital_queue"];
-		return (null != seed["hospital_queue"] && null != seed["hospital_queue"]["q17"])? hospitalParent["c" + cityId.ToString()]["q17"] :null;
+		return (null != hospitalParent && null != hospitalParent["c" + cityId.ToString()])? hospitalParent["c" + cityId.ToString()]["q17"] :null;
 	}
 	
 }
