@@ -174,6 +174,7 @@ public class RiseTips : MonoBehaviour
                 if (bottomDesc.rect.y <= 0)
                 {
                     End();
+                    break;
                 }
                 curAlpha += alphaSpeed * Time.deltaTime;
                 if (curAlpha >= 1)
@@ -208,6 +209,7 @@ public class RiseTips : MonoBehaviour
                 if (bottomDesc.rect.y <= 0)
                 {
                     End();
+                    break;
                 }
                 curAlpha -= tempAlphaSpeed * Time.deltaTime;
                 if (curAlpha <= 0f)
