@@ -53,6 +53,8 @@ public class StrengthenBoostItem : ListItem
 		}
 		else
 		{
+			saleComponent.SetVisible( true );
+			sale.SetVisible( saleComponent.isShowSale );
 			btnSelect.txt = KBN.Datas.getArString("Common.BuyAndUse_button");
 			btnSelect.mystyle.normal.background = TextureMgr.instance().LoadTexture( "button_60_green_normalnew", TextureType.BUTTON );
 			btnSelect.mystyle.active.background = TextureMgr.instance().LoadTexture( "button_60_green_downnew", TextureType.BUTTON );
