@@ -171,13 +171,16 @@ public class SubEmailReport : BaseSubEmail
         p.Add("tabName", "normal");
         p.Add("ReportShare", ridStr);
 
-        int winner = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(g_header["boxContent"]["winner"].Value);
+        int winner = 0;
+        if (g_header["boxContent"] != null && g_header["boxContent"]["winner"] != null)
+            winner = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(g_header["boxContent"]["winner"].Value);
         string ownerName = g_header["atknm"].Value.ToString();
         string targetName = g_header["defnm"].Value.ToString();
         int marchType = KBN._Global.INT32(g_header["marchtype"]);
 
         bool isNotWinningAtk = (marchType == 20 || 
                            marchType == 23) &&
+                              g_header["boxContent"] != null &&
                               g_header["boxContent"]["winner"] != null;
 
         bool isCountDes = marchType == 14 || 
@@ -207,6 +210,7 @@ public class SubEmailReport : BaseSubEmail
 
         bool isNotWinningAtk = (marchType == 20 || 
                            marchType == 23) &&
+                              g_header["boxContent"] != null &&
                               g_header["boxContent"]["winner"] != null;
 
         if(g_type == EmailMenu.REPORT_TYPE && marchType != 0 &&
