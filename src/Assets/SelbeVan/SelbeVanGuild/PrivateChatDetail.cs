@@ -351,7 +351,7 @@ public class PrivateChatDetail : SubMenu
 		{
 			int removeCount = currDetailConvData.Count - 50;
 			currDetailConvData.RemoveRange(0, removeCount);
-			one2oneMsgForwardAddIndex -= removeCount;
+			one2oneMsgForwardAddIndex = Mathf.Max(0, one2oneMsgForwardAddIndex - removeCount);
 			SingleConvData singleConvData = parentPrivateSheet.GetSingleConvData(currDetailConvData.targetName);
 			if (null != singleConvData)
 			{
@@ -566,6 +566,7 @@ public class PrivateChatDetail : SubMenu
 		}
 		preMessageBalloonItem = scrollView.getUIObjectAt(0) as MessageBalloon;
 		retItem = (ListItem)UnityEngine.Object.Instantiate(prefabItem);
+		retItem.Init();
 		retItem.SetRowData(itemData);
 		scrollView.UnshiftUIObject(retItem);
 		curMessageBalloonItem = scrollView.getUIObjectAt(0) as MessageBalloon;
