@@ -357,6 +357,7 @@ public class GestureManager : KBN.GestureManager
         mCanClick = true;
         longPress.Update();
         click.Update();
+        largeAreaClick.Update();
         slide.Update();
         gestureManager.UpdateActivated();
     }
