@@ -944,6 +944,7 @@ public class Barracks : BarracksBase
             if (allSlots.length > 0)
             {
                 min = _Global.parseTime(((HashObject)allSlots[0])["eta"]);
+                v = allSlots[0];
             }
 
             for (int i = 0; i < allSlots.length; i++)
@@ -1009,7 +1010,7 @@ public class Barracks : BarracksBase
             double timeRemaining = _Global.parseTime(slot["eta"]) - _Global.parseTime(slot["ticker"]);
 
             seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["ticker"].Value = GameMain.unixtime();
-            seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = _Global.INT32(slot["eta"]) + timeRemaining;
+            seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = GameMain.unixtime() + timeRemaining;
         }
 
         public virtual void stopSlotId(int slotId, int cityId)
