@@ -417,7 +417,9 @@ public class HospitalDismissPopMenu : PopMenu
         {
             if (!object.Equals(dat["ok"].Value, true))
                 return;
-            priv_doHealOK(tmp);
+            HospitalMenu.DoneHealOK(m_cityId, tmp);
+            MenuMgr.getInstance().sendNotification("hospital_data_changed", null);
+            close();
         }
         );
 	}
