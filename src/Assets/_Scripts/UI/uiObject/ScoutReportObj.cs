@@ -174,7 +174,7 @@ public class ScoutReportObj : UIObject {
 		}
 		else if(inforData["lstlgn"] != null) {
 			g_title = Datas.getArString("ModalMessagesViewReports.LastLogin");
-			g_txt = _Global.timeFormatStr(_Global.INT32(inforData["lstlgn"]) * 1000);
+			g_txt = _Global.timeFormatStr(_Global.INT64(inforData["lstlgn"]) * 1000L);
 			g_countForText ++;
 		}
 		else if(inforData["knght"] != null) {
