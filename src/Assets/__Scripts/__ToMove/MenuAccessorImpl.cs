@@ -23,7 +23,7 @@ public class MenuAccessorImpl : MenuAccessorBase
             var academyBuilding = menu as AcademyBuilding;
             if (academyBuilding != null)
             {
-                academyBuilding.toolBar.selectedIndex = 1;
+                academyBuilding.toolBar.selectedIndex = index;
             }
         });
     }
