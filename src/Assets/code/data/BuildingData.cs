@@ -71,7 +71,7 @@ public class NewFteData
 
 	public static NewFteData BuildFromJson(HashObject jsonData)
 	{
-		return new NewFteData();
+		return new NewFteData(jsonData);
 	}
 
 	private void InitVariables()
