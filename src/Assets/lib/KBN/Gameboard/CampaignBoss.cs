@@ -83,7 +83,7 @@ public class CampaignBoss : MonoBehaviour
                 if (Time.time <= _timestampFullyRecovered && _timeFullyRecovered != 0)
                 {
                     var hpDiff = _totalHP - _leftHP;
-                    hp = (int)(hpDiff * (_timestampFullyRecovered - Time.time) / _timeFullyRecovered);
+                    hp = (int)(hpDiff * (_timeFullyRecovered - (_timestampFullyRecovered - Time.time)) / _timeFullyRecovered);
                 }
                 SetCurProgress(bossId, _leftHP + hp, _totalHP);
                 SetHiddenBossLeftHP(_leftHP);
