@@ -281,6 +281,7 @@ public class MessageItem : ListItem
 
                 time.txt = (string)t[ "time" ];
                 helpBtn.OnClick = new Action( handleHelp );
+                SetHelpButtonEnabled( true );
                 helpBtn.txt = KBN.Datas.getArString( "Common.Help" );
                 iconType.mystyle.normal.background = picAlliance;
                 message.mystyle.normal.textColor = colorSelfMessage;
