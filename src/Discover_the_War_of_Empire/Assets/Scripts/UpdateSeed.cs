@@ -519,8 +519,8 @@ public class UpdateSeed : KBN.UpdateSeed
             GameMain.PlayerBuffs.InitHomeBuffs(result);
             BuffAndAlert.instance().updateBuff(3, 261);
             BuffAndAlert.instance().updateBuff(3, 271);
-            AllianceBossController.instance().UpdateSeed(seed["pveAllianceBoss"]);
             seed["pveAllianceBoss"] = result["pveAllianceBoss"];
+            AllianceBossController.instance().UpdateSeed(seed["pveAllianceBoss"]);
             GearManager.Instance().UpdateBySeed(seed);
             checkDataUpgrade(result);
             update_chatNotice(result["chatSales"]);
@@ -990,6 +990,7 @@ public class UpdateSeed : KBN.UpdateSeed
                 }
                 if (curMarch["conquered"] != null && _Global.INT32(curMarch["conquered"]) == 1)
                 {
+                    if (RuntimeServices.EqualityOperator(null, mObj)) continue;
                     mObj["marchStatus"].Value = curMarch["marchStatus"].Value;
                     March.instance().syncSeedMarch(_Global.INT32(cid), _Global.INT32(mid));
                     if (_Global.INT32(mObj["toTileType"]) != 51 &&
@@ -1006,6 +1007,7 @@ public class UpdateSeed : KBN.UpdateSeed
                 }
                 else if (curMarch["marchStatus"] != null && _Global.INT32(curMarch["marchStatus"]) == 2)
                 {
+                    if (RuntimeServices.EqualityOperator(null, mObj)) continue;
                     string toTileId = _Global.GetString(mObj["toTileId"]);
                     if (curMarch["surveyStatus"] != null && _Global.INT32(curMarch["surveyStatus"]) == 1)
                     {
@@ -1037,7 +1039,7 @@ public class UpdateSeed : KBN.UpdateSeed
                                 iCount = _Global.INT32(rewardValue["count"]);
                                 mObj["rewards"] = curMarch["rewards"];
                                 if (RuntimeServices.EqualityOperator(seed["items"]["i" + iId], null))
-                                    seed["items"]["i" + iId] = new HashObject(1);
+                                    seed["items"]["i" + iId] = new HashObject(iCount);
                                 else
                                     seed["items"]["i" + iId].Value =
                                         _Global.INT32(seed["items"]["i" + iId].Value) + iCount;
