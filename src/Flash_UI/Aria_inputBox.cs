@@ -88,6 +88,9 @@ public class InputBox : SimpleUIObj
 
     private void inner_Click()
     {
+        if (currentInputBox != null && currentInputBox != this)
+            currentInputBox.Done();
+
         currentInputBox = this;
         onfocus = true;
 
