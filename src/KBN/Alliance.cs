@@ -197,7 +197,8 @@ namespace KBN
 			{
 				string key = e.Key.ToString();
 				HashObject tData = e.Value as HashObject;
-				if (tData == null || helpData.ContainsKey(key))
+				HashObject oldData = helpData[key] as HashObject;
+				if (tData == null || (oldData != null && _Global.GetString(oldData["endTime"]) == _Global.GetString(tData["endTime"])))
 					continue;
 				helpData[key] = tData;
 				int cid = tData["cityId"] != null ? _Global.INT32(tData["cityId"]) : GameMain.instance().getCurCityId();
