@@ -55,6 +55,8 @@ namespace KBN
 		private Hashtable preLevelInfo;
 		private EVENT_TIME_STATE eventState = EVENT_TIME_STATE.NotOpen;
 		private bool requesting;
+		// The request pending is a refresh of the open scene: its answer opens no scene.
+		private bool refreshing;
 		private bool watching;
 		// The player's march against the boss has arrived: the next answer brings its battle.
 		private bool awaitingBattle;
@@ -256,7 +258,10 @@ namespace KBN
 		public void ReqAllianceBossInfo()
 		{
 			if (requesting)
+			{
+				refreshing = false;
 				return;
+			}
 			requesting = true;
 			WWWForm form = new WWWForm();
 			form.AddField("act", "info");
@@ -266,6 +271,8 @@ namespace KBN
 		private void OnBossInfo(HashObject result)
 		{
 			requesting = false;
+			bool refresh = refreshing;
+			refreshing = false;
 			if (result == null || !_Global.GetBoolean(result["ok"]))
 				return;
 			HashObject data = result["data"] != null ? result["data"] : result;
@@ -302,6 +309,8 @@ namespace KBN
 				}
 				return;
 			}
+			if (refresh)
+				return;
 			watching = true;
 			GameMain.instance().loadLevel(UIMgr.ALLIANCE_BOSS);
 		}
@@ -309,6 +318,7 @@ namespace KBN
 		private void OnBossError(string msg, string errorCode)
 		{
 			requesting = false;
+			refreshing = false;
 			_Global.Log("allianceBoss info failed: " + msg + " " + errorCode);
 		}
 
@@ -428,10 +438,14 @@ namespace KBN
 			{
 				awaitingBattle = true;
 				PveController.instance().OnAllianceBossMarchOver(true);
+				refreshing = true;
 				return;
 			}
 			if (watching && !requesting && GameMain.instance().curSceneLev() == UIMgr.ALLIANCE_BOSS && (GameMain.unixtime() - lastRefresh >= REFRESH_INTERVAL || awaitingBattle && Time.realtimeSinceStartup >= battleAskTime))
+			{
 				ReqAllianceBossInfo();
+				refreshing = true;
+			}
 		}
 	}
 }
