@@ -145,6 +145,13 @@ namespace KBN
 				bundles[info.name] = info;
 			}
 			Directory.CreateDirectory(savePath);
+			foreach (BundleInfo stale in bundles.Values)
+			{
+				if (!stale.downloaded)
+				{
+					File.Delete(bundlePath(stale.name));
+				}
+			}
 			File.WriteAllText(listPath(), result.ToString());
 			bundleListReady = true;
 			foreach (BundleInfo info in bundles.Values)
