@@ -36,7 +36,7 @@ namespace KBN
 			{
 				return ScreenRect;
 			}
-			return new Rect(ScreenRect.x + TouchRect.x - rect.x, ScreenRect.y + TouchRect.y - rect.y, TouchRect.width * (rect.width > 0 ? ScreenRect.width / rect.width : 1), TouchRect.height * (rect.height > 0 ? ScreenRect.height / rect.height : 1));
+			return new Rect(ScreenRect.x + (TouchRect.x - rect.x) * (rect.width > 0 ? ScreenRect.width / rect.width : 1), ScreenRect.y + (TouchRect.y - rect.y) * (rect.height > 0 ? ScreenRect.height / rect.height : 1), TouchRect.width * (rect.width > 0 ? ScreenRect.width / rect.width : 1), TouchRect.height * (rect.height > 0 ? ScreenRect.height / rect.height : 1));
 		}
 
 		public virtual void SetOnNormalTxtColor(FontColor color)
