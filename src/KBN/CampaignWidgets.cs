@@ -86,6 +86,13 @@ namespace KBN
 			go.transform.parent = parent;
 			widgets[type] = w;
 			updatePosition(w);
+			foreach (KeyValuePair<int, string> p in numbers)
+			{
+				Transform numberTrans = WidgetOfNumber(p.Key) == type ? go.transform.Find("number") : null;
+				TextMesh mesh = numberTrans != null ? numberTrans.gameObject.GetComponent(typeof(TextMesh)) as TextMesh : null;
+				if (mesh != null)
+					mesh.text = p.Value;
+			}
 		}
 
 		// Shows cur (and "/max" when max is not 0) on the widget the number belongs to.
