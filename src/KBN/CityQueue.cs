@@ -70,6 +70,7 @@ namespace KBN
 			if (seed == null)
 				return;
 			HashObject list = seed["cities"];
+			HashObject release = seed["cityReleaseTime"];
 			for (int i = 0; i < cities.Count; i++)
 			{
 				City c = cities[i];
@@ -87,6 +88,8 @@ namespace KBN
 				else
 				{
 					c.cityId = 0;
+					HashObject rt = release == null ? null : release["city" + (i + 1)];
+					c.UnblockedTime = rt != null ? _Global.INT64(rt) : 0;
 				}
 			}
 			UpdateCityDependency(seed);
