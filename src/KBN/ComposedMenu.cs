@@ -127,6 +127,7 @@ namespace KBN
 				trans.instantFinishTrans(false);
 				priv_transFin();
 			}
+			ClearMenuStack();
 		}
 
 		public virtual void CloseMenu(object param)
