@@ -394,6 +394,7 @@ namespace KBN
 			}
 			else if (action == FTEConstant.Action.ShowNext)
 			{
+				stepVisible = true;
 				dialog.showNext();
 			}
 			else if (action == FTEConstant.Action.Show_GlobalMask)
