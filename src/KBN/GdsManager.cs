@@ -243,7 +243,17 @@ namespace KBN
 			UnityNet.shortDownload("gds.php", form, new Action<byte[], string>(delegate(byte[] bytes, string text)
 			{
 				e.loading = false;
-				if (apply(e, text))
+				bool applied;
+				try
+				{
+					applied = apply(e, text);
+				}
+				catch (Exception ex)
+				{
+					_Global.LogWarning("GDS " + e.name + ": " + ex.Message);
+					applied = false;
+				}
+				if (applied)
 				{
 					Directory.CreateDirectory(cacheDir());
 					File.WriteAllText(cachePath(e.name), text, Encoding.UTF8);
