@@ -32,7 +32,7 @@ namespace KBN
 			RELEASE = PressRelease,
 			CLICK = Click,
 			DOUBLE_CLICK = DoubleClick,
-			LONG_PRESS = Slide,
+			LONG_PRESS = Press,
 			LONG_PRESSED = PressMove,
 			LONG_RELEASE = PressRelease,
 			SHORT_P = Press,
