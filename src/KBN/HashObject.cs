@@ -263,7 +263,7 @@ namespace KBN
 			{
 				return a.ToString() == (string)b;
 			}
-			return object.Equals(a.value, b);
+			return SameNode(a, new HashObject(b));
 		}
 
 		public override bool Equals(object obj)
