@@ -643,7 +643,7 @@ namespace KBN
 				if (!oldBosses.TryGetValue(p.Key, out old) || old.curHP == p.Value.curHP)
 					continue;
 				changed = true;
-				if (p.Value.curHP <= 0)
+				if (p.Value.curHP > 0)
 					GameMain.instance().SetCampaignBossHp(p.Value.curLevelID, p.Value.chapterID, p.Value.curHP, p.Value.totalHP);
 			}
 			if (changed && GameMain.instance().curSceneLev() == SceneLev.PveCampaign && GameMain.instance().getCampaignMapController() != null)
@@ -704,9 +704,14 @@ namespace KBN
 				marchData = IdleMarch();
 				ReqPveInfo();
 			}
-			if (totalData.recoverInterval <= 0 || totalData.samina >= totalData.maxEnergy)
+			if (totalData.recoverInterval <= 0)
 				return;
 			long now = GameMain.unixtime();
+			if (totalData.samina >= totalData.maxEnergy)
+			{
+				totalData.recoverTime = now + totalData.recoverInterval;
+				return;
+			}
 			if (totalData.recoverTime > 0 && now >= totalData.recoverTime)
 			{
 				totalData.samina++;
