@@ -48,9 +48,12 @@ namespace KBN
 			int lines = 0;
 			if (!string.IsNullOrEmpty(contentText))
 				lines = contentText.Split('\n').Length;
-			content.rect = new Rect(0f, LINE_HEIGHT, width, lines * LINE_HEIGHT);
+			float contentHeight = lines * LINE_HEIGHT;
+			if (lines > 0)
+				contentHeight = Mathf.Max(contentHeight, content.mystyle.CalcHeight(new GUIContent(contentText), width));
+			content.rect = new Rect(0f, LINE_HEIGHT, width, contentHeight);
 			content.SetVisible(lines > 0);
-			rect.height = LINE_HEIGHT * (lines + 1);
+			rect.height = LINE_HEIGHT + contentHeight;
 		}
 
 		public override int Draw()
