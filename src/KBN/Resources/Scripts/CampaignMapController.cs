@@ -785,7 +785,7 @@ public class CampaignMapController : SlotBuildController
 				int totalStarNumber = KBN.GameMain.GdsManager.GetGds<KBN.GDS_PveLevel>().GetChapterTotalStars(chapterTable.ID);
 				bool bUnlocked = KBN.PveController.instance().IsChapterUnlock(chapterTable.ID);
 
-				GameObject child = m_chapterGOCache[chapterTable.ID];
+				GameObject child = m_chapterGOCache.ContainsKey(chapterTable.ID) ? m_chapterGOCache[chapterTable.ID] : null;
 				if (null != child)
 				{
 					if (bUnlocked)
