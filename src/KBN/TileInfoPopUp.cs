@@ -219,9 +219,12 @@ namespace KBN
 			types.Add(0);
 			types.Add(0);
 			types.Add(0);
+			string tileId = _Global.GetString(tileData["tileId"]);
+			string bx = tileX.ToString();
+			string by = tileY.ToString();
 			Bookmark.instance().reqServerBookmarks(new global::CallableAction(new Action(delegate()
 			{
-				Bookmark.instance().setLocation(_Global.GetString(tileData["tileId"]), name, tileX.ToString(), tileY.ToString(), types, new global::CallableAction(new Action(delegate()
+				Bookmark.instance().setLocation(tileId, name, bx, by, types, new global::CallableAction(new Action(delegate()
 				{
 					MenuMgr.getInstance().PushMessage(Datas.getArString("bookmark.BookmarkSaved"));
 				})));
