@@ -129,7 +129,7 @@ public static class SocketAdapter
 		}
 		catch (Exception e)
 		{
-			SocketAdapter.client = null;
+			if (SocketAdapter.client != null) SocketAdapter.client.Close();
 			_Global.Log(e.Message);
 		}
 	}
@@ -214,9 +214,9 @@ public static class SocketAdapter
 	public static void checkSocket( ) 
 	{
 		Boolean flag = false;
-		if (client != null)
+		if (client != null && client.Client != null)
 		{
-			bool blockingState = client.Client.Poll(-1, System.Net.Sockets.SelectMode.SelectWrite);
+			bool blockingState = client.Client.Poll(0, System.Net.Sockets.SelectMode.SelectWrite);
 			flag = blockingState;
 		}
 		
@@ -228,6 +228,6 @@ public static class SocketAdapter
 		
 	public static Boolean Ready()
 	{
-		return ( client==null) ? false : client.Client.Poll(-1, System.Net.Sockets.SelectMode.SelectWrite);
+		return ( client==null || client.Client==null) ? false : client.Client.Poll(0, System.Net.Sockets.SelectMode.SelectWrite);
 	}
 }
