@@ -763,7 +763,7 @@ public class EmailMenu : ComposedMenu
 				}
 			} catch (System.Exception e) {
 				KBN.UnityNet.reportErrorToServer("EmailMenu", null, "Client Exception", e.Message, false);
-				doEmptybox();
+				resetTipAndAlert();
 				return;
 			}
 
@@ -820,7 +820,7 @@ public class EmailMenu : ComposedMenu
 			}
 		} catch (System.Exception e) {
 			KBN.UnityNet.reportErrorToServer("EmailMenu", null, "Client Exception", e.Message, false);
-			doEmptybox();
+			resetTipAndAlert();
 			return;
 		}
 
@@ -851,7 +851,7 @@ public class EmailMenu : ComposedMenu
 				}
 			} catch (System.Exception e) {
 				KBN.UnityNet.reportErrorToServer("EmailMenu", null, "Client Exception", e.Message, false);
-				doEmptybox();
+				resetTipAndAlert();
 				return;
 			}
 			g_hasEmail = (i > 0 ? true : false);
