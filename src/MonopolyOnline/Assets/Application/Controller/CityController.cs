@@ -619,7 +619,7 @@ public class CityController : SlotBuildController
             TextureMgr.instance().unloadUnusedAssets();
             return posObj.gameObject;
         }
-        return decorationBgPrefab.transform.parent.gameObject;
+        return decorationBgPrefab != null ? decorationBgPrefab.transform.parent.gameObject : null;
     }
     
     public override void Unload()
