@@ -54,6 +54,7 @@ public class CastleDefenseContentStateHidingDeploying : CastleDefenseContentStat
     public override void OnEnter()
     {
         this.haveUpdatedAmount = false;
+        this.trainInfo = null;
         base.OnEnter();
         InitProgressCoverParams();
         InitDisplay();
