@@ -396,7 +396,7 @@ public class SpeedUp
 			array.Add(gems);
 			array.Add(itemList);
 		}
-		else if (typeId == PLAYER_ACTION_MARCH || typeId == PLAYER_ACTION_COLLECTMARCH)
+		else if (typeId == PLAYER_ACTION_MARCH || typeId == PLAYER_ACTION_COLLECTMARCH || typeId == RLAYER_ACTION_COLLECT_RESOURCE_MARCH)
 		{
 			MarchVO marchInTotalCitites = March.instance().getMarchInTotalCitites(targetId);
 			array.Add((marchInTotalCitites != null) ? marchInTotalCitites.fromCityId : currentcityid);
@@ -579,7 +579,7 @@ public class SpeedUp
 							}
 							HospitalHealPopMenu.OnSpeedupOK();
 						}
-						if (num7 != PLAYER_ACTION_PVE)
+						if (num7 == PLAYER_ACTION_SELECTIVE_DEFENSE)
 						{
 							System.Collections.Generic.List<SelectiveDefenseQueueItem> queueByCityId4 = SelectiveDefenseQueueMgr.instance().GetQueueByCityId(currentcityid);
 							if (queueByCityId4.Count != 0)
