@@ -390,6 +390,8 @@ public class ArmMenu : Menu
                     }
                     if (array.length != 4)
                         KBN._Global.Log("Not match the Gear.BlacksmithUnlockDesc paramters!!!");
+                    while (array.length < 4)
+                        array.Push(string.Empty);
 
                     string prompt = string.Format(
                         Datas.getArString("Gear.BlacksmithUnlockDesc"),
