@@ -260,7 +260,7 @@ public class StepAction
 			highlightObj.SetVisible(active);
 
 		if (displayData.hasDialog)
-			NewFteDisplayMgr.Instance().ShowDialog(false);
+			NewFteDisplayMgr.Instance().ShowDialog(active);
 
 		NewFteDisplayMgr.Instance().ShowBGMask(active);
 	}
@@ -694,7 +694,7 @@ public class GuideDragDropped : StepAction
 			GearScrollViewItem src = draggingObj  as GearScrollViewItem;
 			GearScrollViewItem dest= dragObj as GearScrollViewItem;
 
-			if ((null != src.TheArm || null != dest.TheArm) || src.TheArm.PlayerID == dest.TheArm.PlayerID)
+			if ((null == src.TheArm || null == dest.TheArm) || src.TheArm.PlayerID == dest.TheArm.PlayerID)
 				return true;
 		}
 		return false;
