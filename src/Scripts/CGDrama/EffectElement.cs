@@ -52,7 +52,7 @@ public class EffectElement : UIElement
 	
 	protected override void doEffect(float ctime, float totalTime)
 	{
-		if(curTime >= totalTime)
+		if(ctime >= totalTime)
 			flag = 2;
 		
 		doEffect(ctime/totalTime);
