@@ -33,7 +33,7 @@ public class FTEEndView : FTEMask
 		totalTime = (totalTime<=0)? 1:totalTime;
 		p1 = t12/totalTime;
 		p2 = 1-p1;
-		totalTime -= 1;
+		if(totalTime > 1) totalTime -= 1;
 	}
 
 	public override void startPlay()
