@@ -61,7 +61,8 @@ public class FTEMask : SimpleUIElement
 			{
 				alpha = destAlpha;
 				flag = 0;
-				visible = false;
+				if(destAlpha <= 0f)
+					visible = false;
 			}
 			globalAlpha = alpha;
 			break;
