@@ -220,10 +220,10 @@ public partial class GameMain : global::KBN.GameMain
 	IEnumerator startReload(HashObject result)
 	{
 		Array keys = new Array();
-		if ("y".Equals(result["sr"])) {
+		if ("y".Equals(_Global.GetString(result["sr"]))) {
 			keys.Add("s");
 		}
-		if ("y".Equals(result["dr"])) {
+		if ("y".Equals(_Global.GetString(result["dr"]))) {
 			keys.Add("d");
 		}
 
