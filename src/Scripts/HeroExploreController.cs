@@ -176,7 +176,7 @@ public class HeroExploreController : SlotBuildController
 	void UpdateFire()
 	{
 		int nowFireCount=0;
-		foreach (int fireNumber in fireCondition)
+		foreach (float fireNumber in fireCondition)
 		{
 			if (sumScreenWidth>=fireNumber)
 			{
