@@ -75,7 +75,7 @@ public class Research : BaseQueueMgr
 		Hashtable table = (GameMain.instance().getSeed()["queue_tch"] as HashObject).Table;
 		int cid = 0;
 		_inited = false;
-		new Thread(() => InitResearchList()).Start();
+		InitResearchList();
 		DictionaryEntry current = default(DictionaryEntry);
 		object key = default(object);
 		string result = null;
