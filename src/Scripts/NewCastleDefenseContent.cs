@@ -159,7 +159,7 @@ using KBN;
 				this.hideTroops_jidu_xia_label.SetVisible(true);
 				this.hideTroops_jidu_shang_label.rect.width = (float)(510L * (num - startTime) / (endTime - startTime));
 				this.hideTroops_zi_di_label.SetVisible(true);
-				if (num > startTime)
+				if (num < endTime)
 				{
 					hideTroops_zi_di_label.txt = RuntimeServices.op_Addition(KBN.Datas.getArString("HideTroops.Text10"), KBN._Global.timeFormatShortStrNotNull(endTime - num, true));
 				}
