@@ -341,7 +341,7 @@ public  class GooglePlayPayment
         {
             if (hash["developerPayload"]==null)
                 _Global.Log("hash[developerPayload] =" +(hash["developerPayload"]==null)+string.Empty);
-            developerPayload=(string)hash["developerPayload"].Value;
+            developerPayload=hash["developerPayload"]==null ? string.Empty : (string)hash["developerPayload"].Value;
 
             if (developerPayload==null)
                 developerPayload=(string)string.Empty;
