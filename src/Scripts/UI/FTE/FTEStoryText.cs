@@ -45,7 +45,7 @@ public class FTEStoryText : SimpleLabel
 			else break;
 			if(curIdx>=timeArr.Length) endEffect();
 		}
-		if(flag==1){
+		if(flag==1 && curIdx>0){
 			curIdx --;
 			doStepEffect(curIdx,(float)(dtime-timeArr[curIdx]));
 		}
