@@ -89,7 +89,11 @@ public class ErrorDialog : PopMenu
 				oldTime = curTime;
 			}
 			else
-				_callBack.DynamicInvoke(new object[]{});
+			{
+				oldTime = curTime;
+				if(_callBack != null)
+					_callBack.DynamicInvoke(new object[]{});
+			}
 		}
 	}
 	
@@ -127,6 +131,7 @@ public class ErrorDialog : PopMenu
 			isDisplayTimer	= true;
 			endTime			= time;
 			curTime			= KBN.GameMain.unixtime();
+			CancelInvoke("subSecondUpdate");
 			InvokeRepeating("subSecondUpdate",1,1);
 		}
 		btnClose.SetVisible(false);
@@ -181,6 +186,7 @@ public class ErrorDialog : PopMenu
 	public override void OnPop()
 	{
 		isDisplayTimer = false;
+		CancelInvoke("subSecondUpdate");
 		base.OnPop();
 	}
 	
