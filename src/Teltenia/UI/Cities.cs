@@ -493,7 +493,7 @@ using KBN;
 			return "-";
 		int curCityOrder = GameMain.instance().getCurCityOrder();
 		string knightName = KBN.General.singleton.getKnightShowName((showSkill.defense.knightName).ToString(), curCityOrder);
-		var localArray = knightName.Split("the"[0]);
+		var localArray = knightName.Split(new string[] { "the" }, StringSplitOptions.None);
         string one = localArray[0];
         return !string.IsNullOrEmpty(one) ? one : knightName;
 	}	
@@ -503,7 +503,7 @@ using KBN;
 			return "-";
 		int curCityOrder = GameMain.instance().getCurCityOrder();
 		string knightName = KBN.General.singleton.getKnightShowName((showSkill.defense.mashalName).ToString(), curCityOrder);
-		var localArray = knightName.Split("the"[0]);
+		var localArray = knightName.Split(new string[] { "the" }, StringSplitOptions.None);
         string one = localArray[0];
 		return !string.IsNullOrEmpty(one) ? one : knightName;
 	}
