@@ -175,8 +175,7 @@ public class BaseQueue{
 	* qItem:序列数据
 	*/
 	public virtual bool addItem( QueueItem qItem ) {
-		addItem( qItem, true );
-		return false;
+		return addItem( qItem, true );
 	}
 	/** 
 	* 添加序列
