@@ -140,6 +140,8 @@ public class MarchTypeCon : UIObject, IEventHandler
 			}
 			if(KBN._Global.INT32(param["ava"]) != 0){
 				btn_bookmark.SetVisible(false);
+			}else{
+				btn_bookmark.SetVisible(true);
 			}
 		}else{
 			posCon.SetVisible(true);
