@@ -115,13 +115,18 @@ public class BaseSubEmail : SubMenu {
     }
 
     protected override void nextEmail() {
-        g_index++;
-
         int count = Message.getInstance().getHeadersCount(g_type);
-        if (g_index >= count) g_index = 0;
-        else if (g_index < 0) g_index = count - 1;
-        if (Message.getInstance().getMessageHeader(g_type, g_index) == null) nextEmail();
-        EmailMenu.getInstance().setEmailItemRead(g_type, g_index);
+        for (int tries = 0; tries < count; tries++) {
+            g_index++;
+            if (g_index >= count) g_index = 0;
+            else if (g_index < 0) g_index = count - 1;
+            if (Message.getInstance().getMessageHeader(g_type, g_index) != null) {
+                EmailMenu.getInstance().setEmailItemRead(g_type, g_index);
+                return;
+            }
+        }
+        EmailMenu.getInstance().resetPageInfor();
+        EmailMenu.getInstance().PopSubMenu();
     }
 
     protected override void preEmail() {
