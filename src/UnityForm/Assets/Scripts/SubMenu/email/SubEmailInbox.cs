@@ -169,7 +169,7 @@ public class SubEmailInbox : BaseSubEmail
 			{
 				if(transBaseStr!=null&&transBaseStr!="")
 				{
-					var arr=transBaseStr.Split("&&&"[0]);//我使用的方式
+					var arr=transBaseStr.Split(new string[]{"&&&"}, 2, StringSplitOptions.None);//我使用的方式
 					int componentsCount=arr.Length;
 						inboxObject.SetMessageSubject(arr[0]);
 					inboxObject.SetBodyMessgae(arr[componentsCount-1]);
@@ -194,7 +194,7 @@ public class SubEmailInbox : BaseSubEmail
 		if(isScuess)
 		{
 				
-				var arr=tranInfo.Split("&&&"[0]);//我使用的方式
+				var arr=tranInfo.Split(new string[]{"&&&"}, 2, StringSplitOptions.None);//我使用的方式
 				int componentsCount=arr.Length;
 					inboxObject.SetMessageSubject(arr[0]);
 					inboxObject.SetBodyMessgae(arr[componentsCount-1]);
@@ -469,7 +469,7 @@ public class SubEmailInbox : BaseSubEmail
              
         } else if (g_type == EmailMenu.SENT_TYPE) {
             if (g_header["toUserId"] != null)
-                g_userId = _Global.INT32(g_header["toUserId"].Value);
+                userId = _Global.INT32(g_header["toUserId"].Value);
         } else
             userId = 0;
         return userId;
