@@ -104,19 +104,29 @@ public class Treasure
     {
         // req[chestId, itemId, marchId, cityId], repsonse[err], callBack[items, id, value, count]
 
+        int marchId = curMarchId;
+        int cityId = curCityId;
+        ICallable marchCallBack = curCallBack;
+
 		Array param = new Array();
         param.Add(chestId);
         param.Add(itemId);
-        param.Add(curMarchId);
-        param.Add(curCityId);
+        param.Add(marchId);
+        param.Add(cityId);
 
         ICallable callback = new ResultCallback(delegate(HashObject result)
         {
             if(RuntimeServices.ToBool(result["ok"].Value))
             {
                 // 1. skill　宝箱，直接消耗掉宝箱。
-                if(curMarchId > 0 && curCallBack != null)
-                    curCallBack.Call(new object[]{curMarchId, curCityId});
+                if(marchId > 0 && marchCallBack != null)
+                    marchCallBack.Call(new object[]{marchId, cityId});
+                if(curCallBack == marchCallBack && curMarchId == marchId)
+                {
+                    curMarchId = 0;
+                    curCityId = 0;
+                    curCallBack = null;
+                }
 
                 MyItems.instance().substractTreasureChest(chestId, 1);
                 
