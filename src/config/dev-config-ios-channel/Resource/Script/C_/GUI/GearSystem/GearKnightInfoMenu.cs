@@ -332,6 +332,12 @@ public class GearKnightInfoMenu : GeneralReincarnationInfo, ITouchable, GestureR
     {
         if (info.Arms.Length == 0)
         {
+            prefabEquipItem.Data = null;
+            prefabEquipItem1.Data = null;
+            prefabEquipItem2.Data = null;
+            prefabEquipItem3.Data = null;
+            prefabEquipItem4.Data = null;
+            prefabEquipItem5.Data = null;
             return;
         }
 
