@@ -72,7 +72,8 @@ public class MyServerItem : ListItem
             this.toggle_button.SetVisible(false);
         else this.toggle_button.SetVisible(true);
 
-        if (m_Data.bSelected || KBN.MergeServerManager.getInstance().MyServerMergeDetail.GetSelectServerId() == 0)
+        if (m_Data.bSelected || KBN.MergeServerManager.getInstance().MyServerMergeDetail == null
+            || KBN.MergeServerManager.getInstance().MyServerMergeDetail.GetSelectServerId() == 0)
             this.l_ReturnGems.SetNormalTxtColor(FontColor.FONTCOLOR_PALEYELLOW);
         else
             this.l_ReturnGems.SetNormalTxtColor(FontColor.FONTCOLOR_RED);
