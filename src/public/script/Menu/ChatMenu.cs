@@ -1708,6 +1708,7 @@ public class ChatMenu : Menu
 					            	addItem(g_itemsAlliance,temp,false);
 					            else if(ch == ChatDataTypeAllianceOfficer)
 					            	addItem(g_itemsAllianceOfficer,temp,false);
+					            messageTemp = temp;
 					            //
 					            g_isNeedUpdateMes = true;
 			                }
@@ -2218,14 +2219,14 @@ public class ChatMenu : Menu
 						bool sharework = marchtype == 20;
 						if(marchtype == 20)
 						{
-							sharework = report["boxContent"]["winner"] != null;
+							sharework = report["boxContent"] != null && report["boxContent"]["winner"] != null;
 						}
 						if(sharework
 							||marchtype == 4
 							||marchtype == 10
 							||marchtype == 101)
 						{
-							int winner = _Global.INT32(report["boxContent"]["winner"].Value);
+							int winner = report["boxContent"] != null && report["boxContent"]["winner"] != null ? _Global.INT32(report["boxContent"]["winner"].Value) : 0;
 							string username = report["atknm"].Value.ToString();
 							string enemyName = report["defnm"].Value.ToString();
 							m_ReportShareTxt = enemyName + ":" + username + ":" + winner + ":" + id;
