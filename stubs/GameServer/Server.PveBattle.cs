@@ -112,9 +112,9 @@ namespace GameServer
 		// items to the city, the best stars and score kept. A hidden boss loses the share of its
 		// health the troops match (all when beaten, and it leaves). The troops lose the share the boss
 		// strikes down (all when lost) and the rest come home.
-		// The battle's records as ReportMenu reads them: efficiency ("speed") the boss troops defeated
+		// The battle's records as ReportMenu reads them: efficiency ("tactics") the boss troops defeated
 		// for the troops lost, defeated / (defeated + lost) in percent (lost, the share of the boss
-		// troops matched); vitality the troops sent that come home, in percent; time ("tactics") the
+		// troops matched); vitality the troops sent that come home, in percent; time ("speed") the
 		// seconds the battle took: the march's way there and a second a round, the troops striking the boss
 		// troops' life with their attack each round (lost, the boss striking theirs). Kept as the
 		// level's last battle, and as its best record with a new best score.
@@ -221,8 +221,8 @@ namespace GameServer
 				}
 				if (score > Num(level["highestScore"]))
 				{
-					level["highestSpeed"] = efficiency;
-					level["highestTactics"] = time;
+					level["highestSpeed"] = time;
+					level["highestTactics"] = efficiency;
 					level["highestVitality"] = vitality;
 				}
 				level["highestScore"] = Math.Max(score, Num(level["highestScore"]));
@@ -239,8 +239,8 @@ namespace GameServer
 				}
 			}
 			level["lastScore"] = score;
-			level["lastSpeed"] = efficiency;
-			level["lastTactics"] = time;
+			level["lastSpeed"] = time;
+			level["lastTactics"] = efficiency;
 			level["lastVitality"] = vitality;
 			pveData["result"] = result;
 			march["marchId"] = 0;
