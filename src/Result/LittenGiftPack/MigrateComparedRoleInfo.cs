@@ -63,13 +63,13 @@ public class MigrateComparedRoleInfo : SubMenu
         HashObject infoHo = param as HashObject;
 
         HashObject tableData = infoHo["sourcePlayerInfo"];
-        rollInfos[0].name.txt = string.Format( ((tableData["displayName"].Value).ToString())+ " (" + KBN.Datas.getArString("HeroHouse.Collection_Level") + ")" , ((tableData["title"].Value).ToString()));
+        rollInfos[0].name.txt = ((tableData["displayName"].Value).ToString())+ " (" + string.Format( KBN.Datas.getArString("HeroHouse.Collection_Level") , ((tableData["title"].Value).ToString())) + ")";
         rollInfos[0].might.txt = string.Format( KBN.Datas.getArString( "MergeServer.ServerData_Might" ) , ((tableData["might"].Value).ToString()));
         rollInfos[0].gems.txt = string.Format( KBN.Datas.getArString( "Migrate.Role_World_Gem" ) + " :{0}" , ((tableData["shadowGems"].Value).ToString()));
         rollInfos[0].city.txt = string.Format( KBN.Datas.getArString( "MergeServer.ServerData_City" ) , ((tableData["cityAmount"].Value).ToString()));
 
         HashObject tableTargetData = infoHo["targetPlayerInfo"];
-        rollInfos[1].name.txt = string.Format( ((tableTargetData["displayName"].Value).ToString())+ " (" + KBN.Datas.getArString("HeroHouse.Collection_Level") + ")" , ((tableTargetData["title"].Value).ToString()));
+        rollInfos[1].name.txt = ((tableTargetData["displayName"].Value).ToString())+ " (" + string.Format( KBN.Datas.getArString("HeroHouse.Collection_Level") , ((tableTargetData["title"].Value).ToString())) + ")";
         rollInfos[1].might.txt = string.Format( KBN.Datas.getArString( "MergeServer.ServerData_Might" ) , ((tableTargetData["might"].Value).ToString()));
         rollInfos[1].gems.txt = string.Format( KBN.Datas.getArString( "Migrate.Role_World_Gem" ) + " :{0}" , ((tableTargetData["shadowGems"].Value).ToString()));
         rollInfos[1].city.txt = string.Format( KBN.Datas.getArString( "MergeServer.ServerData_City" ) , ((tableTargetData["cityAmount"].Value).ToString()));
