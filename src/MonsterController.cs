@@ -92,7 +92,7 @@ using KBN;
 				}
 			}else if(KBN._Global.INT32(d["error_code"])==9104){
 				this.lvLimit = KBN._Global.INT32(d["msg"]);
-				ErrorMgr.instance().PushError("", Datas.getArString(Datas.getArString("Error.err_9104", new String[]{lvLimit.ToString()})));
+				ErrorMgr.instance().PushError("", Datas.getArString("Error.err_9104", new String[]{lvLimit.ToString()}));
 				} else if (KBN._Global.INT32(d["error_code"]) == 9101
 				           && MenuMgr.getInstance().GetCurMenuName() == "MonsterMenu")
 				{
@@ -108,7 +108,7 @@ using KBN;
 		Action<string, string> errorCallBack = (string errorMsg, string errorCode) =>
 		                    {
 			if(errorCode == "9104")
-				ErrorMgr.instance().PushError( "",Datas.getArString(Datas.getArString("Error.err_9104",new string[]{lvLimit.ToString()})));
+				ErrorMgr.instance().PushError( "",Datas.getArString("Error.err_9104",new string[]{lvLimit.ToString()}));
 			else if(errorCode == "9101"
 			        && MenuMgr.getInstance().GetCurMenuName() == "MonsterMenu")
 			{
