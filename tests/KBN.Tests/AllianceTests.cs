@@ -434,5 +434,27 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// A new alliance's conditions left as they come, "Anyone may join" on: Done stores the
+		// alliance as one that checks no join request.
+		[Fact]
+		public void ANewAlliancesDoneKeepsItOpenToAnyone()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = CreateAlliance(server);
+				Assert.True(StartTests.Shows(S("Settings.On")));
+				Assert.True(player.Click(S("Common.Done")));
+				StartTests.WaitForRequest(player, server, "allianceJoinLimit");
+				Assert.True(WaitFor(player, S("AllianceInfo.ViewRequests")));
+				JsonObject answer = JsonNode.Parse(Post(server, "getAllianceInfo", "allianceId=0")) as JsonObject;
+				Assert.Equal("false", answer["allianceInfo"]["joinCheckMode"].ToJsonString());
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
 	}
 }
