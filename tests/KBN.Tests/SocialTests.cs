@@ -120,6 +120,30 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void CombatReportIsSharedToTheChat()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				OpenReports(player);
+				Assert.True(AllianceTests.WaitFor(player, "Attack on (122,247)"));
+				Assert.True(player.Click("Attack on (122,247)"));
+				Assert.True(AllianceTests.WaitFor(player, S("BattleReport.Boost")));
+				// the report's Share (its header has no boxContent): the chat opens with the report
+				Assert.True(player.Click(S("Common.Share")));
+				player.Frames(30);
+				output.WriteLine(player.Screen());
+				Assert.IsType<ChatMenu>(KBN.MenuMgr.instance.GetCurMenu());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void ReportsDeletedInEditModeLeaveTheListAtOnce()
 		{
 			GameServer.Server server = StartTests.StartServer();
