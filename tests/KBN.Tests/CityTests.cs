@@ -252,6 +252,36 @@ namespace KBN.Tests
 		}
 
 		[Fact]
+		public void DismissingWoundedCostsNoResources()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				UnityPlayer.Player player = OpenBuilding(Start(server), 22);
+				int cityId = global::GameMain.instance().getCurCityId();
+				Assert.True(player.Click(KBN.Datas.getArString("Hospital.BuildingTabname")));
+				player.Frames(30);
+				Assert.True(player.Click(KBN.Datas.getArString("Hospital.Dismiss_Button")));
+				player.Frames(60);
+				Click(player, MaxButton(0), 10);
+				HashObject wood = global::GameMain.instance().getSeed()["resources"]["city" + cityId]["rec2"];
+				float before = _Global.FLOAT(wood["a0"]);
+				Click(player, Shown(KBN.Datas.getArString("Hospital.Dismiss_Button")), 30);
+				Assert.True(player.Click(KBN.Datas.getArString("Common.OK_Button")));
+				player.Frames(90);
+				output.WriteLine(player.Screen());
+				StartTests.WaitForRequest(player, server, "dismissWounded");
+				// the dismissed militiamen's heal cost stays with the city
+				Assert.True(_Global.FLOAT(wood["a0"]) >= before);
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void TrainingTwoTypesQueuesBothTheThirdIsRefusedAndTheNextStartShowsTheTraining()
 		{
 			GameServer.Server server = StartTests.StartServer();
