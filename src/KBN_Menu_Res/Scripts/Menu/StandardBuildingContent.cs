@@ -446,13 +446,13 @@ public class StandardBuildingContent : UIObject
 					btn1.OnClick = null;
 					sc_l_price.SetVisible(true);
 					
-					int guftstgem = Building.instance().getInstantBuildGem(buildingInfo.typeId, buildingInfo.curLevel+1 );
+					int instantBuildGem = Building.instance().getInstantBuildGem(buildingInfo.typeId, buildingInfo.curLevel+1 );
 					float gem = Utility.instance().calResouceToGems("b", buildingInfo.requirements, buildingInfo.curLevel, buildingInfo.typeId);
-					int price = (KBN._Global.INT32(guftstgem * KBN._Global.INT32(buyUpgradRateBuilding*10000.0f)+9999)) / 10000 + (int)Mathf.Ceil(gem * KBN._Global.FLOAT(seed["buyUpgradRateBuilding"].Value));
+					int price = (KBN._Global.INT32(instantBuildGem * KBN._Global.INT32(buyUpgradRateBuilding*10000.0f)+9999)) / 10000 + (int)Mathf.Ceil(gem * KBN._Global.FLOAT(seed["buyUpgradRateBuilding"].Value));
 					
 					if(upgradeRateList != null && upgradeRateList["building"] != null && upgradeRateList["building"]["isShow"] != null && KBN._Global.INT32(upgradeRateList["building"]["isShow"]) == 1)
 					{
-						sc_l_saleComp.setData( guftstgem+(int)Mathf.Ceil(gem) ,price,KBN._Global.INT64(upgradeRateList["building"]["startTime"]),KBN._Global.INT64(upgradeRateList["building"]["endTime"]),1,false);//1 building 2 research 3 train 4 recuriment 0 普通价格 表示没有促销优惠
+						sc_l_saleComp.setData( instantBuildGem+(int)Mathf.Ceil(gem) ,price,KBN._Global.INT64(upgradeRateList["building"]["startTime"]),KBN._Global.INT64(upgradeRateList["building"]["endTime"]),1,false);//1 building 2 research 3 train 4 recuriment 0 普通价格 表示没有促销优惠
 						sc_l_saleComp.SetVisible(hasInstant);
 						sc_l_price.SetVisible(false);
 					}
