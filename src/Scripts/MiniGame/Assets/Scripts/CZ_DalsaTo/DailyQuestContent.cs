@@ -79,7 +79,7 @@ public class DailyQuestContent : UIObject
 		questData = DailyQuestManager.Instance.UnclaimedQuests;
 		this.scrollList.SetData(questData);
 		this.scrollList.ResetPos();
-		this.empty = questData.Length <= (int)0;
+		this.empty = questData.Length <= 0;
 	}
 	
 	void Clear()

@@ -147,7 +147,7 @@ public class DailyQuestListItem : ListItem
 		UnityEngine.GUI.BeginGroup(this.questIcon.rect);
 		UnityEngine.Rect temp;
 		temp = this.questIcon.rect;
-		this.questIcon.rect.x = this.questIcon.rect.y = (int)0;
+		this.questIcon.rect.x = this.questIcon.rect.y = 0;
 		this.questIcon.Draw();
 		this.questIcon.rect = temp;
 		UnityEngine.GUI.EndGroup();
@@ -174,8 +174,8 @@ public class DailyQuestListItem : ListItem
 		int i;
 		DailyQuestDataAbstract.Reward[] rewards;
 		int len;
-		iconCount = (int)0;
-		offset = this.rewardBg.rect.width / (iconOffsetRatio * (float)(int)MaxIconDisplayCount + (float)1);
+		iconCount = 0;
+		offset = this.rewardBg.rect.width / (iconOffsetRatio * MaxIconDisplayCount + 1);
 		change = offset * iconOffsetRatio;
 		i = 0;
 		rewards = this.data.Rewards;
@@ -183,7 +183,7 @@ public class DailyQuestListItem : ListItem
 		while (i < len)
 		{
 			++iconCount;
-			if (iconCount > (int)MaxIconDisplayCount) return ;
+			if (iconCount > MaxIconDisplayCount) return ;
 			SimpleLabel icon = new SimpleLabel();
 			icon.useTile = true;
 			if (KBN.MystryChest.IsMystryChest_Temp(rewards[i].ItemId))
@@ -201,7 +201,7 @@ public class DailyQuestListItem : ListItem
 				icon.tile = TextureMgr.instance().LoadTileOfItem(rewards[i].ItemId);
 			}
 			icon.rect = this.rewardIconRect;
-			icon.rect.x = this.rewardBg.rect.x + offset + (iconCount - (int)1) * change;
+			icon.rect.x = this.rewardBg.rect.x + offset + (iconCount - 1) * change;
 			this.rewardIcons.Add(icon);
 			_countLabel = new SimpleLabel();
 			_countLabel.SetNormalTxtColor(FontColor.C_Yellow);

@@ -77,7 +77,7 @@ public class MIssionItemObj : UIObject
 			this.itemDecoration.Draw();
 		}
 		UnityEngine.GUI.EndGroup();
-		return (int)0;
+		return 0;
 	}
 	
 	public override void handleGetReward()
@@ -107,23 +107,23 @@ public class MIssionItemObj : UIObject
 		this.g_rewards = Quests.instance().rewards(curQuestID);
 		this.componentObj.clearUIObject();
 		int txtPixelWidth;
-		txtPixelWidth = (int)0;
+		txtPixelWidth = 0;
 		int i;
-		i = (int)0;
+		i = 0;
 		while (i < this.g_rewards.length)
 		{
 			Quests.DataReward reward;
 			reward = this.g_rewards[i] as Quests.DataReward;
-			if (reward.type == "resource" && reward.id > (int)4)
+			if (reward.type == "resource" && reward.id > 4)
 			{
 				i++;
 				continue; 
 			}
 			var item = UnityEngine.Object.Instantiate(this.rewardItem) as QuestRewardItem;
 			int row;
-			row = txtPixelWidth / (int)4;
+			row = txtPixelWidth / 4;
 			int column;
-			column = txtPixelWidth % (int)4;
+			column = txtPixelWidth % 4;
 			item.rect.x = 40 + column * item.rect.width;
 			item.rect.y = 50 + row * item.rect.height;
 			++txtPixelWidth;

@@ -118,9 +118,9 @@ public class PrestigeConfirmMenu : PopMenu
 		int curPrestigeLv;
 		curPrestigeLv = KBN._Global.INT32(curPrestigeData["prestige"]);
 		int nextLevel;
-		nextLevel = this.m_buildingInfo.curLevel + (int)1;
+		nextLevel = this.m_buildingInfo.curLevel + 1;
 		int maxLevel;
-		maxLevel = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getMaxLevelOfThisPrestige(this.m_buildingInfo.typeId, curPrestigeLv + (int)1);
+		maxLevel = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getMaxLevelOfThisPrestige(this.m_buildingInfo.typeId, curPrestigeLv + 1);
 		HashObject nextPrestigeData;
 		nextPrestigeData = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(this.m_buildingInfo.typeId, nextLevel);
 		HashObject maxPrestigeData;
@@ -129,13 +129,13 @@ public class PrestigeConfirmMenu : PopMenu
 		string strNextDesc;
 		strNextDesc = Building.instance().getNextLevelDescription(this.m_buildingInfo.typeId, this.m_buildingInfo.curLevel);
 		HashObject infoNext;
-		infoNext = new HashObject(new Boo.Lang.Hash() {{"prestige", curPrestigeLv + (int)1}, {"lvBonus", strBonus}, {"lvDesc", strNextDesc}});
+		infoNext = new HashObject(new Boo.Lang.Hash() {{"prestige", curPrestigeLv + 1}, {"lvBonus", strBonus}, {"lvDesc", strNextDesc}});
 		arrInfo.Push(infoNext);
 		strBonus = KBN.Datas.getArString("Prestige.LevelXBonus");
 		strBonus = strBonus.Replace("{0}", (string)("" + (object)maxPrestigeData["level"].Value));
-		strNextDesc = Building.instance().getNextLevelDescription(this.m_buildingInfo.typeId, maxLevel - (int)1);
+		strNextDesc = Building.instance().getNextLevelDescription(this.m_buildingInfo.typeId, maxLevel - 1);
 		HashObject infoMax;
-		infoMax = new HashObject(new Boo.Lang.Hash() {{"prestige", curPrestigeLv + (int)1}, {"lvBonus", strBonus}, {"lvDesc", strNextDesc}});
+		infoMax = new HashObject(new Boo.Lang.Hash() {{"prestige", curPrestigeLv + 1}, {"lvBonus", strBonus}, {"lvDesc", strNextDesc}});
 		arrInfo.Push(infoMax);
 		this.scroll.SetData(arrInfo);
 		this.scroll.ResetPos();
@@ -162,18 +162,18 @@ public class PrestigeConfirmMenu : PopMenu
 				if (this.m_animationSprClone != null)
 				{
 					this.m_animationSprClone = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.m_animationSprClone);
-					texture = this.m_animationSprClone.transform.GetChild(((int)0)).renderer.material.mainTexture as UnityEngine.Texture2D;
+					texture = this.m_animationSprClone.transform.GetChild(0).renderer.material.mainTexture as UnityEngine.Texture2D;
 				}
 			}
 			((SimpleUIObj)(this.l_Img)).mystyle.normal.background = texture;
-			if (this.m_buildingInfo.typeId == ((int)0) || this.m_buildingInfo.typeId == ((int)8) || this.m_buildingInfo.typeId == ((int)14)) ((UIObject)(this.l_Img)).rect = BIMG_RECT_TALL; else if (this.m_buildingInfo.typeId == ((int)19)) ((UIObject)(this.l_Img)).rect = BIMG_RECT_WALL; else if (this.m_buildingInfo.typeId == ((int)3)) ((UIObject)(this.l_Img)).rect = BIMG_RECT_FAT1; else ((UIObject)(this.l_Img)).rect = BIMG_RECT_FAT;
+			if (this.m_buildingInfo.typeId == 0 || this.m_buildingInfo.typeId == 8 || this.m_buildingInfo.typeId == 14) ((UIObject)(this.l_Img)).rect = BIMG_RECT_TALL; else if (this.m_buildingInfo.typeId == 19) ((UIObject)(this.l_Img)).rect = BIMG_RECT_WALL; else if (this.m_buildingInfo.typeId == 3) ((UIObject)(this.l_Img)).rect = BIMG_RECT_FAT1; else ((UIObject)(this.l_Img)).rect = BIMG_RECT_FAT;
 			HashObject nextPrestigeData;
-			nextPrestigeData = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(this.m_buildingInfo.typeId, this.m_buildingInfo.curLevel + (int)1);
+			nextPrestigeData = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(this.m_buildingInfo.typeId, this.m_buildingInfo.curLevel + 1);
 			int nextPrestige;
 			nextPrestige = KBN._Global.INT32(nextPrestigeData["prestige"]);
-			((UIObject)(this.l_Star1)).SetVisible(nextPrestige >= ((int)1));
-			((UIObject)(this.l_Star2)).SetVisible(nextPrestige >= ((int)2));
-			((UIObject)(this.l_Star3)).SetVisible(nextPrestige >= ((int)3));
+			((UIObject)(this.l_Star1)).SetVisible(nextPrestige >= 1);
+			((UIObject)(this.l_Star2)).SetVisible(nextPrestige >= 2);
+			((UIObject)(this.l_Star3)).SetVisible(nextPrestige >= 3);
 			string strDesc;
 			strDesc = ((SimpleUIObj)(this.l_Description)).txt;
 			strDesc.Replace("{building name}", this.m_buildingInfo.buildName);

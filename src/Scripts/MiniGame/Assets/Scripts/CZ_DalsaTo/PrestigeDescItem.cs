@@ -41,7 +41,7 @@ public class PrestigeDescItem : ListItem
 		this.l_Star2.Draw();
 		this.l_Star1.Draw();
 		UnityEngine.GUI.EndGroup();
-		return (int)0;
+		return 0;
 	}
 	
 	public override void SetRowData(object data)
@@ -51,9 +51,9 @@ public class PrestigeDescItem : ListItem
 		((SimpleUIObj)(this.l_DescTxt)).txt = (this.m_data["lvDesc"].Value is string ? (string)this.m_data["lvDesc"].Value : (string)Boo.Lang.Runtime.RuntimeServices.Coerce(this.m_data["lvDesc"].Value, typeof(string)));
 		int nextPrestige;
 		nextPrestige = KBN._Global.INT32(this.m_data["prestige"]);
-		((UIObject)(this.l_Star1)).SetVisible(nextPrestige >= ((int)1));
-		((UIObject)(this.l_Star2)).SetVisible(nextPrestige >= ((int)2));
-		((UIObject)(this.l_Star3)).SetVisible(nextPrestige >= ((int)3));
+		((UIObject)(this.l_Star1)).SetVisible(nextPrestige >= 1);
+		((UIObject)(this.l_Star2)).SetVisible(nextPrestige >= 2);
+		((UIObject)(this.l_Star3)).SetVisible(nextPrestige >= 3);
 		((UIObject)(this.l_Star1)).rect.x = X_INIT;
 		((UIObject)(this.l_Star2)).rect.x = ((UIObject)(this.l_Star1)).rect.x + STAR_OFFSET;
 		((UIObject)(this.l_Star3)).rect.x = ((UIObject)(this.l_Star2)).rect.x + STAR_OFFSET;
