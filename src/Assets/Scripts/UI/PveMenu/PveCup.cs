@@ -38,7 +38,7 @@ public class PveCup : BlowUpLabel{
         m_rotate.drawItems();
         
         base.Draw ();
-		return (int)0;
+		return 0;
 	}
 	
 	public override void Update ()

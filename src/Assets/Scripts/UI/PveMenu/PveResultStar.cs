@@ -94,7 +94,7 @@ public class PveResultStar : Label,PveMenuState
         tempColor = GUI.color;
         tempColor.a = GUIAlpha;
         GUI.color = tempColor;
-		return (int)0;
+		return 0;
 	}
 	
 	public override void Update (){
