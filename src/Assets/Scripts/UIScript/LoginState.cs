@@ -48,7 +48,7 @@ public class LoginState : SubMenu
 		PlayerSetting player = m_parent as PlayerSetting;
 		long privetor_id = Datas.instance().getPrivetorId();
 		m_parent.PushSubMenu(player.login, param);
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)4);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 4);
 	}
    
 	public override  void DrawBackground()

@@ -48,7 +48,7 @@ public class PrivetorId : SubMenu
 		btnContinue.OnClick = (System.MulticastDelegate)(new Del.DelVoidFunc(delegate()
 {
 	MenuMgr.getInstance().PopMenu(string.Empty);
-	UnityNet.SendPrivetorBI(BIPosition, (int)1);
+	UnityNet.SendPrivetorBI(BIPosition, 1);
 }));
 	}
 
@@ -76,7 +76,7 @@ public class PrivetorId : SubMenu
 	{
 		PlayerSetting player = m_parent as PlayerSetting;
 		m_parent.PushSubMenu(player.creatPrivetorIdMenu, param);
-		UnityNet.SendPrivetorBI(BIPosition, (int)3);
+		UnityNet.SendPrivetorBI(BIPosition, 3);
 	}
 
 	public override  void Login(object param)
@@ -84,7 +84,7 @@ public class PrivetorId : SubMenu
 		PlayerSetting player = m_parent as PlayerSetting;
 		long privetor_id = Datas.instance().getPrivetorId();
 		m_parent.PushSubMenu(player.login, param);
-		UnityNet.SendPrivetorBI(BIPosition, (int)4);
+		UnityNet.SendPrivetorBI(BIPosition, 4);
 	}
     
 	public override  void OnPush(object param)
@@ -111,7 +111,7 @@ public class PrivetorId : SubMenu
     
 	public override  void DefaultBack(object parram)
 	{
-		UnityNet.SendPrivetorBI(BIPosition, (int)5);
+		UnityNet.SendPrivetorBI(BIPosition, 5);
 		m_parent.PopSubMenu();
 	}
     

@@ -84,7 +84,7 @@ public class PrivetorLogin : SubMenu
 		Datas.instance().setEmail(emailTextField.txt);
 		Datas.instance().SaveServerDataForClient(result);
 
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)403);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 403);
 		AfternLogin();
 	}
 
@@ -123,7 +123,7 @@ public class PrivetorLogin : SubMenu
 	public override  void DefaultBack(object parram)
 	{
 		showLogInInfo(true, false, false);
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)401);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 401);
 		m_parent.PopSubMenu();
 	}
     
@@ -153,13 +153,13 @@ public class PrivetorLogin : SubMenu
 
 	private void  OnForgetPassword()
 	{
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)404);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 404);
 		showLogInInfo(false, true, false);
 	}
 
 	private void  OnResetPassword()
 	{
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)404);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 404);
 		showLogInInfo(false, true, false);
 		if (!CheckInput()){
 			return;
@@ -169,7 +169,7 @@ public class PrivetorLogin : SubMenu
     
 	private void  OnForgetEmail()
 	{
-		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, (int)404);
+		UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 404);
 		Application.OpenURL("https://support.example/hc/en-us/requests/new");
 	}
 

@@ -216,8 +216,8 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("m_deviceIFA", deviceInfo.IFA);
         reqData.AddField("m_deviceIFV", deviceInfo.IFV);
         	reqData.AddField("limit_ad", (deviceInfo.LimitAdTracking == "false")
-		                             		? (int)0
-		                                    : (int)1);
+		                             		? 0
+		                                    : 1);
         reqData.AddField("openUDID", deviceInfo.OpenUDID);
         reqData.AddField("tvuid", tvuid);
         reqData.AddField("lang", lang);
@@ -358,8 +358,8 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("m_deviceIFA", deviceInfo.IFA);
         reqData.AddField("m_deviceIFV", deviceInfo.IFV);
         reqData.AddField("limit_ad", (deviceInfo.LimitAdTracking == "false")
-		                             		? (int)0
-		                                    : (int)1);
+		                             		? 0
+		                                    : 1);
 
         shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
@@ -1421,8 +1421,8 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("m_deviceIFA", deviceInfo.IFA);
         reqData.AddField("m_deviceIFV", deviceInfo.IFV);
         	reqData.AddField("limit_ad", (deviceInfo.LimitAdTracking == "false")
-		                             		? (int)0
-		                                    : (int)1);
+		                             		? 0
+		                                    : 1);
         reqData.AddField("openUDID", deviceInfo.OpenUDID);
         reqData.AddField("type", "payouts");
 
@@ -1470,8 +1470,8 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("m_deviceIFA", deviceInfo.IFA);
         reqData.AddField("m_deviceIFV", deviceInfo.IFV);
         	reqData.AddField("limit_ad", (deviceInfo.LimitAdTracking == "false")
-		                             		? (int)0
-		                                    : (int)1);
+		                             		? 0
+		                                    : 1);
         reqData.AddField("openUDID", deviceInfo.OpenUDID);
         reqData.AddField("forceUpdate", (forceUpdate ? 1 : 0));
         if (Message.getInstance().MessageStatistics != null)
