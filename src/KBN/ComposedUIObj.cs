@@ -91,7 +91,7 @@ namespace KBN
 			{
 				return null;
 			}
-			UIObject first = newComponent[0] as UIObject;
+			UIObject first = newComponent[0];
 			newComponent.RemoveAt(0);
 			return first;
 		}
@@ -114,7 +114,7 @@ namespace KBN
 			{
 				for (int i = 0; i < newComponent.Count; i++)
 				{
-					UIObject.TryDestroy(newComponent[i] as UIObject);
+					UIObject.TryDestroy(newComponent[i]);
 				}
 			}
 			clearUIObject();
@@ -139,7 +139,7 @@ namespace KBN
 			{
 				return null;
 			}
-			return newComponent[index] as UIObject;
+			return newComponent[index];
 		}
 
 		// The child whose game object has this name. A prefab that came without it (a blank
@@ -159,7 +159,7 @@ namespace KBN
 			}
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj != null && obj.name == id)
 				{
 					return obj;
@@ -192,7 +192,7 @@ namespace KBN
 			float y = 0;
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj == null)
 				{
 					continue;
@@ -206,7 +206,7 @@ namespace KBN
 		{
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj != null)
 				{
 					obj.updateData();
@@ -229,7 +229,7 @@ namespace KBN
 			}
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj != null)
 				{
 					obj.Update();
@@ -267,7 +267,7 @@ namespace KBN
 			}
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj != null)
 				{
 					obj.Draw();
@@ -279,7 +279,7 @@ namespace KBN
 		{
 			for (int i = 0; i < newComponent.Count; i++)
 			{
-				UIObject obj = newComponent[i] as UIObject;
+				UIObject obj = newComponent[i];
 				if (obj != null)
 				{
 					obj.OnPopOver();

@@ -164,7 +164,7 @@ namespace KBN
 			{
 				return component[index];
 			}
-			return newComponent[index - fixedCount] as UIObject;
+			return newComponent[index - fixedCount];
 		}
 
 		public override void reLayout()
