@@ -81,7 +81,7 @@ namespace KBN
 			chatIcon2.mystyle.normal.background = null;
 			if (chat == null)
 				return;
-			UnityScript.Lang.Array texData = chat.generateMesForMainChrom() as UnityScript.Lang.Array;
+			UnityScript.Lang.Array texData = chat.generateMesForMainChrom();
 			if (texData == null)
 				return;
 			if (texData.length > 0)

@@ -295,8 +295,8 @@ namespace KBN
 		{
 			myCurProgressList = new ProgressList();
 			int cityId = GameMain.instance().getCurCityId();
-			AddProgress(BuildingQueueMgr.instance().first(cityId) as QueueItem);
-			AddProgress(Research.instance().getItemAtQueue(0, cityId) as QueueItem);
+			AddProgress(BuildingQueueMgr.instance().first(cityId));
+			AddProgress(Research.instance().getItemAtQueue(0, cityId));
 			AddTrainProgress();
 			// the city's marches: March.init queues the seed's without telling the chrome (_eg)
 			UnityScript.Lang.Array marches = RallyPoint.instance().getMoveMentList(cityId);
@@ -442,7 +442,7 @@ namespace KBN
 				return;
 			}
 			// the research queue read again from the seed (the tutorial's Research.init) holds a new item
-			AddProgress(Research.instance().getItemAtQueue(0, GameMain.instance().getCurCityId()) as QueueItem);
+			AddProgress(Research.instance().getItemAtQueue(0, GameMain.instance().getCurCityId()));
 			for (int i = myCurProgressList.length - 1; i >= 0; i--)
 			{
 				QueueItem item = myCurProgressList[i] as QueueItem;
