@@ -273,7 +273,7 @@ public class CampaignMapController : SlotBuildController
 	        {			
 				foreach(int bossLevelId in HidenBossList.Keys)
 				{
-					KBN.HidenBossInfo BossInfo = HidenBossList[bossLevelId] as KBN.HidenBossInfo;
+					KBN.HidenBossInfo BossInfo = HidenBossList[bossLevelId];
 					if (null != BossInfo)
 	            	{
 						long curtime = KBN.GameMain.unixtime();
@@ -624,7 +624,7 @@ public class CampaignMapController : SlotBuildController
 			int newBossSlotID = -1;
 			int bossChapterID = m_levelIDOfNextBoss / 1000000;
 			
-			KBN.HidenBossInfo bossInfo = KBN.PveController.instance().GetHidenBossItemData(bossChapterID) as KBN.HidenBossInfo;
+			KBN.HidenBossInfo bossInfo = KBN.PveController.instance().GetHidenBossItemData(bossChapterID);
 			if(null != bossInfo)
 			{
 				if(bossInfo.type == (int)KBN.HidenBossInfo.BOSS_TYHP.Special_Boss)
@@ -698,7 +698,7 @@ public class CampaignMapController : SlotBuildController
 			
 			// if the old inf is is special boss ,re use its slotId
 			int curBossChapterID = m_levelIDOfNextBoss / 1000000;
-			KBN.HidenBossInfo bossInfo = KBN.PveController.instance().GetHidenBossItemData(curBossChapterID) as KBN.HidenBossInfo;
+			KBN.HidenBossInfo bossInfo = KBN.PveController.instance().GetHidenBossItemData(curBossChapterID);
 			if(null != bossInfo)
 			{
 				if(bossInfo.type == (int)KBN.HidenBossInfo.BOSS_TYHP.Special_Boss)
@@ -715,7 +715,7 @@ public class CampaignMapController : SlotBuildController
 	        int nextBossChapterID = m_levelIDOfNextBoss / 1000000;
 			if (dicBossInfo.ContainsKey(nextBossChapterID))
 			{
-				KBN.HidenBossInfo itemData = dicBossInfo[nextBossChapterID] as KBN.HidenBossInfo;
+				KBN.HidenBossInfo itemData = dicBossInfo[nextBossChapterID];
 				AddBoss(slotId, nextBossChapterID, itemData.chapterIcon, itemData.endTime, totalMight, totalMight, itemData.type);
 				
 				m_dicBossSlotToBossId[BOSSSLOT + slotId] = m_nextLevelIDOfNextBoss;
@@ -752,7 +752,7 @@ public class CampaignMapController : SlotBuildController
         GameObject leftTimeObj = obj.transform.Find("LeftTimeObj").gameObject;
         GameObject timTextObj = leftTimeObj.transform.Find("LeftTime").gameObject;
         TextMesh expedTime = (TextMesh)timTextObj.GetComponent(typeof(TextMesh));
-		expedTime.text = KBN._Global.timeFormatShortStrEx((long)endTime,false);
+		expedTime.text = KBN._Global.timeFormatShortStrEx(endTime,false);
     }
 
     public override void SetChapterStarNumber(GameObject obj, int myNumber, int totalNumber)
@@ -1069,7 +1069,7 @@ public class CampaignMapController : SlotBuildController
 	            tip.transform.position = this.curCamera.ScreenToWorldPoint(relocatePositionFromOriginalResolution(oldPos));
 	            tip.transform.localPosition = this.curCamera.ScreenToWorldPoint(relocatePositionFromOriginalResolution(oldPos));
 	            tip.transform.localScale = new Vector3(1f, 1f, 1f);
-	            tip.transform.localPosition = new Vector3(tip.transform.localPosition.x, (float)(50),tip.transform.localPosition.z);
+	            tip.transform.localPosition = new Vector3(tip.transform.localPosition.x, 50,tip.transform.localPosition.z);
 
 	            TextMesh tipLocked = (TextMesh)tip.transform.Find("text").gameObject.GetComponent(typeof(TextMesh));
 	            tipLocked.text = KBN.Datas.getArString("Campaign.ChapterLocked_Text");
