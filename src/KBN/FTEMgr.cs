@@ -112,7 +112,7 @@ namespace KBN
 				HashObject me = seed["players"]["u" + Datas.instance().tvuid()];
 				if (me != null)
 				{
-					finishTime = (long)_Global.parseTime(me["fteFinishTime"]);
+					finishTime = _Global.parseTime(me["fteFinishTime"]);
 				}
 			}
 			isFinished = s_skip || finishTime > 0;

@@ -86,11 +86,11 @@ namespace KBN
 			}
 			if (src["startTime"] != null)
 			{
-				startTime = (long)_Global.parseTime(src["startTime"]);
+				startTime = _Global.parseTime(src["startTime"]);
 			}
 			if (src["endTime"] != null)
 			{
-				endTime = (long)_Global.parseTime(src["endTime"]);
+				endTime = _Global.parseTime(src["endTime"]);
 			}
 			needed = endTime - startTime;
 			calcRemainingTime();

@@ -24,8 +24,8 @@ namespace KBN
 		public override void mergeDataFrom(HashObject src)
 		{
 			rawData = src;
-			startTime = (long)_Global.parseTime(src["startTime"]);
-			endTime = (long)_Global.parseTime(src["endTime"]);
+			startTime = _Global.parseTime(src["startTime"]);
+			endTime = _Global.parseTime(src["endTime"]);
 			needed = endTime - startTime;
 			calcRemainingTime();
 			units.Clear();
