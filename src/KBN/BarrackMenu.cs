@@ -70,8 +70,8 @@ namespace KBN
 			if (buildInfo == null)
 			{
 				int cityId = GameMain.instance().getCurCityId();
-				int slot = Building.instance().getPositionForType(13);
-				buildInfo = Building.instance().buildingInfo(slot, 13);
+				int slot = Building.instance().getPositionForType(BuildingType.BARRACKS);
+				buildInfo = Building.instance().buildingInfo(slot, BuildingType.BARRACKS);
 			}
 			UpdateData(buildInfo);
 			titleTab.selectedIndex = TAB_DETAILS;

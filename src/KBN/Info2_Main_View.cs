@@ -68,7 +68,7 @@ namespace KBN
 			l_desc.txt = avo.description;
 			btn_pending.SetVisible(avo.HaveRights(AllianceRights.RightsType.LISTALLREQUEST));
 			btn_dipSet.SetVisible(avo.HaveRights(AllianceRights.RightsType.MANAGESTATE));
-			btn_warHall.SetVisible(Building.instance().getMaxLevelForType(24, GameMain.instance().getCurCityId()) > 0);
+			btn_warHall.SetVisible(Building.instance().getMaxLevelForType(BuildingType.WAR_HALL, GameMain.instance().getCurCityId()) > 0);
 			AllianceLanguage language = GameMain.GdsManager.GetGds<GDS_Alliancelanguage>().GetItemById(avo.languageId);
 			btn_language.txt = Datas.getArString("Alliance.Language") + ": " + (language == null ? string.Empty : Datas.getArString(language.LanguageName));
 			btn_language.SetDisabled(!avo.HaveRights(AllianceRights.RightsType.MANAGESTATE));

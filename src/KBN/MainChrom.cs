@@ -687,19 +687,19 @@ namespace KBN
 		// building opens it (its menu reads the building's info); a city without one says so.
 		public void OpenAcademy(object param)
 		{
-			priv_openBuildingOfType(11, param);
+			priv_openBuildingOfType(BuildingType.ACADEMY, param);
 		}
 
 		public void OpenBarrack(object param)
 		{
-			priv_openBuildingOfType(13, param);
+			priv_openBuildingOfType(BuildingType.BARRACKS, param);
 		}
 
 		private void priv_openBuildingOfType(int typeId, object param)
 		{
 			if (param != null)
 			{
-				MenuMgr.getInstance().PushMenu(typeId == 11 ? "AcademyBuilding" : "BarrackMenu", param);
+				MenuMgr.getInstance().PushMenu(typeId == BuildingType.ACADEMY ? "AcademyBuilding" : "BarrackMenu", param);
 				return;
 			}
 			int slotId = Building.instance().getPositionForType(typeId);

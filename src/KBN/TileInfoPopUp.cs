@@ -194,7 +194,7 @@ namespace KBN
 		// for a member of an alliance whose city has a war hall (building type 24).
 		private void showRallyButton()
 		{
-			if (_Global.INT32(GameMain.instance().getSeed()["player"]["allianceId"]) == 0 || Building.instance().getMaxLevelForType(24) <= 0)
+			if (_Global.INT32(GameMain.instance().getSeed()["player"]["allianceId"]) == 0 || Building.instance().getMaxLevelForType(BuildingType.WAR_HALL) <= 0)
 				return;
 			topRightBtn.txt = Datas.getArString("WarHall.Rally");
 			topRightBtn.clickParam = MarchType.MARCH_TYPE_RALLY_ATTACK;

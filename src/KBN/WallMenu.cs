@@ -56,7 +56,7 @@ namespace KBN
 			buildInfo = param as global::Building.BuildingInfo;
 			if (buildInfo == null)
 			{
-				buildInfo = Building.instance().buildingInfo(Building.instance().getPositionForType(19), 19);
+				buildInfo = Building.instance().buildingInfo(Building.instance().getPositionForType(BuildingType.WALL), BuildingType.WALL);
 			}
 			UpdateData(buildInfo);
 			toolBar.selectedIndex = TAB_DETAILS;
