@@ -246,12 +246,12 @@ public class CampaignMapController : SlotBuildController
 	
     public override int GetBackToSceneLevel()
     {
-		if (lastSceneLevel >= 2 && lastSceneLevel <= 4)
+		if (lastSceneLevel >= KBN.SceneLev.City && lastSceneLevel <= KBN.SceneLev.World)
 		{
 	        return lastSceneLevel;
 		}
 		
-        return 2;
+        return KBN.SceneLev.City;
     }
 
     public override void InitAllBoss()
