@@ -1265,8 +1265,8 @@ public class CampaignMapController : SlotBuildController
         if (null != child)
         {
             child.name = "" + MARCHSPEEDUP_SLOT;
-            PveMarchAnimation anmaiton = (PveMarchAnimation)child.GetComponent("PveMarchAnimation");
-            anmaiton.SetEndTime(KBN.GameMain.unixtime() + leftTime);
+            PveMarchAnimation marchAnimation = (PveMarchAnimation)child.GetComponent("PveMarchAnimation");
+            marchAnimation.SetEndTime(KBN.GameMain.unixtime() + leftTime);
 
             GameObject timTextObj = child.transform.Find("marchTime").gameObject;
             TextMesh expedTime = (TextMesh)timTextObj.GetComponent(typeof(TextMesh));
@@ -1288,8 +1288,8 @@ public class CampaignMapController : SlotBuildController
         GameObject animationObj = child.gameObject;
         if (null != animationObj)
         {
-            PveMarchAnimation anmaiton = (PveMarchAnimation)animationObj.GetComponent("PveMarchAnimation");
-            anmaiton.SetEndTime(leftTime + KBN.GameMain.unixtime());
+            PveMarchAnimation marchAnimation = (PveMarchAnimation)animationObj.GetComponent("PveMarchAnimation");
+            marchAnimation.SetEndTime(leftTime + KBN.GameMain.unixtime());
         }
     }
 
@@ -1384,11 +1384,11 @@ public class CampaignMapController : SlotBuildController
 	protected override void onUpdateCameraPosEnd()
 	{
 		bool isNew = KBN.PveController.instance().GetPveTotalIsNew();
-		GameObject grandfather = this.energyBottleObj.transform.FindChild("EnergyBottle").gameObject;
-		GameObject son = this.energyBottleObj.transform.FindChild("NewEnergyBottle").gameObject;
+		GameObject energyBottle = this.energyBottleObj.transform.FindChild("EnergyBottle").gameObject;
+		GameObject newEnergyBottle = this.energyBottleObj.transform.FindChild("NewEnergyBottle").gameObject;
 		
-		grandfather.SetActive(!isNew);
-		son.SetActive(isNew);
+		energyBottle.SetActive(!isNew);
+		newEnergyBottle.SetActive(isNew);
 		
         if (null != m_widgets)
         {
