@@ -4,7 +4,7 @@ public class Loading : UnityEngine.MonoBehaviour {
     public System.Threading.Thread loadStringThread;
     
     public Loading() {
-        this.flashTextures = new UnityScript.Lang.Array(((int)(5)));
+        this.flashTextures = new UnityScript.Lang.Array(5);
         this.loadingBarBgTop = 762f;
         this.loadingBarMaxLength = 401;
         this.loadingBarLength = 30;
@@ -142,8 +142,8 @@ public class Loading : UnityEngine.MonoBehaviour {
         this.loadingBarBg = texMgr.LoadTexture("loading_progressbar", TextureType.LOAD);
         this.loadingBarStyle = new UnityEngine.GUIStyle();
         this.loadingBarStyle.normal.background = texMgr.LoadTexture("loading_tiao2", TextureType.LOAD);
-        this.loadingBarStyle.border.left = ((int)(15));
-        this.loadingBarStyle.border.right = ((int)(15));
+        this.loadingBarStyle.border.left = 15;
+        this.loadingBarStyle.border.right = 15;
         if (!string.IsNullOrEmpty(loadingInfo.ScrollHeader)) {
             this.m_loadingBarHead = texMgr.LoadTexture(loadingInfo.ScrollHeader, TextureType.LOAD);
         }

@@ -57,7 +57,7 @@ public class MuseumListItem : ListItem
 			flag = this.data.tab > 10;
 			if (!flag)
 			{
-				flag = this.data.endTime == (long)0;
+				flag = this.data.endTime == 0;
 			}
 		}
 		else

@@ -7,10 +7,10 @@ using UnityEngine;
 [System.Serializable]
 public class PrestigeConfirmMenu : PopMenu
 {
-	static UnityEngine.Rect BIMG_RECT_TALL = new UnityEngine.Rect((float)47, (float)90, (float)220, (float)220);
-	static UnityEngine.Rect BIMG_RECT_FAT = new UnityEngine.Rect((float)47, (float)70, (float)220, (float)220);
-	static UnityEngine.Rect BIMG_RECT_FAT1 = new UnityEngine.Rect((float)47, (float)80, (float)220, (float)220);
-	static UnityEngine.Rect BIMG_RECT_WALL = new UnityEngine.Rect((float)55, (float)120, (float)220, (float)164);
+	static UnityEngine.Rect BIMG_RECT_TALL = new UnityEngine.Rect(47, 90, 220, 220);
+	static UnityEngine.Rect BIMG_RECT_FAT = new UnityEngine.Rect(47, 70, 220, 220);
+	static UnityEngine.Rect BIMG_RECT_FAT1 = new UnityEngine.Rect(47, 80, 220, 220);
+	static UnityEngine.Rect BIMG_RECT_WALL = new UnityEngine.Rect(55, 120, 220, 164);
 	
 	public Label l_Title;
 	

@@ -183,7 +183,7 @@ public class Resource : KBN.Resource
             cityResource.resources[0].baseProduct = ((long)this.tax);
             cityResource.resources[0].ID = ResourceType.GOLD;
             cityResource.resources[0].count = KBN._Global.INT64(this.seed["citystats"][(string)cityIds[index]]["gold"]["a0"]);
-            cityResource.resources[0].upkeep = (long)0;
+            cityResource.resources[0].upkeep = 0;
             for (var idIndex = 1; idIndex <= 7; idIndex++)
             {
                 if (idIndex == 5 || idIndex == 6)
@@ -202,7 +202,7 @@ public class Resource : KBN.Resource
                 }
                 else
                 {
-                    cityResource.resources[idIndex].upkeep = (long)0;
+                    cityResource.resources[idIndex].upkeep = 0;
                 }
             }
         }
@@ -374,7 +374,7 @@ public class Resource : KBN.Resource
         else
         {
             HashObject obj2 = this.seed["resources"]["city" + cityId]["rec" + resourceType];
-            float num2 = Mathf.Min((float)(this.populationCount(Runtime.RuntimeServices.UnboxInt32(cityId)) / this.populationLabor(Runtime.RuntimeServices.UnboxInt32(cityId))), (float)1f);
+            float num2 = Mathf.Min((float)(this.populationCount(Runtime.RuntimeServices.UnboxInt32(cityId)) / this.populationLabor(Runtime.RuntimeServices.UnboxInt32(cityId))), 1f);
             float num3 = this.getTotalBonus(resourceType, true, cityId) * num2;
             long productBase = (long)(KBN._Global.INT64(obj2["a2"]) * num3);
             long productCost = KBN._Global.INT64(obj2["a3"]);
@@ -385,7 +385,7 @@ public class Resource : KBN.Resource
 
     public override long GetBaseProductivity(object cityId, object resourceType)
     {
-        return (long)0;
+        return 0;
     }
 
     public override void getResourcesGathered(object cityId, object resourceType)

@@ -162,7 +162,7 @@ public class FTEStepView : UIElement
 	//聚焦UI操作区域
 	protected override void focusCameraRect()
 	{
-		float armx=(float)0;float army=(float)0;UnityEngine.Vector2 r=new UnityEngine.Vector2();
+		float armx=0;float army=0;UnityEngine.Vector2 r=new UnityEngine.Vector2();
 		UIElement ui = null;
 		
 		if(stepVO.focusCamera)
