@@ -175,7 +175,7 @@ using ICallable = Boo.Lang.ICallable;
 			MarchVO i = null;
 			foreach (DictionaryEntry enumerator2 in marchHash) {
 				i = (enumerator2.Value as MarchVO);
-				if (((int)i.marchId)==mid) {
+				if (i.marchId==mid) {
 					return true;
 				}
 			}
@@ -224,7 +224,7 @@ using ICallable = Boo.Lang.ICallable;
 			for (int i=0; i  <  arr.length; i++)
 			{
 				MarchVO march = (arr[i] as MarchVO);
-				if (((int)march.marchId)==mid)
+				if (march.marchId==mid)
 					arr[i] = item;
 			}
 		}
@@ -235,7 +235,7 @@ using ICallable = Boo.Lang.ICallable;
 			MarchVO i = null;
 			foreach (DictionaryEntry enumerator2 in marchHash) {
 				i = (enumerator2.Value as MarchVO);
-				if (i.isOpenedReward == false && ((int)i.surveyRewardId) == itemId)
+				if (i.isOpenedReward == false && i.surveyRewardId == itemId)
 					count++;
 			}
 			return count;
@@ -585,7 +585,7 @@ using ICallable = Boo.Lang.ICallable;
 		public virtual void  changeRallyMarchItem(PBMsgMarchInfo.PBMsgMarchInfo pbMsgMarch)
 		{
 			March boo = this;
-			MarchVO mvo = getMarch(pbMsgMarch.marchId) as MarchVO;
+			MarchVO mvo = getMarch(pbMsgMarch.marchId);
 			
 			if (mvo == null) {
 				KBN._Global.LogWarning("March.changeRallyMarchItem  Donot have marchId " + pbMsgMarch.marchId + " in marchList!");
@@ -669,7 +669,7 @@ using ICallable = Boo.Lang.ICallable;
 			March boo = this;
 			PBMsgMarchInfo.PBMsgMarchInfo pbMarch = boo.getRallyMarchById(marchId);
 			if (pbMarch != null) {
-				MarchVO mvo = getMarch(pbMarch.marchId) as MarchVO;
+				MarchVO mvo = getMarch(pbMarch.marchId);
 				if (mvo == null) {
 					KBN._Global.LogWarning("March.changeRallyMarchItem  Donot have marchId " + pbMarch.marchId + " in marchList!");
 					return;

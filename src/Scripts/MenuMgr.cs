@@ -1283,7 +1283,7 @@ public class MenuMgr : global::KBN.MenuMgr
 
 	public override KBN.AvaChatMenu getAvaChatMenu()
 	{
-		return AvaChat as KBN.AvaChatMenu;
+		return AvaChat;
 	}
 
 	public override void PushMenu(string menuName, object param)

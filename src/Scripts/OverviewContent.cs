@@ -156,8 +156,8 @@ using KBN;
 			seed = GameMain.instance().getSeed();
 			toolBar.toolbarStrings = new string[]
 			{
-				KBN.Datas.getArString("Common.City") as string,
-				KBN.Datas.getArString("Common.Production") as string
+				KBN.Datas.getArString("Common.City"),
+				KBN.Datas.getArString("Common.Production")
 			};
 			btnChangeTax.txt = KBN.Datas.getArString("OpenPalace.chgtaxrate");
 			labelTaxRate.SetFont(FontSize.FontSize_18, FontType.BOLD);

@@ -79,16 +79,16 @@ public class PieceItemDetail : UIObject
 			this.visible = true;
 			data = param as KBN.Piece;
 			this.lblIcon.SetId(data.id);
-			this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") as string + ": "
+			this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") + ": "
 				+ data.own + "/" + data.need ;
 			if (data.own<data.need)
 			{
-				this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") as string + ": "
+				this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") + ": "
 				+ "<color=red>"+data.own+"</color>" + "/" + data.need;
 			}
 			else
 			{
-				this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") as string + ": "
+				this.lblOwn.txt = KBN.Datas.getArString("Common.Owned") + ": "
 				+ "<color=white>"+data.own+"</color>" + "/" + data.need;
 			}
 			this.lblName.txt = data.name;

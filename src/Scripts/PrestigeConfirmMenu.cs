@@ -114,7 +114,7 @@ public class PrestigeConfirmMenu : PopMenu
 		string strBonus;
 		strBonus = KBN.Datas.getArString("Prestige.LevelXBonus");
 		HashObject curPrestigeData;
-		curPrestigeData = (KBN.GameMain.GdsManager.GetGds<GDS_Building>() as GDS_Building).getPrestigeDataFromRealLv(this.m_buildingInfo.typeId, this.m_buildingInfo.curLevel);
+		curPrestigeData = KBN.GameMain.GdsManager.GetGds<GDS_Building>().getPrestigeDataFromRealLv(this.m_buildingInfo.typeId, this.m_buildingInfo.curLevel);
 		int curPrestigeLv;
 		curPrestigeLv = KBN._Global.INT32(curPrestigeData["prestige"]);
 		int nextLevel;

@@ -104,9 +104,9 @@ public class SpeedUpMenu : PopMenu, IEventHandler
 
 		percentBar.Update();
 
-		if ((MenuMgr.getInstance().Chat as ChatMenu).whetherGetChat(false))
+		if (MenuMgr.getInstance().Chat.whetherGetChat(false))
 		{
-			(MenuMgr.getInstance().Chat as ChatMenu).getChat(true);
+			MenuMgr.getInstance().Chat.getChat(true);
 		}
 
 		if (speedUpData.helpNeedCheck)

@@ -106,8 +106,8 @@ public class Walls : KBN.Walls
 			info.itemName = KBN.Datas.getArString("fortName.f"+info.itemType);
 			info.quant = KBN._Global.INT32(slot["quant"]);
 			info.cityId = cityId;
-			info.endTime = (long)KBN._Global.parseTime(slot["eta"]);
-			info.startTime = (long)KBN._Global.parseTime(slot["ticker"]);
+			info.endTime = KBN._Global.parseTime(slot["eta"]);
+			info.startTime = KBN._Global.parseTime(slot["ticker"]);
 			info.canCancel = KBN._Global.INT32(slot["canCancel"]) == 1;
 			info.needed = info.endTime - info.startTime;
 			info.timeRemaining = info.endTime - KBN.GameMain.unixtime();
@@ -211,7 +211,7 @@ public class Walls : KBN.Walls
 		public virtual void stopSlotId(int slotId)
 		{
 			int cityId = GameMain.instance().getCurCityId();
-			long ot = (long)KBN._Global.parseTime(seed["fortify_queue"]["c"+cityId]["f"+slotId]["eta"]);
+			long ot = KBN._Global.parseTime(seed["fortify_queue"]["c"+cityId]["f"+slotId]["eta"]);
 			long diff = (long)(ot - KBN._Global.parseTime(seed["fortify_queue"]["c"+cityId]["f"+slotId]["ticker"]));
 			if(slotId == ( m_trainQueue[0] as TrainInfo).id)
 				diff = ot - KBN.GameMain.unixtime();
@@ -751,7 +751,7 @@ public class Walls : KBN.Walls
 	// For multiple cities, no need to refresh after training ended
 	public override void subtractTroopsForTrain(int troopId, int trainNum)
 	{
-		System.Collections.ArrayList cost = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetTrainNeedTroops("f", troopId) as System.Collections.ArrayList;
+		System.Collections.ArrayList cost = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetTrainNeedTroops("f", troopId);
 		HashObject item = null;
 
 		int haveTroopID ;
@@ -792,7 +792,7 @@ public class Walls : KBN.Walls
 
 	public override void refundTroopsFromCancelTrain(int troopId, int trainNum)
 	{
-		System.Collections.ArrayList cost = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetTrainNeedTroops("f", troopId) as System.Collections.ArrayList;
+		System.Collections.ArrayList cost = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetTrainNeedTroops("f", troopId);
 		HashObject item = null;
 
 		int needTroopId ;
@@ -838,7 +838,7 @@ public class Walls : KBN.Walls
 	private UnityScript.Lang.Array GetFortList()
 	{
 		UnityScript.Lang.Array ret = new UnityScript.Lang.Array();
-		System.Collections.Generic.Dictionary<string, KBN.DataTable.IDataItem> list = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetItemDictionary() as System.Collections.Generic.Dictionary<string, KBN.DataTable.IDataItem>;
+		System.Collections.Generic.Dictionary<string, KBN.DataTable.IDataItem> list = KBN.GameMain.GdsManager.GetGds<KBN.GDS_Troop>().GetItemDictionary();
 		foreach (string key in list.Keys)
     	{
     		KBN.DataTable.Troop item = list[key] as KBN.DataTable.Troop;

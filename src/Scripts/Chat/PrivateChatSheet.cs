@@ -648,7 +648,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			if( null != convdata && convdata.targetId == targetId ) return convdata;
 		}
 		return null;
@@ -661,7 +661,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			if( null != convdata && System.String.Equals(convdata.targetName,targetName, System.StringComparison.OrdinalIgnoreCase) )
 				return convdata;
 		}
@@ -675,7 +675,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		SingleConvData curConv = null;
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			
 			if( null != convdata && convdata.targetId == targetId ){
 				curConv = convdata;
@@ -700,7 +700,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		SingleConvData curConv = null;
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			
 			if( null != convdata && System.String.Equals(convdata.targetName, targetName, System.StringComparison.OrdinalIgnoreCase) ){
 				convdata.targetName = targetName;
@@ -728,7 +728,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		SingleConvData curConv = null;
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			
 			if( null != convdata && convdata.targetId == targetId ){
 				curConv = convdata;
@@ -750,7 +750,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 
 			if( null != convdata && System.String.Equals(convdata.targetName, targetName, System.StringComparison.OrdinalIgnoreCase) ){
 				convdata.targetId = targetId;
@@ -767,7 +767,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			
 			if( null != convdata && System.String.Equals(convdata.targetName, targetName, System.StringComparison.OrdinalIgnoreCase) ){
 				convdata.UpdateSendNewChatId(chatId);
@@ -783,7 +783,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			
 			if( null != convdata && convdata.targetId == targetId ){
 				conversationDatas.Remove(convdata);
@@ -798,7 +798,7 @@ public class PrivateChatSheet : KBN.PrivateChatSheet {
 		
 		SingleConvData convdata = null;
 		foreach( var item in conversationDatas ){
-			convdata = item as SingleConvData;
+			convdata = item;
 			if( null != convdata && System.String.Equals(convdata.targetName, targetName, System.StringComparison.OrdinalIgnoreCase) ){
 				conversationDatas.Remove(convdata);
 				break;

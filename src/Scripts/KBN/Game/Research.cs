@@ -22,8 +22,8 @@ public class Research : BaseQueueMgr
 			classType = QueueType.Research;
 			id = KBN._Global.INT32(src[key + 0]);
 			level = KBN._Global.INT32(src[key + 1]);
-			startTime = (long)KBN._Global.parseTime(src[key + 2]);
-			endTime = (long)KBN._Global.parseTime(src[key + 3]);
+			startTime = KBN._Global.parseTime(src[key + 2]);
+			endTime = KBN._Global.parseTime(src[key + 3]);
 			progress = KBN._Global.INT32(src[key + 4]);
 			needed = KBN._Global.INT32(src[key + 5]);
 			timeRemaining = endTime - KBN.GameMain.unixtime();
@@ -72,7 +72,7 @@ public class Research : BaseQueueMgr
 		clearAll();
 		cacheTList.Clear();
 		seed = sd;
-		Hashtable table = (GameMain.instance().getSeed()["queue_tch"] as HashObject).Table;
+		Hashtable table = GameMain.instance().getSeed()["queue_tch"].Table;
 		int cid = 0;
 		_inited = false;
 		InitResearchList();
@@ -130,7 +130,7 @@ public class Research : BaseQueueMgr
 	{
 		if (_inited)
 		{
-			if (qId == (int)GameMain.instance().getCurCityId())
+			if (qId == GameMain.instance().getCurCityId())
 			{
 				MenuMgr.getInstance().onResearch(qItem);
 			}
@@ -149,7 +149,7 @@ public class Research : BaseQueueMgr
 	public virtual void checkAnimationState()
 	{
 		Research research = this;
-		int cityId = (int)GameMain.instance().getCurCityId();
+		int cityId = GameMain.instance().getCurCityId();
 		if (research.priv_isHaveActiveQueue(cityId))
 		{
 			GameMain.instance().setBuildingAnimationOfCity(11, "Open");
@@ -181,10 +181,10 @@ public class Research : BaseQueueMgr
 	public virtual void updateSearchWithHelpData(int cid, HashObject robj)
 	{
 		ResearchQueueElement researchQueueElement = (ResearchQueueElement)getItemAtQueue(0, cid);
-		long num = (long)KBN._Global.parseTime(robj["endTime"]);
+		long num = KBN._Global.parseTime(robj["endTime"]);
 		if (!RuntimeServices.EqualityOperator(researchQueueElement, null) && researchQueueElement.id == KBN._Global.INT32(robj["tid"]) && num <= researchQueueElement.endTime)
 		{
-			researchQueueElement.startTime = (long)KBN._Global.parseTime(robj["beginTime"]);
+			researchQueueElement.startTime = KBN._Global.parseTime(robj["beginTime"]);
 			researchQueueElement.endTime = num;
 			researchQueueElement.help_cur = KBN._Global.INT32(robj["help_cur"]);
 			researchQueueElement.help_max = KBN._Global.INT32(robj["help_max"]);
@@ -197,7 +197,7 @@ public class Research : BaseQueueMgr
 		HashObject researchData = Datas.instance().researchData();
 		General general = General.instance();
 		Resource resourceData = Resource.instance();
-		int curCityId = (int)GameMain.instance().getCurCityId();
+		int curCityId = GameMain.instance().getCurCityId();
 		float num = Mathf.Pow(2f, techLevel - 1);
 		Array array = (Array)Utility.instance().checkreq("t", techTypeId, techLevel);
 		if (isQueueFull(curCityId))
@@ -290,7 +290,7 @@ public class Research : BaseQueueMgr
 		General general = General.instance();
 		Resource resourceData = Resource.instance();
 		SpeedUp speedUp = SpeedUp.instance();
-		int curCityId = (int)GameMain.instance().getCurCityId();
+		int curCityId = GameMain.instance().getCurCityId();
 		float num = Mathf.Pow(2f, techLevel - 1);
 		HashObject researchData = Datas.instance().researchData();
 		int time = (int)getResearchAloneTime(techTypeId, techLevel - 1);
@@ -354,7 +354,7 @@ public class Research : BaseQueueMgr
 		Array objectKeys = (Array)KBN._Global.GetObjectKeys(seed["queue_tch"]);
 		bool result = false;
 		int num = 0;
-		int curCityId = (int)GameMain.instance().getCurCityId();
+		int curCityId = GameMain.instance().getCurCityId();
 		int num2 = 0;
 		string text = null;
 		for (num = 0; num < objectKeys.length; num++)
@@ -471,7 +471,7 @@ public class Research : BaseQueueMgr
 	protected virtual Array InitResearchList()
 	{
 		TechVO techVO = null;
-		int curCityId = (int)GameMain.instance().getCurCityId();
+		int curCityId = GameMain.instance().getCurCityId();
 		int num2 = 0;
 		for (num2 = 0; num2 < TECH_NUM; num2++)
 		{
