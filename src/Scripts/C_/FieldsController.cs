@@ -180,8 +180,7 @@ public class FieldsController : SlotBuildController
 	
     private int getCastleLevel(HashObject buildings)
     {
-        int level = _Global.INT32(buildings["pos0"]["a" + 1]);
-        return level;
+        return _Global.INT32(buildings["pos0"]["a" + 1]);
     }
 	
     public override void onCastleLevelChanged(int newLevel)

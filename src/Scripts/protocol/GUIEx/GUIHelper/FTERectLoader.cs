@@ -324,8 +324,7 @@ public class FTERectLoader
                 {
                     txtParams[index] = Convert.ChangeType(props[index], paramInfos[index].ParameterType);
                 }
-				object retObj = info.Invoke(info.IsStatic ? null : uiObj, txtParams);
-                return retObj;
+				return info.Invoke(info.IsStatic ? null : uiObj, txtParams);
             }
             catch (Exception)
             {
