@@ -177,13 +177,13 @@ public class Resource : KBN.Resource
             this.tax = 1f * cityResource.taxRate / 100;
             this.tax = cityResource.population * this.tax;
         
-            cityResource.resources[0].boostTime = KBN._Global.INT64(this.seed["bonus"]["bC1000"]["bT1001"]);
+            cityResource.resources[ResourceType.GOLD].boostTime = KBN._Global.INT64(this.seed["bonus"]["bC1000"]["bT1001"]);
             if (cityResource.resources[ResourceType.GOLD].boostTime > GameMain.unixtime())
                 this.tax *= 2;
-            cityResource.resources[0].baseProduct = ((long)this.tax);
-            cityResource.resources[0].ID = ResourceType.GOLD;
-            cityResource.resources[0].count = KBN._Global.INT64(this.seed["citystats"][(string)cityIds[index]]["gold"]["a0"]);
-            cityResource.resources[0].upkeep = 0;
+            cityResource.resources[ResourceType.GOLD].baseProduct = ((long)this.tax);
+            cityResource.resources[ResourceType.GOLD].ID = ResourceType.GOLD;
+            cityResource.resources[ResourceType.GOLD].count = KBN._Global.INT64(this.seed["citystats"][(string)cityIds[index]]["gold"]["a0"]);
+            cityResource.resources[ResourceType.GOLD].upkeep = 0;
             for (var idIndex = 1; idIndex <= 7; idIndex++)
             {
                 if (idIndex == 5 || idIndex == 6)
@@ -285,7 +285,7 @@ public class Resource : KBN.Resource
 
     public override long GetFoodUpkeep(int cityId)
     {
-        return KBN._Global.INT64(this.seed["bonus"]["bC3400"]["bT340" + GameMain.instance().getCityOrderWithCityId(cityId)]) <= GameMain.unixtime() ? (this.cityResourceHash["city" + cityId] as CityResource).resources[1].upkeep : 0;
+        return KBN._Global.INT64(this.seed["bonus"]["bC3400"]["bT340" + GameMain.instance().getCityOrderWithCityId(cityId)]) <= GameMain.unixtime() ? (this.cityResourceHash["city" + cityId] as CityResource).resources[ResourceType.FOOD].upkeep : 0;
     }
 
     public override long GetGoldUpkeep(int cityId)
