@@ -246,9 +246,9 @@ using ICallable = Boo.Lang.ICallable;
 			MarchVO i = null;
 			foreach (DictionaryEntry enumerator2 in marchHash) {
 				i = (enumerator2.Value as MarchVO);
-				if (i.marchType == 9 && i.toTileId == tileId)
+				if (i.marchType == MarchTypeSurvey && i.toTileId == tileId)
 				{
-					if (i.marchStatus == 2 || i.marchStatus == 8)
+					if (i.marchStatus == Garrisoned || i.marchStatus == AttackReturning)
 					{
 						if (i.surveyRewardId != 0)
 						{
@@ -412,8 +412,8 @@ using ICallable = Boo.Lang.ICallable;
 		{
 			MarchVO mvo = qItem as MarchVO;
 			
-			if (mvo.marchType == 21 || mvo.marchType == 22) { // for rally and reArrange march
-				if (mvo.marchStatus == 10 || mvo.marchStatus == 6) {
+			if (mvo.marchType == MarchTypeRally || mvo.marchType == 22) { // for rally and reArrange march
+				if (mvo.marchStatus == MarchAdjust || mvo.marchStatus == JoinedRally) {
 					mvo.marchStatus = 22;
 					mvo.calcRemainingTime();
 				}
@@ -457,7 +457,7 @@ using ICallable = Boo.Lang.ICallable;
 				BaseQueue bq = getQueue(qId);
 				bq.cancelItem(mvo);
 			}
-			else if (mvo.marchStatus==1)
+			else if (mvo.marchStatus==Marching)
 			{
 				mvo.marchStatus = 5;
 				mvo.calcRemainingTime();
@@ -489,7 +489,7 @@ using ICallable = Boo.Lang.ICallable;
 
             if (mvo.marchStatus != 0)
 				GameMain.instance().dealyCallUpdateSeed(2);
-			if (mvo.marchStatus == 8 || mvo.marchStatus==7 || (tempQItem!=null && tempQItem.marchStatus== 5 && mvo.marchStatus == 0 || mvo.marchType == 10 || mvo.marchType == 12))
+			if (mvo.marchStatus == AttackReturning || mvo.marchStatus==Retreat || (tempQItem!=null && tempQItem.marchStatus== 5 && mvo.marchStatus == 0 || mvo.marchType == 10 || mvo.marchType == 12))
 			{
 				if (mvo.marchType != 10  && mvo.marchType != 12) {
 					int unitReturnNum = default(int);
@@ -509,14 +509,14 @@ using ICallable = Boo.Lang.ICallable;
 				Barracks.instance().UpadateAllTroop();
 			}
 			
-			if (mvo.marchType == 20 || mvo.marchType == 23) {
-				if (mvo.marchStatus != 8 && mvo.marchStatus != 7) {
+			if (mvo.marchType == ResourceLvUp || mvo.marchType == ResourceAidLvUp) {
+				if (mvo.marchStatus != AttackReturning && mvo.marchStatus != Retreat) {
 					// can not refresh gather position info here, because we have not get troops back yet
 					UpdateSeed.instance().followCheckQuestForMarch(2); // --- no seed update
 				}
 			}
 			
-			if (mvo.marchType == 20 || mvo.marchType == 23) {
+			if (mvo.marchType == ResourceLvUp || mvo.marchType == ResourceAidLvUp) {
 				if (mvo.marchStatus == 0)
 					MyItems.instance().AddCarmotLootItem(mvo.marchId);
 			}
@@ -564,7 +564,7 @@ using ICallable = Boo.Lang.ICallable;
 				if (!(temp1 is MarchVO))
 					temp1 = RuntimeServices.Coerce(temp1, typeof(MarchVO));
 				i = (MarchVO)temp1;
-				if (i.marchType != 21 && i.marchType != 22) {
+				if (i.marchType != MarchTypeRally && i.marchType != 22) {
 					continue;
 				}
 				
@@ -596,7 +596,7 @@ using ICallable = Boo.Lang.ICallable;
 			{
 			case 8: // 战斗后胜利一方
 					// 特殊处理 inner march
-				if (pbMsgMarch.marchType == 21 && pbMsgMarch.startTimeStamp == pbMsgMarch.endTimeStamp) {
+				if (pbMsgMarch.marchType == MarchTypeRally && pbMsgMarch.startTimeStamp == pbMsgMarch.endTimeStamp) {
 					mvo.marchStatus = 0;
 				}
 				else {
@@ -631,8 +631,8 @@ using ICallable = Boo.Lang.ICallable;
 		
 		private void removeRallyMarchDic(MarchVO marchVo)
 		{
-			if (marchVo.marchStatus == 8 ){
-				if (marchVo.marchType == 21 || marchVo.marchType == 22 )
+			if (marchVo.marchStatus == AttackReturning ){
+				if (marchVo.marchType == MarchTypeRally || marchVo.marchType == 22 )
 					if (rallyMarchDic.ContainsKey(marchVo.marchId)){
 						rallyMarchDic.Remove(marchVo.marchId);
 						KBN._Global.LogWarning("March.removeRallyMarchDic marchId " + marchVo.marchId);
@@ -653,10 +653,10 @@ using ICallable = Boo.Lang.ICallable;
 		{
 			March boo = this;
 			if (mvo.isFighting && KBN.GameMain.unixtime() - mvo.fightingTime >= delayRallyMarchReturn && mvo.marchStatus == 5)
-				if (mvo.marchType == 21 || mvo.marchType == 22) {
+				if (mvo.marchType == MarchTypeRally || mvo.marchType == 22) {
 					PBMsgMarchInfo.PBMsgMarchInfo choosePB = boo.getRallyMarchById(mvo.marchId);
-					if (choosePB != null && choosePB.marchStatus == 8)
-					if (choosePB.marchType == 21 || choosePB.marchType == 22) {
+					if (choosePB != null && choosePB.marchStatus == AttackReturning)
+					if (choosePB.marchType == MarchTypeRally || choosePB.marchType == 22) {
 						mvo.isFighting = false;
 						KBN._Global.LogWarning("rally march return 等待播放战斗动画");
 						boo.updateRallyMarchData(mvo.marchId);
@@ -694,10 +694,10 @@ using ICallable = Boo.Lang.ICallable;
 				mvo.titleStr = mvo.titleStr +  " ( " + mvo.toXCoord + "," + mvo.toYCoord + ")";				
 				mvo.isWinner = pbMarch.isWin;
 
-				bool flag = mvo.marchType == 21 && (mvo.marchStatus == 1 || mvo.marchStatus == 8) || mvo.marchType == 22 && (mvo.marchStatus == 6 || mvo.marchStatus == 8);
+				bool flag = mvo.marchType == MarchTypeRally && (mvo.marchStatus == Marching || mvo.marchStatus == AttackReturning) || mvo.marchType == 22 && (mvo.marchStatus == JoinedRally || mvo.marchStatus == AttackReturning);
 				mvo.showSpeedUp = flag;
 				
-				bool flag1 = mvo.marchType == 21 && (mvo.marchStatus == 10 || mvo.marchStatus == 6);
+				bool flag1 = mvo.marchType == MarchTypeRally && (mvo.marchStatus == MarchAdjust || mvo.marchStatus == JoinedRally);
 				mvo.showExtraButton = flag1;
 				
 				mvo.showTime = true;
@@ -754,12 +754,12 @@ using ICallable = Boo.Lang.ICallable;
 				
 				if (qItem.classType == QueueType.March)
 				{
-					if (march.marchStatus == 0 || march.marchStatus==8 || march.marchStatus==7)
+					if (march.marchStatus == 0 || march.marchStatus==AttackReturning || march.marchStatus==Retreat)
 						arr.RemoveAt(i);			
 				}
 
-				if (march.marchType == 21 || march.marchType == 22) { // for rally and reArrange march
-					if (march.marchStatus == 10 || march.marchStatus == 6) { // rally (21) ready and refresh (22) ready or twostep attack (6) ready, waiting player speedup
+				if (march.marchType == MarchTypeRally || march.marchType == 22) { // for rally and reArrange march
+					if (march.marchStatus == MarchAdjust || march.marchStatus == JoinedRally) { // rally (21) ready and refresh (22) ready or twostep attack (6) ready, waiting player speedup
 						q.queueMgr.queueItemChanged(qItem, q.queueId); 
 						continue;
 					}
