@@ -164,15 +164,15 @@ public class UnityNet : KBN.UnityNet
                 deviceInfo.IFV);
         reqData.AddField("testData", s);
         reqData.AddField("limit_ad", (deviceInfo.LimitAdTracking == "false")
-                                         ? (int) 0
-                                         : (int) 1);
+                                         ? 0
+                                         : 1);
         reqData.AddField("m_manufacturer", deviceInfo.manufactor);
         reqData.AddField("m_model", deviceInfo.model);
         reqData.AddField("m_language", deviceInfo.GetAndroidSystemLanguage());
         reqData.AddField("wifi",
             iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaWiFiNetwork
-                ? (int) 1
-                : (int) 0);
+                ? 1
+                : 0);
         reqData.AddField("carrierName", deviceInfo.carrierName);
         reqData.AddField("mnc", deviceInfo.MNC);
         reqData.AddField("mcc", deviceInfo.MCC);
@@ -1827,8 +1827,8 @@ public class UnityNet : KBN.UnityNet
         reqData.AddField("os", deviceInfo.osName + "-" + deviceInfo.osVersion);
         reqData.AddField("wifi",
             iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaWiFiNetwork
-                ? (int) 1
-                : (int) 0);
+                ? 1
+                : 0);
         shortRequest(reqUrl, reqData, okFunc, errorFunc);
     }
 
@@ -2022,7 +2022,7 @@ public class UnityNet : KBN.UnityNet
 
         Datas.instance().updateLimitedTracking();
         var limit = PlayerPrefs.GetString("LIMITADTRACKING", "false");
-        reqData.AddField("limit_ad", limit=="false" ? (int) 0 : (int) 1);
+        reqData.AddField("limit_ad", limit=="false" ? 0 : 1);
         shortRequest(reqUrl, reqData, okFunc, errorFunc);
         KBN._Global.Log
             ("UnityNet.SendPushToKen   token : " + keyToken + " global_set : " + global_set);
