@@ -371,7 +371,7 @@ public class HospitalMenu : Menu
 	private static int priv_getAllSlotCountForHealthInCity(int cityId)
 	{
 		//find the slots
-		UnityScript.Lang.Array   	list       = Building.instance().getAllOfType ((int)BuildingType.HOSPITAL, cityId);
+		UnityScript.Lang.Array   	list       = Building.instance().getAllOfType (BuildingType.HOSPITAL, cityId);
 		int         result     = 0;
 		string      key        = "a" + "1";
 		GDS_Building building   = KBN.GameMain.GdsManager.GetGds<GDS_Building>();
@@ -379,7 +379,7 @@ public class HospitalMenu : Menu
 		foreach(HashObject buildingData in list)
 		{
 			int         slotId     = KBN._Global.INT32( buildingData[key] );
-			result += building.getBuildingEffect( (int)BuildingType.HOSPITAL , slotId, "19");
+			result += building.getBuildingEffect( BuildingType.HOSPITAL , slotId, "19");
 		}
 		
 		return result;
@@ -391,7 +391,7 @@ public class HospitalMenu : Menu
 	private static int priv_getAllWorkSlotCountForHeal(int cityId)
 	{
 		//find the slots
-		UnityScript.Lang.Array   	list       = Building.instance().getAllOfType ((int)BuildingType.HOSPITAL, cityId);
+		UnityScript.Lang.Array   	list       = Building.instance().getAllOfType (BuildingType.HOSPITAL, cityId);
 		int         result     = 0;
 		string      key        = "a" + "1";
 		GDS_Building building  = KBN.GameMain.GdsManager.GetGds<GDS_Building>();
@@ -399,7 +399,7 @@ public class HospitalMenu : Menu
 		foreach(HashObject buildingData in list)
 		{
 			int         slotId     	= KBN._Global.INT32( buildingData[key] );
-			result += building.getBuildingEffect( (int)BuildingType.HOSPITAL , slotId, "18");
+			result += building.getBuildingEffect( BuildingType.HOSPITAL , slotId, "18");
 		}
 		
 		return (int)(result * Technology.instance().getIncreasesOnceTreatmentUpperLimit());
