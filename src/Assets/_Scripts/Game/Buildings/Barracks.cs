@@ -313,7 +313,7 @@ public class Barracks : BarracksBase
 
         float seasonLeagueBonus = SeasonLeagueMgr.instance().GetTrainTroopBuff(KBN.GameMain.singleton.GetAllianceLeague());
 
-        return Mathf.Max(1, Mathf.Ceil((float)(1.0f * totalBase / (barracksLevels * (1 + General.instance().combatBonus() + Research.instance().bonusForType(5) + Technology.instance().getCutDownTrainTroopTime() + strucBonus * 0.1f + typeBonus + seasonLeagueBonus)))));
+        return Mathf.Max(1, Mathf.Ceil(1.0f * totalBase / (barracksLevels * (1 + General.instance().combatBonus() + Research.instance().bonusForType(5) + Technology.instance().getCutDownTrainTroopTime() + strucBonus * 0.1f + typeBonus + seasonLeagueBonus))));
     }
 
     public override void trainTimeCalc(int quant, int unitid)
@@ -447,7 +447,7 @@ public class Barracks : BarracksBase
             else
             {
                 _Global.Log("*** ownTemp[" + i + "] : " + ownTemp);
-                long num = (long)Mathf.Floor((float)(1.0f * ownTemp / canTrainCount));
+                long num = (long)Mathf.Floor(1.0f * ownTemp / canTrainCount);
                 result = (long)Mathf.Min(result, num);//min可以用来抽梯兵种最大的训练量
             }
         }
@@ -1045,8 +1045,8 @@ public class Barracks : BarracksBase
             {
                 if (((TrainInfo)(m_trainQueue[i])).id == slotId)
                 {
-                    ((TrainInfo)(m_trainQueue[i])).endTime = (long)GameMain.unixtime() - 10;
-                    ((TrainInfo)(m_trainQueue[i])).timeRemaining = (long)0;
+                    ((TrainInfo)(m_trainQueue[i])).endTime = GameMain.unixtime() - 10;
+                    ((TrainInfo)(m_trainQueue[i])).timeRemaining = 0;
 
                     m_trainQueue.RemoveAt(i);
 
