@@ -638,8 +638,7 @@ public class AllianceUserProfile : PopMenu
 		else
 		{
 			int days = (int)lastOnlineTimeSpan.TotalDays;
-			string str = String.Format(KBN.Datas.getArString("Alliance.MemberXDaysAgo"), days.ToString());
-			return str;
+			return String.Format(KBN.Datas.getArString("Alliance.MemberXDaysAgo"), days.ToString());
 		}
 	}
 }

@@ -692,8 +692,7 @@ public partial class GameMain : KBN.GameMain
 	{
 		if(mapController)
 		{
-			TileInfoPopUp tp = mapController.tileInfoPopUp.GetComponent("TileInfoPopUp") as TileInfoPopUp;
-			return tp;
+			return mapController.tileInfoPopUp.GetComponent("TileInfoPopUp") as TileInfoPopUp;
 		}
 		return null;
 	}
@@ -701,8 +700,7 @@ public partial class GameMain : KBN.GameMain
     {
         if (mapController2)
         {
-            TileInfoPopUp tp = mapController2.tileInfoPopUp.GetComponent("TileInfoPopUp") as TileInfoPopUp;
-            return tp;
+            return mapController2.tileInfoPopUp.GetComponent("TileInfoPopUp") as TileInfoPopUp;
         }
         return null;
     }

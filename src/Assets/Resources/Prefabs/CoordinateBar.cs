@@ -124,8 +124,7 @@ public class CoordinateBar : UIObject
 	 		num = KBN._Global.INT64(num_str);
 		num = num >= 0 ? num : 0;
 		num = num < maxValue ? num : maxValue;
-		var str = (num == 0) ? string.Empty : (string.Empty + num);
-		return str;
+		return (num == 0) ? string.Empty : (string.Empty + num);
 	}
 	
 	//当一个InputText完成输入之后该函数被调用

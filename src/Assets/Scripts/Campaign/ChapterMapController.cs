@@ -890,8 +890,7 @@ public class ChapterMapController : SlotBuildController {
             Transform levelSlot = levelSlotLayer.Find("" + slotId);
             if (levelSlot != null)
             {
-                GameObject levelObj = levelSlot.Find(PREFIX_LEVEL_OBJ + levelId).gameObject;
-                return levelObj;
+                return levelSlot.Find(PREFIX_LEVEL_OBJ + levelId).gameObject;
             }
         }
         return null;

@@ -96,8 +96,7 @@ public class DBAccess{
 		{
 			cmd=getDbCon().CreateCommand();
 			PrepareCommand(trans,cmd,cmdText,@params);
-			IDataReader rd=cmd.ExecuteReader();
-			return rd;
+			return cmd.ExecuteReader();
 		}
 		finally
 		{

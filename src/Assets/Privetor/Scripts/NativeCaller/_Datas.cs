@@ -796,8 +796,7 @@ public class Datas : KBN.Datas
         FileInfo fileInfo = new FileInfo(fileName);
         if (fileInfo.Exists && fileInfo.Length > 0)
         {
-            string data = readFromFile(fileName, (int) fileInfo.Length);
-            return data;
+            return readFromFile(fileName, (int) fileInfo.Length);
         }
 
         return null;

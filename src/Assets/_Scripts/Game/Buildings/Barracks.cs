@@ -774,8 +774,7 @@ public class Barracks : BarracksBase
 
         public virtual Array slots(int cityId)
         {
-            Array queue = (Array)(System.Array)_Global.GetObjectValues(GameMain.instance().getSeed()["training_queue"]["c" + cityId]);
-            return queue;
+            return (Array)(System.Array)_Global.GetObjectValues(GameMain.instance().getSeed()["training_queue"]["c" + cityId]);
         }
 
         public virtual Array emptySlots(int cityId)

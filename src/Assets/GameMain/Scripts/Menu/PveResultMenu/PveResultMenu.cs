@@ -761,8 +761,7 @@ public class PveResultMenu : Menu
 
     private bool CanDoFlowerBlowUp()
     {
-        bool value = (!isAllianceBoss ? resultData.star > 0 : menuType == PveResultMenu.Menu_Type.MENU_TYPE_WIN);
-        return value;
+        return (!isAllianceBoss ? resultData.star > 0 : menuType == PveResultMenu.Menu_Type.MENU_TYPE_WIN);
     }
 
     private bool CanDoStar1()
@@ -787,14 +786,12 @@ public class PveResultMenu : Menu
 
     private bool CanDoCupBlowUp()
     {
-        bool value = resultData.star > 0 ? resultData.isNewrecord : false;
-        return value;
+        return resultData.star > 0 ? resultData.isNewrecord : false;
     }
 
     private bool CanDoBtnBlowUp()
     {
-        bool value = (!isAllianceBoss ? resultData.star > 0 : menuType == PveResultMenu.Menu_Type.MENU_TYPE_WIN);
-        return value;
+        return (!isAllianceBoss ? resultData.star > 0 : menuType == PveResultMenu.Menu_Type.MENU_TYPE_WIN);
     }
 
     public override void OnFadeinEnd()
