@@ -274,7 +274,7 @@ public class HospitalDismissPopMenu : PopMenu
         if (allCount == 0)
             return 0;
 
-        var hospitalList = Building.instance().getAllOfType(22, m_cityId);
+        var hospitalList = Building.instance().getAllOfType(KBN.BuildingType.HOSPITAL, m_cityId);
 
 		string lpHospitalLvKey = "a1";
         //hospitaly level param calculation

@@ -1426,8 +1426,8 @@ public class Building : KBN.Building{
 	public override int getMaxMarchCount()
 	{
 		var cityId = GameMain.instance().getCurCityId();
-		int rallyPointLv = getMaxLevelForType(12, cityId);
-		int count = GameMain.GdsManager.GetGds<GDS_Building>().getBuildingEffect(12, rallyPointLv, "15");
+		int rallyPointLv = getMaxLevelForType(KBN.BuildingType.RALLY_POINT, cityId);
+		int count = GameMain.GdsManager.GetGds<GDS_Building>().getBuildingEffect(KBN.BuildingType.RALLY_POINT, rallyPointLv, "15");
 		Technology.instance().InitTechnologyList();
 		int extraCount = Technology.instance().getIncreaseMarchNum();
 		return count + extraCount;

@@ -387,7 +387,7 @@ public class Technology : KBN.Technology
 		bool iscan = false;
 		if (this.isMainCity ()) {
 			int cityId = GameMain.instance().getCurCityId();
-			int maxLevel = Building.instance ().getMaxLevelForType (0, cityId);
+			int maxLevel = Building.instance ().getMaxLevelForType (BuildingType.CASTLE, cityId);
 			if (maxLevel >= 23) {
 				iscan = true;
 			}

@@ -170,7 +170,7 @@ public class AllianceMenu : Menu
 		Alliance.getInstance().reqAllianceInfo();
 		if (num < 0)
 		{
-			num = Building.instance().getMaxLevelForType(8, GameMain.instance().getCurCityId());
+			num = Building.instance().getMaxLevelForType(KBN.BuildingType.EMBASSY, GameMain.instance().getCurCityId());
 		}
 		info1.setEmbassLevel(num);
 		info1.SetVisible(false);

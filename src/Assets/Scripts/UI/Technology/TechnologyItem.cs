@@ -46,7 +46,7 @@ public class TechnologyItem : FullClickItem {
 		requirements = Research.instance().getTechnologyRequirements(tvo);
 		int cityId = GameMain.instance().getCurCityId();
 		int wallMaxlv = 0;
-		wallMaxlv = Building.instance().getMaxLevelForType(11, cityId);
+		wallMaxlv = Building.instance().getMaxLevelForType(KBN.BuildingType.ACADEMY, cityId);
 		if(tvo.name != KBN.Datas.getArString("techName.t6"))
 		{
 			sl_lock.SetVisible(!tvo.req_ok && !Utility.instance().checkInstantRequire(requirements.ToBuiltin(typeof(Requirement))) && tvo.level != 10);

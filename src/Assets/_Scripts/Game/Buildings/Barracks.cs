@@ -269,8 +269,8 @@ public class Barracks : BarracksBase
 
         int strucBonus = 0;
         float barracksLevels = 0;
-        Array barracks = building.getAllOfType(13, cityId);
-        barracksLevels = (1.0f * (building.getLevelsSumForType(13, cityId) + building.getCountForType(13, cityId) * 9) / 10);
+        Array barracks = building.getAllOfType(BuildingType.BARRACKS, cityId);
+        barracksLevels = (1.0f * (building.getLevelsSumForType(BuildingType.BARRACKS, cityId) + building.getCountForType(BuildingType.BARRACKS, cityId) * 9) / 10);
         if (barracksLevels == 0)
         {
             return 1;
@@ -282,11 +282,11 @@ public class Barracks : BarracksBase
         }
         else if (9 == unitId || 10 == unitId || 11 == unitId || 12 == unitId)
         {
-            strucBonus += building.getMaxLevelForType(16, cityId);
+            strucBonus += building.getMaxLevelForType(BuildingType.WORKSHOP, cityId);
         }
         else
         { 
-            strucBonus += building.getMaxLevelForType(15, cityId);
+            strucBonus += building.getMaxLevelForType(BuildingType.BLACKSMITH, cityId);
         }
         Int32 UnitTrainType = GameMain.GdsManager.GetGds<GDS_Troop>().GetAttributeFromAttrType("u", unitId, (int)TroopFieldName.Type);
 
@@ -975,7 +975,7 @@ public class Barracks : BarracksBase
             {
                 activeQueue = 1;
             }
-            return (Building.instance().getCountForType(13, cityId) > activeQueue + queuedSlots(cityId).length);
+            return (Building.instance().getCountForType(BuildingType.BARRACKS, cityId) > activeQueue + queuedSlots(cityId).length);
         }
 
         public virtual bool available()
