@@ -96,7 +96,7 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 	{
 		base.OnPush(p);
 		speedUpData = p as QueueItem;
-		long shot;
+		long timeLeft;
 		switch(speedUpData.classType)
 		{
 			case QueueType.BUILD:
@@ -147,8 +147,8 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 				typeId = SpeedUp.PLAYER_ACTION_SELECTIVE_DEFENSE;
 				break;
 		}
-		shot = speedUpData.timeRemaining;
-		onMinAgo = shot;
+		timeLeft = speedUpData.timeRemaining;
+		onMinAgo = timeLeft;
 		if(typeId == SpeedUp.PLAYER_ACTION_COLLECTMARCH)
 			Shop.instance().getShopData(new CallableAction(SetCollectItems));
 		else if(typeId == SpeedUp.RLAYER_ACTION_COLLECT_RESOURCE_MARCH)
@@ -156,7 +156,7 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 		else
 			Shop.instance().getShopData(new CallableAction(SetItems));
 		var total = getDuration(speedUpData);
-		percentBar.Init(total - shot, total, true);       
+		percentBar.Init(total - timeLeft, total, true);       
 		checkAllianceHelp();
 		l_gem.txt = Payment.instance().DisplayGems + string.Empty;
 	}
