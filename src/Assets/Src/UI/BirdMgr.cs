@@ -274,9 +274,9 @@ public class BirdMgr	{
 				baseScale[i].y = 1;
 				 baseScale[i].z = birdScale;
 				int dest =  birdspeed.x <= 0 ? 180 : 0;
-				float killer = birdspeed.x <= 0 ?  0.03553034f  : -0.03253034f;
+				float shadowZ = birdspeed.x <= 0 ?  0.03553034f  : -0.03253034f;
 					(birds[i] as GameObject).transform.Rotate(Vector3.up * dest,Space.World);
-					(birds[i] as GameObject).transform.Find("shadow").gameObject.transform.localPosition = new Vector3(0, -0.1f, killer);
+					(birds[i] as GameObject).transform.Find("shadow").gameObject.transform.localPosition = new Vector3(0, -0.1f, shadowZ);
 			}
 		}else{
 			eagle.SetActiveRecursively(false);
@@ -293,9 +293,9 @@ public class BirdMgr	{
 			 baseScale[MAX_CLOUD_CNT].z = eagleScale;
 		     eagle.transform.localRotation = Quaternion.identity;
 		   int dest =  birdspeed.x <= 0 ? 180 : 0;
-			 float killer =  birdspeed.x <= 0 ?  0.04153034f  : -0.03853034f;
+			 float shadowZ =  birdspeed.x <= 0 ?  0.04153034f  : -0.03853034f;
 					eagle.transform.Rotate(Vector3.up * dest,Space.World);
-		    eagle.transform.Find("shadow").gameObject.transform.localPosition = new Vector3(0, 0, killer);
+		    eagle.transform.Find("shadow").gameObject.transform.localPosition = new Vector3(0, 0, shadowZ);
 			
 			activeTime[index] = Random.Range(2f,6f);
 			
