@@ -874,7 +874,7 @@ public class MessageBalloon : ListItem
 		// ------- alliance -------
 		if (this.alliance.isVisible ()) {
 			if (!string.IsNullOrEmpty (allianceName)) {
-				assignTextWithClipping (alliance, allianceName, "[", "]", (int)allowedAllianceNameWidth);
+				assignTextWithClipping (alliance, allianceName, "[", "]", allowedAllianceNameWidth);
 			}
 			
 			idealAllianceNameSize = alliance.mystyle.CalcSize (new GUIContent (alliance.txt));

@@ -537,19 +537,19 @@ public class Barracks : BarracksBase
         a.Add(cityId);
         a.Add(typetrn);
         a.Add(amount);
-        a.Add("" + ((long)trnETA));
-        a.Add("" + ((long)trnTmp));
-        a.Add("" + ((long)trnNeeded));
+        a.Add("" + trnETA);
+        a.Add("" + trnTmp);
+        a.Add("" + trnNeeded);
         a.Add(trainingId);
 
         UnityNet.reqRemoveTraining(a, new NetCallback(resultObj =>
         {
             HashObject result = resultObj as HashObject;
 
-            for (int i = 0; (int)i <= 4; i++)
+            for (int i = 0; i <= 4; i++)
                 Resource.instance()
                     .addToSeed(
-                        i, GameMain.GdsManager.GetGds<GDS_Troop>().GetTrainCostResource("u", typetrn, i) * (int)amount / 2, cityId);
+                        i, GameMain.GdsManager.GetGds<GDS_Troop>().GetTrainCostResource("u", typetrn, i) * amount / 2, cityId);
 
             refundTroopsFromCancelTrain(typetrn, amount);
 
