@@ -113,11 +113,11 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 
 			case QueueType.MARCH:
 				var march = speedUpData as MarchVO;
-				if(march.marchType == 10 || march.marchType == 12)
+				if(march.marchType == MarchType.MARCH_TYPE_PVE || march.marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
 					typeId = SpeedUp.PLAYER_ACTION_PVE;
-				else if(march.marchType == 20)
+				else if(march.marchType == MarchType.BMT_COLLECT)
 					typeId = SpeedUp.PLAYER_ACTION_COLLECTMARCH;
-				else if(march.marchType == 23)
+				else if(march.marchType == MarchType.BMT_CARMOT)
 					typeId = SpeedUp.RLAYER_ACTION_COLLECT_RESOURCE_MARCH;
 				else
 					typeId = SpeedUp.PLAYER_ACTION_MARCH;

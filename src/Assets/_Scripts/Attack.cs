@@ -273,7 +273,7 @@ public virtual int getIncomingAttackCount()
 	{
 		HashObject queue = queue_atkinc[keys[i] as string];
 		int marchType = _Global.INT32(queue["marchType"]);
-		if(marchType == 4)
+		if(marchType == MarchType.MARCH_TYPE_ATTACK)
 		{
 		    count++;
 		}

@@ -258,7 +258,7 @@ public class DetailObj : UIObject {
 	private void renderDetail()
 	{
         g_marchType = _Global.INT32(g_header["marchtype"]);
-        if (g_marchType == 21 || g_marchType == 22)
+        if (g_marchType == KBN.MarchType.MARCH_TYPE_RALLY_ATTACK || g_marchType == KBN.MarchType.MARCH_TYPE_RALLY_MISS)
            this.SetupRallyAttackersView();
         else
            this.SetupAttackersView();
