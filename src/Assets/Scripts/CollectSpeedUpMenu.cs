@@ -96,7 +96,7 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 	{
 		base.OnPush(p);
 		speedUpData = p as QueueItem;
-		long shot;
+		long timeLeft;
 		switch(speedUpData.classType)
 		{
 			case QueueType.BUILD:
@@ -113,11 +113,11 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 
 			case QueueType.MARCH:
 				var march = speedUpData as MarchVO;
-				if(march.marchType == 10 || march.marchType == 12)
+				if(march.marchType == MarchType.MARCH_TYPE_PVE || march.marchType == MarchType.MARCH_TYPE_ALLIANCE_BOSS)
 					typeId = SpeedUp.PLAYER_ACTION_PVE;
-				else if(march.marchType == 20)
+				else if(march.marchType == MarchType.BMT_COLLECT)
 					typeId = SpeedUp.PLAYER_ACTION_COLLECTMARCH;
-				else if(march.marchType == 23)
+				else if(march.marchType == MarchType.BMT_CARMOT)
 					typeId = SpeedUp.RLAYER_ACTION_COLLECT_RESOURCE_MARCH;
 				else
 					typeId = SpeedUp.PLAYER_ACTION_MARCH;
@@ -147,8 +147,8 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 				typeId = SpeedUp.PLAYER_ACTION_SELECTIVE_DEFENSE;
 				break;
 		}
-		shot = speedUpData.timeRemaining;
-		onMinAgo = shot;
+		timeLeft = speedUpData.timeRemaining;
+		onMinAgo = timeLeft;
 		if(typeId == SpeedUp.PLAYER_ACTION_COLLECTMARCH)
 			Shop.instance().getShopData(new CallableAction(SetCollectItems));
 		else if(typeId == SpeedUp.RLAYER_ACTION_COLLECT_RESOURCE_MARCH)
@@ -156,7 +156,7 @@ public class CollectSpeedUpMenu : PopMenu, IEventHandler
 		else
 			Shop.instance().getShopData(new CallableAction(SetItems));
 		var total = getDuration(speedUpData);
-		percentBar.Init(total - shot, total, true);       
+		percentBar.Init(total - timeLeft, total, true);       
 		checkAllianceHelp();
 		l_gem.txt = Payment.instance().DisplayGems + string.Empty;
 	}

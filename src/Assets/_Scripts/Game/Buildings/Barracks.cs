@@ -269,8 +269,8 @@ public class Barracks : BarracksBase
 
         int strucBonus = 0;
         float barracksLevels = 0;
-        Array barracks = building.getAllOfType(13, cityId);
-        barracksLevels = (1.0f * (building.getLevelsSumForType(13, cityId) + building.getCountForType(13, cityId) * 9) / 10);
+        Array barracks = building.getAllOfType(BuildingType.BARRACKS, cityId);
+        barracksLevels = (1.0f * (building.getLevelsSumForType(BuildingType.BARRACKS, cityId) + building.getCountForType(BuildingType.BARRACKS, cityId) * 9) / 10);
         if (barracksLevels == 0)
         {
             return 1;
@@ -282,11 +282,11 @@ public class Barracks : BarracksBase
         }
         else if (9 == unitId || 10 == unitId || 11 == unitId || 12 == unitId)
         {
-            strucBonus += building.getMaxLevelForType(16, cityId);
+            strucBonus += building.getMaxLevelForType(BuildingType.WORKSHOP, cityId);
         }
         else
         { 
-            strucBonus += building.getMaxLevelForType(15, cityId);
+            strucBonus += building.getMaxLevelForType(BuildingType.BLACKSMITH, cityId);
         }
         Int32 UnitTrainType = GameMain.GdsManager.GetGds<GDS_Troop>().GetAttributeFromAttrType("u", unitId, (int)TroopFieldName.Type);
 
@@ -313,7 +313,7 @@ public class Barracks : BarracksBase
 
         float seasonLeagueBonus = SeasonLeagueMgr.instance().GetTrainTroopBuff(KBN.GameMain.singleton.GetAllianceLeague());
 
-        return Mathf.Max(1, Mathf.Ceil((float)(1.0f * totalBase / (barracksLevels * (1 + General.instance().combatBonus() + Research.instance().bonusForType(5) + Technology.instance().getCutDownTrainTroopTime() + strucBonus * 0.1f + typeBonus + seasonLeagueBonus)))));
+        return Mathf.Max(1, Mathf.Ceil(1.0f * totalBase / (barracksLevels * (1 + General.instance().combatBonus() + Research.instance().bonusForType(5) + Technology.instance().getCutDownTrainTroopTime() + strucBonus * 0.1f + typeBonus + seasonLeagueBonus))));
     }
 
     public override void trainTimeCalc(int quant, int unitid)
@@ -447,7 +447,7 @@ public class Barracks : BarracksBase
             else
             {
                 _Global.Log("*** ownTemp[" + i + "] : " + ownTemp);
-                long num = (long)Mathf.Floor((float)(1.0f * ownTemp / canTrainCount));
+                long num = (long)Mathf.Floor(1.0f * ownTemp / canTrainCount);
                 result = (long)Mathf.Min(result, num);//min可以用来抽梯兵种最大的训练量
             }
         }
@@ -537,19 +537,19 @@ public class Barracks : BarracksBase
         a.Add(cityId);
         a.Add(typetrn);
         a.Add(amount);
-        a.Add("" + ((long)trnETA));
-        a.Add("" + ((long)trnTmp));
-        a.Add("" + ((long)trnNeeded));
+        a.Add("" + trnETA);
+        a.Add("" + trnTmp);
+        a.Add("" + trnNeeded);
         a.Add(trainingId);
 
         UnityNet.reqRemoveTraining(a, new NetCallback(resultObj =>
         {
             HashObject result = resultObj as HashObject;
 
-            for (int i = 0; (int)i <= 4; i++)
+            for (int i = 0; i <= 4; i++)
                 Resource.instance()
                     .addToSeed(
-                        i, GameMain.GdsManager.GetGds<GDS_Troop>().GetTrainCostResource("u", typetrn, i) * (int)amount / 2, cityId);
+                        i, GameMain.GdsManager.GetGds<GDS_Troop>().GetTrainCostResource("u", typetrn, i) * amount / 2, cityId);
 
             refundTroopsFromCancelTrain(typetrn, amount);
 
@@ -774,8 +774,7 @@ public class Barracks : BarracksBase
 
         public virtual Array slots(int cityId)
         {
-            Array queue = (Array)(System.Array)_Global.GetObjectValues(GameMain.instance().getSeed()["training_queue"]["c" + cityId]);
-            return queue;
+            return (Array)(System.Array)_Global.GetObjectValues(GameMain.instance().getSeed()["training_queue"]["c" + cityId]);
         }
 
         public virtual Array emptySlots(int cityId)
@@ -976,7 +975,7 @@ public class Barracks : BarracksBase
             {
                 activeQueue = 1;
             }
-            return (Building.instance().getCountForType(13, cityId) > activeQueue + queuedSlots(cityId).length);
+            return (Building.instance().getCountForType(BuildingType.BARRACKS, cityId) > activeQueue + queuedSlots(cityId).length);
         }
 
         public virtual bool available()
@@ -1045,8 +1044,8 @@ public class Barracks : BarracksBase
             {
                 if (((TrainInfo)(m_trainQueue[i])).id == slotId)
                 {
-                    ((TrainInfo)(m_trainQueue[i])).endTime = (long)GameMain.unixtime() - 10;
-                    ((TrainInfo)(m_trainQueue[i])).timeRemaining = (long)0;
+                    ((TrainInfo)(m_trainQueue[i])).endTime = GameMain.unixtime() - 10;
+                    ((TrainInfo)(m_trainQueue[i])).timeRemaining = 0;
 
                     m_trainQueue.RemoveAt(i);
 
