@@ -86,8 +86,8 @@ public class ProgressSlot : ListItem
 			if(mavo.marchType == MarchType.Research || mavo.marchType == MarchType.CARMOT) {
 				if(mavo.marchStatus == MarchStatus.Marching || mavo.marchStatus == MarchStatus.Retreated) {
 					int timeoutFlg = 0;
-					long preTime1 = (long) 0;
-					long preTime2 = (long) 0;
+					long preTime1 = 0;
+					long preTime2 = 0;
 					if(timeoutFlg == 0) {
 						preTime1 = KBN._Global.INT64(mavo.marchUnixTime);
 						preTime2 = KBN._Global.INT64(mavo.destinationUnixTime);
