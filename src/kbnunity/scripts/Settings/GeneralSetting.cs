@@ -191,11 +191,11 @@ public class GeneralSetting : ListItem
     {
         int num = 10;
         string str = KBN._Global.FilterStringToNumberStr(newStr);
-        long num1 = (long)0;
-        num1 = (!(str == string.Empty) ? KBN._Global.INT64(str) : (long)0);
-        num1 = (num1 >= (long)0 ? num1 : (long)0);
-        num1 = (num1 < (long)num ? num1 : (long)num);
-        return num1 == (long)0 ? string.Empty : string.Concat(string.Empty, num1);
+        long num1 = 0;
+        num1 = (!(str == string.Empty) ? KBN._Global.INT64(str) : 0);
+        num1 = (num1 >= 0 ? num1 : 0);
+        num1 = (num1 < num ? num1 : num);
+        return num1 == 0 ? string.Empty : string.Concat(string.Empty, num1);
     }
 
     public virtual string handlerInputDoneFunc(string input)
@@ -211,8 +211,8 @@ public class GeneralSetting : ListItem
         {
             long num = KBN._Global.INT64(input);
             int num1 = 10;
-            num = (num >= (long)1 ? num : (long)1);
-            num = (num < (long)num1 ? num : (long)num1);
+            num = (num >= 1 ? num : 1);
+            num = (num < num1 ? num : num1);
             this.slider.SetCurValue(num);
             this.valueChangedFunc(num);
             this.MouseFunc(false);
