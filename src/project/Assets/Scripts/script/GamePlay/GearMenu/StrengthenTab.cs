@@ -578,7 +578,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		if(GearData.Instance().NextArm==null)
 			return;
 		Begin();
-		Finish((float)1);
+		Finish(1);
 	}
 	
 	private void BackwardClick()
@@ -586,7 +586,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		if(GearData.Instance().PreviousArm==null)
 			return;
 		Begin();
-		Finish((float)-1);
+		Finish(-1);
 	}
 	
 	private void TransitionOnArmChanged()
