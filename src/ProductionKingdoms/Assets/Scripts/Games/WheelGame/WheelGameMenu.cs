@@ -419,13 +419,11 @@ public class WheelGameMenu : Menu
 	}
 	private float IphoneXTopFrameHeight(float height)
     {
-        var result = 0.05541872f * height;
-        return result;
+        return 0.05541872f * height;
     }
     private float IphoneXBottomFrameHeight(float height)
     {
-        var result = 0.044334974f * height;
-        return result;
+        return 0.044334974f * height;
     }
     public override MenuHead LocalMenuHead
     {
@@ -1183,8 +1181,7 @@ public class WheelGameMenu : Menu
 	/// <returns></returns>
 	Vector2 priv_getTouchPos(){
 		Vector2 screenSize=priv_LogicScreenSize;
-		Vector2 pos = new Vector2(screenSize.x *Input.mousePosition.x / Screen.width, screenSize.y * (Screen.height - Input.mousePosition.y) / Screen.height);
-        return pos;
+		return new Vector2(screenSize.x *Input.mousePosition.x / Screen.width, screenSize.y * (Screen.height - Input.mousePosition.y) / Screen.height);
 	}
 	/// <summary>
 	/// 是否点击到转盘区域
