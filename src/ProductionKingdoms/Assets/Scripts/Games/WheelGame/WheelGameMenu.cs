@@ -1691,10 +1691,10 @@ public class WheelGameMenu : Menu
     {
         Rect or = new Rect();
         Vector2 logicSize  = priv_LogicScreenSize;
-        or.x=((float)(640)/(float)logicSize.x)*ir.x;
-        or.y = ((float)(960) / (float)logicSize.y) * ir.y;
-        or.width = ((float)(640) / (float)logicSize.x) * ir.width;
-        or.height = ((float)(960) / (float)logicSize.y) * ir.height;
+        or.x=(640 / logicSize.x)*ir.x;
+        or.y = (960 / logicSize.y) * ir.y;
+        or.width = (640 / logicSize.x) * ir.width;
+        or.height = (960 / logicSize.y) * ir.height;
         return or;
     }
 	
