@@ -20,8 +20,8 @@ public class TechnologyQueueElement : QueueItem
 		
 		this.id 			= _Global.INT32(src[A+0]);
 		this.level 			= _Global.INT32(src[A+1]);
-		this.startTime 		= (long)_Global.parseTime(src[A+2]);
-		this.endTime		= (long)_Global.parseTime(src[A+3]);
+		this.startTime 		= _Global.parseTime(src[A+2]);
+		this.endTime		= _Global.parseTime(src[A+3]);
 		this.progress 		= _Global.INT32(src[A+4]);
 		this.needed 		= _Global.INT32(src[A+5]);
 		this.timeRemaining 	= endTime - GameMain.unixtime();

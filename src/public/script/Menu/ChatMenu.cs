@@ -1602,7 +1602,7 @@ public class ChatMenu : Menu
 				getChatStatus = GETTED_CHAT;
 				if(_Global.ToBool(result ["ok"].Value))
 				{
-					GameMain.adjustUnixtime((long)_Global.parseTime(result["resmicrotime"]));
+					GameMain.adjustUnixtime(_Global.parseTime(result["resmicrotime"]));
 					for (int ch = 1; ch <= 5; ch++) {
 						HashObject chats = result["data"]["newChats"]["" + ch];
 						Array chatObjs = _Global.GetObjectValues(chats);
