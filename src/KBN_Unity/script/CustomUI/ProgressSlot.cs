@@ -126,10 +126,10 @@ public class ProgressSlot : ListItem
 					"button_speed_up_Brown_normal") != 0) {
 					Texture2D texture = 
 							tmInst.LoadTexture("button_speed_up_Brown_normal" , TextureType.BUTTON);
-					btnSelect.mystyle.normal.background = (Texture2D)texture;						
+					btnSelect.mystyle.normal.background = texture;						
 					texture = 
 							tmInst.LoadTexture("button_speed_up_Brown_down" , TextureType.BUTTON);
-					btnSelect.mystyle.active.background = (Texture2D)texture;					
+					btnSelect.mystyle.active.background = texture;					
 				}
 					
 				btnSelect.txt = element.btnStr;
@@ -140,10 +140,10 @@ public class ProgressSlot : ListItem
 					"button_speed up_green_normal") != 0) {
 					Texture2D texture = 
 							tmInst.LoadTexture("button_speed up_green_normal" , TextureType.DECORATION);
-					btnSelect.mystyle.normal.background = (Texture2D)texture;						
+					btnSelect.mystyle.normal.background = texture;						
 					texture = 
 							tmInst.LoadTexture("button_speed up_green_down" , TextureType.DECORATION);
-					btnSelect.mystyle.active.background = (Texture2D)texture;					
+					btnSelect.mystyle.active.background = texture;					
 				}
 					
 				btnSelect.txt = element.btnStr;
@@ -155,10 +155,10 @@ public class ProgressSlot : ListItem
 				"button_speed up_green_normal") != 0) {
 			Texture2D texture = 
 					tmInst.LoadTexture("button_speed up_green_normal" , TextureType.DECORATION);
-			btnSelect.mystyle.normal.background = (Texture2D)texture;						
+			btnSelect.mystyle.normal.background = texture;						
 			texture = 
 					tmInst.LoadTexture("button_speed up_green_down" , TextureType.DECORATION);
-			btnSelect.mystyle.active.background = (Texture2D)texture;					
+			btnSelect.mystyle.active.background = texture;					
 		}
 
 		if(!string.IsNullOrEmpty(element.btnStr))
@@ -168,7 +168,7 @@ public class ProgressSlot : ListItem
 			Texture2D texture = 
 				tmInst.LoadTexture("March_down",
 					TextureType.BUTTON);
-			btnExtra.mystyle.active.background = (Texture2D)texture;
+			btnExtra.mystyle.active.background = texture;
 			
 			if(element.extraBtnStr == KBN.Datas.getArString("Common.Stop")) {
 				if(btnExtra.mystyle.normal.background == null
@@ -177,7 +177,7 @@ public class ProgressSlot : ListItem
 					texture = 
 						tmInst.LoadTexture("March_Stop",
 							TextureType.BUTTON);
-					btnExtra.mystyle.normal.background = (Texture2D)texture;
+					btnExtra.mystyle.normal.background = texture;
 				}
 			} else {
 				if(btnExtra.mystyle.normal.background == null
@@ -186,7 +186,7 @@ public class ProgressSlot : ListItem
 					texture = 
 						tmInst.LoadTexture("March_Survey",
 							TextureType.BUTTON);
-					btnExtra.mystyle.normal.background = (Texture2D)texture;
+					btnExtra.mystyle.normal.background = texture;
 				}
 			}
 		}
@@ -330,11 +330,11 @@ public class ProgressSlot : ListItem
 		TextureMgr tmInst = TextureMgr.instance();
 		Texture2D texture = 
 				tmInst.LoadTexture("button_speed up_green_normal" , TextureType.DECORATION);
-		btnSelect.mystyle.normal.background = (Texture2D)texture;
+		btnSelect.mystyle.normal.background = texture;
 		
 		texture = 
 				tmInst.LoadTexture("button_speed up_green_down" , TextureType.DECORATION);
-		btnSelect.mystyle.active.background = (Texture2D)texture;
+		btnSelect.mystyle.active.background = texture;
 
 		l_star1.mystyle.normal.background = tmInst.LoadTexture("icon_quest_recommend", TextureType.ICON);
 		l_star2.mystyle.normal.background = tmInst.LoadTexture("icon_quest_recommend", TextureType.ICON);
@@ -366,11 +366,11 @@ public class ProgressSlot : ListItem
 			texture = 
 				tmInst.LoadTexture("March_down",
 					TextureType.BUTTON);
-			btnExtra.mystyle.active.background = (Texture2D)texture;
+			btnExtra.mystyle.active.background = texture;
 			if(updateData.extraBtnStr == KBN.Datas.getArString("Common.Stop"))
-				btnExtra.mystyle.normal.background = (Texture2D)tmInst.LoadTexture("March_Stop",
+				btnExtra.mystyle.normal.background = tmInst.LoadTexture("March_Stop",
 					TextureType.BUTTON);
-			else  btnExtra.mystyle.normal.background = (Texture2D)tmInst.LoadTexture("March_Survey",
+			else  btnExtra.mystyle.normal.background = tmInst.LoadTexture("March_Survey",
 					TextureType.BUTTON);
 		}
 

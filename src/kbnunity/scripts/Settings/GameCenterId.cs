@@ -60,8 +60,8 @@ public class GameCenterId : SubMenu
         if (KBN.Datas.GetPlatform() == KBN.Datas.AppStore.GameCenter)
         {
             this.btnBind.txt = KBN.Datas.getArString("GameCenter.LinkGameCenterBtn");
-            this.btnBind.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture("button_60_grey_normalnew", TextureMgr.TextureType.BUTTON);
-            this.btnBind.mystyle.active.background = (Texture2D)textureMgr.LoadTexture("button_60_grey_normalnew", TextureMgr.TextureType.BUTTON);
+            this.btnBind.mystyle.normal.background = textureMgr.LoadTexture("button_60_grey_normalnew", TextureMgr.TextureType.BUTTON);
+            this.btnBind.mystyle.active.background = textureMgr.LoadTexture("button_60_grey_normalnew", TextureMgr.TextureType.BUTTON);
             this.btnBind.mystyle.border.left = 35;
             this.btnBind.mystyle.border.right = 35;
             this.btnBind.mystyle.border.top = 0;
@@ -86,8 +86,8 @@ public class GameCenterId : SubMenu
         else if (KBN.Datas.GetPlatform() == KBN.Datas.AppStore.GooglePlay)
         {
             this.btnBind.txt = KBN.Datas.getArString("GameCenter.LinkGameCenterBtn_android");
-            this.btnBind.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture("btn_g+base", TextureMgr.TextureType.DECORATION);
-            this.btnBind.mystyle.active.background = (Texture2D)textureMgr.LoadTexture("btn_g+press", TextureMgr.TextureType.DECORATION);
+            this.btnBind.mystyle.normal.background = textureMgr.LoadTexture("btn_g+base", TextureMgr.TextureType.DECORATION);
+            this.btnBind.mystyle.active.background = textureMgr.LoadTexture("btn_g+press", TextureMgr.TextureType.DECORATION);
             this.btnBind.mystyle.border.left = 70;
             this.btnBind.mystyle.border.right = 10;
             this.btnBind.mystyle.border.top = 1;
@@ -109,11 +109,11 @@ public class GameCenterId : SubMenu
             str = "googlegamecentericon";
             this.gcIntroMessage.txt = KBN.Datas.getArString("GameCenter.Description_android");
             this.title.txt = KBN.Datas.getArString("GameCenter.Title_android");
-            this.lblAchievement.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture("gameservice_achievements_icon", TextureMgr.TextureType.DECORATION);
-            this.lblLeaderboard.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture("gameservice_leaderboard_icon", TextureMgr.TextureType.DECORATION);
+            this.lblAchievement.mystyle.normal.background = textureMgr.LoadTexture("gameservice_achievements_icon", TextureMgr.TextureType.DECORATION);
+            this.lblLeaderboard.mystyle.normal.background = textureMgr.LoadTexture("gameservice_leaderboard_icon", TextureMgr.TextureType.DECORATION);
         }
-        this.line2.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture("between line", TextureMgr.TextureType.DECORATION);
-        this.gcIntroIcon.mystyle.normal.background = (Texture2D)textureMgr.LoadTexture(str, TextureMgr.TextureType.ICON);
+        this.line2.mystyle.normal.background = textureMgr.LoadTexture("between line", TextureMgr.TextureType.DECORATION);
+        this.gcIntroIcon.mystyle.normal.background = textureMgr.LoadTexture(str, TextureMgr.TextureType.ICON);
         this.uis = new Button[] { this.btnLeaderborad, this.btnAchievement, this.btnChallenge };
         this.btnChallenge.txt = KBN.Datas.getArString("GameCenter.Challenges");
         this.btnAchievement.txt = KBN.Datas.getArString("GameCenter.Achievements");
