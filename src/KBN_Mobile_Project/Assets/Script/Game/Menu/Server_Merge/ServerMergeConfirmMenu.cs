@@ -64,9 +64,9 @@ public class ServerMergeConfirmMenu : PopMenu
 		TextureMgr textureMgr = TextureMgr.instance();
 		Texture2D texture2D = textureMgr.LoadTexture("ui_paper_bottomSystem", TextureType.BACKGROUND);
 		this.bgMiddleBodyPic = TileSprite.CreateTile(texture2D, "ui_paper_bottomSystem");
-		this.repeatTimes = (int)((float)(this.rect.height - 15) / (float)this.bgMiddleBodyPic.rect.height + 1f);
+		this.repeatTimes = (int)((this.rect.height - 15) / this.bgMiddleBodyPic.rect.height + 1f);
 		this.bgStartY = 31;
-		this.backGroundRect = new Rect(5f, 5f, (float)this.rect.width, (float)(this.rect.height - 10));
+		this.backGroundRect = new Rect(5f, 5f, this.rect.width, this.rect.height - 10);
 		this.frameLabel.Sys_Constructor();
 		this.frameLabel.mystyle.border = new RectOffset(68, 68, 68, 68);
 		frameLabel.useTile = true;
@@ -129,7 +129,7 @@ public class ServerMergeConfirmMenu : PopMenu
 			return;
 		}
 		GUI.BeginGroup(this.backGroundRect);
-		this.DrawMiddleBg((int)((float)this.rect.width - 22f), 6);
+		this.DrawMiddleBg((int)(this.rect.width - 22f), 6);
 		this.prot_drawFrameLine();
 		GUI.EndGroup();
 	}
