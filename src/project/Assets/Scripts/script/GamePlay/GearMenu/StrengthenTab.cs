@@ -650,7 +650,7 @@ public class StrengthenTab : TabContentUIObject, ITouchable, GestureReceiver
 		if(!isHammerAniming)
 			return;
 		
-		hammerTimer += (float)Time.deltaTime;
+		hammerTimer += Time.deltaTime;
 		
 		if(protocolState==protocolStateResponseOk || protocolState==protocolStateResponseFail)
 		{
