@@ -48,7 +48,7 @@ public class WildernessMgr: BaseQueueMgr
 	public virtual void init ( HashObject sd) {
 		seed = sd;
 		_eg = true;
-		Hashtable wleders = (Hashtable)(object)seed["wilderness"].Table;
+		Hashtable wleders = seed["wilderness"].Table;
 		
 		MarchVO mchVo = null;
 		int toCityId = 0;
@@ -116,7 +116,7 @@ public class WildernessMgr: BaseQueueMgr
 
 	
 	public virtual WildernessVO getWilderness( int tileId ){
-		Hashtable wleders = (Hashtable)(object)seed["wilderness"].Table;
+		Hashtable wleders = seed["wilderness"].Table;
 		
 		MarchVO mchVo = null;
 		int toCityId = 0;
@@ -139,7 +139,7 @@ public class WildernessMgr: BaseQueueMgr
 	}
 	
 	public virtual Boolean isConquedWild(int x, int y){
-		Hashtable wleders = (Hashtable)(object)seed["wilderness"].Table;
+		Hashtable wleders = seed["wilderness"].Table;
 		
 		MarchVO mchVo = null;
 		int toCityId = 0;
@@ -187,7 +187,7 @@ public class WildernessMgr: BaseQueueMgr
 	}
 	
 	public virtual void setWilderinSurvey( int tileId, int state){
-		Hashtable wleders = (Hashtable)(object)seed["wilderness"].Table;
+		Hashtable wleders = seed["wilderness"].Table;
 		
 		MarchVO mchVo = null;
 		int toCityId = 0;
