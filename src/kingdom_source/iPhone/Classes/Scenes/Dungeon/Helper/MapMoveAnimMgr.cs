@@ -35,12 +35,12 @@ public class MapMoveAnimMgr : KBN.MapMoveAnimMgr
         marchNum = new UnityScript.Lang.Array();//better equals Array
 
         int i;
-        HashObject citiesHashObject = (HashObject)seed["cities"];
+        HashObject citiesHashObject = seed["cities"];
         HashObject cityId = null;
         for (i = 0; i < GameMain.instance().getCitiesNumber(); i++)
         {
             //8个城市,第i个城市的cityId
-            cityId = (HashObject)citiesHashObject["a"+i];
+            cityId = citiesHashObject["a"+i];
             //第i个城市的cityId
             cityIdArray.Add(_Global.INT32(cityId["a"+0]));
 
