@@ -751,8 +751,8 @@ public class AllianceBossMenu : Menu
                     break;
                 }
             case "alliance_boss_state_change":
-                this.updateAttackBtn();
                 this.RefreshDisappearTime();
+                this.updateAttackBtn();
                 break;
             case "allinace_boss_reset":
             case "socket_error":
