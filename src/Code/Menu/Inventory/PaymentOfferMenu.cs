@@ -340,6 +340,8 @@ public class PaymentOfferMenu : PopMenu
         
         this.loadingLabel = null;
 
+        chestDetailView.Init(chestId, null);
+
         this.SetChestDetailVisible(true);
     }
 
