@@ -37,9 +37,9 @@ public class GetConversationsReponse
 	}
 
 	[System.Serializable]
-	[JasonData("newChats", MapKey = typeof(int), MapValue = typeof(NewChat))]
 	public class PlayerChatInfo
 	{
+		[JasonData("newChats", MapKey = typeof(int), MapValue = typeof(NewChat))]
 		public Hashtable newChats;
 
 		[System.Serializable]

@@ -51,7 +51,7 @@ namespace JasonReflection
 			for (int i = 0; i < fields.Length; i++)
 			{
 				FieldInfo field = fields[i];
-				JasonDataAttribute attr = attrOf(field, classAttr);
+				JasonDataAttribute attr = attrOf(field);
 				string key = keyOf(field, attr, fieldsByName && field.IsPublic);
 				if (key == null || data[key] == null)
 				{
@@ -63,7 +63,7 @@ namespace JasonReflection
 			for (int i = 0; i < properties.Length; i++)
 			{
 				PropertyInfo property = properties[i];
-				JasonDataAttribute attr = attrOf(property, classAttr);
+				JasonDataAttribute attr = attrOf(property);
 				string key = keyOf(property, attr, propertiesByName);
 				if (key == null || !property.CanWrite || property.GetIndexParameters().Length > 0 || data[key] == null)
 				{
@@ -74,17 +74,13 @@ namespace JasonReflection
 			}
 		}
 
-		// The member's own attribute, or the class's when the class attribute names the member.
-		private static JasonDataAttribute attrOf(MemberInfo member, JasonDataAttribute classAttr)
+		// The member's own attribute.
+		private static JasonDataAttribute attrOf(MemberInfo member)
 		{
 			object[] attrs = member.GetCustomAttributes(typeof(JasonDataAttribute), true);
 			if (attrs.Length > 0)
 			{
 				return (JasonDataAttribute)attrs[0];
-			}
-			if (classAttr != null && classAttr.Key == member.Name)
-			{
-				return classAttr;
 			}
 			return null;
 		}
