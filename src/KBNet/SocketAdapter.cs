@@ -44,6 +44,14 @@ public static class SocketAdapter
 	static int size = 8192; 
 	
 	[NonSerialized]
+	// what is read but not yet a whole message: a message may come in several reads, several in one read
+	static StringBuilder pending = new StringBuilder();
+	
+	[NonSerialized]
+	// keeps the bytes of a character split across reads
+	static Decoder decoder = Encoding.UTF8.GetDecoder();
+	
+	[NonSerialized]
 	// for auto retry
 	static string curPlayer;
 	
@@ -122,6 +130,8 @@ public static class SocketAdapter
 			client = new TcpClient();
 			client.Connect(ipAddress, hostPort);
 			stream = client.GetStream();
+			pending.Length = 0;
+			decoder.Reset();
 			
 			authenticateUser(player);
 				
@@ -181,15 +191,32 @@ public static class SocketAdapter
 					stream.Close();
 					return;
 				}			
-				string recMsg = System.Text.Encoding.UTF8.GetString(buffer, 0, bytesRead);	
+				char[] chars = new char[decoder.GetCharCount(buffer, 0, bytesRead)];
+				pending.Append(chars, 0, decoder.GetChars(buffer, 0, bytesRead, chars, 0));
+				string recMsg = pending.ToString();
 				_Global.Log( "reading:" + recMsg  );
-				HashObject got = JSONParser.Parse( recMsg );
+				// each whole top-level JSON object is one message; the rest waits for the next read
+				int depth = 0, start = 0;
+				bool inString = false, escaped = false;
+				for( int i = 0; i < recMsg.Length; i++ ) {
+					char c = recMsg[i];
+					if( escaped ) escaped = false;
+					else if( inString ) { if( c == '\\' ) escaped = true; else if( c == '"' ) inString = false; }
+					else if( c == '"' ) inString = true;
+					else if( c == '{' ) depth++;
+					else if( c == '}' && --depth == 0 ) {
+						string one = recMsg.Substring(start, i + 1 - start);
+						pending.Remove(0, one.Length);
+						start = i + 1;
+						HashObject got = JSONParser.Parse( one );
 				
-				SocketCallBack callBack = SocketAdapter.FindCallback((string)got["type"].Value); 
-				if( callBack != null ){
-					callBack.Param = got;
-					if( handlersQueue == null) handlersQueue = new UnityScript.Lang.Array();
-					handlersQueue.Unshift(callBack);
+						SocketCallBack callBack = SocketAdapter.FindCallback((string)got["type"].Value); 
+						if( callBack != null ){
+							callBack.Param = got;
+							if( handlersQueue == null) handlersQueue = new UnityScript.Lang.Array();
+							handlersQueue.Unshift(callBack);
+						}
+					}
 				}
 			}
 		}catch (Exception e) {

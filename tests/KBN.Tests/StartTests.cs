@@ -321,5 +321,48 @@ namespace KBN.Tests
 				server.Stop();
 			}
 		}
+
+		// The test world's socket server (GameMain.initSocketConnection): two messages in one write
+		// and one message split across two writes (inside a character) each reach their handler.
+		[Fact]
+		public void TheSocketServersMessagesReachTheirHandlersHoweverTheyAreRead()
+		{
+			TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			SocketCallBack done = new SocketCallBack();
+			done.Operation = "job_completed";
+			SocketAdapter.RegisterHandler(done);
+			SocketCallBack note = new SocketCallBack();
+			note.Operation = "note";
+			SocketAdapter.RegisterHandler(note);
+			int before = SocketAdapter.HandlersQueue == null ? 0 : SocketAdapter.HandlersQueue.length;
+			SocketAdapter.Connect("127.0.0.1", ((IPEndPoint)server.LocalEndpoint).Port, "{\"player_id\": \"1_2\"}");
+			using (TcpClient peer = server.AcceptTcpClient())
+			{
+				NetworkStream s = peer.GetStream();
+				byte[] two = Encoding.UTF8.GetBytes("{\"type\":\"job_completed\"}{\"type\":\"note\",\"text\":\"} \\\" {\"}");
+				s.Write(two, 0, two.Length);
+				System.Diagnostics.Stopwatch waited = System.Diagnostics.Stopwatch.StartNew();
+				while ((SocketAdapter.HandlersQueue == null ? 0 : SocketAdapter.HandlersQueue.length) < before + 2 && waited.Elapsed.TotalSeconds < 10)
+				{
+					System.Threading.Thread.Sleep(20);
+				}
+				Assert.Equal(before + 2, SocketAdapter.HandlersQueue.length);
+				Assert.Equal("} \" {", ((HashObject)note.Param)["text"].Value);
+				byte[] split = Encoding.UTF8.GetBytes("{\"type\":\"note\",\"text\":\"\u00e9\"}");
+				s.Write(split, 0, split.Length - 3);
+				// the first part read on its own before the rest is sent
+				System.Threading.Thread.Sleep(300);
+				s.Write(split, split.Length - 3, 3);
+				waited.Restart();
+				while (SocketAdapter.HandlersQueue.length < before + 3 && waited.Elapsed.TotalSeconds < 10)
+				{
+					System.Threading.Thread.Sleep(20);
+				}
+				Assert.Equal(before + 3, SocketAdapter.HandlersQueue.length);
+				Assert.Equal("\u00e9", ((HashObject)note.Param)["text"].Value);
+			}
+			server.Stop();
+		}
 	}
 }
