@@ -167,8 +167,8 @@ namespace KBN
 				}
 				return sum;
 			}
-			// One action (a march of some type, one building upgrade).
-			return 1;
+			// a count
+			return _Global.INT32(param);
 		}
 	}
 }

@@ -1020,10 +1020,9 @@ using ICallable = Boo.Lang.ICallable;
 		{
 			if (marchRequestDict == null)
 				return;
-			int marchType = KBN._Global.INT32(marchRequestDict["type"]);
 			int alRequstId = KBN._Global.INT32(marchRequestDict["alRequestId"]);
 			if (alRequstId > 0)
-				DailyQuestManager.Instance.CheckQuestProgress(DailyQuestType.UseMarch, marchType);
+				DailyQuestManager.Instance.CheckQuestProgress(DailyQuestType.UseMarch, 1);
 			
 		}
 
