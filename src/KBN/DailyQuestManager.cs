@@ -128,10 +128,10 @@ namespace KBN
 		}
 
 		// The game reports what the player did; matching quests count up. param: a count,
-		// a table with "qty", or a table of counts.
+		// a table with "qty", or a table of counts; for UseMarch the march's type (one march).
 		public void CheckQuestProgress(DailyQuestType type, object param)
 		{
-			int amount = AmountOf(param);
+			int amount = type == DailyQuestType.UseMarch ? 1 : AmountOf(param);
 			bool changed = false;
 			for (int i = 0; i < quests.Count; i++)
 			{
@@ -167,7 +167,7 @@ namespace KBN
 				}
 				return sum;
 			}
-			// a count
+			// A count.
 			return _Global.INT32(param);
 		}
 	}

@@ -1020,9 +1020,10 @@ using ICallable = Boo.Lang.ICallable;
 		{
 			if (marchRequestDict == null)
 				return;
+			int marchType = KBN._Global.INT32(marchRequestDict["type"]);
 			int alRequstId = KBN._Global.INT32(marchRequestDict["alRequestId"]);
 			if (alRequstId > 0)
-				DailyQuestManager.Instance.CheckQuestProgress(DailyQuestType.UseMarch, 1);
+				DailyQuestManager.Instance.CheckQuestProgress(DailyQuestType.UseMarch, marchType);
 			
 		}
 
