@@ -128,7 +128,7 @@ namespace KBN
 		}
 
 		// The game reports what the player did; matching quests count up. param: a count,
-		// a table with "qty", or a table of counts; for UseMarch the march's type (one march).
+		// a table with "qty", a table or list of counts; for UseMarch the march's type (one march).
 		public void CheckQuestProgress(DailyQuestType type, object param)
 		{
 			int amount = type == DailyQuestType.UseMarch ? 1 : AmountOf(param);
@@ -166,6 +166,17 @@ namespace KBN
 					sum += _Global.INT32(entry.Value);
 				}
 				return sum;
+			}
+			// (troop type, count) pairs (the hospital's heal).
+			IEnumerable<KeyValuePair<int, int>> pairs = param as IEnumerable<KeyValuePair<int, int>>;
+			if (pairs != null)
+			{
+				int total = 0;
+				foreach (KeyValuePair<int, int> pair in pairs)
+				{
+					total += pair.Value;
+				}
+				return total;
 			}
 			// A count.
 			return _Global.INT32(param);
