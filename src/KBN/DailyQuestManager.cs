@@ -128,10 +128,10 @@ namespace KBN
 		}
 
 		// The game reports what the player did; matching quests count up. param: a count,
-		// a table with "qty", or a table of counts.
+		// a table with "qty", a table or list of counts; for UseMarch the march's type (one march).
 		public void CheckQuestProgress(DailyQuestType type, object param)
 		{
-			int amount = AmountOf(param);
+			int amount = type == DailyQuestType.UseMarch ? 1 : AmountOf(param);
 			bool changed = false;
 			for (int i = 0; i < quests.Count; i++)
 			{
@@ -167,8 +167,19 @@ namespace KBN
 				}
 				return sum;
 			}
-			// One action (a march of some type, one building upgrade).
-			return 1;
+			// (troop type, count) pairs (the hospital's heal).
+			IEnumerable<KeyValuePair<int, int>> pairs = param as IEnumerable<KeyValuePair<int, int>>;
+			if (pairs != null)
+			{
+				int total = 0;
+				foreach (KeyValuePair<int, int> pair in pairs)
+				{
+					total += pair.Value;
+				}
+				return total;
+			}
+			// A count.
+			return _Global.INT32(param);
 		}
 	}
 }
