@@ -89,9 +89,9 @@ public class InputTextArea : UIObject
     
     public override void SetTextContent(string content)
     {
-        scrollSetting(content);
-
         Text.txt = content;
+
+        scrollSetting(content);
         scroll.MoveToTop();
     }
 

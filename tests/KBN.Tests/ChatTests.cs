@@ -70,6 +70,41 @@ namespace KBN.Tests
 			}
 		}
 
+		// A forwarded mail of 30 lines fills the compose's message area: the area's text is as
+		// high as those lines (InputTextArea.SetTextContent), above the area's own 460.
+		[Fact]
+		public void ForwardedLongMailIsAsHighAsItsLinesInTheMessageArea()
+		{
+			GameServer.Server server = StartTests.StartServer();
+			try
+			{
+				string lines = "";
+				for (int i = 1; i <= 30; i++)
+				{
+					lines += "Line " + i + "\n";
+				}
+				AllianceTests.Post(server, "sendeEmail", "emailTo=Aldric&subject=Long+mail&message=" + Uri.EscapeDataString(lines));
+				UnityPlayer.Player player = StartTests.Play(server.Url, 600);
+				Assert.True(player.Click("Messages"));
+				player.Frames(60);
+				DrawnControl inbox = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.kind == "Toggle" && c.text != null && c.text.StartsWith(KBN.Datas.getArString("Common.Inbox")); });
+				player.Click(inbox.rect.center.x, inbox.rect.center.y);
+				Assert.True(AllianceTests.WaitFor(player, "Long mail"));
+				Assert.True(player.Click("Long mail"));
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("MessagesModal.FWD")));
+				Assert.True(player.Click(KBN.Datas.getArString("MessagesModal.FWD")));
+				Assert.True(AllianceTests.WaitFor(player, KBN.Datas.getArString("MessagesModal.FWD") + ":Long mail"));
+				DrawnControl body = EngineHost.DrawList.Find(delegate(DrawnControl c) { return c.visible && c.text != null && c.text.Contains("Line 30"); });
+				output.WriteLine(player.Screen());
+				Assert.True(body.rect.height > 460, body.rect.ToString());
+				Assert.Empty(EngineHost.Errors);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void PrivateTabListsTheConversationsAndDeletesOne()
 		{
