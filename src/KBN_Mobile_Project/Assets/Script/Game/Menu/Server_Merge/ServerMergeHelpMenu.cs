@@ -72,6 +72,7 @@ public class ServerMergeHelpMenu : PopMenu
 		m_DataList = KBN.MergeServerManager.getInstance().AllMergerServerList;
 		if (m_DataList == null) return;
 
+		scroll_View.clearUIObject();
 		AllMergeServerListItem item = null;
 		for (int i = 0; i < m_DataList.Count; i++)
 		{
